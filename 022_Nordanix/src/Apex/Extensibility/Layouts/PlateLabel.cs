@@ -1,0 +1,26 @@
+using System; 
+
+namespace Apex.Extensibility.Layouts
+{
+  	/// <summary>
+  	/// Starts at 1, so a default zero value matches no member.
+  	/// </summary>
+  	[Serializable]
+	public enum PlateLabel
+	{
+		Alpha = 1,
+		Numeric = 2
+	}
+
+	/// <summary>
+	/// Serialized by ordinal; append new members at the end.
+	/// </summary>
+	[Serializable]
+	public enum PlateOrientation
+	{
+		Landscape,
+		Portrait,
+		OppositeLandscape,
+		OppositePortrait
+	}
+}

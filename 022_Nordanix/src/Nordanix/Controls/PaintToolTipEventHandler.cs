@@ -1,0 +1,9 @@
+using System;
+using System.Windows.Forms;
+
+namespace Nordanix.Controls {
+   /// <summary>
+   /// Delegate method for the PaintToolTipEventHandler.
+   /// </summary>
+   public delegate void PaintToolTipEventHandler(object sender, PaintToolTipEventArgs e);
+}

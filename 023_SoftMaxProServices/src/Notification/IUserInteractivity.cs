@@ -1,0 +1,48 @@
+namespace SoftMaxPro.Services.Notification
+{
+    /// <summary>
+    /// Answer the user gave to a notification.
+    /// </summary>
+    public enum ConfirmResponse
+    {
+        None,
+        Confirmed,
+        Canceled,
+        NotConfirmed
+    }
+
+    /// <summary>
+    /// Button sets a notification can offer.
+    /// </summary>
+    public enum ConfirmationOption
+    {
+        YesNoCancel,
+        OkCancel,
+        Ok,
+        None,
+        Close
+    }
+
+    //Acceptable values: "Delete", "Rename", "ApplySettings", "CloseDirtyFile", "Read"
+    public enum ConfirmationSequence
+    {
+        Delete,
+        Rename,
+        ApplySettings,
+        CloseDirtyFile,
+        Read
+    };
+
+    /// <summary>
+    /// Prompts the user to pick a file or answer a notification.
+    /// </summary>
+    public interface IUserInteractivity
+    {
+        FileSelection GetFileSelection(string initialDirectory, string filterString);
+
+        /// <summary>
+        /// Returns the user's response to the notification.
+        /// </summary>
+        ConfirmResponse Notify(NotificationParameters notificationParameters);
+    };
+}

@@ -1,0 +1,9 @@
+namespace GALRARIX.Workflow.Presentation.Activities.Converters
+{
+    /// <summary>
+    /// Convert from InArgument to bool.
+    /// </summary>
+    public class InargumentToBoolConverter : InArgumentConverter<bool>
+    {
+    }
+}

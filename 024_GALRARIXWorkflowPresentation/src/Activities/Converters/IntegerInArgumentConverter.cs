@@ -1,0 +1,9 @@
+namespace GALRARIX.Workflow.Presentation.Activities.Converters
+{
+    /// <summary>
+    /// Convert from InArgument to int.
+    /// </summary>
+    public class IntegerInArgumentConverter : InArgumentConverter<int>
+    {
+    }
+}

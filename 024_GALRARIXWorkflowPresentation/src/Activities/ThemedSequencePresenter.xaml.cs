@@ -1,0 +1,19 @@
+using System.Activities.Presentation;
+using System.Activities.Presentation.Model;
+using System.Diagnostics.CodeAnalysis;
+using GALRARIX.Workflow.Templates.Activities;
+using GALRARIX.Workflow.Templates.Activities.BuiltIn;
+
+namespace GALRARIX.Workflow.Presentation.Activities
+{
+    /// <summary>
+    /// Interaction logic for ThemedSequencePresenter.xaml
+    /// </summary>
+    public partial class ThemedSequencePresenter : WorkflowItemsPresenter
+    {
+        public ThemedSequencePresenter()
+        {
+            InitializeComponent();
+        }
+    }
+}

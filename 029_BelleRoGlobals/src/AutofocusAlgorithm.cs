@@ -1,0 +1,8 @@
+namespace BelleRo.Globals
+{
+    public enum AutofocusAlgorithm
+    {
+        BrennerAlgorithm,
+        DirectionalAverageAlgorithm,
+    }
+}

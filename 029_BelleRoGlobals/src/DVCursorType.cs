@@ -1,0 +1,12 @@
+namespace BelleRo.Globals
+{
+    /// <summary>
+    /// Standard is zero, the default cursor.
+    /// </summary>
+    public enum DVCursorType
+    {
+        Standard,
+        DrawRegion,
+        Dragging,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Apex.Remoting
+{
+    /// <summary>
+    /// interface for an intercepter dialog
+    /// </summary>
+    public interface IIntercepterDialog
+    {
+        /// <summary>
+        /// end the dialog
+        /// </summary>
+        void Close();
+    }
+}

@@ -1,0 +1,7 @@
+namespace SoftMaxPro.Readers
+{
+    /// <summary>
+    /// Delegate signature for processing data
+    /// </summary>
+    public delegate void ProcessDataReceivedHandler();
+}

@@ -1,0 +1,9 @@
+namespace SoftMaxPro.ViewController
+{
+    /// <summary>Identifies a graph axis.</summary>
+    public enum AxisType
+    {
+        X,
+        Y
+    }
+}

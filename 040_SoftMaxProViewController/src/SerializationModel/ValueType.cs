@@ -1,0 +1,14 @@
+using DocumentModelInterface.Exceptions;
+using SoftMaxPro.Constants;
+using System;
+using System.Diagnostics.CodeAnalysis;
+using DocumentModelWrapper;
+
+namespace SoftMaxPro.ViewController.SerializationModel
+{
+    public enum ValueType
+    {
+        Data,
+        Ref
+    }
+}

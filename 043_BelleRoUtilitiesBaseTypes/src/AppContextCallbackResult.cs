@@ -1,0 +1,14 @@
+using System;
+
+namespace BelleRo.Utilities.BaseTypes {
+
+   /// <summary>
+   /// Delegate used to access a method in another application context.
+   /// </summary>
+   /// 
+   /// <param name="method">The method to call.</param>
+   /// <param name="args">The arguments to the the call.</param>
+   ///
+   /// <returns>The method results.</returns>
+   public delegate object AppContextFunctionCallback(Delegate method, params object[] args);
+   }

@@ -1,0 +1,6 @@
+namespace GALRARIX.Nfc.Basic.StrTagConverting
+{
+    public class EmptyTagData : TagData
+    {
+    }
+}

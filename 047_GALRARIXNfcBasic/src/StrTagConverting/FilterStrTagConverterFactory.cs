@@ -1,0 +1,10 @@
+namespace GALRARIX.Nfc.Basic.StrTagConverting
+{
+    public class FilterStrTagConverterFactory
+    {
+        public static IStrTagDataConverter<FilterTagData> GenerateFilterStrTagConverter()
+        {
+            return FilterStrTagConverter.Generate();
+        }
+    }
+}

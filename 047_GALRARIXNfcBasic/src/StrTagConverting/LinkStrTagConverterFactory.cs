@@ -1,0 +1,10 @@
+namespace GALRARIX.Nfc.Basic.StrTagConverting
+{
+    public class LinkStrTagConverterFactory
+    {
+        public static IStrTagDataConverter<LinkTagData> GenerateLinkStrTagConverter()
+        {
+            return LinkStrTagConverter.Generate();
+        }
+    }
+}

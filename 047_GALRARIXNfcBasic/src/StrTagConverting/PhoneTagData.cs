@@ -1,0 +1,7 @@
+namespace GALRARIX.Nfc.Basic.StrTagConverting
+{
+    public class PhoneTagData : TagData
+    {
+        public string Phone { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace GALRARIX.Nfc.Basic.StrTagConverting
+{
+    public class ProtocolStrTagConverterFactory
+    {
+        public static IStrTagDataConverter<ProtocolTagData> GenerateProtocolStrTagConverter()
+        {
+            return ProtocolStrTagConverter.Generate();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace GALRARIX.Nfc.Basic.StrTagConverting
+{
+    public class ProtocolTagData : TagData
+    {
+        public Guid GuidTag { get; set; }
+    }
+}

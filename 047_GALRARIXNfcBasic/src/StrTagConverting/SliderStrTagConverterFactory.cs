@@ -1,0 +1,10 @@
+namespace GALRARIX.Nfc.Basic.StrTagConverting
+{
+    public class SliderStrTagConverterFactory
+    {
+        public static IStrTagDataConverter<SliderTagData> GenerateSliderStrTagConverter()
+        {
+            return SliderStrTagConverter.Generate();
+        }
+    }
+}

@@ -1,0 +1,15 @@
+using GALRARIX.DeviceInterface;
+
+namespace SoftMaxPro.Readers
+{
+/// <summary>
+/// The Emax simulator is the VMax simulator reporting the Emax model name.
+/// </summary>
+public class SimulatedEMaxComPort : SimulatedVMaxComPort
+{
+public SimulatedEMaxComPort()
+{
+ReaderModel = "Emax";
+}
+}
+}

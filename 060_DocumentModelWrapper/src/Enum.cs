@@ -1,0 +1,133 @@
+namespace DocumentModelWrapper {
+
+using System;
+
+  /**
+   * Formula parser error code
+   */               
+  public enum EvalErr {
+    kOK = 0,
+    kSyntax,
+    kNoSourceFound,
+    kIllegalCharacter,
+    kUnexpectedOp,
+    kIsNotOp,
+    kUnknownOp,
+    kUnknownName,
+    kBadNumber,
+    kUnexpectedEnd,
+    kNotEnoughParams,
+    kTooManyParams,
+    kTypeMismatch,
+    kMissingLParen,
+    kMissingRParen,
+    kUnexpectedLParen,
+    kMismatchedParen,
+    kUnfinishedQuote,
+    kEmptyThread,
+    kUnfinishedID,
+    /// <summary>
+    /// Marks the end of the codes and is not an error itself; new codes go before it.
+    /// </summary>
+    kLastEvalError,
+  }
+
+  /**
+   * Graph Type including Scatter plot and Bar graph
+   */
+  public enum GraphType {
+    ScatterPlot = 0,
+    BarGraph = 1,
+  }
+
+  /**
+   *  Kind of value type in CFormulaValue
+   */
+  public enum FormulaValueType {
+    /// <summary>
+    /// The numeric order matters because Summary steps through these types by adding 1 to the
+    /// value.
+    /// </summary>
+    NotYetEvaluated = 0,
+    Number          = 1,
+    NumberArray     = 2,
+    NumberArray2D   = 3,  
+    /// <summary>
+    /// String must stay last: Summary resets from it back to NotYetEvaluated before adding 1.
+    /// </summary>
+    String          = 4  
+  }
+
+  /**
+   * Kind of fit model.
+   */
+  public enum FitModel {
+    /// <summary>
+    /// These values are cast straight to the native fit model enumeration, so the order and
+    /// numbering must match it exactly.
+    /// </summary>
+    NoFit = 0,
+    Linear,
+    SemiLog,
+    LogLog,
+    Quadratic,
+    Cubic,
+    FourP,
+    FiveP,
+    CubicSpline,
+    Exponential,
+    LogLogit,
+    PointToPoint,
+    RectangularHyperbola,
+    TwoPExponential,
+    BiExponential,
+    BiRectangularHyperbola,
+    TwoSiteCompetition,
+    Gaussian,
+    BrainCousens,
+    FivePAlternate,
+    Quartic,
+    RHPlusLinear ,
+    FormulaFunction
+  };
+
+  /**
+   * Kind of confidence interval method
+   */
+  public enum ConfidenceIntervalMethod {
+    Asymptotic = 0,
+    ProfileF,
+    ProfileChiSqd,
+    ProfileT,
+  };
+
+  /**
+   * Performs regression using raw or blank subtracted data
+   */
+  public enum GroupBlankModes {
+    PostReduction = 0,
+    Raw 
+  }
+
+
+  /// <summary>
+  /// Identifies the type of baseline
+  /// </summary>
+  public enum BaselineOptions {
+    NotApplicable = 0,
+    Absolute,
+    Zero,
+    Percentage
+  }
+
+  /// <summary>
+  /// Identifies the type of data presentation logic
+  /// </summary>
+  public enum DataPresentationLogics {
+    UnDefined = 0,
+    OpticalDensity,
+    Transmittance,
+    Polarization,
+    Anisotropy
+  }
+}

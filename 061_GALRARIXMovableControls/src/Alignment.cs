@@ -1,0 +1,10 @@
+namespace GALRARIX.MovableControls
+{
+    internal enum Alignment
+    {
+        // ReSharper disable InconsistentNaming
+        Top,
+        Left
+        // ReSharper restore InconsistentNaming
+    }
+}

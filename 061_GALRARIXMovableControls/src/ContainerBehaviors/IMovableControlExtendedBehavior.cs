@@ -1,0 +1,7 @@
+namespace GALRARIX.MovableControls.ContainerBehaviors
+{
+    internal interface IMovableControlExtendedBehavior
+    {
+        void Register(MovableObjectContainer container);
+    }
+}

@@ -1,0 +1,7 @@
+namespace GALRARIX.MovableControls
+{
+    public interface IMovableContent
+    {
+        byte[] MovableObjectsContent { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace GALRARIX.MovableControls
+{
+    public enum Position
+    {
+        Top,
+        Bottom,
+        Left,
+        Right,
+        BottomRight
+    }
+}

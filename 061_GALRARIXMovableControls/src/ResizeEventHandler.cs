@@ -1,0 +1,4 @@
+namespace GALRARIX.MovableControls
+{
+    public delegate void ResizeEventHandler(object sender, ResizeEventArgs e);
+}

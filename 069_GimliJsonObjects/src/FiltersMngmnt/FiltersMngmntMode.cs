@@ -1,0 +1,10 @@
+namespace Gimli.JsonObjects.FiltersMngmnt
+{
+    public enum FiltersMngmntMode
+    {
+        LoadSlide,
+        EjectSlide,
+        DummyInsertManually,
+        ToggleSlide
+    }
+}

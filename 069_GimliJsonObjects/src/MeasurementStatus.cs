@@ -1,0 +1,21 @@
+namespace Gimli.JsonObjects
+{
+    /// <summary>
+    /// Implicit ordinals; keep the order if numeric values are persisted.
+    /// </summary>
+    public enum MeasurementStatus
+    {
+        None,
+        Initializing,
+        Optimizing,
+        Preparing,
+        Measuring,
+        RunningChecks,
+        Pausing,
+        Paused,
+        Stopping,
+        Stopped,
+        ErrorOccurred,
+        Finished
+    }
+}

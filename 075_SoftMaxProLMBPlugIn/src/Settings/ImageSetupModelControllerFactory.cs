@@ -1,0 +1,24 @@
+using SoftMaxPro.ReaderInterface;
+
+namespace SoftMaxPro.LMBPlugIn.Settings
+{
+    internal static class ImageSetupModelControllerFactory
+    {
+        /// <summary>
+        /// Returns null for any read mode other than multimode imaging or segmentation.
+        /// </summary>
+        internal static IImageSetupSettingsController Generate(ReadMode readMode, ParadigmImageSetupSettings imageSetupSettings)
+        {
+            switch (readMode)
+            {
+                case ReadMode.kMultimodeImaging:
+                    return AcquisitionImageSetupSettingsController.Generate(imageSetupSettings);
+
+                case ReadMode.kMultimodeSegmentation:
+                    return AnalysisImageSetupSettingsController.Generate(imageSetupSettings);
+                default:
+                    return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,115 @@
+using System;
+using System.Windows;
+using GALRARIX.ErrorHandling;
+
+namespace SoftMaxPro.LMBPlugIn.SettingsUI
+{
+    /// <summary>
+    /// Class that does the communication between command plan and the dialog. it should be shared by both
+    /// </summary>
+    class MessagDialogCommunication: IMessageDialogNotification
+    {         
+        // Send an event for each type of notification
+        public event PellalinSystems.VoidCommand CancelRequest;
+        public event PellalinSystems.VoidCommand Hide;
+        public event TextNotification Show;
+        public event TextNotification Error;
+        public event TextNotification Info;
+
+        /// <summary>
+        /// Cancel runs synchronously: listeners on CancelRequest run before Hide is raised.
+        /// </summary>
+        public void Cancel()
+        {
+            if (null != CancelRequest)
+            {
+                CancelRequest();
+            }
+            if (null != Hide)
+            {
+                Hide();
+            }
+        }
+
+        public void ShowDialog(string message)
+        {
+            if (null != Show)
+            {
+                // Show is started asynchronously, so ShowDialog returns without waiting for the
+                // handler, which may block in a modal window. BeginInvoke on a delegate needs a
+                // single subscriber.
+                Show.BeginInvoke(message, null, null);
+            }
+        }
+
+        public void ShowError(string message)
+        {
+            if (null != Error)
+            {
+                Error.BeginInvoke(message, null, null);
+            }
+        }
+
+        public void ShowInfo(string message)
+        {
+            if (null != Info)
+            {
+                Info.BeginInvoke(message, null, null);
+            }
+        }
+
+        public void HideDialog()
+        {
+            if (null != Hide)
+            {
+                Hide.BeginInvoke(null,null);
+            }
+        }
+    }
+
+
+    /// <summary>
+    /// Implementation of the callback that will allow the dialog to communicate with the command plan.
+    /// </summary>
+    class MessageDialogCallbackImpl: IMessageDialogCallback
+    {
+
+        MessageDialog _messageDialog;
+        /// <summary>
+        /// The cancel handler's return value, cast to bool, is read from the AsyncState in
+        /// ProcessCancellResults.
+        /// </summary>
+        public event CommandNotification CancelRequest;
+
+        internal void SetMessageDialog(MessageDialog messageDialog)
+        {
+            _messageDialog = messageDialog;
+        }
+
+        public void SetCancel()
+        {
+            if (null != CancelRequest)
+            {
+                var asyncCallback = new AsyncCallback(ProcessCancellResults);
+                // The handler runs on a thread-pool thread, so the cancel button does not block
+                // the UI.
+                CancelRequest.BeginInvoke(asyncCallback, null);
+            }
+        }
+
+        private void ProcessCancellResults(IAsyncResult resultAsync)
+        {
+            // AsyncState is null when it is passed through BeginInvoke as null here, and unboxing
+            // null to bool throws.
+            if ((bool)resultAsync.AsyncState)
+            {
+                if (null != _messageDialog)
+                {
+                    _messageDialog.HideHandlerDialog();
+
+                }
+            }
+        }
+    }
+
+}

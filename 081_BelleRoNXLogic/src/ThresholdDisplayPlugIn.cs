@@ -1,0 +1,3 @@
+namespace BelleRo.NX.Logic
+{
+}

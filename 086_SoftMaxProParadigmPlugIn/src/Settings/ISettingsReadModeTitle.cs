@@ -1,0 +1,7 @@
+namespace SoftMaxPro.ParadigmPlugIn.Settings
+{
+    internal interface ISettingsReadModeTitle
+    {
+        string  ReadModeTitle { get; set; }
+    }
+}

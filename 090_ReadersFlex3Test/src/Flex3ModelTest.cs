@@ -1,0 +1,24 @@
+using NUnit.Framework;
+using SoftMaxPro.ReadersFlex3;
+
+namespace ReadersFlex3_Test
+{
+  [TestFixture]
+  public class Flex3ModelTest
+  {
+    Flex3Model model;
+
+    [SetUp]
+    public void Setup()
+    {
+      model = new Flex3Model();
+    }
+
+    [Test]
+    public void Test_ModelName()
+    {
+      // Exact text is checked, so any change to the model's display name breaks this test.
+      Assert.AreEqual("Flexstation III", model.GetName());
+    }
+  }
+}

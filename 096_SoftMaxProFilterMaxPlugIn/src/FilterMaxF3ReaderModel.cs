@@ -1,0 +1,40 @@
+using SoftMaxPro.Common;
+using SoftMaxPro.FilterMaxPlugIn.DeviceDetection;
+
+namespace SoftMaxPro.FilterMaxPlugIn
+{
+    public class FilterMaxF3ReaderModel : FilterMaxReaderModel
+    {
+        /// <summary>
+        /// The version the base class works from; it must agree with the version passed to the
+        /// detector below.
+        /// </summary>
+        protected override FilterMaxVersion GetVersion()
+        {
+            return FilterMaxVersion.F3;
+        }
+
+        public static string GetDisplayName()
+        {
+            return GetModelName();
+        }
+
+        /// <summary>
+        /// Name comes from the detector lookup for F3, so it follows whatever that mapping returns.
+        /// </summary>
+        public static string GetModelName()
+        {
+            return FiltermaxDetector.GetModelName(FilterMaxVersion.F3);
+        }
+
+        public override string GetName()
+        {
+            return GetModelName();
+        }
+
+        public override string DisplayName()
+        {
+            return GetModelName();
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using DalsaDex.Common.Akka.Interfaces;
+using DalsaDex.Common.Messages;
+using DalsaDex.Common.Messages.Context;
+using DalsaDex.Shared.Messages.ExperimentTemplate;
+using DalsaDex.Shared.Models.ExperimentTemplate;
+using DalsaDex.Shared.Models.Image;
+using DalsaDex.Shared.Models.Labware;
+using DalsaDex.Shared.Models.User;
+using DalsaDex.Shared.Models.Location;
+
+namespace DalsaDex.Shared.Messages.Device
+{
+    /// <summary>
+    /// Wraps the parameters used to process images of an acquisition.
+    /// </summary>
+    [Serializable]
+    public class ProcessImagesWithAcquisition
+    {
+        public ProcessImagesWithAcquisition() { }
+
+        public GetImageDependOnExperimentTemplate GetImageParameters { get; set; }
+    }
+}

@@ -1,0 +1,24 @@
+using System;
+using DalsaDex.Common.Akka.Interfaces;
+using DalsaDex.Common.Messages;
+using DalsaDex.Common.Messages.Context;
+using DalsaDex.Shared.Models.ExperimentTemplate;
+using DalsaDex.Shared.Models.Image;
+using DalsaDex.Shared.Models.Labware;
+using DalsaDex.Shared.Models.User;
+using DalsaDex.Shared.Models.Location;
+
+namespace DalsaDex.Shared.Messages.Device
+{
+    /// <summary>
+    /// Wraps capture parameters for a snap made with auto exposure.
+    /// </summary>
+    [Serializable]
+    public class SnapImagesWithAutoExposure
+    {
+        public SnapImagesWithAutoExposure() { }
+
+        public GetImageDependOnExperimentTemplate GetImageParameters { get; set; }
+        public int ImageNumber { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace DalsaDex.Shared.Messages.Experiment
+{
+	[Serializable]
+	public sealed class GetAnalysisMeasurements
+	{
+		public string AnalysisId { get; set; }
+	}
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace DalsaDex.Shared.Messages.Storage
+{
+    /// <summary>
+    /// Notice that a storage folder was removed.
+    /// </summary>
+    [Serializable]
+    public class StorageFolderRemoved
+    {
+        public string StorageFolderId { get; set; }
+    }
+}

@@ -1,0 +1,3 @@
+namespace DalsaDex.Shared.Models.Analysis
+{
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace DalsaDex.Shared.Models.Experiment
+{
+    /// <summary>
+    /// Filter range with a group count added.
+    /// </summary>
+    [Serializable]
+    public class DataTypeFilterGroupSimple : DataTypeFilterSimple
+    {       
+        public int GroupCount { get; set; }
+    }
+}

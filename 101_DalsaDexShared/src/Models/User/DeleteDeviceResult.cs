@@ -1,0 +1,9 @@
+namespace DalsaDex.Shared.Models.User
+{
+    using System;
+    
+    [Serializable]
+    public class DeleteDeviceResult
+    {
+    }
+}

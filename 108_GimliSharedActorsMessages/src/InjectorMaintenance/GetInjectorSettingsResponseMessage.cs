@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+
+namespace Gimli.Shared.Actors.Messages.InjectorMaintenance
+{
+    [Serializable]
+    public class GetInjectorSettingsResponseMessage : GimliResponse
+    {
+        public List<int> Volume { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Gimli.Shared.Actors.Messages.Instrument
+{
+    [Serializable]
+    public class HeartbeatMessage : EventlisternBaseMessage
+    {
+    }
+}

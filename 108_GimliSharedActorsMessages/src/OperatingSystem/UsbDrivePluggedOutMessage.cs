@@ -1,0 +1,9 @@
+using System;
+
+namespace Gimli.Shared.Actors.Messages.OperatingSystem
+{
+    [Serializable]
+    public class UsbDrivePluggedOutMessage
+    {
+    }
+}

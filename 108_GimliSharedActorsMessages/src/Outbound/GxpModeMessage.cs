@@ -1,0 +1,10 @@
+using System;
+
+namespace Gimli.Shared.Actors.Messages.Outbound
+{
+    [Serializable]
+    public class GxpModeMessage : ActiveMessageBase
+    {
+        
+    }
+}

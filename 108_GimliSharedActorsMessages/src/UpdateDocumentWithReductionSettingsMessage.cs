@@ -1,0 +1,11 @@
+using System;
+using Gimli.JsonObjects;
+
+namespace Gimli.Shared.Actors.Messages
+{
+    [Serializable]
+    public class UpdateDocumentWithReductionSettingsMessage
+    {
+        public SnapshotReductionSettings Settings { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using Gimli.JsonObjects;
+
+namespace Gimli.Shared.Actors.Messages
+{
+    [Serializable]
+    public class ValidatePlateSettingsMessage : ValidateSettingsMessage
+    {
+    }
+}

@@ -1,0 +1,44 @@
+using System.Windows.Forms;
+
+using Apex.Extensibility.Interfaces;
+using Apex.Extensibility.Device;
+using Apex.Extensibility.Windows;
+using Apex.Extensibility.Layouts;
+using Apex.Extensibility;
+using Apex.LabInstrument;
+
+using Apex.Device;
+
+using Nordanix.ParameterWindow;
+using Nordanix.Basic;
+using Nordanix.Basic.State;
+using Nordanix.Utils;
+using Nordanix.ResourceReader;
+
+namespace Apex.Device.Methods
+{
+    /// <summary>
+    /// Bottom-read variant of the fluorescence method; only the measurement technique differs from
+    /// the base.
+    /// </summary>
+    public class FIBottomMethodFluoro : FIMethodFluoroBase
+    {
+        public FIBottomMethodFluoro(string name, InstrumentBase instr)
+            : base(name, instr)
+        {
+        }
+
+        public FIBottomMethodFluoro(string name, MeasureTypes mt, InstrumentBase instr)
+            : base(name, mt, instr)
+        {
+        }
+
+        public override MeasureTech MeasTech
+        {
+            get
+            {
+                return MeasureTech.FluorescenceBottom;
+            }
+        }
+    }
+}

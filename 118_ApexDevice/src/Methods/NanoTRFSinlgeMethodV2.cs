@@ -1,0 +1,26 @@
+using Apex.Device.Cartridges;
+using Apex.Extensibility.Interfaces;
+
+namespace Apex.Device.Methods
+{
+	/// <summary>
+	/// Single-emission variant: only FI is allowed, with one emission window.
+	/// </summary>
+	public sealed class NanoTRFSinlgeMethodV2 : NanoTRFMethodBaseV2
+	{
+		public NanoTRFSinlgeMethodV2(string name,FluoroNG instr):this(name,instr,null,string.Empty) {}
+		public NanoTRFSinlgeMethodV2(string name,FluoroNG instr,Cartridge[] dependingCartridges,string methodLabel)
+			:base(name,instr, dependingCartridges, methodLabel)
+		{
+			this._AllTypes = MeasureTypes.FI;
+			// Set after _AllTypes so the setter builds the FI parameter list.
+			this.MeasType = MeasureTypes.FI;
+		}
+		#region Implementierung Imethod
+        public override Apex.Extensibility.Interfaces.MeasureTech MeasTech
+		{
+			get {return Apex.Extensibility.Interfaces.MeasureTech.Fluorescence;}
+		}
+		#endregion
+	}
+}

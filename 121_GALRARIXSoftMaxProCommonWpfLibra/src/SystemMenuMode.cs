@@ -1,0 +1,17 @@
+namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
+{
+    /// <summary>
+    /// Represents the system menu mode consts
+    /// </summary>
+    public enum SystemMenuMode
+    {
+        /// <summary>
+        /// KeepSystemMenu is the default value of the enum.
+        /// </summary>
+        KeepSystemMenu,
+
+        NoButtons,
+
+        CloseButtonOnly
+    }
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace ReadersFlex3SampleApp
+{
+  public partial class App : Application
+  {
+  }
+}

@@ -1,0 +1,54 @@
+namespace BelleRo.Utilities.Parameters
+{
+    using System;
+    using System.Runtime.Serialization;
+
+    /// <summary>
+    /// Class implementation for exceptions used when calling into non-BelleRo code 
+    /// that indicates a failure in the BelleRo code such as the intended parameter suite.
+    /// </summary>
+    [Serializable]
+    public class ParameterSuiteVersionException : ParameterSuiteFailureException
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ParameterSuiteVersionException"/> class.
+        /// Default constructor
+        /// </summary>
+        public ParameterSuiteVersionException()
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ParameterSuiteVersionException"/> class.
+        /// This constructor has a string parameter which is a log message associated with 
+        /// this instance of the exception.
+        /// </summary>
+        /// <param name="message">The message accompanying this exception</param>
+        public ParameterSuiteVersionException(string message) : base(message)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ParameterSuiteVersionException"/> class.
+        /// This constructor has a string parameter and a exception parameter which is a log
+        /// message associated with by the inner exception.
+        /// </summary>
+        /// <param name="message">The message accompanying this exception</param>
+        /// <param name="inner">Inner exception class</param>
+        public ParameterSuiteVersionException(string message, Exception inner) : base(message, inner)
+        {
+        }
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="ParameterSuiteVersionException"/> class.
+        /// This constructor is used with serializing
+        /// </summary>
+        /// <param name="info">Serialization information</param>
+        /// <param name="context">Streaming context</param>
+        protected ParameterSuiteVersionException(
+            SerializationInfo info,
+            StreamingContext context) : base(info, context)
+        {
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SoftMaxPro.MembraneReadLibrary.LogManipulation
+{
+    internal interface ILogManipulationStrategy
+    {
+        double Execute(double value);
+    }
+}

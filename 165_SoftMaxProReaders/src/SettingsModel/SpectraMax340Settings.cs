@@ -1,0 +1,110 @@
+using GALRARIX.ParameterConstraintManager;
+using GALRARIX.Utilities;
+using SoftMaxPro.Readers.PlateSupport;
+using SoftMaxPro.Readers.Reader;
+using SoftMaxPro.Readers.ReaderCommandResponse;
+using SoftMaxPro.ReaderWriter;
+using SoftMaxPro.Util;
+using System.Collections.ObjectModel;
+using SMPPlateMap = SoftMaxPro.PlateSupport.PlateMap;
+
+namespace SoftMaxPro.Readers.SettingsModel
+{
+	/// <summary>
+	/// Same as the 190 except for the 340 to 850 nm range, a different microplate group, and speed
+	/// read that is always off.
+	/// </summary>
+	public class SpectraMax340Settings : SpectraMax190Settings
+	{
+        public const int CMinWavelength = 340;
+        public const int CMaxWavelength = 850;
+
+        /// <summary>
+        /// Spectra Max 340 reader min wavelength is 340nm
+        /// </summary>
+        public override int MinWavelength
+        {
+            get
+            {
+                return CMinWavelength;
+            }
+        }
+
+        /// <summary>
+        /// Spectra Max 340 reader max wavelength is 850nm
+        /// </summary>
+        public override int MaxWavelength
+        {
+            get
+            {
+                return CMaxWavelength;
+            }
+        }
+		
+		public SpectraMax340Settings()
+		{
+            // This runs after the base 190 initialisation, so speed read is forced off here even
+            // for Spectrum reads.
+            InitializeReaderFeatures();
+		}
+		
+        /// <summary>
+        /// Constructs a new SpectraMax340Settings by making copies of the parameters of the given SpectraMax340Settings
+        /// </summary>
+        /// <param name="originalObject">The SpectraMax340Settings to copy</param>
+        public SpectraMax340Settings(SpectraMax340Settings originalObject)
+		    : base(originalObject)
+		{
+            InitializeReaderFeatures();
+        }
+
+        /// <summary>
+        /// Plate definitions are taken from the Plus384 group, not the 190 group.
+        /// </summary>
+        public override string MicroplateGroup
+        {
+			get
+			{
+                return "Plus384";
+			}
+        }
+
+        public override Collection<ReaderInterface.ReadMode> GetSupportedReadModes()
+        {
+            return new Collection<ReaderInterface.ReadMode>() 
+            {
+                ReaderInterface.ReadMode.Absorbance
+            };
+        }
+
+        public override Collection<ReaderInterface.ReadType> GetSupportedReadTypes()
+        {
+            System.Collections.ObjectModel.Collection<ReaderInterface.ReadType> returnValue = new Collection<ReaderInterface.ReadType>() 
+            { 
+                ReaderInterface.ReadType.Endpoint,
+                ReaderInterface.ReadType.Kinetic,
+                ReaderInterface.ReadType.Spectrum,
+            };
+            return returnValue;
+        }
+
+        public override Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
+        {
+            return new Collection<ReadModeAndType>()
+            {
+                new ReadModeAndType(ReaderInterface.ReadMode.Absorbance, ReaderInterface.ReadType.Endpoint),
+                new ReadModeAndType(ReaderInterface.ReadMode.Absorbance, ReaderInterface.ReadType.Kinetic),
+                new ReadModeAndType(ReaderInterface.ReadMode.Absorbance, ReaderInterface.ReadType.Spectrum)
+            };
+        }
+
+        private void InitializeReaderFeatures()
+        {
+            this.IsCustomPlatesSupported = false; // Custom plates not supported for Spectramax 340.
+            this.IsCuvetteSupported = false; // Cuvette not supported for Spectramax 340.
+            this.IsPathCheckSupported = true; // Supports path check but not cuvette read
+            // Nothing in this class turns speed read back on later.
+            this.IsSpeedReadSupported = false;
+        }
+     }
+}

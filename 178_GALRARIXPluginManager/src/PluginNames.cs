@@ -1,0 +1,9 @@
+namespace GALRARIX.PluginManager
+{
+	public class PluginNames
+	{
+		public const string GxPDefault = "GALRARIX.SoftMaxProNoGxP.SoftMaxProNoGxP";
+
+		public const string GxPDatabaseBased = "GALRARIX.SoftMaxProGxP.SoftMaxProGxP";
+	}
+}

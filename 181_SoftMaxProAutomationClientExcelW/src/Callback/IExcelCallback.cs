@@ -1,0 +1,10 @@
+namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Callback
+{
+  public interface IExcelCallback
+  {
+    /// <summary>
+    /// Returns MacroResult.NO_MACRO_RESULT when the macro returns nothing.
+    /// </summary>
+    MacroResult CallMacro(string macroName, object[] macroArgs);
+  }
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+
+namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
+{
+  /// <summary>
+  /// Checks a WriteRow or WriteCell reference, reporting errors under the name
+  /// ProcessCommandResult.
+  /// </summary>
+  public class ProcessCommandResultValidator : IValidator
+  {
+    public object[] GenerateFullArgs(object[] args)
+    {
+      // Reusing RowFormat validator
+      return validator.GenerateFullArgs("ProcessCommandResult", args);
+    }
+
+    public bool HasError()
+    {
+      return validator.HasError();
+    }
+
+    public List<string> GetErrors()
+    {
+      return validator.GetErrors();
+    }
+
+    private readonly RowFormatValidator validator = new RowFormatValidator();
+  }
+}
