@@ -1,4 +1,4 @@
-using GALRARIX.Primitives;
+using GALRARIX.CommonComponents;
 
 namespace GALRARIX.CommonComponents.PlateUtility
 {
