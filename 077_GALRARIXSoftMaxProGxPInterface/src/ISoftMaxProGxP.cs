@@ -4,6 +4,7 @@ namespace GALRARIX.SoftMaxProGxPInterface
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
     using GALRARIX.GuiAccessor;
+    using GALRARIX.GuiAccessorInterface;
 
     /// <summary>
     /// Methods expected from plugin assemblies with GxP enabled. Typically that would be SoftMaxProGxP/SafeCell assemblies.
