@@ -183,7 +183,7 @@ namespace GALRARIX.Utilities
       var changed = isLow != mMemoryLevelLow;
       MemoryLevelLow = isLow;
       if (mRaiseEventsOnlyOnChanges && !changed) return;
-      var memoryState = isLow ? MemoryState.Low : MemoryState.High;
+      var memoryState = isLow ? MemoryState.Low : MemoryState.Ok;
       var memoryArgs = new MemoryMonitorEventArgs(changed, memoryState);
       MemoryLowEvent(this, memoryArgs);
     }

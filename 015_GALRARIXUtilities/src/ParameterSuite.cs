@@ -99,7 +99,7 @@ namespace GALRARIX.Utilities
         }
 
         // The "Add" method adds a new parameter at the optionally specified index
-        internal IParameterBase Add(IParameterBase newParameter, int index)
+        internal IParameterBase Add(IParameterBase newParameter, int index = -1)
         {
             if (newParameter == null)
             {

@@ -141,7 +141,7 @@ namespace GALRARIX.CommonComponents
                 return true;
 
             var result = WaitHandle.WaitAny(waitHandles, milliseconds);
-            if (result < 0 || result == 1) //this means abort signal came first
+            if (result == WaitHandle.WaitTimeout || result == 1) //this means abort signal came first
                 return false;
 
             return true;
@@ -155,12 +155,12 @@ namespace GALRARIX.CommonComponents
                 return -1;
 
             var result = WaitHandle.WaitAny(waitHandles, millisecond);
-            if (result >= 0)
+            if (result != WaitHandle.WaitTimeout)
             {
                 return command.IndexOf(returnObjectCollection[result]);
             }
 
-            return result;
+            return -1;
         }
 
         private WaitHandle[] CreateWaitHandler(IEnumerable<object> commands,out List<object> objectCollection)

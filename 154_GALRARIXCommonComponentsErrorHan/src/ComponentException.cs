@@ -15,6 +15,11 @@ namespace GALRARIX.CommonComponents.ErrorHandling
    {
       IComponentError componentError;
 
+      public ComponentException(IComponentError error)
+      {
+         componentError = error;
+      }
+
       public IComponentError GetLastError()
       {
          return componentError;

@@ -36,8 +36,7 @@ namespace BelleRo.FileEngine
       /// <summary>
       ///  Gets the pointer to the unmanaged PixelBuffer data.
       /// </summary>
-      [SecurityPermission(SecurityAction.LinkDemand, UnmanagedCode = true)]
-      public IntPtr PixelData { get; private set; }
+      public IntPtr PixelData { [SecurityPermission(SecurityAction.LinkDemand, UnmanagedCode = true)] get; private set; }
 
       /// <summary>
       /// Gets the width of the image within the PixelBuffer.
