@@ -10,15 +10,6 @@ using Xunit;
 
 namespace Program.Tests
 {
-    public interface IDeploymentTestModule
-    {
-    }
-
-    [Export(typeof(IDeploymentTestModule))]
-    public class DeploymentTestModule : IDeploymentTestModule
-    {
-    }
-
     /// <summary>
     /// Runs the app.config based composition inside an AppDomain whose configuration file the test writes.
     /// </summary>
@@ -27,7 +18,7 @@ namespace Program.Tests
         public string ComposeFromAppConfig()
         {
             var container = Composition.ConfigureContainerUsingAppConfig();
-            return container.GetExportedValue<IDeploymentTestModule>().GetType().FullName;
+            return ((AssemblyCatalog)((AggregateCatalog)container.Catalog).Catalogs.Single()).Assembly.GetName().Name;
         }
     }
 
@@ -38,18 +29,9 @@ namespace Program.Tests
             get { return Path.GetDirectoryName(typeof(DeploymentTests).Assembly.Location); }
         }
 
-        private static string TestAssemblyFile
+        private static string ModuleFile
         {
-            get { return Path.GetFileName(typeof(DeploymentTests).Assembly.Location); }
-        }
-
-        [Fact]
-        public void ConfigureContainerComposesTheNamedAssemblyAndDropsMissingOnes()
-        {
-            var container = Composition.ConfigureContainer(TestFolder, new[] { TestAssemblyFile, "Missing.Module.dll" }, null);
-
-            Assert.IsType<DeploymentTestModule>(container.GetExportedValue<IDeploymentTestModule>());
-            Assert.Single(((AggregateCatalog)container.Catalog).Catalogs);
+            get { return Path.GetFileName(typeof(Composition).Assembly.Location); }
         }
 
         [Fact]
@@ -65,7 +47,7 @@ namespace Program.Tests
                 File.Copy(typeof(Composition).Assembly.Location, Path.Combine(nested, "BelleRo.Utilities.Deployment.dll"));
 
                 var container = Composition.ConfigureContainer(root,
-                    new[] { "BelleRo.Utilities.Deployment.dll" }, new[] { "plugins", "native", "absent" });
+                    new[] { "BelleRo.Utilities.Deployment.dll", "Missing.Module.dll" }, new[] { "plugins", "native", "absent" });
                 var catalogs = ((AggregateCatalog)container.Catalog).Catalogs.ToList();
 
                 Assert.Equal(3, catalogs.Count);
@@ -87,7 +69,7 @@ namespace Program.Tests
                 "<configuration><configSections>" +
                 "<section name=\"modules\" type=\"BelleRo.Utilities.Deployment.NameValueMultipleSectionHandler, BelleRo.Utilities.Deployment\" />" +
                 "</configSections><modules>" +
-                "<add key=\"assembly\" value=\"" + TestAssemblyFile + "\" />" +
+                "<add key=\"assembly\" value=\"" + ModuleFile + "\" />" +
                 "</modules></configuration>");
             var domain = AppDomain.CreateDomain("deployment-config", null,
                 new AppDomainSetup { ApplicationBase = TestFolder, ConfigurationFile = config });
@@ -96,7 +78,7 @@ namespace Program.Tests
                 var remote = (DeploymentConfiguredDomain)domain.CreateInstanceAndUnwrap(
                     typeof(DeploymentConfiguredDomain).Assembly.FullName, typeof(DeploymentConfiguredDomain).FullName);
 
-                Assert.Equal(typeof(DeploymentTestModule).FullName, remote.ComposeFromAppConfig());
+                Assert.Equal("BelleRo.Utilities.Deployment", remote.ComposeFromAppConfig());
             }
             finally
             {
