@@ -26,7 +26,7 @@ namespace Program.Tests
     {
         private static string TestFolder
         {
-            get { return Path.GetDirectoryName(typeof(DeploymentTests).Assembly.Location); }
+            get { return AppDomain.CurrentDomain.BaseDirectory; }
         }
 
         private static string ModuleFile
