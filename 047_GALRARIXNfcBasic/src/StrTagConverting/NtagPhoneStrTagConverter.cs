@@ -39,7 +39,8 @@ namespace GALRARIX.Nfc.Basic.StrTagConverting
 
             if (string.IsNullOrWhiteSpace(strTag))
                 return null;
-            if (!strTag.StartsWith(Left))
+            // Left is empty, so the closing mark alone tells a phone tag from the others.
+            if (!strTag.StartsWith(Left) || -1 == strTag.IndexOf(Right, StringComparison.Ordinal))
                 return null;
             var trim1 = strTag.Substring(strTag.IndexOf(Left, StringComparison.Ordinal) + Left.Length);
             var trim2 = trim1.Substring(0, trim1.IndexOf(Right, StringComparison.Ordinal));
