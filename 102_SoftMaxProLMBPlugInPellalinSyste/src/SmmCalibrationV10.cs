@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GALRARIX.CommonComponents.Logging;
-using SoftMaxPro.LMBPlugIn.PellalinSystems.Instructions;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
 {
@@ -54,7 +53,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
                     _logger.Error(string.Format("Invalid excitation LED center wavelength in calibration file: {0}", e.Message));
                     return false;
                 }
-                if (!Instructions.ExcitationChannel.IsValid(led.CenterWavelengthNM))
+                if (!ExcitationChannel.IsValid(led.CenterWavelengthNM))
                 {
                     _logger.Error(string.Format("Invalid excitation LED channel in calibration file: {0}", led.CenterWavelengthNM));
                     return false;

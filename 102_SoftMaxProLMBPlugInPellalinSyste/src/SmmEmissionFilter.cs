@@ -1,5 +1,3 @@
-using SoftMaxPro.LMBPlugIn.PellalinSystems.Instructions;
-
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
 {
     internal class SmmEmissionFilter : ISmmEmissionFilter

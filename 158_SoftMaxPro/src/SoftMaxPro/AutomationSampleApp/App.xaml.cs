@@ -5,7 +5,7 @@ using System.Windows.Threading;
 namespace SoftMaxPro.AutomationSampleApp
 {
 	//-------------------------------------------------------------------------
-	public class App : Application
+	public partial class App : Application
 	{
 		//---------------------------------------------------------------------
 		protected override void OnStartup(StartupEventArgs e)
