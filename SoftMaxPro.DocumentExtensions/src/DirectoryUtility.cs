@@ -1,0 +1,18 @@
+using GALRARIX.CommonComponents;
+
+namespace SoftMaxPro
+{
+    /// <summary>
+    /// Folder helpers of the application.
+    /// </summary>
+    public static class DirectoryUtility
+    {
+        /// <summary>
+        /// Creates the folder, when missing, with full access for all users.
+        /// </summary>
+        public static void CreateAndShareFolder(string folderPath)
+        {
+            FileFolderUtility.CreateAndShareFolder(folderPath);
+        }
+    }
+}

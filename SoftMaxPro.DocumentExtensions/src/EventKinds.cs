@@ -1,0 +1,14 @@
+namespace SoftMaxPro
+{
+    /// <summary>
+    /// Kind of event an audit entry records.
+    /// </summary>
+    public enum EventKinds
+    {
+        Unknown,
+        None,
+        NoType,
+        NotApplicable,
+        Info
+    }
+}

@@ -1,0 +1,9 @@
+namespace SoftMaxPro
+{
+    /// <summary>
+    /// Tags stored with a document by a document store that keeps them.
+    /// </summary>
+    public interface ITagList
+    {
+    }
+}
