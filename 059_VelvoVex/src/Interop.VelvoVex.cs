@@ -98,7 +98,7 @@ namespace VelvoVex {
       m_ConnectionPointContainer = ((IConnectionPointContainer)(container));
     }
     public void Dispose() {
-      Finalize();
+      Release();
       GC.SuppressFinalize(this);
     }
   }

@@ -155,7 +155,7 @@ namespace DalsaDex.Common.Helpers
 						string firstColValue = row[0].Trim();
 						if (!String.IsNullOrEmpty(firstColValue) & isheader)
 						{
-							if (firstColValue.Length == 1 && alphaBetic.ContainsKey(firstColValue.ToLower()[0]))
+							if (firstColValue.Length == 1 && alphaBetic.ContainsKey(firstColValue.ToUpper()[0]))
 							{
 								for (int i = 1; i < row.Count(); i++)
 								{
