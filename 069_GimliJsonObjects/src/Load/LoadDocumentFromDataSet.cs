@@ -4,7 +4,6 @@ using Gimli.JsonObjects.Datasets;
 using Gimli.JsonObjects.DummyData;
 using Gimli.JsonObjects.Deserialize;
 using Gimli.JsonObjects.Labware;
-using Gimli.JsonObjects.Labware.PlateLibrary;
 using Gimli.JsonObjects.Settings;
 
 namespace Gimli.JsonObjects.Load
@@ -171,11 +170,11 @@ namespace Gimli.JsonObjects.Load
         {
             DocumentDs.SettingsRow[] settingRow = pltRow.GetSettingsRows();
             if(settingRow.Length == 0)
-                return MicroplateLibrary.GenerateDefaultPlate();
+                return PlateLibrary.MicroplateLibrary.GenerateDefaultPlate();
             
             DocumentDs.MicroplateRow []microplateRow = settingRow[0].GetMicroplateRows();
             if(microplateRow == null || microplateRow.Length == 0)
-                return MicroplateLibrary.GenerateDefaultPlate();
+                return PlateLibrary.MicroplateLibrary.GenerateDefaultPlate();
 
             // A microplate row with null data yields null, not the default plate. Only missing
             // settings or microplate rows fall back to MicroplateLibrary.GenerateDefaultPlate.
