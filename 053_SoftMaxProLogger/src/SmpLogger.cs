@@ -289,6 +289,16 @@ namespace SoftMaxPro.Logger {
         /// <summary>
         /// Data range.
         /// </summary>
-        DataRangeChanged
+        DataRangeChanged,
+
+        /// <summary>
+        /// Device detection.
+        /// </summary>
+        DeviceDetection,
+
+        /// <summary>
+        /// Warning.
+        /// </summary>
+        Warning
     }
 }

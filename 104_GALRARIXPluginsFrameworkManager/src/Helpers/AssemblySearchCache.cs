@@ -115,5 +115,7 @@ namespace GALRARIX.PluginsFrameworkManager.Helpers
 
             private readonly int _hash;
         }
+
+        private readonly Dictionary<SearchPathKey, IEnumerable<Assembly>> _locationsSearched;
     }
 }
