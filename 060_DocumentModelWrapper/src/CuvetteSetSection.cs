@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace DocumentModelWrapper
 {
-    public unsafe class CuvetteSetSection : ReferableCuvetteSetBase, DocumentModelInterface.ICuvetteDataAccess, ISampleContainer, ICalculator
+    public unsafe partial class CuvetteSetSection : ReferableCuvetteSetBase, DocumentModelInterface.ICuvetteDataAccess, ISampleContainer, ICalculator
     {
         public unsafe CuvetteSetSection(SampleModel.CCuvetteSetSection* inCuvetteSection) : base(inCuvetteSection)
         {

@@ -6,7 +6,7 @@ namespace DocumentModelWrapper
     /// <summary>
     /// Owns one native document manager; Dispose closes its documents and then frees it.
     /// </summary>
-    public class DocumentManager : IDisposable
+    public partial class DocumentManager : IDisposable
     {
         private unsafe SampleModel.CDocumentManager* mDocumentManager;
         private unsafe void DeleteUnmanaged()

@@ -6,7 +6,7 @@ namespace DocumentModelWrapper
     /// <summary>
     /// Formula checks and error counts are read from the native object viewed as a subsection.
     /// </summary>
-    public unsafe class FormulaEnabledObject : NamedModelObject, IReferable
+    public unsafe partial class FormulaEnabledObject : NamedModelObject, IReferable
     {
         public FormulaEnabledObject(SampleModel.CCuvetteSetSection* inModelObject) : base(inModelObject)
         {
@@ -38,7 +38,7 @@ namespace DocumentModelWrapper
             return Module1.IsSubsectionValid((SampleModel.CSubsection*)mModelObject);
         }
 
-        private static System.Collections.ObjectModel.Collection<SoftMaxPro.DocumentModelInterface.SMPOperator> sStaticOperators = null;
+        private static System.Collections.ObjectModel.Collection<DocumentModelWrapper.SMPOperator> sStaticOperators = null;
         #endregion
     }
 }

@@ -4,7 +4,7 @@ using std;
 
 namespace DocumentModelWrapper
 {
-    public class FormulaGraphSectionBase : NamedGraphSectionBase, IReferable
+    public partial class FormulaGraphSectionBase : NamedGraphSectionBase, IReferable
     {
         private static Collection<SMPOperator> sStaticOperators;
 

@@ -4,7 +4,7 @@ using std;
 
 namespace DocumentModelWrapper
 {
-    public class FormulaGroupSectionFromSamplesBase : NamedGroupSectionFromSamplesBase, IReferable
+    public partial class FormulaGroupSectionFromSamplesBase : NamedGroupSectionFromSamplesBase, IReferable
     {
         private static Collection<SMPOperator> sStaticOperators;
 

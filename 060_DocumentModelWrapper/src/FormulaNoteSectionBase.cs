@@ -4,7 +4,7 @@ using std;
 
 namespace DocumentModelWrapper
 {
-    public class FormulaNoteSectionBase : NamedNoteSectionBase, IReferable
+    public partial class FormulaNoteSectionBase : NamedNoteSectionBase, IReferable
     {
         private static Collection<SMPOperator> sStaticOperators;
 

@@ -7,7 +7,7 @@ namespace DocumentModelWrapper
     /// Fit-setting getters read fixed byte offsets of the block from GetGraphFitSettings, while
     /// setters go through Module1 calls. If the native layout moves, the getters break silently.
     /// </summary>
-    public class GraphSection : FormulaGraphSectionBase, ICalculator, ICurveFitParameterContainer
+    public partial class GraphSection : FormulaGraphSectionBase, ICalculator, ICurveFitParameterContainer
     {
         public unsafe GraphSection(SampleModel.CGraphSection* inGraphSection)
             : base(inGraphSection)

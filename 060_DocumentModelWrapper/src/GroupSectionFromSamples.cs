@@ -3,7 +3,7 @@ using std;
 
 namespace DocumentModelWrapper
 {
-    public class GroupSectionFromSamples : FormulaGroupSectionFromSamplesBase, IGroupSection
+    public partial class GroupSectionFromSamples : FormulaGroupSectionFromSamplesBase, IGroupSection
     {
         public unsafe GroupSectionFromSamples(SampleModel.CGroupSectionFromSamples* inGroupSectionFromSamples)
             : base(inGroupSectionFromSamples)

@@ -1053,7 +1053,7 @@ internal partial class Module1
     internal static unsafe void RegisterUnloadEvents(d.LanguageSupport* support)
     {
         SetHandleTarget((AppDomainContext*)support, "The C++ module failed to load during registration for the unload events.\n");
-        RegisterUninitializeHandler(new System.EventHandler(OnProcessExit));
+        RegisterUninitializeHandler(new System.EventHandler((sender, e) => OnProcessExit(null)));
     }
 
     [System.Security.SecurityCriticalAttribute()]

@@ -4,7 +4,7 @@ namespace DocumentModelWrapper {
    * This class provides utility function for dealing with NaN and Zero values
    * @date    02/24/2011
    */
-  public class NaNUtilities {
+  public partial class NaNUtilities {
 
     /// Construction
     private NaNUtilities() {}

@@ -5,7 +5,7 @@ using SampleModel;
 
 namespace DocumentModelWrapper
 {
-    public class NamedFormula : NamedFormulaBase, ICalculator, DocumentModelInterface.IFormula
+    public partial class NamedFormula : NamedFormulaBase, ICalculator, DocumentModelInterface.IFormula
     {
         public unsafe NamedFormula(SampleModel.CNamedFormula* inModelObject) : base(inModelObject)
         {

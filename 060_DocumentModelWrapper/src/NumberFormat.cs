@@ -8,7 +8,7 @@ namespace DocumentModelWrapper
     /// Copies the five format settings from a native number format or another format; all values
     /// are stored in the base class fields.
     /// </summary>
-    public class NumberFormat : DocumentModelInterface.NumberFormatBase
+    public partial class NumberFormat : DocumentModelInterface.NumberFormatBase
     {
         public unsafe NumberFormat(SampleModel.NumberFormat* inNumberFormat)
         {

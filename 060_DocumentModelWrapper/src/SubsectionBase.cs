@@ -8,7 +8,7 @@ namespace DocumentModelWrapper
     /// <summary>
     /// Treats the wrapped plate section as a native subsection for every query below.
     /// </summary>
-    public class SubsectionBase : NamedPlateSection, IReferable
+    public partial class SubsectionBase : NamedPlateSection, IReferable
     {
         public unsafe SubsectionBase(SampleModel.CPlateSection* inModelObject) : base(inModelObject)
         {

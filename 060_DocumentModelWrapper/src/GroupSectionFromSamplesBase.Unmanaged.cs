@@ -1,0 +1,22 @@
+namespace DocumentModelWrapper
+{
+    public partial class GroupSectionFromSamplesBase
+    {
+        /// <summary>
+        /// Frees the native object only when this wrapper owns it; the constructor leaves
+        /// ownership with the native document, so a wrapped object is never freed here.
+        /// </summary>
+        private unsafe void DeleteUnmanaged()
+        {
+            if (mOwnsModelObject)
+            {
+                SampleModel.CGroupSectionFromSamples* modelObject = mModelObject;
+                if (modelObject != null)
+                {
+                    Module1.DeleteGroupSectionFromSamples(modelObject);
+                }
+                mModelObject = null;
+            }
+        }
+    }
+}
