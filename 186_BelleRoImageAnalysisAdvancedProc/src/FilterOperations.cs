@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace BelleRo.ImageAnalysis.AdvancedProcessing.Primitives
 {
-	public class FilterOperations : IFilterOperations
+	public partial class FilterOperations : IFilterOperations
 	{
 		[return: MarshalAs(UnmanagedType.U1)]
 		unsafe virtual public bool LoGFilter(void* srcPixels, int srcWidth, int srcHeight, int srcDepth, void* destPixels,

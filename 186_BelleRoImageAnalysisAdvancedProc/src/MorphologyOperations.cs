@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace BelleRo.ImageAnalysis.AdvancedProcessing.Primitives
 {
-	public class MorphologyOperations : IMorphologyOperations
+	public partial class MorphologyOperations : IMorphologyOperations
 	{
 		[return: MarshalAs(UnmanagedType.U1)]
 		unsafe virtual public bool Dilate(void* srcPixels, int srcWidth, int srcHeight, int srcDepth, void* destPixels,
