@@ -14,5 +14,16 @@ namespace SoftMaxPro
         {
             FileFolderUtility.CreateAndShareFolder(folderPath);
         }
+
+        /// <summary>
+        /// Creates the folder when it is missing and createIfNot is set.
+        /// </summary>
+        public static void CheckDirectoryExists(string path, bool createIfNot)
+        {
+            if (!System.IO.Directory.Exists(path) && createIfNot)
+            {
+                System.IO.Directory.CreateDirectory(path);
+            }
+        }
     }
 }
