@@ -58,7 +58,45 @@ namespace GALRARIX.CommonComponents.ErrorHandling
         FileCreateFailed = -11,
 
         [DisplayString("Device activation failed.")]
-        DeviceActivationFailed = -12
+        DeviceActivationFailed = -12,
+
+        // Codes below are the ones that 177 (ThreadedQueue, ObjectThreadPoolBase) and 156 (readers
+        // and writers) set.
+        [DisplayString("Execution error.")]
+        ExecutionError = -13,
+
+        [DisplayString("Multi-thread execution error.")]
+        MultiThreadError = -14,
+
+        [DisplayString("Unexpected error.")]
+        UnexpectedError = -15,
+
+        [DisplayString("Unhandled exception.")]
+        UnHandledException = -16,
+
+        [DisplayString("Input/output failure.")]
+        IOFailureException = -17,
+
+        [DisplayString("Stream cannot be initialized.")]
+        StreamCantBeInitializedException = -18,
+
+        [DisplayString("Object cannot be initialized.")]
+        ObjectCanNotInitializedException = -19,
+
+        [DisplayString("Invalid file data.")]
+        InvalidFileData = -20,
+
+        [DisplayString("Invalid format.")]
+        Invalid_Format = -21,
+
+        [DisplayString("Corrupted file.")]
+        Corrupted_File = -22,
+
+        [DisplayString("Empty stream.")]
+        EmtpyStream = -23,
+
+        [DisplayString("Path {0} does not exist.")]
+        PathDoesntExists = -24
     }
 
     public sealed class CommonError
