@@ -178,7 +178,7 @@ namespace Utilities
             if (tempRgbQuad.alpha > 0)
             {
               int intensity;
-              if (mode == MonochromeMode.Average)
+              if (mode == MonochromeMode.Simple)
                 intensity = (tempRgbQuad.red + tempRgbQuad.green + tempRgbQuad.blue) / 3;
               else
               {

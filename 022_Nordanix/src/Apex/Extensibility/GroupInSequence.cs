@@ -1,7 +1,7 @@
 namespace Apex.Extensibility
 {
     using System;
-    using Nordanix.ResourceReader.Resources;
+    using static Nordanix.ResourceReader.Resources;
 
     /// <summary>
     /// It groups adjoining items in a List.

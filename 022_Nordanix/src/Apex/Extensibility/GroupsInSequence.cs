@@ -1,7 +1,7 @@
 namespace Apex.Extensibility
 {
     using System;
-    using Nordanix.ResourceReader.Resources;
+    using static Nordanix.ResourceReader.Resources;
     using System.Collections.Generic;
 
     /// <summary>

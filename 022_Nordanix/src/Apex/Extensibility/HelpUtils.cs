@@ -3,7 +3,7 @@ namespace Apex.Extensibility
 	using System.Windows.Forms;
 	using System.Diagnostics;
 	using Nordanix.ResourceReader;
-	using Text = Nordanix.ResourceReader.Resources.Text;
+	using static Nordanix.ResourceReader.Resources;
 
 	/// <summary>
 	/// This is utility class for working with Winhelp

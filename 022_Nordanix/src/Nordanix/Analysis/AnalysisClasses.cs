@@ -20,6 +20,12 @@ namespace Nordanix.Analysis {
 		Extrapolated	= 0x05, // extrapolated value
 		NotEvaluated	= 0x06, // not evaluated
 		Rejected		= 0x07, // rejected in CommandSeries
+		Excluded		= 0x08, // excluded from evaluation
+		Dirty			= 0x09, // value no longer valid
+		MissingFluorescence	= 0x0A, // fluorescence value missing
+		MissingValidation	= 0x0B, // validation value missing
+		Evaluated		= 0x0C, // evaluated
+		Unevaluated		= 0x0D, // not yet evaluated
 	}
 
 	/// <summary>

@@ -706,7 +706,7 @@ namespace Nordanix.Analysis
         /// <returns>conversion result</returns>
         public double ConvertPow_Y(double Y)
         {
-            if (YAxis == AxisType.Linear)
+            if (YAxis == AxisType.linear)
                 return Y;
             // Inverse of ConvertLog_Y on a log axis; e.g. 2 becomes 100.
             return Math.Pow(10.0, Y);
@@ -718,7 +718,7 @@ namespace Nordanix.Analysis
         /// <returns>conversion result</returns>
         public double ConvertPow_X(double X)
         {
-            if (XAxis == AxisType.Linear)
+            if (XAxis == AxisType.linear)
                 return X;
             return Math.Pow(10.0, X);
         }
@@ -729,7 +729,7 @@ namespace Nordanix.Analysis
         /// <returns>converted value</returns>
         public double ConvertLog_Y(double Y)
         {
-            if (YAxis == AxisType.Linear)
+            if (YAxis == AxisType.linear)
                 return Y;
             return Math.Log10(Y);
         }
@@ -740,7 +740,7 @@ namespace Nordanix.Analysis
         /// <returns>converted value</returns>
         public double ConvertLog_X(double X)
         {
-            if (XAxis == AxisType.Linear)
+            if (XAxis == AxisType.linear)
                 return X;
             return Math.Log10(X);
         }

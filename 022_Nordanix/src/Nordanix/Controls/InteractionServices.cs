@@ -1,10 +1,10 @@
 using System.Windows.Forms;
-using IInteractionServices;
+using Nordanix.Controls.IInteractionServices;
 using System.Diagnostics.CodeAnalysis;
 
 namespace Nordanix.Controls
 {
-    public class InteractionServices
+    namespace InteractionServices
     {
         [ExcludeFromCodeCoverage]
         public class InteractionService : IInteractionService

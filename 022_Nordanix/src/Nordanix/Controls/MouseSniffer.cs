@@ -84,7 +84,7 @@ namespace Nordanix.Controls {
             // Client coordinates of the message packed into LParam, then remapped to the deepest
             // child under that point.
             Point p = new Point((int)m.LParam);
-            Utilities.ControlUtils.MapToChild(ref c, ref p);
+            global::Utilities.ControlUtils.MapToChild(ref c, ref p);
             return new MouseEventArgs(Control.MouseButtons, 0, p.X, p.Y, 0);
         }
 

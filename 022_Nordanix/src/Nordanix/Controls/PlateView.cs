@@ -5,7 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.ComponentModel;
 using Microsoft.Win32;
-using Nordanix.Utility;
 
 namespace Nordanix.Controls
 { 

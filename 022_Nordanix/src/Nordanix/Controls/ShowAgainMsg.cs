@@ -5,7 +5,7 @@ using System.Resources;
 using System.Windows.Forms;
 
 using Nordanix.Controls.Properties;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Nordanix.Utilities;
 
 namespace Nordanix.Controls

@@ -290,7 +290,7 @@ namespace Nordanix.Controls {
             Point p = new Point(e.X, e.Y);
             // Mouse coordinates are retargeted to the deepest child under the pointer, so a tip
             // registered on a child shows even when the message arrived at its parent.
-            Utilities.ControlUtils.MapToChild(ref c, ref p);
+            global::Utilities.ControlUtils.MapToChild(ref c, ref p);
             // Moving from one tracked control to another acts as a leave from the old one, so its
             // tip is hidden before the new one is considered.
             if ((_last != null) && (c != _last)) {

@@ -678,7 +678,7 @@ namespace Nordanix.Utilities
                 // finally.
                 if (ListManager.List.Count > 200)
                 {
-                    bd = new BusyDialog(2, true, false);
+                    bd = new BusyDialog(2, true, 0);
                     bd.DisplayText = string.Format("Sorting {0} - {1}, ({2} Items)...", Nordanix.ResourceReader.Resources.Text.GetText(columnName), this._direc, ListManager.List.Count);
                     bd.PerformStep();
                 }

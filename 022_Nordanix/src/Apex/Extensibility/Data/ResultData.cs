@@ -9,7 +9,6 @@ using System.Diagnostics;
 using System.Runtime.Serialization.Formatters.Binary;
 using Nordanix.Analysis;
 using System.Xml.Serialization;
-using Nordanix.Evaluation.Interfaces;
 using System.IO;
 using System.IO.Compression;
 using Nordanix.Controls;
@@ -209,7 +208,7 @@ namespace Apex.Extensibility.Data
             {
                 if (status)
                 {
-                    if ((layer.Print & (int)OutputOptions.Status) != 0)
+                    if ((layer.Print & (int)OutputOptions.PrintStatus) != 0)
                     {
                         return true;
                     }
@@ -312,10 +311,10 @@ namespace Apex.Extensibility.Data
             {
                 try
                 {
-                    if ((layer.Print & (int)OutputOptions.Excel) == 0)
+                    if ((layer.Print & (int)OutputTypes.Excel) == 0)
                         continue;
 
-                    if ((layer.Print & (int)OutputOptions.Status) != 0)
+                    if ((layer.Print & (int)OutputOptions.PrintStatus) != 0)
                     {
                         bStatus = status;
                     }

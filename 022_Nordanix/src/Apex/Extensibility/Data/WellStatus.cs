@@ -8,6 +8,6 @@ namespace Apex.Extensibility.Data {
    /// </summary>
    [Serializable()]
    public enum WellStatus { 
-      Unused, OK, Overflow, Error, Incorrect, Rejected, Underflow 
+      Unused, OK, Overflow, Error, Incorrect, Rejected, Underflow, NotMeasured 
    }
 }

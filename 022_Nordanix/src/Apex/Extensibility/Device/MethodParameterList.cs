@@ -156,9 +156,9 @@ namespace Apex.Extensibility.Device
         if (dm.Parameters[paramIndex].Hidden)
           continue;
 
-        // In ShowAllEditable mode protocol-editable parameters are left out;
+        // In HideProtocolEditable mode protocol-editable parameters are left out;
         // StoreSingleValueToParamter applies the same filter.
-        if ((EditMode == ParameterListEditModes.ShowAllEditable)  &&  (dm.Parameters[paramIndex].ProtocolEditable))
+        if ((EditMode == ParameterListEditModes.HideProtocolEditable)  &&  (dm.Parameters[paramIndex].ProtocolEditable))
           continue;
 
         if ((EditMode == ParameterListEditModes.ShowOnlyProtocolEditable) && (!dm.Parameters[paramIndex].ProtocolEditable))
@@ -662,7 +662,7 @@ namespace Apex.Extensibility.Device
         return;
 
       //do not store protocol-editable parameters
-      if ((EditMode == ParameterListEditModes.ShowAllEditable)  &&  (par.ProtocolEditable))
+      if ((EditMode == ParameterListEditModes.HideProtocolEditable)  &&  (par.ProtocolEditable))
         return;
 
       if (contr is CheckBox)

@@ -82,6 +82,7 @@ namespace Apex.Extensibility.Interfaces
     [Flags]
     public enum MeasureTech
 	{
+		Undefined                    =      0x00,
 		Absorbance                   =      0x01,
 		Luminescence                 =      0x02,
 		LuminescenceGlow             =      0x04,

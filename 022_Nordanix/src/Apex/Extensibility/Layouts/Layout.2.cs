@@ -2,7 +2,6 @@ using System;
 
 using Apex.Extensibility.Interfaces;
 
-using Utilities.PropertyGridControl;
 
 namespace Apex.Extensibility.Layouts
 {

@@ -407,12 +407,12 @@ namespace Apex.Extensibility.Layouts
 
             if (source.Wells.GetWells(IdentifierCategories.Sample).Count > 0)
             {
-                foreach (var sw in source.Wells.GetWells(IdentifierCategories.Sample))
+                foreach (WellIdentifier sw in source.Wells.GetWells(IdentifierCategories.Sample))
                 {
                     if (sw.ID == n1)
                     {
                         tempLayout.ReplicateCount = sw.Replicates.Count;
-                        foreach (var sr in sw.Replicates)
+                        foreach (WellIdentifier sr in sw.Replicates)
                         {
                             if (!sw.Equals(sr) && sw.Column == sr.Column)
                             {
@@ -468,7 +468,7 @@ namespace Apex.Extensibility.Layouts
             tl.StartingReadingHeight = this.StartingReadingHeight;
             tl.ReplicateCount = this.ReplicateCount;
             tl.ReplicateDirection = this.ReplicateDirection;
-            foreach (var source in this.Wells)
+            foreach (WellIdentifier source in this.Wells)
             {
                 if (source != null)
                 {
@@ -488,7 +488,7 @@ namespace Apex.Extensibility.Layouts
                 {
                     if (setPosition)
                     {
-                        foreach (var standard in source.Wells)
+                        foreach (WellIdentifier standard in source.Wells)
                         {
                             if (standard != null && standard.IdentifierType == category)
                             {
@@ -498,7 +498,7 @@ namespace Apex.Extensibility.Layouts
                     }
                     else
                     {
-                        foreach (var standard in source.Wells)
+                        foreach (WellIdentifier standard in source.Wells)
                         {
                             if (standard != null && standard.IdentifierType == category)
                             {

@@ -6,7 +6,7 @@ using System.ComponentModel.Design;
 
 using Nordanix.Controls;
 using Nordanix.Analysis;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Extensibility.Layouts
 {

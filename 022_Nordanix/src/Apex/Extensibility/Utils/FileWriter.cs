@@ -9,7 +9,7 @@ namespace Apex.Extensibility.Utils
     using Apex.Extensibility.Interfaces;
 	using Nordanix.Utilities;
 	using Nordanix.ResourceReader;
-	using Text = Nordanix.ResourceReader.Resources.Text;
+	using static Nordanix.ResourceReader.Resources;
 
 	public class FileWriter
 	{
