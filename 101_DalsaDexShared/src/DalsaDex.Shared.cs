@@ -331,6 +331,7 @@ namespace DalsaDex.Shared.Interfaces.Experiment
     using System.Collections.Generic;
     using System.Linq.Expressions;
     using DalsaDex.Shared.Models.Image;
+    using DalsaDex.Shared.Models.Experiment;
 
     public interface IImageStorage : IDisposable
     {

@@ -8,7 +8,6 @@ using DalsaDex.Shared.Models.User;
 using DalsaDex.Shared.Models.Channels;
 using System.Collections.Generic;
 using System;
-using DalsaDex.Shared.Models.Colors;
 using DalsaDex.Shared.Messages.ExperimentTemplate;
 
 namespace DalsaDex.Shared.Messages.Device

@@ -6,7 +6,6 @@ using DalsaDex.Shared.Models.ExperimentTemplate;
 using DalsaDex.Shared.Models.Image;
 using DalsaDex.Shared.Models.Labware;
 using DalsaDex.Shared.Models.User;
-using DalsaDex.Shared.Models.Location;
 
 namespace DalsaDex.Shared.Messages.Device
 {

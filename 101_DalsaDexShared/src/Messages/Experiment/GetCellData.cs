@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DalsaDex.Shared.Kernel.Messages;
 using DalsaDex.Shared.Models.Experiment;
 
 namespace DalsaDex.Shared.Messages.Experiment

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using DalsaDex.Shared.Models.Experiment;
 using DalsaDex.Common.Akka.Interfaces;
 using DalsaDex.Shared.Models.ExperimentTemplate;
-using DalsaDex.Shared.Kernel.Messages;
 
 namespace DalsaDex.Shared.Messages.Experiment
 {

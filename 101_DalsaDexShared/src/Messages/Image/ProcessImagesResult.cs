@@ -1,4 +1,3 @@
-using DalsaDex.Shared.Models.Matrix;
 using System;
 
 namespace DalsaDex.Shared.Messages.Image

@@ -1,6 +1,5 @@
 using DalsaDex.Common.Akka.Interfaces;
 using DalsaDex.Common.Messages.Errors;
-using DalsaDex.Common.Models.Interfaces;
 using System;
 
 namespace DalsaDex.Shared.Messages.Storage

@@ -1,6 +1,5 @@
 using System;
 using DalsaDex.Shared.Models.Experiment;
-using DalsaDex.Shared.Code.Extensions;
 using System.ComponentModel.DataAnnotations;
 
 namespace DalsaDex.Shared.Messages.Storage

@@ -4,8 +4,6 @@ namespace DalsaDex.Shared.Models.Storage
     using System.Collections.Generic;
 
     using DalsaDex.Shared.Helpers;
-    using DalsaDex.Shared.Interfaces.Location;
-    using DalsaDex.Shared.Models.Location;
 
     /// <summary>
     /// The result of getting information about storage folders

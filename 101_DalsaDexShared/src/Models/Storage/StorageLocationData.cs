@@ -3,7 +3,6 @@ namespace DalsaDex.Shared.Models.Storage
     using System;
 
     using DalsaDex.Shared.Helpers;
-    using DalsaDex.Shared.Models.Location;
 
     /// <summary>
     /// Storage location data

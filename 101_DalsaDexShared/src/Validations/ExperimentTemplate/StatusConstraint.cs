@@ -30,7 +30,7 @@ namespace DalsaDex.Shared.Validations.ExperimentTemplate
             // experiment that is public.
             if (expBase.Status == ExperimentStatus.Protocol &&
                 expBase.AccessType != AccessType.Public ||
-                expBase.Status == ExperimentStatus.Experiment &&
+                expBase.Status == ExperimentStatus.Template &&
                 expBase.AccessType == AccessType.Public)
             {
                 return ValidationResult.Success;
