@@ -79,7 +79,7 @@ namespace GALRARIX.LicensingHASP
 
             if (result.IsOk == false)
             {
-                SetLastError(LicenseError.WriteHASPFileFailed, result.ErrorMessage);
+                SetLastError(LicenseError.WriteHASPFileFailed, new object[] { result.ErrorMessage });
             }
         }
 
@@ -89,7 +89,7 @@ namespace GALRARIX.LicensingHASP
             var success = _driverObject.ReadProductKey(ref result);
 
             if (success.IsOk == false)
-                SetLastError(LicenseError.ReadHASPFileFailed, success.ErrorMessage);
+                SetLastError(LicenseError.ReadHASPFileFailed, new object[] { success.ErrorMessage });
 
             return result;
         }

@@ -14,7 +14,7 @@ namespace GALRARIX.Licensing.Hasp.ActivationHistory
         public EntitlementSource( string sourceName,
                                   DateTime? activated,
                                   IEnumerable<IEntitlement> entitlements,
-                                  bool isUnidentifiedSource )
+                                  bool isUnidentifiedSource = false )
         {
             IsUnidentifiedSource = isUnidentifiedSource;
 

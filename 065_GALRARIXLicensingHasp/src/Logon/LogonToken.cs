@@ -9,7 +9,7 @@ namespace GALRARIX.Licensing.Hasp.Logon
     /// <summary>
     /// Wrapper around a logon Hasp token
     /// </summary>
-    internal sealed class LogonToken : ILogonToken
+    internal sealed class LogonToken : ILogonToken, IDisposable
     {
         /// <summary>
         /// Passed to every Login call on the Hasp instance; the same literal is kept separately in

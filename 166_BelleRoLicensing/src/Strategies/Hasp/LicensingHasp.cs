@@ -1,6 +1,6 @@
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.LicensingHASP;
-using LicICS = MD.LicensingInterface;
+using LicICS = GALRARIX.LicensingInterface;
 using System.Globalization;
 
 namespace BelleRo.Licensing.Strategies.Hasp
