@@ -1,8 +1,6 @@
 using System.Activities.Presentation;
 using System.Activities.Presentation.Model;
 using System.Diagnostics.CodeAnalysis;
-using GALRARIX.Workflow.Templates.Activities;
-using GALRARIX.Workflow.Templates.Activities.BuiltIn;
 
 namespace GALRARIX.Workflow.Presentation.Activities
 {
