@@ -16,6 +16,10 @@ namespace Gimli.JsonObjects
         Stopping,
         Stopped,
         ErrorOccurred,
-        Finished
+        Finished,
+        /// <summary>
+        /// A measurement the remote client reports as running, not yet measuring.
+        /// </summary>
+        OnGoing
     }
 }

@@ -8,7 +8,7 @@ namespace Gimli.Shared.Actors.Messages
         /// <summary>
         /// Each request gets a fresh execution context; no context is carried over from the caller.
         /// </summary>
-        public static RequestMessage<T> CreateRequestMessage<T>(T model)
+        public static RequestMessage<T> CreateRequestMessage<T>(this T model)
         {
             return new RequestMessage<T>(model, GetExecutionContext());
         }

@@ -12,6 +12,12 @@ namespace DalsaDex.Common.Messages.Errors
 		/// </summary>
 		Success,
 		Error,
-		ValidationError
+		ValidationError,
+		/// <summary>
+		/// Ok, NotOk and Failure are the statuses the Gimli responses report.
+		/// </summary>
+		Ok,
+		NotOk,
+		Failure
 	}
 }

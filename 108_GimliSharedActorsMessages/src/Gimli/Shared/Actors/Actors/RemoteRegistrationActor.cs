@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Akka.Actor;
+using Akka.Event;
 using Castle.Core.Internal;
 using Gimli.JsonObjects;
 using Gimli.Shared.Actors.Messages;
@@ -197,7 +198,7 @@ namespace Gimli.Shared.Actors.Actors
             {
                 // A non-empty hostname takes precedence. Otherwise the path of the resolved actor
                 // is used, and only for the log message.
-                string connectionString = hostname.IsNullOrEmpty() ? resolvedActor?.Path.ToString() : hostname;
+                string connectionString = string.IsNullOrEmpty(hostname) ? resolvedActor?.Path.ToString() : hostname;
                 Func<Exception, GimliResponse> okReturner = e =>
                     new GimliResponse(
                         new ErrorInfo()

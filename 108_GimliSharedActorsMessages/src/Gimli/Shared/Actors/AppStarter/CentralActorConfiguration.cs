@@ -22,7 +22,7 @@ namespace Gimli.Shared.Actors.AppStarter
             // A missing section or an empty startup list leaves ServiceConfigurations empty rather
             // than failing.
             if ((StartupConfigurationHandler.GetHandler("Gimli.AppStarter.exe.config") == null)
-                || (StartupConfigurationHandler.GetHandler("Gimli.AppStarter.exe.config").Startups.IsNullOrEmpty()))
+                || (StartupConfigurationHandler.GetHandler("Gimli.AppStarter.exe.config").Startups.Count == 0))
             {
                 // no startup element or test
                 return;
