@@ -270,7 +270,7 @@ namespace Program.Tests
                 withType(new PerpetualLicenseType())
             };
             var types = ranked.Select(e => e.Type).ToList();
-            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, ranked.Reverse().OrderBy(e => e).Select(e => types.IndexOf(e.Type)));
+            Assert.Equal(new[] { 0, 1, 2, 3, 4 }, Enumerable.Reverse(ranked).OrderBy(e => e).Select(e => types.IndexOf(e.Type)));
 
             var local = new Entitlement(1, "Core", "perpetual") { ProductId = 100, LicenseManagerIp = "127.0.0.1" };
             var remote = new Entitlement(1, "Core", "perpetual") { ProductId = 100, LicenseManagerIp = "10.0.0.5", Type = new PerpetualLicenseType() };
