@@ -22,6 +22,16 @@ namespace BelleRo.Utilities.BaseTypes {
       /// <summary>
       /// Record the exception as a debug message.
       /// </summary>
-      LogAsDebug = 2
+      LogAsDebug = 2,
+
+      /// <summary>
+      /// Record the exception as an error where it is thrown.
+      /// </summary>
+      LogErrorWhenThrown = 4,
+
+      /// <summary>
+      /// Record the exception in the common log as a debug message.
+      /// </summary>
+      ConsolidatedLog = 8
       }
    }

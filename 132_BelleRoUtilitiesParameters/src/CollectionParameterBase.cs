@@ -11,6 +11,7 @@ using System.IO;
 using System.Windows.Media;
 using System.Globalization;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Utilities.Parameters
 {

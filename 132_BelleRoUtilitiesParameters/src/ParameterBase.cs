@@ -9,6 +9,7 @@ using System.Threading;
 using System.Xml;
 using System.Xml.Linq;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Utilities.Parameters
 {
@@ -681,7 +682,8 @@ namespace BelleRo.Utilities.Parameters
         {
             None = 0,
             Notification = 0x01,
-            RespectModifiable = 0x02
+            RespectModifiable = 0x02,
+            RespectNotModifiable = 0x04
         }
 
         /// <summary>

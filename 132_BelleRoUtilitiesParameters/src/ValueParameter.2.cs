@@ -8,6 +8,7 @@ namespace BelleRo.Utilities.Parameters
     using System.Xml;
     using System.Xml.Linq;
     using BaseTypes;
+    using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
     /// <summary>
     /// A container for a value, so we can share a single value among multiple GUI controls instead of copying.

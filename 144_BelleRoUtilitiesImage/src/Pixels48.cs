@@ -7,7 +7,7 @@ namespace BelleRo.Utilities.Image
     /// 48-bit pixel buffer whose rows are read as RgbTriple48, with 16 bits per channel.
     /// </summary>
     [CLSCompliant(false)]
-    public class Pixels48 : Pixels
+    public partial class Pixels48 : Pixels
     {
         public Pixels48(int width, int height)
             : base(width, height, 48, IntPtr.Zero)

@@ -7,7 +7,7 @@ namespace BelleRo.Utilities.Image
     /// 8-bit single-channel pixel buffer.
     /// </summary>
     [CLSCompliant(false)]
-    public class Pixels8 : Pixels
+    public partial class Pixels8 : Pixels
     {
         public Pixels8(int width, int height)
             : base(width, height, 8, IntPtr.Zero)

@@ -26,6 +26,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void PlaneMetadata_CloneHasItsOwnValues()
+        {
+            var source = new PlaneMetadata(new Dictionary<string, object> { { "Wavelength", 488.0 } });
+
+            var clone = PlaneMetadata.ClonePlaneMetadata(source);
+            clone.Data["Wavelength"] = 561.0;
+            clone.Data["SiteX"] = 2;
+
+            Assert.Equal(488.0, source.Data["Wavelength"]);
+            Assert.False(source.Data.ContainsKey("SiteX"));
+            Assert.Equal(561.0, clone.Data["Wavelength"]);
+            Assert.True(Key.GenerateKey() < Key.GenerateKey());
+        }
+
+        [Fact]
         public void MetadataKeys_EachKeyIsItsOwnName()
         {
             var keys = typeof(MetadataKeys).GetFields(BindingFlags.Public | BindingFlags.Static).Where(f => f.IsLiteral).ToList();

@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+
+namespace BelleRo.Utilities.Image.Arithmetic
+{
+    /// <summary>
+    /// One 24-bit colour as the native pixel routines read it: three bytes in B, G, R order.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct Rgb24
+    {
+        public byte B;
+        public byte G;
+        public byte R;
+    }
+}

@@ -1,0 +1,7 @@
+namespace BelleRo.Utilities
+{
+	[System.CLSCompliant(true)]
+	public class DataTableSelectionChanged : SynchronousUIEvent<DataTableSelectionChangedParameters>
+	{
+	}
+}
