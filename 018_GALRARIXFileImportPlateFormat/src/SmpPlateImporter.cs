@@ -1,7 +1,6 @@
 namespace GALRARIX.FileImport.PlateFormat
 {
     using GALRARIX.Import.Interfaces;
-    using GALRARIX.Import.Interfaces.Models;
     using GALRARIX.Import.Interfaces.Utility;
     using System;
     using System.Collections.Generic;

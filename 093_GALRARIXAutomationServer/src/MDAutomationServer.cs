@@ -47,7 +47,7 @@ namespace GALRARIX.AutomationServer
         internal AutomationServer()
         {
             _isOpened = false;
-            _error = null;
+            _error = new ErrorInfo(null);
         }
         #endregion Constructors
 

@@ -143,7 +143,7 @@ namespace GALRARIX.AutomationClient
             {
                 // Only ConnectionOk counts. Any other status, including one left by a fault or a
                 // disconnect, leads to a fresh ServerCommunication on the next call.
-                return (_serverCommunication != null) && (_serverCommunication.ConnectionStatus == ConnectionStatus.ConnectionOk);
+                return (_serverCommunication != null) && (_serverCommunication.ConnectionStatus == ConnectionStatus.Connected);
             }
         }
 

@@ -191,7 +191,7 @@ namespace GALRARIX.AutomationClient
 
         private ServerCommunication()
         {
-            _status = ConnectionStatus.ConnectionNotSet;
+            _status = ConnectionStatus.NotConnected;
             EventConnect += ExecuteCreateConnectionToServer;
             EventDisconnectFromServer += DisconnectFromServer;
             // Errors recorded through SetLastError may throw while this is true; ReopenChanel and
@@ -225,7 +225,7 @@ namespace GALRARIX.AutomationClient
             _eventConnected.Reset();
             // Status stays ConnectionNotSet on every failure path; only a true result from
             // ConnectToServer moves it to ConnectionOk.
-            _status = ConnectionStatus.ConnectionNotSet;
+            _status = ConnectionStatus.NotConnected;
             try
             {
                 // Any previous factory is closed and unhooked first, so its Closing and Faulted
@@ -264,7 +264,7 @@ namespace GALRARIX.AutomationClient
                     // below.
                     if (!_eventConnected.WaitOne(c_connectTimeOut))
                         SetLastError(AssemblyErrorCodes.CommunicationTimedOut, false);
-                    _status = ConnectionStatus.ConnectionOk;
+                    _status = ConnectionStatus.Connected;
                 }
             }
             catch (CommunicationException ex)
@@ -371,7 +371,7 @@ namespace GALRARIX.AutomationClient
             IsThrowException = false;
             try
             {
-                _status = ConnectionStatus.ConnectionNotSet;
+                _status = ConnectionStatus.NotConnected;
                 CloseChannel(_communicationChannel);
                 IsThrowException = true;
                 DisposeCommunicationObject();
@@ -410,14 +410,14 @@ namespace GALRARIX.AutomationClient
             {
                 if (serviceChannel != null)
                     serviceChannel.Abort();
-                _status = ConnectionStatus.ConnectionNotSet;
+                _status = ConnectionStatus.NotConnected;
                 SetLastError(AssemblyErrorCodes.CommunicationTimedOut, false);
             }
             catch (Exception ex)
             {
                 if (serviceChannel != null)
                     serviceChannel.Abort();
-                _status = ConnectionStatus.ConnectionNotSet;
+                _status = ConnectionStatus.NotConnected;
                 SetLastError(AssemblyErrorCodes.CannotCloseCommunicationChannel, ex, false);
             }
         }
@@ -427,7 +427,7 @@ namespace GALRARIX.AutomationClient
         /// </summary>
         private void mChannelFactory_Faulted(object sender, EventArgs e)
         {
-            _status = ConnectionStatus.ConnectionNotSet;
+            _status = ConnectionStatus.NotConnected;
         }
 
         /// <summary>
@@ -435,7 +435,7 @@ namespace GALRARIX.AutomationClient
         /// </summary>
         private void mChannelFactory_Closing(object sender, EventArgs e)
         {
-            _status = ConnectionStatus.ConnectionNotSet;
+            _status = ConnectionStatus.NotConnected;
         }
 
         /// <summary>
@@ -445,14 +445,14 @@ namespace GALRARIX.AutomationClient
         {
             // This makes a repeated or overlapping call a no-op; it also returns when the
             // connection attempt never completed.
-            if (_status == ConnectionStatus.ConnectionNotSet ||
-                _status == ConnectionStatus.ConnectionIsClosing)
+            if (_status == ConnectionStatus.NotConnected ||
+                _status == ConnectionStatus.Disconnecting)
                 return;
             try
             {
                 // This is set before any remote call, so a re-entrant call during the wait below
                 // returns at once.
-                _status = ConnectionStatus.ConnectionIsClosing;
+                _status = ConnectionStatus.Disconnecting;
                 // The disconnect request is sent only on an open or opening factory; a faulted one
                 // goes straight to the close and dispose in finally.
                 if ((_communicationChannel != null) && ((_communicationChannel.State == CommunicationState.Opened) || (_communicationChannel.State == CommunicationState.Opening)))
@@ -464,25 +464,25 @@ namespace GALRARIX.AutomationClient
                         // The wait result is ignored: after one minute the channel is closed
                         // whether or not the server confirmed.
                         _eventDisconnect.WaitOne(c_disconnectTimeOut);
-                        _status = ConnectionStatus.ConnectionNotSet;
+                        _status = ConnectionStatus.NotConnected;
                     }
                 }
             }
             catch (CommunicationException fex)
             {
-                _status = ConnectionStatus.ConnectionNotSet;
+                _status = ConnectionStatus.NotConnected;
                 SetLastError(AssemblyErrorCodes.CommunicationError, fex, false);
             }
             catch (Exception exception)
             {
-                _status = ConnectionStatus.ConnectionNotSet;
+                _status = ConnectionStatus.NotConnected;
                 SetLastError(AssemblyErrorCodes.ErrorOnDisconnectFromServer, exception, false);
             }
             finally
             {
                 // This runs on every path, so after the call the factory is null and status is
                 // ConnectionNotSet even if the server never answered.
-                _status = ConnectionStatus.ConnectionNotSet;
+                _status = ConnectionStatus.NotConnected;
                 CloseChannel(_communicationChannel);
                 DisposeCommunicationObject();
                 _communicationChannel = null;
@@ -563,10 +563,10 @@ namespace GALRARIX.AutomationClient
                 return;
             switch (status.ConnectionStatus)
             {
-                case ConnectionStatus.ConnectionOk:
+                case ConnectionStatus.Connected:
                     _eventConnected.Set();
                     break;
-                case ConnectionStatus.ConnectionNotSet:
+                case ConnectionStatus.NotConnected:
                     _eventDisconnect.Set();
                     break;
             }
