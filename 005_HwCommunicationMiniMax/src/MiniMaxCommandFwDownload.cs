@@ -32,7 +32,7 @@ namespace Hw.Communication.MiniMax
             for (var attempt = 3; attempt > 0; --attempt)
             {
                 string resp = pellalinComm.WriteAndGetResponse(":020000040000FA\r");
-                if (resp.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", (char)CommandTerminators.STX), StringComparison.OrdinalIgnoreCase))
+                if (resp.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", (char)ProtocolConstants.STX), StringComparison.OrdinalIgnoreCase))
                 {
                     return true;
                 }
@@ -69,7 +69,7 @@ namespace Hw.Communication.MiniMax
             try
             {
                 string enterPgmModeCommand = String.Format(CultureInfo.InvariantCulture,
-                                                              (char)CommandTerminators.STX + "PGM " + CommandSequence.GetNext() + " open" + (char)CommandTerminators.ETX);
+                                                              (char)ProtocolConstants.STX + "PGM " + CommandSequence.GetNext() + " open" + (char)ProtocolConstants.ETX);
                 string response = pellalinComm.WriteAndGetResponse(enterPgmModeCommand);
                 // The response to the program-mode command is not checked itself; only the
                 // checksum record decides success, and its failure reports the program-mode
@@ -90,12 +90,12 @@ namespace Hw.Communication.MiniMax
                     for (; attempt > 0; --attempt)
                     {
                         response = pellalinComm.WriteAndGetResponse(line + "\r", 10000);
-                        if (response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", (char)CommandTerminators.STX),
+                        if (response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", (char)ProtocolConstants.STX),
                                                 StringComparison.OrdinalIgnoreCase))
                         {
                             break;
                         }
-                        if (!response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}-", (char)CommandTerminators.STX), StringComparison.OrdinalIgnoreCase))
+                        if (!response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}-", (char)ProtocolConstants.STX), StringComparison.OrdinalIgnoreCase))
                         {
                             attempt = 0;
                             if (response.Length < 1) fault = "Timed out waiting for response from MiniMax";

@@ -66,10 +66,10 @@ namespace SoftMaxPro.Utilities
         private OpenSaveDialogHelper()
         {
             // Initialize Filebased Open Save Data plugin
-            mFilebasedDialogOpenSaveData = InitializeOpenSavePlugin("MD.LoadSaveFilebasedControl", "MD.LoadSaveFilebasedControlPlugin", true);
+            mFilebasedDialogOpenSaveData = InitializeOpenSavePlugin("GALRARIX.LoadSaveFilebasedControl", "GALRARIX.LoadSaveFilebasedControlPlugin", true);
 
             // Initialize Database Open Save Data plugin
-            mDatabaseDialogOpenSaveData = InitializeOpenSavePlugin("MD.LoadSaveDatabaseControl", "MD.LoadSaveDatabaseControlPlugin", false);
+            mDatabaseDialogOpenSaveData = InitializeOpenSavePlugin("GALRARIX.LoadSaveDatabaseControl", "GALRARIX.LoadSaveDatabaseControlPlugin", false);
         }
 
         #endregion

@@ -1,6 +1,6 @@
 using System;
 using System.Xml.Serialization;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.Utilities;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Xml;
 using System.Xml.Serialization;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.Utilities;
 

@@ -492,7 +492,7 @@ namespace Pellalin.CameraDevice
                                 // The strategy may replace the image; any code other than success
                                 // aborts the capture thread with that error.
                                 var errorCode = _reacquireImageStrategy.RecaptureImageOnFc2Exception(e, _format7Info, ref image);
-                                if (errorCode != ACE.SuccessResult)
+                                if (errorCode != ACE.Success)
                                 {
                                     SetLastError(errorCode);
                                     return;

@@ -119,17 +119,17 @@ namespace Pellalin.CameraDevice
             _managedCamera.SetTriggerMode(triggerMode);
         }
 
-        internal void EnableHardwareTriggerMode(uint source, uint mode, bool usingExternalHardwareTrigger)
+        internal void EnableHardwareTriggerMode(uint requiredTriggerSource, uint triggerModeType, bool externalHardwareTrigger)
         {
             TriggerMode triggerMode = _managedCamera.GetTriggerMode();
 
             // Hardware trigger mode (not onboard trigger) willl be turned on while in listening mode
             triggerMode.onOff = true;
             // Polarity is left as the camera reports it unless the external trigger is used.
-            triggerMode.mode = mode;
-            triggerMode.source = source;
+            triggerMode.mode = triggerModeType;
+            triggerMode.source = requiredTriggerSource;
 
-            if (usingExternalHardwareTrigger)
+            if (externalHardwareTrigger)
             {
                 // Polarity 1 (active low)
                 triggerMode.polarity = 1;

@@ -23,7 +23,7 @@ namespace Pellalin.CameraDevice.ErrorHandling
                 }
 
                 var assembly = Assembly.GetExecutingAssembly();
-                AssemblyErrorHelper.RegisterAssemblyErrors(assembly, fPrependShortNameSpace: true);
+                AssemblyErrorHelper.RegisterAssemblyErrors(assembly, true);
                 ErrorManager.RegisterErrorsInFolder(
                     ErrorRegistrations.ErrorFileFolder,
                     "*.errxml");
