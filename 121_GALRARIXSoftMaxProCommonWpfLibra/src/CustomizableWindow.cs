@@ -59,7 +59,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// </summary>
         public void ModifyWindow(SystemMenuMode menuMode)
         {
-            if (menuMode == SystemMenuMode.DefaultButtons)
+            if (menuMode == SystemMenuMode.KeepSystemMenu)
             {
                 return;
             }

@@ -58,7 +58,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         public static List<double> GetPageBreakRowCandidates(FrameworkElement frameworkElementAtRoot, FrameworkElement frameworkElementToSearch)
         {
             // get all children that have Pagination property that is not set to None
-            List<DependencyObject> children = FindChildren(frameworkElementToSearch, (child) => (PaginationLocation.None != Pagination.GetLocation(child)));
+            List<DependencyObject> children = FindChildren(frameworkElementToSearch, (child) => (PaginationLocation.Undefined != Pagination.GetLocation(child)));
 
             // construct list of vertical pixel offsets for possible page breaks
             List<double> breakRows = new List<double>();

@@ -78,7 +78,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             Name = "";
             // eStreamValue marks an element whose type has not been read yet, or was not
             // recognized.
-            Type = DataTypes.eStreamValue;
+            Type = DataTypes.TypeUnderfined;
             // The position is set only once the element has been read.
             Position =0;
             // The reader is kept for nested streams and sections.
@@ -128,58 +128,58 @@ namespace GALRARIX.CommonComponents.ReaderWriter
 
                 // Value elements are stored as type, then name, then value, and read in that
                 // order.
-                case DataTypes.eDouble :
-                    Type = DataTypes.eDouble;
+                case DataTypes.TypeDouble :
+                    Type = DataTypes.TypeDouble;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadDouble());
                     break;
-                case DataTypes.eSingle:
-                    Type = DataTypes.eSingle;
+                case DataTypes.TypeSingle:
+                    Type = DataTypes.TypeSingle;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadSingle());
                     break;
                 // A byte is stored as one raw byte after its name.
-                case DataTypes.eByte :
-                    Type = DataTypes.eByte;
+                case DataTypes.TypeByte :
+                    Type = DataTypes.TypeByte;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadBytes(1)[0]);
                     break;
-                case DataTypes.eShort :
-                    Type = DataTypes.eShort;
+                case DataTypes.TypeShort :
+                    Type = DataTypes.TypeShort;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadShort());
                     break;
-                case DataTypes.eUShort :
-                    Type = DataTypes.eUShort;
+                case DataTypes.TypeUShort :
+                    Type = DataTypes.TypeUShort;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadUShort());
                     break;
-                case DataTypes.eInt :
-                    Type = DataTypes.eInt;
+                case DataTypes.TypeInt :
+                    Type = DataTypes.TypeInt;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadInt());
                     break;
-                case DataTypes.eUInt :
-                    Type = DataTypes.eUInt;
+                case DataTypes.TypeUInt :
+                    Type = DataTypes.TypeUInt;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadUInt());
                     break;
-                case DataTypes.eInt64:
-                        Type = DataTypes.eInt64;
+                case DataTypes.TypeInt64:
+                        Type = DataTypes.TypeInt64;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadInt64());
                     break;
-                case DataTypes.eString :
-                    Type = DataTypes.eString;
+                case DataTypes.TypeString :
+                    Type = DataTypes.TypeString;
                     Name = _reader.ReadString();
                     SetValue(_reader.ReadString());
                     break;
                 // Streams and sections read their own header, including the type marker, so the
                 // reader is moved back to the element start.
-                case DataTypes.eStreamSection:
+                case DataTypes.TypeStream:
                     // Since the section reader reads the name from the reader,
                     // we have to send the reader in front of the length.
-                    Type = DataTypes.eStreamSection;
+                    Type = DataTypes.TypeStream;
                     // The reader moves back to the type marker, which the stream reader reads
                     // itself.
                     pos = _reader.Seek(pos, SeekOrigin.Begin);
@@ -195,10 +195,10 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                     Name = _streamReader.GetName();
                     break;
                 // The section is opened here, but its elements are not read until asked for.
-                case DataTypes.eSection:
+                case DataTypes.TypeSection:
                     // We don't have to do this, but section reader gets the name of the
                     // section and asserts if it does not get it. To be safe, let's get it in front.
-                    Type = DataTypes.eSection;
+                    Type = DataTypes.TypeSection;
                     // The reader moves back to the type marker, which the section reader reads
                     // itself.
                     pos = _reader.Seek(pos, SeekOrigin.Begin);
@@ -215,7 +215,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 // An unknown type stops reading here, so the rest of the section is not read.
                 default :
                     // The type marks the element as unrecognized.
-                    Type = DataTypes.eStreamValue;
+                    Type = DataTypes.TypeUnderfined;
                     // Any element after an unknown type cannot be read.
                     return -1;
             }

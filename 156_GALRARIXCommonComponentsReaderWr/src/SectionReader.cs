@@ -204,7 +204,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 mOriginalPosition = mReader.Seek(0, SeekOrigin.Current);
                 // The header begins with a type marker that must be eSection.
                 int type =  mReader.ReadInt();
-                if (type != (int)DataTypes.eSection)
+                if (type != (int)DataTypes.TypeSection)
                     return SetLastError(ErrorCommon.Invalid_Format, false);
 
                 // A length of long.MaxValue marks the root section, which has no name or version

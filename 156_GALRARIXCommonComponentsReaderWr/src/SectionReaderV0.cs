@@ -39,7 +39,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 // A version 0 section header holds type, absolute end position, name and version,
                 // in that order.
                 int type =  mReader.ReadInt();
-                if (type != (int)DataTypes.eSection)
+                if (type != (int)DataTypes.TypeSection)
                     return SetLastError(ErrorCommon.Invalid_Format, false);
                 // In this layout the stored value is an absolute end position, not a length as in
                 // later versions.

@@ -77,7 +77,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 // The section start is taken before the type tag, so the length stored by Done
                 // covers the tag, the slot and the whole body.
                 _sectionStart = _writer.Seek(0,SeekOrigin.Current);
-                _writer.Write((int) DataTypes.Section);
+                _writer.Write((int) DataTypes.TypeSection);
                 // The slot position is remembered so Done can seek back to it once the body size
                 // is known.
                 _lengthPosition = _writer.Seek(0, SeekOrigin.Current);
@@ -103,7 +103,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.Byte);
+                _writer.Write((int)DataTypes.TypeByte);
                 _writer.Write(description);
                 byte[] bytes = {value};
                 _writer.Write(bytes, 0, 1);
@@ -120,7 +120,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.String);
+                _writer.Write((int)DataTypes.TypeString);
                 _writer.Write(description);
                 _writer.Write(value);
             }
@@ -135,7 +135,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.Short);
+                _writer.Write((int)DataTypes.TypeShort);
                 _writer.Write(description);
                 _writer.Write(nValue);
             }
@@ -151,7 +151,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.UShort);
+                _writer.Write((int)DataTypes.TypeUShort);
                 _writer.Write(description);
                 _writer.Write(nValue);
             }
@@ -167,7 +167,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.UInt);
+                _writer.Write((int)DataTypes.TypeUInt);
                 _writer.Write(description);
                 _writer.Write(nValue);
             }
@@ -181,7 +181,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.Int);
+                _writer.Write((int)DataTypes.TypeInt);
                 _writer.Write(description);
                 _writer.Write(nValue);
             }
@@ -196,7 +196,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.Int64);
+                _writer.Write((int)DataTypes.TypeInt64);
                 _writer.Write(description);
                 _writer.Write(nValue);
             }
@@ -211,7 +211,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.Double);
+                _writer.Write((int)DataTypes.TypeDouble);
                 _writer.Write(description);
                 _writer.Write(nValue);
             }
@@ -226,7 +226,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write((int)DataTypes.Single);
+                _writer.Write((int)DataTypes.TypeSingle);
                 _writer.Write(description);
                 _writer.Write(nValue);
             }

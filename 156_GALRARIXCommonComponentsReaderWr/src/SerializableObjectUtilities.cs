@@ -37,13 +37,13 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             // streams give null, so ReadValue treats them as not primitive and skips them.
             switch (type)
             {
-                case DataTypes.eString : return typeof(string);
-                case DataTypes.eByte : return typeof(byte);
-                case DataTypes.eDouble : return typeof(double);
-                case DataTypes.eInt : return typeof(int);
-                case DataTypes.eInt64 : return typeof(long);
-                case DataTypes.eSingle : return typeof(float);
-                case DataTypes.eShort : return typeof(short);
+                case DataTypes.TypeString : return typeof(string);
+                case DataTypes.TypeByte : return typeof(byte);
+                case DataTypes.TypeDouble : return typeof(double);
+                case DataTypes.TypeInt : return typeof(int);
+                case DataTypes.TypeInt64 : return typeof(long);
+                case DataTypes.TypeSingle : return typeof(float);
+                case DataTypes.TypeShort : return typeof(short);
                 default : return null;
             }
         }
@@ -392,7 +392,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             // Only eStreamSection elements carry a stream reader; checking the type first avoids
             // asking a value element for one.
-            if (null != rootElement && DataTypes.eStreamSection == rootElement.Type )
+            if (null != rootElement && DataTypes.TypeStream == rootElement.Type )
             {
                 var streamReader = rootElement.ReadStream();
                 if (null != streamReader)
@@ -486,10 +486,10 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             
             // Each check is independent and uses the stored type, not targetType, so the boxed
             // result always has the stored type and only bytes change to suit the target.
-            if (DataTypes.eString == element.Type)
+            if (DataTypes.TypeString == element.Type)
                 itemToRead = element.ReadString();
             
-            if (DataTypes.eByte == element.Type)
+            if (DataTypes.TypeByte == element.Type)
                 {
                     // A byte is turned into bool only when the target is bool, so a bool written
                     // as 1 or 0 reads back as true or false.
@@ -503,29 +503,29 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 }
             
             // An eInt value stays a boxed int even when the target member is another numeric type.
-            if (DataTypes.eInt == element.Type)
+            if (DataTypes.TypeInt == element.Type)
                         itemToRead = element.ReadInt();
 
             // eUInt and eUShort are read here, but ReaderWriterToDotNetType gives null for them,
             // so ReadValue does not reach these branches for such elements.
-            if (DataTypes.eUInt == element.Type)
+            if (DataTypes.TypeUInt == element.Type)
                 itemToRead = element.ReadUInt();
 
-            if (DataTypes.eShort == element.Type)
+            if (DataTypes.TypeShort == element.Type)
                 itemToRead = element.ReadShort();
 
-            if (DataTypes.eUShort == element.Type)
+            if (DataTypes.TypeUShort == element.Type)
                             itemToRead = element.ReadUShort();
 
             // An ulong written as Int64 comes back as a boxed long, and its later assignment to an
             // ulong member depends on that boxed type.
-            if (DataTypes.eInt64 == element.Type)
+            if (DataTypes.TypeInt64 == element.Type)
                     itemToRead = element.ReadInt64();
 
-            if (DataTypes.eSingle == element.Type)
+            if (DataTypes.TypeSingle == element.Type)
                     itemToRead = element.ReadSingle();
 
-            if (DataTypes.eDouble == element.Type)
+            if (DataTypes.TypeDouble == element.Type)
                     itemToRead = element.ReadDouble();
 
             // Any other stored type, such as a section or stream, returns null.
@@ -563,7 +563,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 // if the targetType and storage type are different, then it converts and ecords in the given type
                 itemToRead = ReadPrimitive(element, targetType);
             }
-            else if (DataTypes.eSection == element.Type)
+            else if (DataTypes.TypeSection == element.Type)
             {
                 // non-primitive data- SerializableObject or other subobjects. They are stored on as subsections
                 // recursively call readItem to fill in all objects

@@ -90,7 +90,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                     long posn = _writer.Seek(0, SeekOrigin.Current);
                     // At file offset 0, the opening tag is written without a leading line break.
                     string value = string.Format(posn == 0 ? c_format1NoReturn : c_format1,
-                                                 (int)DataTypes.Section,
+                                                 (int)DataTypes.TypeSection,
                                                  _section.SectionName,
                                                  _section.Version,
                                                  _splitTag);
@@ -142,7 +142,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             try
             {
                 //Write the Header
-                _writer.Write(CreateWriteValue(DataTypes.Byte, description, value.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeByte, description, value.ToString()));
             }
             catch (Exception e)
             {
@@ -156,7 +156,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             try
             {
                 //Write the Header
-                _writer.Write(CreateWriteValue(DataTypes.String, description, value));
+                _writer.Write(CreateWriteValue(DataTypes.TypeString, description, value));
             }
             catch (Exception e)
             {
@@ -169,7 +169,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write(CreateWriteValue(DataTypes.Short, description, nValue.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeShort, description, nValue.ToString()));
             }
             catch (Exception e)
             {
@@ -183,7 +183,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write(CreateWriteValue(DataTypes.UShort, description, nValue.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeUShort, description, nValue.ToString()));
             }
             catch (Exception e)
             {
@@ -197,7 +197,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write(CreateWriteValue(DataTypes.UInt, description, nValue.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeUInt, description, nValue.ToString()));
             }
             catch (Exception e)
             {
@@ -209,7 +209,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write(CreateWriteValue(DataTypes.Int, description, nValue.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeInt, description, nValue.ToString()));
             }
             catch (Exception e)
             {
@@ -222,7 +222,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write(CreateWriteValue(DataTypes.Int64, description, nValue.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeInt64, description, nValue.ToString()));
             }
             catch (Exception e)
             {
@@ -235,7 +235,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write(CreateWriteValue(DataTypes.Double, description, nValue.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeDouble, description, nValue.ToString()));
             }
             catch (Exception e)
             {
@@ -248,7 +248,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
-                _writer.Write(CreateWriteValue(DataTypes.Single, description, nValue.ToString()));
+                _writer.Write(CreateWriteValue(DataTypes.TypeSingle, description, nValue.ToString()));
             }
             catch (Exception e)
             {
@@ -292,7 +292,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
 				{
                     // The closing tag also takes the separator prefix when one is set, the same as
                     // the values.
-                    string close = ApplyValueSeparation( string.Format(c_formatEnd, (int)DataTypes.Section) );
+                    string close = ApplyValueSeparation( string.Format(c_formatEnd, (int)DataTypes.TypeSection) );
 					_writer.Write(close);
 				}
 

@@ -68,7 +68,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                     if (_startPosition != 0)
                         splitheading = "\r\n";
      
-                    string value = string.Format(c_format, (int)DataTypes.Stream, _streamName, splitTag);
+                    string value = string.Format(c_format, (int)DataTypes.TypeStream, _streamName, splitTag);
                     value = splitheading + value;
 					_writer.Write(value);
 				}
@@ -240,7 +240,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
 			if (!_supressHeading)
 			{
-				string empty = string.Format(c_formatEnd, (int)DataTypes.Stream);
+				string empty = string.Format(c_formatEnd, (int)DataTypes.TypeStream);
 				_writer.Write(empty);
 			}
 			long posn = _writer.Seek(0,SeekOrigin.Current);
