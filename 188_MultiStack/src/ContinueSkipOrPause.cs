@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 
-using Amico;
+// using Amico;  (nothing of it is used, and no assembly holds it)
 using MultiStack.Properties;
 
 namespace MultiStack

@@ -10,6 +10,7 @@ namespace MultiStack
         Fatal,
         NotHomed,
         NotConnected,
-        Warning
+        Warning,
+        Empty
     }
 }

@@ -1,6 +1,6 @@
 using System;
 using Apex.Extensibility.Interfaces;
-using Apex.Services.SysConfig;
+// using Apex.Services.SysConfig;  (nothing of it is used, and no assembly holds it)
 
 namespace MultiStack
 {

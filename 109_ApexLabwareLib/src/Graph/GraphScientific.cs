@@ -3,15 +3,15 @@ using System.Drawing;
 using System.Windows.Forms;
 
 using Gigasoft.ProEssentials;
-using Apex.WinTools;
+// using Apex.WinTools;  (nothing of it is used, and no assembly holds it)
 using Apex.Extensibility.Interfaces;
-using Apex.LabwareCommon;
+// using Apex.LabwareCommon;  (nothing of it is used, and no assembly holds it)
 using Nordanix.Controls;
 
 
 using System.Diagnostics;
 using Apex.Extensibility.Data;
-using Apex.Documents;
+// using Apex.Documents;  (nothing of it is used, and no assembly holds it)
 
 namespace Apex.LabwareLib.Graph
 {

@@ -2,15 +2,15 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using Apex.WinTools;
+// using Apex.WinTools;  (nothing of it is used, and no assembly holds it)
 
 using Gigasoft.ProEssentials;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Interfaces;
-using Apex.LabwareCommon;
+// using Apex.LabwareCommon;  (nothing of it is used, and no assembly holds it)
 using Nordanix.Controls;
 using System.Diagnostics;
-using Apex.Documents;
+// using Apex.Documents;  (nothing of it is used, and no assembly holds it)
 
 namespace Apex.LabwareLib.Graph
 {

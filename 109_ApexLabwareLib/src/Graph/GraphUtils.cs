@@ -62,7 +62,7 @@ namespace Apex.LabwareLib.Graph
         {
             get
             {
-                return (_rawData.MeasType & MeasureTech.Absorbance_Meander) != 0;
+                return (_rawData.MeasType & MeasureTypes.AreaScan) != 0;
             }
         }
 
@@ -70,7 +70,7 @@ namespace Apex.LabwareLib.Graph
         {
             get
             {
-                return (_rawData.MeasType & MeasureTech.Absorbance_Linear) != 0;
+                return (_rawData.MeasType & MeasureTypes.LinearScan) != 0;
             }
         }
 
@@ -78,7 +78,7 @@ namespace Apex.LabwareLib.Graph
         {
             get
             {
-                return (_rawData.MeasType & MeasureTech.Scanning_Wavelength) != 0;
+                return (_rawData.MeasType & MeasureTypes.WavelengthScan) != 0;
             }
         }
 

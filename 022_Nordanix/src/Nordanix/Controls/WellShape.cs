@@ -4,6 +4,7 @@ namespace Nordanix.Controls {
    /// </summary>
    public enum WellShape {
       Rectangle,
-      Ellipse
+      Ellipse,
+      Circle = Ellipse
    }
 }

@@ -8,6 +8,6 @@ namespace Apex.Extensibility.Data {
    /// </summary>
    [Serializable()]
    public enum WellStatus { 
-      Unused, OK, Overflow, Error, Incorrect, Rejected, Underflow, NotMeasured 
+      Unused, OK, Overflow, Error, Incorrect, Rejected, Underflow, NotMeasured, ManualRejected, InProgress, no_reading_on_plate, Normal = OK, Valid = OK, Empty = Unused, well_on_plate = OK
    }
 }

@@ -73,7 +73,8 @@ namespace Apex.Extensibility.Interfaces
 		Multichromatic      = 0x20,
 		WavelengthScan      = 0x40,
         MultiWavelengthScan = 0x80,
-        Dispense            =0x100
+        Dispense            =0x100,
+        Fluorescence        =0x200, MultiChromatic = Multichromatic
     }
 
     /// <summary>
@@ -99,6 +100,7 @@ namespace Apex.Extensibility.Interfaces
         WhiteLightImaging            =    0x2000,
         TimeResolvedFRET             =    0x4000,
         Injecting        =    0x8000,
+        Absorbance_Standard = 0x10000, Absorbance_Spectral = 0x20000, Luminescence_Standard = 0x40000, Luminescence_Spectral = 0x80000, Fluorescence_Standard = 0x100000, Fluorescence_Spectral = 0x200000, Fluorescence_PL = FluorescencePolarization, LOOP = 0x400000, BOTTOMREAD = 0x800000,
     }
 
 	/// <summary>
@@ -112,7 +114,8 @@ namespace Apex.Extensibility.Interfaces
 		Row     = 0x01,
 		Column  = 0x02,
 		Well    = 0x04,
-		Plate   = 0x08
+		Plate   = 0x08,
+		Vertical = 0x10, W2L1C0R0 = 0x20, W2L1C0R1 = 0x40, W2L1C1R0 = 0x80, W2L1C1R1 = 0x100
 	}
 
 	[Flags]
@@ -152,7 +155,8 @@ namespace Apex.Extensibility.Interfaces
 	public enum StatusView
 	{
 		No              = 0x1,
-		Yes             = 0x2
+		Yes             = 0x2,
+		Statuses        = 0x4
 	}
 
 	/// <summary>
@@ -188,7 +192,8 @@ namespace Apex.Extensibility.Interfaces
 		InUse             = 1, 
 		InTrash           = 2, 
 		Protected         = 3, 
-        SelfUsed          = 4
+        SelfUsed          = 4,
+        NoName            = NotUsed
 	}
 
 	/// <summary>
@@ -251,6 +256,7 @@ namespace Apex.Extensibility.Interfaces
 	{
 		Round,
 		Square,
-		Cone
+		Cone,
+		Rectangular = Square
 	}
 }

@@ -901,7 +901,7 @@ namespace Apex.Extensibility.Interfaces {
    /// <summary>
    /// Represents a Detection Method.
    /// </summary>
-   public interface IMethod : ICollectionItem
+   public partial interface IMethod : ICollectionItem
    {
       /// <summary>
       /// Creates the controller that runs this method on the instrument with the layout.

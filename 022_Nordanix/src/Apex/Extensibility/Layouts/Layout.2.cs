@@ -15,7 +15,8 @@ namespace Apex.Extensibility.Layouts
 		Control,
 		Blank,
 		Empty,
-		Sample
+		Sample,
+		DilutionBlank
 	}
 
 	/// <summary>

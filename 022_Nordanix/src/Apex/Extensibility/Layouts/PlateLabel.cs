@@ -21,6 +21,7 @@ namespace Apex.Extensibility.Layouts
 		Landscape,
 		Portrait,
 		OppositeLandscape,
-		OppositePortrait
+		OppositePortrait,
+		A1 = Landscape, TopLeftToBottomLeft = Landscape, A12 = Portrait, TopRightToTopLeft = Portrait, H12 = OppositeLandscape, BottomRightToTopRight = OppositeLandscape, H1 = OppositePortrait, BottomLeftToBottomRight = OppositePortrait
 	}
 }

@@ -1,0 +1,15 @@
+using Apex.Extensibility.Interfaces;
+
+namespace Apex.Extensibility.Data {
+
+   /// <summary>
+   /// Measurement-type flags tested against RawDataContainer.MeasType.
+   /// </summary>
+   public static class MeasurementType
+   {
+      /// <summary>
+      /// Two wavelengths per well.
+      /// </summary>
+      public const MeasureTypes DualWavelength = MeasureTypes.Bichromatic;
+   }
+}
