@@ -8,7 +8,7 @@ namespace Apex.Remoting
         {
             switch (fwType)
             {
-                case FWTypes.FW:
+                case FWTypes.Instrument:
                     return new FWUploader(sink);
                 case FWTypes.PIC:
                     return new PicUploader(sink);

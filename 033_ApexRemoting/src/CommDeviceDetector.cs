@@ -281,7 +281,7 @@ namespace Apex.Remoting
                 // which stops two scans from touching ports at once.
                 if (this.mPollRoundTripActive.WaitOne(50) == false)
                 {
-                    this.RefreshDeviceList(DeviceListTypes.Default);
+                    this.RefreshDeviceList(DeviceListTypes.Connected);
                 }
                 else
                 {

@@ -61,7 +61,7 @@ namespace Apex.Remoting
                 var dev = device as CommDevice;
                 // Counts only online devices of a known product family, so raw and unidentified
                 // entries do not keep a port enabled.
-                if (dev != null && dev.ConnectPort.SystemName == portName && dev.State == DeviceStates.Online && dev.Family > InstrumentProductFamily.UNKNOWN)
+                if (dev != null && dev.ConnectPort.SystemName == portName && dev.State == DeviceStates.Online && dev.Family > 0)
                 {
                     return true;
                 }

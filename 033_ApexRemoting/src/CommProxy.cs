@@ -155,7 +155,7 @@ namespace Apex.Remoting
             if (filePath == null || filePath == "" || !File.Exists(filePath))
             {
                 var od = new OpenFileDialog();
-                var ext = fwType == FWTypes.Download ? "dnl" : "HEX";
+                var ext = fwType == FWTypes.Instrument ? "dnl" : "HEX";
                 od.Filter = "Firmware Download Files (*." + ext + ")|*." + ext;
                 if (od.ShowDialog() != DialogResult.OK)
                     return false;

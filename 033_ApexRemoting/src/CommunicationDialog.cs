@@ -7,9 +7,8 @@ using System.Runtime.Remoting;
 using System.Threading;
 using System.Timers;
 using Nordanix.Utilities;
-using MD.ActorHost;
+using DalsaDex.ActorHost;
 using GALRARIX.CommonComponents.Logging;
-using GALRARIX.CommonComponents.Utilities;
 using Timer = System.Timers.Timer;
 
 namespace Apex.Remoting

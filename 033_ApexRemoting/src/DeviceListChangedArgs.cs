@@ -7,7 +7,7 @@ namespace Apex.Remoting
 	/// der Geräteliste. Die Eigenschaft <see cref="Reason"/> gibt dabei an,
 	/// um welche Art von Änderung es sich handelt.
 	/// </summary>
-	public class DeviceListChangedArgs : EventArgs
+	public partial class DeviceListChangedArgs : EventArgs
 	{
 		/// <summary>
 		/// Beschreibt eine Änderung der Geräteliste; dev ist das erste betroffene Gerät.

@@ -3,7 +3,6 @@ using System.Text;
 using System.Collections;
 using System.Runtime.InteropServices;
 using System.IO.Ports;
-using Nordanix.USBCommDriver;
 
 namespace Apex.Remoting  
 {

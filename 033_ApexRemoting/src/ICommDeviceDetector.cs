@@ -6,7 +6,7 @@ namespace Apex.Remoting
     /// <summary>
     /// info about the device list that has changed
     /// </summary>
-    public class DeviceListChangedArgs : EventArgs
+    public partial class DeviceListChangedArgs : EventArgs
     {
         /// <summary>
         /// only the changes

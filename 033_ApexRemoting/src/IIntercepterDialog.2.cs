@@ -8,7 +8,7 @@ namespace Apex.Remoting
     /// Interface used when an Intercepter dialog opens.
     /// </summary>
     [ComVisible(false)]
-    public interface IIntercepterDialog
+    public partial interface IIntercepterDialog
     {
         /// <summary>
         /// Notified when a message arrives at the Intercepter dialog

@@ -3,7 +3,7 @@ namespace Apex.Remoting
     /// <summary>
     /// interface for an intercepter dialog
     /// </summary>
-    public interface IIntercepterDialog
+    public partial interface IIntercepterDialog
     {
         /// <summary>
         /// end the dialog

@@ -2,7 +2,6 @@ using System;
 using System.IO.Ports;
 using System.Security.Permissions;
 using System.Threading;
-using Nordanix.LoggingInterface;
 
 namespace Apex.Remoting
 {

@@ -1,4 +1,3 @@
-using Nordanix.LoggingInterface;
 using System.Security.Permissions;
 
 namespace Apex.Remoting

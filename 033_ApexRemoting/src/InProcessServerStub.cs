@@ -7,6 +7,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Nordanix;
+using ResourceReader = Nordanix.ResourceReader;
 using Apex.Remoting;
 using Castle.MicroKernel.Registration;
 using Castle.Windsor;

@@ -131,7 +131,7 @@ namespace Apex.Remoting
                 return false;
             }
 
-            if (!instrumentState.OutboundId.IsNullOrEmpty())
+            if (!string.IsNullOrEmpty(instrumentState.OutboundId))
             {
                 LoggerFactory.Logger.Debug("Reader controlled by someone else.");
                 return false;

@@ -297,7 +297,7 @@ namespace Apex.Remoting
         /// </summary>
         private void _conn_MessageReceived(string msg)
         {
-            OnMessageReceived(msg);
+            OnMessageReceived(msg, 0, null, null);
             if (msg.StartsWith("-"))
             {
                 // Received not acknowledged -> Clear remaining commands to send.
@@ -332,7 +332,7 @@ namespace Apex.Remoting
         private void _conn_ConnBroken(object sender, ConnBrokenEventArgs args)
         {
             mIsConnBroken = true;
-            OnMessageReceived(args.Msg);
+            OnMessageReceived(args.Msg, 0, null, null);
         }
 
         [SuppressMessage("Microsoft.StyleCop.CSharp.OrderingRules", "SA1201:ElementsMustAppearInTheCorrectOrder",

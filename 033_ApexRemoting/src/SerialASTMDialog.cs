@@ -1,5 +1,3 @@
-using Nordanix.DataAccess;
-using Nordanix.Domain;
 using Nordanix.ResourceReader;
 using System;
 using System.Diagnostics;
@@ -8,7 +6,7 @@ using System.IO.Ports;
 using System.Runtime.Remoting;
 using System.Threading;
 using System.Windows.Forms;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Remoting
 {
@@ -128,7 +126,7 @@ namespace Apex.Remoting
                 return;
             }
             string strResp;
-            _astm.SendCmd(false, false, cmd, timeOut, timeOut, nrResp, "", out strResp);
+            _astm.SendCmd(false, false, cmd, (uint)timeOut, (uint)timeOut, (uint)nrResp, "", out strResp);
         }
 
         private void ChokeOutstandingResponses()
@@ -182,7 +180,7 @@ namespace Apex.Remoting
 
         public override void FWUpdate(FWUpdatePackage fup)
         {
-            if (fup.UpdateType == FWUpdatePackage.UpdateTypes.Poll)
+            if (fup.UpdateType == FWTypes.Instrument)
             {
                 _conn = new SerialUpdateSupport(_portName, _bdrate, this);
                 _conn.UpdateInProgress += _conn_UpdateInProgress;
@@ -398,7 +396,7 @@ namespace Apex.Remoting
         {
             base.OnNextCommand(cmd, timeOut);
             string resp;
-            _astm.SendCmd(false, false, cmd, timeOut, timeOut, _respPerCommand, "", out resp);
+            _astm.SendCmd(false, false, cmd, (uint)timeOut, (uint)timeOut, (uint)_respPerCommand, "", out resp);
             Thread.Sleep(100);
             if (_stopRequested)
                 _astm.Stop();

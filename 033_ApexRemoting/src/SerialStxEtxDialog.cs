@@ -1,6 +1,6 @@
 using System;
 using System.Diagnostics;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Extensibility.Device;
 
 namespace Apex.Remoting

@@ -6,7 +6,7 @@ using System.Threading;
 using System.IO;
 using System.IO.Ports;
 using System.Runtime.Remoting;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Remoting
 {

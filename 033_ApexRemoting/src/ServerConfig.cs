@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using System.Security.Cryptography;
 using System.ServiceProcess;
 using System.Xml;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Nordanix.Utilities;
 using Microsoft.Win32;
 

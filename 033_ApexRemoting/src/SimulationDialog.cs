@@ -3,6 +3,7 @@ using System.Data;
 using System.IO;
 using System.Threading;
 using Nordanix;
+using ResourceReader = Nordanix.ResourceReader;
 using Apex.Remoting;
 
 namespace Apex.Remoting

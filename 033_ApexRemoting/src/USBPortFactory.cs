@@ -1,4 +1,3 @@
-using Ports;
 
 namespace Apex.Remoting
 {

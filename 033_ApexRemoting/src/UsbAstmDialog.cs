@@ -2,7 +2,6 @@ using System;
 using System.Runtime.Remoting;
 using System.Text;
 using System.Linq;
-using Ports;
 using Apex.Remoting.Utilities;
 using Trace = System.Diagnostics.Trace;
 

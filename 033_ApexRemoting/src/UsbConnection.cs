@@ -4,24 +4,12 @@ using System.Linq;
 using System.IO;
 using System.Threading;
 using System.Diagnostics;
-using Ports;
 using Apex.Remoting.Utilities;
 
 using Trace = System.Diagnostics.Trace;
 
 namespace Apex.Remoting
 {
-    internal delegate void UpdateProgressHandler(string status, int percentDone, Exception err);
-
-    interface IUpdateSupport
-    {
-        event UpdateProgressHandler UpdateInProgress;
-
-        // FW-Upload support
-        void UploadFile(FWTypes fwType, Stream updateFile);       // initializes download to instrument file
-        void AbortUploading();
-    }
-
 	#region USBConnection
 
 	/// <summary>

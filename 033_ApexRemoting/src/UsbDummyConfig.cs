@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Ports;
 
 namespace Apex.Remoting
 {

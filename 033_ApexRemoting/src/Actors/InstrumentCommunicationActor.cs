@@ -1,4 +1,5 @@
 using Akka.Actor;
+using Akka.Event;
 using Gimli.JsonObjects;
 using Gimli.Shared.Actors;
 using Gimli.Shared.Actors.Actors;

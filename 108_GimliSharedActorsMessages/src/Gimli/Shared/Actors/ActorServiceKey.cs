@@ -18,6 +18,9 @@ namespace Gimli.Shared.Actors
         RemoteInstrument,
         InstrumentServer,
         AppManager,
-        Network
+        Network,
+        Instrument,
+        CommServerMain,
+        RemoteInstrumentService
     }
 }
