@@ -13,5 +13,12 @@ namespace BelleRo.Globals
         ByColorGreen,
         ByColorBlue,
         Grayscale,
+
+        // The names the display code uses for the same modes.
+        Off = Disabled,
+        Custom = ByColorMap,
+        Red = ByColorRed,
+        Green = ByColorGreen,
+        Blue = ByColorBlue,
     }
 }

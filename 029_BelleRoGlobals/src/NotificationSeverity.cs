@@ -11,6 +11,9 @@ namespace BelleRo.Globals
         Debug,
         Info,
         Warning,
-        Error
+        Error,
+
+        // The background job runner's name for an informational message.
+        LowInformationalMessage = Info
     }
 }

@@ -9,6 +9,12 @@ namespace BelleRo.Globals
         ByPercent,
         Fixed,
         BinaryMask,
+
+        // The names the display code uses for the same functions.
+        CameraBitDepth = ByCamera,
+        PercentRange = ByPercent,
+        FixedRange = Fixed,
+        MaskedToImage = BinaryMask,
     }
 
     public enum ScalingMode
@@ -16,5 +22,9 @@ namespace BelleRo.Globals
         ByCamera,
         ByPercent,
         Fixed,
+
+        // The names the display code uses for the same modes.
+        BitDepth = ByCamera,
+        Percent = ByPercent,
     }
 }

@@ -23,6 +23,17 @@ namespace BelleRo.Utilities.Parameters
     /// </summary>
     [EnumMember] LocalModifiable = 0x42,
     [EnumMember] Persistent = 0x10,
-    [EnumMember] Overridable = 0x20
+    [EnumMember] Overridable = 0x20,
+
+    // Combinations the display code names. DefaultFlags is a parameter's default set; the saved
+    // kinds add Persistent; AppearanceFacet is the facet a value change reports to dependents.
+    DefaultFlags = Modifiable | Visible | Available | Overridable,
+    DefaultParameter = DefaultFlags,
+    Metadata = DefaultFlags,
+    Saveable = Persistent,
+    SaveFacet = Persistent,
+    ReadWriteSerialize = DefaultFlags | Persistent,
+    DisplaySettingsFacet = DefaultFlags | Persistent,
+    AppearanceFacet = Value
   }
 }

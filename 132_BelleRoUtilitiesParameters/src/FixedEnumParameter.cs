@@ -63,7 +63,7 @@ namespace BelleRo.Utilities.Parameters
         string description,
         Facets facets,
         int defaultValue,
-        Action<ValueParameter<int>> setValueAction)
+        Action<ValueParameter<int>> setValueAction = null)
     {
       return new FixedEnumParameter<TEnumType>(
           container,

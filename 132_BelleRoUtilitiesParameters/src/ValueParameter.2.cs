@@ -138,8 +138,8 @@ namespace BelleRo.Utilities.Parameters
             string description, 
             Facets facets,
             T defaultValue,
-            IParameterLimit limiter,
-            Action<ValueParameter<T>> setValueAction)
+            IParameterLimit limiter = null,
+            Action<ValueParameter<T>> setValueAction = null)
         {
             return new ValueParameter<T>(
                 container, 

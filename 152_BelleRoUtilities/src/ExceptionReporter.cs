@@ -114,6 +114,15 @@ namespace BelleRo.Utilities
 		}
 
 		/// <summary>
+		/// Handles an exception reported without a status as one of unknown status.
+		/// </summary>
+		/// <param name="ex">The exception to handle</param>
+		public void HandleException(Exception ex)
+		{
+			this.HandleException(ex, ExceptionStatus.UnknownException);
+		}
+
+		/// <summary>
 		/// Handles specified exception according to exception handling options.	
 		/// </summary>
 		/// <param name="ex">The exception to handle</param>
@@ -127,10 +136,13 @@ namespace BelleRo.Utilities
 				ResetSettings();
 			}
 
-			// Throws KeyNotFoundException if the status has no entry; ResetSettings fills only
-			// five statuses.
-			ExceptionHandlingOptions exceptionHandlingOption =
-				s_settingDictionary[status];
+			// ResetSettings fills only five statuses; any other status without an entry of its own
+			// is handled as an unknown exception.
+			ExceptionHandlingOptions exceptionHandlingOption;
+			if (!s_settingDictionary.TryGetValue(status, out exceptionHandlingOption))
+			{
+				exceptionHandlingOption = s_settingDictionary[ExceptionStatus.UnknownException];
+			}
 
 			if (ex == null)
 			{

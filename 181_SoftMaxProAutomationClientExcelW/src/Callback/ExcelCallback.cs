@@ -15,7 +15,7 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Callback
     private static IExcelCallback Instance = new ExcelCallback();
     private static object ExcelApp;
 
-    public MacroResult CallMacro(string macroName, object[] macroArgs)
+    public MacroResult CallMacro(string macroName, params object[] macroArgs)
     {
       // The Excel object is found on the first call, not at construction. The lock makes sure only
       // one thread sets the shared type and application.

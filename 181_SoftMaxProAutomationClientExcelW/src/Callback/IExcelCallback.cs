@@ -5,6 +5,6 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Callback
     /// <summary>
     /// Returns MacroResult.NO_MACRO_RESULT when the macro returns nothing.
     /// </summary>
-    MacroResult CallMacro(string macroName, object[] macroArgs);
+    MacroResult CallMacro(string macroName, params object[] macroArgs);
   }
 }

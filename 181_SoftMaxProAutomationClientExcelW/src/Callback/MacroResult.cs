@@ -1,8 +1,8 @@
-using Softmax.AutomationExtensions;
+using SoftMaxPro.AutomationExtensions;
 
 using System;
 
-using NO_RETURN_VALUE = Softmax.AutomationExtensions.NoReturnValue;
+using NO_RETURN_VALUE = SoftMaxPro.AutomationClient.ExcelWorkflow.Callback.NoReturnValue;
 
 namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Callback
 {

@@ -18,7 +18,7 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Statements
     public static readonly string BLANK = "BLANK";
     public static readonly string WELLS = "Wells";
 
-    public RowFormat(object[] args) : base(args)
+    public RowFormat(params object[] args) : base(args)
     {
     }
 

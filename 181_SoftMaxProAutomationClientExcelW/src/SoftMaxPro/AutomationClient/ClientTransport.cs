@@ -183,6 +183,17 @@ namespace SoftMaxPro.AutomationClient
         {
             this.Dispose();
         }
+
+        public void CommandComplete(int queueID, bool queueEmpty, int commandID, InstrumentData data)
+        {
+            // The results come in the field the command fills; a command without data leaves them
+            // empty, as the server logs them.
+            SoftMaxPro.AutomationExtensions.SMPInstrumentData smpData = data as SoftMaxPro.AutomationExtensions.SMPInstrumentData;
+            if (queueEmpty)
+                mCommandQueueEmptyEvent.Set();
+            CommandCompletedEvent(this, new SMPAutomationClient.CommandStatusEventArg(queueID, queueEmpty, commandID,
+                smpData != null ? smpData.intData : -1, smpData != null ? smpData.stringData : string.Empty, smpData != null ? smpData.doubleData : -1d));
+        }
         #endregion
 
         public string GetLastClientError()

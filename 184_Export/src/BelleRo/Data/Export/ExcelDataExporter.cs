@@ -9,7 +9,6 @@ using System.Runtime.InteropServices;
 using BelleRo.Globals;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
 using Microsoft.Office.Interop.Excel;
 using Range = Microsoft.Office.Interop.Excel.Range;
 using DataTable = System.Data.DataTable;

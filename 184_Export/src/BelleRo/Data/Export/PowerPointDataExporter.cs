@@ -6,7 +6,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Media.Imaging;
 using BelleRo.Globals;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using BelleRo.Utilities;
 using Microsoft.Office.Interop.PowerPoint;
 using Microsoft.Office.Core;
 using DataTable = System.Data.DataTable;

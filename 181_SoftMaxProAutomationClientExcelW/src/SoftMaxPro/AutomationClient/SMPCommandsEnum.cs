@@ -1,0 +1,72 @@
+using SoftMaxPro.AutomationExtensions;
+
+namespace SoftMaxPro.AutomationClient
+{
+    /// <summary>
+    /// The client's names for the server's commands. Each value is the server's Command value, so
+    /// the number sent in SMPAutomationCommand.Command is the one the server reads.
+    /// </summary>
+    public enum SMPCommandsEnum
+    {
+        CommandRead = Command.Read,
+        CommandSetSimulationMode = Command.SetSimulation,
+        CommandSetReader = Command.SetReader,
+        CommandSelectSection = Command.SelectSection,
+        CommandAppendTitle = Command.AppendTitle,
+        CommandCloseDocument = Command.CloseDocument,
+        CommandCloseDrawer = Command.CloseDrawer,
+        CommandOpenDrawer = Command.OpenDrawer,
+        CommandGetDrawerStatus = Command.GetDrawerStatus,
+        CommandGetDataCopy = Command.CopyToClient,
+        CommandExportAs = Command.ExportAs,
+        CommandGetAutosaveState = Command.GetAutoSaveState,
+        CommandGetNumberPlateSections = Command.GetNumPlateSections,
+        CommandSetTitle = Command.SetTitle,
+        CommandNewDocument = Command.NewDocument,
+        CommandNewExperiment = Command.NewExperiment,
+        CommandNewNotes = Command.NewNotes,
+        CommandNewPlate = Command.NewPlate,
+        CommandOpenFile = Command.OpenFile,
+        CommandQuit = Command.Close,
+        CommandGetFormulaResult = Command.GetFormulaResult,
+        CommandSaveAs = Command.SaveAs,
+        CommandSelectNextPlateSection = Command.SelectNextPlateSection,
+        CommandSelectSectionIndex = Command.SelectSectionIndex,
+        CommandSetTemperature = Command.SetTemperature,
+        CommandShake = Command.SetShake,
+        CommandStopRead = Command.StopRead,
+        CommandVersion = Command.GetVersion,
+        CommandImportPlateTemplate = Command.ImportPlateTemplate,
+        CommandExportSectionAs = Command.ExportSectionAs,
+        CommandCloseAll = Command.CloseAllDocuments,
+        CommandLogon = Command.Logon,
+        CommandLogoff = Command.Logoff,
+        CommandSetUserName = Command.SetUserName,
+        CommandGetReaderName = Command.GetReaderName,
+        CommandAppendTitleOfNextDataSection = Command.AppendTitleOfNextDataSection,
+        CommandSetTitleOfNextDataSection = Command.SetTitleOfNextDataSection,
+        CommandSetFormula = Command.SetFormula,
+        CommandImportPlateType = Command.ImportPlateType,
+        CommandAddUserStatement = Command.AddStatement,
+        CommandEditUserStatement = Command.EditStatement,
+        CommandDeleteUserStatement = Command.DeleteStatements,
+        CommandSignUserStatement = Command.SignStatement,
+        CommandRemoveUserStatementSignature = Command.RemoveStatementSignature,
+        CommandSelectDatabaseFromFile = Command.SelectDatabaseFromFile,
+        CommandSelectDatabaseFromTcpIP = Command.SelectDatabaseFromTcpIP,
+        CommandSuspendCalculation = Command.SuspendCalculation,
+        CommandResumeCalculation = Command.ResumeCalculation,
+        CommandGetTemperature = Command.GetTemperature,
+        CommandGetInstrumentStatus = Command.GetInstrumentStatus,
+        CommandGetGroupNameAssignments = Command.GetGroupNameAssignments,
+        CommandImportPlateData = Command.ImportData,
+        CommandInterruptRead = Command.InterruptRead,
+        CommandStartWorkflow = Command.StartWorkflow,
+        CommandPauseWorkflow = Command.PauseWorkflow,
+        CommandResumeWorkflow = Command.ResumeWorkflow,
+        CommandCancelWorkflow = Command.CancelWorkflow,
+        CommandGetAllFolders = Command.GetAllFolders,
+        CommandGetDocuments = Command.GetDocuments,
+        CommandSelectDocument = Command.SelectDocument
+    }
+}
