@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.ExceptionServices;
 using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.Threading;
@@ -78,7 +79,28 @@ namespace Program.Tests
         // The imaging extension's types are the known types the program passes to both ends.
         private static readonly string KnownTypesPath = typeof(ImageClientCommand).Assembly.Location;
 
+        // Mono's WCF leaves a finished TransactionScope behind on the calling thread, which later
+        // database code on that thread would trip over: each test runs on a thread of its own.
+        private static void OnOwnThread(Action test)
+        {
+            Exception failure = null;
+            var thread = new Thread(() =>
+            {
+                try { test(); }
+                catch (Exception e) { failure = e; }
+            });
+            thread.Start();
+            thread.Join();
+            if (failure != null)
+                ExceptionDispatchInfo.Capture(failure).Throw();
+        }
+
         private static void WithServerAndClient(Action<RecordingServer, IClientCommunication> test)
+        {
+            OnOwnThread(() => RunWithServerAndClient(test));
+        }
+
+        private static void RunWithServerAndClient(Action<RecordingServer, IClientCommunication> test)
         {
             var port = FreePort();
             var notifications = new RecordingServer();
@@ -134,6 +156,11 @@ namespace Program.Tests
 
         [Fact]
         public void FailedStartAndMissingServerAreReportedAsErrors()
+        {
+            OnOwnThread(FailedStartAndMissingServer);
+        }
+
+        private static void FailedStartAndMissingServer()
         {
             ErrorInfo error;
             Assert.Null(AutomationServer.CreateAutomationServer(null, KnownTypesPath, out error, new RecordingServer()));
