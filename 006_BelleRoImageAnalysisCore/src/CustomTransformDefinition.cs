@@ -5,9 +5,7 @@ using System.Linq;
 using System.Globalization;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using BelleRo.ImageAnalysis.Core.Primitives;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Facilities;
 using BelleRo.Utilities.Parameters;
 using System.Diagnostics.CodeAnalysis;
 
@@ -54,7 +52,7 @@ namespace BelleRo.ImageAnalysis.Core
                 string inputName = "inputChannel" + i;
                 string inputDisplayName = string.Format(CultureInfo.CurrentCulture, UserStrings.CustomTransformInputImageDisplayNameFormat, i + 1);
                 string inputDescription = string.Format(CultureInfo.CurrentCulture, UserStrings.CustomTransformInputImageDescriptionFormat, i + 1);
-                ValueParameter<string> input = ValueParameter<string>.Create(null, inputName, inputDisplayName, inputDescription, Facets.InputImageName, string.Format(CultureInfo.CurrentCulture, UserStrings.CustomTransformInputImageValueFormat, i + 1), this);
+                ValueParameter<string> input = ValueParameter<string>.Create(null, inputName, inputDisplayName, inputDescription, Facets.Modifiable | Facets.Visible | Facets.Available | Facets.Persistent, string.Format(CultureInfo.CurrentCulture, UserStrings.CustomTransformInputImageValueFormat, i + 1), this, null);
                 TransformInputImageNames.Add(input);
             }
 
@@ -88,7 +86,7 @@ namespace BelleRo.ImageAnalysis.Core
                     string uniqueValue = _GetUniqueOutputName(initialValue);
                     string inputName = "inputChannel" + i;
                     string inputDisplayName = string.Format(CultureInfo.CurrentCulture, UserStrings.CustomTransformInputImageDisplayNameFormat, i + 1);
-                    ValueParameter<string> input = ValueParameter<string>.Create(null, inputName, inputDisplayName, string.Format(CultureInfo.CurrentCulture, UserStrings.CustomTransformInputImageDescriptionFormat, i + 1), Facets.InputImageName, uniqueValue, this);
+                    ValueParameter<string> input = ValueParameter<string>.Create(null, inputName, inputDisplayName, string.Format(CultureInfo.CurrentCulture, UserStrings.CustomTransformInputImageDescriptionFormat, i + 1), Facets.Modifiable | Facets.Visible | Facets.Available | Facets.Persistent, uniqueValue, this, null);
                     TransformInputImageNames.Add(input);
                 }
             }

@@ -99,7 +99,7 @@ namespace BelleRo.ImageAnalysis.Core
                 }
                 catch (TransformCatalogException transformCatalogException)
                 {
-                    if (reporter != null) reporter.HandleException(transformCatalogException);
+                    if (reporter != null) reporter.HandleException(transformCatalogException, ExceptionStatus.UnknownException);
                     // A rejected transform is skipped in this pass only. The second pass still
                     // initializes it.
                     continue;
@@ -126,7 +126,7 @@ namespace BelleRo.ImageAnalysis.Core
                 {
                     if (reporter != null)
                     {
-                        reporter.HandleException(exception);
+                        reporter.HandleException(exception, ExceptionStatus.UnknownException);
                     }
                 }
             }

@@ -77,8 +77,8 @@ namespace BelleRo.ImageAnalysis.Core
             // limiter set later with SetNameLimiter also applies to names that already exist.
             var valueParameter = ValueParameter<string>.Create(null, id, displayName,
                                     _FormatDescription(displayName, transformDisplayName),
-                                    Facets.Displayable | Facets.Settable | Facets.Gettable,
-                                    defaultValue, new StringParameterLimiter(_UniqueNameLimiter));
+                                    Facets.Visible | Facets.Modifiable | Facets.Available,
+                                    defaultValue, new StringParameterLimiter(_UniqueNameLimiter), null);
             AddName(valueParameter);
         }
 

@@ -131,17 +131,17 @@ namespace BelleRo.Utilities.Transforms
             {
                 // Widths are held in calibrated units, limited to zero or more, and are turned
                 // into pixels only through the metadata.
-                this.ApproximateMinimumWidth = ValueParameter<double>.Create(parent, minimumWidthId, UserStrings.TransformApproximateMinimumWidthParameterDisplayName, UserStrings.TransformApproximateMinimumWidthParameterDescription, Facets.TransformFacetRange, defaultMinimumWidth, new FixedLimitDouble(0, double.MaxValue), null);
+                this.ApproximateMinimumWidth = ValueParameter<double>.Create(parent, minimumWidthId, UserStrings.TransformApproximateMinimumWidthParameterDisplayName, UserStrings.TransformApproximateMinimumWidthParameterDescription, Facets.Modifiable | Facets.Visible | Facets.Available, defaultMinimumWidth, new FixedLimitDouble(0, double.MaxValue), null);
                 this.ApproximateMinimumWidth.SetIsPersistent(true);
             }
 
             if (!double.IsNaN(defaultMaximumWidth))
             {
-                this.ApproximateMaximumWidth = ValueParameter<double>.Create(parent, maximumWidthId, UserStrings.TransformApproximateMaximumWidthParameterDisplayName, UserStrings.TransformApproximateMaximumWidthParameterDescription, Facets.TransformFacetRange, defaultMaximumWidth, new FixedLimitDouble(0, double.MaxValue), null);
+                this.ApproximateMaximumWidth = ValueParameter<double>.Create(parent, maximumWidthId, UserStrings.TransformApproximateMaximumWidthParameterDisplayName, UserStrings.TransformApproximateMaximumWidthParameterDescription, Facets.Modifiable | Facets.Visible | Facets.Available, defaultMaximumWidth, new FixedLimitDouble(0, double.MaxValue), null);
                 this.ApproximateMaximumWidth.SetIsPersistent(true);
             }
 
-            this.Intensity = ValueParameter<int>.Create(parent, intensityId, UserStrings.TransformIntensityParameterDisplayName, UserStrings.TransformIntensityParameterDescription, Facets.TransformFacetRange, defaultIntensity, new FixedLimitInt(0, int.MaxValue), null);
+            this.Intensity = ValueParameter<int>.Create(parent, intensityId, UserStrings.TransformIntensityParameterDisplayName, UserStrings.TransformIntensityParameterDescription, Facets.Modifiable | Facets.Visible | Facets.Available, defaultIntensity, new FixedLimitInt(0, int.MaxValue), null);
             this.Intensity.SetIsPersistent(true);
 
             // The autofind switch is created with no parent suite and is never made persistent, so
@@ -183,7 +183,7 @@ namespace BelleRo.Utilities.Transforms
         private void _HandleUseChange(Facets facet)
         {
             // Only attribute changes are acted on, and other facet notifications are ignored.
-            if (facet == Facets.AttributeChanged)
+            if (facet == Facets.Value)
             {
                 if (this.UseFeature != null)
                 {
@@ -219,7 +219,7 @@ namespace BelleRo.Utilities.Transforms
         {
             // This repeats the handler by hand, for instance after loaded values set UseFeature
             // without a change notification.
-            this._HandleUseChange(Facets.AttributeChanged);
+            this._HandleUseChange(Facets.Value);
         }
 
         /// <summary>

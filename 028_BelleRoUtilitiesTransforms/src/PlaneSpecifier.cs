@@ -65,7 +65,7 @@ namespace BelleRo.Utilities.Transforms {
       /// </summary>
       public PlaneSpecifier()
          : base("planeSpecifier", UserStrings.PlaneSpecifierDisplayName) {
-         TimePointSpecifier = FixedEnumParameter<DimensionSpecifier>.Create(this, TimePointSpecifierId, UserStrings.TimePointSpecifierDisplayName, UserStrings.TimePointSpecifierDescription, DimensionSpecifier.Current);
+         TimePointSpecifier = FixedEnumParameter<DimensionSpecifier>.Create(this, TimePointSpecifierId, UserStrings.TimePointSpecifierDisplayName, UserStrings.TimePointSpecifierDescription, (int)DimensionSpecifier.Current);
          // Specifiers and numbers are persisted so that FromXml can restore them by these ids;
          // changing an id string breaks saved settings.
          TimePointSpecifier.SetIsPersistent(true);
@@ -74,25 +74,25 @@ namespace BelleRo.Utilities.Transforms {
          // Each number re-checks its modifiability when its specifier's modifiability facet
          // changes, so the two stay in step after user edits.
          TimePointNumber.AddDependencyOn(TimePointSpecifier, delegate(Facets facet) {
-            if (facet == Facets.Modifiability) {
+            if (facet == Facets.Modifiable) {
                _SetModifiability(TimePointSpecifier, TimePointNumber);
             }
          });
-         ZStepSpecifier = FixedEnumParameter<DimensionSpecifier>.Create(this, ZStepSpecifierId, UserStrings.ZStepSpecifierDisplayName, UserStrings.ZStepSpecifierDescription, DimensionSpecifier.Current);
+         ZStepSpecifier = FixedEnumParameter<DimensionSpecifier>.Create(this, ZStepSpecifierId, UserStrings.ZStepSpecifierDisplayName, UserStrings.ZStepSpecifierDescription, (int)DimensionSpecifier.Current);
          ZStepSpecifier.SetIsPersistent(true);
          ZStepNumber = ValueParameter<int>.Create(this, SpecifiedZStepId, string.Empty, UserStrings.ZStepNumberDescription, 0);
          ZStepNumber.SetIsPersistent(true);
          ZStepNumber.AddDependencyOn(ZStepSpecifier, delegate(Facets facet) {
-            if (facet == Facets.Modifiability) {
+            if (facet == Facets.Modifiable) {
                _SetModifiability(ZStepSpecifier, ZStepNumber);
             }
          });
-         StagePointSpecifier = FixedEnumParameter<DimensionSpecifier>.Create(this, StagePointSpecifierId, UserStrings.StagePointSpecifierDisplayName, UserStrings.StagePointSpecifierDescription, DimensionSpecifier.Current);
+         StagePointSpecifier = FixedEnumParameter<DimensionSpecifier>.Create(this, StagePointSpecifierId, UserStrings.StagePointSpecifierDisplayName, UserStrings.StagePointSpecifierDescription, (int)DimensionSpecifier.Current);
          StagePointSpecifier.SetIsPersistent(true);
          StagePointNumber = ValueParameter<int>.Create(this, SpecifiedStagePointId, string.Empty, UserStrings.StagePointNumberDescription, 0);
          StagePointNumber.SetIsPersistent(true);
          StagePointNumber.AddDependencyOn(StagePointSpecifier, delegate(Facets facet) {
-            if (facet == Facets.Modifiability) {
+            if (facet == Facets.Modifiable) {
                _SetModifiability(StagePointSpecifier, StagePointNumber);
             }
          });

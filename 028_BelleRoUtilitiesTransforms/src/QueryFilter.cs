@@ -66,7 +66,7 @@ namespace BelleRo.Utilities.Transforms
             this.ColumnSource = source;
             // The column name is created with persistent, modifiable and shared facets, and no
             // limit, so any string is accepted.
-            this.ColumnName = ValueParameter<string>.Create(this, "ColumnName", UserStrings.MeasurementQueryFilterColumnNameName, UserStrings.MeasurementQueryFilterColumnNameDescription, Facets.PersistentModifiableShared, columnName, null, null);
+            this.ColumnName = ValueParameter<string>.Create(this, "ColumnName", UserStrings.MeasurementQueryFilterColumnNameName, UserStrings.MeasurementQueryFilterColumnNameDescription, Facets.Persistent | Facets.Modifiable | Facets.Visible | Facets.Available, columnName, null, null);
         }
     }
 

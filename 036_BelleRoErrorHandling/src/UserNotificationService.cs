@@ -7,6 +7,7 @@ using System.Reflection;
 using BelleRo.Globals;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.ErrorHandling
 {
@@ -108,7 +109,7 @@ namespace BelleRo.ErrorHandling
           s_log.InfoFormat(CultureInfo.InvariantCulture, "User Notification posted:\n{0}", newNotification.
                                                                                              FormattedMessageWithCount);
           break;
-        case NotificationSeverity.Warn:
+        case NotificationSeverity.Warning:
           s_log.WarnFormat(CultureInfo.InvariantCulture, "User Notification posted:\n{0}", newNotification.
                                                                                              FormattedMessageWithCount);
           break;
@@ -194,7 +195,7 @@ namespace BelleRo.ErrorHandling
             {
               // The warning starts at 0 so that adding removedCount below gives the exact removed
               // total. It sits at index 0 so later rollovers find and add to it.
-              firstNotification = Notification.Create(MessageFacilityId, RolloverMessageId, 0, NotificationSeverity.Warn);
+              firstNotification = Notification.Create(MessageFacilityId, RolloverMessageId, 0, NotificationSeverity.Warning);
               firstNotification.Count = 0;
               s_notifications.Insert(0, firstNotification);
             }
@@ -286,7 +287,7 @@ namespace BelleRo.ErrorHandling
       return notification.FacilityId   == MessageFacilityId &&
              notification.MessageId    == RolloverMessageId &&
              notification.OperationToken == 0 &&
-             notification.Severity     == NotificationSeverity.Warn;
+             notification.Severity     == NotificationSeverity.Warning;
     }
   }
 }

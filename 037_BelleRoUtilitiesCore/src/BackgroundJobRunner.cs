@@ -7,6 +7,7 @@ using BelleRo.ErrorHandling;
 using BelleRo.Globals;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Utilities.Core
 {

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Utilities.Core
 {

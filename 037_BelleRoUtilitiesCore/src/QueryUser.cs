@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.StatusOutput;
 
 namespace BelleRo.Utilities.Core

@@ -5,6 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Threading;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Utilities.Core
 {

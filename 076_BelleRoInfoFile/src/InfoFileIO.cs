@@ -59,12 +59,12 @@ foreach (XElement channelSetElement in datasetElement.Elements("channels"))
 
         channelInfo.Add
             (new ChannelInfo
-                (step        : (int)    channelStepAttribute,
-                 name        : (string) channelNameAttribute,
-                 wavelength  : (double) channelWavelength,
-                 pixelWidth  : pixelWidth,
-                 pixelHeight : pixelHeight,
-                 bitDepth    : bitDepth));
+                (newStep        : (int)    channelStepAttribute,
+                 newName        : (string) channelNameAttribute,
+                 newWavelength  : (double) channelWavelength,
+                 newPixelWidth  : pixelWidth,
+                 newPixelHeight : pixelHeight,
+                 newBitDepth    : bitDepth));
 
         }
     }

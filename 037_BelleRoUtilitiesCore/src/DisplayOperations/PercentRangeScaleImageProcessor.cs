@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
 using BelleRo.Utilities.Parameters;
+using BelleRo.Utilities.BaseTypes;
 using System;
 
 namespace BelleRo.Utilities.Core.DisplayOperations

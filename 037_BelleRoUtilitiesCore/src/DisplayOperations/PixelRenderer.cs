@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BelleRo.ErrorHandling;
+using BelleRo.Globals;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
