@@ -299,6 +299,31 @@ namespace SoftMaxPro.Logger {
         /// <summary>
         /// Warning.
         /// </summary>
-        Warning
+        Warning,
+
+        /// <summary>
+        /// Plate library file saved.
+        /// </summary>
+        FileSaved,
+
+        /// <summary>
+        /// Plate settings updated from the plate library.
+        /// </summary>
+        PlateLibraryChanged,
+
+        /// <summary>
+        /// Compound source library saved.
+        /// </summary>
+        CompoundSourceLibrarySerializerPartialLibrary,
+
+        /// <summary>
+        /// Reader plug-in read handling.
+        /// </summary>
+        ReaderPlugin,
+
+        /// <summary>
+        /// Reader plug-in data pushed to the document.
+        /// </summary>
+        ReaderPluginPushData
     }
 }

@@ -26,6 +26,7 @@ namespace SoftMaxPro.PlateLibrary.MicroplateEditorUI
         /// only the Delete path sets it true.
         /// </summary>
         bool mDeletePlate;
+#if false // the XAML markup compiler declares these named elements itself (MicroplateEditor.g.cs)
         [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
         internal TextBox mPlateName;
         [SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
@@ -80,6 +81,7 @@ namespace SoftMaxPro.PlateLibrary.MicroplateEditorUI
 		internal DoubleNumericWithoutPlusMinusTextBox mPlateWidth;        
 		[SuppressMessage("Microsoft.Performance", "CA1823:AvoidUnusedPrivateFields")]
         internal DoubleRangeValidationRule mPlateWidthValidator;
+#endif
         /// <summary>
         /// Builds the editor for one plate and parents it to the main window when an application is
         /// running.
