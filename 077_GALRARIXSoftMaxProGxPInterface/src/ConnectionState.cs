@@ -12,6 +12,8 @@ namespace GALRARIX.SoftMaxProGxPInterface
         Syncable,
         Offline,
         InternalError,
-        ClientIsServer
+        ClientIsServer,
+        // States the plug-ins set themselves (107's web client, 100's and 164's defaults), after the server's 1 to 7.
+        UnknownError, WebserverNotReachable, Database, File, Initializing, Connecting, Connected
     }
 }

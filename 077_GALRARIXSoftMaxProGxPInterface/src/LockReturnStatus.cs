@@ -8,6 +8,8 @@ namespace GALRARIX.SoftMaxProGxPInterface
     {
         Ok,
         UserClose,
-        UserStopInstrument
+        UserStopInstrument,
+        // The outcomes the plug-ins (073, 164) return and the main window (063) checks.
+        Success, Failure, InInstrumentReadLock, StopInstrument, UnknownError
     }
 }

@@ -1,5 +1,5 @@
 using RestSharp;
-using RestSharp.Deserializers;
+using RestSharp.Serialization.Json;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,7 +65,7 @@ namespace GALRARIX.GxPSMPDatabaseBasedPlugin
             NetworkStatus.AvailabilityChanged -= NetworkStatus_AvailabilityChanged;
         }
 
-        private void NetworkStatus_AvailabilityChanged()
+        private void NetworkStatus_AvailabilityChanged(object sender, EventArgs e)
         {
             IsWebServiceOnline(true);
         }
@@ -706,7 +706,7 @@ namespace GALRARIX.GxPSMPDatabaseBasedPlugin
             string strParams = loggedParameters.Count > 0 ? String.Join(", ", loggedParameters) : "";
             if(response.Request.Resource.Contains("setItem")) strParams += " ";
             // The body field logs only the serializer's root element name, not the JSON payload.
-            string body = response.Request.JsonSerializer.RootElement != null ? response.Request.JsonSerializer.RootElement : "";
+            string body = response.Request.RootElement != null ? response.Request.RootElement : "";
             string properties = "";
             MemoryStream stream = new MemoryStream();
             // Only the file named documentProperties is logged. The stream is shared, so if there

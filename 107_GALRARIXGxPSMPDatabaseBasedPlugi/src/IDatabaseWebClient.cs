@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using GALRARIX.GxPInterface;
-using GALRARIX.GxPInterface.Implementation;
 using GALRARIX.GxPSMPDatabaseBasedPlugin.WebClientResponse;
 using GALRARIX.GxPSMPDatabaseBasedPlugin.WebClientReturn;
-using GALRARIX.LoggingInterface;
 using GALRARIX.SoftMaxProGxPInterface;
 
 namespace GALRARIX.GxPSMPDatabaseBasedPlugin

@@ -5,6 +5,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using GALRARIX.CommonComponents.PluginFramework;
 using GALRARIX.GuiAccessor;
+using GALRARIX.GuiAccessorInterface;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPDefault;
 using GALRARIX.GxPModelInterface;

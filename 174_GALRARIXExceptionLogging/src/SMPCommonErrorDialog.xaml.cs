@@ -43,7 +43,7 @@ namespace GALRARIX.ExceptionLogging
             {
                 this.Owner = Application.Current.MainWindow;
             }
-            this.ModifyWindow(SystemMenuMode.NoSystemMenu);
+            this.ModifyWindow(SystemMenuMode.NoButtons);
             
             this.MaxWidth = mMaxCollpasedWidth;
 

@@ -8,6 +8,8 @@ namespace GALRARIX.GxPInterface
     {
         VerifyLogin = 0,
         VerifySigning,
-        VerifyUnsigning
+        VerifyUnsigning,
+        // The names the database plug-in (107) switches on, for the same three checks.
+        Authentication = VerifyLogin, Sign = VerifySigning, Unsign = VerifyUnsigning
     }
 }

@@ -18,7 +18,9 @@ namespace GALRARIX.GxPInterface
         /// failures before warning the user.
         /// </summary>
         UserCancel,
-        UserStopInstrumentRead
+        UserStopInstrumentRead,
+        // The database plug-in's (107) own categories; its error handler tells them apart.
+        LogOn, Web, QueryDataBase, Database, PasswordExpired, UnAuthorized
     };
 
     /// <summary>

@@ -103,7 +103,7 @@ namespace GALRARIX.Nfc.Common.TagConnecting
             if ((DateTime.Now - _lastRefreshTime).TotalSeconds > RefreshTimeMinumInterval)
             {
                 Trace.WriteLine("###############CommServer refresh");
-                mCommServer.Refresh(DeviceListTypes.Attached);
+                mCommServer.Refresh(DeviceListTypes.Connected | DeviceListTypes.Disconnected);
                 _lastRefreshTime = DateTime.Now;
             }
         }

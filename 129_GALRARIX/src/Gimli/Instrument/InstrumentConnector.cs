@@ -139,7 +139,7 @@ namespace Gimli.Instrument
             if ((DateTime.Now - _lastRefreshTime).TotalSeconds > RefreshTimeMinumInterval)
             {
                 Trace.WriteLine("###############CommServer refresh");
-                mCommServer.Refresh(DeviceListTypes.ALLDEVICES);
+                mCommServer.Refresh(DeviceListTypes.Connected | DeviceListTypes.Disconnected);
                 _lastRefreshTime = DateTime.Now;
             }
         }
@@ -168,9 +168,9 @@ namespace Gimli.Instrument
                     if (model.Contains(RecognitionString1) ||
                         model.Contains(RecognitionString2))
                     {
-                        if (dev.State == DeviceStates.AVAILABLE)
+                        if (dev.State == DeviceStates.Offline)
                         {
-                            mCommServer.GainControl(AttendeeID, dev, DeviceStates.AVAILABLE);
+                            mCommServer.GainControl(AttendeeID, dev, DeviceStates.Offline);
                             Connected = true;
                         }
                     }

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GALRARIX.CommonComponents.Logging;
-using GALRARIX.CommonComponents.ThreadHandling;
 using GALRARIX.Nfc.Basic.StrTagConverting;
 using GALRARIX.Nfc.Common.StrTagManipulation;
 using GALRARIX.Nfc.Common.TagConnecting;
