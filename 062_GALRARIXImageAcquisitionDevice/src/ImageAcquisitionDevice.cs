@@ -10,6 +10,8 @@ using GALRARIX.ImageAcquisitionInterface;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.ImagingDeviceInterface;
 using GALRARIX.CommonComponents;
+using CommunicationError = GALRARIX.ImageAcquisitionInterface.CommunicationError;
+using CommunicationErrorEventArgs = GALRARIX.ImageAcquisitionInterface.CommunicationErrorEventArgs;
 
 namespace GALRARIX.ImageAcquisitionDevice
 {

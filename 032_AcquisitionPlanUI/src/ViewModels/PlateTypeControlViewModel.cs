@@ -373,7 +373,7 @@ namespace AcquisitionPlanUI.ViewModels
             }
             // Settings write the message straight into mError, so the change must be raised by
             // hand.
-            bool result = mPlateTypeSettings.VerifyPlateType(SelectedPlate, ref mError);
+            bool result = mPlateTypeSettings.VerifyPlateType(SelectedPlate, out mError);
             OnPropertyChanged("Error");
             return result;
         }

@@ -4,6 +4,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using AcquisitionPlanUI.Utilities;
 using AcquisitionPlanUI.ViewModels;
+using GALRARIX.Workflow.Presentation.Utilities;
 
 namespace AcquisitionPlanUI.Views {
     
@@ -12,7 +13,7 @@ namespace AcquisitionPlanUI.Views {
     /// SettingsPopup
     /// </summary>
     [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverageAttribute()]
-    public partial class SettingsPopup : System.Windows.Controls.Primitives.Popup, AcquisitionPlanUI.Utilities.IPopup {
+    public partial class SettingsPopup : System.Windows.Controls.Primitives.Popup, IPopup {
         
         private const int ArrowOffsetFactor = 15;
         
@@ -21,7 +22,7 @@ namespace AcquisitionPlanUI.Views {
         /// </summary>
         public SettingsPopup() {
             this.InitializeComponent();
-            new Utilities.PopupPositioningHelper(this, ArrowOffsetFactor);
+            new PopupPositioningHelper(this, ArrowOffsetFactor);
         }
         
         event EventHandler IPopup.Opened {
