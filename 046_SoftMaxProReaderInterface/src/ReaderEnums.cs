@@ -23,7 +23,9 @@ namespace SoftMaxPro.ReaderInterface
         Kinetic,
         Spectrum,
         WellScan,
-        MembraneScan
+        MembraneScan,
+        Flex,
+        Interrupted
     }
 
     /// <summary>
@@ -32,7 +34,9 @@ namespace SoftMaxPro.ReaderInterface
     public enum SettingsType
     {
         Plate,
-        Cuvette
+        Cuvette,
+        PlateSettings = Plate,
+        CuvetteSettings = Cuvette
     }
 
     /// <summary>
@@ -87,6 +91,11 @@ namespace SoftMaxPro.ReaderInterface
         CanReadCuvette,
         GetNvramList,
         NvramUpdate,
-        SetSimulationMode
+        SetSimulationMode,
+        SetIsInAutomationMode,
+        SendCommand,
+        Read = StartRead,
+        ReadRef = StartRefRead,
+        Shake = StartShake
     }
 }

@@ -35,7 +35,10 @@ namespace SoftMaxPro.ReaderInterface
         /// The values from here on are used only by the SELVOVAN readers.
         /// </summary>
         ReadException = 17,     // Added especially for SELVOVAN readers
-        ImagingMode = 18        // Added especially for SELVOVAN readers
+        ImagingMode = 18,       // Added especially for SELVOVAN readers
+        NotInitialized = 19,
+        Reading = 20,
+        ReadFailed = 21
     }
 
     /// <summary>

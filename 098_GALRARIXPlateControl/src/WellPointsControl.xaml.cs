@@ -7,7 +7,7 @@ using System.Windows.Media;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using Point = System.Windows.Point;
-using Res = GALRARIX.PlateControl.Properties.Resources;
+// using Res = GALRARIX.PlateControl.Properties.Resources; -- unused alias of resources this part does not have
 
 
 namespace GALRARIX.PlateControl

@@ -6,7 +6,7 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using Point = System.Windows.Point;
-using Res = GALRARIX.PlateControl.Properties.Resources;
+// using Res = GALRARIX.PlateControl.Properties.Resources; -- unused alias of resources this part does not have
 
 namespace GALRARIX.PlateControl
 {

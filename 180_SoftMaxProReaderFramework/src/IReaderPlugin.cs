@@ -3,7 +3,7 @@ namespace SoftMaxPro.ReaderFramework
     using System;
     using System.Xml.Serialization;
     using GALRARIX.CommonComponents;
-    using GALRARIX.CommonComponents.PlateCoordinates;
+    // using GALRARIX.CommonComponents.PlateCoordinates; -- no type of it is used, and no assembly here holds it
     using System.Collections.ObjectModel;
     using GALRARIX.DeviceInterface;
     using SoftMaxPro.ReaderInterface;

@@ -1129,7 +1129,7 @@ namespace SoftMaxPro.ReaderFramework
               else
               {
                   // Need only one for loop for G5/G3 beacuse time offset wont be updated in plater (x:y:0) is set here but the rest will be set directly in plates
-                  readWells = readWells ?? GetReaderSettings().GetWellsToRead();
+                  readWells = readWells ?? GetReaderSettings().GetWellsToRead().ToArray();
                   var wellsToBeRead = GetReaderSettings().GetWellsToRead();
 
                   // Time references are recorded only once per data set index, even if that data
@@ -1427,7 +1427,7 @@ namespace SoftMaxPro.ReaderFramework
           var readWells = acquiredData.GetWellsWithData();
           // If the reader does not name any wells, every well in the settings is assumed to carry
           // data.
-          readWells = readWells ?? GetReaderSettings().GetWellsToRead();
+          readWells = readWells ?? GetReaderSettings().GetWellsToRead().ToArray();
 
           if (readWells != null)
           {

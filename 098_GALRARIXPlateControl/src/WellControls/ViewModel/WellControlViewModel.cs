@@ -1,6 +1,6 @@
 using System.Linq;
 using GALRARIX.CommonComponents.PlateUtility;
-using GALRARIX.PlateUtilities.ViewModel;
+// using GALRARIX.PlateUtilities.ViewModel; -- no type of it is used, and no assembly here holds it
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using System;
 using System.Collections.Generic;
