@@ -37,7 +37,7 @@ namespace BelleRo.Measurement
                         FileTypeId,
                         UserStrings.FileExportParameterFileTypeDisplayName,
                         UserStrings.FileExportParameterFileTypeDescription,
-                        (int)DataExportFileType.Xls);
+                        (int)DataExportFileType.Excel);
             FileType.SetIsPersistent(true);
 
             // The browsing filter follows FileType, so the file dialog offers extensions that

@@ -128,7 +128,7 @@ namespace BelleRo.Measurement
                 case DataExportFileType.Csv:
                     _FileDataExporter.OpenCsvFile(exportParameters.Path.GetValue());
                     break;
-                case DataExportFileType.Xls:
+                case DataExportFileType.Excel:
                     _FileDataExporter.OpenExcelFile(exportParameters.Path.GetValue());
                     // Excel output needs a worksheet before any data is written. CSV has no
                     // worksheet step.

@@ -14,6 +14,7 @@ namespace BelleRo.Measurement
     using System.IO;
     using System.Globalization;
     using System.Data.SQLite;
+    using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
     using BelleRo.StatusOutput;
     using BelleRo.Utilities;
     using BelleRo.Utilities.Core;
@@ -1246,7 +1247,7 @@ CREATE TABLE [{0}] (
             }
             catch (SQLiteException ex)
             {
-                if (ex.ErrorCode == SQLiteErrorCode.ReadOnly)
+                if ((SQLiteErrorCode)ex.ErrorCode == SQLiteErrorCode.ReadOnly)
                 {
                     ExceptionReporter.Reporter.HandleException(ex, ExceptionStatus.Ignored);
                 }
@@ -1379,7 +1380,7 @@ CREATE TABLE [{0}] (
             }
             catch (SQLiteException ex)
             {
-                if (ex.ErrorCode == SQLiteErrorCode.ReadOnly)
+                if ((SQLiteErrorCode)ex.ErrorCode == SQLiteErrorCode.ReadOnly)
                 {
                     ExceptionReporter.Reporter.HandleException(ex, ExceptionStatus.Ignored);
                 }
@@ -1917,15 +1918,15 @@ CREATE TABLE [{0}] (
         {
             switch (columnSource)
             {
-                case ColumnSource.AssayInputs:
+                case ColumnSource.Input:
                     {
                         return string.Format(
                             CultureInfo.InvariantCulture, "i.{0}",
                             _QuoteIdentifier(columnName));
                     }
 
-                case ColumnSource.Results:
-                case ColumnSource.Classifications:
+                case ColumnSource.Measurement:
+                case ColumnSource.Classification:
                     {
                         return string.Format(
                             CultureInfo.InvariantCulture, "m.{0}",
@@ -1958,37 +1959,37 @@ CREATE TABLE [{0}] (
             }
 
             string columnName =
-                _GetQuotedColumnSql(simpleFilter.ColumnName.Value, simpleFilter.ColumnSource);
+                _GetQuotedColumnSql(simpleFilter.ColumnName.GetValue(), simpleFilter.ColumnSource);
 
-            ValueParameter<double?> minValueParameter = null;
+            ValueParameter minValueParameter = null;
             IParameterBase basePar;
             if (filter.TryGetValue("MinValue", out basePar))
             {
-                minValueParameter = basePar as ValueParameter<double?>;
+                minValueParameter = basePar as ValueParameter;
             }
 
-            ValueParameter<double?> maxValueParameter = null;
+            ValueParameter maxValueParameter = null;
             if (filter.TryGetValue("MaxValue", out basePar))
             {
-                maxValueParameter = basePar as ValueParameter<double?>;
+                maxValueParameter = basePar as ValueParameter;
             }
 
-            ValueParameter<bool?> matchValueParameter = null;
+            ValueParameter matchValueParameter = null;
             if (filter.TryGetValue("MatchValue", out basePar))
             {
-                matchValueParameter = basePar as ValueParameter<bool?>;
+                matchValueParameter = basePar as ValueParameter;
             }
 
-            ValueParameter<bool?> useInclusiveRangeParameter = null;
+            ValueParameter useInclusiveRangeParameter = null;
             if (filter.TryGetValue("UseInclusiveRange", out basePar))
             {
-                useInclusiveRangeParameter = basePar as ValueParameter<bool?>;
+                useInclusiveRangeParameter = basePar as ValueParameter;
             }
 
-            ValueParameter<bool?> nonNullDataFilter = null;
+            ValueParameter nonNullDataFilter = null;
             if (filter.TryGetValue("NonNullData", out basePar))
             {
-                nonNullDataFilter = basePar as ValueParameter<bool?>;
+                nonNullDataFilter = basePar as ValueParameter;
             }
 
             // Range kinds are mutually exclusive by parameter presence. The checks below take
@@ -2049,7 +2050,7 @@ CREATE TABLE [{0}] (
                     if (classifications.Contains(simpleFilter.ColumnName.Value))
                     {
                         // quote the the classification name
-                        sql.Append(_QuoteIdentifier(simpleFilter.ColumnName.Value));
+                        sql.Append(_QuoteIdentifier(simpleFilter.ColumnName.GetValue()));
                     }
                     else
                     {
@@ -2209,13 +2210,13 @@ CREATE TABLE [{0}] (
                 if (filter.ColumnSource == ColumnSource.PlaneInfo && planeInfos.Count == 0)
                 {
                     // Include the filter's planeInfo column in the results
-                    planeInfos.Add(filter.ColumnName.Value);
+                    planeInfos.Add(filter.ColumnName.GetValue());
                 }
 
-                if (filter.ColumnSource == ColumnSource.AssayInputs && inputs.Count == 0)
+                if (filter.ColumnSource == ColumnSource.Input && inputs.Count == 0)
                 {
                     // Include the filter's input column in the results
-                    inputs.Add(filter.ColumnName.Value);
+                    inputs.Add(filter.ColumnName.GetValue());
                 }
             }
 

@@ -17,6 +17,8 @@ namespace BelleRo.Globals
         PauseRequested = 4,
         CancelRequested = 5,
         Canceled = 6,
+        Cancelled = Canceled,
+        User_Cancelled = Canceled,
     }
 
     /// <summary>
@@ -29,5 +31,12 @@ namespace BelleRo.Globals
         None = 0,
         EnablePause = 1,
         EnableCancel = 2,
+        AllowCancel = EnableCancel,
+        // Percentage shows the step as a percentage of the maximum; ShowElapsedTime adds the time
+        // since the start; StageNotAutoCompleted keeps a stage running when its step reaches the
+        // maximum, until ProgressComplete.
+        Percentage = 4,
+        ShowElapsedTime = 8,
+        StageNotAutoCompleted = 16,
     }
 }

@@ -3,7 +3,14 @@ namespace BelleRo.Utilities.Parameters {
     FileSave,
     FileOpen,
     FileChoose,
-    Directory
+    Directory,
+    // Other names callers use for the same kinds.
+    FilePath = FileSave,
+    FileNamePrefix = FileSave,
+    File = FileOpen,
+    DirectoryPath = Directory,
+    Folder = Directory,
+    ExistingFolder = Directory
   }
 
   /// <summary>

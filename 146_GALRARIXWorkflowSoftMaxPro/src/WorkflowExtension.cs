@@ -4,7 +4,7 @@ using System.Linq;
 using SoftMaxPro;
 using SoftMaxPro.DocumentExtensions;
 using SoftMaxPro.Services;
-using GALRARIX.PluginsFramework;
+// using GALRARIX.PluginsFramework; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Workflow.Args;
 using System.Activities;
 using System.Windows;

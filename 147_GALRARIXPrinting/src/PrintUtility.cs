@@ -28,7 +28,7 @@ namespace GALRARIX.Printing
     using System.Windows.Xps.Packaging;
     using System.Windows.Xps.Serialization;
     using Infragistics.Windows.DataPresenter;
-    using Infragistics.Windows.DataPresenter.Events;
+    // using Infragistics.Windows.DataPresenter.Events; (nothing of it is used, and the grid stand-in has none)
     using Infragistics.Windows.Reporting;
     using GALRARIX.SoftMaxPro.CommonWpfLibrary;
     using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
@@ -1849,7 +1849,7 @@ namespace GALRARIX.Printing
             Size expectedWidthHeight = new Size(inputWidth, inputHeight);
             Rect sourceAndScreenBoundsSubSet = new Rect(locationInReferenceFrameworkElementAxis, expectedWidthHeight);
 
-            pageBreakCandidates = referenceFrameworkElement.GetPageBreakRowCandidates(inFrameworkElement).ToArray();
+            pageBreakCandidates = PaginationHelper.GetPageBreakRowCandidates(referenceFrameworkElement, inFrameworkElement).ToArray();
 
             return new SnapshotBitmap
             {

@@ -5,7 +5,7 @@ namespace BelleRo.Utilities
 	/// data lives in.
 	/// </summary>
 	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly", MessageId = "Dataset")]
-	public interface IDataset
+	public interface IDataset : IPlaneSource
 	{
 		string Name { get; }
 
@@ -24,5 +24,12 @@ namespace BelleRo.Utilities
 		int NumberOfStageSteps { get; }
 
 		int NumberOfPlanesInDataset { get; }
+
+		IMeasurementManager MeasurementManager { get; }
+
+		/// <summary>
+		/// Links the dataset to its measurement manager; the manager linked before is disposed.
+		/// </summary>
+		void SetMeasurementManager(IMeasurementManager newManager);
 	}
 }

@@ -12,6 +12,11 @@ namespace SoftMaxPro
 
         event EventHandler PermissionChanged;
 
+        /// <summary>
+        /// Raised when sections or their contents are added, removed or changed.
+        /// </summary>
+        event EventHandler ItemsModified;
+
         string Name { get; }
 
         bool IsEditReadSectionSettingsAllowed { get; }

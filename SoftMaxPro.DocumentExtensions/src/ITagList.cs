@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+
 namespace SoftMaxPro
 {
     /// <summary>
@@ -5,5 +7,6 @@ namespace SoftMaxPro
     /// </summary>
     public interface ITagList
     {
+        List<ITagItem> tags { get; }
     }
 }

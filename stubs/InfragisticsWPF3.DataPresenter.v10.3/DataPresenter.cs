@@ -44,6 +44,17 @@ namespace Infragistics.Windows.DataPresenter
         }
 
         public GridViewSettings ViewSettings { get; set; }
+
+        public ReportViewBase ReportView { get; set; }
+    }
+
+    public class ReportViewBase
+    {
+    }
+
+    public class TabularReportView : ReportViewBase
+    {
+        public bool ExcludeExpandedState { get; set; }
     }
 
     public class GridViewSettings
@@ -58,6 +69,8 @@ namespace Infragistics.Windows.DataPresenter
         public TextWrapping LabelTextWrapping { get; set; }
 
         public TextTrimming LabelTextTrimming { get; set; }
+
+        public double CellMaxWidth { get; set; }
     }
 
     public class FieldLayoutCollection : ObservableCollection<FieldLayout>

@@ -62,6 +62,8 @@ namespace Infragistics.Windows.DataPresenter
 
         public object Tag { get; set; }
 
+        public FieldSettings Settings { get; } = new FieldSettings();
+
         public Type DataType { get; set; }
 
         private static void OnWidthChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)

@@ -8,7 +8,9 @@ namespace SoftMaxPro.Services.Notification
         None,
         Confirmed,
         Canceled,
-        NotConfirmed
+        NotConfirmed,
+        // The workflow extension (146) names a confirming answer Yes.
+        Yes = Confirmed
     }
 
     /// <summary>
@@ -20,7 +22,10 @@ namespace SoftMaxPro.Services.Notification
         OkCancel,
         Ok,
         None,
-        Close
+        Close,
+        // Used by the workflow extension (146).
+        YesNo,
+        OK = Ok
     }
 
     //Acceptable values: "Delete", "Rename", "ApplySettings", "CloseDirtyFile", "Read"

@@ -16,6 +16,9 @@ using GALRARIX.LoadSaveDatabaseControl.WebService;
 
 namespace GALRARIX.LoadSaveDatabaseControl.Definitions
 {
+	// "SoftMaxPro." below names the application's namespace, not GALRARIX.SoftMaxPro.
+	using SoftMaxPro = global::SoftMaxPro;
+
 	public class OpenSaveDatabaseBased : SoftMaxPro.IOpenSaveData, SoftMaxPro.IGxPOpenSave, SoftMaxPro.IOpenSaveData2, SoftMaxPro.IOpenSaveData3
 	{
 		#region Attributes

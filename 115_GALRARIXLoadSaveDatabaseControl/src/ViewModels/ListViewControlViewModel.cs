@@ -11,6 +11,9 @@ using Resources = GALRARIX.LoadSaveDatabaseControl.Properties.Resources;
 
 namespace GALRARIX.LoadSaveDatabaseControl.ViewModels
 {
+	// "SoftMaxPro." below names the application's namespace, not GALRARIX.SoftMaxPro.
+	using SoftMaxPro = global::SoftMaxPro;
+
 	/// <summary>
 	/// View model for the document list of one folder; every rename, delete, move and unlock it
 	/// performs is raised through LogAuditEntry.

@@ -10,6 +10,9 @@ using SoftMaxPro;
 
 namespace GALRARIX.LoadSaveDatabaseControl.ViewModels
 {
+	// "SoftMaxPro." below names the application's namespace, not GALRARIX.SoftMaxPro.
+	using SoftMaxPro = global::SoftMaxPro;
+
 	/// <summary>
 	/// Top-level view model of the open/save dialog; it combines the folder tree and the document
 	/// list and forwards the audit entries of both.

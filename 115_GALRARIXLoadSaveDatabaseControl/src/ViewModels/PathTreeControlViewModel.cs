@@ -8,7 +8,7 @@ using GALRARIX.LoadSaveDatabaseControl.Definitions;
 using GALRARIX.LoadSaveDatabaseControl.Interfaces;
 using GALRARIX.LoadSaveDatabaseControl.Properties;
 using GALRARIX.LoadSaveDatabaseControl.Views;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Commands;
+// using GALRARIX.SoftMaxPro.CommonWpfLibrary.Commands; (nothing of it is used, and the toolkit has no such namespace)
 using SoftMaxPro;
 
 namespace GALRARIX.LoadSaveDatabaseControl.ViewModels

@@ -77,7 +77,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.Views
                 (int)this.Left,
                 (int)this.Height,
                 (int)this.Width,
-                ribbonIsMinimized: this.Ribbon.IsMinimized);
+                autohide: this.Ribbon.IsMinimized);
         }
 
         /// <summary>

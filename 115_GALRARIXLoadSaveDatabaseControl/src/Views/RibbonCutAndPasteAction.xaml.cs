@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Commands;
+// using GALRARIX.SoftMaxPro.CommonWpfLibrary.Commands; (nothing of it is used, and the toolkit has no such namespace)
 
 namespace GALRARIX.LoadSaveDatabaseControl.Views
 {

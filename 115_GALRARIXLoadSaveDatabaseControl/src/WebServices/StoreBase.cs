@@ -211,8 +211,8 @@ namespace GALRARIX.LoadSaveDatabaseControl.WebServices
                     .Where(parameter => !Resources.Authorization.Equals(parameter.Name))) : "";
             if (response.Request.Resource.Contains("setItem"))
                 parameters += " ";
-            var rootElement = response.Request.JsonSerializer.RootElement != null ?
-                response.Request.JsonSerializer.RootElement : "";
+            var rootElement = response.Request.RootElement != null ?
+                response.Request.RootElement : "";
             var docprops = "";
             var stream = new MemoryStream();
             foreach (FileParameter par in response.Request.Files)

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using GALRARIX.Workflow.Args;
-using GALRARIX.Workflow.SoftMaxPro.Extensions;
+// using GALRARIX.Workflow.SoftMaxPro.Extensions; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Services;
 
 namespace GALRARIX.Workflow.SoftMaxPro.Activities

@@ -1,6 +1,6 @@
 using System.Activities.Presentation.Model;
 using System.Windows;
-using GALRARIX.Presentation.Attributes;
+// using GALRARIX.Presentation.Attributes; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Workflow.Presentation.Activities;
 using SoftMaxPro.Services;
 

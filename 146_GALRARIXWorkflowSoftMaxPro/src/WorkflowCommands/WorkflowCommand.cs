@@ -2,7 +2,7 @@ using GALRARIX.Workflow.SoftMaxPro.DocumentView;
 using GALRARIX.Workflow.SoftMaxPro.Properties;
 using System.Linq;
 using System.Threading.Tasks;
-using GALRARIX.Workflow.Serialization;
+// using GALRARIX.Workflow.Serialization; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Services.Notification;
 
 namespace GALRARIX.Workflow.SoftMaxPro.WorkflowCommands

@@ -40,6 +40,16 @@ namespace SoftMaxPro.DocumentExtensions
         public Guid ParentGuid { get; set; }
 
         /// <summary>
+        /// State of the document in a database store.
+        /// </summary>
+        public DocumentStatus Status { get; set; }
+
+        /// <summary>
+        /// True when another user holds the document in a database store.
+        /// </summary>
+        public bool IsLocked { get; set; }
+
+        /// <summary>
         /// True when the document is kept on disk even though a database store is selected.
         /// </summary>
         public bool UseFilebased { get; set; }

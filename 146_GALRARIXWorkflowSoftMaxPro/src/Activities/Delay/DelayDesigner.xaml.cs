@@ -27,9 +27,9 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.Delay
                 Converter = new TimeSpanInArgumentConverter(),
                 Mode = BindingMode.TwoWay
             });
-            ToolTip = Properties.Resources.DelayActivity_ToolTip;
-            DelayTitle.Text = Properties.Resources.DelayActivity_DisplayName;
-            DelayTimeSpanUpDown.ToolTip = Properties.Resources.DelayTimeSpanUpDown_ToolTip;
+            ToolTip = SoftMaxPro.Properties.Resources.DelayActivity_ToolTip;
+            DelayTitle.Text = SoftMaxPro.Properties.Resources.DelayActivity_DisplayName;
+            DelayTimeSpanUpDown.ToolTip = SoftMaxPro.Properties.Resources.DelayTimeSpanUpDown_ToolTip;
             AddValueChangedSubscriptions(DelayTimeSpanUpDown);
             DataContextChanged += OnDataContextChanged;
         }

@@ -14,10 +14,10 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.OpenDrawer
         {
             InitializeComponent();
             // Title, tooltip and checkbox text all come from localized resources.
-            OpenDrawerTitle.Text = Properties.Resources.OpenDrawerActivity_DisplayName;
-            ToolTip = Properties.Resources.OpenDrawerActivity_ToolTip;
-            WaitCheckbox.Content = Properties.Resources.WaitDrawer_Display;
-            WaitCheckbox.ToolTip = Properties.Resources.OpenDrawer_ToolTip;
+            OpenDrawerTitle.Text = SoftMaxPro.Properties.Resources.OpenDrawerActivity_DisplayName;
+            ToolTip = SoftMaxPro.Properties.Resources.OpenDrawerActivity_ToolTip;
+            WaitCheckbox.Content = SoftMaxPro.Properties.Resources.WaitDrawer_Display;
+            WaitCheckbox.ToolTip = SoftMaxPro.Properties.Resources.OpenDrawer_ToolTip;
         }
         #endregion
     }

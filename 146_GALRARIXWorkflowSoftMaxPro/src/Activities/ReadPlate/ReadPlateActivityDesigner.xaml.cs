@@ -33,8 +33,8 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
             _itemModifiedWeakReferenceDelegate = new WeakEventReference<EventArgs>(ItemModifiedDelegate);
             InitializeComponent();
             DataContextChanged += OnDataContextChanged;
-            DisplayName = Properties.Resources.ReadActivity_DisplayName;
-            ToolTip = Properties.Resources.ReadActivity_ToolTip;
+            DisplayName = SoftMaxPro.Properties.Resources.ReadActivity_DisplayName;
+            ToolTip = SoftMaxPro.Properties.Resources.ReadActivity_ToolTip;
         }
 
         /// <summary>

@@ -31,10 +31,10 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.SetTemperature
         public SetTemperatureWithWaitActivityDesigner()
         {
             this.InitializeComponent();
-            SetTemperatureTitle.Text = Properties.Resources.SetTemperatureActivity_DisplayName;
-            mTemperatureLable.Content = Properties.Resources.TemperatureColon;
-            ToolTip = Properties.Resources.SetTemperatureActivity_ToolTip;
-            TemperatureChangeChkBox.ToolTip = Properties.Resources.SetTemperatureCheckbox_ToolTip;
+            SetTemperatureTitle.Text = SoftMaxPro.Properties.Resources.SetTemperatureActivity_DisplayName;
+            mTemperatureLable.Content = SoftMaxPro.Properties.Resources.TemperatureColon;
+            ToolTip = SoftMaxPro.Properties.Resources.SetTemperatureActivity_ToolTip;
+            TemperatureChangeChkBox.ToolTip = SoftMaxPro.Properties.Resources.SetTemperatureCheckbox_ToolTip;
         }
 
         #region Properties
@@ -121,7 +121,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.SetTemperature
             // Without the application service there are no instrument limits for the tooltip, so
             // the model is not updated either.
             if (appSP == null) return;
-            var tooltip = string.Format(Properties.Resources.SetTemperatureActivity_ErrorToolTip, 
+            var tooltip = string.Format(SoftMaxPro.Properties.Resources.SetTemperatureActivity_ErrorToolTip, 
                 appSP.Instrument.MinimumTemperature(), 
                 appSP.Instrument.MaximumTemperature());
             var item = ModelItem.GetCurrentValue() as SetTemperatureWithWaitActivity;

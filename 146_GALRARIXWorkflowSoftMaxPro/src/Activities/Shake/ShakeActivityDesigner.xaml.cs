@@ -14,9 +14,9 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.Shake
         public ShakeActivityDesigner()
         {
             InitializeComponent();
-            DisplayName = Resources.ShakeActivity_DisplayName;
-            ShakeTitle.Text = Resources.ShakeActivity_DisplayName;
-            ToolTip = Resources.ShakeActivity_ToolTip;
+            DisplayName = SoftMaxPro.Properties.Resources.ShakeActivity_DisplayName;
+            ShakeTitle.Text = SoftMaxPro.Properties.Resources.ShakeActivity_DisplayName;
+            ToolTip = SoftMaxPro.Properties.Resources.ShakeActivity_ToolTip;
         }
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.Shake
             var res = activity.ValidateShakeValue(ShakeTimeValue.Text);
             if (!res)
             {
-                ShakeTimeValue.ToolTip = Resources.ShakeActivity_ErrorToolTip;
+                ShakeTimeValue.ToolTip = SoftMaxPro.Properties.Resources.ShakeActivity_ErrorToolTip;
                 activity.ShakeTimeToSet = "0.0";
             }
         }

@@ -1,0 +1,238 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using BelleRo.Data.Sqlite;
+using BelleRo.Globals;
+using BelleRo.Measurement;
+using BelleRo.Utilities;
+using BelleRo.Utilities.BaseTypes;
+using BelleRo.Utilities.Core;
+using BelleRo.Utilities.Image;
+using Xunit;
+
+namespace Program.Tests
+{
+    public class MeasurementTests : IDisposable
+    {
+        private readonly string _folder = Path.Combine(Path.GetTempPath(), "MeasurementTests-" + Guid.NewGuid().ToString("N"));
+
+        public MeasurementTests()
+        {
+            // As in DataSqliteTests: the native SQLite.Interop.dll goes along with a shadow-copied
+            // System.Data.SQLite.dll.
+            var dllFolder = Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location);
+            var nativeCopy = Path.Combine(dllFolder, "SQLite.Interop.dll");
+            if (dllFolder != AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) && !File.Exists(nativeCopy))
+            {
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLite.Interop.dll"), nativeCopy);
+            }
+
+            // The program hands the module its MEF container, which holds the SQLite facade.
+            DatabaseModule.Initialize(new CompositionContainer(new AssemblyCatalog(typeof(SqliteFacade).Assembly)));
+        }
+
+        public void Dispose()
+        {
+            DatabaseModule.Shutdown();
+            if (Directory.Exists(_folder))
+            {
+                Directory.Delete(_folder, true);
+            }
+        }
+
+        // A dataset of one z, time and stage step and two channels whose planes hand back their
+        // metadata at once.
+        private class TestDataset : IDataset
+        {
+            public TestDataset(string databasePath)
+            {
+                DatabasePath = databasePath;
+            }
+
+            public event EventHandler<DatasetPlanesChangedEventArgs> PlaneCollectionChanged;
+
+            public string Name { get { return "test"; } }
+            public string DataDirectory { get { return Path.GetDirectoryName(DatabasePath); } }
+            public string ThumbnailDirectory { get { return DataDirectory; } }
+            public string DatabasePath { get; private set; }
+            public int NumberOfZSteps { get { return 1; } }
+            public int NumberOfTimeSteps { get { return 1; } }
+            public int NumberOfChannelSteps { get { return 2; } }
+            public int NumberOfStageSteps { get { return 1; } }
+            public int NumberOfPlanesInDataset { get { return 2; } }
+            public double? ReferenceTime { get { return null; } }
+            public IMeasurementManager MeasurementManager { get; private set; }
+
+            public void SetMeasurementManager(IMeasurementManager newManager)
+            {
+                MeasurementManager = newManager;
+            }
+
+            public bool HasPlane(SinglePlaneLocation location)
+            {
+                return true;
+            }
+
+            public IPlane GetPlaneByLocation(SinglePlaneLocation location)
+            {
+                return new TestPlane(location);
+            }
+
+            public IPlane GetPlaneByLocationNoThrow(SinglePlaneLocation location)
+            {
+                return new TestPlane(location);
+            }
+
+            public IPlane GetPlaneByLocation(int zStep, int timeStep, int channelStep, int stageStep)
+            {
+                return new TestPlane(new SinglePlaneLocation(zStep, timeStep, channelStep, stageStep));
+            }
+        }
+
+        private class TestPlane : IPlane
+        {
+            public TestPlane(SinglePlaneLocation location)
+            {
+                Location = location;
+            }
+
+            public bool UnableToLoad { get { return false; } }
+            public SinglePlaneLocation Location { get; private set; }
+            public string DatasetDirectory { get { return string.Empty; } }
+
+            public string GetPlaneFileName(SinglePlaneLocation location)
+            {
+                return string.Empty;
+            }
+
+            public void RequestPixelData(Action<IPlane, Pixels, Exception> callback, object hint)
+            {
+            }
+
+            public void RequestMetadata(Action<IPlane, PlaneMetadata, Exception> callback, object hint)
+            {
+                callback(this, new PlaneMetadata(new Dictionary<string, object> { { "Exposure", 100.0 + Location.ChannelStep } }), null);
+            }
+        }
+
+        private static void _WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+            {
+                Thread.Sleep(25);
+            }
+            Assert.True(condition());
+        }
+
+        // Opens a manager that writes the metadata of both planes, then stores two objects of
+        // channel 0 in a new measurement set.
+        private DatasetMeasurementManager _OpenWithOneMeasurementSet(out int measurementSetId)
+        {
+            var dataset = new TestDataset(Path.Combine(_folder, "measurements.db"));
+            var manager = (DatasetMeasurementManager)DatasetMeasurementManager.CreateAndLinkManager(dataset, null, true);
+            Assert.Same(manager, dataset.MeasurementManager);
+            _WaitFor(() => manager.DatasetMetadataAvailable && DatasetMeasurementManager.IsIdle);
+
+            using (DataInserter inserter = manager.GetDataInserter())
+            {
+                measurementSetId = (int)inserter.StartMeasurementSet("set-1", "Count Nuclei", "Nuclei", "two nuclei");
+                inserter.StartPlane(0, 0, 0, 0);
+                inserter.AddObjectMeasurements(
+                    new[] { new ObjectMeasurementHeader(DbConstants.ObjectId.Name, false), new ObjectMeasurementHeader("Area", false) },
+                    new[] { new[] { 1.0, 10.5 }, new[] { 2.0, 20.25 } });
+                inserter.EndPlane();
+                inserter.EndMeasurementSet();
+            }
+            return manager;
+        }
+
+        [Fact]
+        public void DatasetMeasurementManager_StoresPlaneMetadataAndAMeasurementSetAndQueriesThem()
+        {
+            int setId;
+            using (DatasetMeasurementManager manager = _OpenWithOneMeasurementSet(out setId))
+            {
+                MeasurementCatalog catalog = manager.GetMeasurementCatalog();
+                Assert.Equal(new[] { 0, setId }, catalog.Select(item => item.MeasurementSetId.GetValue()).ToArray());
+                Assert.Equal("Nuclei", catalog.Single(item => item.MeasurementSetId.GetValue() == setId).CustomName.GetValue());
+
+                MeasurementSetQuery planeInfoQuery = manager.GetMeasurementSetQuery(0);
+                planeInfoQuery.EnableAllColumns();
+                DataTable planeInfo = manager.RunQuery(planeInfoQuery);
+                Assert.Equal(new[] { 100.0, 101.0 }, planeInfo.Rows.Cast<DataRow>().Select(row => Convert.ToDouble(row["Exposure"])).OrderBy(v => v).ToArray());
+
+                MeasurementSetQuery query = manager.GetMeasurementSetQuery(setId);
+                query.AddMinFilter("Area", 15.0, false);
+                DataTable result = manager.RunQuery(query);
+                Assert.Equal(new[] { 20.25 }, result.Rows.Cast<DataRow>().Select(row => Convert.ToDouble(row["Area"])).ToArray());
+            }
+        }
+
+        [Fact]
+        public void DeleteMeasurementSet_RemovesTheSetButRefusesThePlaneInformationSet()
+        {
+            int setId;
+            using (DatasetMeasurementManager manager = _OpenWithOneMeasurementSet(out setId))
+            {
+                Assert.Throws<ArgumentOutOfRangeException>(() => manager.DeleteMeasurementSet(0));
+
+                manager.DeleteMeasurementSet(setId);
+                Assert.Equal(new[] { 0 }, manager.GetMeasurementCatalog().Select(item => item.MeasurementSetId.GetValue()).ToArray());
+                Assert.False(manager.AreNonPlaneInfoMeasurementSetsAvailable);
+            }
+        }
+
+        [Fact]
+        public void DataInserter_RefusesAPlaneTheDatasetDoesNotHave()
+        {
+            int setId;
+            using (DatasetMeasurementManager manager = _OpenWithOneMeasurementSet(out setId))
+            using (DataInserter inserter = manager.GetDataInserter())
+            {
+                inserter.StartMeasurementSet("set-2", "Count Nuclei");
+                Assert.Throws<MeasurementFailureException>(() => inserter.StartPlane(0, 0, 5, 0));
+            }
+        }
+
+        [Fact]
+        public void FileMeasurementExporter_WritesTheQueryResultAsCsv()
+        {
+            int setId;
+            using (DatasetMeasurementManager manager = _OpenWithOneMeasurementSet(out setId))
+            {
+                MeasurementSetQuery query = manager.GetMeasurementSetQuery(setId);
+                query.DisableAllColumns();
+                query.SetColumnEnableState(DbConstants.ObjectId.Name, true);
+                query.SetColumnEnableState("Area", true);
+                DataTable result = manager.RunQuery(query);
+
+                string csvPath = Path.Combine(_folder, "export.csv");
+                var parameters = new FileMeasurementExportParameters();
+                parameters.Path.SetValue(csvPath);
+                parameters.FileType.EnumValue = DataExportFileType.Csv;
+
+                ThreadManager.Initialize();
+                try
+                {
+                    var exporter = new FileMeasurementExporter();
+                    exporter.AsynchronousExportToFile(parameters, new[] { result });
+                    _WaitFor(() => !exporter.IsBusy);
+                    Assert.Null(exporter.Error);
+                }
+                finally
+                {
+                    ThreadManager.Shutdown();
+                }
+
+                string[] lines = File.ReadAllLines(csvPath);
+                Assert.Equal(3, lines.Length);
+                Assert.Equal("ObjectID,Area", lines[0]);
+                Assert.Equal("2,20.25", lines[2]);
+            }
+        }
+    }
+}
