@@ -443,8 +443,8 @@ namespace MessagingProxy
                            int argIdx = parameters.IndexOf("-a:");
                            string fileName = argIdx >= 0 ? parameters.Substring(argIdx + 3) : parameters;
                            SMPAutomationClient.ExportAsFormat xml = parameters.ToUpper().EndsWith(".XML") ?
-                                               SMPAutomationClient.ExportAsFormat.exportAsXML :
-                                               SMPAutomationClient.ExportAsFormat.exportAsXLSX;
+                                               SMPAutomationClient.ExportAsFormat.XML :
+                                               SMPAutomationClient.ExportAsFormat.COLUMNS;
                            mAutomationClient.ExportSectionAs(fileName, xml, argIdx >= 0);
                         }
                         return SynchronousCommandResult();

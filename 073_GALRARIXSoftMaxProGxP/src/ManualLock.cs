@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using GALRARIX.GxPInterface;
-using GALRARIX.GxPInterface.DataWriteRead;
 using GALRARIX.SoftMaxProGxP.ViewModel;
 using GALRARIX.SoftMaxProGxPInterface;
 using System.Windows;
 using GALRARIX.GxPModelInterface;
-using GALRARIX.GxPModelInterface.NotificationTasks.Status;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Infra;
 using GALRARIX.SoftMaxProGxP.View;
 
 namespace GALRARIX.SoftMaxProGxP

@@ -1,12 +1,10 @@
 using System;
 using GALRARIX.GxPInterface;
-using GALRARIX.GxPInterface.DataWriteRead;
 using GALRARIX.GxPModelInterface;
 using GALRARIX.SoftMaxProGxP.View;
 using GALRARIX.SoftMaxProGxP.ViewModel;
 using GALRARIX.SoftMaxProGxPInterface;
 using System.Windows;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Infra;
 
 namespace GALRARIX.SoftMaxProGxP
 {

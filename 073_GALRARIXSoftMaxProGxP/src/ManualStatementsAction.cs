@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GALRARIX.GxPInterface;
-using GALRARIX.GxPInterface.DataWriteRead;
 using GALRARIX.GxPModelInterface;
 using GALRARIX.SoftMaxProGxP.View;
 using GALRARIX.SoftMaxProGxP.ViewModel;

@@ -4,8 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using System.Reflection;
 using System.Security.Cryptography;
-using GALRARIX.GxPInterface.Communication.Protocol;
-using GALRARIX.GxPInterface.DataWriteRead;
 using GALRARIX.SoftMaxProGxP.DataSets;
 using ConnectionDataSet = GALRARIX.SoftMaxProGxP.DataSets.ConnectionDataSet;
 

@@ -14,6 +14,7 @@ using GALRARIX.CommonComponents.PluginFramework;
 using GALRARIX.GuiAccessor;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPModelInterface;
+using GALRARIX.GuiAccessorInterface;
 using GALRARIX.GxPSMPDatabaseBasedPlugin;
 using GALRARIX.SoftMaxProGxP.Audit;
 using GALRARIX.SoftMaxProGxPInterface;
@@ -730,60 +731,61 @@ namespace GALRARIX.SoftMaxProGxP
 		/// </summary>
 		private void CreatePermissionMapping()
 		{
-			this.mPermissionMapping.Add(SMPAdminPermissions.AccountInformation, GxPAdminPermission.GxPAccountInformation);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ActiveUsers, GxPAdminPermission.GxPActiveUsers);
-			this.mPermissionMapping.Add(SMPAdminPermissions.AddActiveUsers, GxPAdminPermission.GxPAddActiveUsers);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ApproveReviewRejectOrRetire, GxPAdminPermission.GxPApprovalAuthority);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Audit, GxPAdminPermission.GxPAudit);
-			this.mPermissionMapping.Add(SMPAdminPermissions.AuditReportFileSaveAbility, GxPAdminPermission.GxPAuditReportFileSaveAbility);
-			this.mPermissionMapping.Add(SMPAdminPermissions.CompleteStatementsWhenSaving, GxPAdminPermission.GxPCompleteStatementWhenSaving);
-			this.mPermissionMapping.Add(SMPAdminPermissions.CreatePlateType, GxPAdminPermission.GxPCreatePlateType);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Create_Edit_Delete_PlateType, GxPAdminPermission.GxPCreateEditDeletePlateType);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Create_Edit_Delete_PlateTypeProperties, GxPAdminPermission.GxPCreateEditDeletePlateTypeProperty);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Create_Edit_Delete_ReportStyle, GxPAdminPermission.GxPCreateEditDeleteReportStyle);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Create_Edit_Delete_ReportStyleProperties, GxPAdminPermission.GxPCreateEditDeleteReportStyleProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Create_Edit_Delete_Statements, GxPAdminPermission.GxPCreateEditDeleteStatements);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Create_Edit_Delete_ToolbarCommandReportStyle, GxPAdminPermission.GxPCreateEditDeleteToolbarCommandReportStyle);
-			this.mPermissionMapping.Add(SMPAdminPermissions.Create_Edit_Delete_ToolbarCommandReportStyleProperties, GxPAdminPermission.GxPCreateEditDeleteToolbarCommandReportStyleProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.CreateReportStyle, GxPAdminPermission.GxPCreateReportStyle);
-			this.mPermissionMapping.Add(SMPAdminPermissions.CreateToolbarCommand, GxPAdminPermission.GxPCreateToolbarCommand);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DeleteAppletsFile, GxPAdminPermission.GxPDeleteAppletsFile);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DeleteMoreThanOneProtocolFileAtATime, GxPAdminPermission.GxPDeleteMoreThanOneFileAtATime);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DeleteProtocolFile, GxPAdminPermission.GxPDeleteProtocolFile);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DeleteReportFile, GxPAdminPermission.GxPDeleteReportFile);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DeleteTransferFile, GxPAdminPermission.GxPDeleteTransferFile);
-			this.mPermissionMapping.Add(SMPAdminPermissions.EditReportFileProperties, GxPAdminPermission.GxPEditReportFileProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.EditTransferFileProperties, GxPAdminPermission.GxPEditTransferFileProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.EditAppletsFileProperties, GxPAdminPermission.GxPEditAppletsFileProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.EditProtocolFileProperties, GxPAdminPermission.GxPEditProtocolFileProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.LockAndUnlockStatements, GxPAdminPermission.GxPLockAndUnLockStatements);
-			this.mPermissionMapping.Add(SMPAdminPermissions.NewReportFile, GxPAdminPermission.GxPNewReportFile);
-			this.mPermissionMapping.Add(SMPAdminPermissions.PlateType, GxPAdminPermission.GxPPlateType);
-			this.mPermissionMapping.Add(SMPAdminPermissions.PlateTypeProperties, GxPAdminPermission.GxPPlateTypeProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.PrintAuditReport, GxPAdminPermission.GxPPrintAuditReport);
-			this.mPermissionMapping.Add(SMPAdminPermissions.PrintMoreThanOneProtocolFileAtATime, GxPAdminPermission.GxPPrintMoreThanOneProtocolFileAtATime);
-			this.mPermissionMapping.Add(SMPAdminPermissions.PrintProtocolFile, GxPAdminPermission.GxPPrintProtocolFile);
-			this.mPermissionMapping.Add(SMPAdminPermissions.PrintReportFile, GxPAdminPermission.GxPPrintReportFile);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ProtocolFileSaveAbility, GxPAdminPermission.GxPProtocolFileSaveAbility);
-			this.mPermissionMapping.Add(SMPAdminPermissions.RecordAuditReportOperation, GxPAdminPermission.GxPRecordAuditReportOperation);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ReportStyle, GxPAdminPermission.GxPReportStyle);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ReportStyleProperties, GxPAdminPermission.GxPReportStyleProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.RunningProtocol, GxPAdminPermission.GxPRunProtocol);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ToolbarCommand, GxPAdminPermission.GxPToolbarCommand);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ToolbarCommandReportStyle, GxPAdminPermission.GxPToolbarCommandReportStyle);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ToolbarCommandReportStyleProperties, GxPAdminPermission.GxPToolbarCommandReportStyleProperties);
-			this.mPermissionMapping.Add(SMPAdminPermissions.TransferFileSaveAbility, GxPAdminPermission.GxPTransferFileSaveAbility);
-			this.mPermissionMapping.Add(SMPAdminPermissions.TransferDataToExcel, GxPAdminPermission.GxPTransferDataToExcel);
-			this.mPermissionMapping.Add(SMPAdminPermissions.TemplateEditor, GxPAdminPermission.GxPTemplateEditor);
-			this.mPermissionMapping.Add(SMPAdminPermissions.AppletsFileSaveAbility, GxPAdminPermission.GxPAppletsFileSaveAbility);
-			this.mPermissionMapping.Add(SMPAdminPermissions.EditFormat, GxPAdminPermission.GxPEditFormat);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ChangePassword, GxPAdminPermission.GxPPasswordManagement);
-			this.mPermissionMapping.Add(SMPAdminPermissions.ElectronicSignature, GxPAdminPermission.GxPElectronicSignature);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DataAccessReview, GxPAdminPermission.GxPDataAccessReviewPerFreeform);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DataAccessForOthers, GxPAdminPermission.GxPDataAccessForOthers);
-			this.mPermissionMapping.Add(SMPAdminPermissions.DataReviewerForOthers, GxPAdminPermission.GxPDataReviewerForOthers);
-			this.mPermissionMapping.Add(SMPAdminPermissions.TransferDataToExcelWM, GxPAdminPermission.GxPTransferDataToExcelWM);
-			this.mPermissionMapping.Add(SMPAdminPermissions.All, GxPAdminPermission.GxPAll);
+			// Each SoftMax Pro permission maps to the GxP permission of the same meaning; RemoteControlPermission has none.
+			this.mPermissionMapping.Add(SMPAdminPermissions.SaveDataFilesPermission, GxPAdminPermission.SaveProtocolAndDataFilesPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ESignaturePermission, GxPAdminPermission.ESignaturePermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ModifyEStatements, GxPAdminPermission.ModifyEStatementsPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ClearAuditPermission, GxPAdminPermission.ClearAuditTrailPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ChangeAutosavePermission, GxPAdminPermission.ChangeAutosavePermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ChangeGroupTableANdTmplatePermission, GxPAdminPermission.ChangeGroupTableAndTemplatePermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ChangeReductionPermission, GxPAdminPermission.ChangeReductionRulesPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.UseInstSettingPermission, GxPAdminPermission.ChangeInstrumentSettingsPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.EditNotesPermission, GxPAdminPermission.EditDocumentNotesPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ChangeWellMaskPermission, GxPAdminPermission.ChangeWellMaskingPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ReadPlatePermission, GxPAdminPermission.ObtainPlateDataPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DeletePlateDataPermission, GxPAdminPermission.DeletePlateDataPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.RemoveESignaturePermission, GxPAdminPermission.RemoveESignaturePermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.SaveProtocolFilesPermission, GxPAdminPermission.SaveProtocolFilesPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ModifyGroupPropertiesPermission, GxPAdminPermission.ModifyGroupPropertiesPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ModifyGroupLayoutPermission, GxPAdminPermission.ModifyGroupLayoutPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.LockSectionsPermission, GxPAdminPermission.LockSectionsPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.EditFormulaPermission, GxPAdminPermission.EditFormulaPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocSetToBeReviewed, GxPAdminPermission.SetToBeReviewedDocumentStatusPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocSetReleased, GxPAdminPermission.SetReleasedDocumentStatusPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocAddFolder, GxPAdminPermission.AddDocumentFolderPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocRenameFolder, GxPAdminPermission.RenameDocumentFolderPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocMoveFolder, GxPAdminPermission.MoveDocumentFolderPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocDeleteEmptyFolder, GxPAdminPermission.DeleteEmptyDocumentFolderPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocHideUnhideFolder, GxPAdminPermission.HideUnhideDocumentFolderPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocRenameDocument, GxPAdminPermission.RenameDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocMoveDocument, GxPAdminPermission.MoveDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocDeleteDocument, GxPAdminPermission.DeleteDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOverwriteDocument, GxPAdminPermission.kDocOverwriteDocument);
+			this.mPermissionMapping.Add(SMPAdminPermissions.CreateComplianceData, GxPAdminPermission.CreateComplianceDataPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocUnlockDocument, GxPAdminPermission.UnlockDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocSetReviewed, GxPAdminPermission.SetReviewedDocumentStatusPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocSetToBeApproved, GxPAdminPermission.SetToBeApprovedDocumentStatusPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocSetApproved, GxPAdminPermission.SetApprovedDocumentStatusPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocSetCanceled, GxPAdminPermission.SetCanceledDocumentStatusPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenInWork, GxPAdminPermission.OpenInWorkDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenInProgress, GxPAdminPermission.OpenInProgressDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenToBeReviewed, GxPAdminPermission.OpenToBeReviewedDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenReviewed, GxPAdminPermission.OpenReviewedDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenToBeApproved, GxPAdminPermission.OpenToBeApprovedDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenApproved, GxPAdminPermission.OpenApprovedDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenReleased, GxPAdminPermission.OpenReleasedDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenOutdated, GxPAdminPermission.OpenOutdatedDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenCanceled, GxPAdminPermission.OpenCanceledDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocOpenImported, GxPAdminPermission.OpenImportedDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.SmpFunctionEditor, GxPAdminPermission.FunctionEditorPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.SmpUnlockLockInstrument, GxPAdminPermission.UnlockLockInstrumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.ChangeAutoExportPermission, GxPAdminPermission.ChangeAutoExportPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocImportLegacy, GxPAdminPermission.ImportLegacyDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.RemoveUserESignaturePermission, GxPAdminPermission.RemoveUserESignaturePermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.EditPrintOptionsPermission, GxPAdminPermission.EditPrintOptionsPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.CanRunSimulation, GxPAdminPermission.RunSimulationPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocExportLegacy, GxPAdminPermission.ExportLegacyDocumentPermission);
+			this.mPermissionMapping.Add(SMPAdminPermissions.DocSetOutdated, GxPAdminPermission.SetOutdatedDocumentStatusPermission);
 		}
 
 		#region User
@@ -794,7 +796,7 @@ namespace GALRARIX.SoftMaxProGxP
 		/// <param name="available">Set to true if it is available.</param>
 		public void AvailabilityOfInstrumentControl(bool available)
 		{
-			this.mGxPPlugin.AvailabilityOfInstrumentControl(available);
+			// The GxP back-end contract (IGxPInterface) has no call to pass this on to.
 		}
 
 		#endregion
@@ -889,14 +891,14 @@ namespace GALRARIX.SoftMaxProGxP
 			LockReturnStatus lockFailResult = LockReturnStatus.Failure;
 
 			// handle an intrument being in read lock
-			if (requestHandler.ErrorType == LogOnRequestHandlerErrorType.InInstrumentReadLock)
+			if (requestHandler.ErrorType == LogOnRequestHandlerErrorType.UserStopInstrumentRead)
 			{
 				lockFailResult = LockReturnStatus.InInstrumentReadLock;
 			}
 
 			if (lockFailResult == LockReturnStatus.Failure)
 			{
-				if (requestHandler.ErrorType != LogOnRequestHandlerErrorType.InstrumentInUse)
+				if (requestHandler.ErrorType != LogOnRequestHandlerErrorType.UserCancel)
 				{
 					LoggerFactory.Logger?.Error(Properties.Resources.ManualLockReturnUnsupportedError + requestHandler.ErrorType);
 				}

@@ -28,11 +28,11 @@ namespace GALRARIX.SoftMaxProGxP.View
             // topic opens.
             if (singleStatementViewModel.IsEditContent)
             {
-                this.mCommonView.TopicId = Resources.EditStatementDialogHelpId;
+                this.mCommonView.TopicId = Properties.Resources.EditStatementDialogHelpId;
             }
             else
             {
-                this.mCommonView.TopicId = Resources.AddStatementDialogHelpId;
+                this.mCommonView.TopicId = Properties.Resources.AddStatementDialogHelpId;
             }
 
             //setting the DialogManagerUI to ensure that the UI getting closed on whenever needed

@@ -27,7 +27,7 @@ namespace GALRARIX.SoftMaxProGxP.View
 
             // The help topic is a resource key, so pressing help in this dialog opens the add-note
             // topic.
-            this.mCommonView.TopicId = Resources.AddNoteDialogHelpId;
+            this.mCommonView.TopicId = Properties.Resources.AddNoteDialogHelpId;
 
             //setting the DialogManagerUI to ensure that the UI getting closed on whenever needed
             addNoteToAuditTrailViewModel.DialogManagerUI = this;

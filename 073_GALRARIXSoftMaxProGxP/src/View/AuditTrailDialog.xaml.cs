@@ -36,7 +36,7 @@ namespace GALRARIX.SoftMaxProGxP.View
             auditTrailViewModel.DialogManagerUI = this;
 
             // The help topic is a resource key that selects the audit trail page in context help.
-            this.mCommonView.TopicId = Resources.AuditTrailDialogHelpId;
+            this.mCommonView.TopicId = Properties.Resources.AuditTrailDialogHelpId;
 
             //Binding Copy Ctrl+C Keyboard Shortcut To DataFile and Audit Trail Messages
             InputBinding copyInputBinding = new InputBinding(auditTrailViewModel.CopyCommand, new KeyGesture(Key.C, ModifierKeys.Control));

@@ -1,4 +1,5 @@
 using GALRARIX.GuiAccessor;
+using GALRARIX.GuiAccessorInterface;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxProGxP.Interfaces;
 using SoftMaxPro.DynamicHelp;
@@ -127,7 +128,7 @@ namespace GALRARIX.SoftMaxProGxP.View
         private void InitializeWindowProperties()
         {
             // Leaves only Close in the system menu.
-            mWindow.ModifyWindow(SystemMenuMode.Close);
+            mWindow.ModifyWindow(SystemMenuMode.CloseButtonOnly);
 
             /* Setup Window to be owned by and centered with the 
                 * Main window

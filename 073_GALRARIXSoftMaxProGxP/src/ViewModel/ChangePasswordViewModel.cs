@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Input;
 using GALRARIX.GxPInterface;
-using ViewModels;
 using GALRARIX.GxPSMPDatabaseBasedPlugin;
 using System.Resources;
 using GALRARIX.SoftMaxProGxP.Audit;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using ViewModels;
 using System.Resources;
 using GALRARIX.SoftMaxProGxP.Commands;
 using GALRARIX.SoftMaxProGxP.Properties;

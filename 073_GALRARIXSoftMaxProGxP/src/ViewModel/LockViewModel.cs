@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Windows.Input;
-using ViewModels;
 using GALRARIX.SoftMaxProGxP.Properties;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPSMPDatabaseBasedPlugin;
@@ -208,7 +207,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
                 // IsSuccess is set true even on cancel. It marks that the dialog was resolved, not
                 // that authentication succeeded.
                 IsSuccess = true;
-                mRequestHandler.Error(Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.USER_CANCELLED);
+                mRequestHandler.Error(Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.UserCancel);
 
                 if (DialogManagerUI != null)
                 {
@@ -225,7 +224,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
         private void OnStopRead()
         {           
             IsSuccess = true;
-            mRequestHandler.Error(Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.USER_STOPPED);
+            mRequestHandler.Error(Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.UserStopInstrumentRead);
             if (DialogManagerUI != null)
             {
                 DialogManagerUI.CloseUI();
@@ -246,7 +245,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             ILogOnCredentials credentials = new LogOnCredentials();
             credentials.UserId = UserId;
             credentials.Password = Password;
-            mGxPPlugin.AuthenticateUser(credentials, mRequestHandler, AuthenticationRequestType.CREDENTIAL);
+            mGxPPlugin.AuthenticateUser(credentials, mRequestHandler, AuthenticationRequestType.VerifyLogin);
         }
 
         /// <summary>

@@ -330,7 +330,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
                 // One error type sets both flags; any other value, for example System, clears
                 // both.
                 IsServerError = value == LogOnRequestHandlerErrorType.ServerError;
-                IsCredentialError = value == LogOnRequestHandlerErrorType.CredentialError;
+                IsCredentialError = value == LogOnRequestHandlerErrorType.UnAuthorized;
             }
         }
 
@@ -588,7 +588,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
                 {
                     CreateAuditEntry(new string[] { mUserForAuditTrail }, Properties.Resources.Logout);
                 }
-                LogOnRequestHandler.Error(Properties.Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.System);
+                LogOnRequestHandler.Error(Properties.Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.GeneralError);
             }
         }
 
@@ -720,7 +720,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             ResetLogOnInformation();
             // IsLoginSelected is read again after the dialog closes; the state is unchanged, so
             // Exit is reported from Login and Cancel from project selection.
-            LogOnRequestHandler.Error(IsLoginSelected ? Properties.Resources.LogOnUserHitExit : Properties.Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.System);
+            LogOnRequestHandler.Error(IsLoginSelected ? Properties.Resources.LogOnUserHitExit : Properties.Resources.LogOnUserHitCancel, LogOnRequestHandlerErrorType.GeneralError);
         }
 
         private void SetControlData()

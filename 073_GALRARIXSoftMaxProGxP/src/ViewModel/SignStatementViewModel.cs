@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Input;
-using ViewModels;
 using GALRARIX.SoftMaxProGxP.Properties;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPModelInterface;

@@ -4,7 +4,6 @@ using System.Windows.Input;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPModelInterface;
 using GALRARIX.GxPSMPDatabaseBasedPlugin;
-using GALRARIX.LoggingInterface;
 using GALRARIX.SoftMaxProGxP.Commands;
 using GALRARIX.SoftMaxProGxP.Properties;
 

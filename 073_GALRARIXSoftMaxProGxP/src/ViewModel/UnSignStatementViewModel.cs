@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Input;
-using ViewModels;
 using GALRARIX.SoftMaxProGxP.Properties;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPModelInterface;

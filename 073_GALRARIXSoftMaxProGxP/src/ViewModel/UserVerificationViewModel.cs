@@ -212,10 +212,10 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             loginCredentials.Password = Password;
             // The request type tells the plugin whether this is a signing re-check or a signature
             // removal.
-            var authenticationRequestType = AuthenticationRequestType.ReAuthenticateUser;
+            var authenticationRequestType = AuthenticationRequestType.VerifySigning;
             if (IsRemoveSign)
             {
-                authenticationRequestType = AuthenticationRequestType.RemoveSignature;
+                authenticationRequestType = AuthenticationRequestType.VerifyUnsigning;
             }
             // The result arrives through mRequestHandler rather than a return value; Success is
             // expected to be called from there.

@@ -1,0 +1,234 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GALRARIX.GxPInterface;
+using GALRARIX.GxPModelInterface;
+using GALRARIX.GxPSMPDatabaseBasedPlugin;
+using GALRARIX.GxPSMPDatabaseBasedPlugin.WebClientResponse;
+using GALRARIX.GxPSMPDatabaseBasedPlugin.WebClientReturn;
+using GALRARIX.SoftMaxProGxP;
+using GALRARIX.SoftMaxProGxP.Audit;
+using GALRARIX.SoftMaxProGxPInterface;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The GxP plug-in (073) over the database back end (107) with a scripted web client: the
+    /// permission mapping between the application's and the back end's permissions, statements,
+    /// the audit trail, the audit preparer choice and the settings file (its dialogs need WPF and
+    /// are not reached).
+    /// </summary>
+    public class GxPPluginTests : IDisposable
+    {
+        private readonly string mFolder = Path.Combine(Path.GetTempPath(), "GxPPluginTests_" + Guid.NewGuid().ToString("N"));
+
+        public GxPPluginTests()
+        {
+            Directory.CreateDirectory(mFolder);
+        }
+
+        public void Dispose()
+        {
+            Directory.Delete(mFolder, true);
+        }
+
+        private sealed class Credentials : ILogOnCredentials
+        {
+            public string UserId { get; set; }
+            public string Password { get; set; }
+        }
+
+        private sealed class LogOnHandler : ILogOnRequestHandler
+        {
+            public ISessionSummary Session;
+            public void UserLogOn(IGxPInterface iGxPInterface, bool auditAction, bool showInTaskbar) { }
+            public void Error(string message, LogOnRequestHandlerErrorType error = LogOnRequestHandlerErrorType.GeneralError) { }
+            public void Success(ISessionSummary sessionSummary) { Session = sessionSummary; }
+            public void OfflineUserTimeoutMessageBox() { }
+        }
+
+        /// <summary>
+        /// Answers as the web service would, with the permission names the test gives it, and
+        /// keeps the audit entries written to it.
+        /// </summary>
+        private sealed class RecordingWebClient : IDatabaseWebClient
+        {
+            public string[] PermissionNames = new string[0];
+            public readonly List<string[]> AuditEntries = new List<string[]>();
+            public readonly List<string> BulkAuditEntries = new List<string>();
+
+            public event EventHandler<NetworkEventArgs> OnNetworkChangeEventHandler;
+            public GxPLogin Login(string username, string userPassword, string softwareVersion, string computerName, int timeShiftLocal)
+            {
+                return new GxPLogin("Full " + username, "admin", Guid.NewGuid(), "token", false, false, username);
+            }
+            public void Logout() { }
+            public void ChangePassword(string oldpassword, string newpassword) { }
+            public GxPVerifyLogin VerifyLogin(string username, string password) { return new GxPVerifyLogin(true, null); }
+            public List<IGxPProject> GetProjectsForUser() { return new List<IGxPProject>(); }
+            public GxPRole GetRolesForUserAndProject(Guid projectId)
+            {
+                return new GxPRole { RoleGuid = Guid.NewGuid(), Permissions = PermissionNames.Select(n => new GxPPermissions(Guid.NewGuid().ToString(), n, n, n + " text")).ToList() };
+            }
+            public List<Tuple<Guid, string, string>> GetUserNames() { return new List<Tuple<Guid, string, string>>(); }
+            public int GetLockTimeout() { return 5; }
+            public string GetAdminContact() { return "admin"; }
+            public void SetSessionProperties(Guid projectGuid, Guid roleGuid, long permissions) { }
+            public void WriteAuditEntry(string eventType, string eventMessage, string comment, string commentedEntryId, string itemGuid)
+            {
+                AuditEntries.Add(new[] { eventType, eventMessage, itemGuid });
+            }
+            public int WriteBulkAuditEntry(IEnumerable<string> audits, string itemGuid)
+            {
+                BulkAuditEntries.AddRange(audits.Select(audit => itemGuid + ":" + audit));
+                return audits.Count();
+            }
+            public List<AuditEntryListResponse> GetListOfAuditEntries(string documentGuid) { return new List<AuditEntryListResponse>(); }
+            public GxPVerifyLogin VerifySign(string username, string password) { return new GxPVerifyLogin(true, null); }
+            public GxPVerifyLogin VerifyUnsign(string username, string password) { return new GxPVerifyLogin(true, null); }
+            public ConnectionState IsWebServiceOnline(bool reThrow) { return ConnectionState.Online; }
+        }
+
+        private sealed class AppAudit : ISoftMaxProAudit
+        {
+            public string DateTime { get; set; }
+            public string UserName { get; set; }
+            public string UserId { get; set; }
+            public string Note { get; set; }
+            public string UserNameLabel { get; set; }
+        }
+
+        private IGxPInterface BackEnd(RecordingWebClient client)
+        {
+            return GxPSMPDatabaseBasedPlugin.NewInstance(client, new ConfigurationFileManager(Path.Combine(mFolder, "Configuration", "GxPConfiguration.xml")));
+        }
+
+        /// <summary>
+        /// The plug-in over a back end where "anna" is logged on into a project with the given
+        /// server permissions, her session being the plug-in's session.
+        /// </summary>
+        private SoftMaxProGxP LoggedOnPlugin(RecordingWebClient client, params string[] permissionNames)
+        {
+            client.PermissionNames = permissionNames;
+            var backEnd = BackEnd(client);
+            var handler = new LogOnHandler();
+            backEnd.LogOnUser(new Credentials { UserId = "anna", Password = "pw" }, "localhost", handler);
+            backEnd.SetProjectSelection(new GxPProject { ProjectId = Guid.NewGuid(), ProjectName = "Assays" }, handler);
+            var plugin = new SoftMaxProGxP(backEnd);
+            plugin.SetSessionId(handler.Session.GetSessionId());
+            return plugin;
+        }
+
+        [Fact]
+        public void ApplicationPermissionsMapOntoTheSessionsServerPermissions()
+        {
+            var plugin = LoggedOnPlugin(new RecordingWebClient(), "Smp_ESignaturePermission", "Doc_OpenInWork");
+
+            Assert.True(plugin.HasUserPermission(SMPAdminPermissions.ESignaturePermission));
+            Assert.True(plugin.HasUserPermission(SMPAdminPermissions.DocOpenInWork));
+            Assert.False(plugin.HasUserPermission(SMPAdminPermissions.ClearAuditPermission));
+            Assert.True(plugin.HasUserPermission(SMPAdminPermissions.ClearAuditPermission | SMPAdminPermissions.ESignaturePermission));
+            Assert.Equal(new List<SMPAdminPermissions> { SMPAdminPermissions.ESignaturePermission, SMPAdminPermissions.DocOpenInWork },
+                plugin.GetLoggedInUser(plugin.GetSessionId()).GetPermissions().OrderBy(p => p).ToList());
+            Assert.Equal("anna", plugin.GetLoggedInUser(plugin.GetSessionId()).GetUserName());
+        }
+
+        [Fact]
+        public void PermissionsWithoutGxPCounterpartAreRefusedAndUnknownOnesGranted()
+        {
+            var plugin = LoggedOnPlugin(new RecordingWebClient(), "Smp_ESignaturePermission");
+
+            Assert.False(plugin.HasUserPermission(SMPAdminPermissions.RemoteControlPermission));
+            Assert.True(plugin.HasUserPermission((SMPAdminPermissions)(1L << 60)));
+            Assert.True(plugin.HasUserPermission(SMPAdminPermissions.None));
+            plugin.SetSessionId(null);
+            Assert.True(plugin.HasUserPermission(SMPAdminPermissions.ClearAuditPermission));
+            Assert.Same(User.NOT_LOGGED_IN, plugin.GetLoggedInUser(null));
+        }
+
+        [Fact]
+        public void StatementsReachTheBackEndAndComeBackAsCopies()
+        {
+            var plugin = LoggedOnPlugin(new RecordingWebClient());
+            var signer = Guid.NewGuid();
+            var statement = new SoftMaxProStatement(new Statement { StatementTitle = "Review", Content = "checked", Note = "ok", IsSigned = true, SignatureUserId = "anna", SignatureUserGuid = signer });
+
+            plugin.SetStatementData(new Collection<ISoftMaxProStatement> { statement });
+            plugin.DocumentSigned(true);
+            var back = plugin.GetSoftMaxProStatementData().Single();
+
+            Assert.NotSame(statement, back);
+            Assert.Equal(new[] { "Review", "checked", "ok", "anna" }, new[] { back.StatementTitle, back.Content, back.Note, back.SignatureUserId });
+            Assert.Equal(signer, back.SignatureUserGuid);
+            Assert.True(back.IsSigned);
+            Assert.True(plugin.IsDocumentSigned());
+        }
+
+        [Fact]
+        public void AuditEntriesAreWrittenForTheDocumentWithTheirMessages()
+        {
+            var client = new RecordingWebClient();
+            var plugin = LoggedOnPlugin(client);
+
+            Assert.True(plugin.AddAuditTrail("SignStatement", new[] { "Review" }, "doc-1"));
+            Assert.Equal(2, plugin.ImportAuditTrail("ImportedAuditTrail", new List<string[]> { new[] { "a" }, new[] { "b" } }, "doc-2"));
+
+            Assert.Equal(new[] { "SignStatement", "SignStatement", "doc-1" }, client.AuditEntries.Single());
+            Assert.Equal(new[] { "doc-2:ImportedAuditTrail", "doc-2:ImportedAuditTrail" }, client.BulkAuditEntries);
+        }
+
+        [Fact]
+        public void ApplicationAuditPointsBecomeBackEndAuditPointsPerKey()
+        {
+            var plugin = LoggedOnPlugin(new RecordingWebClient());
+            var audit = new AppAudit { DateTime = "2024-01-02 03:04:05", UserId = "anna", UserNameLabel = "User", UserName = "Anna", Note = "read" };
+
+            var points = plugin.CreateGxPAuditPoint(new Dictionary<string, IEnumerable<ISoftMaxProAudit>> { { "doc-1", new[] { audit } }, { "doc-2", new ISoftMaxProAudit[0] } });
+
+            var point = points["doc-1"].Single();
+            Assert.Equal(new[] { "2024-01-02 03:04:05", "anna", "User", "Anna", "read" }, new[] { point.DateTime, point.UserId, point.UserNameLabel, point.UserName, point.Note });
+            Assert.Empty(points["doc-2"]);
+        }
+
+        [Fact]
+        public void AuditTrailIsPreparedForPersistingByTheFileExtension()
+        {
+            var backEnd = BackEnd(new RecordingWebClient());
+            var audits = new ISoftMaxProAudit[] { new AppAudit { Note = "first" }, new AppAudit { Note = "second" } };
+            var factory = AuditTrailPreparerFactory.Instance();
+
+            Assert.Equal(audits, factory.Generate("run." + backEnd.GetDataFileExtension().ToUpperInvariant(), backEnd, null).Prepare(audits, null));
+            Assert.Equal(audits, factory.Generate("run." + backEnd.GetProtocolFileExtension(), backEnd, null).Prepare(audits, null));
+            Assert.Empty(factory.Generate("run.txt", backEnd, null).Prepare(audits, null));
+            Assert.Empty(factory.Generate("run", backEnd, null).Prepare(audits, null));
+        }
+
+        [Fact]
+        public void SettingsAreSavedAndReadByKeyWithoutCase()
+        {
+            var configFile = typeof(SoftMaxProGxP).Assembly.GetType("GALRARIX.SoftMaxProGxP.PropertiePersistence")
+                .GetField("mConfigFileName", BindingFlags.NonPublic | BindingFlags.Static);
+            configFile.SetValue(null, Path.Combine(mFolder, "SoftMaxGxPProExe.config"));
+            try
+            {
+                Assert.Equal("none", PropertiePersistence.GetProperty("ProjectName", "none"));
+
+                PropertiePersistence.SaveProperty("ProjectName", "Assays");
+                PropertiePersistence.SaveProperty("projectname", "Stability");
+                PropertiePersistence.SaveProperty("Server", "db1");
+
+                Assert.Equal("Stability", PropertiePersistence.GetProperty("PROJECTNAME", "none"));
+                Assert.Equal("db1", PropertiePersistence.GetProperty("server", "none"));
+                Assert.Equal(2, File.ReadAllText(Path.Combine(mFolder, "SoftMaxGxPProExe.config")).Split(new[] { "<PropertiesTable>" }, StringSplitOptions.None).Length - 1);
+            }
+            finally
+            {
+                configFile.SetValue(null, null);
+            }
+        }
+    }
+}
