@@ -632,7 +632,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2
                 "SelectionBehavior",
                 typeof(SelectionBehavior),
                 typeof(PlateControl),
-                new FrameworkPropertyMetadata(SelectionBehavior.SingleOrMultiple, OnSelectionBehaviorChanged));
+                new FrameworkPropertyMetadata(SelectionBehavior.Extended, OnSelectionBehaviorChanged));
 
         public SelectionBehavior SelectionBehavior
         {
@@ -1283,7 +1283,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2
             /// </summary>
             private void DoNormalSelection(PlateControlHitTestResult htr)
             {
-                bool doingCtrlSelect = ((Control.SelectionBehavior == SelectionBehavior.SingleOrMultiple) &&
+                bool doingCtrlSelect = ((Control.SelectionBehavior == SelectionBehavior.Extended) &&
                                         (Keyboard.IsKeyDown(Key.LeftCtrl) || Keyboard.IsKeyDown(Key.RightCtrl)));
                 mOriginalSelection = doingCtrlSelect ? new List<WellControlViewModel>(Control.SelectedItems) : null;
                 mInitialHtr = htr;

@@ -76,7 +76,7 @@ namespace SoftMaxPro.DataPersistence
             IElement element = reader.GetElement("ExternalData", 0L, out num);
             // Returns null when the section is absent or the element is not a section, matching
             // what Serialize writes for null data.
-            if (element == null || element.Type != ElementType.Section)
+            if (element == null || element.Type != DataTypes.TypeSection)
             {
                 return null;
             }

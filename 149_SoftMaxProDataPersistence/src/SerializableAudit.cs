@@ -56,7 +56,7 @@ namespace SoftMaxPro.DataPersistence
             // Looks up the label by name first because older files lack it; the lookup is done
             // before positional reads begin.
             IElement element = sectionReader.GetElement("UserNameLabel", 0L, out lPos);
-            if (element != null && element.Type == ElementType.String)
+            if (element != null && element.Type == DataTypes.TypeString)
             {
                 this.UserNameLabel = SerializableObjectUtilities.ReadItem<string>(element);
                 isUserNameLabelAvailable = true;

@@ -149,7 +149,7 @@ namespace SoftMaxPro.DataPersistence
                 // The lock flag is looked up by name and only accepted when it is Boolean, because
                 // some files in this version range lack it.
                 IElement element = sectionReader.GetElement("IsSectionLocked", 0L, out lPosition);
-                if (element != null && element.Type == ElementType.Boolean)
+                if (element != null && element.Type == DataTypes.TypeByte)
                 {
                     IsSectionLocked = SerializableObjectUtilities.ReadItem<bool>(element);
                     isSectionWrittenProperly = true;

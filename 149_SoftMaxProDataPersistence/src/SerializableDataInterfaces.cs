@@ -6,13 +6,8 @@ using SoftMaxPro.ReaderInterface;
 using GALRARIX.CommonComponents.ReaderWriter;
 using System.Collections.ObjectModel;
 using System.Reflection;
-using SoftMaxPro.Logging;
-using SoftMaxPro.DataPersistence.Sections;
 using System.Diagnostics;
 using GALRARIX.CommonComponents.Logging;
-using GALRARIX.CommonComponents.PlateUtilities;
-using GALRARIX.CommonComponents.SoftMaxProGxPInterface;
-using SoftMaxPro.DataPersistence.Data;
 
 namespace SoftMaxPro.DataPersistence
 {

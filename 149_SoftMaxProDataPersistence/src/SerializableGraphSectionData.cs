@@ -1,8 +1,6 @@
 using GALRARIX.CommonComponents.ReaderWriter;
-using SoftMaxPro.DataModel;
 using System.Collections.ObjectModel;
 using System.Xml.Serialization;
-using GALRARIX.CommonComponents.Utilities;
 using System;
 
 namespace SoftMaxPro.DataPersistence

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Xml.Serialization;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.Common.Utilities;
 
 namespace SoftMaxPro.DataPersistence
 {

@@ -1,8 +1,6 @@
 using System.Xml.Serialization;
 using SoftMaxPro.ReaderInterface;
 using GALRARIX.CommonComponents.ReaderWriter;
-using DocumentModelWrapper = SoftMaxPro.DocumentModel.DocumentModelWrapper;
-using SoftMaxPro.DocumentModel;
 using System.Collections.ObjectModel;
 
 namespace SoftMaxPro.DataPersistence

@@ -1,4 +1,5 @@
 using System;
+using GALRARIX.CommonComponents.ReaderWriter;
 
 namespace SoftMaxPro.DataPersistence
 {

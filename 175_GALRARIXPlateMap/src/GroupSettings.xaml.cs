@@ -56,7 +56,7 @@ namespace GALRARIX.PlateMap
         private void InitializeWindow()
         {
             // The window is shown without a system menu.
-            this.ModifyWindow(SystemMenuMode.None);
+            this.ModifyWindow(SystemMenuMode.NoButtons);
             if (Application.Current != null && this != (Application.Current.MainWindow))
             {
                 this.Owner = Application.Current.MainWindow;

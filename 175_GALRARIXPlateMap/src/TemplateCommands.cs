@@ -9,11 +9,11 @@ namespace GALRARIX.PlateMap
     public static class TemplateCommands
     {
         // command for Clear Menu Item
-        public static readonly RoutedCommand ClearMenuItem = new RoutedCommand("ClearItem", typeof (TemplateEditor));
+        public static readonly RoutedCommand Clear = new RoutedCommand("ClearItem", typeof (TemplateEditor));
         // command for Plate Blank Menu Item
-        public static readonly RoutedCommand PlateBlankMenuItem = new RoutedCommand("PlateBlankItem", typeof (TemplateEditor));
+        public static readonly RoutedCommand PlateBlank = new RoutedCommand("PlateBlankItem", typeof (TemplateEditor));
         // command for Edit Menu Item
-        public static readonly RoutedCommand EditMenuItem = new RoutedCommand("EditItem", typeof (TemplateEditor));
+        public static readonly RoutedCommand Edit = new RoutedCommand("EditItem", typeof (TemplateEditor));
         // command for Group Menu Item
         public static readonly RoutedCommand GroupMenuItem = new RoutedCommand("GroupItem", typeof (TemplateEditor));
     }

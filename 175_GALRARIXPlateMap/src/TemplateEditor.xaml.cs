@@ -96,7 +96,7 @@ namespace GALRARIX.PlateMap
         /// </summary>
         private void InitializeWindowProperties()
         {
-            ModifyWindow(SystemMenuMode.Modifying);
+            ModifyWindow(SystemMenuMode.CloseButtonOnly);
             // Guards against a missing application object and against making the window its own
             // owner, which WPF rejects with an exception.
             if (Application.Current != null && this != Application.Current.MainWindow)
@@ -353,7 +353,7 @@ namespace GALRARIX.PlateMap
             string topicId = Properties.Resources.TemplateEditorHelpTopicId;
             // Looks up the help topic by the identifier kept in the resources, with no owning
             // window passed.
-            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, topicId);
+            global::SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, topicId);
         }
 
         /// <summary>

@@ -31,22 +31,22 @@ namespace GALRARIX.PlateMap.Converters
             // button.
             var directionValue = (AssignSeriesDirection)value;
 
-            if (directionValue == AssignSeriesDirection.PositiveRowPositiveColumnFirst && parameterString == "0")
+            if (directionValue == AssignSeriesDirection.Top && parameterString == "0")
             {
                 return true;
             }
 
-            if (directionValue == AssignSeriesDirection.NegativeRowPositiveColumnFirst && parameterString == "1")
+            if (directionValue == AssignSeriesDirection.Bottom && parameterString == "1")
             {
                 return true;
             }
 
-            if (directionValue == AssignSeriesDirection.PositiveRowNegativeColumnFirst && parameterString == "2")
+            if (directionValue == AssignSeriesDirection.Left && parameterString == "2")
             {
                 return true;
             }
 
-            if (directionValue == AssignSeriesDirection.NegativeRowNegativeColumnFirst && parameterString == "3")
+            if (directionValue == AssignSeriesDirection.Right && parameterString == "3")
             {
                 return true;
             }
@@ -69,28 +69,28 @@ namespace GALRARIX.PlateMap.Converters
             // the result is the same as with &&.
             if (parameterString == "0" & isSelected)
             {
-                return AssignSeriesDirection.PositiveRowPositiveColumnFirst;
+                return AssignSeriesDirection.Top;
             }
 
             if (parameterString == "1" & isSelected)
             {
-                return AssignSeriesDirection.NegativeRowPositiveColumnFirst;
+                return AssignSeriesDirection.Bottom;
             }
 
             if (parameterString == "2" & isSelected)
             {
-                return AssignSeriesDirection.PositiveRowNegativeColumnFirst;
+                return AssignSeriesDirection.Left;
             }
 
             if (parameterString == "3" & isSelected)
             {
-                return AssignSeriesDirection.NegativeRowNegativeColumnFirst;
+                return AssignSeriesDirection.Right;
             }
 
             // An unchecked button, or an index outside "0" to "3", also yields this direction, so
-            // unchecking a button pushes PositiveRowPositiveColumnFirst back to the source unless
+            // unchecking a button pushes Top back to the source unless
             // the binding skips that update.
-            return AssignSeriesDirection.PositiveRowPositiveColumnFirst; // Default Direction
+            return AssignSeriesDirection.Top; // Default Direction
         }
     }
 }

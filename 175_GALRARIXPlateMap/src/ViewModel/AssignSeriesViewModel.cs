@@ -359,7 +359,7 @@ namespace GALRARIX.PlateMap.ViewModel
 
                 // A vertical series keeps the full selected width as replicates and steps one row
                 // at a time; for example 8 by 3 selected gives X 8 and Y 1.
-                if (this.mDirection == AssignSeriesDirection.Down || this.mDirection == AssignSeriesDirection.Up)
+                if (this.mDirection == AssignSeriesDirection.Top || this.mDirection == AssignSeriesDirection.Bottom)
                 {
                     this.XDirections = this.mInitialXDirectionValue;
                     this.YDirections = 1;
@@ -468,7 +468,7 @@ namespace GALRARIX.PlateMap.ViewModel
 
             // Setting the direction overwrites X and Y with the full selection size or 1, so the
             // default is right when the selection is wider than tall, otherwise down.
-            this.Direction = this.XDirections > this.YDirections ? AssignSeriesDirection.Right : AssignSeriesDirection.Down;
+            this.Direction = this.XDirections > this.YDirections ? AssignSeriesDirection.Right : AssignSeriesDirection.Top;
             this.IsReverseSeriesEnabled = false;
 
             if (this.mGroupViewModel.SelectedSample != null)

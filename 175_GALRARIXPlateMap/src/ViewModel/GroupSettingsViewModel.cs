@@ -221,7 +221,7 @@ namespace GALRARIX.PlateMap.ViewModel
             get
             {
                 // Any type that is neither Custom nor Standards gets the unknowns title.
-                if(EditingGroupType == GroupTypeEnum.Custom)
+                if(EditingGroupType == GroupTypeEnum.Generic)
                 {
                     return Resources.GenericSettings;
                 }

@@ -10,6 +10,7 @@ using GALRARIX.PlateMapModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM.Model;
 using SoftMaxPro.Utilities;
+using DocumentModelInterface;
 
 namespace GALRARIX.PlateMap.ViewModel {
     /// <summary>
@@ -54,7 +55,7 @@ namespace GALRARIX.PlateMap.ViewModel {
         /// Are the selected columns equals one
         /// </summary>
         public bool IsOnlyOneFieldSelected {
-            get { return SelectedFields.Count == 1; }
+            get { return SelectedFields.Count() == 1; }
         }
 
         /// <summary>

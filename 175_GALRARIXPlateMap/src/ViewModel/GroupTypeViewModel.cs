@@ -64,7 +64,7 @@ namespace GALRARIX.PlateMap.ViewModel
             this.mGroupType.AddGroup(groupViewModel.Group);
             this.mGroupViewModels.Add(groupViewModel);
             this.HasChild = true;
-            groupViewModel.SelectSection(ClickedOn.MouseLeftDown, 
+            groupViewModel.SelectSection(ClickedOn.HeaderBar, 
                                          KeyboardKeyPressed.None, 
                                          0);
         }
@@ -85,7 +85,7 @@ namespace GALRARIX.PlateMap.ViewModel
             this.HasChild = this.Groups.Count > 0;
             newGroupTypeViewModel.mGroupViewModels.Add(groupViewModel);
             newGroupTypeViewModel.HasChild = newGroupTypeViewModel.Groups.Count > 0;
-            groupViewModel.SelectSection(ClickedOn.MouseLeftDown, 
+            groupViewModel.SelectSection(ClickedOn.HeaderBar, 
                                          KeyboardKeyPressed.None, 
                                          0);
         }
@@ -144,7 +144,7 @@ namespace GALRARIX.PlateMap.ViewModel
             int index = this.mGroupType.Groups.IndexOf(group);
             if (index != -1)
             {
-                this.mGroupViewModels[index].SelectSection(ClickedOn.MouseLeftDown, 
+                this.mGroupViewModels[index].SelectSection(ClickedOn.HeaderBar, 
                                                            KeyboardKeyPressed.None, 
                                                            0);
                 return true;

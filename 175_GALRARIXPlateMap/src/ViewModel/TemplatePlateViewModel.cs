@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Media;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.PlateControl;
-using GALRARIX.PlateControl.Utility;
 using GALRARIX.PlateControl.ViewModel;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using GALRARIX.PlateMapModel;
@@ -127,7 +126,7 @@ namespace GALRARIX.PlateMap.ViewModel
 
             // Text wells with group labels shown; the plate size is taken from the template, so
             // SetTemplate must resize this view model whenever the template changes.
-            mPlateControlViewModel = new PlateControlViewModel(new PlateSize(templatePlate.NumberOfRows, templatePlate.NumberOfColumns), WellTypes.TextWellVM, true)
+            mPlateControlViewModel = new PlateControlViewModel(new PlateSize(templatePlate.NumberOfRows, templatePlate.NumberOfColumns), WellTypes.TextWell, true)
             { IsGroupLabelVisible = true };
 
             // Selection changes from the plate control are forwarded as SelectedWellEventArgs to
@@ -584,8 +583,8 @@ mBackgroundWorker.RunWorkerAsync();
             // held, descriptions are shown, and the reverse.
             return mIsCtrlShiftPressed ? (IsSampleNameSelected
                 ? TemplatePlateData.DescriptionValues
-                : TemplatePlateData.SampleName) : (IsSampleNameSelected
-                     ? TemplatePlateData.SampleName
+                : TemplatePlateData.SampleNames) : (IsSampleNameSelected
+                     ? TemplatePlateData.SampleNames
                      : TemplatePlateData.DescriptionValues);
         }
 
