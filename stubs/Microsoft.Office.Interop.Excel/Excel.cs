@@ -21,6 +21,8 @@ namespace Microsoft.Office.Interop.Excel
         public bool Interactive { get; set; }
         public int SheetsInNewWorkbook { get; set; }
         public int Hwnd { get; }
+        public Workbook ActiveWorkbook { get; }
+        public string Version { get; }
     }
 
     public interface Workbooks
@@ -28,11 +30,17 @@ namespace Microsoft.Office.Interop.Excel
         int Count { get; }
         Workbook this[object index] { get; }
         Workbook Add(object template);
+        Workbook Open(string Filename, object UpdateLinks, object ReadOnly, object Format, object Password,
+            object WriteResPassword, object IgnoreReadOnlyRecommended, object Origin, object Delimiter, object Editable,
+            object Notify, object Converter, object AddToMru, object Local, object CorruptLoad);
     }
 
     public interface _Workbook
     {
         Sheets Worksheets { get; }
+        bool Saved { get; set; }
+        string FullName { get; }
+        void Close(object SaveChanges, object Filename, object RouteWorkbook);
     }
 
     public interface Workbook : _Workbook

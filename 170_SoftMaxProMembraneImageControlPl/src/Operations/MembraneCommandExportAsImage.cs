@@ -3,7 +3,7 @@ using SoftMaxPro.MembraneReadLibrary.DisplayOptions;
 using SoftMaxPro.MembraneReadLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReaderInterface.ExternalDataSupport;
-using SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence;
+using SoftMaxPro.Utilities;
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
@@ -58,7 +58,7 @@ namespace SoftMaxPro.MembraneImageControlPlugIn.Operations
 
       // An empty or null result means the user cancelled. The image format is left to the
       // converter, which receives the chosen name with its extension.
-      fileName = Filebased.GetFilename(null, fileName, imageLocation.FileDirectory, Filter, true, Resources.MembraneExportAsImageName); 
+      fileName = OpenSaveDialogHelper.DataPersistence.Filebased.GetFilename(null, fileName, imageLocation.FileDirectory, Filter, true, Resources.MembraneExportAsImageName); 
       if (!string.IsNullOrEmpty((fileName)))
       {
         IMembraneImageDisplayOptions options = MembraneImageDisplayOptions.Generate(operationParameters.SerializedParameters);
