@@ -105,11 +105,11 @@ namespace SoftMaxPro.Readers
         /// </summary>
         private static readonly Dictionary<ReadMode, ReadModeBase> s_readModeClasses = new Dictionary<ReadMode, ReadModeBase>
             {
-                { ReadMode.Flourescence, new FlourescenceReadMode() },
+                { ReadMode.Fluorescence, new FlourescenceReadMode() },
                 { ReadMode.Absorbance, new AbsorbanceReadMode() },
                 { ReadMode.FluorescencePolarization, new FluorescencePolarizationReadMode() },
                 { ReadMode.Luminescence, new LuminescenceReadMode() },
-                { ReadMode.TimeResolved, new TimeResolveReadMode() },
+                { ReadMode.TimeResolvedFluorescence, new TimeResolveReadMode() },
                 { ReadMode.Imaging, new ImagingReadMode() },
                 { ReadMode.ImageAnalysis, new ImageAnalysisReadMode() }
             };

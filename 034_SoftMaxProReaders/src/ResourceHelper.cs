@@ -25,7 +25,7 @@ namespace SoftMaxPro.Readers
             {ReadType.Kinetic, "KIN"},
             {ReadType.Spectrum, "SPEC"},
             {ReadType.WellScan, "WS"},
-            {ReadType.Maxline, "MS"},
+            {ReadType.MembraneScan, "MS"},
         };
 
         public static readonly Dictionary<ReadMode, string> ReadModeResourceKeyMap = new Dictionary<ReadMode, string>

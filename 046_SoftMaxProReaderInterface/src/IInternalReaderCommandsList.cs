@@ -12,7 +12,8 @@ namespace SoftMaxPro.ReaderInterface
         Default,
         Instrument,
         Diagnostics,
-        Internal
+        Internal,
+        Transport
     }
 
     /// <summary>
@@ -21,7 +22,9 @@ namespace SoftMaxPro.ReaderInterface
     public enum ButtonSize
     {
         Large,
-        Small
+        Small,
+        OneByOneSquare,
+        OneByOneRoundedSquare
     }
 
     /// <summary>

@@ -1,31 +1,51 @@
 namespace SoftMaxPro.ReaderInterface
 {
     /// <summary>
-    /// Detection mode of a read.
+    /// Detection mode of a read. Numbering starts at 1, so a field not yet set holds no mode:
+    /// settings that build their dependent objects in the ReadMode setter rely on this.
     /// </summary>
     public enum ReadMode
     {
-        Absorbance,
+        Absorbance = 1,
         Fluorescence,
         Luminescence,
         FluorescencePolarization,
         TimeResolvedFluorescence,
         Imaging,
-        ImageAnalysis
+        ImageAnalysis,
+        ImageAutofocus,
+        /// <summary>
+        /// Names the serial (Maxline) readers use for the modes above.
+        /// </summary>
+        Absorbtion = Absorbance,
+        Polarization = FluorescencePolarization,
+        Read = Absorbance,
+        Auto = Fluorescence,
+        Shake = Luminescence,
+        Stir = FluorescencePolarization
     }
 
     /// <summary>
     /// Kind of read: a single point, over time, over wavelengths, over points inside a well or a membrane scan.
+    /// Numbering starts at 1 for the same reason as ReadMode.
     /// </summary>
     public enum ReadType
     {
-        Endpoint,
+        Endpoint = 1,
         Kinetic,
         Spectrum,
         WellScan,
         MembraneScan,
         Flex,
-        Interrupted
+        Interrupted,
+        FluorPolarWellscan,
+        ImageAutofocus,
+        Pathlength,
+        TimeResolvedSpectrum,
+        /// <summary>
+        /// The serial readers' name for a well scan.
+        /// </summary>
+        ReadWell = WellScan
     }
 
     /// <summary>
@@ -46,7 +66,8 @@ namespace SoftMaxPro.ReaderInterface
     {
         NotAvailable,
         Pass,
-        Fail
+        Fail,
+        Success = Pass
     }
 
     /// <summary>
@@ -56,7 +77,8 @@ namespace SoftMaxPro.ReaderInterface
     {
         Success,
         Failed,
-        Error
+        Error,
+        Failure = Failed
     }
 
     /// <summary>
@@ -96,6 +118,9 @@ namespace SoftMaxPro.ReaderInterface
         SendCommand,
         Read = StartRead,
         ReadRef = StartRefRead,
-        Shake = StartShake
+        Shake = StartShake,
+        SendStringCommand = SendCommand,
+        OpenCloseDrawer = OpenOrCloseDrawer,
+        GoOfflineCommand = GoOffline
     }
 }

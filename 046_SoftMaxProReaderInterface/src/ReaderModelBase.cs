@@ -38,7 +38,27 @@ namespace SoftMaxPro.ReaderInterface
         ImagingMode = 18,       // Added especially for SELVOVAN readers
         NotInitialized = 19,
         Reading = 20,
-        ReadFailed = 21
+        ReadFailed = 21,
+        /// <summary>
+        /// The values from here on are used by the serial (Maxline) readers and their simulators.
+        /// </summary>
+        Idle = 22,
+        Busy = 23,
+        Error = 24,
+        Offline = 25,
+        Timeout = 26,
+        Initializing = 27,
+        StoppingBusy = 28,
+        LostComms = 29,
+        Connected = 30,
+        Debug = 31,
+        Cancelling = 32,
+        Calibrate = 33,
+        PlateCalibrate = 34,
+        Measuring = 35,
+        Moving = 36,
+        OffLine = 37,
+        CalTableOff = 38
     }
 
     /// <summary>
@@ -51,7 +71,15 @@ namespace SoftMaxPro.ReaderInterface
         /// </summary>
         Empty = 1,
         PlateInsufficientEmptyForCal = 2,
-        Ready = 3
+        Ready = 3,
+        /// <summary>
+        /// Drawer position reported by the serial readers; DrawerIn and Opened name the same
+        /// positions as Closed and Open.
+        /// </summary>
+        Closed = 4,
+        Open = 5,
+        DrawerIn = Closed,
+        Opened = Open
     }
 
     /// <summary>

@@ -80,7 +80,12 @@ namespace SoftMaxPro.ReaderInterface
         /// <param name="pointIndex"></param>
         /// <param name="xPosition"></param>
         /// <param name="yPosition"></param>
-        public abstract void GetPositionInformationForWellScanPoint( int pointIndex, out int xPosition, out int yPosition );
+        public virtual void GetPositionInformationForWellScanPoint( int pointIndex, out int xPosition, out int yPosition )
+        {
+            // Without a well-scan pattern every point is the well's centre.
+            xPosition = 0;
+            yPosition = 0;
+        }
 
         /// <summary>
         /// Gets a list with all wells that need to be read
@@ -144,7 +149,16 @@ namespace SoftMaxPro.ReaderInterface
         /// <summary>
         /// When called, extracts those common values from the given settingsToClone and externally construct a new ReaderSettingsBase
         /// </summary>
-        public abstract ReaderSettingsBase ExtractValuesFromExistingReaderSettings(ReaderSettingsBase settingsToClone);
+        public virtual ReaderSettingsBase ExtractValuesFromExistingReaderSettings(ReaderSettingsBase settingsToClone)
+        {
+            // The same concrete type is cloned as a whole; from any other type this base has no
+            // values of its own to take, so it returns itself.
+            if (settingsToClone.GetType() == GetType())
+            {
+                return (ReaderSettingsBase)settingsToClone.Clone();
+            }
+            return this;
+        }
 
         /// <summary>
         /// Compares with another settings object. Unlike ExtractValuesFromExistingReaderSettings,
@@ -158,14 +172,20 @@ namespace SoftMaxPro.ReaderInterface
         /// Typically called before using the settings to do read
         /// </summary>
         /// <param name="plateOrCuvetteDataAccess">Plate or Cuvette data</param>
-        public abstract void ConfigureCuvetteForRead( IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess , int readingCuvetteIndex );
+        public virtual void ConfigureCuvetteForRead( IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess , int readingCuvetteIndex )
+        {
+            // Settings without cuvette-specific values have nothing to configure.
+        }
 
         /// <summary>
         /// Adds Plate (includes cuvette changes for that plate) specific configuration to this ReaderSetting class.
         /// Typically called before using the settings to do read
         /// </summary>
         /// <param name="plateOrCuvetteDataAccess">Plate or Cuvette data ref</param>
-        public abstract void ConfigureCuvettesForReadRef(IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess, Collection<int> cuvettesToRead);
+        public virtual void ConfigureCuvettesForReadRef(IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess, Collection<int> cuvettesToRead)
+        {
+            // Settings without cuvette-specific values have nothing to configure.
+        }
 
         /// <summary>
         /// Adds Plate (includes cuvette changes for that plate) specific configuration to this ReaderSetting class.
@@ -183,19 +203,30 @@ namespace SoftMaxPro.ReaderInterface
         /// <summary>
         /// fills a dictionary with settings items
         /// </summary>
-        public abstract ReaderDictionary GetReaderDictionary();
+        public virtual ReaderDictionary GetReaderDictionary()
+        {
+            return new ReaderDictionary();
+        }
 
         /// <summary>
         /// Gets the settings in serialized form.
         /// </summary>
         /// <returns>The serialized reader settings.</returns>
-        public abstract Byte[] GetSerializedSettings( bool removeRuntimeInfo);
+        public virtual Byte[] GetSerializedSettings( bool removeRuntimeInfo)
+        {
+            // Settings that are not stored in a document (such as wrapped legacy settings)
+            // serialize to nothing.
+            return new Byte[0];
+        }
 
         /// <summary>
         /// Sets the settings from serialized form.
         /// </summary>
         /// <param name="serializedSettings"></param>
-        public abstract void SetSerializedSettings( Byte[] serializedSettings );
+        public virtual void SetSerializedSettings( Byte[] serializedSettings )
+        {
+            // Nothing is stored by GetSerializedSettings here, so there is nothing to read back.
+        }
 
         /// <summary>
         /// Satisfies ICloneable. Each implementation decides how deep the copy is.

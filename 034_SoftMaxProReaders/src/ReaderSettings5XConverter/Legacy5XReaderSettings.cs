@@ -871,7 +871,7 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
 
          public override SettingsType SettingsType
          {
-             get { return SettingsType.Maxline; }
+             get { return SettingsType.Plate; }
          }
 
          public override string FamilyName
@@ -959,14 +959,14 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
 
          public bool IsAutoCutoff
          {
-             get { return this.EmCutoffOption == EmCutoffOptionType.Auto; }
+             get { return this.EmCutoffOption == EmCutoffOptionType.CutoffAuto; }
          }
 
          public override bool IsFluorescencePolarization
          {
              get
              {
-                 return this.ReadMode == SoftMaxPro.ReaderInterface.ReadMode.FP;
+                 return this.ReadMode == SoftMaxPro.ReaderInterface.ReadMode.FluorescencePolarization;
              }
          }
 
@@ -1145,7 +1145,7 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
              {
                  switch (this.ReadType)
                  {
-                     case SoftMaxPro.ReaderInterface.ReadType.EndPoint:
+                     case SoftMaxPro.ReaderInterface.ReadType.Endpoint:
                          return 1;
                      case SoftMaxPro.ReaderInterface.ReadType.Kinetic:
                          // A kinetic read derives its count from the total run time and the
@@ -1208,7 +1208,7 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
              // below.
              if (ReadType == SoftMaxPro.ReaderInterface.ReadType.Spectrum)
              {
-                 if (SweepOption == SweepOptionType.Emission)
+                 if (SweepOption == SweepOptionType.WavelengthSweepEm)
                  {
                      return this.WavelengthStart;
                  }
@@ -1227,7 +1227,7 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
          {
              if (ReadType == SoftMaxPro.ReaderInterface.ReadType.Spectrum)
              {
-                 if (SweepOption == SweepOptionType.Emission)
+                 if (SweepOption == SweepOptionType.WavelengthSweepEm)
                  {
                      return this.WavelengthStop;
                  }
@@ -1246,7 +1246,7 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
          {
              if (ReadType == SoftMaxPro.ReaderInterface.ReadType.Spectrum)
              {
-                 if (SweepOption == SweepOptionType.Emission)
+                 if (SweepOption == SweepOptionType.WavelengthSweepEm)
                  {
                      return this.WavelengthStep;
                  }

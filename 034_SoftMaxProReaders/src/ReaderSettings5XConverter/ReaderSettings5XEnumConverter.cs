@@ -44,7 +44,7 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
          {
              // Only Excitation maps to an excitation sweep; every other value becomes an emission
              // sweep.
-             if (sweepOption5X == SoftMaxPro.ReaderInterface.SweepOptionType.Excitation)
+             if (sweepOption5X == SoftMaxPro.ReaderInterface.SweepOptionType.WavelengthSweepEx)
              {
                  return ExcitationEmission.ExcitationSweep;
              }

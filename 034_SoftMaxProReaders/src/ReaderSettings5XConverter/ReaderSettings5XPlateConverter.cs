@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using MD.ReaderWriterInterface;
+// using MD.ReaderWriterInterface; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Utilities;
 
 namespace SoftMaxPro.Readers.ReaderSettings5XConverter

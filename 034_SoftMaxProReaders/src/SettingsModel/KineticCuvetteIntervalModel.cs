@@ -167,7 +167,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             double dFlashTime = KineticMeasurements.ComputeNumberOfFlashes(readerSettings, mExcitationWavelengths) / cFlashRate;
             double dAcquireTimeCorrected = dFlashTime;
 
-            if (readerSettings.ReadMode != ReadMode.kLuminescence)
+            if (readerSettings.ReadMode != ReadMode.Luminescence)
             {
                 // For modes other than luminescence, that time is multiplied by 5 reads and by the
                 // wavelength count. For example, with 2 wavelengths: 0.1 × 5 × 2 = 1.0, added to

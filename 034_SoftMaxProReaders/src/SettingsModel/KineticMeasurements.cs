@@ -45,7 +45,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             // For non-luminescence modes, the larger of the two wavelength jumps sets the time.
             // Luminescence uses only the emission jump. For example, a 150 nm jump takes 150/300 +
             // 0.36 = 0.86.
-            if (readMode != ReadMode.kLuminescence)
+            if (readMode != ReadMode.Luminescence)
             {
                 double dHighBEmExDiff = Math.Abs(dNewExWave - dOldExWave);
                 double dHighEmExDiff = Math.Abs(dNewEmWave - dOldEmWave);
@@ -73,7 +73,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             // null, and the first model access throws.
             MaxlineSettings model = readerSettings as MaxlineSettings;
 
-            if (readerSettings.ReadMode != SoftMaxPro.ReaderInterface.ReadMode.kLuminescence)
+            if (readerSettings.ReadMode != SoftMaxPro.ReaderInterface.ReadMode.Luminescence)
             {
                 if (model.SensitivitySettings == null)
                 {
@@ -81,7 +81,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                     if (readerSettings.TimeBasedSettings.GetType() == typeof(MaxlineKineticSettings))
                     {
                         // Default of 10 is for new cuvettes and plates where Min Interval data doesn't contain Flash settings
-                        if (((ReaderSettingsBase)readerSettings).SettingsType == SoftMaxPro.ReaderInterface.SettingsType.kPlateSettings)
+                        if (((ReaderSettingsBase)readerSettings).SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Plate)
                         {
                             return ((MaxlineKineticSettings)readerSettings.TimeBasedSettings).PlateMinimumInterval.NumberOfFlashesNormal;
                         }
@@ -110,7 +110,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 if (readerSettings.TimeBasedSettings.GetType() == typeof(MaxlineKineticSettings))
                 {
                     // Default of 10 is for new cuvettes and plates where Min Interval data doesn't contain Flash settings
-                    if (((ReaderSettingsBase)readerSettings).SettingsType == SoftMaxPro.ReaderInterface.SettingsType.kPlateSettings)
+                    if (((ReaderSettingsBase)readerSettings).SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Plate)
                     {
                         return ((MaxlineKineticSettings)readerSettings.TimeBasedSettings).PlateMinimumInterval.NumberOfFlashesNormal;
                     }
@@ -155,7 +155,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             double dgratingTime = 0;
             // Outside luminescence only the emission move counts. In luminescence the slower of
             // the two moves counts. The result never falls below the minimum move time.
-            if (readMode != ReadMode.kLuminescence)
+            if (readMode != ReadMode.Luminescence)
             {
                 dgratingTime = demGratingTime;
             }
@@ -347,7 +347,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             // This cast throws for settings that do not derive from ReaderSettingsBase.
             // Non-kinetic reads return false and leave the lists untouched.
-            if (((ReaderSettingsBase)readerSettings).ReadType != ReadType.kKinetic)
+            if (((ReaderSettingsBase)readerSettings).ReadType != ReadType.Kinetic)
             {
                 return false;
             }

@@ -287,7 +287,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             if (maxSettings.MoreSettings != null)
             {
-                if (maxSettings.MoreSettings.ReadOrder == ReadOrder.Plate)
+                if (maxSettings.MoreSettings.ReadOrder == ReadOrder.Wavelength)
                 {
                     // An empty emission list means the kinetic check has not run for this call
                     // yet. It is run here so the wavelength move time sees every wavelength.
@@ -371,7 +371,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             if (numOfColumns == 1
                 && mCurrentReaderSettings.ReadAreaSettings.SelectedRowColumns.Count >= mCurrentReaderSettings.PlateNumberOfRows
                 && EmissionWavelengths.Count == 1
-                && mCurrentReaderSettings.ReadMode == ReadMode.FluorescenceIntensity)
+                && mCurrentReaderSettings.ReadMode == ReadMode.Fluorescence)
             {
                 numOfColumns++;
             }

@@ -1,8 +1,8 @@
 using System.Collections.ObjectModel;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.CommonComponents.Utilities;
-using GALRARIX.SoftMaxPro.CommonComponents.Utilities;
+// using GALRARIX.CommonComponents.Utilities; (nothing of it is used, and no part holds such a namespace)
+// using GALRARIX.SoftMaxPro.CommonComponents.Utilities; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReadersCommon.Properties;
 

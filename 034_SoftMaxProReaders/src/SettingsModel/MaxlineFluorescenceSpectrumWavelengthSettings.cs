@@ -230,7 +230,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             get
             {
                 ParameterSuite paramSuite = new ParameterSuite(Resources.ReadModeTitle);
-                paramSuite.DisplayName = ReadMode.Wavelength.ToString();
+                paramSuite.DisplayName = ReadMode.Fluorescence.ToString();
 
                 string emFilterValueString;
 

@@ -71,7 +71,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             get
             {
                 var parentParameters = new ParameterSuite(Resources.ReadModeTitle);
-                parentParameters.DisplayName = ReadMode.Emission.ToString();
+                parentParameters.DisplayName = ReadMode.Luminescence.ToString();
                 var emissionText = Resources.EmStart;
                 parentParameters.AddParameter(new ValueParameter(null, emissionText, emissionText, StartWavelength.ToString(CultureInfo.CurrentCulture), ""));
                 AddStopAndStepValueParameters(parentParameters);

@@ -2,8 +2,8 @@ using System.Globalization;
 using System.Xml.Linq;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.CommonComponents.Utilities;
-using GALRARIX.SoftMaxPro.CommonComponents.Utilities;
+// using GALRARIX.CommonComponents.Utilities; (nothing of it is used, and no part holds such a namespace)
+// using GALRARIX.SoftMaxPro.CommonComponents.Utilities; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.ReadersCommon.Properties;
@@ -523,7 +523,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         private void InitializeFlashesPerRead(ReadMode readMode)
         {
             SetFlashesPerReadTitleAndLegend(readMode);
-            if (readMode == ReadMode.TRF)
+            if (readMode == ReadMode.TimeResolvedFluorescence)
             {
                 mFlashesPerRead = constDefaultTRFFlashesPerRead;
             }

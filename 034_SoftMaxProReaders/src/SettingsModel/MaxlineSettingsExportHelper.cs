@@ -90,18 +90,18 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             switch (settings.ReadType)
             {
-                case ReadType.EndPoint:
+                case ReadType.Endpoint:
                     kineticPointNumber = "1";
                     break;
 
-                case ReadType.Scan:
+                case ReadType.WellScan:
                 case ReadType.ImageAutofocus:
                     // Scan and autofocus reads report points per well in the kinetic points
                     // column.
                     kineticPointNumber = settings.PointsPerWell.ToString(CultureInfo.CurrentCulture); // pointspeterwell
                     break;
 
-                case ReadType.TimeKinetic:
+                case ReadType.Kinetic:
                     kineticPointNumber = settings.NumberOfTimeSamples.ToString(CultureInfo.CurrentCulture); // number of data points per well.
                     break;
 
@@ -127,13 +127,13 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             switch (settings.ReadType)
             {
-                case ReadType.Scan:
+                case ReadType.WellScan:
                 case ReadType.ImageAutofocus:
                     // For scan reads this column holds the scan pattern text, not a time.
                     kineticReadTime = settings.WellScanPattern;
                     break;
 
-                case ReadType.TimeKinetic:
+                case ReadType.Kinetic:
                     kineticReadTime = settings.RunTimeInSeconds.ToString(CultureInfo.CurrentCulture);
                     break;
 
@@ -155,13 +155,13 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             switch (settings.ReadType)
             {
-                case ReadType.Scan:
+                case ReadType.WellScan:
                 case ReadType.ImageAutofocus:
                     // For scan reads this column holds the scan density, not a time interval.
                     readInterval = settings.WellScanDensity.ToString(CultureInfo.CurrentCulture);
                     break;
 
-                case ReadType.TimeKinetic:
+                case ReadType.Kinetic:
                     readInterval = settings.TimeIntervalInSeconds.ToString(CultureInfo.CurrentCulture);
                     break;
 
@@ -251,9 +251,9 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             switch (settings.ReadType)
             {
-                case ReadType.EndPoint:
-                case ReadType.TimeKinetic:
-                case ReadType.Scan:
+                case ReadType.Endpoint:
+                case ReadType.Kinetic:
+                case ReadType.WellScan:
                 case ReadType.ImageAutofocus:
                     numberOfWavelengths = settings.NumberOfSpectralSamples.ToString(CultureInfo.CurrentCulture);
                     break;
@@ -475,7 +475,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             var pmtGainSetting = string.Empty;
 
             // End-point reads always leave the PMT field empty, whatever the read mode.
-            if (((ReaderSettingsBase)settings).ReadType == ReadType.EndPoint)
+            if (((ReaderSettingsBase)settings).ReadType == ReadType.Endpoint)
             {
                 return pmtGainSetting;
             }

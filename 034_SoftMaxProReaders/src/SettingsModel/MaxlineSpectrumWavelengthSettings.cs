@@ -3,7 +3,7 @@ using GALRARIX.Utilities;
 using System.Globalization;
 using System.Xml.Linq;
 using GALRARIX.CommonComponents.ReaderWriter;
-using ReaderWriter;
+// using ReaderWriter; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReadersCommon.Properties;
 
@@ -138,7 +138,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             get
             {
                 var parentParameters = new ParameterSuite(Resources.ReadModeTitle);
-                parentParameters.DisplayName = ReadMode.Spectrum.ToString();
+                parentParameters.DisplayName = ReadType.Spectrum.ToString();
                 var startText = Resources.Start;
                 parentParameters.AddParameter(new ValueParameter(null, startText, startText, StartWavelength.ToString(CultureInfo.CurrentCulture), ""));
                 AddStopAndStepValueParameters(parentParameters);

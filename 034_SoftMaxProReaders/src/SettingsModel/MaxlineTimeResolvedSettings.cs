@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
-using ReaderWriter;
+// using ReaderWriter; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReadersCommon.Properties;
@@ -246,7 +246,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             get
             {
                 var timeResolvedParams = new ParameterSuite(Resources.TRFSettings);
-                timeResolvedParams.DisplayName = ReadersCommonResourceHelper.GetString(ReadMode.Measurement.ToString());
+                timeResolvedParams.DisplayName = ReadersCommonResourceHelper.GetString(ReadMode.TimeResolvedFluorescence.ToString());
                 // End is added before start. Callers that place each entry first reverse this
                 // order.
                 timeResolvedParams.AddParameter(new ValueParameter(null, Resources.End, Resources.End, String.Format(System.Globalization.CultureInfo.CurrentCulture, "{0} {1}", mTimeEnd, Resources.MicroSecond), ""));

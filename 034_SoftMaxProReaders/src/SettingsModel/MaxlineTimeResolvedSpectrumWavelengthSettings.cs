@@ -1,7 +1,7 @@
 using System;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
-using ReaderWriter;
+// using ReaderWriter; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReadersCommon.Properties;
 

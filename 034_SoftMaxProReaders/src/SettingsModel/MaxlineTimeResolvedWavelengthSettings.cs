@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
-using ReaderWriter;
+// using ReaderWriter; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.ReaderInterface;
 using System.Xml.Linq;
 

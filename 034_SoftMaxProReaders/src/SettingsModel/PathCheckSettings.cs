@@ -1,7 +1,7 @@
 using System;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.ErrorHandlingInterface;
+// using GALRARIX.ErrorHandlingInterface; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Utilities;
 using SoftMaxPro.ReadersCommon.Properties;
 

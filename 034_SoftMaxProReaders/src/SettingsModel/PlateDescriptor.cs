@@ -3,9 +3,9 @@ using System.Globalization;
 using System.Xml.Serialization;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.ErrorHandlingInterface;
+// using GALRARIX.ErrorHandlingInterface; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Utilities;
-using GALRARIX.SoftMaxPro.PlateUtilities;
+// using GALRARIX.SoftMaxPro.PlateUtilities; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.ReadersCommon.Properties;
 using SoftMaxPro.Utilities;

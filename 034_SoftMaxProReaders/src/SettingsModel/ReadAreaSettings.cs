@@ -5,7 +5,7 @@ using System.Globalization;
 using System.Linq;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.ErrorHandlingInterface;
+// using GALRARIX.ErrorHandlingInterface; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Utilities;
 using SoftMaxPro.ReadersCommon.Properties;
 using SoftMaxPro.Utilities;

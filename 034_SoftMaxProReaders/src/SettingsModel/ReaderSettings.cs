@@ -333,7 +333,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 // Non-fluorescence modes and fluorescence spectra give an empty string.
                 if (ReadMode == ReadMode.Fluorescence || ReadMode == ReadMode.FluorescencePolarization || ReadMode == ReadMode.TimeResolvedFluorescence)
                 {
-                    if (ReadType != ReadType.Spectra)
+                    if (ReadType != ReadType.Spectrum)
                     {
                         // Assumes the wavelength settings are
                         // MaxlineFluorescenceWavelengthSettings whenever a fluorescence mode is
@@ -521,7 +521,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             string errorMessage;
             // The plate is compared only when SettingsType is ReaderSettings, and the error
             // message is thrown away here.
-            if (SettingsType == SettingsType.ReaderSettings && !IsPlateCompatible(otherReaderSettings.Plate, out errorMessage))
+            if (SettingsType == SettingsType.Plate && !IsPlateCompatible(otherReaderSettings.Plate, out errorMessage))
             {
                 return false;
             }
@@ -592,7 +592,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             byte[] serialized = null;
             var writer = new BinaryDataWriter();
             // Returns null when the memory writer cannot be created.
-            if (writer.CreateMemoryWriter() == ComponentError.kSuccess)
+            if (writer.CreateMemoryWriter() == CommonError.c_errorCodeSuccess)
             {
                 // The version stored with the section comes from the assembly of the concrete
                 // type, not from this base class.
@@ -659,7 +659,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             ReadMode = sectionReader.GetNext().ReadItem<ReadMode>();
             // Needs TimeBasedSettings to be set already, because its runtime type decides the type
             // that is read back.
-            TimeBasedSettings = sectionReader.GetNext().ReadItemOfParticularType<TimeBasedSettings>(TimeBasedSettings.GetType());
+            TimeBasedSettings = SerializableObjectUtilities.ReadItemOfParticularType<TimeBasedSettings>(sectionReader.GetNext(), TimeBasedSettings.GetType());
             // Wavelength settings are filled in place rather than replaced, so the setter and its
             // path check update do not run here.
             WavelengthSettings.Deserialize(sectionReader.GetNext().ReadSection());

@@ -610,12 +610,17 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// <summary>
         /// Interval in time between to kinetic reads
         /// </summary>
-        public abstract double TimeIntervalInSeconds { get; set; }
+        public virtual double TimeIntervalInSeconds
+        {
+            // A read at a single time point has no interval.
+            get { return 0; }
+            set { }
+        }
 
         /// <summary>
         /// TimeIntervalInSeconds only gives a int value when converted. So to avoid taking the value as 3 for 3.5 seconds. This propert gives .5 secs
         /// </summary>
-        public abstract int MillisecondPartOfTimeInterval { get; }
+        public virtual int MillisecondPartOfTimeInterval { get { return 0; } }
 
         #endregion
 

@@ -219,7 +219,13 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// <param name="startWavelength">Start wavelength of absorbance range</param>
         /// <param name="spectralStep">Spectral wavelength step size</param>
         /// <param name="spectralSteps">Number of spectral samples</param>
-        public abstract void GetSpectralWavelengthRange(out double startWavelength, out double spectralStep, out int spectralSteps);
+        public virtual void GetSpectralWavelengthRange(out double startWavelength, out double spectralStep, out int spectralSteps)
+        {
+            // Settings that do not sweep have no spectral range.
+            startWavelength = 0;
+            spectralStep = 0;
+            spectralSteps = NumberOfSpectralSamples;
+        }
 
         /// <summary>
         /// Spectral wavelengths list properties initialization with value

@@ -133,7 +133,7 @@ namespace SoftMaxPro.Readers.SettingsUI
             {
                 textBox.Text = AbsorbanceWavelengthSettings.WavelengthToString(
                     mMaxlineAbsorbanceSettings.WavelengthList[index],
-                    showFilterBandWidth: false);
+                    false);
             }
         }
 
@@ -203,7 +203,7 @@ namespace SoftMaxPro.Readers.SettingsUI
                     {
                         mInputSource.UserValue1 = AbsorbanceWavelengthSettings.WavelengthToString(
                             wavelengthObj,
-                            showFilterBandWidth: false);
+                            false);
                     }
 
                     break;
@@ -213,7 +213,7 @@ namespace SoftMaxPro.Readers.SettingsUI
                     {
                         mInputSource.UserValue2 = AbsorbanceWavelengthSettings.WavelengthToString(
                             wavelengthObj,
-                            showFilterBandWidth: false);
+                            false);
                     }
 
                     break;
@@ -223,7 +223,7 @@ namespace SoftMaxPro.Readers.SettingsUI
                     {
                         mInputSource.UserValue3 = AbsorbanceWavelengthSettings.WavelengthToString(
                             wavelengthObj,
-                            showFilterBandWidth: false);
+                            false);
                     }
 
                     break;
@@ -233,7 +233,7 @@ namespace SoftMaxPro.Readers.SettingsUI
                     {
                         mInputSource.UserValue4 = AbsorbanceWavelengthSettings.WavelengthToString(
                             wavelengthObj,
-                            showFilterBandWidth: false);
+                            false);
                     }
 
                     break;
@@ -243,7 +243,7 @@ namespace SoftMaxPro.Readers.SettingsUI
                     {
                         mInputSource.UserValue5 = AbsorbanceWavelengthSettings.WavelengthToString(
                             wavelengthObj,
-                            showFilterBandWidth: false);
+                            false);
                     }
 
                     break;
@@ -253,7 +253,7 @@ namespace SoftMaxPro.Readers.SettingsUI
                     {
                         mInputSource.UserValue6 = AbsorbanceWavelengthSettings.WavelengthToString(
                             wavelengthObj,
-                            showFilterBandWidth: false);
+                            false);
                     }
 
                     break;

@@ -37,7 +37,7 @@ namespace SoftMaxPro.Readers.SettingsUI
 
             if (mPlateList.SelectedIndex < 0 && string.IsNullOrEmpty(mPlateDescriptorVM.SelectedPlateName))
             {
-                error = Resources.SelectedPlateNotSupportedMessage;
+                error = ReadersCommon.Properties.Resources.SelectedPlateNotSupportedMessage;
                 return true;
             }
 
@@ -136,8 +136,8 @@ namespace SoftMaxPro.Readers.SettingsUI
         {
             // opens messagebox with yes/no button
             if (MessageBox.Show(
-                    Resources.RemoveMicroplateMessage, 
-                    Resources.RemoveMicroplateCaption, 
+                    ReadersCommon.Properties.Resources.RemoveMicroplateMessage, 
+                    ReadersCommon.Properties.Resources.RemoveMicroplateCaption, 
                     MessageBoxButton.YesNo, 
                     MessageBoxImage.Exclamation, 
                     MessageBoxResult.No) == MessageBoxResult.Yes)
@@ -165,8 +165,8 @@ namespace SoftMaxPro.Readers.SettingsUI
                 {
                     // user selected to create a new custom plate
                     if (MessageBox.Show(
-                            Resources.PlateResetOrCreateMessage,
-                            Resources.PlateResetCaption,
+                            ReadersCommon.Properties.Resources.PlateResetOrCreateMessage,
+                            ReadersCommon.Properties.Resources.PlateResetCaption,
                             MessageBoxButton.YesNo,
                             MessageBoxImage.Question,
                             MessageBoxResult.No) == MessageBoxResult.Yes)
@@ -184,8 +184,8 @@ namespace SoftMaxPro.Readers.SettingsUI
                     this.mPlateDescriptorVM.ResetSelectedMicroplateName();
 
                     MessageBox.Show(
-                        Resources.PlateResetMessage,
-                        Resources.PlateResetCaption,
+                        ReadersCommon.Properties.Resources.PlateResetMessage,
+                        ReadersCommon.Properties.Resources.PlateResetCaption,
                         MessageBoxButton.OK,
                         MessageBoxImage.Asterisk);
                 }

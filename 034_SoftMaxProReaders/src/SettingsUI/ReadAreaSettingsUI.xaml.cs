@@ -36,8 +36,8 @@ namespace SoftMaxPro.Readers.SettingsUI
             // Extended-area reads select a continuous block of wells; otherwise wells are picked
             // individually.
             this.mPlateControl.SelectionBehavior = this.mViewModel.IsExtendedAreaSelection
-                                                       ? SelectionBehavior.ContinuousSelect
-                                                       : SelectionBehavior.MultiSelect;
+                                                       ? SelectionBehavior.Single
+                                                       : SelectionBehavior.Extended;
         }
 
         #endregion

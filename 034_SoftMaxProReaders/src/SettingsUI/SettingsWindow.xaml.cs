@@ -11,8 +11,8 @@ using SoftMaxPro.ReaderInterface;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Helpers;
-using SoftMaxPro.Readers.SettingsViewController.Helpers;
+// using GALRARIX.SoftMaxPro.CommonWpfLibrary.Helpers; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.SettingsViewController.Helpers; (nothing of it is used, and no part holds such a namespace)
 
 namespace SoftMaxPro.Readers.SettingsUI
 {
@@ -62,7 +62,7 @@ namespace SoftMaxPro.Readers.SettingsUI
         {
             InitializeComponent();
             Title                                               = ReadersCommon.Properties.Resources.Settings;
-            ModifyWindow(SystemMenuMode.Customize);
+            ModifyWindow(SystemMenuMode.CloseButtonOnly);
             if(Application.Current != null)
                 Owner = Application.Current.MainWindow;
             WindowStartupLocation                               = WindowStartupLocation.CenterOwner;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using GALRARIX.ErrorHandling;
+// using GALRARIX.ErrorHandling; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.Utilities;
 using SoftMaxPro.Readers.SettingsModel;

@@ -5,6 +5,7 @@ using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers.SettingsModel;
 using GALRARIX.Utilities;
 using SoftMaxPro.ReadersCommon.Properties;
+using CarriageSpeed = SoftMaxPro.Readers.SettingsModel.CarriageSpeed;
 
 namespace SoftMaxPro.Readers.SettingsViewController
 {
@@ -116,7 +117,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
         {
             // Read order is only offered for kinetic and timed reads, and then only if the
             // settings allow it.
-            this.ReadOrderVisibility = (mViewModel.Settings.ReadType == ReadType.Kinetic || mViewModel.Settings.ReadType == ReadType.TimedReadMode) && mMoreSettings.IsReadOrderDisplayed ? Visibility.Visible : Visibility.Collapsed;
+            this.ReadOrderVisibility = (mViewModel.Settings.ReadType == ReadType.Kinetic || mViewModel.Settings.ReadType == ReadType.Endpoint) && mMoreSettings.IsReadOrderDisplayed ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void SetSettlingTimeVisibility()

@@ -3,7 +3,7 @@ using System.Linq;
 
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.Utilities;
-using GALRARIX.PlateControl.View;
+// using GALRARIX.PlateControl.View; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.PlateControl.ViewModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 
@@ -38,7 +38,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
         {
             this.readAreaSettings = settingsModel.Settings.ReadAreaSettings;
             PlateSize plateSize = new PlateSize(((ReaderSettingsBase)settingsModel.Settings).PlateNumberOfRows, ((ReaderSettingsBase)settingsModel.Settings).PlateNumberOfColumns);
-            this.mReadAreaPlateViewModel = new PlateControlViewModel(plateSize, WellTypes.ReadArea, true);
+            this.mReadAreaPlateViewModel = new PlateControlViewModel(plateSize, WellTypes.Base, true);
             // Alternate well labels are used only on 1536-well plates.
             this.mReadAreaPlateViewModel.DisplayAlternateLabels = plateSize.NumberOfWells.Equals(1536);
             this.mReadAreaPlateViewModel.IsExtendedSelection = settingsModel.Settings.ReadAreaSettings.IsExtendedSelection;
