@@ -23,11 +23,11 @@ namespace GALRARIX.ImageProcessingClient
         /// <returns>CommandCategory.</returns>
         public static CommandCategory Category(this ImagingServerCommandType commandType) 
             => commandType switch
-            {   ImagingServerCommandType.MscanImageIntensity => CommandCategory.Experiment,
-                ImagingServerCommandType.MscanImageIntensityDual => CommandCategory.Experiment,
-                ImagingServerCommandType.MscanImageQuant => CommandCategory.Experiment,
-                ImagingServerCommandType.MscanRun => CommandCategory.Experiment,
-                ImagingServerCommandType.WscanRun => CommandCategory.Experiment,
+            {   ImagingServerCommandType.ExperimentDone => CommandCategory.Experiment,
+                ImagingServerCommandType.AcquireImage => CommandCategory.Experiment,
+                ImagingServerCommandType.ExperimentSettings => CommandCategory.Experiment,
+                ImagingServerCommandType.DatasetResults => CommandCategory.Experiment,
+                ImagingServerCommandType.ImageResults => CommandCategory.Experiment,
                 _ => CommandCategory.Instrument,
             };
     }

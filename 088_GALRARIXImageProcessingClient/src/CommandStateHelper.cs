@@ -19,11 +19,11 @@ namespace GALRARIX.ImageProcessingClient
         public static ImagingCommandState ToCommandState(this RejectionCode value) 
             => value switch
                {
-                   RejectionCode.RejectionPending => ImagingCommandState.Rejected,
-                   RejectionCode.RejectionInProgress => ImagingCommandState.Canceled,
-                   RejectionCode.Invalid => ImagingCommandState.Failed,
-                   RejectionCode.Success => ImagingCommandState.Success,
-                   _ => ImagingCommandState.Failed,
+                   RejectionCode.InstrumentNotReady => ImagingCommandState.InstrumentNotReady,
+                   RejectionCode.InvalidParam => ImagingCommandState.InvalidParameters,
+                   RejectionCode.Unknown => ImagingCommandState.FailedUnknown,
+                   RejectionCode.Success => ImagingCommandState.Accepted,
+                   _ => ImagingCommandState.FailedUnknown,
                };
 
         /// <summary>
@@ -34,8 +34,8 @@ namespace GALRARIX.ImageProcessingClient
         public static Boolean IsSuccess(this ImagingCommandState value)
             => value switch
             {
-                ImagingCommandState.Success => true,
-                ImagingCommandState.Pending => true,
+                ImagingCommandState.Accepted => true,
+                ImagingCommandState.Done => true,
                 _ => false,
             };
 
@@ -47,19 +47,19 @@ namespace GALRARIX.ImageProcessingClient
         public static RejectionCode ToRejectionCode(this Int32 value)
         {
             // Enum.IsDefined throws only for a non-enum type or a mismatched underlying type; the
-            // catch keeps the contract that any failure maps to Invalid.
+            // catch keeps the contract that any failure maps to Unknown.
             try
             {
-                // Undefined integers, for example a code the server added later, map to Invalid
+                // Undefined integers, for example a code the server added later, map to Unknown
                 // instead of an unnamed enum value, so ToCommandState reports them as Failed.
                 if(Enum.IsDefined(typeof(RejectionCode), value))
                     return (RejectionCode)value;
 
-                return RejectionCode.Invalid;
+                return RejectionCode.Unknown;
             }
             catch (Exception) 
             { 
-                return RejectionCode.Invalid; 
+                return RejectionCode.Unknown; 
             }
         }
     }

@@ -134,7 +134,7 @@ namespace GALRARIX.ImageProcessingClient
             // Host and port are read at this moment, so ConnectToInstrument must store them before
             // calling here.
             _automationClient = _clientAccessor.CreateAutomationClient(
-                new ImagingClientConnectionSettings(ConnectionProtocol.Tcp , _hostName, _port), InterfacePath());
+                new ImagingClientConnectionSettings(ConnectionProtocol.TCP, _hostName, _port), InterfacePath());
             //
             _automationClient.EventServerRequest += OnAutomationClientEventServerRequest;
             _automationClient.EventClientNotificationServerCommandResponse += OnAutomationClientEventClientNotificationServerCommandResponse;
@@ -353,7 +353,7 @@ namespace GALRARIX.ImageProcessingClient
             // commands may be sent again after closing without reconnecting first.
             if (!Initialize())
             {
-                return RejectionCode.EClientNotInitialized;
+                return RejectionCode.InstrumentNotReady;
             }
 
             if (_automationClient != null)
@@ -362,7 +362,7 @@ namespace GALRARIX.ImageProcessingClient
                 // than the raw result.
                 return _automationClient.ExecuteCommand(command).ToRejectionCode();
             }
-            return RejectionCode.EGeneralFailure;
+            return RejectionCode.Unknown;
         }
 
         /// <summary>
@@ -377,7 +377,7 @@ namespace GALRARIX.ImageProcessingClient
             outParams = null;
             if (!Initialize())
             {
-                return RejectionCode.EClientNotInitialized;
+                return RejectionCode.InstrumentNotReady;
             }
 
             if (_automationClient != null)
@@ -385,7 +385,7 @@ namespace GALRARIX.ImageProcessingClient
                 return _automationClient.ExecuteCommandWithResponse(command, out outParams).ToRejectionCode();
                 
             }
-            return RejectionCode.EGeneralFailure;
+            return RejectionCode.Unknown;
         }
 
         /// <summary>

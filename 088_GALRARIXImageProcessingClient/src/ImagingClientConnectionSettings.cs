@@ -61,7 +61,7 @@ namespace GALRARIX.ImageProcessingClient
                         tcpBinding.ReceiveTimeout = TimeSpan.FromMinutes(10);
                     }
                     break;
-                case ConnectionProtocol.NamedPipe:
+                case ConnectionProtocol.Pipes:
                     // For named pipes the MaxValue value is set again, then replaced by ten
                     // minutes below when the binding is a NetNamedPipeBinding.
                     binding.ReceiveTimeout = TimeSpan.MaxValue;

@@ -34,7 +34,7 @@ namespace GALRARIX.ImageProcessingClient
             if (string.Compare(lastError.ComponentID, AssemblyErrorHelper.GetComponentName(AssemblyErrorCodes.Success)) != 0)
                 throw ex;
 
-            AssemblyErrorCodes errorCode = AssemblyErrorCodes.Fail;
+            AssemblyErrorCodes errorCode = AssemblyErrorCodes.Unknown;
             // An ErrorID outside the enum falls back to Fail, so unknown codes end up as the base
             // imaging exception rather than a cast to an undefined value.
             if (Enum.IsDefined(typeof(AssemblyErrorCodes), lastError.ErrorID))
@@ -44,10 +44,10 @@ namespace GALRARIX.ImageProcessingClient
             // them separately; every other code becomes ImagingExceptionBase.
             switch (errorCode)
             {
-                case AssemblyErrorCodes.OperationTimeout:
+                case AssemblyErrorCodes.CommunicationTimedOut:
                     throw new ImagingTimeoutException(componentException);
 
-                case AssemblyErrorCodes.NetworkCommunicationClient:
+                case AssemblyErrorCodes.CommunicationError:
                     throw new ImagingCommunicationException(componentException);
 
                 default:

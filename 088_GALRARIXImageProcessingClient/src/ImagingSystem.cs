@@ -202,21 +202,21 @@ namespace GALRARIX.ImageProcessingClient
             // OnClientEventError after a client error, or by Disconnect.
             if (!this._statusNotificationEvent.WaitOne(c_commandResponseTime))
             {
-                throw new ImagingCommandException(ImagingCommandState.CR_RESPONCE_TIMEOUT);
+                throw new ImagingCommandException(ImagingCommandState.TimeOut);
             }
             if (this._isError)
             {
-                throw new ImagingCommandException(ImagingCommandState.CR_COMMON_ERROR);
+                throw new ImagingCommandException(ImagingCommandState.FailedUnknown);
             }
             if (_lastState != null)
             {
                 return _lastState.InstrumentState;
             }
-            return ImagingState.ST_UKNOWN;
+            return ImagingState.Unknown;
         }
 
         /// <summary>
-        /// Unlike GetInstrumentInfo, any failure is thrown as CR_COMMON_ERROR. A timeout is not
+        /// Unlike GetInstrumentInfo, any failure is thrown as FailedUnknown. A timeout is not
         /// reported separately here.
         /// </summary>
         public ImagingSystemStatus GetInstrumentStatus()
@@ -228,7 +228,7 @@ namespace GALRARIX.ImageProcessingClient
 
             if (!state.IsSuccess())
             {
-                throw new ImagingCommandException(ImagingCommandState.CR_COMMON_ERROR);
+                throw new ImagingCommandException(ImagingCommandState.FailedUnknown);
             }
 
             // The response must be the same command type carrying the result. Anything else is
@@ -237,7 +237,7 @@ namespace GALRARIX.ImageProcessingClient
 
             if (cmd == null)
             {
-                throw new ImagingCommandException(ImagingCommandState.CR_COMMON_ERROR);
+                throw new ImagingCommandException(ImagingCommandState.FailedUnknown);
             }
 
             return cmd.Status;
@@ -245,7 +245,7 @@ namespace GALRARIX.ImageProcessingClient
 
         /// <summary>
         /// Throws with the actual command state when sending fails or the wait times out. Throws
-        /// with CR_COMMON_ERROR when the response is of an unexpected type.
+        /// with FailedUnknown when the response is of an unexpected type.
         /// </summary>
         public ImagingSystemInfo GetInstrumentInfo()
         {
@@ -263,7 +263,7 @@ namespace GALRARIX.ImageProcessingClient
 
             if (cmd == null)
             {
-                throw new ImagingCommandException(ImagingCommandState.CR_COMMON_ERROR);
+                throw new ImagingCommandException(ImagingCommandState.FailedUnknown);
             }
 
             return cmd.Info;
@@ -373,10 +373,10 @@ namespace GALRARIX.ImageProcessingClient
 
                 if (_eventMap.IsAborted)
                 {
-                    return ImagingCommandState.CR_COMMON_ERROR;
+                    return ImagingCommandState.FailedUnknown;
                 }
 
-                return ImagingCommandState.CR_RESPONCE_TIMEOUT;
+                return ImagingCommandState.TimeOut;
             }
 
             // Take the stored response and unregister the key in one step. A missing entry is
@@ -388,13 +388,13 @@ namespace GALRARIX.ImageProcessingClient
 
             if (!isCommandPresent)
             {
-                return ImagingCommandState.CR_COMMON_ERROR;
+                return ImagingCommandState.FailedUnknown;
             }
 
             returnedCommand = eventCommand;
 
 
-            return ImagingCommandState.CR_SUCCESS;
+            return ImagingCommandState.Accepted;
         }
 
         #endregion
@@ -528,7 +528,7 @@ namespace GALRARIX.ImageProcessingClient
 
             switch (e.Command.Command)
             {
-                case ImagingServerCommandType.Completed:
+                case ImagingServerCommandType.DatasetResults:
                     DatasetCreated datasetCreated = e.Command as DatasetCreated;
                     if ((EventDatasetResults != null)
                         && (datasetCreated != null))
@@ -536,7 +536,7 @@ namespace GALRARIX.ImageProcessingClient
                         EventDatasetResults.BeginInvoke(this, new DatasetProcessingResultsEventArgs(datasetCreated.CommandParams), null, null);
                     }
                     break;
-                case ImagingServerCommandType.ImageResult:
+                case ImagingServerCommandType.ImageResults:
                     ImageResult cmdData = e.Command as ImageResult;  
                     if ((this.ImageResults != null) && (cmdData != null))
                         {      
@@ -545,8 +545,8 @@ namespace GALRARIX.ImageProcessingClient
                     break;
                 // Error and Unknown messages are ignored here. Client errors reach listeners
                 // through OnClientEventError instead.
-                case ImagingServerCommandType.Error:
-                case ImagingServerCommandType.Unknown:
+                case ImagingServerCommandType.AcquireImage:
+                case ImagingServerCommandType.ExperimentSettings:
                     break;
                 case ImagingServerCommandType.ExperimentDone:
                     ExperimentDone experimentDone = e.Command as ExperimentDone;
@@ -624,7 +624,7 @@ namespace GALRARIX.ImageProcessingClient
 
             switch (notification.NotificationType)
             {
-                case ImagingNotificationType.InstrumentStatus:
+                case ImagingNotificationType.InstrumentState:
                     ImagingSystemState state = notification as ImagingSystemState;
                     if (state != null)
                     {
@@ -747,7 +747,7 @@ namespace GALRARIX.ImageProcessingClient
 
         #region commands
         private static readonly ImageClientCommand s_initilizeCommand = new ImageClientCommand(ImageProcessingCommandType.Initialize);
-        private static readonly ImageClientCommand s_stopExperimentCommand = new ImageClientCommand(ImageProcessingCommandType.Abord);
+        private static readonly ImageClientCommand s_stopExperimentCommand = new ImageClientCommand(ImageProcessingCommandType.StopExperiment);
         #endregion
     }
 }

@@ -167,7 +167,7 @@ namespace GALRARIX.ImageProcessingServer
             binding.ReceiveTimeout = TimeSpan.MaxValue;
             switch (ProtocolType)
             {
-                case ConnectionProtocol.Tcp:
+                case ConnectionProtocol.TCP:
                     if (binding as System.ServiceModel.NetTcpBinding != null)
                     {
                         System.ServiceModel.NetTcpBinding binder = binding as System.ServiceModel.NetTcpBinding;
@@ -190,7 +190,7 @@ namespace GALRARIX.ImageProcessingServer
                     }
 
                     break;
-                case ConnectionProtocol.NamedPipe:
+                case ConnectionProtocol.Pipes:
                     if (binding as System.ServiceModel.NetNamedPipeBinding != null)
                     {
                         System.ServiceModel.NetNamedPipeBinding binder = binding as System.ServiceModel.NetNamedPipeBinding;
@@ -243,7 +243,7 @@ namespace GALRARIX.ImageProcessingServer
         /// <summary>
         /// The s_command completed
         /// </summary>
-        private static readonly CommandResponseParams s_commandCompleted = new ImagingCommandResponse(new ImagingCommandStateParams(CommandState.CommandCompleted));
+        private static readonly CommandResponseParams s_commandCompleted = new ImagingCommandResponse(new ImagingCommandStateParams(CommandState.Completed));
         /// <summary>
         /// The s_response completed
         /// </summary>
@@ -313,7 +313,7 @@ namespace GALRARIX.ImageProcessingServer
         public bool StartAutomationServer(string host, int port, IRemoteImageEngine entryPoint)
         {
             LoggerFactory.Logger.Debug("ImageProcessingServer.StartAutomationServer - Starting");
-            ImageServerConnectionSettings s = new ImageServerConnectionSettings(ConnectionProtocol.NamedPipe, host, port);
+            ImageServerConnectionSettings s = new ImageServerConnectionSettings(ConnectionProtocol.Pipes, host, port);
 
             ErrorInfo err;
             // The created server is kept in a static field, so it is shared by every instance of
@@ -588,7 +588,7 @@ namespace GALRARIX.ImageProcessingServer
             {
                 case ImageProcessingCommandType.CreateExperiment:
                     CreateExperiment createExperiment = command as CreateExperiment;
-                    RejectionCode rcode = RejectionCode.DSDNotInitialized;
+                    RejectionCode rcode = RejectionCode.InstrumentNotReady;
                     if (createExperiment != null)
                     {
                         NewExperimentParams result;
@@ -600,9 +600,9 @@ namespace GALRARIX.ImageProcessingServer
                     }
                     break;
 
-                case ImageProcessingCommandType.DoesExperimentExist:
+                case ImageProcessingCommandType.ExperimentExists:
                     DoesExperimentExistCommand doesExistCmd = command as DoesExperimentExistCommand;
-                    RejectionCode rejectionCode = RejectionCode.DSDNotInitialized;
+                    RejectionCode rejectionCode = RejectionCode.InstrumentNotReady;
                     if (doesExistCmd != null)
                     {
                         ExperimentExistsParams result;
@@ -629,7 +629,7 @@ namespace GALRARIX.ImageProcessingServer
             // actual type falls through to -1.
             switch (command.Command)
             {
-                case ImageProcessingCommandType.InitializeDevice:
+                case ImageProcessingCommandType.Initialize:
                     return RejectionCodeHelper.ToInt(_remoteImageEngine.Initialize());
 
                 case ImageProcessingCommandType.ProcessDataset:
@@ -652,9 +652,9 @@ namespace GALRARIX.ImageProcessingServer
                     return
                         (GetInstrumentState(_currentClientCommand as GetSystemStatus));
 
-                case ImageProcessingCommandType.RequestImages:
+                case ImageProcessingCommandType.RequestImage:
                     RequestImageCommand imageCommand = command as RequestImageCommand;
-                    RejectionCode rcode = RejectionCode.DSDNotInitialized;
+                    RejectionCode rcode = RejectionCode.InstrumentNotReady;
                     if (imageCommand != null)
                     {
                         rcode = _remoteImageEngine.RequestImages(imageCommand.CommandParams);
@@ -664,7 +664,7 @@ namespace GALRARIX.ImageProcessingServer
 
                 case ImageProcessingCommandType.RequestDatasetImages:
                     RequestDatasetImagesCommand dsImageCommand = command as RequestDatasetImagesCommand;
-                    RejectionCode dsrcode = RejectionCode.DSDNotInitialized;
+                    RejectionCode dsrcode = RejectionCode.InstrumentNotReady;
                     if (dsImageCommand != null)
                     {
                         dsrcode = _remoteImageEngine.RequestDatasetImages(dsImageCommand.CommandParams);
@@ -691,7 +691,7 @@ namespace GALRARIX.ImageProcessingServer
 
             ImagingSystemStatus outStatus = new ImagingSystemStatus();
             RejectionCode result = _remoteImageEngine.GetInstrumentStatus(ref outStatus);
-            if (result != RejectionCode.NoError)
+            if (result != RejectionCode.Success)
             {
                 return -1;
             }
@@ -725,7 +725,7 @@ namespace GALRARIX.ImageProcessingServer
             // get current object name
             ImagingSystemInfo outInfo = new ImagingSystemInfo();
             RejectionCode result = _remoteImageEngine.GetInstrumentInfo(ref outInfo);
-            if (result != RejectionCode.NoError)
+            if (result != RejectionCode.Success)
             {
                 return -1;
             }

@@ -49,7 +49,7 @@ namespace GALRARIX.ImageProcessingServer
             Notification = type;
             // Both branches yield ClientActionRequired, so EventType is always
             // ClientActionRequired, whatever the notification type.
-            EventType = type == NotificationType.ClientActionRequired ? GALRARIX.AutomationServer.AutomationEventArgs.AutomationEventType.ClientActionRequired : GALRARIX.AutomationServer.AutomationEventArgs.AutomationEventType.ClientActionRequired;
+            EventType = type == NotificationType.ClientActionRequired ? GALRARIX.AutomationServer.AutomationEventArgs.AutomationEventType.ServiceNotification : GALRARIX.AutomationServer.AutomationEventArgs.AutomationEventType.ServiceNotification;
         }
     }
 

@@ -16,9 +16,9 @@ namespace GALRARIX.ImageProcessingServer
         /// <returns></returns>
         public static bool IsSuccess(this RejectionCode value)
         {
-            // Only RejectionCode.None counts as success. Every other value, including any
+            // Only RejectionCode.Success counts as success. Every other value, including any
             // undefined numeric value, is treated as a rejection.
-            if (value == RejectionCode.None)
+            if (value == RejectionCode.Success)
             {
                 return true;
             }

@@ -15,7 +15,7 @@ using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.PluginsFrameworkManager;
 using GALRARIX.ImagingDeviceInterface;
 using GALRARIX.ImagingSystemInterface;
-using MD.PlateUtilities;
+using GALRARIX.CommonComponents.PlateUtility;
 using System.Threading.Tasks;
 
 namespace Pellalin.ImageProcessingClientTestApp
@@ -487,7 +487,7 @@ namespace Pellalin.ImageProcessingClientTestApp
             if (_IsExperimentRunning)
             {
                 var result = _imageProcessing.StopExperiment();
-                if (result == ImagingCommandState.Success)
+                if (result == ImagingCommandState.Accepted)
                     _IsExperimentRunning = false;
                 Response = "Experiment stop command status: " + result;
             }
@@ -547,7 +547,7 @@ namespace Pellalin.ImageProcessingClientTestApp
             }
             switch (e.ResponseParams.ResponseType)
             {
-                case CommandResponseType.ImagingCommandFinished:
+                case CommandResponseType.State:
                     {
                         var response = e.ResponseParams as ImagingCommandStateParams;
                         if (response == null)
@@ -558,7 +558,7 @@ namespace Pellalin.ImageProcessingClientTestApp
                         Response = "response received with state: " + response.State;
                     }
                     break;
-                case CommandResponseType.ProgressUpdate:
+                case CommandResponseType.Progress:
                     Response = "progress response received ";
                     break;
                 default:
@@ -696,7 +696,7 @@ namespace Pellalin.ImageProcessingClientTestApp
                 // The initialized flag is set only on Success; any other result or an exception
                 // leaves it false.
                 var result = _instrument.Initialize();
-                if (result == ImagingCommandState.Success)
+                if (result == ImagingCommandState.Accepted)
                     _isInitialized = true;
                 Response = "Initialize: " + result;
             }
