@@ -13,16 +13,7 @@ namespace SoftMaxPro.ReaderInterface
         TimeResolvedFluorescence,
         Imaging,
         ImageAnalysis,
-        ImageAutofocus,
-        /// <summary>
-        /// Names the serial (Maxline) readers use for the modes above.
-        /// </summary>
-        Absorbtion = Absorbance,
-        Polarization = FluorescencePolarization,
-        Read = Absorbance,
-        Auto = Fluorescence,
-        Shake = Luminescence,
-        Stir = FluorescencePolarization
+        ImageAutofocus
     }
 
     /// <summary>
@@ -31,6 +22,10 @@ namespace SoftMaxPro.ReaderInterface
     /// </summary>
     public enum ReadType
     {
+        /// <summary>
+        /// The older model's "plate" read type, before a read type is set.
+        /// </summary>
+        Plate = 0,
         Endpoint = 1,
         Kinetic,
         Spectrum,
@@ -41,11 +36,7 @@ namespace SoftMaxPro.ReaderInterface
         FluorPolarWellscan,
         ImageAutofocus,
         Pathlength,
-        TimeResolvedSpectrum,
-        /// <summary>
-        /// The serial readers' name for a well scan.
-        /// </summary>
-        ReadWell = WellScan
+        TimeResolvedSpectrum
     }
 
     /// <summary>
@@ -66,8 +57,7 @@ namespace SoftMaxPro.ReaderInterface
     {
         NotAvailable,
         Pass,
-        Fail,
-        Success = Pass
+        Fail
     }
 
     /// <summary>
@@ -77,8 +67,7 @@ namespace SoftMaxPro.ReaderInterface
     {
         Success,
         Failed,
-        Error,
-        Failure = Failed
+        Error
     }
 
     /// <summary>
@@ -118,9 +107,6 @@ namespace SoftMaxPro.ReaderInterface
         SendCommand,
         Read = StartRead,
         ReadRef = StartRefRead,
-        Shake = StartShake,
-        SendStringCommand = SendCommand,
-        OpenCloseDrawer = OpenOrCloseDrawer,
-        GoOfflineCommand = GoOffline
+        Shake = StartShake
     }
 }

@@ -58,7 +58,8 @@ namespace SoftMaxPro.ReaderInterface
         Measuring = 35,
         Moving = 36,
         OffLine = 37,
-        CalTableOff = 38
+        CalTableOff = 38,
+        Disconnected = 39
     }
 
     /// <summary>
@@ -73,13 +74,10 @@ namespace SoftMaxPro.ReaderInterface
         PlateInsufficientEmptyForCal = 2,
         Ready = 3,
         /// <summary>
-        /// Drawer position reported by the serial readers; DrawerIn and Opened name the same
-        /// positions as Closed and Open.
+        /// Drawer position reported by the serial readers.
         /// </summary>
         Closed = 4,
-        Open = 5,
-        DrawerIn = Closed,
-        Opened = Open
+        Open = 5
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using System.Runtime.CompilerServices;
 using System.Security;
 using System.Windows.Documents;
+using static LegacyDataFileConverter.UnmanagedPointer;
 
 /// <summary>
 /// These are raw accessors into native legacy objects at fixed byte offsets. Each one assumes the

@@ -1,6 +1,5 @@
 using System.Linq;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.Reduction;
 
 namespace LegacyDataFileConverter
 {
@@ -8,7 +7,7 @@ namespace LegacyDataFileConverter
     /// This wraps the unmanaged CSReadSettings struct. It stores a pointer to the struct and wrapping 
     /// it with a class allows us to pass it straight to GetRawData and RunKineticData in managed code.
     /// </summary>
-    public class ReaderSettings5xWrapper : IReaderSettings5x
+    public partial class ReaderSettings5xWrapper : IReaderSettings5x
     {
         // Ptr to the struct containing read parameters.
         private unsafe UnmanagedPointer.CSReadSettings* m_ReadSettings;
@@ -103,7 +102,7 @@ namespace LegacyDataFileConverter
                 case 1:
                 case 5:
                 case 6:
-                    return ReadMode.Abs;
+                    return ReadMode.Absorbance;
                 case 2:
                     return ReadMode.Fluorescence;
                 case 3:
@@ -111,13 +110,13 @@ namespace LegacyDataFileConverter
                 case 10:
                     return ReadMode.Luminescence;
                 case 4:
-                    return ReadMode.FP;
+                    return ReadMode.FluorescencePolarization;
                 case 7:
                 case 11:
                     return ReadMode.TimeResolvedFluorescence;
                 default:
                     {
-                        return ReadMode.Abs;
+                        return ReadMode.Absorbance;
                     }
             }
         }
