@@ -5,6 +5,7 @@ namespace BelleRo.ImageAnalysis.Transforms
 	using System.Diagnostics.CodeAnalysis;
 	using System;
 	using System.Collections.Generic;
+	using Utilities.BaseTypes;
 	using Utilities.Image;
 	using Utilities.Image.Arithmetic;
 	using Utilities.Parameters;
@@ -164,7 +165,7 @@ namespace BelleRo.ImageAnalysis.Transforms
 			bool inclusive = false;
 			// Only Nucleus takes the lower side of the threshold; every other target type takes
 			// pixels above it.
-			if (targetObjectsType == AutoThresholdTargetObjectsType.Nucleus)
+			if (targetObjectsType == AutoThresholdTargetObjectsType.DarkObjects)
 			{
 				inclusive = true;
 			}

@@ -36,7 +36,7 @@ namespace BelleRo.ImageAnalysis.Transforms
             {
                 var filterColumnInfo = new ColumnConfigurationInfo
                             {
-                                ColumnType = typeof(double), Name = name, Source = ColumnSource.SourceImage
+                                ColumnType = typeof(double), Name = name, Source = ColumnSource.Measurement
                             };
 
                 this.ColumnInfo.Add(filterColumnInfo);
@@ -50,7 +50,7 @@ namespace BelleRo.ImageAnalysis.Transforms
         {
             // This sample filter uses the second column, so the column list must contain at least
             // two entries.
-            var sample = new RangeFilter<double>(ColumnInfo[1].Name, ColumnInfo[1].Source, 100.0, 200.0);
+            var sample = new RangeFilter<double>(ColumnInfo[1].Name, ColumnInfo[1].Source, 100.0, 200.0, true);
 
             // Add some filters 
             this.Filters.Add(sample);

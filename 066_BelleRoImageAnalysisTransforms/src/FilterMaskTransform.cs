@@ -56,11 +56,14 @@ namespace BelleRo.ImageAnalysis.Transforms
             // output may be removed by the user.
             Properties = new TransformBaseProperties(
                                                      UserStrings.FilterMaskDisplayName,
-                                                     transformVersion: _version,
-                                                     isReadOnly: true,
-                                                     allowOutputRemoval: true,
-                                                     supportedLicenses: new List<string>(),
-                                                     sendsDataBackToUI: true);
+                                                     _version,
+                                                     true,                 // AcceptsSegmentation
+                                                     true,                 // ProducesSegmentation
+                                                     new List<string>(),   // ObjectMeasurementColumnNames
+                                                     true,                 // AcceptsPixels
+                                                     false,                // ProducesPixels
+                                                     false,                // IsAdditionalPlaneAllowed
+                                                     false);               // RenumberObjectID
         }
 
         /// <summary>

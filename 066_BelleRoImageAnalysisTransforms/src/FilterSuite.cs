@@ -106,26 +106,26 @@ namespace BelleRo.ImageAnalysis.Transforms
                             SimpleFilter currentFilter;
                             switch (parsedValue)
                             {
-                                case ConfigureFilterType.Minimum:
+                                case ConfigureFilterType.MinFilter:
                                     // These constructor values are placeholders; the inner element
                                     // read below overwrites them.
-                                    currentFilter = new MinFilter<double>(string.Empty, ColumnSource.SourceImage, 0.0);
+                                    currentFilter = new MinFilter<double>(string.Empty, ColumnSource.Measurement, 0.0, true);
                                     break;
 
-                                case ConfigureFilterType.Maximum:
-                                    currentFilter = new MaxFilter<double>(string.Empty, ColumnSource.SourceImage, 0.0);
+                                case ConfigureFilterType.MaxFilter:
+                                    currentFilter = new MaxFilter<double>(string.Empty, ColumnSource.Measurement, 0.0, true);
                                     break;
 
-                                case ConfigureFilterType.Range:
-                                    currentFilter = new RangeFilter<double>(string.Empty, ColumnSource.SourceImage, 0.0, 01.0);
+                                case ConfigureFilterType.RangeFilter:
+                                    currentFilter = new RangeFilter<double>(string.Empty, ColumnSource.Measurement, 0.0, 01.0, true);
                                     break;
 
-                                case ConfigureFilterType.Match:
-                                    currentFilter = new MatchFilter<double>(string.Empty, ColumnSource.SourceImage, 0.0);
+                                case ConfigureFilterType.MatchFilter:
+                                    currentFilter = new MatchFilter<double>(string.Empty, ColumnSource.Measurement, 0.0, true);
                                     break;
 
-                                case ConfigureFilterType.NullData:
-                                    currentFilter = new NullDataFilter(string.Empty, ColumnSource.SourceImage, true);
+                                case ConfigureFilterType.NullDataFilter:
+                                    currentFilter = new NullDataFilter(string.Empty, ColumnSource.Measurement, true);
                                     break;
 
                                 default:

@@ -36,11 +36,14 @@ namespace BelleRo.ImageAnalysis.Transforms
             // This transform runs automatically, and its output cannot be removed.
             Properties = new TransformBaseProperties(
                                                      UserStrings.MaskToImageTransformName,
-                                                     transformVersion: _version,
-                                                     isReadOnly: true,
-                                                     allowOutputRemoval: false,
-                                                     supportedLicenses: new List<string>(),
-                                                     autoRun: true);
+                                                     _version,
+                                                     true,                 // AcceptsSegmentation
+                                                     false,                // ProducesSegmentation
+                                                     new List<string>(),   // ObjectMeasurementColumnNames
+                                                     false,                // AcceptsPixels
+                                                     true,                 // ProducesPixels
+                                                     false,                // IsAdditionalPlaneAllowed
+                                                     false);               // RenumberObjectID
         }
 
         /// <summary>

@@ -277,8 +277,8 @@ namespace BelleRo.ImageAnalysis.Transforms
                     PlaneMetadata channelPlaneMetadata = default(PlaneMetadata);
                     sourceData.GetSourcePixelsDataByIndex(
                         additionalChannelIndex,
-                        ref channelPixels,
-                        ref channelPlaneMetadata);
+                        out channelPixels,
+                        out channelPlaneMetadata);
                     // A missing channel image is still passed to the calculation as null. Only
                     // hold and release are skipped for it.
                     if (channelPixels != null)

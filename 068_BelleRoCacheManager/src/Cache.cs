@@ -11,6 +11,8 @@ using System.Linq;
 using System.Threading;
 using BelleRo.Utilities.Core;
 using BelleRo.Globals;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
+using License = BelleRo.Licensing.License;
 
 namespace BelleRo.CacheManager
 {

@@ -4,6 +4,7 @@ using BelleRo.Utilities.BaseTypes;
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.CacheManager
 {

@@ -41,7 +41,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 		public AngiogenesisObjectsTransform()
 			: base("ApplicationModuleObjects.Angiogenesis", _version)
 		{
-			Properties = new TransformBaseProperties(UserStrings.AngiogenesisObjectsTransformDisplayName, _version);
+			Properties = new TransformBaseProperties(UserStrings.AngiogenesisObjectsTransformDisplayName, _version, false, true, new List<string>(), true, false, false, true, false, true);
 		}
 
 		#endregion

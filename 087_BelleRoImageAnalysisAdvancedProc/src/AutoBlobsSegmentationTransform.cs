@@ -1,4 +1,5 @@
 using BelleRo.ImageAnalysis.Core;
+using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 using System;

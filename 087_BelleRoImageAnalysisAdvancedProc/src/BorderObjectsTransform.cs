@@ -59,7 +59,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
 			Boolean detectLightObjects = false;
 			Boolean suppressLightObjects = false;
-			if ((options == BorderObjectsDetectionOption.DetectAllObjects) || (options == BorderObjectsDetectionOption.DetectLightObjects))
+			if ((options == BorderObjectsDetectionOption.DetectDarkObjects) || (options == BorderObjectsDetectionOption.DetectLightObjects))
 			{
 				detectLightObjects = true;
 			}

@@ -167,7 +167,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// unavailable unless staining is chosen.
 			MitoticMethod
                 = FixedEnumParameter<MitoticMethodType>.Create(this, "cellCycleMitoticMethod", UserStrings.CellCycleMitoticMethodDisplayName,
-                                                              UserStrings.CellCycleMitoticMethodDescription, (int)MitoticMethodType.ThresholdIntensity);
+                                                              UserStrings.CellCycleMitoticMethodDescription, (int)MitoticMethodType.DnaAverageIntensity);
                         MitoticMethod.SetIsPersistent(true);
             MitoticMethod.SetExtendedData("InputColumnNameAndId", "Mitotic Detection Method");
 			

@@ -42,7 +42,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         public CellCycleObjectsTransform()
             : base("ApplicationModuleObjects.CellCycle", _version)
         {
-            Properties = new TransformBaseProperties(UserStrings.CellCycleObjectsTransformDisplayName, _version);
+            Properties = new TransformBaseProperties(UserStrings.CellCycleObjectsTransformDisplayName, _version, false, true, new List<string>(), true, false, false, true, false, true);
         }
 
         #endregion

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Collections;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
@@ -33,8 +32,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         /// </summary>
         public CellCycleTransform()
             : base(
-                UniqueId: "ApplicationModule.CellCycle",
-                Version: _version
+                uniqueId: "ApplicationModule.CellCycle",
+                version: _version
                 )
         {
             // Default results table columns, in table order. The names are literal rather than
@@ -61,13 +60,13 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // the module can be picked by the user.
             Properties = new TransformBaseProperties(displayName: UserStrings.CellCycleTransformDisplayName,
                                                         version: _version,
-                                                        overrideResultMinGrayLevel: false,
-                                                        hasResultsTable: true,
-                                                        defaultColumnNames: columnNames,
-                                                        hasResultImages: true,
-                                                        hasResultMasks: false,
-                                                        providesTraceProtocol: false,
-                                                        isSelectable: true);
+                                                        acceptsSegmentation: false,
+                                                        producesSegmentation: true,
+                                                        objectMeasurementColumnNames: columnNames,
+                                                        acceptsPixels: true,
+                                                        producesPixels: false,
+                                                        isAdditionalPlaneAllowed: false,
+                                                        renumberObjectID: true);
         }
 
         [SuppressMessage("Microsoft.MSInternal", "CA903:InternalNamespaceShouldNotContainPublicTypes",
@@ -95,7 +94,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             TransformParameters defaultTransformParameters = new TransformParameters(
                                         displayName: UserStrings.CellCycleTransformDisplayName,
-                                        transformUniqueId: UniqueId,
+                                        transformId: UniqueId,
                                         version: Version,
                                         inputParameters: inputParameters,
                                         inputImageNames: inputImageNames,

@@ -28,14 +28,14 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             AllNucleiFeature = new FeatureDecorator(this, UserStrings.CellHealthAllNucleiDisplayName, "cellCellHealthAllNucleiMinimumWidth", 5, "cellCellHealthAllNucleiMaximumWidth", 30, "cellCellHealthAllNucleiIntensity", 100, null, true);
             AllNucleiFeature.GenerateColumnInfoIds("All Nuclei");
 
-            ApoptoticFeature = new StainedFeatureDecorator(this, UserStrings.CellHealthApoptoticDisplayName, "cellCellHealthApoptoticMinimumWidth", 5, "cellCellHealthApoptoticMaximumWidth", 30, "cellCellHealthApoptoticIntensity", 100, "cellCellHealthApoptoticStainedArea");
+            ApoptoticFeature = new StainedFeatureDecorator(this, UserStrings.CellHealthApoptoticDisplayName, "cellCellHealthApoptoticMinimumWidth", 5, "cellCellHealthApoptoticMaximumWidth", 30, "cellCellHealthApoptoticIntensity", 100, "cellCellHealthApoptoticStainedArea", null);
             ApoptoticFeature.GenerateColumnInfoIds("Apoptotic");
 
-            DeadFeature = new StainedFeatureDecorator(this, UserStrings.CellHealthDeadDisplayName, "cellCellHealthDeadMinimumWidth", 5, "cellCellHealthDeadMaximumWidth", 30, "cellCellHealthDeadIntensity", 100, "cellHealthDeadStainedArea");
+            DeadFeature = new StainedFeatureDecorator(this, UserStrings.CellHealthDeadDisplayName, "cellCellHealthDeadMinimumWidth", 5, "cellCellHealthDeadMaximumWidth", 30, "cellCellHealthDeadIntensity", 100, "cellHealthDeadStainedArea", null);
             DeadFeature.GenerateColumnInfoIds("Dead");
 
             // Kept between sessions and shown in the output under the "Algorithm" column.
-            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, RootAlgorithm.MinimizedAverageDistanceSquared);
+            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, (int)RootAlgorithm.MinimizedAverageDistanceSquared);
             RootAlgorithmType.SetIsPersistent(true);
             RootAlgorithmType.SetExtendedData("InputColumnNameAndId", "Algorithm");
         }

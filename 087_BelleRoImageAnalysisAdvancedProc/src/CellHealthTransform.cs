@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Collections;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
@@ -33,8 +32,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         /// </summary>
         public CellHealthTransform()
             : base(
-                UniqueId: "ApplicationModule.CellHealth",
-                Version: _version
+                uniqueId: "ApplicationModule.CellHealth",
+                version: _version
                 )
         {
             // Default results table columns, in table order. These literal names are what users
@@ -59,13 +58,13 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // can be picked by the user.
             Properties = new TransformBaseProperties(displayName: UserStrings.CellHealthTransformDisplayName,
                                                         version: _version,
-                                                        overrideResultMinGrayLevel: false,
-                                                        hasResultsTable: true,
-                                                        defaultColumnNames: columnNames,
-                                                        hasResultImages: true,
-                                                        hasResultMasks: false,
-                                                        providesTraceProtocol: false,
-                                                        isSelectable: true);
+                                                        acceptsSegmentation: false,
+                                                        producesSegmentation: true,
+                                                        objectMeasurementColumnNames: columnNames,
+                                                        acceptsPixels: true,
+                                                        producesPixels: false,
+                                                        isAdditionalPlaneAllowed: false,
+                                                        renumberObjectID: true);
         }
 
         [SuppressMessage("Microsoft.MSInternal", "CA903:InternalNamespaceShouldNotContainPublicTypes",
@@ -89,7 +88,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             TransformParameters defaultTransformParameters = new TransformParameters(
                                         displayName: UserStrings.CellHealthTransformDisplayName,
-                                        transformUniqueId: UniqueId,
+                                        transformId: UniqueId,
                                         version: Version,
                                         inputParameters: inputParameters,
                                         inputImageNames: inputImageNames,

@@ -26,11 +26,11 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             NucleiFeature = new FeatureDecorator(this, UserStrings.CellScoringNucleiDisplayName, "cellScoringNucleiMinimumWidth", 5, "cellScoringNucleiMaximumWidth", 30, "cellScoringNucleiIntensity", 100, null, true);
             NucleiFeature.GenerateColumnInfoIds("All Nuclei");
 
-            MarkerFeature = new StainedFeatureDecorator(this, UserStrings.CellScoringMarkerDisplayName, "cellScoringMarkerMinimumWidth", 5, "cellScoringMarkerMaximumWidth", 30, "cellScoringMarkerIntensity", 100, "MarkerStainedArea");
+            MarkerFeature = new StainedFeatureDecorator(this, UserStrings.CellScoringMarkerDisplayName, "cellScoringMarkerMinimumWidth", 5, "cellScoringMarkerMaximumWidth", 30, "cellScoringMarkerIntensity", 100, "MarkerStainedArea", null);
             MarkerFeature.GenerateColumnInfoIds("Positive Marker");
 
             // Kept between sessions and reported under the "Algorithm" column.
-            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, RootAlgorithm.MinimizedAverageDistanceSquared);
+            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, (int)RootAlgorithm.MinimizedAverageDistanceSquared);
             RootAlgorithmType.SetIsPersistent(true);
             RootAlgorithmType.SetExtendedData("InputColumnNameAndId", "Algorithm");
         }

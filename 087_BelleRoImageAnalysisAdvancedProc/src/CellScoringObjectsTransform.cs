@@ -4,6 +4,7 @@ using System.Linq;
 
 using BelleRo.ImageAnalysis.Core;
 using BelleRo.Utilities.BaseTypes;
+using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
 namespace BelleRo.ImageAnalysis.AdvancedProcessing

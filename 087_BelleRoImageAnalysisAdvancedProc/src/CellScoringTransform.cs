@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Collections;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
@@ -33,8 +32,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         /// </summary>
         public CellScoringTransform()
             : base(
-                UniqueId: "ApplicationModule.CellScoring",
-                Version: _version
+                uniqueId: "ApplicationModule.CellScoring",
+                version: _version
                 )
         {
             // Default results table columns, in table order. "Positive" holds the per-object
@@ -56,13 +55,13 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // protocol, and it can be picked by the user.
             Properties = new TransformBaseProperties(displayName: UserStrings.CellScoringTransformDisplayName,
                                                         version: _version,
-                                                        overrideResultMinGrayLevel: false,
-                                                        hasResultsTable: true,
-                                                        defaultColumnNames: columnNames,
-                                                        hasResultImages: true,
-                                                        hasResultMasks: false,
-                                                        providesTraceProtocol: false,
-                                                        isSelectable: true);
+                                                        acceptsSegmentation: false,
+                                                        producesSegmentation: true,
+                                                        objectMeasurementColumnNames: columnNames,
+                                                        acceptsPixels: true,
+                                                        producesPixels: false,
+                                                        isAdditionalPlaneAllowed: false,
+                                                        renumberObjectID: true);
         }
 
         [SuppressMessage("Microsoft.MSInternal", "CA903:InternalNamespaceShouldNotContainPublicTypes",
@@ -85,7 +84,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             TransformParameters defaultTransformParameters = new TransformParameters(
                                         displayName: UserStrings.CellScoringTransformDisplayName,
-                                        transformUniqueId: UniqueId,
+                                        transformId: UniqueId,
                                         version: Version,
                                         inputParameters: inputParameters,
                                         inputImageNames: inputImageNames,

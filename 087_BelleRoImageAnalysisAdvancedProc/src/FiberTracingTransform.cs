@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Collections;
 using BelleRo.Utilities.Image;
 using System.Linq;
 
@@ -55,8 +54,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 "functions that BelleRo will dynamically load. Altering this would create backwards incompatibility.")]
         public FiberTracingTransform()
             : base(
-                UniqueId: "ApplicationModule.FiberTracing",
-                Version: _version
+                uniqueId: "ApplicationModule.FiberTracing",
+                version: _version
                 )
         {
             // The module produces a results table and result images but no result masks or trace
@@ -64,13 +63,13 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             Properties = new TransformBaseProperties(
                 displayName: UserStrings.FiberTracingModuleTransformDisplayName,
                 version: _version,
-                overrideResultMinGrayLevel: false,
-                hasResultsTable: true,
-                defaultColumnNames: _defaultColumnNames,
-                hasResultImages: true,
-                hasResultMasks: false,
-                providesTraceProtocol: false,
-                isSelectable: true);
+                acceptsSegmentation: false,
+                producesSegmentation: true,
+                objectMeasurementColumnNames: _defaultColumnNames,
+                acceptsPixels: true,
+                producesPixels: false,
+                isAdditionalPlaneAllowed: false,
+                renumberObjectID: true);
         }
 
         [SuppressMessage("Microsoft.MSInternal", "CA903:InternalNamespaceShouldNotContainPublicTypes",
@@ -89,7 +88,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             TransformParameters defaultTransformParameters = new TransformParameters(
                                         displayName: UserStrings.FiberTracingModuleTransformDisplayName,
-                                        transformUniqueId: UniqueId,
+                                        transformId: UniqueId,
                                         version: Version,
                                         inputParameters: inputParameters,
                                         inputImageNames: inputImageNames,

@@ -2,6 +2,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 {
     using System;
     using BelleRo.Utilities;
+    using BelleRo.Utilities.BaseTypes;
     using BelleRo.Utilities.Image;
     using BelleRo.Utilities.Parameters;
     using BelleRo.Utilities.Transforms;

@@ -26,7 +26,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // Granule widths default to 1 to 6 and intensity to 1000; the string keys identify
             // each value, so renaming them would separate it from values already stored under the
             // old key.
-            GranulesFeature = new FeatureDecorator(this, UserStrings.GranularityGranulesDisplayName, "granularityGranulesMinimumWidth", 1.0, "granularityGranulesMaximumWidth", 6.0, "granularityGranulesIntensity", 1000);
+            GranulesFeature = new FeatureDecorator(this, UserStrings.GranularityGranulesDisplayName, "granularityGranulesMinimumWidth", 1.0, "granularityGranulesMaximumWidth", 6.0, "granularityGranulesIntensity", 1000, null, false);
             GranulesFeature.GenerateColumnInfoIds("Granule");
 
             // Nuclei default to wider objects, 5 to 30, with a lower intensity of 100 than
@@ -36,7 +36,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             // Squared is the default root algorithm; being persistent, a saved choice outlives
             // this default.
-            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, RootAlgorithm.Squared);
+            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, (int)RootAlgorithm.Squared);
             RootAlgorithmType.SetIsPersistent(true);
             RootAlgorithmType.SetExtendedData("InputColumnNameAndId", "Algorithm");
         }

@@ -117,7 +117,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 base()
             {
                 // The default option is FillDarkHoles.
-                this.HolesOption = FixedEnumParameter<HolesDetectionOption>.Create(this, _HolesOptionsParameterId, UserStrings.HolesOptionsParameterName, UserStrings.HolesOptionsParameterDescription, HolesDetectionOption.FillDarkHoles);
+                this.HolesOption = FixedEnumParameter<HolesDetectionOption>.Create(this, _HolesOptionsParameterId, UserStrings.HolesOptionsParameterName, UserStrings.HolesOptionsParameterDescription, (int)HolesDetectionOption.FillDarkHoles);
                 // Persistent, so the chosen option is saved with the transform.
                 this.HolesOption.SetIsPersistent(true);
             }

@@ -28,7 +28,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         
         public LiveDeadInputParameters()
         {
-            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, RootAlgorithm.Squared);
+            RootAlgorithmType = FixedEnumParameter<RootAlgorithm>.Create(this, "RootAlgorithmType", UserStrings.RootAlgorithmDisplayName, UserStrings.RootAlgorithmDescription, (int)RootAlgorithm.Squared);
             RootAlgorithmType.SetIsPersistent(true);
             RootAlgorithmType.SetExtendedData("InputColumnNameAndId", "Algorithm");
 
@@ -38,7 +38,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             Channel1Feature.GenerateColumnInfoIds("Channel 1");
 
             // Both channels default to Live, so a dead channel has to be chosen by the user.
-            Channel1StainedCellType = FixedEnumParameter<StainedCellType>.Create(this, "liveDeadChannel1StainedCellType", UserStrings.LiveDeadStainedCellTypeDisplayName, UserStrings.LiveDeadStainedCellTypeDescription, StainedCellType.Live);
+            Channel1StainedCellType = FixedEnumParameter<StainedCellType>.Create(this, "liveDeadChannel1StainedCellType", UserStrings.LiveDeadStainedCellTypeDisplayName, UserStrings.LiveDeadStainedCellTypeDescription, (int)StainedCellType.Live);
             Channel1StainedCellType.SetIsPersistent(true);
             Channel1StainedCellType.SetExtendedData("InputColumnNameAndId", "Channel 1 Cell Type");
 
@@ -50,7 +50,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             Channel2Feature = new StainedFeatureDecorator(this, UserStrings.LiveDeadChannel2ParametersDisplayName, "liveDeadChannel2MinimumWidth", 5.0, "liveDeadChannel2MaximumWidth", 30.0, "liveDeadChannel2Intensity", 100, "liveDeadChannel2StainedArea", null);
             Channel2Feature.GenerateColumnInfoIds("Channel 2");
 
-            Channel2StainedCellType = FixedEnumParameter<StainedCellType>.Create(this, "liveDeadChannel2StainedCellType", UserStrings.LiveDeadStainedCellTypeDisplayName, UserStrings.LiveDeadStainedCellTypeDescription, StainedCellType.Live);
+            Channel2StainedCellType = FixedEnumParameter<StainedCellType>.Create(this, "liveDeadChannel2StainedCellType", UserStrings.LiveDeadStainedCellTypeDisplayName, UserStrings.LiveDeadStainedCellTypeDescription, (int)StainedCellType.Live);
             Channel2StainedCellType.SetIsPersistent(true);
             Channel2StainedCellType.SetExtendedData("InputColumnNameAndId", "Channel 2 Cell Type");
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Collections;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
@@ -33,8 +32,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         /// </summary>
         public LiveDeadTransform()
             : base(
-                UniqueId: "ApplicationModule.LiveDead",
-                Version: _version
+                uniqueId: "ApplicationModule.LiveDead",
+                version: _version
                 )
         {
             // Default results table columns. The channel 1 and 2 columns follow the input image
@@ -54,13 +53,13 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // picked by the user.
             Properties = new TransformBaseProperties(displayName: UserStrings.LiveDeadTransformDisplayName,
                                                         version: _version,
-                                                        overrideResultMinGrayLevel: false,
-                                                        hasResultsTable: true,
-                                                        defaultColumnNames: columnNames,
-                                                        hasResultImages: true,
-                                                        hasResultMasks: false,
-                                                        providesTraceProtocol: false,
-                                                        isSelectable: true);
+                                                        acceptsSegmentation: false,
+                                                        producesSegmentation: true,
+                                                        objectMeasurementColumnNames: columnNames,
+                                                        acceptsPixels: true,
+                                                        producesPixels: false,
+                                                        isAdditionalPlaneAllowed: false,
+                                                        renumberObjectID: true);
         }
 
         [SuppressMessage("Microsoft.MSInternal", "CA903:InternalNamespaceShouldNotContainPublicTypes",
@@ -83,7 +82,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             TransformParameters defaultTransformParameters = new TransformParameters(
                                         displayName: UserStrings.LiveDeadTransformDisplayName,
-                                        transformUniqueId: UniqueId,
+                                        transformId: UniqueId,
                                         version: Version,
                                         inputParameters: inputParameters,
                                         inputImageNames: inputImageNames,

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Collections;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
@@ -33,8 +32,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         /// </summary>
         public MicronucleiTransform()
             : base(
-                UniqueId: "ApplicationModule.Micronuclei",
-                Version: _version
+                uniqueId: "ApplicationModule.Micronuclei",
+                version: _version
                 )
         {
             // This is the widest table of these modules, with 30 columns in order: classification
@@ -76,13 +75,13 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // picked by the user.
             Properties = new TransformBaseProperties(displayName: UserStrings.MicronucleiTransformDisplayName,
                                                         version: _version,
-                                                        overrideResultMinGrayLevel: false,
-                                                        hasResultsTable: true,
-                                                        defaultColumnNames: columnNames,
-                                                        hasResultImages: true,
-                                                        hasResultMasks: false,
-                                                        providesTraceProtocol: false,
-                                                        isSelectable: true);
+                                                        acceptsSegmentation: false,
+                                                        producesSegmentation: true,
+                                                        objectMeasurementColumnNames: columnNames,
+                                                        acceptsPixels: true,
+                                                        producesPixels: false,
+                                                        isAdditionalPlaneAllowed: false,
+                                                        renumberObjectID: true);
         }
 
         [SuppressMessage("Microsoft.MSInternal", "CA903:InternalNamespaceShouldNotContainPublicTypes",
@@ -108,7 +107,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             TransformParameters defaultTransformParameters = new TransformParameters(
                                         displayName: UserStrings.MicronucleiTransformDisplayName,
-                                        transformUniqueId: UniqueId,
+                                        transformId: UniqueId,
                                         version: Version,
                                         inputParameters: inputParameters,
                                         inputImageNames: inputImageNames,

@@ -54,7 +54,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing {
 			RootAlgorithmType = FixedEnumParameter<MMPrims.RootAlgorithm>.Create(this, "RootAlgorithmType",
 				UserStrings.RootAlgorithmDisplayName,
 				UserStrings.RootAlgorithmDescription,
-				MMPrims.RootAlgorithm.RootFindingBasedOnProminence);
+				(int)MMPrims.RootAlgorithm.RootFindingBasedOnProminence);
 			RootAlgorithmType.SetIsPersistent(true);
 			RootAlgorithmType.SetExtendedData("InputColumnNameAndId", "Algorithm");
 		}

@@ -7,6 +7,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing {
 	using BelleRo.ImageAnalysis.AdvancedProcessing.Primitives;
 	using BelleRo.ImageAnalysis.Core;
 	using BelleRo.Licensing;
+	using License = BelleRo.Licensing.License;
 	using BelleRo.Utilities.BaseTypes;
 	using BelleRo.Utilities.Image;
 	using BelleRo.Utilities.Image.Arithmetic;

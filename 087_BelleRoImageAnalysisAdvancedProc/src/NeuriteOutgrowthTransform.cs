@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.Collections;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
@@ -33,8 +32,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         /// </summary>
         public NeuriteOutgrowthTransform()
             : base(
-                UniqueId: "ApplicationModule.NeuriteOutgrowth",
-                Version: _version
+                uniqueId: "ApplicationModule.NeuriteOutgrowth",
+                version: _version
                 )
         {
             // Default results table columns. All of them are per-object measures of neurite
@@ -57,13 +56,13 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // picked by the user.
             Properties = new TransformBaseProperties(displayName: UserStrings.NeuriteOutgrowthTransformDisplayName,
                                                         version: _version,
-                                                        overrideResultMinGrayLevel: false,
-                                                        hasResultsTable: true,
-                                                        defaultColumnNames: columnNames,
-                                                        hasResultImages: true,
-                                                        hasResultMasks: false,
-                                                        providesTraceProtocol: false,
-                                                        isSelectable: true);
+                                                        acceptsSegmentation: false,
+                                                        producesSegmentation: true,
+                                                        objectMeasurementColumnNames: columnNames,
+                                                        acceptsPixels: true,
+                                                        producesPixels: false,
+                                                        isAdditionalPlaneAllowed: false,
+                                                        renumberObjectID: true);
         }
 
         [SuppressMessage("Microsoft.MSInternal", "CA903:InternalNamespaceShouldNotContainPublicTypes",
@@ -85,7 +84,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                                         
             TransformParameters defaultTransformParameters = new TransformParameters(
                                         displayName: UserStrings.NeuriteOutgrowthTransformDisplayName,
-                                        transformUniqueId: UniqueId,
+                                        transformId: UniqueId,
                                         version: Version,
                                         inputParameters: inputParameters,
                                         inputImageNames: inputImageNames,

@@ -88,11 +88,11 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// "InputColumnNameAndId" label. The first string is the key the value is stored under,
 			// so renaming it detaches values that were saved earlier.
 			IlluminationTypeUsed = FixedEnumParameter<IlluminationType>.Create(this, "neuriteTracingIllumination", UserStrings.NeuriteOutgrowthIlluminationTypeDisplayName,
-				UserStrings.NeuriteOutgrowthIlluminationTypeDescription, IlluminationType.Fluorescent);
+				UserStrings.NeuriteOutgrowthIlluminationTypeDescription, (int)IlluminationType.Fluorescent);
 			IlluminationTypeUsed.SetIsPersistent(true);
 			IlluminationTypeUsed.SetExtendedData("InputColumnNameAndId", "Illumination");
 			AlgorithmTypeUsed = FixedEnumParameter<AlgorithmType>.Create(this, "neuriteTracingAlgorithm", UserStrings.NeuriteTracingAlgorithmTypeDisplayName,
-				UserStrings.NeuriteTracingAlgorithmTypeDescription, AlgorithmType.ExtendedSet);
+				UserStrings.NeuriteTracingAlgorithmTypeDescription, (int)AlgorithmType.ExtendedSet);
 			AlgorithmTypeUsed.SetIsPersistent(true);
 			AlgorithmTypeUsed.SetExtendedData("InputColumnNameAndId", "Algorithm");
 			// This feature passes no use-feature key, so it has no on/off checkbox. Nuclear stain
@@ -101,7 +101,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			CellBodiesFeature = new FeatureDecorator(this, UserStrings.NeuriteOutgrowthCellBodiesFeatureDisplayName,
 				"neuriteTracingCellBodiesMinimumWidth", 10,
 				"neuriteTracingCellBodiesMaximumWidth", 30,
-				"neuriteTracingCellBodiesIntensity", 100);
+				"neuriteTracingCellBodiesIntensity", 100, null, false);
 			// The label given here is the prefix for the feature's generated column identifiers.
 			// It must stay distinct from the other features' prefixes ("Nucleus", "Outgrowth",
 			// "Spines").
@@ -124,7 +124,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			OutgrowthsFeature = new FeatureDecorator(this, UserStrings.NeuriteOutgrowthOutgrowthsFeatureDisplayName,
 				"neuriteTracingOutgrowthsMinimumWidth", 5,
 				"neuriteTracingOutgrowthsMaximumWidth", 10,
-				"neuriteTracingOutgrowthsIntensity", 50);
+				"neuriteTracingOutgrowthsIntensity", 50, null, false);
 			OutgrowthsFeature.GenerateColumnInfoIds("Outgrowth");
 
 			// Sensitivity goes to the native routine unconverted, so it stays a plain 0 to 1

@@ -241,7 +241,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                             var circleRuns = RunListUtilities.EllipseGeometryToRunList(
                                 cellMap.Width,
                                 cellMap.Height,
-                                ellipse);
+                                ellipse, false);
                             // A ring that falls wholly outside the image gives no runs and is
                             // skipped, together with its intersections.
                             if (circleRuns != null && circleRuns.Count > 0)
@@ -250,7 +250,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                                     cellObjectID,
                                     SegmentationType.ShollCircle.ToString(),
                                     Colors.Red,
-                                    circleRuns);
+                                    circleRuns, 0, 0);
                                 // The casts yield null for maps that are not 16-bit; in that case
                                 // no intersections are drawn.
                                 var intersectionRuns = _GetShollCircleIntersectionRunList(
@@ -261,7 +261,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                                         cellObjectID,
                                         SegmentationType.NeuriteOutgrowth.ToString(),
                                         Colors.DarkOrange,
-                                        intersectionRuns);
+                                        intersectionRuns, 0, 0);
                                 }
                             }
                         }

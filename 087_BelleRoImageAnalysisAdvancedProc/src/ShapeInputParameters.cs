@@ -50,7 +50,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             this.Size.SetIsPersistent(true);
 
             // Default shape is circle; the enum keeps values to the defined shapes.
-            this.ShapeType = FixedEnumParameter<Shape>.Create(this, ShapeParameterId, UserStrings.ShapeTypeParameterName, UserStrings.ShapeTypeParameterDescription, Shape.circle);
+            this.ShapeType = FixedEnumParameter<Shape>.Create(this, ShapeParameterId, UserStrings.ShapeTypeParameterName, UserStrings.ShapeTypeParameterDescription, (int)Shape.circle);
             // Persistent, so the chosen shape is saved as well.
             this.ShapeType.SetIsPersistent(true);
         }

@@ -51,7 +51,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing {
             String stainedAreaId,
             String useFeatureId)
             : base(parent, featureDisplayName, minimumWidthId, defaultMinimumWidth, maximumWidthId, defaultMaximumWidth, intensityId, defaultIntensity, useFeatureId, true) {
-                this.StainedArea = FixedEnumParameter<StainedAreaType>.Create(parent, stainedAreaId, UserStrings.FeatureStainedAreaDisplayName, UserStrings.FeatureStainedAreaDescription, StainedAreaType.Background);
+                this.StainedArea = FixedEnumParameter<StainedAreaType>.Create(parent, stainedAreaId, UserStrings.FeatureStainedAreaDisplayName, UserStrings.FeatureStainedAreaDescription, (int)StainedAreaType.Background);
                 // Persisted so the chosen stained area survives saving and reloading the settings;
                 // it defaults to Background.
                 this.StainedArea.SetIsPersistent(true);

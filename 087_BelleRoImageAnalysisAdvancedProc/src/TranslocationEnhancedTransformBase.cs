@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BelleRo.ImageAnalysis.AdvancedProcessing.Primitives;
+using Translocation = BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.Translocation;
 using BelleRo.ImageAnalysis.Core;
 using BelleRo.Licensing;
 using BelleRo.Utilities.BaseTypes;

@@ -56,7 +56,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 															"NotUsed1",
 															double.NaN,
 															"translocationCompartmentsMaximumWidth", 10.0,
-															"translocationCompartmentsIntensity", 100);
+															"translocationCompartmentsIntensity", 100, null, false);
 			// Column info ids get the prefix "Compartment".
 			CompartmentsFeature.GenerateColumnInfoIds("Compartment");
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using BelleRo.ImageAnalysis.AdvancedProcessing.Primitives;
+using Translocation = BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.Translocation;
 using BelleRo.ImageAnalysis.Core;
 using BelleRo.Licensing;
 using BelleRo.Utilities.BaseTypes;
@@ -131,7 +132,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 regionOuterWidth = (int)Math.Max(3, approximateMaximumWidthInPixels / 4.0 + 0.5),
                 probeBackgroundMethod = Translocation.BackgroundMethod.Trinucleotide,
                 probeClassifyMethod = Translocation.ClassifyMethod.Constant,
-                probeClassifyRelation = Translocation.ClassifyRelation.GreaterOrEqual,
+                probeClassifyRelation = Translocation.ClassifyRelation.GreaterThanOrEqual,
                 probeClassifyValue = probeClassifyValue,
                 compartmentAutoSeparate = true,
                 probeBackgroundValue = 0.0,

@@ -2,7 +2,7 @@
 // functions of their mixed-mode module: binary, morphology, filter and laser-spot routines). The
 // library is not here: buffer lists wrap the caller's memory for real, start-up and shutdown
 // succeed, and every image operation does nothing and returns 0, which the wrappers report as
-// failure.
+// failure. The segmentation routines and the application modules are stood in for the same way.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
@@ -75,5 +75,27 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing.Primitives
 
         /// <summary>Finds no spot, so the lists stay empty.</summary>
         public static ushort FindLaserSpotCentroids(MBufferList* src, MBufferList* dest, List<double> centroidsX, List<double> centroidsY, List<int> areas) { return 0; }
+
+        public static ushort ParisBlobSegmentation(MBufferList* src, MBufferList* dest, int minWidth, int maxWidth, int localIntensity) { return 0; }
+        public static ushort ParisRoundObjectSegmentation(MBufferList* src, MBufferList* dest, int minWidth, int maxWidth, int localIntensity) { return 0; }
+        public static ushort ParisFindFibersSegmentation(MBufferList* src, MBufferList* dest, int minWidth, int maxWidth, int localIntensity) { return 0; }
+        public static ushort ParisAdaptiveThreshold(MBufferList* src, MBufferList* dest, int minWidth, int maxWidth, int localIntensity) { return 0; }
+        public static ushort ParisAutoBlobSegmentation(MBufferList* src, MBufferList* dest, bool autoCalculation, bool shadingCorrection, int minWidth, int maxWidth) { return 0; }
+        public static ushort ParisGraphCutBinarization(MBufferList* src, MBufferList* dest) { return 0; }
+        public static ushort ParisWatershedSegmentation(MBufferList* src, MBufferList* marker, MBufferList* dest, bool markerBased) { return 0; }
+
+        /// <summary>Finds no object, so the outline lists stay empty and area and radius are 0.</summary>
+        public static ushort ParisSeededBlobSegmentation(MBufferList* src, MBufferList* dest, int seedX, int seedY, bool findDarkObjects, List<int> outlineX, List<int> outlineY, out int area, out int radius)
+        {
+            area = 0;
+            radius = 0;
+            return 0;
+        }
+
+        /// <summary>
+        /// The biology application modules (count nuclei, cell cycle, translocation …) are not here
+        /// either: a run does nothing and returns 0, which their wrappers report as failure.
+        /// </summary>
+        public static ushort RunApplicationModule(string moduleName) { return 0; }
     }
 }

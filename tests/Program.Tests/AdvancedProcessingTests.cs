@@ -1,0 +1,83 @@
+using System;
+using BelleRo.ImageAnalysis.AdvancedProcessing;
+using BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.Translocation;
+using Xunit;
+using CellCycleBackground = BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.CellCycle.BackgroundMethod;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// Only the parameter side of the module runs here: the application modules (and so the
+    /// module's MEF catalog as a whole) hold WPF colour tables, which Mono cannot load.
+    /// </summary>
+    public class AdvancedProcessingTests
+    {
+        [Fact]
+        public void CellCycleChoicesSwitchTheirDependentSettings()
+        {
+            var images = new MultipleInputImageNames(new[] { "DNA", "Mitotic", "Apoptotic" }, "Cell Cycle");
+            var input = new CellCycleInputParameters(images);
+
+            // Defaults: gray levels given by the user, mitotic cells found by DNA intensity.
+            Assert.Equal(CellCycleBackground.UserGivenGrayLevels, input.BackgroundMethodUsed.EnumValue);
+            Assert.Equal(MitoticMethodType.DnaAverageIntensity, input.MitoticMethod.EnumValue);
+            CellCycleInputParameters.HandleBackgroundMethodChange(input.BackgroundMethodUsed, input.GrayLevels);
+            CellCycleInputParameters.HandleMitoticMethodChange(input.MitoticMethod, images[1]);
+            Assert.True(input.GrayLevels.GetIsModifiable());
+            Assert.False(images[1].GetIsAvailable());
+
+            input.BackgroundMethodUsed.EnumValue = CellCycleBackground.DefaultValue;
+            input.MitoticMethod.EnumValue = MitoticMethodType.MitoticSpecificStaining;
+            CellCycleInputParameters.HandleBackgroundMethodChange(input.BackgroundMethodUsed, input.GrayLevels);
+            CellCycleInputParameters.HandleMitoticMethodChange(input.MitoticMethod, images[1]);
+
+            Assert.False(input.GrayLevels.GetIsModifiable());
+            Assert.True(images[1].GetIsAvailable());
+        }
+
+        [Fact]
+        public void AreaShapeTakesReconstructionAway()
+        {
+            var input = (AreaTransformParameters)new OpenTransform().CreateDefaultParameterList().InputParameters;
+
+            Assert.Equal(5, input.Size.GetValue());
+            Assert.Equal(ShapeWithArea.Circle, input.Shape.EnumValue);
+            input.Shape.EnumValue = ShapeWithArea.Area;
+            Assert.False(input.Reconstruction.GetIsModifiable());
+            input.Shape.EnumValue = ShapeWithArea.Square;
+            Assert.True(input.Reconstruction.GetIsModifiable());
+        }
+
+        [Fact]
+        public void EnhancedTranslocationLabelsItsClassifyChoices()
+        {
+            var input = new TranslocationEnhancedInputParameters();
+
+            Assert.Equal(ClassifyMethod.Coefficient, input.ProbeClassifyMethod.EnumValue);
+            Assert.Equal(new[] { "TranslocationClassifyMethodOutInMean", "TranslocationClassifyMethodOutInMedian", "TranslocationClassifyMethodCoefficient" },
+                         input.ProbeClassifyMethod.EnumDisplayNames);
+            Assert.Equal(ClassifyRelation.GreaterThanOrEqual, input.ProbeClassifyRelation.EnumValue);
+            Assert.Equal("RelationGreaterEqual", input.ProbeClassifyRelation.EnumDisplayNames[(int)ClassifyRelation.GreaterThanOrEqual]);
+            Assert.Equal(0.6, input.ProbeClassifyConstant.GetValue());
+        }
+
+        private enum Phase
+        {
+            Interphase = 0,
+            Mitotic = 1,
+        }
+
+        [Fact]
+        public void ClassColumnIsSpreadIntoOneColumnPerClass()
+        {
+            var rows = new[] { new double[] { 7, 1, 42 }, new double[] { 8, 0, 43 } };
+
+            var spread = AnalysisHelperFunctions.CreateClassificationColumns(rows, 1, typeof(Phase));
+
+            Assert.Equal(new double[] { 7, 1, 0, 1, 42 }, spread[0]);
+            Assert.Equal(new double[] { 8, 0, 1, 0, 43 }, spread[1]);
+            Assert.Throws<ArgumentOutOfRangeException>(() => AnalysisHelperFunctions.CreateClassificationColumns(rows, 3, typeof(Phase)));
+            Assert.Throws<ArgumentException>(() => AnalysisHelperFunctions.CreateClassificationColumns(new double[][] { null }, 0, typeof(Phase)));
+        }
+    }
+}

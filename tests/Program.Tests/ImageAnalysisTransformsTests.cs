@@ -1,0 +1,167 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel.Composition.Hosting;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using BelleRo.ImageAnalysis.Core;
+using BelleRo.ImageAnalysis.Transforms;
+using BelleRo.Utilities.BaseTypes;
+using BelleRo.Utilities.Image;
+using BelleRo.Utilities.Parameters;
+using BelleRo.Utilities.Transforms;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The transforms run as the programs join them: their assembly's MEF exports composed into
+    /// the one static transform catalog, so these tests share the core tests' collection.
+    /// </summary>
+    [Collection(nameof(ImageAnalysisCoreTests))]
+    public class ImageAnalysisTransformsTests : IDisposable
+    {
+        /// <summary>
+        /// Named images of one plane.
+        /// </summary>
+        private class PlaneSource : IDataSource
+        {
+            private readonly Dictionary<string, Pixels> _planes = new Dictionary<string, Pixels>();
+            private readonly PlaneMetadata _metadata = new PlaneMetadata(new Dictionary<string, object>());
+
+            public PlaneSource WithImage(string name, Pixels pixels) { _planes[name] = pixels; return this; }
+
+            public bool GetSourcePixelsData(string name, out Pixels pixels, out PlaneMetadata metadata)
+            {
+                metadata = _metadata;
+                return _planes.TryGetValue(name, out pixels);
+            }
+            public bool GetSourceDatasetPixelsData(string name, SinglePlaneLocation absoluteLocation, out Pixels pixels, out PlaneMetadata metadata) { return GetSourcePixelsData(name, out pixels, out metadata); }
+            public SinglePlaneLocation GetSourcePixelsLocation(string name) { return new SinglePlaneLocation(0, 0, 0, 0); }
+            public bool GetSourcePixelsDataByIndex(int index, out Pixels pixels, out PlaneMetadata metadata) { return GetSourcePixelsData(_planes.Keys.ElementAt(index), out pixels, out metadata); }
+            public int SourcePixelsCount { get { return _planes.Count; } }
+            public bool GetSourceSegmentationData(string name, out PlaneSegmentation segmentation, out PlaneMetadata metadata)
+            {
+                segmentation = null;
+                metadata = null;
+                return false;
+            }
+            public bool ColumnNameExist(string columnName) { return false; }
+            public void AddMeasurementColumnName(string columnName) { }
+            public void AddClassificationColumnName(string columnName) { }
+            public IDataSource CreateCroppedDataSource(int areaX, int areaY, int areaWidth, int areaHeight) { throw new NotSupportedException(); }
+            public TransformParameters InputParameters { get { return null; } }
+        }
+
+        public ImageAnalysisTransformsTests()
+        {
+            var folder = Path.Combine(Path.GetTempPath(), "transforms_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            ImageAnalysisRunner.Initialize(folder, null);
+            TransformCatalog.Catalog.Initialize(new CompositionContainer(new AssemblyCatalog(typeof(SimpleThresholdTransform).Assembly)), null);
+        }
+
+        public void Dispose()
+        {
+            ImageAnalysisRunner.Shutdown();
+        }
+
+        /// <summary>
+        /// A one-row image of the given values.
+        /// </summary>
+        private static Pixels16 _Row(params int[] values)
+        {
+            var pixels = new Pixels16(values.Length, 1);
+            for (int x = 0; x < values.Length; x++)
+            {
+                pixels.SetPixelValue(x, 0, (ushort)values[x]);
+            }
+            return pixels;
+        }
+
+        /// <summary>
+        /// The settings as the programs store them: the parameter item of the exported list.
+        /// </summary>
+        private static string _Configuration(TransformParameters parameters)
+        {
+            return ParameterSerialization.ExportParameterToStream(parameters).Element("TypeParameter").Element("parameterItem").ToString();
+        }
+
+        // The masks (PlaneSegmentation) carry WPF colours and the automatic threshold is native
+        // code: neither runs under Mono, so the transforms are tested up to the point where they
+        // would build a mask.
+
+        [Fact]
+        public void TheCatalogHoldsTheExportedTransformsAndLeavesOutTheUnlicensedAutoFind()
+        {
+            var ids = TransformCatalog.Catalog.Transforms.Select(t => t.UniqueId).OrderBy(id => id, StringComparer.Ordinal).ToArray();
+            Assert.Equal(
+                new[] { "Measure Regions", "Measure Using Threshold", "Transform.AutoThreshold", "Transform.FilterMask",
+                        "Transform.MaskToImage", "Transform.MeasureMask", "Transform.SelectImage", "Transform.SimpleThreshold" },
+                ids);
+
+            // Auto Find needs the "Measurements" licence feature, which no key grants here.
+            Assert.False(new AutoFindTransform().IsLicensed);
+        }
+
+        [Fact]
+        public void SimpleThresholdSettingsComeBackFromTheirConfigurationAndABadRangeIsRejected()
+        {
+            var transform = TransformCatalog.Catalog.GetTransformByUniqueId("Transform.SimpleThreshold");
+            var parameters = transform.CreateDefaultParameterList();
+            var inputs = (SimpleThresholdParameters)parameters.InputParameters;
+            inputs.LowThreshold.SetValue(20);
+            inputs.HighThreshold.SetValue(40);
+            inputs.Inclusive.SetValue(false);
+            parameters.InputImageNames[0].SetValue("DAPI");
+
+            var configuration = _Configuration(parameters);
+            Assert.Same(transform, ImageAnalysisRunner.GetTransformFromConfiguration(configuration));
+            var restored = ImageAnalysisRunner.CreateParametersForTransform(transform, configuration);
+            var restoredInputs = (SimpleThresholdParameters)restored.InputParameters;
+            Assert.Equal(20, restoredInputs.LowThreshold.GetValue());
+            Assert.Equal(40, restoredInputs.HighThreshold.GetValue());
+            Assert.False(restoredInputs.Inclusive.GetValue());
+            Assert.Equal("DAPI", restored.InputImageNames[0].GetValue());
+
+            Assert.Throws<ArgumentException>(() => transform.Run(restored, new PlaneSource(), new MemoryDataSink()));
+            restoredInputs.LowThreshold.SetValue(41);
+            var source = new PlaneSource().WithImage("DAPI", _Row(10, 20, 30));
+            Assert.Equal("low threshold is greater than high threshold",
+                         Assert.Throws<ArgumentException>(() => transform.Run(restored, source, new MemoryDataSink())).Message);
+        }
+
+        [Fact]
+        public void FilterMaskSettingsKeepTheirFiltersThroughTheConfiguration()
+        {
+            var transform = TransformCatalog.Catalog.GetTransformByUniqueId("Transform.FilterMask");
+            var parameters = transform.CreateDefaultParameterList();
+            var inputs = (FilterMaskInputParameters)parameters.InputParameters;
+            Assert.Equal(MorphometryCalculations.ColumnNames, inputs.ColumnNames);
+            Assert.All(inputs.ColumnInfo, column => Assert.Equal(ColumnSource.Measurement, column.Source));
+
+            inputs.Filters.Add(new MinFilter<double>("ObjectArea", ColumnSource.Measurement, 5.0, true));
+            inputs.Filters.Add(new NullDataFilter("Perimeter", ColumnSource.Measurement, false));
+
+            var restored = (FilterMaskInputParameters)ImageAnalysisRunner.CreateParametersForTransform(transform, _Configuration(parameters)).InputParameters;
+            var filters = restored.Filters.OfType<SimpleFilter>().ToList();
+            Assert.Equal(new[] { ConfigureFilterType.RangeFilter, ConfigureFilterType.MinFilter, ConfigureFilterType.NullDataFilter }, filters.Select(f => f.FilterType).ToArray());
+            Assert.Equal(new[] { inputs.ColumnInfo[1].Name, "ObjectArea", "Perimeter" }, filters.Select(f => f.ColumnName.GetValue()).ToArray());
+
+            // The sample filter keeps its range.
+            var sample = (RangeFilter<double>)filters[0];
+            Assert.Equal(100.0, sample.MinValue.GetValue());
+            Assert.Equal(200.0, sample.MaxValue.GetValue());
+            Assert.True(sample.UseInclusiveRange.GetValue());
+            Assert.False(((NullDataFilter)filters[2]).NonNullData.GetValue());
+        }
+
+        [Fact]
+        public void MorphometryNeedsTheSourcePixels()
+        {
+            Assert.Equal("Measure transform received null sourcePixels object",
+                         Assert.Throws<TransformFunctionException>(() =>
+                             new TransformMorphometryCalculations().CalculateMorphometryMeasurements(new MemoryDataSink(), null, null, null, 1, 1, 1, false)).Message);
+        }
+    }
+}
