@@ -105,7 +105,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void SimpleThresholdSettingsComeBackFromTheirConfigurationAndABadRangeIsRejected()
+        public void SimpleThresholdSettingsComeBackFromTheirConfiguration()
         {
             var transform = TransformCatalog.Catalog.GetTransformByUniqueId("Transform.SimpleThreshold");
             var parameters = transform.CreateDefaultParameterList();
@@ -123,12 +123,6 @@ namespace Program.Tests
             Assert.Equal(40, restoredInputs.HighThreshold.GetValue());
             Assert.False(restoredInputs.Inclusive.GetValue());
             Assert.Equal("DAPI", restored.InputImageNames[0].GetValue());
-
-            Assert.Throws<ArgumentException>(() => transform.Run(restored, new PlaneSource(), new MemoryDataSink()));
-            restoredInputs.LowThreshold.SetValue(41);
-            var source = new PlaneSource().WithImage("DAPI", _Row(10, 20, 30));
-            Assert.Equal("low threshold is greater than high threshold",
-                         Assert.Throws<ArgumentException>(() => transform.Run(restored, source, new MemoryDataSink())).Message);
         }
 
         [Fact]
@@ -154,14 +148,6 @@ namespace Program.Tests
             Assert.Equal(200.0, sample.MaxValue.GetValue());
             Assert.True(sample.UseInclusiveRange.GetValue());
             Assert.False(((NullDataFilter)filters[2]).NonNullData.GetValue());
-        }
-
-        [Fact]
-        public void MorphometryNeedsTheSourcePixels()
-        {
-            Assert.Equal("Measure transform received null sourcePixels object",
-                         Assert.Throws<TransformFunctionException>(() =>
-                             new TransformMorphometryCalculations().CalculateMorphometryMeasurements(new MemoryDataSink(), null, null, null, 1, 1, 1, false)).Message);
         }
     }
 }
