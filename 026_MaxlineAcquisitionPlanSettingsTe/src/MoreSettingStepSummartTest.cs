@@ -38,7 +38,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
             // Calibrate is set here but must not appear in the text. Calibration has its own step.
             mockMoreSettings.Calibrate = true;
             mockMoreSettings.IsCarriageSpeedDisplayed = true;
-            mockMoreSettings.CarriageSpeed = SoftMaxPro.Readers.SettingsModel.CarriageSpeed.SPEED_SLOW;
+            mockMoreSettings.CarriageSpeed = SoftMaxPro.Readers.SettingsModel.CarriageSpeed.Slow;
             mockMoreSettings.CanPreRead = true;
             mockMoreSettings.IsSpeedReadEnabled = true;
             mockMoreSettings.PreRead = true;

@@ -23,7 +23,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
 
             // BEFORE_READ is the default mode here. Tests that need another mode construct their
             // own object.
-            this.testObject = new ShakePlateStepSettings(this.mockSettingsPaneViewModel.Object, ShakeMode.BEFORE_READ);
+            this.testObject = new ShakePlateStepSettings(this.mockSettingsPaneViewModel.Object, ShakeMode.BeforeRead);
         }
         #endregion
 
@@ -33,7 +33,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
         {
             // Rebuilt inside the test so the WPF control is created on the STA thread that
             // RequiresSTA gives this test.
-            testObject = new ShakePlateStepSettings(this.mockSettingsPaneViewModel.Object, ShakeMode.BEFORE_READ);
+            testObject = new ShakePlateStepSettings(this.mockSettingsPaneViewModel.Object, ShakeMode.BeforeRead);
 
             Assert.That(testObject.GetSettingsControl() is ApeShakeSettingsUI);
             Assert.That(testObject.MaxlineSummary, Is.Not.Null);

@@ -20,7 +20,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
         {
             this.InitMockSettingsEditorViewModel();
 
-            this.testObject = new ShakePlateStepSummary(this.mockSettingsPaneViewModel.Object, ShakeMode.BEFORE_READ);
+            this.testObject = new ShakePlateStepSummary(this.mockSettingsPaneViewModel.Object, ShakeMode.BeforeRead);
         }
 
         [Test]
@@ -31,7 +31,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
             mockAutomixSettings.BeforeFirstReadSelected = true;
             mockAutomixSettings.BeforeFirstReadDuration = 20;
 
-            testObject = new ShakePlateStepSummary(this.mockSettingsPaneViewModel.Object, ShakeMode.BEFORE_READ);
+            testObject = new ShakePlateStepSummary(this.mockSettingsPaneViewModel.Object, ShakeMode.BeforeRead);
 
             Assert.That(testObject.Header, Is.EqualTo("Shake Plate"));
             // A duration of 20 becomes "20 secs", with no header and no mode name in the text.
@@ -51,7 +51,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
             this.mockReaderSettings.Setup(obj => obj.AutomixSettings)
                                    .Returns(testAutomixSettings);
 
-            testObject = new ShakePlateStepSummary(this.mockSettingsPaneViewModel.Object, ShakeMode.BETWEEN_READS);
+            testObject = new ShakePlateStepSummary(this.mockSettingsPaneViewModel.Object, ShakeMode.BetweenRead);
 
             Assert.That(testObject.Header, Is.EqualTo("Shake Plate"));
             Assert.That(testObject.ShortSummary(), Is.EqualTo("30 secs"));

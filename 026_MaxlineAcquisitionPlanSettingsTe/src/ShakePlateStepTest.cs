@@ -1,6 +1,5 @@
 using System;
 using NUnit.Framework;
-using SoftMaxPro.AcquisitionPlanLib.AcquisitionPlanSettings.Presentation.ViewModel;
 using MaxlineAcquisitionPlanSettings_Test;
 using SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.Misc;
 using SoftMaxPro.MaxlineAcquisitionPlanManager.View;
@@ -61,7 +60,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
             // changes.
             mockReaderSettings.Setup(obj => obj.AutomixSettings)
                 .Returns(kineticAutomixSettings);
-            this.testObject.SetShakeMode(ShakeMode.BetweenReads);
+            this.testObject.SetShakeMode(ShakeMode.BetweenRead);
             this.testObject.ApplyInsert(mockSettingsPaneViewModel.Object);
             Assert.That(kineticAutomixSettings.BetweenReadsSelected);
         }
@@ -86,7 +85,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
             kineticAutomixSettings.BetweenReadsSelected = true;
             mockReaderSettings.Setup(obj => obj.AutomixSettings)
                 .Returns(kineticAutomixSettings);
-            this.testObject.SetShakeMode(ShakeMode.BetweenReads);
+            this.testObject.SetShakeMode(ShakeMode.BetweenRead);
             this.testObject.ApplyRemove(mockSettingsPaneViewModel.Object);
             Assert.That(kineticAutomixSettings.BetweenReadsSelected, Is.False);
         }

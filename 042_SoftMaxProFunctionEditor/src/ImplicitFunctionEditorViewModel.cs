@@ -82,8 +82,8 @@ namespace SoftMaxPro.FunctionEditor
             {
                 using (ImplicitFormulaFitFunction fitFunction = new ImplicitFormulaFitFunction(mSelectedImplicitFunctionDescriptor))
                 {
-                    EvalErr err = fitFunction.GetParseError();
-                    if (err == EvalErr.ERR_NO_ERROR)
+                    EvalErr err = (EvalErr)fitFunction.GetParseError();
+                    if (err == EvalErr.kOK)
                     {
                         SyntaxMessage = fitFunction.ResultKindIsValid()
                                       ? Properties.Resources.FormulaValid

@@ -324,6 +324,19 @@ namespace SoftMaxPro.Logger {
         /// <summary>
         /// Reader plug-in data pushed to the document.
         /// </summary>
-        ReaderPluginPushData
+        ReaderPluginPushData,
+
+        /// <summary>
+        /// Serial reader models: status, port discovery, read timing and data, event handling,
+        /// polling, interface tracking errors and information.
+        /// </summary>
+        Readers,
+        ComPortDiscovery,
+        ReadTimings,
+        ReadData,
+        EventHandling,
+        Polling,
+        InterfaceTrackingError,
+        Information
     }
 }

@@ -30,7 +30,21 @@ namespace GALRARIX.DeviceInterface
         /// Virtual hardware. Real hardware might not have virtual functionality 
         /// e.g. does a board support CompletePoll()
         /// </summary>
-        InvalidHardware
+        InvalidHardware,
+
+        /// <summary>
+        /// Port not connected, port held by another user, reader answered with an error
+        /// </summary>
+        NotConnected,
+        PortInUse,
+        NotOk,
+
+        /// <summary>
+        /// Names the serial readers use for Ok: the command was sent and its whole reply received
+        /// </summary>
+        Success = Ok,
+        SendCompleted = Ok,
+        ReceivedExpectedData = Ok
     }
 
 

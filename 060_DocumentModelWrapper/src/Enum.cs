@@ -106,7 +106,11 @@ using System;
    */
   public enum GroupBlankModes {
     PostReduction = 0,
-    Raw 
+    Raw,
+    // The names the data reduction dialog uses.
+    AfterReduction = PostReduction,
+    BeforeReduction = Raw,
+    RawValues = Raw
   }
 
 
@@ -117,7 +121,14 @@ using System;
     NotApplicable = 0,
     Absolute,
     Zero,
-    Percentage
+    Percentage,
+    // Baselines the data reduction dialog adds: by minimum/maximum points, and the legacy
+    // lag time/end time baseline.
+    MinimumMaximum,
+    LagTimeEndTimeOption,
+    // The names the data reduction dialog uses.
+    None = NotApplicable,
+    Percent = Percentage
   }
 
   /// <summary>
@@ -128,6 +139,8 @@ using System;
     OpticalDensity,
     Transmittance,
     Polarization,
-    Anisotropy
+    Anisotropy,
+    // The data reduction dialog's name for untransformed values.
+    Raw = UnDefined
   }
 }

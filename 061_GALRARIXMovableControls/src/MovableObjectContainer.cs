@@ -118,7 +118,7 @@ namespace GALRARIX.MovableControls {
             } else {
                 // This permission is looked up on every CanExecute query, and the plugin must be
                 // loaded; no null check guards it.
-                var isPermissionForSaveRecord = PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.GA_SAVE);
+                var isPermissionForSaveRecord = PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission);
                 e.CanExecute = mMovableObjectContainerViewModel.IsControlsSelectedWithRichTextBox() && isPermissionForSaveRecord;
             }
         }

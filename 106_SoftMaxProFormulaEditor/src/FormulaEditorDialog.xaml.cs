@@ -14,6 +14,9 @@ using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 
 namespace SoftMaxPro.FormulaEditor
 {
+    // The sample model declares a ValueKind of its own in the global namespace, which would hide this one.
+    using ValueKind = ViewModel.ValueKind;
+
     /// <summary>
     /// Interaction logic for FormulaEditorDialog.xaml
     /// </summary>

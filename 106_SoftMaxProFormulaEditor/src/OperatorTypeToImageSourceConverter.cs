@@ -19,11 +19,11 @@ namespace SoftMaxPro.FormulaEditor
         {
             var operatorType = (DocumentModelWrapper.OperatorType)value;
 
-            if ( operatorType == DocumentModelWrapper.OperatorType.Formula )
+            if ( operatorType == DocumentModelWrapper.OperatorType.FormulaOp )
                 return FormulaOpImagePath;
             else
             {
-                if ( operatorType == DocumentModelWrapper.OperatorType.Operator )
+                if ( operatorType == DocumentModelWrapper.OperatorType.MethodOp )
                     return MethodOpImagePath;
                 else
                     return ReferenceOpImagePath;

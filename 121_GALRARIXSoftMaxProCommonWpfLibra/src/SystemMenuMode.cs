@@ -12,6 +12,11 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 
         NoButtons,
 
-        CloseButtonOnly
+        CloseButtonOnly,
+
+        /// <summary>
+        /// The dialog gives its own buttons; the minimize and maximize boxes are removed.
+        /// </summary>
+        UseCustom
     }
 }

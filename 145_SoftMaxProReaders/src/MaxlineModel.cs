@@ -378,7 +378,7 @@ namespace SoftMaxPro.Readers
                 {
                     return new CommandResponse
                                {
-                                   Result = CommandResult.Failure,
+                                   Result = CommandResult.Failed,
                                    Response = Resources.OfflineNoCommandSupport
                                };
                 }
@@ -387,7 +387,7 @@ namespace SoftMaxPro.Readers
                 {
                     return new CommandResponse
                                {
-                                   Result = CommandResult.Failure,
+                                   Result = CommandResult.Failed,
                                    Response = Resources.NoReaderOnPort
                                };
                 }
@@ -399,7 +399,7 @@ namespace SoftMaxPro.Readers
 
                 if (response.CommandResult != CommunicationResult.SendCompleted)
                 {
-                    return new CommandResponse {Result = CommandResult.Failure, Response = response};
+                    return new CommandResponse {Result = CommandResult.Failed, Response = response};
                 }
                 return new CommandResponse {Result = CommandResult.Success, Response = response.ResponseString};
             }
@@ -415,7 +415,7 @@ namespace SoftMaxPro.Readers
 
             // Send a user-supplied command string to the device.
             SupportedCommands.Add(
-                DeviceCommand.SendStringCommand,
+                DeviceCommand.SendCommand,
                 new CommandExecutor
                 {
                     Execute = SendStringCommand
@@ -463,7 +463,7 @@ namespace SoftMaxPro.Readers
                 );
             
             SupportedCommands.Add(
-                DeviceCommand.OpenCloseDrawer,
+                DeviceCommand.OpenOrCloseDrawer,
                 new CommandExecutor
                 {
                     Execute = OpenOrCloseDrawer
@@ -471,7 +471,7 @@ namespace SoftMaxPro.Readers
                 );
             
             SupportedCommands.Add(
-                DeviceCommand.GoOfflineCommand,
+                DeviceCommand.GoOffline,
                 new CommandExecutor
                 {
                     Execute = GoOffline
@@ -639,8 +639,8 @@ namespace SoftMaxPro.Readers
                                                                             null,
                                                                             position: 0,
                                                                             width: 90d,
-                                                                            image:"/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png",
-                                                                            imageForDashboard: "/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png");
+                                                                            smallImageUri:"/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png",
+                                                                            largeImageUri: "/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png");
             reader.Group = CommandGroup.Transport;
             reader.ToolTip = new CommandToolTip(
                 CommonResources.Incubator,
@@ -687,8 +687,8 @@ namespace SoftMaxPro.Readers
                                                                             null,
                                                                             position: 0,
                                                                             width: 90d,
-                                                                            image:"/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png",
-                                                                            imageForDashboard: "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png");
+                                                                            smallImageUri:"/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png",
+                                                                            largeImageUri: "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png");
 
             reader.Group = CommandGroup.Transport;
             reader.ToolTip = new CommandToolTip(
@@ -783,7 +783,7 @@ namespace SoftMaxPro.Readers
             // The report text is built even on a failed send. Only Result tells the caller whether
             // it came from the reader.
             response.Result = (reply.CommandResult == CommunicationResult.SendCompleted) ?
-                               CommandResult.Success : CommandResult.Failure;
+                               CommandResult.Success : CommandResult.Failed;
 
             return response;
 
@@ -1398,10 +1398,41 @@ namespace SoftMaxPro.Readers
             return mReaderCommands[ReaderCommandEnum.Read];
         }
 
+        /// <summary>
+        /// The read type for !MODE: ENDPOINT, KINETIC with the interval in seconds and the number
+        /// of reads, or a spectrum with its start, step and number of wavelengths (EXSPECTRUM or
+        /// EMSPECTRUM for a fluorescence excitation or emission sweep).
+        /// </summary>
+        protected ReaderCommand GetModeCommand()
+        {
+            var command = mReaderCommands[ReaderCommandEnum.Mode].Clone() as ReaderCommand;
+            switch (mSettings.ReadType)
+            {
+                case ReadType.Kinetic:
+                    var kineticSettings = mSettings.TimeBasedSettings as MaxlineKineticSettings;
+                    command.CommandString += string.Format(CultureInfo.InvariantCulture, " KINETIC {0} {1}",
+                        kineticSettings.TimeIntervalInSeconds, mSettings.NumberOfTimeSamples);
+                    break;
+                case ReadType.Spectrum:
+                    double start, step;
+                    int steps;
+                    mSettings.GetSpectralWavelengthRange(out start, out step, out steps);
+                    var sweep = mSettings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
+                    string mode = sweep == null ? "SPECTRUM" :
+                        sweep.mExcitationEmissionType == ExcitationEmission.ExcitationSweep ? "EXSPECTRUM" : "EMSPECTRUM";
+                    command.CommandString += string.Format(CultureInfo.InvariantCulture, " {0} {1} {2} {3}", mode, start, step, steps);
+                    break;
+                default:
+                    command.CommandString += " ENDPOINT";
+                    break;
+            }
+            return command;
+        }
+
         protected virtual ReaderCommand GetCarriageSpeedCommand()
         {
             // Fast carriage speed is sent as 8 and any other setting as 1.
-            string speed = (mSettings as MaxlineSettings).MoreSettings.CarriageSpeed == CarriageSpeed.FastSpeed ? "8" : "1";
+            string speed = (mSettings as MaxlineSettings).MoreSettings.CarriageSpeed == SettingsModel.CarriageSpeed.Normal ? "8" : "1";
             var carriageSpeed =
                 mReaderCommands[ReaderCommandEnum.CSpeed].Clone() as
                 ReaderCommand;
@@ -1454,7 +1485,7 @@ namespace SoftMaxPro.Readers
                     order.CommandString += " " + "WAVELENGTH";
                     break;
                 default:
-                    string orderString = ((mSettings as MaxlineSettings).MoreSettings.ReadOrder == ReadOrder.ByColumn) ?
+                    string orderString = ((mSettings as MaxlineSettings).MoreSettings.ReadOrder == ReadOrder.Column) ?
                             " COLUMN" : " WAVELENGTH";
                     order.CommandString += orderString;
                     break;
@@ -1496,7 +1527,7 @@ namespace SoftMaxPro.Readers
                     // In a spectrum read, calibrating on every read or using speed read sends OFF.
                     // Otherwise the reader calibrates once and air-calibration progress is
                     // tracked.
-                    if (settings.CalibrateInterval == CalibrationIntervalType.Always || settings.SpeedReadSettings.SpeedReadEnabled)
+                    if (settings.CalibrateInterval == CalibrationIntervalType.Off || settings.SpeedReadSettings.SpeedReadEnabled)
                     {
                         absValue = "OFF";
                     }
@@ -1508,14 +1539,14 @@ namespace SoftMaxPro.Readers
                 }
                 else
                 {
-                    if (settings.CalibrateInterval == CalibrationIntervalType.EveryPlate)
+                    if (settings.CalibrateInterval == CalibrationIntervalType.On)
                     {
                         // For absorbance every-plate calibration, a kinetic read sends ON so that
                         // each time point is calibrated; other read types send ONCE.
                         absValue = (mSettings.ReadType == ReadType.Kinetic) ? "ON" : "ONCE";
                         mIsAirCalibrationRequired = true;
                     }
-                    else if (settings.CalibrateInterval == CalibrationIntervalType.FirstPlateOnly)
+                    else if (settings.CalibrateInterval == CalibrationIntervalType.Once)
                     {
                         absValue = "ONCE";
                         mIsAirCalibrationRequired = true;
@@ -1533,7 +1564,7 @@ namespace SoftMaxPro.Readers
             // All PMT-based modes share the PMTCAL command. Read modes not listed add no
             // calibration command.
             case ReadMode.Luminescence:
-            case ReadMode.Polarization:
+            case ReadMode.FluorescencePolarization:
                 case ReadMode.TimeResolvedFluorescence:
                     ReaderCommand command =
                         mReaderCommands[ReaderCommandEnum.PmtCalibration].Clone() as
@@ -1541,12 +1572,12 @@ namespace SoftMaxPro.Readers
 
                 string value = string.Empty;
                 var maxlineSettings = mSettings as MaxlineSettings;
-                if (maxlineSettings.CalibrateInterval == CalibrationIntervalType.EveryPlate)
+                if (maxlineSettings.CalibrateInterval == CalibrationIntervalType.On)
                 {
                     value = "ON";
                     mIsAirCalibrationRequired = true;
                 }
-                else if (maxlineSettings.CalibrateInterval == CalibrationIntervalType.FirstPlateOnly)
+                else if (maxlineSettings.CalibrateInterval == CalibrationIntervalType.Once)
                 {
                     // For PMT calibration the mapping differs from absorbance: first-plate-only
                     // sends ONCE for kinetic and ON for other read types, and every-plate always
@@ -1796,7 +1827,7 @@ namespace SoftMaxPro.Readers
             {
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
-                case ReadMode.Polarization:
+                case ReadMode.FluorescencePolarization:
                 case ReadMode.TimeResolvedFluorescence:
                     var settings = mSettings as MaxlineSettings;
                     var sensitivitySettings = settings.SensitivitySettings;
@@ -1819,7 +1850,7 @@ namespace SoftMaxPro.Readers
             {
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
-                case ReadMode.Polarization:
+                case ReadMode.FluorescencePolarization:
                 case ReadMode.TimeResolvedFluorescence:
                     var readFromTopCommand = mReaderCommands[ReaderCommandEnum.ReadFromTop].Clone() as
                                             ReaderCommand;
@@ -1848,7 +1879,7 @@ namespace SoftMaxPro.Readers
             {
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
-                case ReadMode.Polarization:
+                case ReadMode.FluorescencePolarization:
                 case ReadMode.TimeResolvedFluorescence:
                     var settings = mSettings as MaxlineSettings;
                     var sensitivitySettings = settings.SensitivitySettings;
@@ -1925,7 +1956,7 @@ namespace SoftMaxPro.Readers
 
             // The excitation auto filter is switched off only for an emission sweep. For an
             // excitation sweep this returns null and AddCommandToList skips it.
-            if ((mSettings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings).mExcitationEmissionType == ExcitationEmission.Emission)
+            if ((mSettings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings).mExcitationEmissionType == ExcitationEmission.EmissionSweep)
             {
                 command = mReaderCommands[ReaderCommandEnum.AutoFilter].Clone() as
                                      ReaderCommand;
@@ -1947,7 +1978,7 @@ namespace SoftMaxPro.Readers
             double cutoff; 
             // An excitation sweep uses the general cutoff; an emission sweep uses the emission
             // cutoff. Either is mapped to a filter wheel position for the reader.
-            if (settings.mExcitationEmissionType == ExcitationEmission.Excitation)
+            if (settings.mExcitationEmissionType == ExcitationEmission.ExcitationSweep)
             {
                 cutoff = settings.CutoffFilter; 
             }
@@ -2032,12 +2063,12 @@ namespace SoftMaxPro.Readers
         private ReaderCommand GetSpectrumWavelengthCommands()
         {
             var settings = mSettings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
-            var command = (settings.mExcitationEmissionType == ExcitationEmission.Emission) ? mReaderCommands[ReaderCommandEnum.EmissionWavelength].Clone() as
+            var command = (settings.mExcitationEmissionType == ExcitationEmission.EmissionSweep) ? mReaderCommands[ReaderCommandEnum.EmissionWavelength].Clone() as
                                 ReaderCommand :
                                 mReaderCommands[ReaderCommandEnum.ExcitationWavelength].Clone() as
                                 ReaderCommand;
 
-            double wavelength = (settings.mExcitationEmissionType == ExcitationEmission.Excitation) ? settings.ExcitationValue : settings.EmissionValue;
+            double wavelength = (settings.mExcitationEmissionType == ExcitationEmission.ExcitationSweep) ? settings.ExcitationValue : settings.EmissionValue;
             command.CommandString += String.Format(CultureInfo.InvariantCulture, " {0}", wavelength);
 
             return command;
@@ -2270,7 +2301,7 @@ namespace SoftMaxPro.Readers
             var group = new QueuedReaderCommandGroup(commands);
             group.PlateOrCuvetteSet = SettingsType.Cuvette;
             group.ExpectedNumberOfDataSets = 1;
-            lock (mCommandsToSendQueue.SyncRoot)
+            lock (((System.Collections.ICollection)mCommandsToSendQueue).SyncRoot)
             {
                 // Groups are consumed in order by SendStartReadCommands, which dequeues one group
                 // per call under the same lock.
@@ -2295,7 +2326,7 @@ namespace SoftMaxPro.Readers
             else
                 group.ExpectedNumberOfDataSets = GetReaderSettings().NumberOfTimeSamples;
 
-            lock (mCommandsToSendQueue.SyncRoot)
+            lock (((System.Collections.ICollection)mCommandsToSendQueue).SyncRoot)
             {
                 mCommandsToSendQueue.Enqueue(group);
             }
@@ -2307,7 +2338,7 @@ namespace SoftMaxPro.Readers
  
             // The group is dequeued under the queue lock, but the commands are sent after the lock
             // is released so the serial traffic does not block enqueuing.
-            lock (mCommandsToSendQueue.SyncRoot)
+            lock (((System.Collections.ICollection)mCommandsToSendQueue).SyncRoot)
             {
                 if (mCommandsToSendQueue.Count > 0)
                 {
@@ -2428,7 +2459,7 @@ namespace SoftMaxPro.Readers
         /// <returns>CommandResponse object.</returns>
         public CommandResponse OpenOrCloseDrawer(object parameters)
         {
-            if (mDrawerStatus == DrawerStatus.Opened)
+            if (mDrawerStatus == DrawerStatus.Open)
             {
                 CloseDrawer();
             }
@@ -2452,7 +2483,7 @@ namespace SoftMaxPro.Readers
             // The idle wait before opening is on by default. It is skipped only when a bool false
             // is passed; null or any non-bool value keeps it on.
             var waitOnCancel = (parameters == null) || (parameters.GetType() != typeof(bool)) || (bool)parameters;
-            if (mDrawerStatus != DrawerStatus.Opened)
+            if (mDrawerStatus != DrawerStatus.Open)
             {
                 OpenDrawer(waitOnCancel);
             }
@@ -2508,7 +2539,7 @@ namespace SoftMaxPro.Readers
                     return new CommandResponse { Result = CommandResult.Success };
                 }
             }
-            return new CommandResponse { Result = CommandResult.Failure };
+            return new CommandResponse { Result = CommandResult.Failed };
         }
 
         private CommandResponse GetCanReadCuvette(object parameters)
@@ -2516,7 +2547,7 @@ namespace SoftMaxPro.Readers
             // Without current settings, default plate settings decide whether cuvettes are
             // supported.
             var settings = mSettings as MaxlineSettings ?? NewReaderSettings(SettingsType.Plate) as MaxlineSettings;
-            return new CommandResponse {Response = settings != null && settings.IsCuvetteSupported, Result = CommandResult.Failure};
+            return new CommandResponse {Response = settings != null && settings.IsCuvetteSupported, Result = CommandResult.Failed};
         }
 
 
@@ -2681,7 +2712,7 @@ namespace SoftMaxPro.Readers
                     returnValue.Response = commandResponse.ResponseString;
                     if (IsCommandTimeoutOrFail(commandResponse, true))
                     {
-                        returnValue.Result = CommandResult.Failure;
+                        returnValue.Result = CommandResult.Failed;
                     }
                 }
             }
@@ -2889,7 +2920,7 @@ namespace SoftMaxPro.Readers
                                     }
                                     else if (response.CommandResult == CommunicationResult.SendCompleted)
                                     {
-                                        lock (mReceivedDataQueue.SyncRoot)
+                                        lock (((System.Collections.ICollection)mReceivedDataQueue).SyncRoot)
                                         {
                                             // mDataSetIndex starts at -1, so the first transfer
                                             // becomes data set 0. It is bumped under the
@@ -3397,7 +3428,7 @@ namespace SoftMaxPro.Readers
                 {
                     // The cuvette reference needs the drawer closed before its commands are
                     // queued.
-                    if (mDrawerStatus == DrawerStatus.Opened)
+                    if (mDrawerStatus == DrawerStatus.Open)
                     {
                         CloseDrawer();
                     }
@@ -3448,7 +3479,7 @@ namespace SoftMaxPro.Readers
                                                                };
             // The two constants are sent as one cuvette data set labelled "900" and "998", with no
             // time or index.
-            var data = new ReadEventData(wavelengthDataCollection, 0, 0.0, 0, ChecksumResult.Success, SettingsType.Cuvette, string.Empty);
+            var data = new ReadEventData(wavelengthDataCollection, 0, 0.0, 0, ChecksumResult.Pass, SettingsType.Cuvette, string.Empty);
 
             var arg = new DataReadyEventArgs(data);
             OnDataReady(arg);
@@ -3509,7 +3540,7 @@ namespace SoftMaxPro.Readers
             {
                 //Open=opened, Clo=closed
                 case ("OPE"):
-                    drawerStatus = DrawerStatus.Opened;
+                    drawerStatus = DrawerStatus.Open;
                     break;
                 case ("CLO"):
                     drawerStatus = DrawerStatus.Closed;

@@ -10,8 +10,8 @@ using System.Windows.Input;
 using Microsoft.Win32;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.DeviceInterface;
-using GALRARIX.DynamicHelp;
-using GALRARIX.SoftMaxPro.Settings.ReaderSettings;
+using SoftMaxPro.DynamicHelp; // was GALRARIX.DynamicHelp, the odd name of the help assembly
+// using GALRARIX.SoftMaxPro.Settings.ReaderSettings; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Constants;
 using SoftMaxPro.Logger;
 using SoftMaxPro.ReaderInterface;
@@ -34,7 +34,7 @@ namespace SoftMaxPro.Readers
 
 		protected ReaderStatus mStatus = ReaderStatus.Initializing;
 		private readonly object mStatusLock = new object();
-		protected DrawerStatus mDrawerStatus = DrawerStatus.DrawerIn;
+		protected DrawerStatus mDrawerStatus = DrawerStatus.Closed;
 
 		private Communication mRealComPort;
 		protected Communication mComPort;

@@ -87,7 +87,7 @@ namespace SoftMaxPro.Readers
         private const double constDefaultCuvetteRefReadValue = 0.05;
 
         protected DrawerStatus mDrawerStatus = DrawerStatus.Closed;
-        protected ReadMode mReadMode = ReadMode.Absorbtion;
+        protected ReadMode mReadMode = ReadMode.Absorbance;
         protected ReadType mReadType = ReadType.Kinetic;
 
         protected double mReadStartTick = 50000;
@@ -360,7 +360,7 @@ namespace SoftMaxPro.Readers
             // normal series and appended separately as the 900/998 blocks. On a cuvette the
             // reference values are returned instead.
             if (mReadType == ReadType.Endpoint
-                && mReadMode == ReadMode.Absorbtion
+                && mReadMode == ReadMode.Absorbance
                 && SecondLastWavelength == ConstFirstPathCheckWavelength
                 && LastWavelength == ConstSecondPathCheckWavelength)
             {
@@ -630,13 +630,13 @@ namespace SoftMaxPro.Readers
                 switch (parameters[0])
                 {
                     case "ABSPLA":
-                        mReadMode = ReadMode.Absorbtion;
+                        mReadMode = ReadMode.Absorbance;
                         response = mOKCommandResponse2;
                         break;
 
                     case "ABSCUV":
                         mSettingsType = SettingsType.Cuvette;
-                        mReadMode = ReadMode.Absorbtion;
+                        mReadMode = ReadMode.Absorbance;
                         response = mOKCommandResponse2;
                         break;
 
@@ -1291,7 +1291,7 @@ namespace SoftMaxPro.Readers
                 string valueString = string.Empty;
                 // A fixed transmittance value accompanies every cuvette wavelength.
                 double transmittanceValue = 80.2322;
-                if (mReadMode == ReadMode.Absorbtion)
+                if (mReadMode == ReadMode.Absorbance)
                 {
                     // Path-check cuvette reads return the 900 reference for index 0 and the 998
                     // reference for every other index.
@@ -1579,7 +1579,7 @@ namespace SoftMaxPro.Readers
         protected virtual double GenerateWellScanValue(int rowIndex, int columnIndex, int spectralIndex, int dataSetIndex, ReadMode readMode)
         {
             double value;
-            if (readMode == ReadMode.Absorbtion)
+            if (readMode == ReadMode.Absorbance)
             {
                 // Absorbance ranges from 0 to 2. Other modes are scaled by 1000 into the range 0
                 // to 2000.

@@ -189,12 +189,12 @@ namespace SoftMaxPro.Readers
             this.CountdownToDataInQueue = constCountDownToDataInQueue;
             this.CurrentDataSetIndex = 0;
             this.DrawerStatus = DrawerStatus.Closed;
-            this.ReaderStatus = ReaderStatus.Ready;
+            this.ReaderStatus = ReaderStatus.Measuring;
 
             // An endpoint point-to-point read whose last two wavelengths are 900 and 1000 is
             // treated as a pathcheck read; these values come from ProcessWavelengthCommand.
             if (this.ReadType == ReadType.Endpoint
-                && this.ReadMode == ReadMode.PointToPoint
+                && this.ReadMode == ReadMode.Absorbance
                 && this.SecondLastWavelength == 900
                 && this.LastWavelength == 1000)
             {

@@ -1,12 +1,12 @@
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.DeviceInterface;
 using GALRARIX.Utilities;
-using SoftMaxPro.Readers.Dispenser;
-using SoftMaxPro.Readers.ReaderCommandResponse;
+// using SoftMaxPro.Readers.Dispenser; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.ReaderCommandResponse; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Readers.SettingsModel;
-using SoftMaxPro.Readers.SharedReaderModels;
-using SoftMaxPro.ReaderWriter;
-using SoftMaxPro.Util;
+// using SoftMaxPro.Readers.SharedReaderModels; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.ReaderWriter; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Util; (nothing of it is used, and no part holds such a namespace)
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -216,7 +216,7 @@ namespace SoftMaxPro.Readers
         {
             // Clone the template so appending " CUVETTE" does not change the shared entry in
             // mReaderCommands.
-            var read = (mReaderCommands[ReaderCommandEnum.ReadTypeModelended].Clone() as ReaderCommand);
+            var read = (mReaderCommands[ReaderCommandEnum.ReadType].Clone() as ReaderCommand);
             read.CommandString += " CUVETTE";
             read.NumberOfTerminatingCharacters = 1;
             return read;
@@ -224,14 +224,14 @@ namespace SoftMaxPro.Readers
 
         protected override ReaderCommand GetCuvetteRefWavelengthCommand()
         {
-            var wavelength = (mReaderCommands[ReaderCommandEnum.WavelengthMeasureSelection].Clone() as ReaderCommand);
+            var wavelength = (mReaderCommands[ReaderCommandEnum.Wavelength].Clone() as ReaderCommand);
             wavelength.CommandString += GetWavelengthValuesForPathCheck();
             return wavelength;
         }
 
         protected override ReaderCommand GetReadTypeCommand()
         {
-            var read = (mReaderCommands[ReaderCommandEnum.ReadTypeModelended].Clone() as ReaderCommand);
+            var read = (mReaderCommands[ReaderCommandEnum.ReadType].Clone() as ReaderCommand);
 
             // Plate settings send " PLATE"; every other settings type sends " CUVETTE".
             string additional_param = mSettings.SettingsType == ReaderInterface.SettingsType.Plate ? " PLATE" : " CUVETTE";
@@ -244,12 +244,12 @@ namespace SoftMaxPro.Readers
 
 		protected ReaderCommand GetTimeCommand()
 		{
-            return mReaderCommands[ReaderCommandEnum.TimeToWait].Clone() as ReaderCommand;
+            return mReaderCommands[ReaderCommandEnum.Time].Clone() as ReaderCommand;
 		}
 
 		protected ReaderCommand GetDefaultPlateCommand()
 		{
-			var defaultPlate = mReaderCommands[ReaderCommandEnum.DefaultPlate].Clone() as ReaderCommand;
+			var defaultPlate = mReaderCommands[ReaderCommandEnum.Default].Clone() as ReaderCommand;
             // No leading space is added, so the template string must already end in a separator
             // before "PLATE".
             defaultPlate.CommandString += "PLATE";
@@ -283,7 +283,7 @@ namespace SoftMaxPro.Readers
 			// Format is " yPos spacing rows" in invariant culture. For example, yPos 11.24 gives
 			// "11.240". A yPos below 1 loses its leading zero, so 0.5 gives ".500".
 			cmdString = String.Format(CultureInfo.InvariantCulture, " {0:#.000} {1} {2}", yPos, plateDescriptor.DistanceBetweenWellsY, numRows);
-			var command = mReaderCommands[ReaderCommandEnum.WellStart].Clone() as ReaderCommand;
+			var command = mReaderCommands[ReaderCommandEnum.YPos].Clone() as ReaderCommand;
 			command.CommandString += cmdString;
 			return command;
 		}
@@ -330,8 +330,8 @@ namespace SoftMaxPro.Readers
 			base.ConstructCommandList();
             // TIME expects 2 terminating characters and DEFAULT expects 1; both wait for '>' with
             // a 10000 timeout.
-            mReaderCommands.Add(ReaderCommandEnum.TimeToWait, new ReaderCommand("!TIME", 10000, endChar, 2));
-			mReaderCommands.Add(ReaderCommandEnum.DefaultPlate, new ReaderCommand("!DEFAULT", 10000, endChar, 1));
+            mReaderCommands.Add(ReaderCommandEnum.Time, new ReaderCommand("!TIME", 10000, endChar, 2));
+			mReaderCommands.Add(ReaderCommandEnum.Default, new ReaderCommand("!DEFAULT", 10000, endChar, 1));
 		}
 
 		protected override string GetWavelengthValuesForPathCheck()

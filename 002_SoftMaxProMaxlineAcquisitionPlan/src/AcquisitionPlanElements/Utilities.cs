@@ -21,7 +21,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements
 
             // End mode offers only Endpoint and Kinetic. Every other mode also offers Spectrum and
             // WellScan.
-            if (readModeElement.GetReadMode() == SoftMaxPro.ReaderInterface.ReadMode.End)
+            if (readModeElement.GetReadMode() == SoftMaxPro.ReaderInterface.ReadMode.FluorescencePolarization)
             {
                 readTypeElements = new IReadTypeElement[] { new EndpointReadTypeElement(), new KineticReadTypeElement() };
             }

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Windows.Data;
 using System.Windows.Media;
 using GALRARIX.Workflow.Presentation.Activities;
-using SoftMaxPro.AcquisitionPlanLib;
+using AcquisitionPlanLib;
 using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.Readers.SettingsViewController;
 using SoftMaxPro.Utilities;

@@ -88,7 +88,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.View
 				Activity shakeActivity = new ShakeActivity();
 				root.ActivitiesBeforeReadLoop.Add(shakeActivity);
 			}
-			if (settings.CalibrateInterval != CalibrationIntervalType.NoCalibration)
+			if (settings.CalibrateInterval != CalibrationIntervalType.Off)
 			{
 				var calibrateActivity = new CalibrateActivity();
 				root.ActivitiesBeforeReadLoop.Add(calibrateActivity);

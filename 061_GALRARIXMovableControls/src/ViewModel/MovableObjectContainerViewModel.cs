@@ -7,10 +7,12 @@ using System.Xml;
 using GALRARIX.PluginManager;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.SoftMaxProGxPInterface;
-using SoftMaxPro.Utilities.ExceptionManagement;
 
 namespace GALRARIX.MovableControls.ViewModel
 {
+    // Inside GALRARIX, the bare name PluginManager would mean the namespace, not the class.
+    using PluginManager = GALRARIX.PluginManager.PluginManager;
+
     public class MovableObjectContainerViewModel : NotifyPropertyChanged
     {
         public bool IsAllowToReduceHeightBasedOnContent { get; set; }
@@ -96,7 +98,7 @@ namespace GALRARIX.MovableControls.ViewModel
             get
             {
                 var loadedPlugin = PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin);
-                return loadedPlugin.HasUserPermission(SMPAdminPermissions.iEditNotesBasedOnPermissions);
+                return loadedPlugin.HasUserPermission(SMPAdminPermissions.EditNotesPermission);
             }
         }
 

@@ -5,6 +5,9 @@ using GALRARIX.SoftMaxProGxPInterface;
 
 namespace GALRARIX.MovableControls.ViewModel
 {
+    // Inside GALRARIX, the bare name PluginManager would mean the namespace, not the class.
+    using PluginManager = GALRARIX.PluginManager.PluginManager;
+
     public class MovableRichTextControlViewModel : MovableControlViewModel
     {
         private readonly ISoftMaxProGxP _gxpAccess;
@@ -30,7 +33,7 @@ namespace GALRARIX.MovableControls.ViewModel
         {
             get
             {
-                return _gxpAccess.HasUserPermission(SMPAdminPermissions.iEditNotesBasedOnPermissions);
+                return _gxpAccess.HasUserPermission(SMPAdminPermissions.EditNotesPermission);
             }
         }
 

@@ -131,7 +131,7 @@ namespace SoftMaxPro.Reduction.UI
 		{
 			// Owner is only set when this window is not itself the main window, since a window
 			// cannot own itself.
-			ModifyWindow(SystemMenuMode.AllButtonsInactive);
+			ModifyWindow(SystemMenuMode.NoButtons);
 
 			if (Application.Current != null)
 			{

@@ -1,4 +1,4 @@
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
 using SoftMaxPro.FormulaEditor.ViewModel;
 
 namespace SoftMaxPro.Reduction.ViewModel

@@ -1,4 +1,4 @@
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
 using SoftMaxPro.Reduction.Properties;
 
 namespace SoftMaxPro.Reduction.ViewModel

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
 
 namespace SoftMaxPro.Reduction.ViewModel
 {

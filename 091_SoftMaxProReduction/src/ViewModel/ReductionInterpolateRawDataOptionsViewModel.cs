@@ -1,5 +1,5 @@
 using System;
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 
 namespace SoftMaxPro.Reduction.ViewModel

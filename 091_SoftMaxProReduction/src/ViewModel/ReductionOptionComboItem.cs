@@ -1,4 +1,4 @@
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
 
 namespace SoftMaxPro.Reduction.ViewModel
 {

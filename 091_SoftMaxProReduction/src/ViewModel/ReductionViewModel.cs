@@ -7,13 +7,10 @@ using System.Linq;
 using System.Windows;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.Utilities;
-using SoftMaxPro.DocumentModel.DataReduction;
 using SoftMaxPro.DynamicHelp;
-using SoftMaxPro.DynamicHelp.Model;
 using SoftMaxPro.FormulaEditor.ViewModel;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Reduction.Properties;
-using SoftMaxPro.Reduction.UserControls;
 using DataPresentationLogics = DocumentModelWrapper.DataPresentationLogics;
 using GroupBlankModes = DocumentModelWrapper.GroupBlankModes;
 using IReferable = DocumentModelWrapper.IReferable;
@@ -21,6 +18,9 @@ using ReductionOptions = DocumentModelWrapper.ReductionOptions;
 
 namespace SoftMaxPro.Reduction.ViewModel
 {
+    // The sample model declares a ValueKind of its own in the global namespace, which would hide the formula editor's.
+    using ValueKind = SoftMaxPro.FormulaEditor.ViewModel.ValueKind;
+
     public class ReductionViewModel : NotifyPropertyChanged, IDataErrorInfo
     {
         public const double cMaxRFUDefault = 100000000000;
@@ -531,7 +531,7 @@ namespace SoftMaxPro.Reduction.ViewModel
         {
             get
             {
-                return this.mInitializationParameters.ReadType != ReadType.TimeCourse
+                return this.mInitializationParameters.ReadType != ReadType.Endpoint
                            ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             }
         }
@@ -617,9 +617,9 @@ namespace SoftMaxPro.Reduction.ViewModel
         {
             get
             {
-                return this.mInitializationParameters.ReadType == ReadType.MomentarySpectrum
+                return this.mInitializationParameters.ReadType == ReadType.Kinetic
                            ? Resources.KineticReduction
-                           : ((this.mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum) ? Resources.SpectrumReduction : (this.mInitializationParameters.ReadType == ReadType.WellScan ? Resources.WellScanReduction : string.Empty));
+                           : ((this.mInitializationParameters.ReadType == ReadType.Spectrum) ? Resources.SpectrumReduction : (this.mInitializationParameters.ReadType == ReadType.WellScan ? Resources.WellScanReduction : string.Empty));
             }
         }
 
@@ -627,7 +627,7 @@ namespace SoftMaxPro.Reduction.ViewModel
         {
             get
             {
-                return this.mInitializationParameters.ReadType == ReadType.MomentarySpectrum || this.mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum
+                return this.mInitializationParameters.ReadType == ReadType.Kinetic || this.mInitializationParameters.ReadType == ReadType.Spectrum
                            ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             }
         }
@@ -660,11 +660,11 @@ namespace SoftMaxPro.Reduction.ViewModel
         {
             get
             {
-                if (this.mInitializationParameters.ReadType == ReadType.MomentarySpectrum)
+                if (this.mInitializationParameters.ReadType == ReadType.Kinetic)
                 {
                     return Resources.LagTime;
                 }
-                return this.mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum ? Resources.Start : string.Empty;
+                return this.mInitializationParameters.ReadType == ReadType.Spectrum ? Resources.Start : string.Empty;
             }
         }
 
@@ -672,11 +672,11 @@ namespace SoftMaxPro.Reduction.ViewModel
         {
             get
             {
-                if (this.mInitializationParameters.ReadType == ReadType.MomentarySpectrum)
+                if (this.mInitializationParameters.ReadType == ReadType.Kinetic)
                 {
                     return Resources.EndTime;
                 }
-                return this.mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum ? Resources.End : string.Empty;
+                return this.mInitializationParameters.ReadType == ReadType.Spectrum ? Resources.End : string.Empty;
             }
         }
 
@@ -826,12 +826,12 @@ namespace SoftMaxPro.Reduction.ViewModel
             get
             {
                 ValueRange validationRange = new ValueRange();
-                if (mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum)
+                if (mInitializationParameters.ReadType == ReadType.Spectrum)
                 {
                     validationRange.Min = mInitializationParameters.SpectrumStart;
                     validationRange.Max = mInitializationParameters.SpectrumEnd;
                 }
-                else if (mInitializationParameters.ReadType == ReadType.MomentarySpectrum)
+                else if (mInitializationParameters.ReadType == ReadType.Kinetic)
                 {
                     validationRange.Min = 0;
                     validationRange.Max = mInitializationParameters.RunTimeInSeconds;
@@ -845,12 +845,12 @@ namespace SoftMaxPro.Reduction.ViewModel
             get
             {
                 ValueRange validationRange = new ValueRange();
-                if (mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum)
+                if (mInitializationParameters.ReadType == ReadType.Spectrum)
                 {
                     validationRange.Min = mInitializationParameters.SpectrumStart;
                     validationRange.Max = mInitializationParameters.SpectrumEnd;
                 }
-                else if (mInitializationParameters.ReadType == ReadType.MomentarySpectrum)
+                else if (mInitializationParameters.ReadType == ReadType.Kinetic)
                 {
                     validationRange.Min = 0;
                     validationRange.Max = mInitializationParameters.RunTimeInSeconds;
@@ -943,7 +943,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             {
                 // First-point-to-zero is offered only for kinetic reads that are not fluorescence
                 // polarization and have no baseline option applied.
-                return (mInitializationParameters.ReadType != ReadType.MomentarySpectrum || mReaderDictionary.FindBoolItem("IsFluorescencePolarization") ||
+                return (mInitializationParameters.ReadType != ReadType.Kinetic || mReaderDictionary.FindBoolItem("IsFluorescencePolarization") ||
                         IsBaselineOptionSelected)
                            ? System.Windows.Visibility.Collapsed
                            : System.Windows.Visibility.Visible;
@@ -1011,7 +1011,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             {
                 // Pre-read options require a time-course or absorbance-spectrum read, an
                 // absorbance reader, and a pre-read in use.
-                return  (this.mInitializationParameters.ReadType != ReadType.TimeCourse && this.mInitializationParameters.ReadType != ReadType.AbsorbanceSpectrum) ||
+                return  (this.mInitializationParameters.ReadType != ReadType.Endpoint && this.mInitializationParameters.ReadType != ReadType.Spectrum) ||
                         !mReaderDictionary.FindBoolItem("IsAbsorbance") || !mInitializationParameters.IsPreReadUsed
                         ? System.Windows.Visibility.Collapsed : System.Windows.Visibility.Visible;
             }
@@ -1171,12 +1171,12 @@ namespace SoftMaxPro.Reduction.ViewModel
 
         public FormulaEditorViewModel EditCustomWavelength()
         {
-            ValueKind requireType = ValueKind.Number;
+            ValueKind requireType = ValueKind.kNumKind;
             // Reads other than time course reduce a series, so the wavelength formula must yield
             // an array there. A time course needs a single number.
-            if (mInitializationParameters.ReadType != ReadType.TimeCourse)
+            if (mInitializationParameters.ReadType != ReadType.Endpoint)
             {
-                requireType = ValueKind.Array;
+                requireType = ValueKind.kNumArrayKind;
             }
 
             return CreateCustomFormulaEditorViewModel(WavelengthCombinationCustomFormula, requireType);
@@ -1184,7 +1184,7 @@ namespace SoftMaxPro.Reduction.ViewModel
 
         public FormulaEditorViewModel EditCustomReductionFormula()
         {
-            return CreateCustomFormulaEditorViewModel(ReductionCustomFormula, ValueKind.Number);
+            return CreateCustomFormulaEditorViewModel(ReductionCustomFormula, ValueKind.kNumKind);
         }
 
         private FormulaEditorViewModel CreateCustomFormulaEditorViewModel(string formulaString, ValueKind requireType)
@@ -1347,7 +1347,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             lm6Value = EditedReductionSettings.Lm6BackgroundConstant.ToString(CultureInfo.CurrentCulture);
             mGFactor = EditedReductionSettings.GFactor.ToString(CultureInfo.CurrentCulture);
 
-            if (mInitializationParameters.ReadType == ReadType.MomentarySpectrum)
+            if (mInitializationParameters.ReadType == ReadType.Kinetic)
             {
                 // A negative lag time is treated as unset for kinetic reads. It is clamped to 0 so
                 // the field starts inside the range 0..RunTimeInSeconds checked by
@@ -1414,7 +1414,7 @@ namespace SoftMaxPro.Reduction.ViewModel
 
         private void InitializeReductionOptions()
         {
-            if (mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum)
+            if (mInitializationParameters.ReadType == ReadType.Spectrum)
             {
                 mReductionComboItems = ReductionViewModelInitializationParameters.GetSpectrumReductionComboOptions();
             }
@@ -1422,7 +1422,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             {
                 mReductionComboItems = ReductionViewModelInitializationParameters.GetWellScanReductionComboOptions();
             }
-            else if (mInitializationParameters.ReadType == ReadType.MomentarySpectrum)
+            else if (mInitializationParameters.ReadType == ReadType.Kinetic)
             {
                 mReductionComboItems = ReductionViewModelInitializationParameters.GetKineticReductionComboOptions();
             }
@@ -1430,7 +1430,7 @@ namespace SoftMaxPro.Reduction.ViewModel
 
         private void SelectReductionOption()
         {
-            if (mInitializationParameters.ReadType != ReadType.TimeCourse)
+            if (mInitializationParameters.ReadType != ReadType.Endpoint)
             {
                 // If several items match, the last one wins. Each assignment runs
                 // SetReductionUIAndModel, so the visibilities reflect the selected option.
@@ -1532,14 +1532,14 @@ namespace SoftMaxPro.Reduction.ViewModel
         /// </summary>
         public string ValidateStartAndEndTime()
         {
-            if (mInitializationParameters.ReadType == ReadType.MomentarySpectrum)
+            if (mInitializationParameters.ReadType == ReadType.Kinetic)
             {
                 if (EditedReductionSettings.LagTimeOrStartWavelength > EditedReductionSettings.EndTimeOrEndWavelength)
                 {
                     return Resources.LagTimeGreaterThanEndTime;
                 }
             }
-            else if (mInitializationParameters.ReadType == ReadType.AbsorbanceSpectrum)
+            else if (mInitializationParameters.ReadType == ReadType.Spectrum)
             {
                 if (EditedReductionSettings.LagTimeOrStartWavelength > EditedReductionSettings.EndTimeOrEndWavelength)
                 {

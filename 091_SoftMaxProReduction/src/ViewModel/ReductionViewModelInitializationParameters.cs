@@ -478,7 +478,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 case ReadType.Spectrum:
                     reductionOptions = GetSpectrumReductionComboOptions();
                     break;
-                case ReadType.Well:
+                case ReadType.WellScan:
                     reductionOptions = GetWellScanReductionComboOptions();
                     break;
                 // Endpoint and any other read type get an empty list, so the stored option is
@@ -502,7 +502,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                         reductionSettings.CustomReductionFormula = "!StartSweep+!StepSweep*(IndexOfMax(" +
                                                                    reductionSettings.WavelengthCombination + "))";
                         break;
-                    case ReadType.Well:
+                    case ReadType.WellScan:
                         reductionSettings.CustomReductionFormula = "Average(" + reductionSettings.WavelengthCombination + ")";
                         break;
                 }
@@ -686,7 +686,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 return ReductionOptions.VmaxSpectrumUsingPeakAmplitude;
             }
 
-            if (this.ReadType == ReadType.Well)
+            if (this.ReadType == ReadType.WellScan)
             {
                 return ReductionOptions.Average;
             }
@@ -861,7 +861,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             if (this.IsResetToDefault)
             {
                 // Well scans blank after reduction; every other read type blanks raw values.
-                reductionSettings.GroupBlankMode = this.ReadType == ReadType.Well
+                reductionSettings.GroupBlankMode = this.ReadType == ReadType.WellScan
                                                        ? GroupBlankModes.PostReduction
                                                        : GroupBlankModes.RawValues;
             }
@@ -1377,7 +1377,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                             ReductionOptionComboItem.GetDisplayStringForReductionOption(reductionSettings.ReductionOption));
                     }
 
-                case ReadType.Well:
+                case ReadType.WellScan:
                     if (reductionSettings.ReductionOption == ReductionOptions.CustomKinetic)
                     {
                         return string.Format(CultureInfo.CurrentCulture, Resources.WellScanReductionLegendLabel, reductionSettings.CustomReductionFormula);

@@ -487,7 +487,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         /// </summary>
         public void CreateReferenceList( IReferable referable )
         {
-            CurrentScopeFocus = ViewModel.AccessorFocus.VirtualAccessor;
+            CurrentScopeFocus = AccessorFocus.VirtualAccessor;
 
             Clear();
 

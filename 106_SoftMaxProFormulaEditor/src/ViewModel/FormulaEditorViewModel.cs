@@ -108,7 +108,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         {
             get
             {
-                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.kSMPAdmin_CanManageExpTemplate);
+                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.ChangeGroupTableANdTmplatePermission);
             }
         }
 
@@ -116,7 +116,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         {
             get
             {
-                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.kSMPAdmin_CanManageExpTemplate);
+                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.ChangeGroupTableANdTmplatePermission);
             }
         }
 
@@ -124,7 +124,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         {
             get
             {
-                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.kSMPAdmin_CanManageExpTemplate);
+                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.ChangeGroupTableANdTmplatePermission);
             }
         }
 
@@ -132,7 +132,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         {
             get
             {
-                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.kSMPAdmin_CanManageExpTemplate);
+                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.ChangeGroupTableANdTmplatePermission);
             }
         }
 
@@ -140,7 +140,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         {
             get
             {
-                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.kSMPAdmin_CanEditFormulas);
+                return PluginManagerEx.GetLoadedPlugin<ISoftMaxProGxP>(PluginManagerEx.GxPPlugin).HasUserPermission(SMPAdminPermissions.EditFormulaPermission);
             }
         }
 
@@ -276,25 +276,25 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         {
             switch ( error )
             {
-                case EvalErr.kNoErr:
+                case EvalErr.kOK:
                     return Resources.SyntaxValid;
 
-                case EvalErr.kTokenizerFailed:
+                case EvalErr.kSyntax:
                     return Resources.TokenizerFailed;
 
-                case EvalErr.kNothingToParse:
+                case EvalErr.kNoSourceFound:
                     return Resources.NothingToParse;
 
                 case EvalErr.kIllegalCharacter:
                     return Resources.IllegalCharacter;
 
-                case EvalErr.kUnexpectedOperator:
+                case EvalErr.kUnexpectedOp:
                     return Resources.UnexpectedOp;
 
-                case EvalErr.kNoOperator:
+                case EvalErr.kIsNotOp:
                     return Resources.NoOp;
 
-                case EvalErr.kUnknownOperator:
+                case EvalErr.kUnknownOp:
                     return Resources.UnknownOp;
 
                 case EvalErr.kUnknownName:
@@ -303,13 +303,13 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
                 case EvalErr.kBadNumber:
                     return Resources.BadNumber;
 
-                case EvalErr.kIncomplete:
+                case EvalErr.kUnexpectedEnd:
                     return Resources.Incomplete;
 
-                case EvalErr.kInsufficientParams:
+                case EvalErr.kNotEnoughParams:
                     return Resources.InsufficientParams;
 
-                case EvalErr.kExcessParams:
+                case EvalErr.kTooManyParams:
                     return Resources.ExcessParams;
 
                 case EvalErr.kTypeMismatch:
@@ -321,13 +321,13 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
                 case EvalErr.kMissingRParen:
                     return Resources.MissingRParen;
 
-                case EvalErr.kBadLParen:
+                case EvalErr.kUnexpectedLParen:
                     return Resources.BadLParen;
 
-                case EvalErr.kBadRParen:
+                case EvalErr.kMismatchedParen:
                     return Resources.BadRParen;
 
-                case EvalErr.kUnclosedQuote:
+                case EvalErr.kUnfinishedQuote:
                     return Resources.UnclosedQuote;
 
                 default:
@@ -342,7 +342,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         /// </summary>
         public void CheckSyntax( string formula )
         {
-            var rVal = EvalErr.kNoErr;
+            var rVal = EvalErr.kOK;
             
             if ( Referable.GetNumberOfErrors() == 0 )
                 rVal = (EvalErr)Referable.UpdateAndEvaluateFormula(formula, mConsolidate);
@@ -353,7 +353,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
             OnPropertyChanged( "ParseMessage" );
 
             // The good colour is used only for kNoErr.
-            mParseMessageColor = ( rVal == EvalErr.kNoErr ) ?
+            mParseMessageColor = ( rVal == EvalErr.kOK ) ?
                 Resources.SyntaxGoodColor : Resources.SyntaxBadColor;
             OnPropertyChanged( "ParseMessageColor" );
 

@@ -165,7 +165,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
             {
                 foreach (string s in formulaMethods)
                 {
-                    mCurrentMethods.Add(new SMPOperator(s, OperatorType.Plate));
+                    mCurrentMethods.Add(new SMPOperator(s, OperatorType.ReferenceOp));
                     if(s.StartsWith(prefix, StringComparison.OrdinalIgnoreCase))
                     {
                         index = mCurrentMethods.Count - 1;
@@ -181,7 +181,7 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
                 string lastMethod = "";
                 foreach (string s in formulaMethods)
                 {
-                    ProcessOp(prefix, ref lastMethod, new SMPOperator(s, OperatorType.Plate));
+                    ProcessOp(prefix, ref lastMethod, new SMPOperator(s, OperatorType.ReferenceOp));
                 }
             }
             // Sort the operators before refreshing the list

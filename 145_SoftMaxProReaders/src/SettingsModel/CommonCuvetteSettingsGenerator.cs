@@ -10,7 +10,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             // Cuvettes support only the Read and Auto modes.
             return new Collection<ReadMode>()
-            {ReadMode.Read, ReadMode.Auto };
+            {ReadMode.Absorbance, ReadMode.Fluorescence };
         }
 
         public static Collection<ReadType> GetSupportedReadTypes()
@@ -29,15 +29,15 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             return new Collection<ReadModeAndType>()
             {
-                new ReadModeAndType(ReadMode.Read, ReadType.Endpoint),
-                new ReadModeAndType(ReadMode.Read, ReadType.Kinetic),
-                new ReadModeAndType(ReadMode.Read, ReadType.Spectrum),
-                new ReadModeAndType(ReadMode.Auto, ReadType.Endpoint),
-                new ReadModeAndType(ReadMode.Auto, ReadType.Kinetic),
-                new ReadModeAndType(ReadMode.Auto, ReadType.Spectrum),
-                new ReadModeAndType(ReadMode.Shake, ReadType.Endpoint),
-                new ReadModeAndType(ReadMode.Shake, ReadType.Kinetic),
-                new ReadModeAndType(ReadMode.Shake, ReadType.Spectrum),
+                new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
+                new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic),
+                new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum),
+                new ReadModeAndType(ReadMode.Fluorescence, ReadType.Endpoint),
+                new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
+                new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum),
+                new ReadModeAndType(ReadMode.Luminescence, ReadType.Endpoint),
+                new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
+                new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
             };
         }
 
@@ -62,7 +62,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             settings.AddParameter(maxlineSettings.WavelengthSettings.ParameterSummary);
 
             // Sensitivity is added only for modes other than Read.
-            if (maxlineSettings.ReadMode != ReadMode.Read)
+            if (maxlineSettings.ReadMode != ReadMode.Absorbance)
             {
                 settings.AddParameter(maxlineSettings.SensitivitySettings.ParameterSummary);
             }

@@ -14,10 +14,10 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             return new Collection<ReadMode>()
             {
-               ReadMode.Read,
-               ReadMode.Auto,
-               ReadMode.Shake,
-               ReadMode.Stir  
+               ReadMode.Absorbance,
+               ReadMode.Fluorescence,
+               ReadMode.Luminescence,
+               ReadMode.FluorescencePolarization  
             };
         }
 
@@ -31,7 +31,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 ReadType.Endpoint,
                 ReadType.Kinetic,
                 ReadType.Spectrum,
-                ReadType.ReadWell
+                ReadType.WellScan
             };
         }
 
@@ -42,22 +42,22 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             return new Collection<ReadModeAndType>()
             {
-                 new ReadModeAndType(ReadMode.Read, ReadType.Endpoint),
-                 new ReadModeAndType(ReadMode.Read, ReadType.Kinetic),
-                 new ReadModeAndType(ReadMode.Read, ReadType.Spectrum),
-                 new ReadModeAndType(ReadMode.Read, ReadType.ReadWell),
-                 new ReadModeAndType(ReadMode.Auto, ReadType.Endpoint),
-                 new ReadModeAndType(ReadMode.Auto, ReadType.Kinetic),
-                 new ReadModeAndType(ReadMode.Auto, ReadType.Spectrum),
-                 new ReadModeAndType(ReadMode.Auto, ReadType.ReadWell),
-                 new ReadModeAndType(ReadMode.Shake, ReadType.Endpoint),
-                 new ReadModeAndType(ReadMode.Shake, ReadType.Kinetic),
-                 new ReadModeAndType(ReadMode.Shake, ReadType.Spectrum),
-                 new ReadModeAndType(ReadMode.Shake, ReadType.ReadWell),
-                 new ReadModeAndType(ReadMode.Stir, ReadType.Endpoint),
-                 new ReadModeAndType(ReadMode.Stir, ReadType.Kinetic),
-                 new ReadModeAndType(ReadMode.Stir, ReadType.Spectrum),
-                 new ReadModeAndType(ReadMode.Stir, ReadType.ReadWell)
+                 new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
+                 new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic),
+                 new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum),
+                 new ReadModeAndType(ReadMode.Absorbance, ReadType.WellScan),
+                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.Endpoint),
+                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
+                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum),
+                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.WellScan),
+                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Endpoint),
+                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
+                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
+                 new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
+                 new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Endpoint),
+                 new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Kinetic),
+                 new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Spectrum),
+                 new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.WellScan)
             };
         }
     }

@@ -1,12 +1,12 @@
-using GALRARIX.ParameterConstraintManager;
+// using GALRARIX.ParameterConstraintManager; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Utilities;
-using SoftMaxPro.Readers.PlateSupport;
-using SoftMaxPro.Readers.Reader;
-using SoftMaxPro.Readers.ReaderCommandResponse;
-using SoftMaxPro.ReaderWriter;
-using SoftMaxPro.Util;
+// using SoftMaxPro.Readers.PlateSupport; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.Reader; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.ReaderCommandResponse; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.ReaderWriter; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Util; (nothing of it is used, and no part holds such a namespace)
 using System.Collections.ObjectModel;
-using SMPPlateMap = SoftMaxPro.PlateSupport.PlateMap;
+// using SMPPlateMap = SoftMaxPro.PlateSupport.PlateMap; (the alias is not used, and no part holds such a type)
 
 namespace SoftMaxPro.Readers.SettingsModel
 {

@@ -1,22 +1,22 @@
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.ParameterConstraintManager;
-using GALRARIX.PlateUtilities;
+// using GALRARIX.ParameterConstraintManager; (nothing of it is used, and no part holds such a namespace)
+// using GALRARIX.PlateUtilities; (nothing of it is used, and no part holds such a namespace)
 using GALRARIX.Utilities;
-using SoftMaxPro.Plate.PlateUtility;
-using SoftMaxPro.PlateSupport;
-using SoftMaxPro.Readers.Dispenser;
-using SoftMaxPro.Readers.PlateSupport;
+// using SoftMaxPro.Plate.PlateUtility; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.PlateSupport; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.Dispenser; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.PlateSupport; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Readers.Properties;
-using SoftMaxPro.Readers.Reader;
-using SoftMaxPro.Readers.ReaderCommandResponse;
-using SoftMaxPro.Readers.ReaderConstraints;
-using SoftMaxPro.Readers.ReaderWriter;
-using SoftMaxPro.Readers.SharedReaderModels;
-using SoftMaxPro.ReaderWriter;
-using SoftMaxPro.Util;
+// using SoftMaxPro.Readers.Reader; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.ReaderCommandResponse; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.ReaderConstraints; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.ReaderWriter; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Readers.SharedReaderModels; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.ReaderWriter; (nothing of it is used, and no part holds such a namespace)
+// using SoftMaxPro.Util; (nothing of it is used, and no part holds such a namespace)
 using System.Collections.ObjectModel;
 using System.Runtime.CompilerServices;
-using SMPPlateMap = SoftMaxPro.PlateSupport.PlateMap;
+// using SMPPlateMap = SoftMaxPro.PlateSupport.PlateMap; (the alias is not used, and no part holds such a type)
 
 namespace SoftMaxPro.Readers.SettingsModel
 {

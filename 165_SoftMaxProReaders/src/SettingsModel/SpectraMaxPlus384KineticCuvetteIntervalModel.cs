@@ -1,5 +1,5 @@
 using GALRARIX.CommonComponents.ReaderWriter;
-using SoftMaxPro.Readers.Reader;
+// using SoftMaxPro.Readers.Reader; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.Readers.SettingsModel;
 using System.Collections.Generic;
 
@@ -38,9 +38,9 @@ namespace SoftMaxPro.Readers.SettingsModel
             var excitationWavelengths = this.ExcitationWavelengths;
             if (excitationWavelengths.Count == 0)
             {
-                List<int> emissionWavelengths = this.EmissionWavelengths;
+                var emissionWavelengths = this.EmissionWavelengths;
                 KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings,
-                    excitationWavelengths, emissionWavelengths, ref hasAFilter);
+                    excitationWavelengths, emissionWavelengths, out hasAFilter);
             }
             // Monochromator move time for the first point.
             double FirstPoint = KineticMeasurements.CalculateMonochromatorMoveTime(excitationWavelengths, EmissionWavelengths,

@@ -133,7 +133,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             {
                 // if fluorescence and if there is manual filter usage, set manualFilterIncluded to true
                 if ((((MaxlineFluorescenceWavelengthSettings)readerSettings.WavelengthSettings).EmissionFilter ==
-                     EmissionFilter.MainEmissionFilter))
+                     EmissionFilter.AutoFilter))
                 {
                     // The main emission filter is treated as manual filter usage, which changes
                     // how the shared move-time calculation counts moves.
@@ -147,7 +147,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 // the data for this part may not have initialized yet if we are calculating things before the actual run.
                 KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, ExcitationWavelengths,
                                                                                 EmissionWavelengths,
-                                                                                ref manualFilterIncluded);
+                                                                                out manualFilterIncluded);
             }
 
             monochromatorMoveTime = KineticMeasurements.CalculateMonochromatorMoveTime(ExcitationWavelengths,
@@ -169,7 +169,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             int columnCount = GetNumberOfColumnsToReadFromCurrentReaderSettings();
 
             if ((CurrentReaderSettings.MoreSettings != null) && 
-                     (CurrentReaderSettings.MoreSettings.ReadOrder == ReadOrder.RowByRow))
+                     (CurrentReaderSettings.MoreSettings.ReadOrder == ReadOrder.Column))
             {
                 // Row-by-row scaling is 0.2 per column. With 12 columns, the move time is
                 // multiplied by 2.4, and with 24 columns by 4.8.

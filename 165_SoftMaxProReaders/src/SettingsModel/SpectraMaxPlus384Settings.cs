@@ -108,7 +108,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             return new System.Collections.ObjectModel.Collection<ReadType>
                 {
-                    ReadType.EndPoint,
+                    ReadType.Endpoint,
                     ReadType.Kinetic,
                     ReadType.Spectrum
                 };
@@ -118,7 +118,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             return new System.Collections.ObjectModel.Collection<ReadModeAndType>
                     {
-                        new ReadModeAndType(ReadMode.Absorbance, ReadType.EndPoint),
+                        new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
                         new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic),
                         new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum)
                     };
@@ -182,7 +182,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             // Path check appears only for absorbance endpoint reads that produce a summary.
             if (PathCheckSettings != null && 
-                ReadType == ReadType.EndPoint && 
+                ReadType == ReadType.Endpoint && 
                 ReadMode == ReadMode.Absorbance &&
                 (((IDisplayableSetting)PathCheckSettings).ParameterSummary)!=null)
             {

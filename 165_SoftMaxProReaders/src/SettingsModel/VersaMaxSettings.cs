@@ -49,7 +49,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             return new System.Collections.ObjectModel.Collection<ReadType>
                 {
-                    ReadType.EndPoint,
+                    ReadType.Endpoint,
                     ReadType.Kinetic
                 };
         }
@@ -58,7 +58,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             return new System.Collections.ObjectModel.Collection<ReadModeAndType>
                     {
-                        new ReadModeAndType(ReadMode.Absorbance, ReadType.EndPoint),
+                        new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
                         new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic)
                     };
         }

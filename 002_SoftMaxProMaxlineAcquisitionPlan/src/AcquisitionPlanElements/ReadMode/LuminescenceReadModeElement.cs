@@ -33,7 +33,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadM
         {
             
             // ReadStep matches this value against the modes the reader offers.
-            return ReaderInterface.ReadMode.LUM;
+            return ReaderInterface.ReadMode.Luminescence;
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using AcquisitionPlanLib;
 using SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadType;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;

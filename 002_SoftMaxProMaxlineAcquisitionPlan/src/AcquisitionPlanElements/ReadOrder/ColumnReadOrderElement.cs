@@ -34,7 +34,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadO
         /// </summary>
         public ReadOrder GetReadOrder()
         {
-            return  ReadOrder.ColumnWise;
+            return  ReadOrder.Column;
         }
     }
 }

@@ -44,7 +44,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadO
             }
             // Priority reads "On" only when the read order is WavelengthWise; any other order
             // shows "Off".
-            var strReadOrderPreference = string.Format("Wavelength Priority: {0}", _maxlineSettingsPaneViewModel.Settings.MoreSettings.ReadOrder == ReadOrder.WavelengthWise ? "On" : "Off");
+            var strReadOrderPreference = string.Format("Wavelength Priority: {0}", _maxlineSettingsPaneViewModel.Settings.MoreSettings.ReadOrder == ReadOrder.Wavelength ? "On" : "Off");
             // When the wavelength summary is not a ParameterSuite, the result begins with an empty
             // line before the priority text.
             return strParameters + "\n" + strReadOrderPreference;

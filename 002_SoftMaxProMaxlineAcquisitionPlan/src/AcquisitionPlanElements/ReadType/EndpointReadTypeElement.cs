@@ -34,7 +34,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadT
 
             // Order matters: PathCheckStep comes before SpeedReadStep, and MoreSettingsStep is
             // always last.
-            if (readModeElement.GetReadMode() == SoftMaxPro.ReaderInterface.ReadMode.Speed)
+            if (readModeElement.GetReadMode() == SoftMaxPro.ReaderInterface.ReadMode.Absorbance)
             {
                 childSteps.Add(new PathCheckStep());
                 childSteps.Add(new SpeedReadStep());

@@ -32,7 +32,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadT
             var childSteps = new List<BaseMaxlineStep>();
 
             // Only Speed mode gets the extra step. MoreSettingsStep is always added last.
-            if (readModeElement.GetReadMode() == SoftMaxPro.ReaderInterface.ReadMode.Speed)
+            if (readModeElement.GetReadMode() == SoftMaxPro.ReaderInterface.ReadMode.Absorbance)
             {
                 childSteps.Add(new SpeedReadStep());
             }

@@ -14,7 +14,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
         /// </summary>
         public FluoroscencePolarizationReadActivity()
         {
-            ReadModeArg = ReadMode.FP;
+            ReadModeArg = ReadMode.FluorescencePolarization;
             ReadTypeArg = null;
         }
 
@@ -23,7 +23,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
         /// </summary>
         public FluoroscencePolarizationReadActivity(ReadType readType)
         {
-            ReadModeArg = ReadMode.FP;
+            ReadModeArg = ReadMode.FluorescencePolarization;
             ReadTypeArg = readType;
         }
 

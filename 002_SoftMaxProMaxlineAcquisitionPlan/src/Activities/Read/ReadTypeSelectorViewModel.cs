@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
 using GALRARIX.Workflow.Presentation.ViewModels;
-using SoftMaxPro.AcquisitionPlanLib;
-using SoftMaxPro.AcquisitionPlanUI.ViewModels;
+using AcquisitionPlanLib;
+using AcquisitionPlanUI.ViewModels;
 using SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements;
 using SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadMode;
 using SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadType;

@@ -13,7 +13,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
         /// </summary>
         public TRFReadActivity()
         {
-            ReadModeArg = ReadMode.TRF;
+            ReadModeArg = ReadMode.TimeResolvedFluorescence;
             ReadTypeArg = null;
         }
 
@@ -22,7 +22,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
         /// </summary>
         public TRFReadActivity(ReadType readType)
         {
-            ReadModeArg = ReadMode.TRF;
+            ReadModeArg = ReadMode.TimeResolvedFluorescence;
             ReadTypeArg = readType;
         }
 	}

@@ -1,7 +1,5 @@
 using System;
-using SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Wells;
 using GALRARIX.Workflow.Presentation.Activities;
-using GALRARIX.Workflow.Presentation.Activities.LinkedActivity;
 using SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Converters;
 using System.Windows;
 using System.Activities.Presentation.Validation;

@@ -71,7 +71,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Root
         /// </summary>
         public MaxlineSettingsWorkFlowViewModel()
         {
-            _columnLoopStart = new EachColumnStep(ReadOrder.ColumnPriority);
+            _columnLoopStart = new EachColumnStep(ReadOrder.Column);
             _columnLoopEnd = new NextColumnStep();
             _wavelengthLoopStart = new EachWavelengthStep();
             _wavelengthLoopEnd = new NextWavelengthStep();
@@ -136,12 +136,12 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Root
             // are not handled. The handler is re-attached afterwards.
             _maxlineSettingsPaneViewModel.PropertyChanged -= _maxlineSettingsPaneViewModelOnPropertyChanged.Handler;
 
-            if (propertyChangedEventArgs.PropertyName.Equals(nameof(IMaxlineSettingsEditorViewModel.SettingsSummary)))
+            if (propertyChangedEventArgs.PropertyName.Equals("SettingsSummary"))
             {
                 RefreshLoopSummaries();
             }
             // IsError alone changes validation but not the summaries.
-            if (propertyChangedEventArgs.PropertyName.Equals(nameof(IMaxlineSettingsEditorViewModel.SettingsSummary)) ||
+            if (propertyChangedEventArgs.PropertyName.Equals("SettingsSummary") ||
                 propertyChangedEventArgs.PropertyName.Equals(nameof(IMaxlineSettingsEditorViewModel.IsError)))
             {
                 RefreshValidations();
@@ -216,7 +216,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Root
         /// </summary>
         private void RefreshLoopSummaries()
         {
-            if (_maxlineSettingsPaneViewModel.Settings.MoreSettings.ReadOrder == ReadOrder.ColumnPriority)
+            if (_maxlineSettingsPaneViewModel.Settings.MoreSettings.ReadOrder == ReadOrder.Column)
             {
                 ReadOrderLoopStartDisplayName = GetStepHeaderText(_columnLoopStart);
                 ReadOrderLoopSummaryContent = GetStepSettingsSummary(_columnLoopStart);
@@ -247,7 +247,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Root
                 ? Visibility.Visible
                 : Visibility.Collapsed;
 
-            if (_maxlineSettingsPaneViewModel.Settings.MoreSettings.ReadOrder == ReadOrder.ColumnPriority)
+            if (_maxlineSettingsPaneViewModel.Settings.MoreSettings.ReadOrder == ReadOrder.Column)
             {
                 ReadOrderLoopEditContent = GetStepSettingsControl(_columnLoopStart);
                 ReadOrderLoopStartIcon = CreateIconDrawingBrush(_columnLoopStart.ButtonElement.Icon);
@@ -428,8 +428,8 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Root
                 // This reads the property after the field was assigned, so it reflects the new
                 // value.
                 viewModel.ReadOrderSelectedItem = IsWavelengthReadOrder
-                    ? ReadOrder.WavelengthPriority
-                    : ReadOrder.ColumnPriority;
+                    ? ReadOrder.Wavelength
+                    : ReadOrder.Column;
                 RefreshLoopViewModels();
                 OnPropertyChanged(nameof(IsWavelengthReadOrder));
             }

@@ -64,7 +64,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Shake
                 // subclasses of BaseReadActivity are checked.
                 if (maxlineRootActivity.ActivitiesInReadLoop.Where((activity, indexOfReadActivity) => activity.GetType().IsSubclassOf(typeof(BaseReadActivity)) && indexOfShakeActivity < indexOfReadActivity)
                     .OfType<BaseReadActivity>()
-                    .Any(readActivity => readActivity.ReadTypeArg.HasValue && readActivity.ReadTypeArg.Value == ReadType.Fluorescence))
+                    .Any(readActivity => readActivity.ReadModeArg.HasValue && readActivity.ReadModeArg.Value == ReadMode.Fluorescence))
                 {
                     return new ValidationResult(false, Resources.ShakeBeforeReadInValid_Tooltip);
                 }

@@ -144,7 +144,7 @@ namespace SoftMaxPro.Import.ReaderSettings
 
             // A spectral read needs a positive start, end and step; zero also covers the case
             // where no wavelength metadata was supplied.
-            if (ReadType == ReadType.Spectral)
+            if (ReadType == ReadType.Spectrum)
             {
                 if (_spectrumStart <= 0 || _spectrumEnd <= 0 || _spectrumStep <= 0)
                 {
@@ -154,7 +154,7 @@ namespace SoftMaxPro.Import.ReaderSettings
             }
             // Only spectral reads may carry more than MaxSmpWavelengthsToImport wavelengths; for
             // every other read type, seven or more wavelengths stop the import.
-            if (ReadType != ReadType.Spectral && NumberOfSpectralSamples > MaxSmpWavelengthsToImport)
+            if (ReadType != ReadType.Spectrum && NumberOfSpectralSamples > MaxSmpWavelengthsToImport)
             {
                 LoggerFactory.Logger.Debug(string.Format("Imported data contains more than {0} wavelength measurements." , MaxSmpWavelengthsToImport));
                 throw new ImportException (string.Format(Properties.Resources.ImportedWavelengtsExceedMaxSmpWavelengthError, MaxSmpWavelengthsToImport));
@@ -297,7 +297,7 @@ namespace SoftMaxPro.Import.ReaderSettings
             _readerDictionary.AddItem(IsFluorescenceValueKey, ReadMode == ReadMode.Fluorescence);
             _readerDictionary.AddItem(IsFluorescencePolarizationValueKey, ReadMode == ReadMode.FluorescencePolarization);
 
-            SettingsType = SettingsType.Measurement;
+            SettingsType = SettingsType.Plate;
             IsFluorescencePolarization = (ReadMode == ReadMode.FluorescencePolarization);
             BuildParameterSummary();
         }
@@ -395,7 +395,7 @@ namespace SoftMaxPro.Import.ReaderSettings
                     parameterSuite.AddParameter(new ValueParameter(null, "Time", "Time", TimeSpan.FromSeconds(RunTimeInSeconds).ToString(@"hh\:mm\:ss"), ""));
                     parameterSuite.AddParameter(new ValueParameter(null, "Interval", "Interval", TimeSpan.FromSeconds(TimeIntervalInSeconds).ToString(@"hh\:mm\:ss"), ""));
                     break;
-                case ReadType.Spectral:
+                case ReadType.Spectrum:
                     // For a spectral sweep with a fixed wavelength, the swept side is listed as a
                     // label ahead of Start/Stop/Step, and the fixed side is listed after them with
                     // its value.
@@ -420,7 +420,7 @@ namespace SoftMaxPro.Import.ReaderSettings
                     parameterSuite.AddParameter(new ValueParameter(null, "Pattern", "Pattern", _wellScanPattern.ToString(CultureInfo.InvariantCulture), ""));
                     parameterSuite.AddParameter(new ValueParameter(null, "Total Points", "Total Points", PointsPerWell.ToString(CultureInfo.InvariantCulture), ""));
                     break;
-                case ReadType.EndPoint:
+                case ReadType.Endpoint:
                     break;
             }
 
@@ -447,7 +447,7 @@ namespace SoftMaxPro.Import.ReaderSettings
         {
             if (readMetaData.IsEndPointData())
             {
-                ReadType = ReadType.EndPoint;
+                ReadType = ReadType.Endpoint;
                 return;
             }
             if (readMetaData.IsKineticData())
@@ -457,7 +457,7 @@ namespace SoftMaxPro.Import.ReaderSettings
             }
             if (readMetaData.IsSpectralData())
             {
-                ReadType = ReadType.Spectral;
+                ReadType = ReadType.Spectrum;
                 return;
             }
             if (readMetaData.IsWellScan())
@@ -822,6 +822,53 @@ namespace SoftMaxPro.Import.ReaderSettings
         }
 
         /// <summary>
+        /// Display maxima for the y scale: absorbance data gets a short list up to 4, every other
+        /// mode a longer list up to 2000000. Index 0 is the bottom of the scale.
+        /// </summary>
+        public double[] GetMaximumDataDisplayValueList()
+        {
+            return ReadMode == ReadMode.Absorbance
+                ? new double[] { 0, 1.0, 2.0, 4.0 }
+                : new double[] { 0, 10, 100, 1000, 10000, 100000, 2000000 };
+        }
+
+        /// <summary>
+        /// Imported plate data holds no cuvettes, so there is nothing to configure.
+        /// </summary>
+        public void ConfigureCuvetteForRead(IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess, int readingCuvetteIndex)
+        {
+        }
+
+        /// <summary>
+        /// Imported plate data holds no cuvettes, so there is nothing to configure.
+        /// </summary>
+        public void ConfigureCuvettesForReadRef(IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess, Collection<int> cuvettesToRead)
+        {
+        }
+
+        /// <summary>
+        /// Plates keep rows to columns at 2:3 (96 wells give 8 by 12); the whole new plate is read.
+        /// </summary>
+        public void SetNumberOfWellsInPlate(int plateSize)
+        {
+            PlateNumberOfRows = (int)Math.Round(Math.Sqrt(plateSize * 2 / 3.0));
+            PlateNumberOfColumns = plateSize / PlateNumberOfRows;
+            _wellsToRead = new List<RowColumn>();
+            for (var row = 0; row < PlateNumberOfRows; row++)
+            {
+                for (var column = 0; column < PlateNumberOfColumns; column++)
+                {
+                    _wellsToRead.Add(new RowColumn(row, column));
+                }
+            }
+        }
+
+        public void SetReadMode(ReadMode readMode)
+        {
+            ReadMode = readMode;
+        }
+
+        /// <summary>
         /// Clears previous properties and then sizes the storage to match the read type. Plate
         /// dimensions are set only when the target is plate storage and not a cuvette.
         /// </summary>
@@ -837,7 +884,7 @@ namespace SoftMaxPro.Import.ReaderSettings
                 plateDataAccess.SetNumPointsRead(0);
             }
 
-            plateOrCuvetteDataAccess.SetDataSpectral(ReadType == ReadType.Spectral);
+            plateOrCuvetteDataAccess.SetDataSpectral(ReadType == ReadType.Spectrum);
             plateOrCuvetteDataAccess.SetDataIsFP(ReadMode == ReadMode.FluorescencePolarization);
             plateOrCuvetteDataAccess.SetDataIsWellScan(ReadType == ReadType.WellScan);
             plateOrCuvetteDataAccess.SetDataTimed(ReadType == ReadType.Kinetic);
@@ -852,7 +899,7 @@ namespace SoftMaxPro.Import.ReaderSettings
                     plateOrCuvetteDataAccess.InitializeNumericalWellData((ushort)NumberOfTimeSamples, (ushort)NumberOfSpectralSamples, TimeIntervalInSeconds);
                     plateOrCuvetteDataAccess.SetTimeInterval(TimeIntervalInSeconds);
                     break;
-                case ReadType.Spectral:
+                case ReadType.Spectrum:
                     var numSpectralSteps = (ushort)NumberOfSpectralSamples;
                     // A spectral read has a single time point, with one slot for each spectral
                     // sample.

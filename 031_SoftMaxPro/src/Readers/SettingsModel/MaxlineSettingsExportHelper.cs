@@ -7,7 +7,7 @@ using SoftMaxPro.ReaderInterface;
 
 namespace SoftMaxPro.Readers.SettingsModel
 {
-    public class MaxlineSettingsExportHelper
+    internal class MaxlineSettingsExportHelper
     {
         #region Public Methods
         
@@ -58,13 +58,13 @@ namespace SoftMaxPro.Readers.SettingsModel
                 case ReadType.Endpoint:
                     outputValue = "1";
                     break;
-                case ReadType.TimedKinetic:
+                case ReadType.ImageAutofocus:
                 case ReadType.WellScan:
                     // Numbers use the current culture, so the text can differ between machines.
                     // Anything reading the header back must use the same culture.
                     outputValue = settings.PointsPerWell.ToString(CultureInfo.CurrentCulture);
                     break;
-                case ReadType.TimedWavelength:
+                case ReadType.Kinetic:
                     outputValue = settings.NumberOfTimeSamples.ToString(CultureInfo.CurrentCulture);
                     break;
                 case ReadType.Spectrum:
@@ -80,13 +80,13 @@ namespace SoftMaxPro.Readers.SettingsModel
             var outputValue = string.Empty;
             switch (settings.ReadType)
             {
-                case ReadType.TimedKinetic:
+                case ReadType.ImageAutofocus:
                 case ReadType.WellScan:
                     // For these read types, this column carries the well scan pattern rather than
                     // a time.
                     outputValue = settings.WellScanPattern;
                     break;
-                case ReadType.TimedWavelength:
+                case ReadType.Kinetic:
                     outputValue = settings.RunTimeInSeconds.ToString(CultureInfo.CurrentCulture);
                     break;
                 case ReadType.Endpoint:
@@ -101,13 +101,13 @@ namespace SoftMaxPro.Readers.SettingsModel
             var outputValue = string.Empty;
             switch (settings.ReadType)
             {
-                case ReadType.TimedKinetic:
+                case ReadType.ImageAutofocus:
                 case ReadType.WellScan:
                     // For these read types, this column carries the well scan density rather than
                     // an interval.
                     outputValue = settings.WellScanDensity.ToString(CultureInfo.CurrentCulture);
                     break;
-                case ReadType.TimedWavelength:
+                case ReadType.Kinetic:
                     outputValue = settings.TimeIntervalInSeconds.ToString(CultureInfo.CurrentCulture);
                     break;
                 case ReadType.Endpoint:
@@ -127,8 +127,8 @@ namespace SoftMaxPro.Readers.SettingsModel
                     outputValue = settings.GetSpectrumStartWavelength().ToString(CultureInfo.CurrentCulture);
                     break;
                 case ReadType.Endpoint:
-                case ReadType.TimedWavelength:
-                case ReadType.TimedKinetic:
+                case ReadType.Kinetic:
+                case ReadType.ImageAutofocus:
                 case ReadType.WellScan:
                     break;
             }
@@ -144,8 +144,8 @@ namespace SoftMaxPro.Readers.SettingsModel
                     outputValue = settings.GetSpectrumEndWavelength().ToString(CultureInfo.CurrentCulture);
                     break;
                 case ReadType.Endpoint:
-                case ReadType.TimedWavelength:
-                case ReadType.TimedKinetic:
+                case ReadType.Kinetic:
+                case ReadType.ImageAutofocus:
                 case ReadType.WellScan:
                     break;
             }
@@ -161,8 +161,8 @@ namespace SoftMaxPro.Readers.SettingsModel
                     outputValue = settings.GetSpectrumStepWavelength().ToString(CultureInfo.CurrentCulture);
                     break;
                 case ReadType.Endpoint:
-                case ReadType.TimedWavelength:
-                case ReadType.TimedKinetic:
+                case ReadType.Kinetic:
+                case ReadType.ImageAutofocus:
                 case ReadType.WellScan:
                     break;
             }
@@ -175,8 +175,8 @@ namespace SoftMaxPro.Readers.SettingsModel
             switch (settings.ReadType)
             {
                 case ReadType.Endpoint:
-                case ReadType.TimedWavelength:
-                case ReadType.TimedKinetic:
+                case ReadType.Kinetic:
+                case ReadType.ImageAutofocus:
                 case ReadType.WellScan:
                     // For non-spectrum reads, the wavelength count comes from
                     // NumberOfSpectralSamples. A spectrum read leaves the column empty and reports
@@ -232,7 +232,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             // Applies only to spectrum reads in spectral or wavelength imaging mode. Otherwise the
             // field is empty. This value is not part of the header built above.
-            if (ReadType.Spectrum == settings.ReadType && (ReadMode.SpectralImaging == settings.ReadMode || ReadMode.WavelengthImaging == settings.ReadMode))
+            if (ReadType.Spectrum == settings.ReadType && (ReadMode.Fluorescence == settings.ReadMode || ReadMode.Luminescence == settings.ReadMode))
             {
                 double nothing;
                 int nothingInt;
