@@ -484,6 +484,11 @@ namespace SampleModel
             return string.Empty;
         }
 
+        public static unsafe string GetNamedFormulaValue(SampleModel.CNamedFormula* p0)
+        {
+            return string.Empty;
+        }
+
         public static unsafe string GetNaNString(int p0)
         {
             return string.Empty;
@@ -1198,6 +1203,10 @@ namespace SampleModel
         public static unsafe bool SetGroupSampleAverage(SampleModel.CGroupSectionFromSamples* p0, uint p1, uint p2, double p3)
         {
             return false;
+        }
+
+        public static unsafe void SetNamedFormulaText(SampleModel.CNamedFormula* p0, string p1)
+        {
         }
 
         public static unsafe void SetHandleTarget(AppDomainContext* p0, string p1)
