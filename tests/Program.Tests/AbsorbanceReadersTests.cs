@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using GALRARIX.DeviceInterface;
+using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
@@ -14,8 +15,20 @@ namespace Program.Tests
     /// check, and the settings with their kinetic interval models. The models and the plug-in
     /// factory that lists them need WPF at run time, so they are not loaded here.
     /// </summary>
-    public class AbsorbanceReadersTests
+    [Collection("PlateLibraryTests")]
+    public class AbsorbanceReadersTests : IDisposable
     {
+        // The settings load the plate library; a file that does not exist gives the built-in plates.
+        public AbsorbanceReadersTests()
+        {
+            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AbsorbanceReadersTests-" + Guid.NewGuid() + ".plt");
+        }
+
+        public void Dispose()
+        {
+            PlateLibrarySerializer.CustomFileName = null;
+        }
+
         private static SerialCommandResponse Send(Communication port, string command, int terminators = 1)
         {
             return (SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }, terminators));
