@@ -20,7 +20,8 @@ namespace Apex.Remoting
         /// CommService is 0, so an unassigned ConnectionManagementType value means CommService.
         /// </summary>
         CommService,
-        SelfManaged
+        SelfManaged,
+        ClientSideSelfManaged = SelfManaged
     }
 
     /// <summary>
@@ -44,7 +45,8 @@ namespace Apex.Remoting
         Offline = 0,
         Online = 1,
         Busy,
-        FWUpdate
+        FWUpdate,
+        Operational = Online, Active = Online, NotInitialized = Offline
     };
 
     /// <summary>

@@ -19,5 +19,10 @@ namespace Apex.Remoting
 		Lmb,
 		LmbX,
         Gimli   = 11,
+        EMax,
+        EMaxPlus,
+        FluoroskanAscent,
+        PlateReader,
+        Unknown = 0, Scorpio = Scorpion
 	}
 }

@@ -12,6 +12,10 @@ namespace Apex.Remoting
 		V2,
 		V3,
 		V4,
-		V5
+		V5,
+		Evolution,
+		Reader,
+		Sapphire,
+		Version1 = V1, Version2 = V2
 	}
 }

@@ -1,5 +1,7 @@
 using System.Drawing;
 
+using Gimli.JsonObjects.DummyData;
+using Apex.Device.Camera;
 using Nordanix.Utilities;
 
 namespace Apex.Device
@@ -42,9 +44,9 @@ namespace Apex.Device
 
     public class GimliCamera : IGimliCamera
     {
-        private readonly Gimli.Camera.Interfaces.ICamera mCamera;
+        private readonly Soldalia.Camera.Interfaces.ICamera mCamera;
 
-        public Gimli.Camera.Interfaces.ICamera GetICamera()
+        public Soldalia.Camera.Interfaces.ICamera GetICamera()
         {
             return mCamera;
         }
@@ -55,7 +57,7 @@ namespace Apex.Device
 
             // The camera object is created even when connect is false; ConnectCamera can be called
             // later.
-            mCamera = new Gimli.Camera.Camera(4000);
+            mCamera = new Soldalia.Camera.Camera(4000);
             GimliTrace.Stop("Constructor", reason:"Camera");
             
             if (!connect) { return; }

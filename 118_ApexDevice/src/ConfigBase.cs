@@ -3,13 +3,9 @@ using System.Globalization;
 using Apex.Device;
 using Apex.Device.Communication;
 using Apex.Device.Filters;
-using Apex.Device.WellPlate;
-using Apex.Extensibility.Instrument.Configuration;
 using Apex.Remoting;
-using Apex.Scripting;
+using ComPort = Apex.Device.Communication.ComPort;
 using Nordanix.Utilities;
-using MDReader=Dalsadex.Text.Files.DalsadexTextFileReader;
-using DalsaDex.Files.Text;
 
 namespace Apex.Device
 {

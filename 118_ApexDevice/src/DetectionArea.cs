@@ -2,8 +2,7 @@ using System;
 using Apex.Device.Methods;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Apex.Instruments.Wavelength;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Nordanix.Utilities;
 using Apex.LabwareLib;
 

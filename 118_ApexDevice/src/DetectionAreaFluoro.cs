@@ -1,5 +1,4 @@
 using System;
-using Apex.Instruments.Fluo;
 using Apex.LabwareLib;
 using Apex.Device.Methods;
 using Apex.Extensibility.Interfaces;
@@ -59,7 +58,7 @@ namespace Apex.Device
             double xLength, yLength;
             // Microplates use their full well size. Other labware may be shrunk to fit the
             // reachable area.
-            if ((Apex.LabwareLib.Labware.GetPlateFormat(_lbw) & LabwareType.Microplate) != 0)
+            if ((Apex.LabwareLib.Labware.GetPlateFormat(_lbw) & PlateFormats.Microplate) != 0)
             {
                 xLength = _lbw.CurrentLabwareLot.WellLength_X;
                 yLength = _lbw.CurrentLabwareLot.WellWidth_Y;

@@ -1,6 +1,4 @@
-using Nordanix.Contrib;
 using Apex.Extensibility.Interfaces;
-using Apex.Utilities;
 using Apex.Device.Communication;
 
 namespace Apex.Device

@@ -1,4 +1,3 @@
-using Apex.Extensibility.Documents;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 

@@ -9,6 +9,7 @@ using Nordanix.Security.Cryptography.XML;
 using Nordanix.ResourceReader;
 
 using Nordanix.Controls;
+using Apex.Extensibility.Interfaces;
 
 
 

@@ -7,21 +7,14 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Security;
-using Nordanix.Racco.SoftMaxPro;
-using SoftmaxProUtils;
-using Nordanix.Bindings.SoftMaxPro;
 
 using Nordanix;
 using Nordanix.Utilities;
 using Nordanix.Controls;
-using Nordanix.Remoting;
-using Nordanix.Permissions;
-using Nordanix.Discovery;
-using Nordanix.Commons;
 using Nordanix.ResourceReader;
-using Nordanix.Services;
 
 using Apex.Remoting;
+using ComPort = Apex.Device.Communication.ComPort;
 using Apex.Device.Communication;
 using Apex.Device.Methods;
 using Apex.Device.Filters;
@@ -34,7 +27,7 @@ using Apex.LabwareLib;
 
 using GALRARIX.CommonComponents.Logging;
 
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 
 namespace Apex.Device
@@ -608,7 +601,7 @@ namespace Apex.Device
 			if (method is IDetectMethod)
 			{
 				if (method is IPathCheck && PathCheckController.IsPathCheckActive(method as IPathCheck))
-					return new MethodControllerPathCheckFluoro((DetectMethodBase)method, lt, (IInstrument)this, this._conn);
+					return new MethodControllerPathCheckFluoro((DetectMethodBase)method, lt, this, this._conn);
 				else
 					return new MethodController((DetectMethodBase)method, lt, (IInstrument)this, this._conn);
 			}

@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.IO;
 
 using Nordanix.ResourceReader;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 
 using Apex.Device;
 using Apex.Device.Filters;

@@ -16,14 +16,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using GALRARIX.Nfc.Operation.FilterPosMngmnt;
+using GALRARIX.Nfc.Operation.NfcTerminal;
 using GALRARIX.Nfc.Operation.GimliAntennaSlideMapper;
 using GALRARIX.Nfc.Common.StrTagManipulation;
 using GALRARIX.Nfc.Basic.StrTagConverting;
-using GALRARIX.Nfc.Basic.StrToAntennaConverting;
-using GALRARIX.Nfc.Basic.CheckSum;
 using ExtensibilityInterfaces = Apex.Extensibility.Interfaces;
-using Apex.Device.Communication.Translation;
-using Apex.Device.Exceptions;
 
 
 // ReSharper disable once CheckNamespace
@@ -305,7 +302,7 @@ namespace Apex.Device
             // Created only when absent, so repeated connects keep the existing managers.
             if (NfcAccessor.StrTagManipulator == null)
             {
-                NfcAccessor.StrTagManipulator = StrTagManipulatorFactory.GenerateStrTagManip();
+                NfcAccessor.StrTagManipulator = StrTagManipulatorFactory.GenerateStrTagManip(StopNfcTerminal);
             }
 
             if (NfcAccessor.FilterPosMngr == null)
@@ -314,8 +311,27 @@ namespace Apex.Device
                     SliderIntegrityCheckerFactory.GenerateSliderIntegrityChecker(),
                     GimliAntennaSlideMapperFactory.GenerateGimliAntennaSlideMapper(),
                     FilterStrTagConverterFactory.GenerateFilterStrTagConverter(),
-                    SliderStrTagConverterFactory.GenerateSliderStrTagConverter());
+                    SliderStrTagConverterFactory.GenerateSliderStrTagConverter(),
+                    StopNfcTerminal);
             }
+        }
+
+        private void InitNfcTerminalMngr()
+        {
+            // Created only when absent, as the managers above.
+            if (NfcAccessor.NfcTerminalMngr == null)
+            {
+                NfcAccessor.NfcTerminalMngr = NfcTerminalMngrFactory.GenerateNfcTerminalMngr(NfcAccessor.StrTagManipulator);
+            }
+        }
+
+        /// <summary>
+        /// Tag access stops the touch-tag polling first; the terminal manager exists only after
+        /// InitNfcTerminalMngr.
+        /// </summary>
+        private void StopNfcTerminal()
+        {
+            NfcAccessor.NfcTerminalMngr?.Stop();
         }
 
         public bool SupportRequests
@@ -559,7 +575,7 @@ namespace Apex.Device
             {
                 exFil[pos].ApplyTo = MapMeasuringMethod(filter[pos].MeasureType);
                 exFil[pos].PolFilm = MapPolarization(filter[pos].Polarization);
-                exFil[pos].Wavelength = filter[pos].Band[0].CentralWavelengthOrTransition;
+                exFil[pos].Wavelength = (ushort)filter[pos].Band[0].CentralWavelengthOrTransition;
                 exFil[pos].BandWidth = filter[pos].Band[0].Bandwidth;
                 // Names are only set for a positive wavelength, e.g. 485 with type 2 gives "485
                 // LP"; otherwise the existing name stays.

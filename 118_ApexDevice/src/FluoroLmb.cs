@@ -2,19 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Apex.Device;
-using Apex.Device.Backup;
 using Apex.Device.Cartridges;
 using Apex.Device.Communication;
 using Apex.Device.Methods;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
-using Apex.Extensibility.Settings.Structs;
-using Apex.Measurement.Results;
 using Apex.Remoting;
-using Apex.Common;
 using Nordanix.ResourceReader;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Nordanix.Controls;
 
 namespace Apex.Device

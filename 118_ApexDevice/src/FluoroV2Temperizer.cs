@@ -1,6 +1,5 @@
 using Apex.Device;
 using Apex.Device.Communication;
-using Apex.Extensibility.Instrument;
 using System;
 
 namespace Apex.Device

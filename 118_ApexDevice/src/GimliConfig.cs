@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Nordanix.Utilities;
+using Apex.Remoting;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 using Apex.Device.Methods;

@@ -52,6 +52,11 @@ namespace Apex.Device
     {
     }
 
+    public InstrCmd(string command, int respNr, int timeOut)
+      : this(new string[] {command}, respNr, timeOut, "", null)
+    {
+    }
+
     public InstrCmd(string[] commands, int respNr, int timeOut, CmdResponseEventHandler eventHandler, bool detection)
       : this(commands, respNr, timeOut, "", eventHandler)
     {

@@ -14,7 +14,6 @@ using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using Apex.Remoting;
 using VelvoVex;
-using MD.LoggingInterface;
 
 namespace Apex.Device
 {
@@ -42,7 +41,7 @@ namespace Apex.Device
     /// <param name="lab">Labware to be currently processed</param>
     /// <param name="lay">Layout which currently is used</param>
     /// <param name="mth">Current Method is which currently is executed</param>
-    public virtual void SetCurrentLabware(ILabware lab, ILayout lay, MethodBase mth)
+    public virtual void SetCurrentLabware(ILabware lab, ILayout lay, MethodBase mth = null)
     {
     }
 
@@ -336,7 +335,7 @@ namespace Apex.Device
       // new name.
       if (AliasName != oldAlias)
         if (_parent != null)
-          ((IInstruments)_parent).AppMgr.Instruments.GetItems("CLEAR");
+          ((IInstruments)_parent).AppMgr.Instruments.GetItems(new object[] { "CLEAR" });
     }
 
     public void InstrumentConnect()

@@ -1,8 +1,9 @@
 using System.Drawing;
 
 using Apex.Device.Camera;
-using Gimli.Camera;
-using Gimli.Camera.Interfaces;
+using Soldalia.Camera;
+using Gimli.JsonObjects.DummyData;
+using Soldalia.Camera.Interfaces;
 
 namespace Apex.Device
 {

@@ -133,7 +133,8 @@ namespace Apex.Device
         protected override void OnFeaturesUpdated()
         {
             // Whenever the features change, the identity version is recomputed from them.
-            UpdateInstrumentIdentityVersion(Version);
+            // P2 to P5 are the instrument versions V2 to V5.
+            UpdateInstrumentIdentityVersion((InstrumentVersion)((int)Version + (int)InstrumentVersion.V2));
         }
 
         protected virtual void InitMonoAndPellalin(string config)

@@ -148,7 +148,7 @@ namespace Apex.Device
                 // The reader counts as being in injector mode only when its STAT reply contains
                 // the text "(Injector Mode)".
                 string result = mInstrument.SendSimpleCmd("STAT", 3, 3);
-                return result.Contains("(Injector Mode)") ? InjectorState.Yes : InjectorState.No;
+                return result.Contains("(Injector Mode)") ? InjectorState.WashMode : InjectorState.Ready;
             }
             catch (Exception exc)
             {

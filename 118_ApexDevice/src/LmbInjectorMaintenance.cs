@@ -3,13 +3,11 @@ using Apex.Device.Filters;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Remoting;
-using Apex.Remoting.V2;
 using GALRARIX.CommonComponents.Logging;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using ApexCommon = Apex.Common;
 using ApexCommunication = Apex.Device.Communication;
 
 namespace Apex.Device

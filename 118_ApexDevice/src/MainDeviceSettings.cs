@@ -1950,7 +1950,7 @@ namespace Apex.Device
 
                 // After the download, a reconnect is tried. A failed reconnect is only traced, and
                 // the user sees no message.
-                _instr.FWUpdate(FWTypes.Device, dlg.FileName);
+                _instr.FWUpdate(FWTypes.Instrument, dlg.FileName);
 
                 try
                 { _instr.Connect(); }
@@ -2035,7 +2035,7 @@ namespace Apex.Device
             {
                 // The Word flag selects 16-bit access. Extern/Intern follows the PIC/device radio
                 // button.
-                string ret = _instr.ReadEEPROMAddress((rbtnExtE.Checked ? EEPROMTypes.Extern : EEPROMTypes.Intern), 1, (int)numericAddres.Value, rbtnWord.Checked);
+                string ret = _instr.ReadEEPROMAddress((rbtnExtE.Checked ? EEPROMTypes.Device : EEPROMTypes.Pic), 1, (int)numericAddres.Value, rbtnWord.Checked);
                 value = Decimal.Parse(ret);
             }
             catch (Exception exc)
@@ -2054,7 +2054,7 @@ namespace Apex.Device
                 // in this dialog instance go through without asking.
                 if (!_showWarning || DialogResult.Yes == MessageBox.Show(String.Format(Nordanix.ResourceReader.Resources.Text.GetText("MainDeviceSettingsYou_change_the_Value_of_EEPROM"), numericAddres.Value, numericValue.Value), "Message", MessageBoxButtons.YesNo, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button2))
                 {
-                    _instr.WriteEEPROMAddress((rbtnExtE.Checked) ? EEPROMTypes.Extern : EEPROMTypes.Intern, 1, (int)numericAddres.Value, (int)numericValue.Value, rbtnWord.Checked);
+                    _instr.WriteEEPROMAddress((rbtnExtE.Checked) ? EEPROMTypes.Device : EEPROMTypes.Pic, 1, (int)numericAddres.Value, (int)numericValue.Value, rbtnWord.Checked);
                     _showWarning = false;
                 }
             }

@@ -5,18 +5,14 @@ using System.Globalization;
 using System.IO.Ports;
 using Nordanix.Controls;
 using Nordanix.ResourceReader;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Device.Communication;
 using Apex.Device.Methods;
 using Apex.Device.Properties;
-using Apex.Device.Tools;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
-using Apex.Extensibility.Settings.Structs;
-using Apex.Measurement.Results;
 using Apex.Remoting;
-using Apex.Common;
 
 namespace Apex.Device
 {

@@ -79,7 +79,7 @@ namespace Apex.Device
                 case GALRARIX.Nfc.Basic.StrTagConverting.TagType.Filter:
                     FilterTagRead?.Invoke(this, new GALRARIX.Nfc.Operation.NfcTerminal.FilterTagReadEventArgs(tagReadEventArgs.TagData as GALRARIX.Nfc.Basic.StrTagConverting.FilterTagData));
                     break;
-                case GALRARIX.Nfc.Basic.StrTagConverting.TagType.Slider:
+                case GALRARIX.Nfc.Basic.StrTagConverting.TagType.Slide:
                     SlideTagRead?.Invoke(this, new GALRARIX.Nfc.Operation.NfcTerminal.SlideTagReadEventArgs(tagReadEventArgs.TagData as GALRARIX.Nfc.Basic.StrTagConverting.SliderTagData));
                     break;
                 case GALRARIX.Nfc.Basic.StrTagConverting.TagType.Unknown:
@@ -133,7 +133,7 @@ namespace Apex.Device
 	            ProvideSlideLoadingTimer(7000,false);
 	        }
 	        ResponseMngr = new TagPositioningResponseMngr(NfcAccessor, mCmdConnector, slideLoadingTimer);
-	        var request = msg.StartsWith("FP") ? InstrumentRequestEnum.FilterPositioning : InstrumentRequestEnum.SliderPositioning;
+	        var request = msg.StartsWith("FP") ? InstrumentRequestEnum.ReadFilterTagOnSlideLoading : InstrumentRequestEnum.ReadSlideTagOnSlideLoading;
 	        ResponseMngr.SetRequest(request);
 	        string autoStartParam= string.Empty;
             
@@ -155,7 +155,7 @@ namespace Apex.Device
         {
             ResponseMngr = new HoodStateChangedResponseMngr();
             // Any HOOD_ message without "OPEN" counts as closed.
-            var request = msg.Contains("OPEN") ? InstrumentRequestEnum.HoodOpened : InstrumentRequestEnum.HoodClosed;
+            var request = msg.Contains("OPEN") ? InstrumentRequestEnum.HoodOpen : InstrumentRequestEnum.HoodClosed;
             ResponseMngr.SetRequest(request);
 
             InstrumentRequestProcessingStarted?.Invoke(this, new InstrumentRequestProcessingStartedArgs(request));

@@ -3,7 +3,6 @@ using System.Globalization;
 
 using Apex.Device.Communication;
 using Apex.Extensibility.Interfaces;
-using Apex.Utilities;
 
 namespace Apex.Device
 {

@@ -219,8 +219,8 @@ namespace Apex.Device
 
         void SafeSetParameter( MethodParameter para, Label valueLabel )
         {
-            int MinOffset = para.Min;
-            int MaxOffset = para.Max;
+            int MinOffset = (int)para.Min;
+            int MaxOffset = (int)para.Max;
             // The label text must parse as an integer. The value is clamped to the parameter's Min
             // and Max.
             int i = int.Parse( valueLabel.Text );

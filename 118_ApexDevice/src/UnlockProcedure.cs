@@ -1,9 +1,7 @@
 using System;
 using System.Windows.Forms;
-using MD.LoggingInterface;
 using Nordanix.ResourceReader;
 using Apex.Extensibility.Interfaces;
-using Apex.Utilities;
 using Nordanix.Controls;
 
 namespace Apex.Device

@@ -6,6 +6,7 @@ using Nordanix.ResourceReader;
 using Apex.Device.Cartridges;
 using Apex.Device.Communication;
 using Apex.Remoting;
+using ComPort = Apex.Device.Communication.ComPort;
 using ResXManager = Apex.Device.Properties.Resources;
 
 namespace Apex.Device
@@ -300,7 +301,7 @@ namespace Apex.Device
             Cartridge cart = Cartridge.FromConfigChunk(configChunk);
             // Level and slot come from the config line; slot is one-based.
             cartridgeHome = (cart.Level == CartridgeLevel.Bottom) ? _bottomKeeper : _topKeeper;
-            if (cart.Type != CartridgeType.NoCartridge)
+            if (cart.Type != CartridgeType.NotInstalled)
             {
                 // The slot is emptied before the compatibility check, so an incompatible cartridge
                 // leaves the slot empty.

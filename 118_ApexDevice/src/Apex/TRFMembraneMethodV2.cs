@@ -10,6 +10,7 @@ using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 using Apex.LabwareLib;
 
+using ResourceReader = Nordanix.ResourceReader;
 using Nordanix.ResourceReader;
 
 namespace Apex

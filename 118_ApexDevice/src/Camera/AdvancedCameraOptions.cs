@@ -1,9 +1,7 @@
 namespace Apex.Device.Camera
 {
     using Communication;
-    using Devices.Operation;
-    using GimliCamera;
-    using GimliTraceClient;
+    using Gimli.JsonObjects.DummyData;
     using Remoting;
     using System;
     using System.Diagnostics;

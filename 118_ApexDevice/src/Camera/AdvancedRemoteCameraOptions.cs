@@ -2,11 +2,8 @@ using System;
 using System.Globalization;
 using System.Threading;
 using Nordanix.ResourceReader;
-using Nordanix.Utility;
 using Apex.Device.Communication;
-using Apex.Device.Instruments;
 using Apex.Remoting;
-using GALRARIX.Nfc.Operation.Camera;
 namespace Apex.Device.Camera
 {
 	/// <summary>

@@ -7,7 +7,6 @@ using System.Runtime.InteropServices;
 
 namespace Apex.Device.Camera
 {
-    using LabwareDB;
     using Remoting;
 
     /// <summary>

@@ -1,5 +1,5 @@
 using System.Drawing;
-using Gimli.Camera.Interfaces;
+using Soldalia.Camera.Interfaces;
 
 namespace Apex.Device.Camera
 {

@@ -8,7 +8,8 @@ using System.IO;
 using System.Linq;
 using Apex.Remoting;
 using Castle.Core.Internal;
-using Gimli.Camera.Interfaces;
+using Gimli.JsonObjects.DummyData;
+using Soldalia.Camera.Interfaces;
 using ZXing;
 
 namespace Apex.Device.Camera
@@ -97,7 +98,7 @@ namespace Apex.Device.Camera
         {
             get
             {
-                if (mFilename.IsNullOrEmpty())
+                if (string.IsNullOrEmpty(mFilename))
                 {
                     // Built once per name and reused, so every image and result row of one run
                     // shares this prefix until FileName is set again; the trailing underscore is
@@ -660,7 +661,7 @@ namespace Apex.Device.Camera
             {
                 return;
             }
-            fname = fname.IsNullOrEmpty() ? FileName : fname;
+            fname = string.IsNullOrEmpty(fname) ? FileName : fname;
             var sw = File.CreateText($"{MDirInfo}{fname}.txt");
             sw.WriteLine(h1);
             sw.WriteLine(h2);
@@ -692,7 +693,7 @@ namespace Apex.Device.Camera
 
         public static void SaveImage(this Bitmap bmp, string fname = "")
         {
-            fname = fname.IsNullOrEmpty() ? FileName : fname;
+            fname = string.IsNullOrEmpty(fname) ? FileName : fname;
             // Cleanup runs before every save so the folder stays near the configured size.
             CheckIfNotMoreThan200FilesOnDisk();
 

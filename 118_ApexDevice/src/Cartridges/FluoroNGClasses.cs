@@ -2,15 +2,12 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using Nordanix.Locking;
 using Nordanix.ResourceReader;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Device.Filters;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Instrument;
 using Apex.Extensibility.Interfaces;
 using Apex.Remoting;
-using MD.LoggingInterface;
 using Nordanix.Utilities;
 
 namespace Apex.Device.Cartridges
@@ -275,16 +272,16 @@ namespace Apex.Device.Cartridges
                         object[] lvs = new object[parts.Length];
                         for (int i = 0; i < parts.Length; i++)
                         {
-                            lvs[i] = Convert.ChangeType(parts[i], Type.GetType(p.Type), enCulture);
+                            lvs[i] = Convert.ChangeType(parts[i], System.Type.GetType(p.Type), enCulture);
                         }
 
                         par = new MethodParameter(p.Name, Text.GetText(p.Description),
-                            Convert.ChangeType(p.Value, Type.GetType(p.Type), enCulture), lvs);
+                            Convert.ChangeType(p.Value, System.Type.GetType(p.Type), enCulture), lvs);
                     }
                     else
                     {
                         par = new MethodParameter(p.Name, Text.GetText(p.Description),
-                            Convert.ChangeType(p.Value, Type.GetType(p.Type), enCulture), p.Min, p.Max, p.Step);
+                            Convert.ChangeType(p.Value, System.Type.GetType(p.Type), enCulture), p.Min, p.Max, p.Step);
                     }
 
                     _params.Add(p.Name, par);
@@ -369,7 +366,7 @@ namespace Apex.Device.Cartridges
             }
         }
         
-        public double GetCustomParameterMaximum(string paramName, double defaultValue)
+        public double GetCustomParameterMaximum(string paramName, double defaultValue = -1)
         {
             // Without the parameter, the caller's default is returned. Otherwise Max must be boxed
             // as a double or the cast throws.

@@ -4,9 +4,8 @@ using System.Runtime.InteropServices;
 using System.Threading;
 using System.Windows.Forms;
 using VelvoVex;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Device.Communication;
-using Apex.Device.Instruments;
 using Apex.Extensibility.Device;
 
 namespace Apex.Device.Communication

@@ -1,8 +1,7 @@
 using System;
 using System.Collections;
 using System.IO.Ports;
-using Nordanix.ResourceReader.Resources;
-using Apex.Device.Instruments;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Extensibility.Device;
 using Microsoft.Win32;
 

@@ -1,4 +1,3 @@
-using Apex.Device.Instruments;
 using Apex.Remoting;
 
 namespace Apex.Device.Communication

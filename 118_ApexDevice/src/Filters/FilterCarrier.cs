@@ -6,12 +6,15 @@ using Nordanix.ResourceReader;
 
 namespace Apex.Device.Filters
 {
+	// Duplicate of PolarizationFilm.cs (None, Horizontal, Vertical), the one the callers use; HS/VS are used nowhere.
+#if false
 	public enum PolarizationFilm
 	{
 		None,
 		HS,
 		VS
 	}
+#endif
 
 	/// <summary>
 	/// One slider and its filter positions, where position numbers start at 1 and array indexes

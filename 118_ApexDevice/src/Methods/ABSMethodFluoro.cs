@@ -1,14 +1,12 @@
 using Nordanix.Utilities;
-using Apex.Device.Errors;
 using Apex.Device.Filters;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Device.Exceptions;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using System;
 using System.Diagnostics;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Device.Methods
 {

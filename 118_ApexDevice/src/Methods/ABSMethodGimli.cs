@@ -2,8 +2,6 @@ using System.Collections.Generic;
 using Apex.Device.Cartridges;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Apex.Device.Exceptions;
-using DalsaDex.Device;
 
 namespace Apex.Device.Methods
 {

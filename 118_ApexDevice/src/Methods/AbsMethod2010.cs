@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 using Apex.Extensibility.Device;

@@ -4,23 +4,17 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Windows.Forms;
 
-using Gimli.FW;
 
 using GALRARIX.Nfc.Common;
 
 using ResourceList = Nordanix.ResourceReader.Resources;
-using DText = Nordanix.ResourceReader.Resources.DText;
 using Interfaces = Apex.Extensibility.Interfaces;
-using Attributes = Apex.Extensibility.Interfaces.Attributes;
 using Cartridges = Apex.Device.Cartridges;
 using Apex.Extensibility.Device;
 using Apex.Device.Filters;
 using Apex.LabwareLib;
 using Apex.Extensibility.Layouts;
 using Apex.Extensibility.Data;
-using Apex.Device.Methods.Signal;
-using Apex.Extensibility.Methods.Binders;
-using Apex.Device.Methods.Common.Builders.Luminescence;
 
 namespace Apex.Device.Methods
 {

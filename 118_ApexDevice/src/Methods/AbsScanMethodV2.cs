@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using Gimli.FW;
 
 using GALRARIX.Nfc.Common;
 
@@ -9,7 +8,6 @@ using ResourceList = Nordanix.ResourceReader.Resources;
 
 using Cartridges = Apex.Device.Cartridges;
 using Interfaces = Apex.Extensibility.Interfaces;
-using Apex.Device.Methods.Common.Builders;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Layouts;
 

@@ -196,7 +196,7 @@ namespace Apex.Device.Methods
                 // Offline, a fake reply drives OnResponse, so the canned curves are parsed and the
                 // run still finishes.
                 if (!_instr.Connected)
-                    OnResponse(new CmdResponseEventArgs("0 0 200 0", 0));
+                    OnResponse(new CmdResponseEventArgs("0 0 200 0", 0, null));
             }
         }
 
@@ -776,7 +776,7 @@ namespace Apex.Device.Methods
 
                 for (int i = 0; i < dX.Count; i++)
                 {
-                    retVal.Add(pol.GetYFromX(dX[i], ref _stat));
+                    retVal.Add(pol.GetYFromX(dX[i], out _stat));
                     _rdc.CycleDataArray[2].WellArray[_ypos - 1, _xpos - 1].put(0, i, Math.Round(retVal[i], 2));
                 }
 
@@ -878,7 +878,7 @@ namespace Apex.Device.Methods
 
             for (int i = 0; i < valsX.Length; i++)
             {
-                dR[i] = pol.GetYFromX(valsX[i], ref _stat);
+                dR[i] = pol.GetYFromX(valsX[i], out _stat);
                 double v = _rdc.CycleDataArray[cycle].WellArray[_ypos - 1, _xpos - 1].get(0, (int)valsX[i] - 1);               
                 // When the cell already holds a positive value, the new fit is averaged with it.
                 // Across the five fit orders this becomes a running pairwise average in which

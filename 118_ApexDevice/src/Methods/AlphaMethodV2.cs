@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 
 using Apex.Device.Filters;
 using Apex.Device.Cartridges;
@@ -41,12 +41,12 @@ namespace Apex.Device.Methods
     /// Contructor
     /// </summary>
     public AlphaMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
-      : base(name, instr, MeasureTypes.fluorescence, new Kinetic(cycles: 1, maximumCount: (int)(dependingCartridges != null && dependingCartridges.Length > 0 ? (double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1) : -1), stepping: 0, interval: 65535),
-      detectionArea: new DetectionAreaV2(), dependingCartridges: dependingCartridges, methodLabel: methodLabel)
+      : base(name, instr, MeasureTypes.fluorescence, new Kinetic(minCycles: 1, maxCycles: (int)(dependingCartridges != null && dependingCartridges.Length > 0 ? (double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1) : -1), minInterval: 0, maxInterval: 65535),
+      detect: new DetectionAreaV2(), dependingCartridges: dependingCartridges, methodLabel: methodLabel)
     {
       // Starts with a 28 by 28 detection area. WellTime and WellPureTime only treat it as a scan
       // when X or Y is above 1.
-      _detectArea = new DetectionAreaV2(x: 28, y: 28, parent: this);
+      _detectArea = new DetectionAreaV2(xMax: 28, yMax: 28, parent: this);
 
       MeasType = MeasureTypes.fluorescence;
 
@@ -95,7 +95,7 @@ namespace Apex.Device.Methods
         };
 
         // this should be one of last lines in the method, so object ints is in default state before check and the checks are not invalid
-        _allmodes = (ProcModes)(MethodProperties.ModeEnd | MethodProperties.ModeMid | MethodProperties.ModeTop);
+        _allmodes = (ProcModes)(ProcModes.ModeEnd | ProcModes.ModeMid | ProcModes.ModeTop);
         _bCanKinetic = true;
         _bCanScan = true;
       }

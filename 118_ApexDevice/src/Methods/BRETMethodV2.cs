@@ -1,5 +1,5 @@
 using System;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 
 using Apex.Device.Filters;
 using Apex.Device.Cartridges;
@@ -25,10 +25,10 @@ namespace Apex.Device.Methods
     /// a non-empty array.
     /// </summary>
     public BRETMethodV2(string Name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) :
-      base(Name, instr, MeasureTypes.luminescence, new Kinetic(cycles: 1, maximumCount: (int)(double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), stepping: 14, interval: 65535),
-        detectionArea: null, dependingCartridges: dependingCartridges, methodLabel: methodLabel)
+      base(Name, instr, MeasureTypes.luminescence, new Kinetic(minCycles: 1, maxCycles: (int)(double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), minInterval: 14, maxInterval: 65535),
+        detect: null, dependingCartridges: dependingCartridges, methodLabel: methodLabel)
     {
-      _detectArea = new DetectionAreaV2(x: 28, y: 28, parent: this);
+      _detectArea = new DetectionAreaV2(xMax: 28, yMax: 28, parent: this);
 
       MeasType = MeasureTypes.luminescence;
 
@@ -93,7 +93,7 @@ namespace Apex.Device.Methods
         });
 
         // this should be one of last lines in the method, so object ints is in default state before check and the checks are not invalid
-        _allmodes = (ProcModes)(MethodProperties.ModeEnd | MethodProperties.ModeMid | MethodProperties.ModeTop);
+        _allmodes = (ProcModes)(ProcModes.ModeEnd | ProcModes.ModeMid | ProcModes.ModeTop);
         _bCanKinetic = true;
         _bCanScan = true;
       }
@@ -246,8 +246,8 @@ namespace Apex.Device.Methods
     public override double KineticAddCycleInitTime => IsSinglePmtInstrument ? 10 : 0;
 
     private bool IsSinglePmtInstrument =>
-      _instr.Config.InstrumentIdentity.Family == InstrumentFamily.Safire ||
-      _instr.Config.InstrumentIdentity.Family == InstrumentFamily.Saphire;
+      _instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMax ||
+      _instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMaxPlus;
 
     protected override void RecalcKineticInterval()
     {

@@ -3,14 +3,12 @@ using System.Diagnostics;
 using System.Text;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
-using Apex.Device.Layouts;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
-using CommServerProxy.Diag;
 using Newtonsoft.Json;
 using Layout=Apex.Extensibility.Layouts.Layout;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Device.Methods
 {

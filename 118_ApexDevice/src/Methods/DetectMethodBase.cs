@@ -7,7 +7,7 @@ namespace Apex.Device.Methods
     using Apex.Extensibility.Interfaces;
     using Apex.Extensibility.Layouts;
     using Apex.LabwareLib;
-    using Text = Nordanix.ResourceReader.Resources.Text;
+    using static Nordanix.ResourceReader.Resources;
     using System;
     using System.Diagnostics;
     using System.Windows.Forms;

@@ -9,8 +9,7 @@ using Apex.Device.Filters;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Apex.Extensibility.Library;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Device.Methods
 {
@@ -608,7 +607,7 @@ namespace Apex.Device.Methods
         /// <summary>
         /// Gets for OTF parameters.
         /// </summary>
-        public MethodParameter GetCustomParameter(string paramName, MethodParameter defaultParam)
+        public MethodParameter GetCustomParameter(string paramName, MethodParameter defaultParam = null)
         {
             // Any failure, including an empty or null cartridge array, falls back to defaultParam.
             // This returns null when the caller passes null.

@@ -5,7 +5,6 @@ using System.Resources;
 
 using Nordanix.ResourceReader;
 using Apex.Device.Cartridges;
-using Apex.Instrument;
 
 // Measurement Device 
 using Apex.Extensibility.Interfaces;

@@ -2,17 +2,11 @@ using System.Windows.Forms;
 
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Windows;
 using Apex.Extensibility.Layouts;
 using Apex.Extensibility;
-using Apex.LabInstrument;
 
 using Apex.Device;
 
-using Nordanix.ParameterWindow;
-using Nordanix.Basic;
-using Nordanix.Basic.State;
-using Nordanix.Utils;
 using Nordanix.ResourceReader;
 
 namespace Apex.Device.Methods

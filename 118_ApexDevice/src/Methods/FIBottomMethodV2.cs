@@ -2,19 +2,13 @@ using System.Windows.Forms;
 
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Windows;
 using Apex.Extensibility.Layouts;
 using Apex.Extensibility;
-using Apex.LabInstrument;
 
 using Apex.Device;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 
-using Nordanix.ParameterWindow;
-using Nordanix.Basic;
-using Nordanix.Basic.State;
-using Nordanix.Utils;
 
 namespace Apex.Device.Methods
 {

@@ -3,18 +3,12 @@ using System.Windows.Forms;
 
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Windows;
 using Apex.Extensibility.Layouts;
 using Apex.Extensibility;
-using Apex.LabInstrument;
 
 using Apex.Device;
 using Apex.Device.Cartridges;
 
-using Nordanix.ParameterWindow;
-using Nordanix.Basic;
-using Nordanix.Basic.State;
-using Nordanix.Utils;
 using Nordanix.ResourceReader;
 
 
@@ -40,7 +34,7 @@ namespace Apex.Device.Methods
             _AllTypes = MeasureTypes.FI_Dual;
             MeasType = MeasureTypes.FI_Dual;
             // The extra plate format is OR-ed onto the formats the base already allows.
-            _AllFormats |= (PlateFormats)ParameterWindow.wdw.PlateFormatType.i_Plate1_20000;
+            _AllFormats |= PlateFormats.i_Plate1_2000000;
 
             _currResType = _allResTypes = ResultTypes.Single;
 
@@ -338,8 +332,8 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return _instr.Config.InstrumentIdentity.Family == Remoting.InstrumentFamily.FluoroStar_v3
-                    || _instr.Config.InstrumentIdentity.Family == Remoting.InstrumentFamily.PhoSter_v1;
+                return _instr.Config.InstrumentIdentity.Family == Remoting.InstrumentFamily.EMax
+                    || _instr.Config.InstrumentIdentity.Family == Remoting.InstrumentFamily.EMaxPlus;
             }
         }
 

@@ -3,18 +3,12 @@ using System.Windows.Forms;
 
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Windows;
 using Apex.Extensibility.Layouts;
 using Apex.Extensibility;
-using Apex.LabInstrument;
 
 using Apex.Device;
 using Apex.Device.Cartridges;
 
-using Nordanix.ParameterWindow;
-using Nordanix.Basic;
-using Nordanix.Basic.State;
-using Nordanix.Utils;
 using Nordanix.ResourceReader;
 
 using Apex.Device.Filters;
@@ -38,7 +32,7 @@ namespace Apex.Device.Methods
             _detectArea = new DetectionAreaV2(28, 28, this);
 
             MeasType = MeasureTypes.FI;
-            _AllFormats |= (PlateFormats)ParameterWindow.wdw.PlateFormatType.i_Plate1_20000;
+            _AllFormats |= PlateFormats.i_Plate1_2000000;
 
             _currResType = _allResTypes = ResultTypes.Single;
 

@@ -1,12 +1,9 @@
 using System;
 using System.Collections.Generic;
 using Apex.Device.Filters;
-using Apex.DADDevice;
 using Apex.Device.Methods;
-using Apex.Device.Entities;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Apex.Device.Instruments;
 using System.Diagnostics;
 using Apex.Device.Cartridges;
 

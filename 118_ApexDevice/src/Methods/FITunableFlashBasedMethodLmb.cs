@@ -2,15 +2,16 @@ using System;
 using System.Linq;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
-using Apex.Device.Layouts;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using Layout = Apex.Extensibility.Layouts.Layout;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Device.Methods
 {
+    // Older copy of Apex.Device.PmtGain (PmtGain.cs), the fuller one, which the callers use.
+#if false
     /// <summary>
     /// Manual PMT gain settings are copied from a limits parameter. The attenuation defaults to the
     /// last supported level, so an empty level list makes Last() throw.
@@ -76,6 +77,7 @@ namespace Apex.Device.Methods
 
         #endregion
     }
+#endif
 
     /// <summary>
     /// This class should be used as a base class for all methods connected to FLMB layer and using Flash excitation.
@@ -465,14 +467,14 @@ namespace Apex.Device.Methods
                     newValue = ColTime * (_lay.MaxCol - _lay.MinCol + 1) * (int)_detectArea.Y + KineticAddCycleInitTime;
                     newValue += shakeTime;
                     break;
-                case ProcessModeEx.Concurrent:
+                case ProcModes.Concurrent:
                     newValue = IntegrationTime;
                     break;
             }
             if (IsScan && newValue > 65535) newValue = 65535;
             // Concurrent mode keeps the fractional integration time. The other modes round up to
             // whole seconds.
-            if (ProcessMode == ProcessModeEx.Concurrent)
+            if (ProcessMode == ProcModes.Concurrent)
                 Kinetic.Interval.RefreshRange(newValue, 65535);
             else
                 Kinetic.Interval.RefreshRange(Math.Ceiling(newValue), 65535);

@@ -1,4 +1,4 @@
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 using Apex.Extensibility.Device;

@@ -1,5 +1,7 @@
 using System;
 using Apex.Extensibility;
+using Apex.Extensibility.Device;
+using Interfaces = Apex.Extensibility.Interfaces;
 using Nordanix.ResourceReader;
 using Apex.Extensibility.Layouts;
 using Apex.Remoting;
@@ -256,8 +258,8 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return _instr.Config.InstrumentIdentity.Family == InstrumentFamily.Infinite_M1000 ||
-                       _instr.Config.InstrumentIdentity.Family == InstrumentFamily.Infinite_M500;
+                return _instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMax ||
+                       _instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMaxPlus;
             }
         }
 

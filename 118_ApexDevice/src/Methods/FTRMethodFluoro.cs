@@ -1,5 +1,7 @@
 using System;
 using Apex.Extensibility;
+using Apex.Extensibility.Device;
+using Interfaces = Apex.Extensibility.Interfaces;
 using Apex.Remoting;
 using Nordanix.Utilities;
 using Apex.Extensibility.Layouts;
@@ -87,7 +89,7 @@ namespace Apex.Device.Methods
                                                                } ;
                 _allmodes = Interfaces.ProcModes.All;
                 _bCanKinetic = false;
-                AppSetting cfg = AppSetting.All;
+                SettingsBase cfg = AppSetting.All;
                 // Kinetic support for this method is enabled only when the MCMSwitch application
                 // setting reads exactly "True".
                 string mcmSwtich = ((Object)cfg.Software["MCMSwitch", false]).ToString();

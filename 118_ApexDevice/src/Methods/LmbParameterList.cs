@@ -1,4 +1,4 @@
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using System;

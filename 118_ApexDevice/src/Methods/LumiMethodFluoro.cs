@@ -1,5 +1,7 @@
 using System;
 using Apex.Extensibility;
+using Apex.Extensibility.Device;
+using Interfaces = Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using Nordanix.ResourceReader;
 using Apex.Remoting;

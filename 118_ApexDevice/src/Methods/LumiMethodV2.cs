@@ -1,10 +1,8 @@
 using System;
-using Nordanix.Utils;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Layouts;
-using Apex.Extensibility.Errors;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 using Apex.Device.Methods;

@@ -1,17 +1,14 @@
 using System.Collections.Generic;
 using Nordanix.Utilities;
-using Nordanix.ResourceReader.Resources;
-using Apex.Box2000.Parameters.OpticsService;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
-using Apex.Device.Instrument;
 using Apex.Device.Properties;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 
 namespace Apex.Device.Methods
 {
-    using Apex.Box2000.Parameters.Axes;
 
     /// <summary>
     /// Contains method implementation  for LUMI with tunable wavelength

@@ -1,13 +1,10 @@
 using System;
 using System.Text;
 using System.Collections.Generic;
-using Nordanix.Utils;
-using Apex.Extensibility.Range;
 using Apex.Extensibility.Layouts;
-using Apex.Extensibility.Errors;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Device.Methods
 {

@@ -5,26 +5,18 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
-using Apex.Communication;
-using Apex.Data;
 using Apex.Device.Communication;
-using Apex.Device.Layouts;
 using Apex.Device.Methods;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
-using Apex.Extensibility.Process.Interfaces;
 using Apex.Extensibility.Utils;
-using Apex.Helpers;
-using Apex.Labware;
-using Apex.Utilities;
-using Apex.LoggingFramework;
 using Nordanix;
-using Nordanix.Interfaces;
 using Nordanix.ResourceReader;
 using Nordanix.Utilities;
 using GALRARIX.CommonComponents.Logging;
+using MeasureType = Apex.Extensibility.Interfaces.MeasureTypes;
 
 namespace Apex.Device.Methods
 {
@@ -517,7 +509,7 @@ namespace Apex.Device.Methods
 						}
 					}
 					FireDataEvent(new RunMethodEventArgs(this._curEventNr, true,
-								cycS, cycE, rowS, rowE, colS, colE, xrange, yrange));
+								cycS, cycE, rowS, rowE, colS, colE, xrange, yrange, false));
 				}
 				catch (Exception ex)
 				{
@@ -554,7 +546,7 @@ namespace Apex.Device.Methods
 			}
 
 			this.FireDataEvent(new RunMethodEventArgs(this._onFinishedParam, false,
-				0, NrOfKineticPoints, 0, 0, 0, 0, 0, 0));
+				0, NrOfKineticPoints, 0, 0, 0, 0, 0, 0, false));
 
 			this.OnFinished();
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.Timers;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Nordanix.Utilities;
 using Apex.Device.Communication;
 using Apex.Extensibility.Data;

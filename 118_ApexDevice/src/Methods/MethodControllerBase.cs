@@ -10,8 +10,6 @@ using Apex.Extensibility.Device;
 using Apex.Extensibility;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Interfaces;
-using Apex.Extensibility.Labware;
-using Apex.Extensibility.TestTube;
 using Apex.Extensibility.Layouts;
 using Apex.LabwareLib;
 using Apex.Device.Filters;
@@ -332,7 +330,7 @@ namespace Apex.Device.Methods {
 			int valuesPerWellDuplicate;
 			// Absorbance scans and single-row areas give X values per well; other membrane scans
 			// give Y values, so the block length follows the axis that is scanned.
-			if (((int)_mthd.MeasType & (int)MeasureMode.Absorbance) != 0 || _mthd.DetectionArea.Y == 1) {	// AbsScan || Kinetik(1x)
+			if (((int)_mthd.MeasType & (int)MeasureTypes.Absorbance) != 0 || _mthd.DetectionArea.Y == 1) {	// AbsScan || Kinetik(1x)
 				valuesPerWell = _mthd.ValuesPerWell * (int)_mthd.DetectionArea.X;	// X-Werte
 				valuesPerWellDuplicate = _mthd.ValuesPerWell * (int)_mthd.DetectionArea.X;	// X-Werte
 			} else {										// MembranScan || Kinetik(3x)
@@ -381,7 +379,7 @@ namespace Apex.Device.Methods {
 									// For luminescence or landscape plates, scan points run along
 									// the row axis. The incoming column index is kept once, at jj
 									// == 0, before ptRow is overwritten per point.
-									if (((int)_mthd.MeasType & (int)MeasureMode.Luminescence) != 0 || _plt.Orientation == PlateOrientation.Landscape0 || _plt.Orientation == PlateOrientation.Landscape180) {
+									if (((int)_mthd.MeasType & (int)MeasureTypes.Luminescence) != 0 || _plt.Orientation == PlateOrientation.Landscape0 || _plt.Orientation == PlateOrientation.Landscape180) {
 										if (jj == 0)
 											ptCol = ptRow;
 										ptRow = (jj + 1);
@@ -532,7 +530,7 @@ namespace Apex.Device.Methods {
 			if (result != WellStatus.Valid)
 				return result;
 			// then determine the status and reset it if necessary
-			result = MembraneMethod.TransformRawValue(ref interpretedValue, ValueFromSecondPMT(dataValue) ? FilterChannels.SecondPMTWithFilter : FilterChannels.FirstPMTWithFilter);
+			result = MembraneMethod.TransformRawValue(ref interpretedValue, ValueFromSecondPMT(dataValue) ? FilterChannels.Channel2 : FilterChannels.Channel1);
 			return result;
 		}
 

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Drawing;
 using Apex.Device;
 using Apex.Device.Communication;
-using Apex.Device.Instrument;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Interfaces;
 
@@ -179,7 +178,7 @@ namespace Apex.Device.Methods
         {
             // One Z layer is allocated per kinetic cycle. The container also spans the full plate,
             // not only the measured range.
-            _rdc = new RawDataContainer(_mthd.Kinetic.NrCycles.Value, _plt.Rows, _plt.Cols, 1, _mthd.ValuesPerWell, false, _mthd.MeasType, _mthd.MeasTech, 0);
+            _rdc = new RawDataContainer(_mthd.Kinetic.NrCycles, _plt.Rows, _plt.Cols, 1, _mthd.ValuesPerWell, false, _mthd.MeasType, _mthd.MeasTech, 0);
 
             for (int row = _plt.MinRow; row <= _plt.MaxRow; row++)
                 for (int col = _plt.MinCol; col <= _plt.MaxCol; col++)

@@ -1,14 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
-using SoftMax.MethodController;
-using SoftMax.OperatingResultsFile;
 using Apex.Device.Communication;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Apex.Extensibility.Protocols.Models;
 using Apex.Device.Filters;
-using DalsaDex.Device;
 
 namespace Apex.Device.Methods
 {

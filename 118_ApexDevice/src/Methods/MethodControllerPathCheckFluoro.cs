@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using Apex.Device.Communication;
-using Apex.Device.Instrument;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Interfaces;
 
@@ -140,7 +139,7 @@ namespace Apex.Device.Methods
                 default:
                     {
                         onePass = SelectedRows;
-                        if ((_mthd.MeasType & (Apex.Extensibility.Data.MeasTypes.PolarizationDual | Apex.Extensibility.Data.MeasTypes.PolarizationUnwiredDual)) != 0)
+                        if ((_mthd.MeasType & (MeasureTypes.PolarizationDual | MeasureTypes.PolarizationUnwiredDual)) != 0)
                         {
                             cyc = (_curEventNr - 1) / onePass + 1;
                             // Any value % 1 is 0, so subWlCnt is always 1 here.
@@ -184,7 +183,7 @@ namespace Apex.Device.Methods
                 case ProcModes.Cycle:
                     {
                         onePass = SelectedColumns;
-                        if ((_mthd.MeasType & (Apex.Extensibility.Data.MeasTypes.PolarizationDual | Apex.Extensibility.Data.MeasTypes.PolarizationUnwiredDual)) != 0)
+                        if ((_mthd.MeasType & (MeasureTypes.PolarizationDual | MeasureTypes.PolarizationUnwiredDual)) != 0)
                         {
                             cyc = (_curEventNr - 1) / onePass + 1;
                             subWlCnt = (_curEventNr - 1) / onePass % 1 + 1;
@@ -224,7 +223,7 @@ namespace Apex.Device.Methods
                     }
                 case ProcModes.CuvetteIntegration:
                     {
-                        if ((_mthd.MeasType & (Apex.Extensibility.Data.MeasTypes.PolarizationDual | Apex.Extensibility.Data.MeasTypes.PolarizationUnwiredDual)) != 0)
+                        if ((_mthd.MeasType & (MeasureTypes.PolarizationDual | MeasureTypes.PolarizationUnwiredDual)) != 0)
                         {
                             // Each event is one well, taken in the order recorded in _templWells.
                             // A remainder of 0 means the last well in that order.
@@ -249,7 +248,7 @@ namespace Apex.Device.Methods
                             int wellNr;
                             // nrOfZ is the number of events produced per well. It is 1 when the
                             // detection area is a single point.
-                            if ((_mthd.MeasType & MeasTypes.Scanning) == MeasTypes.Scanning || (int)_mthd.DetectionArea.X > 1)
+                            if ((_mthd.MeasType & MeasureTypes.Scanning) == MeasureTypes.Scanning || (int)_mthd.DetectionArea.X > 1)
                             {
                                 nrOfZ = (int)_mthd.DetectionArea.Y;
                                 xrange = (int)_mthd.DetectionArea.X;
@@ -312,7 +311,7 @@ namespace Apex.Device.Methods
                 case ProcModes.CuvetteIntegration:
                     // For absorbance, the detection-area X range is kept. Other techniques report
                     // the sub-position count instead.
-                    xrange = _mthd.MeasTech == MeasTechniques.Absorbance ? xrange : oneCycle;
+                    xrange = _mthd.MeasTech == MeasureTech.Absorbance ? xrange : oneCycle;
                     break;
             }
 
@@ -340,7 +339,7 @@ namespace Apex.Device.Methods
                 WellStatus status;
                 int cnt;
 
-                if ((_mthd.MeasType & (Apex.Extensibility.Data.MeasTypes.PolarizationDual | Apex.Extensibility.Data.MeasTypes.PolarizationUnwiredDual)) != 0)
+                if ((_mthd.MeasType & (MeasureTypes.PolarizationDual | MeasureTypes.PolarizationUnwiredDual)) != 0)
                 {
                     cnt = 1;
 
@@ -373,7 +372,7 @@ namespace Apex.Device.Methods
                 }
                 else if (_mthd.IsScan)
                 {
-                    if ((_mthd.MeasType & MeasTypes.Scanning) == MeasTypes.Scanning || _mthd.DetectionArea.Y == 1)
+                    if ((_mthd.MeasType & MeasureTypes.Scanning) == MeasureTypes.Scanning || _mthd.DetectionArea.Y == 1)
                     {
                         step = nz = (int)_mthd.DetectionArea.X;
                     }

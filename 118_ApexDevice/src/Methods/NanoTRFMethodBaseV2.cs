@@ -1,5 +1,5 @@
 using System;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 using Apex.Device.Cartridges;
 using Apex.Extensibility.Device;

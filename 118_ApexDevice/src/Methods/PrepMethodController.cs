@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 
-using Apex.Extensibility.Instrument;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Data;
@@ -23,7 +22,7 @@ namespace Apex.Device.Methods
         /// </summary>
         protected Apex.Device.Communication.ICmdConnector _conn;
         protected Apex.Extensibility.Interfaces.ILayout _plt;
-        protected Apex.Device.Instruments.Fluoro _instr;
+        protected Apex.Device.Fluoro _instr;
         protected Apex.Extensibility.Data.RawDataContainer _rdc;
         /// <summary>
         /// One-based number of the real-mode response being awaited; OnResponse finishes once it
@@ -31,7 +30,7 @@ namespace Apex.Device.Methods
         /// </summary>
         protected int _curEventNr;
         protected System.Windows.Forms.Timer _queueTimer;
-        protected Apex.Device.Communication.InstrCmd _curCmd;
+        protected Apex.Device.InstrCmd _curCmd;
         protected System.Windows.Forms.Timer _simTimer;
         /// <summary>
         /// One-based tick counter of the simulation timer, compared against EventCount.
@@ -68,9 +67,9 @@ namespace Apex.Device.Methods
             _conn = connector;
             // Only a Fluoro instrument can run these steps; any other instrument type is rejected
             // before the timers or commands are touched.
-            if (instr is Apex.Device.Instruments.Fluoro)
+            if (instr is Apex.Device.Fluoro)
             {
-                _instr = (Apex.Device.Instruments.Fluoro)instr;
+                _instr = (Apex.Device.Fluoro)instr;
             }
             else
             {

@@ -1,6 +1,5 @@
 using Apex.Extensibility.Interfaces;
 using Apex.Device.Communication;
-using Apex.Device.Instruments;
 
 namespace Apex.Device.Methods
 {

@@ -1,5 +1,4 @@
 using Apex.Device.Communication;
-using Apex.Device.Instruments;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using System;
@@ -287,6 +286,11 @@ namespace Apex.Device.Methods
         {
             
         }
+
+        // A preparation step measures nothing, so it has no technique, type or value names.
+        public MeasureTech MeasTech => MeasureTech.Undefined;
+        public MeasureTypes MeasType => 0;
+        public string[] NamesForValues => new string[0];
 
         #endregion
     }

@@ -2,14 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Nordanix.Utilities;
-using Nordanix.ResourceReader.Resources;
+using static Nordanix.ResourceReader.Resources;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using GALRARIX.CommonComponents.Logging;
 
 namespace Apex.Device.Methods
 {
-    using Apex.Box2000.Parameters.Axes;
 
     class StaticMethodsForInjectCommand
     {

@@ -4,20 +4,13 @@ using System.Xml;
 using System.Text;
 using Apex.Device.Cartridges;
 using Apex.Extensibility.Device;
-using Apex.Service.Basic;
 using Apex.Remoting;
-using Apex.Service;
-using Nordanix.ApexDevice;
 using GALRARIX.Nfc.Common;
 using GALRARIX.Nfc.Operation;
-using Apex.Device.Detections;
 using Apex.Extensibility.Interfaces;
-using Apex.Extensibility.Filters;
 using Apex.Device.Filters;
 using Apex.Extensibility.Layouts;
-using Nordanix.ResourceReader.Resources;
-using Integration.Instrument;
-using Apex.Service.Camera;
+using static Nordanix.ResourceReader.Resources;
 
 namespace Apex.Device.Methods
 {
@@ -189,7 +182,7 @@ namespace Apex.Device.Methods
 			int pulseDelay;
 			int ledTime;
 			int integrationTime, integrationTime2;
-			FluoroNG.TimeUnit unit;
+			int unit;
 			// Each time is converted to an integer count and a unit for the instrument. All six
 			// calls write to the same unit variable, and that one value is the unit placed in the
 			// command.
@@ -402,8 +395,8 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return (this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.MORE340_2 ||
-                        this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.MORE384_4)
+                return (this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMax ||
+                        this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMaxPlus)
                     ? true
                     : false;
             }

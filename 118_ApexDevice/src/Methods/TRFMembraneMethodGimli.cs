@@ -1,12 +1,10 @@
 using System;
 using System.Linq;
 using Apex.Device.Cartridges;
-using DalsaDex.Device;
 using Apex.Device.Filters;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Apex.Device.Exceptions;
 using System.Collections.Generic;
 using SoftMaxPro.DynamicHelp;
 

@@ -398,8 +398,8 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.Leonardo ||
-                    this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.Tethys;
+                return this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMax ||
+                    this._instr.Config.InstrumentIdentity.Family == InstrumentFamily.EMaxPlus;
             }
         }
 

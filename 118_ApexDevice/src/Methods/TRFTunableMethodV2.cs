@@ -1,9 +1,7 @@
 using System;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Layouts.Fields;
 using Apex.Extensibility.Layouts;
-using CommServerProxy.DataStructures;
 using Apex.Device.Filters;
 using Apex.Device.Cartridges;
 

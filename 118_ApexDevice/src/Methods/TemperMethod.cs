@@ -1,5 +1,4 @@
 using Apex.Device.Communication;
-using Apex.Device.Instruments;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 

@@ -4,9 +4,7 @@ using System.Linq;
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 using Apex.Extensibility.Device;
-using Apex.Device.Exceptions;
 using Apex.Extensibility.Interfaces;
-using DalsaDex.Device;
 
 namespace Apex.Device.Methods
 {

@@ -1,6 +1,6 @@
 namespace Apex.Device.Methods
 {
-    using Nordanix.ResourceReader.Resources;
+    using static Nordanix.ResourceReader.Resources;
     using System;
     using Apex.Extensibility.Device;
     using Apex.Extensibility.Interfaces;

@@ -2,12 +2,11 @@ namespace Apex.Device.Methods
 {
     using Apex.Device.Cartridges;
     using Apex.Device.Filters;
-    using Apex.Device.Results;
     using Apex.Extensibility.Device;
     using Apex.Extensibility.Interfaces;
     using System;
     using System.Collections.Generic;
-    using Nordanix.ResourceReader.Resources;
+    using static Nordanix.ResourceReader.Resources;
 
     /// <summary>
     /// Base for LMB tunable methods: shaking, a 28×28 detection area, 1536-well support and

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Apex.Device.Cartridges;
-using Apex.Device.Plates;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using System.Diagnostics;

@@ -1,5 +1,4 @@
 using System;
-using Nordanix.Nfc;
 using Apex.Device.Cartridges;
 using Apex.Extensibility.Interfaces;
 
@@ -67,7 +66,7 @@ namespace Apex.Device.Modules
 
                 // Check the cartridge type matches
 
-                if (mCartridgeType == CartridgeType.NotSpecified 
+                if (mCartridgeType == CartridgeType.NotInstalled 
                     || mCartridgeVersion == 0
                     || (mCartridges.TopKeeper[i].Type        == mCartridgeType 
                         && mCartridges.TopKeeper[i].Version  == mCartridgeVersion))

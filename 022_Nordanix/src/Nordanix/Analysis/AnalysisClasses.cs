@@ -35,7 +35,8 @@ namespace Nordanix.Analysis {
 		/// <summary>Axis is linear.</summary>
 		linear = 0,
 		/// <summary>Axis is logarithmic.</summary>
-		logarithmic
+		logarithmic,
+		Lin = linear
 	}
 	// Kurventypen
 	public enum CurveTypes { 

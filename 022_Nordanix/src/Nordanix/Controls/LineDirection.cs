@@ -12,6 +12,7 @@ namespace Nordanix.Controls {
    /// </summary>
    public enum LineStyles {
       Simple,
-      Shadow3D
+      Shadow3D,
+      Raised = Shadow3D
    }
 }

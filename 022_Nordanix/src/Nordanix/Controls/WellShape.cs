@@ -5,6 +5,6 @@ namespace Nordanix.Controls {
    public enum WellShape {
       Rectangle,
       Ellipse,
-      Circle = Ellipse
+      Circle = Ellipse, ConsecRectangular = Rectangle, ConsecCircular = Ellipse
    }
 }

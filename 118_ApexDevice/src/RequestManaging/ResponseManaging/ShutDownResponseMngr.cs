@@ -1,6 +1,5 @@
 using Apex.Device.Communication;
 using Apex.Device.ResponseManaging;
-using Gimli.FMR;
 using Gimli.Instrument;
 using GALRARIX.Nfc.Basic;
 

@@ -10,7 +10,6 @@ using GALRARIX.Nfc.Operation.GimliAntennaSlideMapper;
 using DalsaDex.Common.Logger;
 using GALRARIX.Nfc.Basic.StrTagConverting;
 using System.Threading;
-using Gimli.FMR;
 using GALRARIX.CommonComponents.Logging;
 
 namespace Apex.Device.RequestManaging.ResponseManaging

@@ -11,5 +11,6 @@ namespace Apex.Extensibility.Data {
       /// Two wavelengths per well.
       /// </summary>
       public const MeasureTypes DualWavelength = MeasureTypes.Bichromatic;
+      public const MeasureTypes FI = MeasureTypes.Fluorescence, Lum = MeasureTypes.Lumi;
    }
 }

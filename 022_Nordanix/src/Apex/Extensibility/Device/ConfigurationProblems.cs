@@ -18,6 +18,7 @@ namespace Apex.Extensibility.Device {
       /// <summary>
       /// Bandwith mismatch.
       /// </summary>
-      DifferentBandwith      = 0x00000004
+      DifferentBandwith      = 0x00000004,
+      Changed = WrongCarrierMounting, HasChanged = DifferentCarrierSN, HasWrongLevel = WrongCarrierMounting | DifferentCarrierSN
    }
 }

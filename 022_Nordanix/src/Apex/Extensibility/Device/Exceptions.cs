@@ -49,7 +49,7 @@ namespace Apex.Extensibility.Device
     /// <summary>
     /// Device error.
     /// </summary>
-    public DeviceException(string message, string addInfo, string devCode, int adiCode)
+    public DeviceException(string message, string addInfo, string devCode = "", int adiCode = 0)
       : base(message, adiCode)
     {
       _addInfo = TranslateAdditionalInfoText(addInfo);

@@ -124,7 +124,7 @@ namespace Apex.Extensibility.Device
         /// <param name="val">value to be set</param>
         /// <param name="legalvalues">Values that are legal for this parameter.</param>
         public MethodParameter(string name, string descr, System.Object val,
-            object[] legalvalues)
+            params object[] legalvalues)
         {
             m_name = name;
             m_description = descr;
@@ -485,6 +485,15 @@ namespace Apex.Extensibility.Device
                 // of 1.5 becomes 2, because Convert rounds to the nearest even number.
                 m_val = ConvertType(m_min);
             }
+        }
+
+
+        /// <summary>
+        /// Rechecks the current value against the current minimum and maximum.
+        /// </summary>
+        public void RefreshRange()
+        {
+            RefreshRange(m_min, m_max);
         }
 
 

@@ -15,6 +15,7 @@ namespace Apex.Extensibility.Device {
       /// <summary>
       /// Shows only ProtocolEditable parameters.
       /// </summary>
-      ShowOnlyProtocolEditable
+      ShowOnlyProtocolEditable,
+      Full = ShowProtocolEditable
    }
 }

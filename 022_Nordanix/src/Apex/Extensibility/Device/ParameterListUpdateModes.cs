@@ -11,6 +11,7 @@ namespace Apex.Extensibility.Device {
       /// <summary>
       /// Updates all items always. Only use with CAUTION!
       /// </summary>
-      AlwaysUpdate
+      AlwaysUpdate,
+      Full = AlwaysUpdate
    }
 }

@@ -74,7 +74,11 @@ namespace Apex.Extensibility.Interfaces
 		WavelengthScan      = 0x40,
         MultiWavelengthScan = 0x80,
         Dispense            =0x100,
-        Fluorescence        =0x200, MultiChromatic = Multichromatic
+        Fluorescence        =0x200, MultiChromatic = Multichromatic,
+        Lumi                =0x400,
+        LinearKinetic       =0x800,
+        FluorEx = Fluorescence, Spectrum = WavelengthScan, Scanning = AreaScan, Line = LinearScan,
+        Absorbance = 0x1000, FP = 0x2000, Time = 0x4000, BRET = 0x8000, FRET = 0x10000, PseudoKW = 0x20000, HiSpeed = 0x40000, InjectOnly = 0x80000, Injectors = 0x100000, Otf2Dimension = 0x200000, Otf3Dimension = 0x400000, AbsSpecWL340Min = 0x800000, TI = 0x1000000, PolarizationDual = 0x2000000, PolarizationUnwiredDual = 0x4000000, Absorption = Absorbance, AbsMode = Absorbance, Luminescence = Lumi, luminescence = Lumi, Polarization = FP, TRFMode = Time, TimeResolvedFluorescence = Time, FTR = Time, Scan = AreaScan, Spectral = WavelengthScan, SpectralData = WavelengthScan, WL = WavelengthScan, WlScan = WavelengthScan, WavelengthScanEmission = WavelengthScan, Absorbance2 = Bichromatic, DualWavelength = Bichromatic, TimeTwoEmWL = Bichromatic, dualFluo = Bichromatic, FI_Dual = Bichromatic, Endpoint = Monochromatic, SinglePoint = Monochromatic, PseudoSingle = Monochromatic, FI = Fluorescence, FluoIntensity = Fluorescence, fluorescence = Fluorescence, MultiChrom = Multichromatic, Multj = Multichromatic, MultiChromFluoIntensity = Multichromatic
     }
 
     /// <summary>
@@ -101,6 +105,12 @@ namespace Apex.Extensibility.Interfaces
         TimeResolvedFRET             =    0x4000,
         Injecting        =    0x8000,
         Absorbance_Standard = 0x10000, Absorbance_Spectral = 0x20000, Luminescence_Standard = 0x40000, Luminescence_Spectral = 0x80000, Fluorescence_Standard = 0x100000, Fluorescence_Spectral = 0x200000, Fluorescence_PL = FluorescencePolarization, LOOP = 0x400000, BOTTOMREAD = 0x800000,
+        Backglow = 0x1000000, FITuneEmissionNg = 0x2000000, FITuneFlash = 0x4000000, FluorescenceIntensity = 0x8000000, FluorescenceIntensityTopFRET = 0x10000000, LBA = 0x20000000, Nano_TRF = 0x40000000,
+        None = Undefined, Generic = Undefined, Abs = Absorbance, AbsDualWl = Absorbance_Spectral, Transmittance = Absorbance_Standard, Lumi = Luminescence, Glow = LuminescenceGlow, LumSPA = Luminescence_Standard, Scinvitation = Luminescence_Spectral,
+        Bioluminescence = BioLuminescenceRET, FRET = FluorescenceRET, FluorescenceIntensityFRET = FluorescenceRET, FITop = FluorescenceIntensityTop, Fluorescence = FluorescenceIntensityTop, FIBottom = FluorescenceIntensityBottom, FIDA = FluorescenceIntensityDual,
+        FP = FluorescencePolarization, Polarization = FluorescencePolarization, TRF = TimeResolvedFluorescence, TimeResolved = TimeResolvedFluorescence, TimeResFluorescence = TimeResolvedFluorescence, TimeResFRET = TimeResolvedFRET,
+        Alpha = AlphaScreen, ImageEm = WhiteLightImaging, Injector = Injecting, FluLum = Fluorescence_Standard, FITuneEmission = Fluorescence_Spectral,
+        Absorption = Absorbance, TintAbs = Luminescence, SELVOVAN_FLUOR = Absorbance, TransmissionLum = LuminescenceFlash, Lum = Luminescence, LUM = Luminescence, LUMI = Luminescence, UnfilteredLum = Absorbance, UnfilteredTintLum = LuminescenceGlow, AequorinLuminescence = LuminescenceFlash, PulsedTintLum = AlphaScreen, Bret = BioLuminescenceRET, FI_Top = FluorescenceIntensityTop, Top = FluorescenceIntensityTop, TopReadFluorescence = FluorescenceIntensityTop, FInstFI = FluorescenceIntensityTop, FL = FluorescenceIntensityTop, LED = FluorescenceIntensityTop, TintFl = FluorescenceIntensityDual, FI_Bottom = FluorescenceIntensityBottom, FluorescenceBottom = FluorescenceIntensityBottom, CoronaFluorescence = FluorescenceIntensityBottom, FlPol = FluorescencePolarization, FlPolAnisotropy = FluorescencePolarization, FInstFP = FluorescencePolarization, TimeOneEmWL = TimeResolvedFluorescence, TimeTwoEmWL = TimeResolvedFluorescenceDual, Photomultiplier = TimeResolvedFluorescenceDual, AlphaScreenLuminescence = AlphaScreen, DualFluorescence = FluorescenceIntensityDual, FluoFocusFluorescence = FluorescenceIntensityDual, LedExcitation = WhiteLightImaging, HTRF = TimeResolvedFRET, RET_TRF = TimeResolvedFRET, Injection = Injecting, InjectorOn = Injecting, InjectorPMT = Injecting, NotSpecified = Undefined, Membrane = Nano_TRF
     }
 
 	/// <summary>
@@ -115,7 +125,10 @@ namespace Apex.Extensibility.Interfaces
 		Column  = 0x02,
 		Well    = 0x04,
 		Plate   = 0x08,
-		Vertical = 0x10, W2L1C0R0 = 0x20, W2L1C0R1 = 0x40, W2L1C1R0 = 0x80, W2L1C1R1 = 0x100
+		Vertical = 0x10, W2L1C0R0 = 0x20, W2L1C0R1 = 0x40, W2L1C1R0 = 0x80, W2L1C1R1 = 0x100,
+		Aborbance = 0x200, Average = 0x400, CrossBased = 0x800, Flash = 0x1000, Imaging = 0x2000, IncreasingSpectrumScan = 0x4000, Kinetic = 0x8000, MatrixScan = 0x10000, Scan = 0x20000, Tune = 0x40000, WellScan = 0x80000,
+		Rows = Row, Cols = Column, Columnwise = Column, Wells = Well, PlateCopy = Plate,
+		EndPoint = 0x100000, FastKinetic = 0x200000, CuvetteIntegration = 0x400000, Cycle = 0x800000, Batch = 0x1000000, SingleWl = 0x2000000, ModeLoop = 0x4000000, SRWMode = 0x8000000, Profile = 0x10000000, RunToRun = 0x20000000, RowColumnBatch = 0x40000000, None = 0, All = 0x7FFFFFFF, Endpoint = EndPoint, Point = EndPoint, Single = EndPoint, single = EndPoint, SingleTk = EndPoint, Photometric = EndPoint, Endpoint2Wavelength = EndPoint, ModeEnd = EndPoint, fast = FastKinetic, KineticAny = Kinetic, CycleKinetic = Kinetic, Repeats = Kinetic, PmInjectKinetic = Kinetic, ModeTop = Kinetic, ModeMid = ModeLoop, Cycles = Cycle, Period = Cycle, KineticByRow = Row, RowKinetic = Row, Row_Col = Row, RowByRow = Row, row = Row, ScanByRows = Row, KineticByCol = Column, ColKinetic = Column, ColumnKinetic = Column, CycleCol = Column, Col_Row = Column, ColumnByColumn = Column, Col = Column, col = Column, ScanByCols = Column, WellKinetic = Well, WellByWell = Well, WellMode = Well, ScanByRowsUnidirectional = Well, PlateMode = Plate, Area = Scan, Concurrent = Scan, ScanRead = Scan, TopRead = Plate, BottomRead = Well
 	}
 
 	[Flags]
@@ -127,7 +140,12 @@ namespace Apex.Extensibility.Interfaces
 		Eject           = 0x08,
 		Load            = 0x10,
         Pause           = 0x20,
-        Dispense        = 0x40
+        Dispense        = 0x40,
+        ReadyForRead    = 0x80,
+        Incubation      = 0x100,
+        Start           = 0x200,
+        None = 0, Temperature = Temper, MicroplateIn = Load,
+        SetTemperature = Temper
     }
 
     /// <summary>
@@ -145,7 +163,16 @@ namespace Apex.Extensibility.Interfaces
 		P1536           = 0x40,
 		Custom          = 0x80,
         P3456           = 0x100,
-        P1              = 0x200
+        P1              = 0x200,
+        MFilter         = 0x400,
+        SBS128          = 0x800,
+        Membrane        = 0x1000,
+        NarrowTube      = 0x2000,
+        Microplate = P6 | P12 | P24 | P48 | P96 | P384 | P1536 | P3456,
+        Plate6 = P6, Plate12 = P12, Plate24 = P24, Plate48 = P48, Plate96 = P96, Plate384 = P384, Plate1536 = P1536, Fmt384 = P384,
+        F1 = P1, F6 = P6, F12 = P12, F24 = P24, F48 = P48, F96 = P96, F384 = P384, UF = P1536,
+        SBS6 = P6, SBS12 = P12, SBS24 = P24, SBS48 = P48, SBS96 = P96, SBS384 = P384, SBS1536 = P1536,
+        Area = 0x4000, Array = 0x8000, Imaging = 0x10000, Mp32 = 0x20000, NH = 0x40000, P1536FL = 0x80000, PCR384 = 0x100000, Petri = 0x200000, Plate1536ByDesign = 0x400000, Slide = 0x800000, ULD384 = 0x1000000, bd384w = 0x2000000, i_Plate1_2000000 = 0x4000000, None = 0, All96 = P96, All384 = P384, F384Pro = P384, F1536 = P1536, F3456 = P3456, Format96 = P96, Format384 = P384, Format1536 = P1536, Format3456 = P3456, Format8x12 = P96, Microplate1536Wells = P1536, Wells96 = P96, Wells384 = P384, Wells1536 = P1536
 	}
 
  	/// <summary>
@@ -219,7 +246,14 @@ namespace Apex.Extensibility.Interfaces
 		TransmExt           = 0x10,
 		RLU                 = 0x20,
         RFU                 = 0x40,
-        Image               = 0x80
+        Image               = 0x80,
+        StDev               = 0x100,
+        Time                = 0x200,
+        Time_Std            = 0x400,
+        FluorescenceTimeAbsorbance = 0x800,
+        FluorescenceTimeCounts = 0x1000,
+        WellValue           = 0x2000,
+        Net = 0x4000, Kinetic = 0x8000, Endpoint = 0x10000, Plate = 0x20000, LifeTime = 0x40000, TimeResolved = 0x80000, Volts = 0x100000, All = 0x7FFFFFFF, Absorbance = OD, Normal = OD, Fluorescence = RFU, IntensityResult = RFU, LightIntensityFluoro = RFU, Luminescence = RLU, Counts = RLU, LightIntensityLumi = RLU, Imaging = Image, Raw = RawData, Lmb = RawData, Single = Endpoint, Well = WellValue
     }
 
 	public enum MethodType
@@ -232,7 +266,8 @@ namespace Apex.Extensibility.Interfaces
 	{
 		Tempering,
         Paused,
-        Waiting
+        Waiting,
+        Countdown = Waiting, PauseMethod = Paused, Temperature = Tempering, TemperizingCooling = Tempering
 	}
 
 	public enum PmtGainType
@@ -242,7 +277,10 @@ namespace Apex.Extensibility.Interfaces
 		High,
 		Manual,
 		Auto,
-		Digital
+		Digital,
+		UltraFlash,
+		Fixed = Manual, Normal = Medium, Optimal = Auto,
+		PMT_GAIN_Factor = 7, FixedPmtGain = Manual, ManualPmtGain = Manual
 	}
 
 	public enum eWellBottomShape

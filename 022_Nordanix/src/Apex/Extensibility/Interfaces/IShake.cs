@@ -15,7 +15,11 @@ namespace Apex.Extensibility.Interfaces
         Squared = 0x4,
 		LinearX = 0x8,
 		LinearY = 0x10,
-		DoubleOrbital = 0x20
+		DoubleOrbital = 0x20,
+		Double = 0x40,
+		Clockwise360 = 0x80,
+		All = 0xFF,
+		Double_Orbital = DoubleOrbital, Vortex = Squared
     }
 
     /// <summary>
@@ -47,7 +51,8 @@ namespace Apex.Extensibility.Interfaces
         /// </summary>
         Pre = 0,
         PreAndInterval = 1,
-        Interval = 2
+        Interval = 2,
+        None = Pre, StartStop = PreAndInterval, Follow = Interval
     }
 
     public enum ShakeIntensity
@@ -57,7 +62,9 @@ namespace Apex.Extensibility.Interfaces
         /// </summary>
         Low = 0,
         Medium,
-        High
+        High,
+        Soft = Low, Slow = Low, Hard = High,
+        Fast = High, Orbital = Medium
     }
     /// <summary>
     /// Description der Schnittstelle für IShake.

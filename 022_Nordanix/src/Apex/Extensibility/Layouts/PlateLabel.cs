@@ -9,7 +9,8 @@ namespace Apex.Extensibility.Layouts
 	public enum PlateLabel
 	{
 		Alpha = 1,
-		Numeric = 2
+		Numeric = 2,
+		NumberingScheme = 3
 	}
 
 	/// <summary>
@@ -22,6 +23,9 @@ namespace Apex.Extensibility.Layouts
 		Portrait,
 		OppositeLandscape,
 		OppositePortrait,
-		A1 = Landscape, TopLeftToBottomLeft = Landscape, A12 = Portrait, TopRightToTopLeft = Portrait, H12 = OppositeLandscape, BottomRightToTopRight = OppositeLandscape, H1 = OppositePortrait, BottomLeftToBottomRight = OppositePortrait
+		A1 = Landscape, TopLeftToBottomLeft = Landscape, A12 = Portrait, TopRightToTopLeft = Portrait, H12 = OppositeLandscape, BottomRightToTopRight = OppositeLandscape, H1 = OppositePortrait, BottomLeftToBottomRight = OppositePortrait,
+		PortraitLeft, PortraitReverseLeft, Rows, ReverseRows,
+		Normal = Landscape, Rot180 = OppositeLandscape, PortraitReverse = OppositePortrait,
+		Landscape0 = Landscape, Landscape180 = OppositeLandscape, PortraitFlipped = OppositePortrait
 	}
 }
