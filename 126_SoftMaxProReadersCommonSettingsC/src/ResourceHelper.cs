@@ -107,9 +107,9 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents
         {
             { ReadType.Endpoint, "EP" },
             { ReadType.Kinetic, "KIN" },
-            { ReadType.Spectral, "SPEC" },
+            { ReadType.Spectrum, "SPEC" },
             { ReadType.WellScan, "WS" },
-            { ReadType.MultipleSpectra, "MS" }
+            { ReadType.MembraneScan, "MS" }
         };
 
         /// <summary>Collection to keep track of the read mode and corresponding resource keys</summary>
@@ -141,7 +141,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents
         /// <summary>Collection to keep track of the setting type and corresponding resource keys</summary>
         public static readonly Dictionary<SettingsType, string> SettingTypeResourceKeyMap = new Dictionary<SettingsType, string>
         {
-            { SettingsType.Instrument, "Settings_" },
+            { SettingsType.Plate, "Settings_" },
             { SettingsType.Cuvette, "CuvSettings_" }
         };
 

@@ -50,7 +50,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             mOkButton.Visibility = Visibility.Hidden;
             mCancelButton.IsEnabled = false;
 
-            mMessage.Text = _message + Resources.ChangingAperture;
+            mMessage.Text = _message + Properties.Resources.ChangingAperture;
 
             var operationControl = _reader as IReaderOperationsControl;
 
@@ -126,7 +126,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
         {
             var response = new CommandResponse
                 {
-                    Result = CommandResult.Hung
+                    Result = CommandResult.Failed
                 };
 
             ChangeApertureCompleted(response);
@@ -155,17 +155,17 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 
         private void UpdateUi()
         {
-            mCancelButton.Content = Resources.Close;
+            mCancelButton.Content = Properties.Resources.Close;
             mCancelButton.IsEnabled = true;
 
-            mMessage.Text = _message + Resources.ChangeApertureCompleted;
+            mMessage.Text = _message + Properties.Resources.ChangeApertureCompleted;
         }
 
         private static void NavigateToTopicIdInHelpFile()
         {
             const string helpTopicIdentifier = "HelpTopicId_OP_ChangeAperture";
 
-            var helpTopicId = ResourceHelper.GetHelpTopicId(helpTopicIdentifier);
+            var helpTopicId = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId(helpTopicIdentifier);
 
             DynamicHelp.DynamicHelp.ShowHelpTopic(null, helpTopicId);
         }

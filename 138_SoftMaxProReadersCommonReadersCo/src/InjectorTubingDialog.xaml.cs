@@ -94,7 +94,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
         {
             const string helpTopicIdentifier = "HelpTopicId_OP_InjectorTubing";
 
-            var helpTopicId = ResourceHelper.GetHelpTopicId(helpTopicIdentifier);
+            var helpTopicId = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId(helpTopicIdentifier);
 
             DynamicHelp.DynamicHelp.ShowHelpTopic(null, helpTopicId);
         }

@@ -77,7 +77,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pmtName = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(PmtName));
             }
         }
 
@@ -88,7 +88,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInjPAvailable = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsInjPAvailable));
             }
         }
 
@@ -98,7 +98,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorLifeVolume = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(PInjectorLifeVolume));
             }
         }
 
@@ -108,7 +108,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorUsedVolume = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(PInjectorUsedVolume));
             }
         }
 
@@ -118,7 +118,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorTubeLifeLeft = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(PInjectorTubeLifeLeft));
             }
         }
 
@@ -128,7 +128,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorStepsPerMicroLiter = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(PInjectorStepsPerMicroLiter));
                 // Update the underlying data of InjectorTubeInfo[][] array with data.
                 _mInjectorTubingInfos[_mPmtIndex, InjPIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
             }
@@ -142,7 +142,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInjMAvailable = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsInjMAvailable));
             }
         }
 
@@ -152,7 +152,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorLifeVolume = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(MInjectorLifeVolume));
             }
         }
 
@@ -162,7 +162,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorUsedVolume = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(MInjectorUsedVolume));
             }
         }
 
@@ -172,7 +172,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorTubeLifeLeft = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(MInjectorTubeLifeLeft));
             }
         }
 
@@ -182,7 +182,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorStepsPerMicroLiter = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(MInjectorStepsPerMicroLiter));
                 // Update the underlying data of InjectorTubeInfo[][] array with data.
                 _mInjectorTubingInfos[_mPmtIndex, InjMIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
             }

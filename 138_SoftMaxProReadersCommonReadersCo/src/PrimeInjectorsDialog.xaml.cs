@@ -79,7 +79,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
         {
             const string helpTopicIdentifier = "HelpTopicId_OP_PrimeInjectors";
 
-            var helpTopicId = ResourceHelper.GetHelpTopicId(helpTopicIdentifier);
+            var helpTopicId = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId(helpTopicIdentifier);
 
             DynamicHelp.DynamicHelp.ShowHelpTopic(null,helpTopicId);
         }

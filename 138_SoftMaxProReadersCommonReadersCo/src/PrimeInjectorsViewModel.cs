@@ -4,6 +4,7 @@ using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers.CommonReadersControls.Interface;
 using SoftMaxPro.Readers.CommonReadersControls.Properties;
 using SoftMaxPro.Logger;
+using SoftMaxPro.Readers.ReaderUI;
 
 
 namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
@@ -66,7 +67,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             OperationCallback primeCompletedCallback = PrimeCompleted;
             (Reader as IReaderInjectorControl)
                 ?.PerformInjectorOperation(
-                        InjectorOperations.ePrime,
+                        InjectorOperations.Prime,
                         InjectorsSelections.GetPInjectorSelections(),
                         InjectorsSelections.GetMInjectorSelections(),
                         NumberOfInjections,
@@ -128,7 +129,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
         /// </summary>
         private void PrimeCompleted(object obj)
         {
-            SmpLogger.Trace(TraceEventId.ListOperation,"Prime completed...");
+            SmpLogger.Trace(TraceEventId.Readers,"Prime completed...", "");
             IsOperationRunning = false;
             IsPrimeEnabled = true;
         }
@@ -143,7 +144,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isOperationRunning = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsOperationRunning));
             }
         }
         
@@ -153,7 +154,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInError = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsInError));
                 // Leaving the error state re-enables Prime only if no operation is running.
                 IsPrimeEnabled = !IsInError;
             }
@@ -167,7 +168,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
                 // Prime can never be enabled while an operation is running, whatever value is
                 // assigned.
                 _isPrimeEnabled = (value && !IsOperationRunning);
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsPrimeEnabled));
             }
         }
 
@@ -177,7 +178,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _numberOfInjections = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(NumberOfInjections));
             }
         }
         
@@ -188,7 +189,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _primeSpeed = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(PrimeSpeed));
             }
         }
         #endregion

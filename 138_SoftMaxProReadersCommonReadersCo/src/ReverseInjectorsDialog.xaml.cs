@@ -99,7 +99,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
        
         private static void NavigateToTopicIdInHelpFile()
         {
-            var strHelpFileTopic = ResourceHelper.GetHelpTopicId("HelpTopicId_OP_ReverseInjectors");
+            var strHelpFileTopic = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId("HelpTopicId_OP_ReverseInjectors");
             DynamicHelp.DynamicHelp.ShowHelpTopic(null, strHelpFileTopic);
         }
 

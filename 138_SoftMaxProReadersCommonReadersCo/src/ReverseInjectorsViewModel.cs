@@ -4,6 +4,7 @@ using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers.CommonReadersControls.Interface;
 using SoftMaxPro.Readers.CommonReadersControls.Properties;
 using SoftMaxPro.Logger;
+using SoftMaxPro.Readers.ReaderUI;
 
 
 namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
@@ -52,7 +53,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             OperationCallback reverseCompletedCallback = ReverseCompleted;
             (Reader as IReaderInjectorControl)
                 ?.PerformInjectorOperation(
-                        InjectorOperations.eReverse,
+                        InjectorOperations.Reverse,
                         InjectorsSelections.GetPInjectorSelections(),
                         InjectorsSelections.GetMInjectorSelections(),
                         NumberOfInjections,
@@ -91,7 +92,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 
         private void ReverseCompleted(object obj)
         {
-            SmpLogger.Trace(TraceEventId.ListOperation,"Reverse completed...");
+            SmpLogger.Trace(TraceEventId.Readers,"Reverse completed...", "");
             // Cleared before re-enabling, since IsReverseEnabled refuses true while running.
             IsOperationRunning = false;
             IsReverseEnabled = true;
@@ -107,7 +108,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isOperationRunning = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsOperationRunning));
             }
         }
         
@@ -117,7 +118,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInError = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsInError));
                 // The running check is repeated here though the setter applies it too.
                 IsReverseEnabled = !IsInError && !IsOperationRunning;
             }
@@ -129,7 +130,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isReverseEnabled = (value && !IsOperationRunning);
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(IsReverseEnabled));
             }
         }
 
@@ -139,7 +140,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _numberOfInjections = value;
-                OnPropertyChanged();
+                OnPropertyChanged(nameof(NumberOfInjections));
             }
         }
         #endregion

@@ -144,7 +144,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 
         private static void NavigateToTopicIdInHelpFile()
         {
-            var strHelpFileTopic = ResourceHelper.GetHelpTopicId("HelpTopicId_OP_ShakePlate");
+            var strHelpFileTopic = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId("HelpTopicId_OP_ShakePlate");
             DynamicHelp.DynamicHelp.ShowHelpTopic(null, strHelpFileTopic);
         }
 

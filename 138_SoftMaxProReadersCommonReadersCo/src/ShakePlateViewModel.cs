@@ -8,6 +8,7 @@ using SoftMaxPro.ReadersSpecLSettings.Interface;
 using SoftMaxPro.Readers.CommonReadersControls.Interface;
 using System.Threading;
 using SoftMaxPro.Readers.CommonReadersControls.Properties;
+using SoftMaxPro.Readers.ReaderUI;
 namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 {
     /// <summary>

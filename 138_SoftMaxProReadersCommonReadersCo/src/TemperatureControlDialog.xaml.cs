@@ -159,7 +159,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 
         private static void NavigateToTopicIdInHelpFile()
         {
-            var targetTopic = ResourceHelper.GetHelpTopicId("HelpTopicId_OP_Incubator");
+            var targetTopic = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId("HelpTopicId_OP_Incubator");
             // No owner window is passed to the help viewer.
             DynamicHelp.DynamicHelp.ShowHelpTopic(null, targetTopic);
         }

@@ -4,6 +4,7 @@ using System.Windows;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.Utilities;
 using SoftMaxPro.ReaderInterface;
+using SoftMaxPro.Readers.ReaderUI;
 
 namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 {

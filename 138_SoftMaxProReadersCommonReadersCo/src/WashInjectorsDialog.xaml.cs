@@ -96,7 +96,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
        
         private static void NavigateToTopicIdInHelpFile()
         {
-            var strHelpFileTopic = ResourceHelper.GetHelpTopicId("HelpTopicId_OP_WashInjectors");
+            var strHelpFileTopic = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId("HelpTopicId_OP_WashInjectors");
             DynamicHelp.DynamicHelp.ShowHelpTopic(null, strHelpFileTopic);
         }
 

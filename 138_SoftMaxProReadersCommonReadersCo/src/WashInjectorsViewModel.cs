@@ -4,6 +4,7 @@ using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.Logger;
 using SoftMaxPro.Readers.CommonReadersControls.Interface;
 using SoftMaxPro.Readers.CommonReadersControls.Properties;
+using SoftMaxPro.Readers.ReaderUI;
 
 namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 {
@@ -91,7 +92,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
         /// </summary>
         private void WashCompleted(Object obj)
         {
-            SmpLogger.Trace(TraceEventId.FromReadersControlLibrary, "Wash completed...", "");
+            SmpLogger.Trace(TraceEventId.Readers, "Wash completed...", "");
             IsOperationRunning = false;
             IsWashEnabled = true;
         }

@@ -51,7 +51,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsUI
             mViewModel = new InjectionWellsViewModel(settingsModel);
             // Extended-area selection makes a click select a well together with its adjacent
             // wells; otherwise each well is selected on its own.
-            mPlateControl.SelectionBehavior = mViewModel.IsExtendedAreaSelection ? GALRARIX.PlateControl.SelectionBehavior.WellAndAdjacents : GALRARIX.PlateControl.SelectionBehavior.Individual;
+            mPlateControl.SelectionBehavior = mViewModel.IsExtendedAreaSelection ? GALRARIX.PlateControl.SelectionBehavior.Extended : GALRARIX.PlateControl.SelectionBehavior.Single;
 
             // With neither injector in use, well selection is disabled and the radio buttons are
             // left in their default state.

@@ -206,7 +206,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsUI
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("KineticTimingTab", "_Timing");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("KineticTimingTab", "_Timing");
         }
 
         private void UserControl_LostFocus(object sender, RoutedEventArgs e)

@@ -28,7 +28,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsUI
             mViewModel = new ReadAreaSettingsViewModel(settingsModel);
             // The selection mode is fixed at construction and does not follow later changes to the
             // view model.
-            this.mPlateControl.SelectionBehavior = mViewModel.IsExtendedAreaSelection ? SelectionBehavior.ExtendedSelectionMode : SelectionBehavior.DefaultSelectionMode;
+            this.mPlateControl.SelectionBehavior = mViewModel.IsExtendedAreaSelection ? SelectionBehavior.Extended : SelectionBehavior.Single;
         }
 
         /// <summary>

@@ -314,7 +314,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("ShakeTab", "_Shake");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("ShakeTab", "_Shake");
         }
     }
 }

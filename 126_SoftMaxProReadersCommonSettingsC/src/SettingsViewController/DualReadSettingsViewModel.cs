@@ -176,7 +176,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("DualReadTimingTab", "_Timing");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("DualReadTimingTab", "_Timing");
         }
 
         #endregion Properties

@@ -91,7 +91,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("EndpointTimingTab", "_Timing");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("EndpointTimingTab", "_Timing");
         }
 
         #endregion Properties

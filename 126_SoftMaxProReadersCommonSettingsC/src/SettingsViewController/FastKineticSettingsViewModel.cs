@@ -153,7 +153,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("FastKineticTimingTab", "_Timing");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("FastKineticTimingTab", "_Timing");
         }
 
         #endregion Properties

@@ -5,7 +5,6 @@ using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.Utilities;
 using SoftMaxPro.Readers.SettingsModel;
 using System.ComponentModel;
-using SoftMaxPro.ReaderInterface.EditorViewModel;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers.CommonReadersControls.Interface;
 

@@ -13,6 +13,7 @@ using SoftMaxPro.ReadersSpecLResourceHelper;
 using SoftMaxPro.ReadersSpecLSettings.Interface;
 using PlateControlViewModel = SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2.ViewModel.PlateControlViewModel;
 using DualSelectionWellVM = SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2.WellControls.ViewModel.DualSelectionWellVM;
+using WellTypes = SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2.ViewModel.WellTypes;
 
 namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 {
@@ -53,7 +54,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
             // The plate view is rebuilt on each call, so any well flags set on the previous plate
             // view are lost and are restored by the two sync steps below.
-            mInjectionWellsPlateViewModel = new PlateControlViewModel(size, WellTypes.Injection, true);
+            mInjectionWellsPlateViewModel = new PlateControlViewModel(size, WellTypes.Dual, true);
             mInjectionWellsPlateViewModel.DisplayAlternateLabels = false;
             mInjectionWellsPlateViewModel.IsExtendedSelection = settings.ReadAreaSettings.IsExtendedSelection;
             // Only the wells in the read area are shown, so injection wells can only be picked
@@ -268,7 +269,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         }
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("InjectionWellsTab", "_InjectionWells");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("InjectionWellsTab", "_InjectionWells");
         }
     }
 }

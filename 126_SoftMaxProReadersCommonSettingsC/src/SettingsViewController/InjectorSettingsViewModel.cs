@@ -306,7 +306,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("InjectionAndDelayTab", "_InjectionAndDelay");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("InjectionAndDelayTab", "_InjectionAndDelay");
         }
 
         public void OnInjectorSettingsChanged()

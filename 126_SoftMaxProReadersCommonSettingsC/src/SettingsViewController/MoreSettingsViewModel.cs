@@ -358,7 +358,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         private ParameterSuite GetHelpInformation()
         {
             // The tab and resource keys must match the entries the help resource helper looks up.
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("MoreTab", "_More");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("MoreTab", "_More");
         }
     }
 }

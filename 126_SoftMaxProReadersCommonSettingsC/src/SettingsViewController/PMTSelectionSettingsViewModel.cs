@@ -360,7 +360,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         private ParameterSuite GetHelpInformation()
         {
             // The tab and resource keys must match the entries the help resource helper looks up.
-            return ResourceHelper.HelpParameterSuiteForSettingsTab("PMTSelectionsTab", "_PMTSelections");
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab("PMTSelectionsTab", "_PMTSelections");
         }
     }
 }

@@ -59,7 +59,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
             var plateSize = new PlateSize(settingsWithPlate.PlateNumberOfRows, settingsModel.Settings.PlateNumberOfColumns);
             // The previous plate control view model is replaced without being disposed here; only
             // the one held at Dispose time is released.
-            mReadAreaPlateViewModel = new PlateControlViewModel(plateSize, WellTypes.ReadAreaWells, true);
+            mReadAreaPlateViewModel = new PlateControlViewModel(plateSize, WellTypes.Base, true);
 
             // Alternate labels are shown only for a plate of exactly 1536 wells; for example 32
             // rows by 48 columns gives 1536 and turns them on.
@@ -207,7 +207,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         [SuppressMessage("Microsoft.Reliability", "CA2000:DisposeObjectsBeforeLosingScope", Justification = "The new parameter suite item is returned, which will be disposed of elsewhere.")]
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.HelpParameterSuiteForSettingsTab(
+            return ReadersSpecLResourceHelper.ResourceHelper.HelpParameterSuiteForSettingsTab(
                 "ReadAreaTab", "_ReadArea");
         }
 
