@@ -48,7 +48,9 @@ namespace GALRARIX.Utilities
 		/// <summary>
 		/// Available memory is at levels that can cause problems instrument or data transfers.
 		/// </summary>
-		Low
+		Low,
+		// Name the view controller (040) uses.
+		WarningLevel = Low
 	}
 
 	/// <summary>

@@ -33,6 +33,14 @@ namespace GALRARIX.Utilities
         #endregion
 
         /// <summary>
+        ///     Constructor for a parameter without a description (the Paradigm plug-in, 086, uses it).
+        /// </summary>
+        public ValueParameter(ParameterSuite container, string id, string displayName, object value)
+            : this(container, id, displayName, value, string.Empty)
+        {
+        }
+
+        /// <summary>
         ///     Constructor for ParameterBase
         /// </summary>
         /// <param name="container">ParameterSuite reference to which this parameter will be added</param>

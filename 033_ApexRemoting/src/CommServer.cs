@@ -46,7 +46,12 @@ namespace Apex.Remoting
         Online = 1,
         Busy,
         FWUpdate,
-        Operational = Online, Active = Online, NotInitialized = Offline
+        Operational = Online, Active = Online, NotInitialized = Offline, READY = Online, Ready = Online, Idle = Online, Disconnected = Offline,
+        // Names the Paradigm plug-in (086) uses.
+        Available = Online,
+        Connected = Online,
+        Free = Online,
+        Updating = FWUpdate
     };
 
     /// <summary>
@@ -88,7 +93,15 @@ namespace Apex.Remoting
         /// <summary>
         /// module firmware
         /// </summary> 
-        Module
+        Module,
+        // No firmware part: a boot loader or whole-package file (038).
+        None = 3,
+        Pic = PIC,
+        // Names the Paradigm plug-in (086) uses.
+        App = Instrument,
+        Custom = 6,
+        F_0 = 7,
+        ModuleFirmware = Module
     };
 
     /// <summary>

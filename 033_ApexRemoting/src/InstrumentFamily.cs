@@ -23,6 +23,10 @@ namespace Apex.Remoting
         EMaxPlus,
         FluoroskanAscent,
         PlateReader,
-        Unknown = 0, Scorpio = Scorpion
+        Unknown = 0, Scorpio = Scorpion,
+	    // Names the Paradigm plug-in (086) uses.
+	    POLARStar = 18,
+	    POLARStar2 = 19,
+	    POLARStar3 = 20
 	}
 }

@@ -21,7 +21,16 @@ namespace SoftMaxPro.Readers
         Timing,
         TimeResolvedSettings,
         WellScanSetting,
-        Wavelength
+        Wavelength,
+        // Names the Paradigm plug-in (086) uses.
+        KineticSettings = 12,
+        Membrane = 13,
+        Mixer = 14,
+        PMT = 15,
+        PlateDescriptor = 16,
+        SensitivitySettings = 17,
+        TuneWavelengthSettingsTab = 18,
+        WellScan = 19
     }
 
     /// <summary>
@@ -46,7 +55,10 @@ namespace SoftMaxPro.Readers
         TabOLH,
         HeaderError,
         ContentError,
-        TabError
+        TabError,
+        // Names the Paradigm plug-in (086) uses.
+        HelpImage = 16,
+        HelpLabel = 17
     }
 
     /// <summary>

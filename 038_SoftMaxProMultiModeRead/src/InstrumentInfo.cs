@@ -3,12 +3,10 @@ using Nordanix.Utilities;
 using Apex.Device;
 using Apex.Device.Cartridges;
 using Apex.Extensibility.Device;
-using Apex.Extensibility.Extensions;
 using Apex.Extensibility.Interfaces;
 using Apex.Remoting;
 
 using GALRARIX.CommonComponents.Logging;
-using GALRARIX.CommonComponents.Settings;
 
 using SoftMaxPro.Logger;
 using SoftMaxPro.MultiModeSettings;

@@ -14,7 +14,6 @@ using Apex.Extensibility.Interfaces;
 using Apex.Remoting;
 
 using GALRARIX.CommonComponents.Logging;
-using GALRARIX.CommonComponents.Settings;
 
 using GALRARIX.ExceptionLogging;
 

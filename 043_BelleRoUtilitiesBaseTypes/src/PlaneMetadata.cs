@@ -8,7 +8,7 @@ namespace BelleRo.Utilities.BaseTypes {
    /// calibration or the site of the plane, keyed by the MetadataKeys names.
    /// </summary>
    [CLSCompliant(true)]
-   public class PlaneMetadata {
+   public class PlaneMetadata : IMemoryConsumer {
 
       /// <summary>
       /// Construct a new instance around the given values; the dictionary is kept, not copied.
@@ -23,6 +23,21 @@ namespace BelleRo.Utilities.BaseTypes {
       public Dictionary<string, object> Data {
          get;
          private set;
+         }
+
+      /// <summary>
+      /// Get the memory the values take, estimated from the key and string lengths (two bytes a
+      /// character) and eight bytes for any other value, so the cache can account for metadata.
+      /// </summary>
+      public long MemoryConsumptionInBytes {
+         get {
+            long bytes = 0;
+            foreach (KeyValuePair<string, object> entry in Data) {
+               string text = entry.Value as string;
+               bytes += 2 * entry.Key.Length + (text != null ? 2 * text.Length : 8);
+               }
+            return bytes;
+            }
          }
 
       /// <summary>

@@ -27,10 +27,10 @@ namespace Pellalin.Transforms
                     "Max Width",
                     30.0,
                     "Intensity",
-                    100);
+                    100, null, false);
 
             // Column info IDs are generated after the decorator is built, as part of construction.
-            this.Parameters.GenerateColumnInfoIds();
+            this.Parameters.GenerateColumnInfoIds(null);
         }
     }
 }

@@ -161,7 +161,7 @@ namespace Pellalin.Transforms
             // Local-threshold defaults: the approximate width runs from 5.0 to 30.0, and the
             // minimum nucleus intensity is 100. They only matter when SegmentationMethod is
             // LocalThreshold.
-            this.LocalThresholdParameters = new FeatureDecorator(this, String.Empty, "ApproxMinWidth", 5.0, "ApproxMaxWidth", 30.0, "MinNucleusIntensity", 100);
+            this.LocalThresholdParameters = new FeatureDecorator(this, String.Empty, "ApproxMinWidth", 5.0, "ApproxMaxWidth", 30.0, "MinNucleusIntensity", 100, null, false);
         }
 
         /// <summary>

@@ -34,7 +34,7 @@ namespace Pellalin.Transforms
             // These names are the measurements listed as analysis properties for the result
             // objects.
             var analysisProperties = new List<string> { "ObjectID", "Area", "Integrated Intensity", "Average Intensity" };
-            this.Properties = new TransformBaseProperties(UserStrings.CountCellsDisplayName, PellalinCountCells._Version, generatesMasks: false, hasConfiguration: true, analysisProperties: analysisProperties, generatesStatistics: true);
+            this.Properties = new TransformBaseProperties(UserStrings.CountCellsDisplayName, PellalinCountCells._Version, false, true, analysisProperties, true, false, false, true);
         }
 
         [SuppressMessage("Microsoft.Naming", "CA1710:IdentifiersShouldHaveCorrectSuffix")]
@@ -162,7 +162,7 @@ namespace Pellalin.Transforms
                     PlaneMetadata invertedMetadata = null;
                     // The inverted pixels replace source. The original metadata is kept for the
                     // new data source, because invertedMetadata is not used after this call.
-                    invertDataSink.GetResultPixelsData(invertParameters.OutputImageNames[0].GetValue(), ref source, ref invertedMetadata);
+                    invertDataSink.GetResultPixelsData(invertParameters.OutputImageNames[0].GetValue(), out source, out invertedMetadata);
 
                     // The inverted image is registered under the cell-image name, because counting
                     // looks its input up by that name.
@@ -187,7 +187,7 @@ namespace Pellalin.Transforms
 
             // Counting always uses the BaumlineSeeded algorithm. Only intensity and the min/max
             // widths come from this transform's settings.
-            countInputs.RootAlgorithmType.SetValue((int)CountNucleiAlgorithmType.BaumlineSeeded);
+            countInputs.RootAlgorithmType.SetValue((int)BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.RootAlgorithm.Squared);
             countInputs.Parameters.Intensity.SetValue(inputParameters.Parameters.Intensity.GetValue());
             countInputs.Parameters.ApproximateMinimumWidth.SetValue(inputParameters.Parameters.ApproximateMinimumWidth.GetValue());
             countInputs.Parameters.ApproximateMaximumWidth.SetValue(inputParameters.Parameters.ApproximateMaximumWidth.GetValue());

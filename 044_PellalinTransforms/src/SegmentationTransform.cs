@@ -10,6 +10,7 @@ using BelleRo.ImageAnalysis.Transforms;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Transforms;
+using BelleRo.Utilities.Parameters;
 
 namespace Pellalin.Transforms
 {

@@ -30,13 +30,13 @@ namespace Pellalin.Transforms
             Properties = new TransformBaseProperties(
                 displayName:UserStrings.SimpleThresholdDisplayName,
                 version: _Version,
-                isSpatial: false,
-                isImplemented: true,
-                resultColumnNames: new List<string>(),
-                isSharedMemoryAllowed: true,
-                isVisible: false,
-                supportsBatch:false,
-                hasBelleRoUI:true);
+                acceptsSegmentation: false,
+                producesSegmentation: true,
+                objectMeasurementColumnNames: new List<string>(),
+                acceptsPixels: true,
+                producesPixels: false,
+                isAdditionalPlaneAllowed: false,
+                renumberObjectID: true);
         }
 
         public override TransformParameters CreateDefaultParameterList()
@@ -47,8 +47,8 @@ namespace Pellalin.Transforms
             var outputMaskNames = new SimpleThresholdOutputMaskNames();
 
             var parameters = new TransformParameters(
-                name: UserStrings.SimpleThresholdDisplayName,
-                uniqueId: UniqueId,
+                displayName: UserStrings.SimpleThresholdDisplayName,
+                transformId: UniqueId,
                 version: _Version,
                 inputParameters: inputParameters,
                 inputImageNames: inputImageNames,

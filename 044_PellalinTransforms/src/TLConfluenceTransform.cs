@@ -55,13 +55,13 @@ namespace Pellalin.Transforms
             Properties = new TransformBaseProperties(
                 displayName: UserStrings.TLConfluenceDisplayName,
                 version: _Version,
-                isSpatial: is_spatial,
-                isImplemented: is_implemented,
-                resultColumnNames: resultColumnNames,
-                isSharedMemoryAllowed: is_shared_memory_allowed,
-                isVisible: is_visible,
-                supportsBatch: supports_batch,
-                hasBelleRoUI:true);
+                acceptsSegmentation: false,
+                producesSegmentation: true,
+                objectMeasurementColumnNames: resultColumnNames,
+                acceptsPixels: true,
+                producesPixels: false,
+                isAdditionalPlaneAllowed: false,
+                renumberObjectID: true);
 
             _CreateImageFeatureInfos();
         }
@@ -97,8 +97,8 @@ namespace Pellalin.Transforms
             var uniqueId = UniqueId;
             // default transform parameters
             var parameters = new MachineLearningTransformParameters(
-                name: UserStrings.TLConfluenceDisplayName,
-                uniqueId: uniqueId,
+                displayName: UserStrings.TLConfluenceDisplayName,
+                transformId: uniqueId,
                 version: version,
                 inputParameters: inputParameters,
                 inputImageNames: inputImageNames,

@@ -83,7 +83,7 @@ namespace Pellalin.Transforms
 				CanBeSkipped,
 				RequiresRegionInformation,
 				MorphometryCalculations.ColumnNames,
-				hasDetectionImage: true);
+				true, false, false, true);
 		}
 
 		/// <summary>
@@ -317,7 +317,7 @@ namespace Pellalin.Transforms
 			int approximateMaximumWidthInPixels = localThresholdSegmentationParameters.ApproximateMaximumWidthInPixels(segmentationMetadata);
 			int intensity = localThresholdSegmentationParameters.Intensity.GetValue();
 
-			var nucleusParameters = new CountNuclei.Parameters
+			var nucleusParameters = new BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.CountNuclei.Parameters
 			{
 				approximateMinimumWidth = approximateMinimumWidthInPixels,
 				minimumNucleusIntensity = intensity,
@@ -341,7 +341,7 @@ namespace Pellalin.Transforms
 																 resultSegmentation.Height,  //_segmentationImageHight
 																 resultSegmentation.BitDepth, // _segmentationBitDepth
 																 nucleusParameters,
-																 out result))
+																 ref result))
 			{	
 				// The CountNuclei output is reduced to a binary mask so that both segmentation
 				// paths hand the grow and result steps the same kind of mask.
@@ -423,7 +423,7 @@ namespace Pellalin.Transforms
 					// the same exception as a failed segmentation, and no result data is written.
 					ranSuccessfully = AdvancedProcessingLibraryManager.BinaryProcessingLibrary.BinaryGrow(mask.PixelData.ToPointer(), mask.Width, mask.Height, mask.BitDepth,
 																																	grownMaskPixels.PixelData.ToPointer(), grownMaskPixels.Width, grownMaskPixels.Height, grownMaskPixels.BitDepth,
-																																	growObjectDistance, grow_with_mask: false, skip_dual_criteria: false);
+																																	growObjectDistance, ultimate: false, shouldAllowTouching: false);
 				}
 
 				if (ranSuccessfully)

@@ -13,7 +13,13 @@ namespace SoftMaxPro.ReaderInterface
         TimeResolvedFluorescence,
         Imaging,
         ImageAnalysis,
-        ImageAutofocus
+        ImageAutofocus,
+        // Names the Paradigm plug-in (086) uses.
+        AlphaScreen = 9,
+        BRET = 10,
+        CarouselEx = 11,
+        Scanning = 12,
+        Optimization = 13
     }
 
     /// <summary>
@@ -36,7 +42,34 @@ namespace SoftMaxPro.ReaderInterface
         FluorPolarWellscan,
         ImageAutofocus,
         Pathlength,
-        TimeResolvedSpectrum
+        TimeResolvedSpectrum,
+        // Names the view controller (040) uses.
+        PathLength = Pathlength,
+        EndPoint = Endpoint,
+        ABSORBANCE_SPECTRUM = Spectrum,
+        // Name the multimode device wrapper (099) uses.
+        Spectra = Spectrum,
+        // Names the Paradigm plug-in (086) uses.
+        CinechroSingleWavelength = 17,
+        EndPointWellScan = 18,
+        Luminescence = 19,
+        Membrane = MembraneScan,
+        MembraneRead = MembraneScan,
+        SinglePointOrKinetic = 20,
+        // Names the view controller's (040) subfolders use.
+        KineticRead = Kinetic,
+        SpectrumRead = Spectrum,
+        Spectral = Spectrum,
+        Well = WellScan,
+        ReadTypeNotApplicable = Plate,
+        AbsoluteQuantitation = 1000,
+        Bottom,
+        BottomWellScan,
+        Imaging,
+        Line,
+        MultiScan,
+        PlateVisionMiniPlateImaging,
+        Top
     }
 
     /// <summary>
@@ -47,7 +80,19 @@ namespace SoftMaxPro.ReaderInterface
         Plate,
         Cuvette,
         PlateSettings = Plate,
-        CuvetteSettings = Cuvette
+        CuvetteSettings = Cuvette,
+        // Names the view controller (040) uses.
+        AssayPlateReadSettings = Plate,
+        CuvetteReadSettings = Cuvette,
+        // A single plate read (099).
+        Single = Plate,
+        // Names the Paradigm plug-in (086) uses.
+        Absorbance = 8,
+        Endpoint = 9,
+        Measurement = 10,
+        Read = 11,
+        // Names the Paradigm plug-in (086) uses.
+        Standard = Plate
     }
 
     /// <summary>
@@ -57,7 +102,12 @@ namespace SoftMaxPro.ReaderInterface
     {
         NotAvailable,
         Pass,
-        Fail
+        Fail,
+        Unknown = NotAvailable,
+        // Names the Paradigm plug-in (086) uses.
+        ChecksumMismatch = Fail,
+        NoChecksum = NotAvailable,
+        SUCCESS = Pass
     }
 
     /// <summary>
@@ -67,7 +117,9 @@ namespace SoftMaxPro.ReaderInterface
     {
         Success,
         Failed,
-        Error
+        Error,
+        // Names the Paradigm plug-in (086) uses.
+        Failure = Failed
     }
 
     /// <summary>
@@ -107,6 +159,19 @@ namespace SoftMaxPro.ReaderInterface
         SendCommand,
         Read = StartRead,
         ReadRef = StartRefRead,
-        Shake = StartShake
+        Shake = StartShake,
+        // Names the view controller (040) uses.
+        GetFormulas = SendCommand + 1,
+        LogEventInformation,
+        CanReadCuvettes = CanReadCuvette,
+        NVRAM = GetNvramList,
+        // Names the Paradigm plug-in (086) uses.
+        Initialize = 26,
+        InstrumentConfigUI = 27,
+        SetOrGetIsAutomated = 28,
+        Temperature = 29,
+        TopRowCalibration = 30,
+        // Names the view controller's (040) subfolders use.
+        StatusChanged = 31
     }
 }

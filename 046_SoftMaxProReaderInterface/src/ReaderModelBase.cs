@@ -59,7 +59,31 @@ namespace SoftMaxPro.ReaderInterface
         Moving = 36,
         OffLine = 37,
         CalTableOff = 38,
-        Disconnected = 39
+        Disconnected = 39,
+        // Names the view controller (040) uses.
+        ReaderStopped = 40,
+        Started = 41,
+        Stopping = 42,
+        Failed = 43,
+        UserPaused = 44,
+        IDLE = 45,
+        ERROR = CommunicationError,
+        OFF_LINE = OffLine,
+        // Connection and firmware check done (038).
+        FINISHED = 46,
+        // Names the Paradigm plug-in (086) uses.
+        InitializationError = 50,
+        NotBusy = 51,
+        Success = 52,
+        // Names the view controller's (040) subfolders use.
+        OFFLINE = Offline,
+        Ready = 1000,
+        READER_STATUS_READY = Ready,
+        InternalReadingState,
+        NotLoggedIn,
+        REMOTELYOFFLINE,
+        Starting,
+        Warning
     }
 
     /// <summary>
@@ -77,7 +101,10 @@ namespace SoftMaxPro.ReaderInterface
         /// Drawer position reported by the serial readers.
         /// </summary>
         Closed = 4,
-        Open = 5
+        Open = 5,
+        // Names the Paradigm plug-in (086) uses.
+        Opened = Open,
+        Unknown = 6
     }
 
     /// <summary>

@@ -118,7 +118,7 @@ mBytesReceived += numBytesAvailable;
 int errorCode;
 if (CheckForErrorPattern(mBytesBuffer, mBytesReceived, numBytesAvailable, out errorCode))
 {
-SmpLogger.Trace(TraceEventId.CommError, "[ComPortS1.ReadDataIntoBuffer] Received error string pattern");
+SmpLogger.Trace(TraceEventId.ComPortErrors, "[ComPortS1.ReadDataIntoBuffer] Received error string pattern", "");
 mErrorPatternReceived = true;
 }
 }
@@ -217,7 +217,7 @@ protected override SerialCommandResponse CreateLastSendResponse()
 var response =
 new Series1SerialCommandResponse
 {
-CommandResult = mLastSendOK ? CommunicationResult.Success : CommunicationResult.EchoMissing,
+CommandResult = mLastSendOK ? CommunicationResult.Success : CommunicationResult.NotOk,
 ResponseString = string.Empty,
 ResponseBytes = GetResponseBytes(),
 IsCommandEchoSuccessful = mLastCommandEchoed

@@ -6,6 +6,7 @@ using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReadersCommon.Properties;
 using SoftMaxPro.Readers.Properties;
 using SoftMaxPro.Readers.SettingsModel;
+using Resources = SoftMaxPro.ReadersCommon.Properties.Resources;
 
 namespace SoftMaxPro.Readers
 {
@@ -57,7 +58,7 @@ public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
 {
 switch (settingsType)
 {
-case SettingsType.SingleReadFinal:
+case SettingsType.Plate:
 return new EmaxSettings {CurrentFilterConfiguration = CurrentFilterConfiguration};
 default:
 throw new NotSupportedException();
@@ -102,7 +103,7 @@ InternalReaderCommandsList.AddInternalCommand(filterConfigCommand);
 var groupSeparator = new InternalReaderSeparator("Separator1")
 {
 CommandPosition = 0,
-Group = CommandGroup.ReaderCommands
+Group = CommandGroup.Instrument
 };
 InternalReaderCommandsList.AddInternalCommand(groupSeparator);
 
@@ -121,7 +122,7 @@ null,
 @"/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png",
 @"/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png");
 
-openCloseDrawer.Group = CommandGroup.ReaderCommands;
+openCloseDrawer.Group = CommandGroup.Instrument;
 
 openCloseDrawer.ToolTip =
 new CommandToolTip(Resources.DrawerOpen, Resources.OpenCloseDrawerToolTipContent);

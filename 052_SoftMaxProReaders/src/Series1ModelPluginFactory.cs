@@ -6,14 +6,11 @@ using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.PluginFramework;
 using GALRARIX.DeviceInterface;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using SoftMaxPro.ExceptionSystem;
-using SoftMaxPro.Interfaces;
 using SoftMaxPro.Logger;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.Readers.Properties;
 using SoftMaxPro.Readers.SettingsModel;
-using Cultures = SoftMaxPro.Utilities.Cultures;
 using SoftMaxPro.ReadersCommon.Properties;
 
 namespace SoftMaxPro.Readers

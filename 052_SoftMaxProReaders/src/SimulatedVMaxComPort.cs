@@ -66,7 +66,7 @@ namespace SoftMaxPro.Readers
                 // Mimic a communication error caused by a non-ReaderCommand.
                 return new SerialCommandResponse
                 {
-                    CommandResult = CommunicationResult.CanceledReadMode
+                    CommandResult = CommunicationResult.NotOk
                 };
             }
 
@@ -177,7 +177,7 @@ namespace SoftMaxPro.Readers
                 // Any command that is not canned, not a read command, and not SWV or DWV is
                 // reported as an Error.
                 response.ResponseString = string.Empty;
-                response.CommandResult = CommunicationResult.Error;
+                response.CommandResult = CommunicationResult.NotOk;
             }
 
             return response;
@@ -336,7 +336,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Error
+                    CommandResult = CommunicationResult.NotOk
                 });
 
             mCannedResponses.Add(
@@ -344,7 +344,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Error
+                    CommandResult = CommunicationResult.NotOk
                 });
 
             mCannedResponses.Add(
@@ -352,7 +352,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Error    // won't find active cache file to read
+                    CommandResult = CommunicationResult.NotOk    // won't find active cache file to read
                 });
 
             mCannedResponses.Add(
@@ -360,7 +360,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Error    // won't find active cache file to read
+                    CommandResult = CommunicationResult.NotOk    // won't find active cache file to read
                 });
 
             mCannedResponses.Add(
@@ -368,7 +368,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Error
+                    CommandResult = CommunicationResult.NotOk
                 });
 
             mCannedResponses.Add(
@@ -376,7 +376,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Error
+                    CommandResult = CommunicationResult.NotOk
                 });
 
             mCannedResponses.Add(
@@ -392,7 +392,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "VE23\r\n",   // Mimic a response with a terminator.
-                    CommandResult = CommunicationResult.Error
+                    CommandResult = CommunicationResult.NotOk
                 });
 
             // This reply deliberately reports Error with a failed echo and carries four reset
@@ -402,7 +402,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "23\r\n",   // Mimic a response with a terminator.
-                    CommandResult = CommunicationResult.Error,
+                    CommandResult = CommunicationResult.NotOk,
                     ResponseBytes = new byte[] { 0x01, 0x02, 0x03, 0x04 },  // Mimic a reader reset.
                     IsCommandEchoSuccessful = false
                 });
@@ -422,7 +422,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "\r",
-                    CommandResult = CommunicationResult.EchoMatched,
+                    CommandResult = CommunicationResult.Ok,
                     ResponseBytes = new byte[] { 0x0d }
                 });
         }

@@ -11,10 +11,6 @@ using System.Text;
 using System.Threading;
 
 using GALRARIX.DeviceInterface;
-using MD.PluginsFramework.HelpAPI;
-using MD.PluginsFramework.Helpers;
-using MD.PluginsFramework.MDAttributes;
-using MD.PluginsFramework.Properties;
 
 using SoftMaxPro.Logger;
 using SoftMaxPro.Readers.ConfigUI;
@@ -133,11 +129,11 @@ namespace SoftMaxPro.Readers
                 // Initialization stops at the first command that fails or does not reach idle in
                 // time.
                 WaitResult waitResult = this.WaitForIdle(500, 5000);
-                if (waitResult == WaitResult.Shutdown)
+                if (waitResult == WaitResult.Disposed)
                 {
                     break;
                 }
-                if (waitResult == WaitResult.Timeout)
+                if (waitResult == WaitResult.NotIdle)
                 {
                     break;
                 }
@@ -264,7 +260,7 @@ namespace SoftMaxPro.Readers
             {
                 Series1SerialCommandResponse clearInstrumentBufferResponse = communication.SendCommand(clearInstrumentBufferCommand) as Series1SerialCommandResponse;
                 if (clearInstrumentBufferResponse != null && 
-                    clearInstrumentBufferResponse.CommandResult == CommunicationResult.CommandTimeout)
+                    clearInstrumentBufferResponse.CommandResult == CommunicationResult.Timeout)
                 {
                     if (clearInstrumentBufferResponse.ResponseBytes.Length == 0)
                     {
@@ -311,7 +307,7 @@ namespace SoftMaxPro.Readers
 
         public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
         {
-            if (settingsType == SettingsType.Read)
+            if (settingsType == SettingsType.Plate)
             {
                 var settings = new VmaxSettings { CurrentFilterConfiguration = CurrentFilterConfiguration };
                 return settings;
@@ -322,7 +318,7 @@ namespace SoftMaxPro.Readers
 
         public override void SetReaderSettings(ReaderSettingsBase inReaderSettings)
         {
-            if (inReaderSettings.SettingsType == SettingsType.Calibration)
+            if (inReaderSettings.SettingsType == SettingsType.Cuvette)
             {
                 // not used anymore
                 return;
@@ -493,31 +489,31 @@ namespace SoftMaxPro.Readers
             {
                 try
                 {
-                    if (this.Status == ReaderStatus.ReaderDisabled)
+                    if (this.Status == ReaderStatus.Offline)
                     {
-                        SmpLogger.Trace(TraceEventId.VMaxModelSendCommand, "[VMaxModel] ComPortSendCommandEx", command.CommandString);
+                        SmpLogger.Trace(TraceEventId.Readers, "[VMaxModel] ComPortSendCommandEx", command.CommandString);
                     }
                     // if device is in error state, check model. uses system commands
-                    if (this.Status == ReaderStatus.DeviceError)
+                    if (this.Status == ReaderStatus.Error)
                     {
                         string model = this.DetectDeviceOnPort(mComPort);
                         if (string.IsNullOrEmpty(model))
                         {
-                            return new SerialCommandResponse { CommandResult = CommunicationResult.CommandTimeout };
+                            return new SerialCommandResponse { CommandResult = CommunicationResult.Timeout };
                         }
                         if (!model.Equals(this.GetName()))
                         {
                             ReaderModelChangedEventArgs args = new ReaderModelChangedEventArgs(model, mComPort.Name);
 
                             this.OnReaderModelChanged(args);
-                            response.CommandResult = CommunicationResult.ChangeProtocol;
+                            response.CommandResult = CommunicationResult.InvalidHardware;
                             response.ResponseString = string.Empty;
                             return response;
                         }
-                        else if (this.Status == ReaderStatus.DeviceError)
+                        else if (this.Status == ReaderStatus.Error)
                         {
                             mStatus = ReaderStatus.Idle;
-                            OnStatusChanged(new StatusChangedEventArgs(mStatus, ReaderStatus.DeviceError));
+                            OnStatusChanged(new StatusChangedEventArgs(mStatus, ReaderStatus.Error));
                         }
                         response = mComPort.SendCommand(command) as SerialCommandResponse;
                     }
@@ -530,16 +526,16 @@ namespace SoftMaxPro.Readers
 
                         // If mComPort is null the default response is checked here; its
                         // CommandResult decides whether a timeout is logged.
-                        if (response.CommandResult == CommunicationResult.CommandTimeout)
+                        if (response.CommandResult == CommunicationResult.Timeout)
                         {
-                            SmpLogger.Trace(TraceEventId.VMaxModelCommandTimeout, "Command that timed out: " + command.CommandString, "Response received: " + response.ResponseString);
+                            SmpLogger.Trace(TraceEventId.ComPortErrors, "Command that timed out: " + command.CommandString, "Response received: " + response.ResponseString);
                         }
                     }
                 }
                 catch (UnauthorizedAccessException)
                 {
                     response.ResponseString = "";
-                    response.CommandResult = CommunicationResult.CommandTimeout;
+                    response.CommandResult = CommunicationResult.Timeout;
                 }
             }
             return response;
@@ -551,13 +547,13 @@ namespace SoftMaxPro.Readers
         private void ConstructExternalCommandList()
         {
             this.SupportedCommands.Clear();
-            this.SupportedCommands.Add(DeviceCommand.GeneralString, new CommandExecutor { Execute = SendStringCommand });
+            this.SupportedCommands.Add(DeviceCommand.SendCommand, new CommandExecutor { Execute = SendStringCommand });
             this.SupportedCommands.Add(DeviceCommand.StartRead, new CommandExecutor { Execute = this.StartRead });
             this.SupportedCommands.Add(DeviceCommand.StopRead, new CommandExecutor { Execute = StopRead });
-            this.SupportedCommands.Add(DeviceCommand.ReaderShake, new CommandExecutor { Execute = StartShake });
-            this.SupportedCommands.Add(DeviceCommand.ReaderShakeStop, new CommandExecutor { Execute = StopShake });
-            this.SupportedCommands.Add(DeviceCommand.ReaderDrawer, new CommandExecutor { Execute = OpenOrCloseDrawer });
-            this.SupportedCommands.Add(DeviceCommand.ReaderGoOffline, new CommandExecutor { Execute = this.GoOffline });
+            this.SupportedCommands.Add(DeviceCommand.StartShake, new CommandExecutor { Execute = StartShake });
+            this.SupportedCommands.Add(DeviceCommand.StopShake, new CommandExecutor { Execute = StopShake });
+            this.SupportedCommands.Add(DeviceCommand.OpenOrCloseDrawer, new CommandExecutor { Execute = OpenOrCloseDrawer });
+            this.SupportedCommands.Add(DeviceCommand.GoOffline, new CommandExecutor { Execute = this.GoOffline });
             this.SupportedCommands.Add(DeviceCommand.SetTemperature, new CommandExecutor { Execute = SetTemperature, CheckParameters = this.ValidateSetTemperatureParameters });
             this.SupportedCommands.Add(DeviceCommand.GetTemperature, new CommandExecutor { Execute = GetTemperature });
             this.SupportedCommands.Add(DeviceCommand.OpenDrawer, new CommandExecutor { Execute = OpenDrawer });
@@ -662,7 +658,7 @@ namespace SoftMaxPro.Readers
             mSyncEvents.StopReadEvent.Set();
             this.OnReadCompleted(null);
 
-            SmpLogger.Trace(TraceEventId.VMaxModelStopRead, "[VMaxModel] Stop read");
+            SmpLogger.Trace(TraceEventId.ReadStop, "[VMaxModel] Stop read", "");
             return new CommandResponse { Result = CommandResult.Success };
         }
 
@@ -739,7 +735,7 @@ namespace SoftMaxPro.Readers
 
         private void CloseDrawer()
         {
-            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.DeviceError)
+            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Error)
             {
                 return;
             }
@@ -750,7 +746,7 @@ namespace SoftMaxPro.Readers
         }
         private void OpenDrawer(bool waitOnCancel)
         {
-            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.DeviceError)
+            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Error)
             {
                 return;
             }
@@ -849,7 +845,7 @@ namespace SoftMaxPro.Readers
                 Series1Resources.FiltersToolTipContent);
             this.InternalReaderCommandsList.AddInternalCommand(filterConfiguration);
 
-            InternalReaderSeparator separator = new InternalReaderSeparator("Separator1") { CommandPosition = 0, Group = CommandGroup.Status };
+            InternalReaderSeparator separator = new InternalReaderSeparator("Separator1") { CommandPosition = 0, Group = CommandGroup.Instrument };
             this.InternalReaderCommandsList.AddInternalCommand(separator);
 
             // create command to shake the drawer
@@ -860,7 +856,7 @@ namespace SoftMaxPro.Readers
             {
                 Execute = StopShake
             }, 0, 90.0, "/SoftMaxPro.ReadersCommon;component/Resources/Shake.png", "/SoftMaxPro.ReadersCommon;component/Resources/Shake.png");
-            internalDrawerShake.Group = CommandGroup.Status;
+            internalDrawerShake.Group = CommandGroup.Instrument;
             internalDrawerShake.ToolTip = new CommandToolTip(CommonResources.DrawerShake, Properties.Resources.ShakeToolTipContent);
             this.InternalReaderCommandsList.AddInternalCommand(internalDrawerShake);
 
@@ -869,7 +865,7 @@ namespace SoftMaxPro.Readers
             {
                 Execute = OpenOrCloseDrawer
             }, null, null, 0, 90.0, "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png", "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png");
-            internalDrawerOpen.Group = CommandGroup.Status;
+            internalDrawerOpen.Group = CommandGroup.Instrument;
             internalDrawerOpen.ToolTip = new CommandToolTip(CommonResources.DrawerOpen, CommonResources.OpenCloseDrawerToolTipContent);
             this.InternalReaderCommandsList.AddInternalCommand(internalDrawerOpen);
 
@@ -1105,7 +1101,7 @@ namespace SoftMaxPro.Readers
                 if (!ReadInProgress && mShakeOperationDoneEvent.WaitOne(0))
                 {
                     SendCommandToReader(this.GetSeries1ReaderCommand(Series1ReaderCommandEnum.Local));
-                    if (Status != ReaderStatus.DeviceError)
+                    if (Status != ReaderStatus.Error)
                     {
                         Status = ReaderStatus.Idle;
                     }
@@ -1129,8 +1125,8 @@ namespace SoftMaxPro.Readers
         /// <returns>Idle if the read is finished, Shutdown if the model is being disposed, otherwise Busy</returns>
         protected override WaitResult WaitForIdle(int queryInterval, int timeout)
         {
-            SmpLogger.Trace(TraceEventId.VMaxModelStartRead, "[VMaxModel.WaitForIdle]");
-            WaitResult success = WaitResult.Busy;
+            SmpLogger.Trace(TraceEventId.ReadStart, "[VMaxModel.WaitForIdle]", "");
+            WaitResult success = WaitResult.NotIdle;
             // The number of checks is timeout divided by interval, for example 5000/500 gives 10
             // checks; an interval larger than the timeout gives zero checks and Busy.
             int maxNumQueries = timeout / queryInterval;
@@ -1140,12 +1136,12 @@ namespace SoftMaxPro.Readers
                 // interval.
                 if (mSyncEvents.DisposeReaderModelEvent.WaitOne(queryInterval, false))
                 {
-                    return WaitResult.Shutdown;
+                    return WaitResult.Disposed;
                 }
 
                 if (!ReadInProgress || this.AllExpectedDataSetsHaveBeenReceived())
                 {
-                    success = WaitResult.Idle;
+                    success = WaitResult.IsIdle;
                     break;
                 }
             }
@@ -1173,11 +1169,11 @@ namespace SoftMaxPro.Readers
             {
                 string plateId = base.UpdateReadIndexString(1);
                 string startTime = DateTime.Now.ToShortTimeString() + " " + DateTime.Now.ToShortDateString();
-                this.OnReaderStarted(StartReadEventArgs.CreateStartReadEventArgs(plateId, startTime, double.NaN));
+                this.OnReaderStarted(StartReadEventArgs.CreateStartReadEventArgs(plateId, startTime, double.NaN, null));
                 this.Status = ReaderStatus.Busy;
                 return true;
             }
-            SmpLogger.Trace(TraceEventId.VMaxModelStartRead, "[VMaxModel.SendSeriesStartReadCommands] Send read completed");
+            SmpLogger.Trace(TraceEventId.ReadStart, "[VMaxModel.SendSeriesStartReadCommands] Send read completed", "");
             // When setup fails the read is completed with no data and the reader returns to idle.
             this.OnReadCompleted(null);
             this.Status = ReaderStatus.Idle;
@@ -1186,7 +1182,7 @@ namespace SoftMaxPro.Readers
 
         private void SetKineticReadTimeInterval()
         {
-            if (mSettings.ReadType == ReadType.KineticOverTime)
+            if (mSettings.ReadType == ReadType.Kinetic)
             {
                 // The interval is truncated to whole seconds before conversion, so 2.5 s becomes
                 // 2000 ms.
@@ -1252,7 +1248,7 @@ namespace SoftMaxPro.Readers
                 if (!finalReadCommand.CommandString.Equals(echo))
                 {
                     string message = string.Format(CultureInfo.InvariantCulture, Series1Resources.CommandStringsAreDifferent, finalReadCommand.CommandString, echo);
-                    SmpLogger.Trace(TraceEventId.VMaxModelDataReceived, message, string.Empty);
+                    SmpLogger.Trace(TraceEventId.DataReceived, message, string.Empty);
                 }
 
                 int readDataLength = readData.ResponseBytes.Length;
@@ -1269,7 +1265,7 @@ namespace SoftMaxPro.Readers
                     {
                         string errorName = ErrorNames[errorType];
                         string errorMessage = Series1Resources.ResourceManager.GetString(errorName);
-                        SmpLogger.Trace(TraceEventId.VMaxModelDataReceived, "[VMaxModel.SendReadCommandForOneDataSet]", errorMessage);
+                        SmpLogger.Trace(TraceEventId.DataReceived, "[VMaxModel.SendReadCommandForOneDataSet]", errorMessage);
                         this.DisplayMessage(errorMessage);
                     }
 
@@ -1284,7 +1280,7 @@ namespace SoftMaxPro.Readers
                     lock (((ICollection)mReceivedDataQueue).SyncRoot)
                     {
                         var readQueueData = new ReadQueueData { Data = dataString, ReadType = mSettings.ReadType };
-                        if (mSettings.ReadType == ReadType.KineticOverTime)
+                        if (mSettings.ReadType == ReadType.Kinetic)
                         {
                             var settings = this.mSettings.TimeBasedSettings as MaxlineKineticSettings;
                             // The time stamp is the data set index times the interval in seconds,
@@ -1294,7 +1290,7 @@ namespace SoftMaxPro.Readers
                         }
 
                         var dataSetEnqueuedMessage = String.Format(CultureInfo.InvariantCulture, "Dataset {0}", mDataSetIndex);
-                        SmpLogger.Trace(TraceEventId.VMaxModelDataReceived, "[VMaxModel] Data received", dataSetEnqueuedMessage);
+                        SmpLogger.Trace(TraceEventId.DataReceived, "[VMaxModel] Data received", dataSetEnqueuedMessage);
                         mReceivedDataQueue.Enqueue(readQueueData);
                         mSyncEvents.DataReadyEvent.Set();
                     }
@@ -1305,21 +1301,21 @@ namespace SoftMaxPro.Readers
         private bool IsCommandTimeoutOrFail(SerialCommandResponse commandResponse, bool displayMessageOnError = true)
         {
             bool fail = false;
-            if (commandResponse.CommandResult == CommunicationResult.CommandTimeout)
+            if (commandResponse.CommandResult == CommunicationResult.Timeout)
             {
                 // Any timeout puts the reader in device error, which makes the next send re-detect
                 // the model.
-                Status = ReaderStatus.DeviceError;
+                Status = ReaderStatus.Error;
                 fail = true;
                 if (displayMessageOnError)
                 {
-                    SmpLogger.Trace(TraceEventId.VMaxModelSendCommand, Properties.Resources.ErrorSendCommandTimeout, string.Empty);
+                    SmpLogger.Trace(TraceEventId.Readers, Properties.Resources.ErrorSendCommandTimeout, string.Empty);
                 }
             }
-            else if (commandResponse.CommandResult == CommunicationResult.Fail)
+            else if (commandResponse.CommandResult == CommunicationResult.NotOk)
             {
                 fail = true;
-                SmpLogger.Trace(TraceEventId.VMaxModelSendCommand, Properties.Resources.ErrorSendCommandFail, string.Empty);
+                SmpLogger.Trace(TraceEventId.Readers, Properties.Resources.ErrorSendCommandFail, string.Empty);
             }
             else
             {
@@ -1506,7 +1502,7 @@ namespace SoftMaxPro.Readers
 
         protected override Collection<WavelengthData> ParseQueueData(string dataString, out ChecksumResult result, out float readTemperature, double startTime)
         {
-            result = ChecksumResult.ChecksumIgnored;
+            result = ChecksumResult.NotAvailable;
             readTemperature = float.NaN;
 
             Series1PlateEndpointParser Parser = new Series1PlateEndpointParser(dataString,
@@ -1542,7 +1538,7 @@ namespace SoftMaxPro.Readers
         private int CalculateSimulationPollingDelay()
         {
             int simulationDelay = constDefaultSimulatedPollingInterval;
-            if (mSettings.ReadType == ReadType.KineticOverTime)
+            if (mSettings.ReadType == ReadType.Kinetic)
             {
                 simulationDelay = (int)GetSimulatedKineticReadInterval();
             }

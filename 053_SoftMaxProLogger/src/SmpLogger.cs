@@ -337,6 +337,37 @@ namespace SoftMaxPro.Logger {
         EventHandling,
         Polling,
         InterfaceTrackingError,
-        Information
+        Information,
+        // Names the view controller (040) uses.
+        ApplicationUI,
+        DocumentController,
+        DataPersistence,
+        PlateSectionRead,
+        TimeMessage,
+        DocumentClose,
+        PlateSectionViewController,
+        ReadStarted,
+        ReductionSettingsChanged,
+        DocumentAutoSaveStart,
+        DocumentOpen,
+        DocumentOperation,
+        Error,
+        ExperimentSectionDelete,
+        PlateSection,
+        // Names the multimode read (038) uses.
+        ConnectionStatus,
+        Update,
+        // Names the Paradigm plug-in (086) uses.
+        DataPathFactory_DataPathEvents = 501,
+        DiagnosticsInfo = 502,
+        Fwu = 503,
+        GimliReaderModel = 504,
+        ParadigmPlugIn = 505,
+        ParadigmPlugInError = 506,
+        ReaderModel_DiagnosticsMode = 507,
+        // Names the view controller's (040) subfolders use.
+        Application,
+        HelpTopic,
+        SerializablePlateSection
     }
 }

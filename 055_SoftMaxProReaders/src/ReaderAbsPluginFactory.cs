@@ -23,17 +23,17 @@ namespace SoftMaxPro.Readers
             {
                 new DescriptorBuilder(
                     descriptor: new InstrumentDescription(
-                        instrumentFamily: SpectraMaxAbsPlusModel.GetModelName(),
+                        name: SpectraMaxAbsPlusModel.GetModelName(),
                         displayName: SpectraMaxAbsPlusModel.GetDisplayName(),
-                        deviceFamily: FamilyName),
-                    readerFactory: () => new SpectraMaxAbsPlusModel()),
+                        familyName: FamilyName),
+                    build: () => new SpectraMaxAbsPlusModel()),
 
                 new DescriptorBuilder(
                     descriptor: new InstrumentDescription(
-                        instrumentFamily: SpectraMaxAbsModel.GetModelName(),
+                        name: SpectraMaxAbsModel.GetModelName(),
                         displayName: SpectraMaxAbsModel.GetDisplayName(),
-                        deviceFamily: FamilyName),
-                    readerFactory: () => new SpectraMaxAbsModel())
+                        familyName: FamilyName),
+                    build: () => new SpectraMaxAbsModel())
             }.ToList();
 
         [PluginFactory(Metadata = "SoftMaxProPlugin")]
@@ -41,7 +41,7 @@ namespace SoftMaxPro.Readers
         {
             // Each call returns a new plug-in object, but all of them share the same static
             // descriptor list.
-            return new ReaderModelPlugin(descriptorBuilders: AllSpectras);
+            return new ReaderModelPlugin(aspects: AllSpectras);
         }
     }
 }

@@ -81,7 +81,7 @@ namespace SoftMaxPro.Readers
         {
             // Verify we have a basically working reader on this port. Get some info for later use.
             // If we can't talk to it, then it isn't ours to worry about.
-            var readerCommand = GetReaderCommand(ReaderCommandEnum.Version);
+            var readerCommand = GetReaderCommand(ReaderCommandEnum.Blank);
             // A port that does not answer the version query successfully is not treated as this
             // reader, and detection returns null.
             if (!(communication.SendCommand(readerCommand) is SerialCommandResponse versionResponse) || versionResponse.CommandResult != CommunicationResult.Success)
@@ -110,7 +110,7 @@ namespace SoftMaxPro.Readers
         private void GetInstrumentInformation(Communication communication, string model)
         {
             InstrumentSerialNumber = SpectraMaxAbsPlusModel.GetInstrumentSerialNumber(communication);
-            SmpLogger.Trace(TraceEventId.Reader, $"[{model}] Serial = {InstrumentSerialNumber}", "");
+            SmpLogger.Trace(TraceEventId.Readers, $"[{model}] Serial = {InstrumentSerialNumber}", "");
         }
 
         /// <summary>
@@ -139,7 +139,7 @@ namespace SoftMaxPro.Readers
             switch (Status)
             {
                 case ReaderStatus.NotConnected:
-                case ReaderStatus.Ready:
+                case ReaderStatus.Idle:
                 case ReaderStatus.Error:
                 case ReaderStatus.Busy:
                     return new Uri("/SoftMaxPro.ReadersABS;component/Resources/SpectraMax_ABS_online_80x80.png", UriKind.RelativeOrAbsolute);

@@ -73,7 +73,7 @@ namespace SoftMaxPro.Readers
         {
             // Verify we have a basically working reader on this port. Get some info for later use.
             // If we can't talk to it, then it isn't ours to worry about.
-            var readerCommand = GetReaderCommand(ReaderCommandEnum.Version);
+            var readerCommand = GetReaderCommand(ReaderCommandEnum.Blank);
             if (!(communication.SendCommand(readerCommand) is SerialCommandResponse versionResponse) || versionResponse.CommandResult != CommunicationResult.Success)
             {
                 return null;
@@ -97,7 +97,7 @@ namespace SoftMaxPro.Readers
         private void GetInstrumentInformation(Communication communication, string model)
         {
             InstrumentSerialNumber = GetInstrumentSerialNumber(communication);
-            SmpLogger.Trace(TraceEventId.Reader, $"[{model}] Serial = {InstrumentSerialNumber}", "");
+            SmpLogger.Trace(TraceEventId.Readers, $"[{model}] Serial = {InstrumentSerialNumber}", "");
         }
 
         public static string ParseReaderModelName(string response, string model)
@@ -106,8 +106,8 @@ namespace SoftMaxPro.Readers
             // A shorter reply throws IndexOutOfRangeException.
             var tokens = response.Trim().Split('\n');
             var foundName = tokens[2].Trim();
-            SmpLogger.Trace(TraceEventId.ReaderDetect, $"[{model}.OptionResponse] " + response, "");
-            SmpLogger.Trace(TraceEventId.ReaderDetect, $"[{model}.NameFound] " + foundName, "");
+            SmpLogger.Trace(TraceEventId.DeviceDetection, $"[{model}.OptionResponse] " + response, "");
+            SmpLogger.Trace(TraceEventId.DeviceDetection, $"[{model}.NameFound] " + foundName, "");
             return foundName;
         }
 
@@ -155,7 +155,7 @@ namespace SoftMaxPro.Readers
             switch (Status)
             {
                 case ReaderStatus.NotConnected:
-                case ReaderStatus.Ready:
+                case ReaderStatus.Idle:
                 case ReaderStatus.Error:
                 case ReaderStatus.Busy:
                     return new Uri("/SoftMaxPro.ReadersABS;component/Resources/SpectraMax_ABS_Plus_online_80x80.png", UriKind.RelativeOrAbsolute);

@@ -3,7 +3,7 @@ namespace DocumentModelWrapper
     /// <summary>
     /// Wraps one native document of the document manager; the manager owns it.
     /// </summary>
-    public class Document
+    public partial class Document
     {
         private unsafe SampleModel.CDocument* mModelObject;
 

@@ -38,6 +38,14 @@ using System;
   public enum GraphType {
     ScatterPlot = 0,
     BarGraph = 1,
+    // Names the view controller (040) uses; a line graph is a scatter plot drawn with lines.
+    XY = ScatterPlot,
+    XYScatter = ScatterPlot,
+    Scatter = ScatterPlot,
+    Line = ScatterPlot,
+    Barchart = BarGraph,
+        // Names the view controller's (040) subfolders use.
+    Plot = ScatterPlot
   }
 
   /**
@@ -88,7 +96,32 @@ using System;
     FivePAlternate,
     Quartic,
     RHPlusLinear ,
-    FormulaFunction
+    FormulaFunction,
+    // Names the view controller (040) uses. The models from 100 on have no native counterpart; the native model never reports them.
+    None = NoFit,
+    FourPL = FourP,
+    FivePL = FiveP,
+    Gauss = Gaussian,
+    Spline = CubicSpline,
+    Logit = LogLogit,
+    CUSTOM = FormulaFunction,
+    Custom = FormulaFunction,
+    Polynomial = 100,
+    PolyN,
+    BiPhasicExponential,
+    FourPLCOneOverY,
+    SpectraMaxBiPhasicExponential,
+    Log,
+    Log10,
+    Logistic,
+    Probit,
+    Rodbard,
+    Weibull,
+    Weighted,
+    ParabolaForMaxResp,
+    ParabolaForMinResp,
+    NonlinearRegressionFourParameterCode,
+    NonlinearRegressionThreeParameterCode
   };
 
   /**
@@ -99,6 +132,9 @@ using System;
     ProfileF,
     ProfileChiSqd,
     ProfileT,
+    // Names the view controller (040) uses.
+    ProfileChiSquared = ProfileChiSqd,
+    ProfilePFungible = ProfileF
   };
 
   /**
@@ -110,7 +146,9 @@ using System;
     // The names the data reduction dialog uses.
     AfterReduction = PostReduction,
     BeforeReduction = Raw,
-    RawValues = Raw
+    RawValues = Raw,
+        // Names the view controller's (040) subfolders use.
+    Blank = 1000
   }
 
 
@@ -128,7 +166,9 @@ using System;
     LagTimeEndTimeOption,
     // The names the data reduction dialog uses.
     None = NotApplicable,
-    Percent = Percentage
+    Percent = Percentage,
+    // Name the view controller (040) uses.
+    CorrectionSettingsOff = NotApplicable
   }
 
   /// <summary>
@@ -141,6 +181,11 @@ using System;
     Polarization,
     Anisotropy,
     // The data reduction dialog's name for untransformed values.
-    Raw = UnDefined
+    Raw = UnDefined,
+    // Name the view controller (040) uses.
+    Absorbance = OpticalDensity,
+        // Names the view controller's (040) subfolders use.
+    AbsorbanceLogic = OpticalDensity,
+    TransmittanceLogic = Transmittance
   }
 }

@@ -18,6 +18,26 @@ namespace DocumentModelWrapper
             mTemperature = inMeasurement.mTemperature;
         }
 
+        /// <summary>
+        /// A measurement of one value taken at the given time.
+        /// </summary>
+        public Measurement(double value, double time)
+        {
+            mValue = value;
+            mTime = time;
+        }
+
+        /// <summary>
+        /// A dual measurement: both values and the time of each.
+        /// </summary>
+        public Measurement(double value, double valueB, double time, double timeB)
+        {
+            mValue = value;
+            mValueB = valueB;
+            mTime = time;
+            mTimeB = timeB;
+        }
+
         public unsafe Measurement(SampleModel.Measurement* inMeasurement)
         {
             // Four doubles fill bytes 0 to 31 of the native record.

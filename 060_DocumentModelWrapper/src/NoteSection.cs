@@ -6,7 +6,7 @@ namespace DocumentModelWrapper
     /// A concrete note section that adds nothing to the formula base and does not own its native
     /// object.
     /// </summary>
-    public class NoteSection : FormulaNoteSectionBase
+    public partial class NoteSection : FormulaNoteSectionBase
     {
         public unsafe NoteSection(SampleModel.CNoteSection* inNoteSection)
             : base(inNoteSection)

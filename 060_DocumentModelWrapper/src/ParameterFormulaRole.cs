@@ -10,6 +10,9 @@ namespace DocumentModelWrapper
         /// </summary>
         None,
         Fixed,
-        Seed
+        Seed,
+        // Names the view controller (040) uses.
+        Shared,
+        Compute
     }
 }

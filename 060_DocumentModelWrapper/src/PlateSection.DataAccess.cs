@@ -128,6 +128,17 @@ namespace DocumentModelWrapper
             return Module1.CopyToDoubleArray(Module1.GetPlateSectionWavelengthCombinations(mModelObject, rowIndex, colIndex));
         }
 
+        /// <summary>
+        /// False when the section holds no number property of this key.
+        /// </summary>
+        public virtual bool GetProperty(string key, out Double value)
+        {
+            Double result = 0;
+            bool found = Module1.GetSampleContainerProperty((SampleModel.CSampleContainerSection*)mModelObject, key, &result);
+            value = result;
+            return found;
+        }
+
         public virtual void SetProperty(string key, string value)
         {
             Module1.SetSampleContainerProperty((SampleModel.CSampleContainerSection*)mModelObject, key, value);

@@ -101,6 +101,16 @@ namespace DocumentModelWrapper
         LambdaMin = LambdaAtMinimum,
         VmaxSpectrumUsingPeakAverage = LambdaAtMinimum,
         CustomKinetic = Custom,
-
+        // Names the view controller (040) uses.
+        CUSTOM = Custom,
+        CustomFormula = Custom,
+        TimeMax = TimeAtMaximum,
+        // Names the view controller's (040) subfolders use.
+        OffScale = 1000,
+        VMaxLine,
+        PointToPoint,
+        MaxSlopeOverX,
+        K,
+        K5PL
     }
 }

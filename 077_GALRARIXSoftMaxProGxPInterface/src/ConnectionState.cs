@@ -14,6 +14,8 @@ namespace GALRARIX.SoftMaxProGxPInterface
         InternalError,
         ClientIsServer,
         // States the plug-ins set themselves (107's web client, 100's and 164's defaults), after the server's 1 to 7.
-        UnknownError, WebserverNotReachable, Database, File, Initializing, Connecting, Connected
+        UnknownError, WebserverNotReachable, Database, File, Initializing, Connecting, Connected,
+        // Names the view controller's (040) subfolders use.
+        DBOfflineLocalUser
     }
 }

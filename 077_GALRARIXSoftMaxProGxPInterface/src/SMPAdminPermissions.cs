@@ -87,9 +87,55 @@ namespace GALRARIX.SoftMaxProGxPInterface
         /// order.
         /// </summary>
         DocSetOutdated = 1L << 54,
+        // Names the view controller (040) uses for the same permissions.
+        SaveDataFilePermission = SaveDataFilesPermission,
+        SaveAsDataFilePermission = SaveDataFilesPermission,
+        ReaderSettingsPermission = UseInstSettingPermission,
+        HasAccessToReaderConfig = UseInstSettingPermission,
+        GxPPermissionID_EditSettingsBeforeStartReadPlate = UseInstSettingPermission,
+        PlateReadingPermission = ReadPlatePermission,
+        EmptyPlateReadingPermission = ReadPlatePermission,
+        NotesTextPermission = EditNotesPermission,
+        MaskWellsPermission = ChangeWellMaskPermission,
+        CHANGE_PLATE_TABLE_OR_TEMPLATE = ChangeGroupTableANdTmplatePermission,
+        MODIFY_GROUP_LAYOUT = ModifyGroupLayoutPermission,
+        NewGroupInsertionPermission = ModifyGroupLayoutPermission,
+        EditLayoutPermission = ModifyGroupLayoutPermission,
+        GroupPropertiesPermission = ModifyGroupPropertiesPermission,
+        MODIFY_GROUP_WELL_CALCULATIONS = ModifyGroupPropertiesPermission,
+        LockSectionUnlockSectionWithReceiptPermission = LockSectionsPermission,
+        RemoveSignatures = RemoveESignaturePermission,
+        SignDocuments = ESignaturePermission,
+        SignStatements = ESignaturePermission,
+        SignAppendedNotes = ESignaturePermission,
+        AddStatements = ModifyEStatements,
+        DeleteStatements = ModifyEStatements,
+        UnlockDocuments = DocUnlockDocument,
+        ToggleInstrumentLocked = SmpUnlockLockInstrument,
+        AutosaveExportResultsPermission = ChangeAutoExportPermission,
+        LockPrintOutPermission = EditPrintOptionsPermission,
+        EditAuditTrailPrintTemplate = EditPrintOptionsPermission,
+        DeletePlateSets = DeletePlateDataPermission,
+        SaveDataFileExcelDataPermission = SaveDataFilesPermission,
+        SaveDataFilePdfPermission = SaveDataFilesPermission,
+        SaveDataFilePsPermission = SaveDataFilesPermission,
+        SaveDataFileXPSXPermission = SaveDataFilesPermission,
+        AutoSaveDataFilePermission = SaveDataFilesPermission,
+        CreateDeleteProtocols = SaveProtocolFilesPermission,
+        EnableDisableProtocol = SaveProtocolFilesPermission,
+        CreateSpfFromScratch = SaveProtocolFilesPermission,
+        CreateSPFfromSPRWhenLocked = SaveProtocolFilesPermission,
+        CreateSPFfromSPRWhenUnlocked = SaveProtocolFilesPermission,
+        CreateSPRFromUnlockedSPR = SaveProtocolFilesPermission,
+        CreateSPRNewFileFromExistingSPR = SaveProtocolFilesPermission,
         /// <summary>
         /// Must stay the highest bit; new permissions go before it and it moves up one.
         /// </summary>
-        PermissionCount = 1L << 55 // Must be last
+        PermissionCount = 1L << 55, // Must be last
+        // Names the view controller's (040) subfolders use.
+        PERM_Default = None,
+        SMPAdminPermission_Remote = RemoteControlPermission,
+        AllowEditOfFormulaFieldsAndAdjustValuesToWithinToleranceParameters = EditFormulaPermission,
+        ChangeReaderMode = UseInstSettingPermission
     }
 }

@@ -16,7 +16,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
         private EmaxPlusFilterConfiguration(IConfig2010 directConfig)
         {
             mDirectConfig = directConfig;
-            Configuration = new SoftMaxPro.Readers.FilterConfiguration
+            Configuration = new global::SoftMaxPro.Readers.FilterConfiguration
                                 {
                                     MinimumFilterWavelength = mDirectConfig.MinimumWavelength,
                                     MaximumFilterWavelength = mDirectConfig.MaximumWavelength,
@@ -31,7 +31,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
             mDirectConfig.LampAdjustProgressChanged += DirectConfigOnLampAdjustProgressChanged;
         }
 
-        public SoftMaxPro.Readers.FilterConfiguration Configuration { get; private set; }
+        public global::SoftMaxPro.Readers.FilterConfiguration Configuration { get; private set; }
         public IEnumerable<int> DefaultFilters { get { return mDirectConfig.GetDefaultFilters(); } }
 
         public bool CanAdjustLamp

@@ -23,7 +23,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
         static MultiModeReaderFactory()
         {
             //This is just loaded once - static var is per AppDomain.
-            DirectoryLookup.VersionSubFolder = Utilities.GetApplicationSubFolder();
+            DirectoryLookup.VersionSubFolder = global::SoftMaxPro.Readers.Utilities.GetApplicationSubFolder();
             // Only the EMax Plus reader type is registered.
             Instantiators = new Dictionary<string, IMultiModeReaderInstantiator>
                                 {

@@ -50,7 +50,7 @@ namespace SoftMaxPro.Readers
         /// </summary>
         public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
         {
-            if (settingsType == SettingsType.Direct)
+            if (settingsType == SettingsType.Plate)
             {
                 return new GeminiXpsSettings();
             }

@@ -123,7 +123,7 @@ namespace BelleRo.ExperimentManager
             DateTime creationDateTime = DateTime.Now;
             string databaseFileName = null;
 
-            InfoFileIO.ReadInfoFile(infoFilePath, out creationDateTime, out channelData, out locationData, out databaseFileName);
+            InfoFileIO.ReadInfoFile(infoFilePath, ref creationDateTime, ref channelData, ref locationData, ref databaseFileName);
             // Files without a database name fall back to the default.
             DatabaseFileName = databaseFileName ?? DefaultDatabaseFileName;
             DatasetCreationDateTime = creationDateTime;
@@ -1070,7 +1070,7 @@ namespace BelleRo.ExperimentManager
         public static DatasetInfoFile LinkImageSeries(string dataDir, string infoFileName, IEnumerable<string> imageFileNames, ImageSeriesType imageSeriesType)
         {
             // An invalid series type is rejected before any file is opened.
-            if (imageSeriesType == ImageSeriesType.Invalid)
+            if (imageSeriesType == ImageSeriesType.NotImageSeries)
             {
                 throw new ArgumentOutOfRangeException("imageSeriesType");
             }

@@ -632,7 +632,7 @@ namespace BelleRo.ExperimentManager
         foreach (IDataset dataset in clonedDatasets)
         {
           _RemoveDatasetFromDatasetList(dataset);
-          dataset.Dispose();
+          ((IDisposable)dataset).Dispose();
         }
       }
     }
@@ -823,13 +823,13 @@ namespace BelleRo.ExperimentManager
       catch (UnsupportedPixelBitDepthException exp)
       {
         BelleRo.Utilities.ExceptionReporter.Reporter.HandleException(exp, BelleRo.Utilities.BaseTypes.ExceptionStatus.Unknown);
-        s_notificationHelper.Post(_CannotLoadCertainBitDepthImages, NotificationSeverity.Information, 0.ToString(CultureInfo.CurrentCulture), imageFileNames.First());
+        s_notificationHelper.Post(_CannotLoadCertainBitDepthImages, NotificationSeverity.Info, 0.ToString(CultureInfo.CurrentCulture), imageFileNames.First());
         return;
       }
       catch (ExperimentManagerFailureException exp)
       {
         BelleRo.Utilities.ExceptionReporter.Reporter.HandleException(exp, BelleRo.Utilities.BaseTypes.ExceptionStatus.Unknown);
-        s_notificationHelper.Post(_CannotLoadImage, NotificationSeverity.Information, 0.ToString(CultureInfo.CurrentCulture), imageFileNames.First());
+        s_notificationHelper.Post(_CannotLoadImage, NotificationSeverity.Info, 0.ToString(CultureInfo.CurrentCulture), imageFileNames.First());
         return;
       }
       IDataset ds = Dataset.Create(DatasetType,
@@ -905,12 +905,12 @@ namespace BelleRo.ExperimentManager
             } catch (UnsupportedPixelBitDepthException exp)
             {
               BelleRo.Utilities.ExceptionReporter.Reporter.HandleException(exp, BelleRo.Utilities.BaseTypes.ExceptionStatus.Unknown);
-              s_notificationHelper.Post(_CannotLoadCertainBitDepthImages, NotificationSeverity.Information, setNumber.ToString(CultureInfo.CurrentCulture), imageFileName);
+              s_notificationHelper.Post(_CannotLoadCertainBitDepthImages, NotificationSeverity.Info, setNumber.ToString(CultureInfo.CurrentCulture), imageFileName);
               continue;  //-->> go to the next setNumber in the for-loop
             } catch (ExperimentManagerFailureException exp)
             {
               BelleRo.Utilities.ExceptionReporter.Reporter.HandleException(exp, BelleRo.Utilities.BaseTypes.ExceptionStatus.Unknown);
-              s_notificationHelper.Post(_CannotLoadImage, NotificationSeverity.Information, setNumber.ToString(CultureInfo.CurrentCulture), imageFileName);
+              s_notificationHelper.Post(_CannotLoadImage, NotificationSeverity.Info, setNumber.ToString(CultureInfo.CurrentCulture), imageFileName);
               continue;  // -->> go to the next setNumber in the for-loop
             }
             SaveToFile();
@@ -988,7 +988,7 @@ namespace BelleRo.ExperimentManager
       var thumbnailDirectory = dataset.ThumbnailDirectory;
       var dataDirectory = dataset.DataDirectory;
       _DeleteDataset(dataset);
-      dataset.Dispose();
+      ((IDisposable)dataset).Dispose();
       Exception exception = null;
       try
       {                

@@ -14,7 +14,7 @@ namespace BelleRo.ExperimentManager
 
     using BelleRo.Utilities;
     using BelleRo.Utilities.BaseTypes;
-    using BelleRo.Utilities.ExceptionReporter;
+    using static BelleRo.Utilities.ExceptionReporter;
 
     #endregion Using Directives
 

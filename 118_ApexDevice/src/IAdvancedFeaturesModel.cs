@@ -28,7 +28,9 @@ namespace Apex.Device
         LumiBottom = 0x10000,
         EnvironmentalCtrl = 0x20000,
         QuickModeSupport = 0x40000,
-        BootUpInfoModeSupport = 0x80000
+        BootUpInfoModeSupport = 0x80000,
+        // Names the Paradigm plug-in (086) uses.
+        MultimodeHighSensitivityPMT = 0x100000
     }
     public enum FluoroTransports
     {

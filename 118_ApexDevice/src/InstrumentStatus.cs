@@ -17,5 +17,8 @@ namespace Apex.Device
       /// Cartridge carrier is retracted for cartridge modules and plate loaded
       /// </summary>
       CartridgesLocked,
+       // Names the Paradigm plug-in (086) uses.
+       CartridgeLocked = CartridgesLocked,
+       UnInitialized = 4
    }
 }

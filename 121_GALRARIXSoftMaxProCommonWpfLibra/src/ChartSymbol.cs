@@ -15,7 +15,9 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// <summary>
         /// SymbolCount is the number of symbols, not a symbol; values 0 to 9 are the drawable ones.
         /// </summary>
-        SymbolCount = 10
+        SymbolCount = 10,
+        // Names the view controller's (040) subfolders use.
+        Dot = FullCircle
     }
 
     public enum ChartSymbolSize

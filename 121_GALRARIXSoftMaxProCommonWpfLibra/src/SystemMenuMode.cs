@@ -17,6 +17,8 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// <summary>
         /// The dialog gives its own buttons; the minimize and maximize boxes are removed.
         /// </summary>
-        UseCustom
+        UseCustom,
+        // Names the Paradigm plug-in (086) uses.
+        DisableExitButton = NoButtons
     }
 }

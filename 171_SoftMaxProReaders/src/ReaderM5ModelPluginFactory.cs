@@ -29,10 +29,10 @@ namespace SoftMaxPro.Readers
         /// </summary>
         private static readonly List<DescriptorBuilder> AllSpectras = new[]
         {
-            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M3", Properties.Resources.SpectraMaxM3, FamilyName), () => new SpectraMaxM3Model()),
-            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M4", Properties.Resources.SpectraMaxM4, FamilyName), () => new SpectraMaxM4Model()),
-            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M5", Properties.Resources.SpectraMaxM5, FamilyName), () => new SpectraMaxM5Model()),
-            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M5e", Properties.Resources.SpectraMaxM5e, FamilyName), () => new SpectraMaxM5eModel())
+            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M3", ReadersM5.Properties.Resources.SpectraMaxM3, FamilyName), () => new SpectraMaxM3Model()),
+            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M4", ReadersM5.Properties.Resources.SpectraMaxM4, FamilyName), () => new SpectraMaxM4Model()),
+            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M5", ReadersM5.Properties.Resources.SpectraMaxM5, FamilyName), () => new SpectraMaxM5Model()),
+            new DescriptorBuilder(new InstrumentDescription("SPECTRAmax M5e", ReadersM5.Properties.Resources.SpectraMaxM5e, FamilyName), () => new SpectraMaxM5eModel())
         }.ToList();
     }
 }

@@ -1,5 +1,5 @@
 using System;
-using GALRARIX.PlateUtilities;
+// using GALRARIX.PlateUtilities; (nothing of it is used, and no part holds such a namespace)
 using SoftMaxPro.ReaderInterface;
 
 namespace SoftMaxPro.Readers

@@ -26,7 +26,7 @@ namespace SoftMaxPro.Readers
 
         public static string GetDisplayName()
         {
-            return Properties.Resources.SpectraMaxM3;
+            return ReadersM5.Properties.Resources.SpectraMaxM3;
         }
 
         /// <summary>
@@ -34,14 +34,14 @@ namespace SoftMaxPro.Readers
         /// </summary>
         public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
         {
-            return settingsType == SettingsType.PlateRead
+            return settingsType == SettingsType.Plate
                 ? (ReaderSettingsBase) new SpectraMaxM3Settings()
                 : new SpectraMaxM3CuvetteSettings();
         }
         
         public override string DisplayName()
         {
-            return Properties.Resources.SpectraMaxM3;
+            return ReadersM5.Properties.Resources.SpectraMaxM3;
         }
 
         public override IEnumerable<IReaderSettingsFactory> GetSettingsFactories()

@@ -26,7 +26,7 @@ namespace SoftMaxPro.Readers
 
         public static string GetDisplayName()
         {
-            return Properties.Resources.SpectraMaxM4;
+            return ReadersM5.Properties.Resources.SpectraMaxM4;
         }
 
         /// <summary>
@@ -34,14 +34,14 @@ namespace SoftMaxPro.Readers
         /// </summary>
         public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
         {
-            return settingsType == SettingsType.PlateRead
+            return settingsType == SettingsType.Plate
                 ? (ReaderSettingsBase) new SpectraMaxM4Settings()
                 : new SpectraMaxM4CuvetteSettings();
         }
 
         public override string DisplayName()
         {
-            return Properties.Resources.SpectraMaxM4;
+            return ReadersM5.Properties.Resources.SpectraMaxM4;
         }
 
         public override IEnumerable<IReaderSettingsFactory> GetSettingsFactories()

@@ -28,14 +28,14 @@ namespace SoftMaxPro.Readers
 
         public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
         {
-            return settingsType == SettingsType.PlateRead
+            return settingsType == SettingsType.Plate
                 ? (ReaderSettingsBase) new SpectraMaxM5eSettings()
                 : new SpectraMaxM5eCuvetteSettings();
         }
 
         public override string DisplayName()
         {
-            return Properties.Resources.SpectraMaxM5e;
+            return ReadersM5.Properties.Resources.SpectraMaxM5e;
         }
 
         public override IEnumerable<IReaderSettingsFactory> GetSettingsFactories()
@@ -74,7 +74,7 @@ namespace SoftMaxPro.Readers
 
         public override string DisplayName()
         {
-            return Properties.Resources.SpectraMaxM5;
+            return ReadersM5.Properties.Resources.SpectraMaxM5;
         }
 
         protected override SimulatedComPort NewSimulatedComPort()
@@ -84,7 +84,7 @@ namespace SoftMaxPro.Readers
 
         public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
         {
-            return settingsType == SettingsType.PlateRead
+            return settingsType == SettingsType.Plate
                 ? (ReaderSettingsBase) new SpectraMaxM5Settings()
                 : new SpectraMaxM5CuvetteSettings();
         }
@@ -157,7 +157,7 @@ namespace SoftMaxPro.Readers
         /// </summary>
         protected override ReaderCommand GetReadTypeCommand()
         {
-            if (mSettings.ReadMode == ReadMode.TimeResolved)
+            if (mSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
             {
                 // Cloned so the appended text never changes the shared template in
                 // mReaderCommands.
@@ -237,7 +237,7 @@ namespace SoftMaxPro.Readers
         {
             var integrationCommand = new Collection<ReaderCommand>();
 
-            if (mSettings.ReadMode == ReadMode.TimeResolved)
+            if (mSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
             {
                 // Assumes the wavelength settings match the read type; a mismatched type makes
                 // these casts null and the uses below throw.
@@ -245,7 +245,7 @@ namespace SoftMaxPro.Readers
                     ? (mSettings.WavelengthSettings as MaxlineTimeResolvedSpectrumWavelengthSettings).TimeResolvedSettings as MaxlineM5TimeResolvedSettings
                     : (mSettings.WavelengthSettings as MaxlineTimeResolvedWavelengthSettings).TimeResolvedSettings as MaxlineM5TimeResolvedSettings;
 
-                var delayCommand = mReaderCommands[ReaderCommandEnum.Delay].Clone() as ReaderCommand;
+                var delayCommand = mReaderCommands[ReaderCommandEnum.CountTimeDelay].Clone() as ReaderCommand;
                 delayCommand.CommandString += string.Format(CultureInfo.InvariantCulture, " {0}", timeResolvedSettings.DelayTime);
                 integrationCommand.Add(delayCommand);
 
@@ -287,7 +287,7 @@ namespace SoftMaxPro.Readers
             mReaderCommands.Add(ReaderCommandEnum.Time, new ReaderCommand("!COUNTTIME", 10000, prompt, 1));
             // Added after the base list is built, so adding a key the base already defines would
             // throw.
-            mReaderCommands.Add(ReaderCommandEnum.Delay, new ReaderCommand("!COUNTTIMEDELAY", 10000, prompt, 1));
+            mReaderCommands.Add(ReaderCommandEnum.CountTimeDelay, new ReaderCommand("!COUNTTIMEDELAY", 10000, prompt, 1));
 
             // We extended timeout for M5 read command
             mReaderCommands[ReaderCommandEnum.Read].CommandTimeout = 500;

@@ -9,6 +9,10 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         /// Passed to NodeModel.SelectSection; the base class ignores it.
         /// </summary>
         SingleClick,
-        DoubleClick
+        DoubleClick,
+        // Names the view controller (040) uses.
+        None,
+        Single = SingleClick,
+        Null = None
     }
 }

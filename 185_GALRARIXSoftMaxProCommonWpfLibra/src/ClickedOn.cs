@@ -12,7 +12,13 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         ChildControl,
         Expander,
         SectionToPrint,
-        Other
+        Other,
+        // Names the view controller (040) uses.
+        ClearMileanderPasteTimerAndSelectSection,
+        Keyboard,
+        None,
+        OnText,
+        Null = None
 
     }
 

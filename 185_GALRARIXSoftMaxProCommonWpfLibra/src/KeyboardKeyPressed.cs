@@ -10,7 +10,11 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         /// </summary>
         None, 
         Ctrl,
-        Shift
+        Shift,
+        // Names the view controller (040) uses.
+        Control = Ctrl,
+        CTLKey = Ctrl,
+        ShiftKey = Shift
     }
 
 }

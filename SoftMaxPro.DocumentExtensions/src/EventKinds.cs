@@ -9,6 +9,9 @@ namespace SoftMaxPro
         None,
         NoType,
         NotApplicable,
-        Info
+        Info,
+        // Names the view controller (040) uses.
+        File,
+        Document
     }
 }

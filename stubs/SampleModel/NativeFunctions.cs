@@ -1112,6 +1112,179 @@ namespace SampleModel
             return 0;
         }
 
+        /// <summary>Kind 0: values, 1: second values, 2: times, 3: temperatures, 4: reference values.</summary>
+        public static unsafe void GetSampleContainerRange(SampleModel.CSampleContainerSection* p0, int p1, int p2, double* p3, double* p4)
+        {
+            *p3 = double.NaN;
+            *p4 = double.NaN;
+        }
+
+        public static unsafe void GetSampleContainerVMaxResults(SampleModel.CSampleContainerSection* p0, ushort p1, ushort p2, CVMaxResults* p3)
+        {
+        }
+
+        public static unsafe void SetSampleContainerMask(SampleModel.CSampleContainerSection* p0, ushort p1, ushort p2, bool p3)
+        {
+        }
+
+        public static unsafe bool IsSampleContainerMasked(SampleModel.CSampleContainerSection* p0, ushort p1, ushort p2)
+        {
+            return false;
+        }
+
+        public static unsafe void SetPlateSectionExternalValues(SampleModel.CPlateSection* p0, int p1, double[] p2)
+        {
+        }
+
+        /// <summary>Formula kind 0: x data, 1: y data, 2: weighting.</summary>
+        public static unsafe string GetPlotDataFormula(SampleModel.CPlot* p0, int p1)
+        {
+            return string.Empty;
+        }
+
+        public static unsafe void SetPlotDataFormula(SampleModel.CPlot* p0, int p1, string p2)
+        {
+        }
+
+        public static unsafe void SetPlotFormulaFunction(SampleModel.CPlot* p0, string p1)
+        {
+        }
+
+        public static unsafe void CalculatePlotYErrors(SampleModel.CPlot* p0, bool p1)
+        {
+        }
+
+        public static unsafe void GetPlotPLARelativePotency(SampleModel.CPlot* p0, SampleModel.ParameterData* p1)
+        {
+            *p1 = new SampleModel.ParameterData { mValue = double.NaN, mStandardError = double.NaN, mCILower = double.NaN, mCIUpper = double.NaN, mIndependence = double.NaN };
+        }
+
+        public static unsafe SampleModel.CPlot* GetGraphPlotByName(SampleModel.CGraphSection* p0, string p1)
+        {
+            return null;
+        }
+
+        public static unsafe void DeleteGraphPlotByName(SampleModel.CGraphSection* p0, string p1)
+        {
+        }
+
+        public static unsafe bool GetGraphPLAStatistics(SampleModel.CGraphSection* p0, double* p1, double* p2, double* p3)
+        {
+            *p1 = double.NaN;
+            *p2 = double.NaN;
+            *p3 = double.NaN;
+            return false;
+        }
+
+        public static unsafe void DeleteManagedDocument(SampleModel.CDocumentManager* p0, string p1)
+        {
+        }
+
+        public static unsafe void AddNumericalWellAttribute(string p0)
+        {
+        }
+
+        public static unsafe SampleModel.CExperimentSection* AddDocumentExperiment(SampleModel.CDocument* p0)
+        {
+            return null;
+        }
+
+        public static unsafe void DeleteDocumentExperiment(SampleModel.CDocument* p0, string p1)
+        {
+        }
+
+        public static unsafe void MoveDocumentExperiment(SampleModel.CDocument* p0, uint p1, uint p2)
+        {
+        }
+
+        public static unsafe bool HasDocumentExperiment(SampleModel.CDocument* p0, string p1)
+        {
+            return false;
+        }
+
+        public static unsafe void CalculateDocument(SampleModel.CDocument* p0, bool p1)
+        {
+        }
+
+        public static unsafe void CalculateDocumentCalculator(SampleModel.CDocument* p0, SampleModel.CCalculator* p1)
+        {
+        }
+
+        public static unsafe void UpdateDocumentCalculators(SampleModel.CDocument* p0, SampleModel.CCalculator* p1)
+        {
+        }
+
+        public static unsafe void UpdateDocumentNamedObject(SampleModel.CDocument* p0, SampleModel.CReferableObject* p1)
+        {
+        }
+
+        public static unsafe bool HasDocumentCircularReference(SampleModel.CDocument* p0)
+        {
+            return false;
+        }
+
+        public static unsafe string GetDocumentGraphViz(SampleModel.CDocument* p0)
+        {
+            return string.Empty;
+        }
+
+        public static unsafe SampleModel.CPlateSection* InsertExperimentPlateSection(SampleModel.CExperimentSection* p0, uint p1)
+        {
+            return null;
+        }
+
+        public static unsafe SampleModel.CCuvetteSetSection* InsertExperimentCuvetteSetSection(SampleModel.CExperimentSection* p0, uint p1)
+        {
+            return null;
+        }
+
+        public static unsafe SampleModel.CNoteSection* InsertExperimentNoteSection(SampleModel.CExperimentSection* p0, uint p1)
+        {
+            return null;
+        }
+
+        public static unsafe SampleModel.CGraphSection* InsertExperimentGraphSection(SampleModel.CExperimentSection* p0, uint p1)
+        {
+            return null;
+        }
+
+        public static unsafe SampleModel.CGraphSection* AddExperimentGraphSection(SampleModel.CExperimentSection* p0)
+        {
+            return null;
+        }
+
+        public static unsafe SampleModel.CGroupSectionFromSamples* InsertExperimentGroupSection(SampleModel.CExperimentSection* p0, string p1, uint p2)
+        {
+            return null;
+        }
+
+        public static unsafe void DeleteExperimentGroupSection(SampleModel.CExperimentSection* p0, string p1)
+        {
+        }
+
+        public static unsafe void DeleteExperimentSubsection(SampleModel.CExperimentSection* p0, string p1)
+        {
+        }
+
+        public static unsafe void MoveExperimentSubsection(SampleModel.CExperimentSection* p0, uint p1, uint p2)
+        {
+        }
+
+        public static unsafe void GetCuvetteMeasurement(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2, ushort p3, SampleModel.Measurement* p4)
+        {
+            *p4 = default(SampleModel.Measurement);
+        }
+
+        public static unsafe void GetCuvetteReferenceMeasurement(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2, ushort p3, SampleModel.Measurement* p4)
+        {
+            *p4 = default(SampleModel.Measurement);
+        }
+
+        public static unsafe bool HasCuvetteReference(SampleModel.CCuvetteSetSection* p0, ushort p1)
+        {
+            return false;
+        }
+
         public static unsafe void SetCuvetteMeasurement(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2, ushort p3, double p4, double p5, float p6)
         {
         }
@@ -1332,6 +1505,11 @@ namespace SampleModel
 
         public static unsafe void SetSampleContainerLocked(SampleModel.CSampleContainerSection* p0, bool p1)
         {
+        }
+
+        public static unsafe bool GetSampleContainerProperty(SampleModel.CSampleContainerSection* p0, string p1, double* p2)
+        {
+            return false;
         }
 
         public static unsafe void SetSampleContainerProperty(SampleModel.CSampleContainerSection* p0, string p1, bool p2)

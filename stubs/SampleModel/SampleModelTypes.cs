@@ -16,6 +16,7 @@ namespace SampleModel
     public struct CGroupSectionFromSamples { }
     public struct CGraphSection { }
     public struct CNoteSection { }
+    public struct CExperimentSection { }
     public struct CSample { }
     public struct CSampleDescriptor { }
     public struct CFormula { }

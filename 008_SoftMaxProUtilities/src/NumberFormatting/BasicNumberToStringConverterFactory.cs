@@ -6,8 +6,8 @@ using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.NumberFormatting;
 namespace SoftMaxPro.Utilities.NumberFormatting
 {
     /// <summary>
-    /// Supplies the decimal converter, the one converter backed by a number format of the document
-    /// model. The default converter is a decimal one unless a derived factory sets another.
+    /// Supplies the plain number to string converters; derived factories add their own to the list
+    /// and may replace the default converter.
     /// </summary>
     public class BasicNumberToStringConverterFactory : INumberToStringConverterFactory, IDocumentModelNumberToStringConverterFactory
     {
@@ -17,13 +17,18 @@ namespace SoftMaxPro.Utilities.NumberFormatting
         }
 
         /// <summary>
-        /// Makes a new default converter on each call.
+        /// Makes the converter used when no converter of the asked name exists.
         /// </summary>
         protected Func<INumberToStringConverter> DefaultConverterFactory { get; set; }
 
         public virtual IEnumerable<INumberToStringConverter> GetAllConverters()
         {
-            return GetAllDocumentModelConverters();
+            return GetAllDocumentModelConverters().Cast<INumberToStringConverter>().ToList();
+        }
+
+        public IEnumerable<IDocumentModelNumberToStringConverter> GetAllDocumentModelConverters()
+        {
+            return new List<IDocumentModelNumberToStringConverter> { new DecimalNumberToStringConverter(null) };
         }
 
         public INumberToStringConverter GetDefaultConverter()
@@ -31,29 +36,26 @@ namespace SoftMaxPro.Utilities.NumberFormatting
             return DefaultConverterFactory();
         }
 
-        /// <summary>
-        /// A converter of an unknown name gives the default converter; the configuration is
-        /// copied into the converter found.
-        /// </summary>
         public INumberToStringConverter GetConverter(string name, NumberToStringConfiguration configuration)
         {
             INumberToStringConverter converter = GetAllConverters().FirstOrDefault(c => c.Name == name) ?? GetDefaultConverter();
-            if (configuration != null)
+            if (configuration != null && converter.IsCustomizable)
                 converter.Configuration.MakeEquivalentTo(configuration);
             return converter;
-        }
-
-        public IEnumerable<IDocumentModelNumberToStringConverter> GetAllDocumentModelConverters()
-        {
-            return new IDocumentModelNumberToStringConverter[] { new DecimalNumberToStringConverter(null) };
         }
 
         public IDocumentModelNumberToStringConverter GetConverter(DocumentModelInterface.NumberFormatBase numberFormat)
         {
             var configuration = new NumberToStringConfiguration();
-            configuration.UseSignificantFigures = numberFormat.mUseSignificantFigures;
-            configuration.SignificantFigures = numberFormat.mNumSignificantFigures;
-            configuration.DecimalPlaces = numberFormat.mNumDecimalPlaces;
+            if (numberFormat.mUseSignificantFigures)
+            {
+                configuration.UseSignificantFigures = true;
+                configuration.SignificantFigures = numberFormat.mNumSignificantFigures;
+            }
+            else
+            {
+                configuration.DecimalPlaces = numberFormat.mNumDecimalPlaces;
+            }
             return new DecimalNumberToStringConverter(configuration);
         }
     }

@@ -10,7 +10,12 @@ namespace SoftMaxPro.Services.Notification
         Canceled,
         NotConfirmed,
         // The workflow extension (146) names a confirming answer Yes.
-        Yes = Confirmed
+        Yes = Confirmed,
+        // Names the view controller (040) uses.
+        Ok = Confirmed,
+        OK = Confirmed,
+        Cancel = Canceled,
+        No = NotConfirmed
     }
 
     /// <summary>
@@ -25,7 +30,15 @@ namespace SoftMaxPro.Services.Notification
         Close,
         // Used by the workflow extension (146).
         YesNo,
-        OK = Ok
+        OK = Ok,
+        // Names the view controller (040) uses.
+        Confirm = YesNo + 1,
+        OKConfirm,
+        Completed,
+        OKCancel = OkCancel,
+        OKOnly = Ok,
+        // Names the view controller's (040) subfolders use.
+        Yes = Completed + 1
     }
 
     //Acceptable values: "Delete", "Rename", "ApplySettings", "CloseDirtyFile", "Read"
@@ -35,7 +48,18 @@ namespace SoftMaxPro.Services.Notification
         Rename,
         ApplySettings,
         CloseDirtyFile,
-        Read
+        Read,
+        // Names the view controller (040) uses.
+        Yes,
+        YesNo,
+        Always,
+        CancelFirst,
+        No,
+        NoCancelYes,
+        NoFirst,
+        OkOnly,
+        // Names the view controller's (040) subfolders use.
+        OkCancel
     };
 
     /// <summary>

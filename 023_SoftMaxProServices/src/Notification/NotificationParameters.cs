@@ -79,5 +79,10 @@ namespace SoftMaxPro.Services.Notification
         public ConfirmationSequence ConfirmationSequence { get; set; }
 
         public MessageBoxImage MessageBoxImage { get; set; }
+
+        /// <summary>
+        /// The object the message is about (for example the document asked to be saved).
+        /// </summary>
+        public object ReferenceObject { get; set; }
     }
 }

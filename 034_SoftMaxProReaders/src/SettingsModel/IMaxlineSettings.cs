@@ -15,7 +15,12 @@ namespace SoftMaxPro.Readers.SettingsModel
     public enum ExcitationEmission
     {
         ExcitationSweep,
-        EmissionSweep
+        EmissionSweep,
+        // Names the Paradigm plug-in (086) uses.
+        Excitation = ExcitationSweep,
+        Emission = EmissionSweep,
+        EmExFixedEx = 3,
+        ExExFixedEm = 4
     }
     
     /// <summary>
@@ -103,7 +108,14 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// <summary>
         /// Fills a rectangular region rather than the whole well.
         /// </summary>
-        FillRectangel // 4
+        FillRectangel, // 4
+        // Names the Paradigm plug-in (086) uses.
+        Horizontal = HorizontalLine,
+        Vertical = VerticalLine,
+        FillWellStagger = 6,
+        CustomMatrix = 7,
+        SerpentineRow = 8,
+        SerpentineColumn = 9
     }
     
     /// <summary>
@@ -150,7 +162,10 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// NoFilter and AutoFilter match the emission types that EmissionType reports.
         /// </summary>
         NoFilter,
-        AutoFilter
+        AutoFilter,
+        // Names the Paradigm plug-in (086) uses.
+        Automatic = AutoFilter,
+        Off = NoFilter
     }
 
     /// <summary>

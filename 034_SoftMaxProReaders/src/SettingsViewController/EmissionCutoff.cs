@@ -62,7 +62,10 @@ namespace SoftMaxPro.Readers.SettingsViewController
             /// <summary>
             /// EM-filter is installed in the reader
             /// </summary>
-            GeminiEMFilter = 1
+            GeminiEMFilter = 1,
+            // Names the Paradigm plug-in (086) uses.
+            AvailableFilters = 3,
+            Spectrum = 4
         }
 
         /// <summary>

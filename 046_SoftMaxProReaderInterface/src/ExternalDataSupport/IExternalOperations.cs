@@ -33,7 +33,7 @@ namespace SoftMaxPro.ReaderInterface.ExternalDataSupport
     /// <summary>
     /// The plate, its external data, the wells and the saved parameters an operation works on.
     /// </summary>
-    public interface IExternalOperationParamVer1
+    public interface IExternalOperationParamVer1 : IExternalOperationParam
     {
         IPlateInfo PlateInfo { get; }
         IExternalData GetExternalData();

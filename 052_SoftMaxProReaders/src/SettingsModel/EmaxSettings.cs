@@ -24,18 +24,18 @@ namespace SoftMaxPro.Readers.SettingsModel
 		{
 			// Emax narrows the Vmax set to endpoint reads at a fixed wavelength; spectrum is not
 			// offered.
-			return new Collection<ReadMode> { ReadMode.Endpoint };
+			return new Collection<ReadMode> { ReadMode.Absorbance };
 		}
 
 		public override Collection<ReadType> GetSupportedReadTypes()
 		{
-			return new Collection<ReadType> { ReadType.FixedWavelength };
+			return new Collection<ReadType> { ReadType.Endpoint };
 		}
 
 		public override Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
 		{
 			Collection<ReadModeAndType> readModeAndTypeCombinations = new Collection<ReadModeAndType>();
-			readModeAndTypeCombinations.Add(new ReadModeAndType(ReadMode.Endpoint, ReadType.FixedWavelength));
+			readModeAndTypeCombinations.Add(new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint));
 			return readModeAndTypeCombinations;
 		}
 

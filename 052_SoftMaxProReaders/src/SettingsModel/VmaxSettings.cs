@@ -24,7 +24,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         public VmaxSettings()
             : base()
         {
-            ReadMode = ReadMode.Endpoint;
+            ReadMode = ReadMode.Absorbance;
             InitializeReaderFeatures();
         }
 
@@ -79,7 +79,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
 		public override SettingsType SettingsType
 		{
-			get { return SettingsType.SoftMax5; }
+			get { return SettingsType.Plate; }
 		}
 
 		public override void UpdateKineticIntervalSettings()
@@ -98,19 +98,19 @@ namespace SoftMaxPro.Readers.SettingsModel
 
 		public override Collection<ReadMode> GetSupportedReadModes()
 		{
-			return new Collection<ReadMode> { ReadMode.Endpoint };
+			return new Collection<ReadMode> { ReadMode.Absorbance };
 		}
 
 		public override Collection<ReadType> GetSupportedReadTypes()
 		{
-			return new Collection<ReadType> { ReadType.FixedWavelength, ReadType.Spectrum };
+			return new Collection<ReadType> { ReadType.Endpoint, ReadType.Spectrum };
 		}
 
 		public override Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
 		{
 			Collection<ReadModeAndType> readModeAndTypeCombinations = new Collection<ReadModeAndType>();
-			readModeAndTypeCombinations.Add(new ReadModeAndType(ReadMode.Endpoint, ReadType.FixedWavelength));
-			readModeAndTypeCombinations.Add(new ReadModeAndType(ReadMode.Endpoint, ReadType.Spectrum));
+			readModeAndTypeCombinations.Add(new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint));
+			readModeAndTypeCombinations.Add(new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum));
 			return readModeAndTypeCombinations;
 		}
 

@@ -25,6 +25,17 @@ namespace GALRARIX.PlateControl.ViewModel
         CircularWell,
         Membrane,
         Tips,
+        // Names the view controller (040) uses.
+        EndPoint = TextWell,
+        Graph = GraphWell,
+        WellScan = ColorRampWell,
+        EndpointWell = TextWell,
+        KineticWell = GraphWell,
+        PointsWell = ColorRampWell,
+        // Names the view controller's (040) subfolders use.
+        TextWells = TextWell,
+        Traces = GraphWell,
+        ColorWells = ColorRampWell
     };
 
     public class PlateControlViewModel : NotifyPropertyChanged

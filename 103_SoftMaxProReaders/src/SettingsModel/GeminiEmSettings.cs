@@ -45,8 +45,8 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             Collection<ReadMode> supportedReadModes = new Collection<ReadMode>();
             supportedReadModes.Add(ReadMode.Fluorescence);
-            supportedReadModes.Add(ReadMode.Lum);
-            supportedReadModes.Add(ReadMode.Top);
+            supportedReadModes.Add(ReadMode.Luminescence);
+            supportedReadModes.Add(ReadMode.TimeResolvedFluorescence);
             return supportedReadModes;
         }
 
@@ -62,14 +62,14 @@ namespace SoftMaxPro.Readers.SettingsModel
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum),
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.WellScan),
-                                   new ReadModeAndType(ReadMode.Lum, ReadType.EndPoint),
-                                   new ReadModeAndType(ReadMode.Lum, ReadType.Kinetic),
-                                   new ReadModeAndType(ReadMode.Lum, ReadType.Spectrum),
-                                   new ReadModeAndType(ReadMode.Lum, ReadType.WellScan),
-                                   new ReadModeAndType(ReadMode.Top, ReadType.EndPoint),
-                                   new ReadModeAndType(ReadMode.Top, ReadType.Kinetic),
-                                   new ReadModeAndType(ReadMode.Top, ReadType.Spectrum),
-                                   new ReadModeAndType(ReadMode.Top, ReadType.WellScan)
+                                   new ReadModeAndType(ReadMode.Luminescence, ReadType.EndPoint),
+                                   new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
+                                   new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
+                                   new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
+                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.EndPoint),
+                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Kinetic),
+                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Spectrum),
+                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.WellScan)
                                };
             return supportedModeTypeCombinations;
         }
@@ -83,7 +83,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             base.UpdateSensitivitySettings();
 
             // Modes other than these three keep the values set by the base class.
-            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Lum && mReadMode != ReadMode.Top)
+            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolvedFluorescence)
             {
                 return;
             }

@@ -1,5 +1,5 @@
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.Readers.SettingsViewController.EmissionCutoff;
+using static SoftMaxPro.Readers.SettingsViewController.EmissionCutoff;
 
 namespace SoftMaxPro.Readers.SettingsModel
 {
@@ -22,7 +22,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             InitializeReaderFeatures();
             // Applies the no-cutoff rule to copies as well, since the copy constructor may carry a
             // cutoff value from the source.
-            mWavelengthSettings.CutoffFilterType = CutoffFilterType.None;
+            mWavelengthSettings.CutoffFilterType = CutoffFilterType.GeminiFilter;
         }
 
         #region Reader command
@@ -33,7 +33,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         protected override void UpdateSensitivitySettings()
         {
             base.UpdateSensitivitySettings();
-            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Lum && mReadMode != ReadMode.Top)
+            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolvedFluorescence)
             {
                 return;
             }
@@ -49,7 +49,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             base.UpdateWavelengthSettings();
             // Every wavelength update clears the cutoff filter, so a value of None always holds
             // after an update.
-            mWavelengthSettings.CutoffFilterType = CutoffFilterType.None;
+            mWavelengthSettings.CutoffFilterType = CutoffFilterType.GeminiFilter;
         }
         protected override WavelengthRanges GetSupportedWavelengthRanges()
         {

@@ -46,7 +46,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// </summary>
         public override SettingsType SettingsType
         {
-            get { return ReaderInterface.SettingsType.Normal; }
+            get { return ReaderInterface.SettingsType.Plate; }
         }
         
         /// <summary>

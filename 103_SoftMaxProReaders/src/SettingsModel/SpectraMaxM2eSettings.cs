@@ -48,7 +48,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// </summary>
         public override SettingsType SettingsType
         {
-            get { return ReaderInterface.SettingsType.Normal; }
+            get { return ReaderInterface.SettingsType.Plate; }
         }
         
         /// <summary>
@@ -84,7 +84,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             // SettingsType always returns Normal here, so this block always runs; the check only
             // matters if an override changes the type.
-            if (SettingsType == ReaderInterface.SettingsType.Normal)
+            if (SettingsType == ReaderInterface.SettingsType.Plate)
             {
                 // Fluorescence and unknown modes return early and keep what the base set;
                 // absorbance, luminescence and time-resolved fluorescence fall through and enable

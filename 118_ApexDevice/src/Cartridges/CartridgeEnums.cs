@@ -9,7 +9,13 @@ namespace Apex.Device.Cartridges
    public enum CartridgeLevel
    {
       Top = 1,
-      Bottom = 2
+      Bottom = 2,
+      UpperLayer = Top,
+      LowerLayer = Bottom,
+       // Names the Paradigm plug-in (086) uses.
+       Both = 3,
+       LuminecentA = 4,
+       Solid = 8
    }
 
    /// <summary>
@@ -42,7 +48,16 @@ namespace Apex.Device.Cartridges
       ImagingPellalin = 27,
       ImagingLight = 28,
       EnhancedTRF = 29,
-      Injector = 30
+      Injector = 30,
+      // Lid types the multimode read (038) names; no stored type number is known for them.
+      BottomLid = 101,
+      BottomWhiteLid = 102,
+      UpperLidBlue = 103,
+      UpperLidWhite = 104,
+       // Names the Paradigm plug-in (086) uses.
+       DTALower = 105,
+       Puffer = 106,
+       TA = 107
    }
 
 }

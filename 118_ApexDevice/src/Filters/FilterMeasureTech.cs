@@ -18,7 +18,11 @@ namespace Apex.Device.Filters
       Fluorescence = 2,
       Polarization = 4,
       TimeResolved = 8,
-      Luminescence = 16
+      Luminescence = 16,
+       // Names the Paradigm plug-in (086) uses.
+       FluorescencePolarization = Polarization,
+       TimeResolvedFluorescence = TimeResolved,
+       Unknown = None
    }
 
 }

@@ -89,7 +89,10 @@ namespace Apex.Device.Methods
    {
       Mono,
       Filter,
-      None
+      None,
+       // Names the Paradigm plug-in (086) uses.
+       External = 4,
+       Monochromator = Mono
    }
 
 }

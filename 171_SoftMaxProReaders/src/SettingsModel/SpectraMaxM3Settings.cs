@@ -32,7 +32,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         }
 
         /// <summary>
-        /// Each of the three modes allows endpoint and kinetic reads, each with or without shaking,
+        /// Each of the three modes allows endpoint, kinetic, spectrum and well-scan reads,
         /// giving 12 combinations.
         /// </summary>
         public override Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
@@ -41,16 +41,16 @@ namespace SoftMaxPro.Readers.SettingsModel
                 {
                     new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
                     new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic),
-                    new ReadModeAndType(ReadMode.Absorbance, ReadType.EndpointWithShake),
-                    new ReadModeAndType(ReadMode.Absorbance, ReadType.KineticWithShake),
+                    new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum),
+                    new ReadModeAndType(ReadMode.Absorbance, ReadType.WellScan),
                     new ReadModeAndType(ReadMode.Fluorescence, ReadType.Endpoint),
                     new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
-                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.EndpointWithShake),
-                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.KineticWithShake),
+                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum),
+                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.WellScan),
                     new ReadModeAndType(ReadMode.Luminescence, ReadType.Endpoint),
                     new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
-                    new ReadModeAndType(ReadMode.Luminescence, ReadType.EndpointWithShake),
-                    new ReadModeAndType(ReadMode.Luminescence, ReadType.KineticWithShake)
+                    new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
+                    new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan)
                 };
         }
         #region ISerializable Members

@@ -30,7 +30,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             get
             {
-                return ReaderInterface.SettingsType.SpecificCuvette;
+                return ReaderInterface.SettingsType.Cuvette;
             }
         }
 

@@ -31,7 +31,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             get
             {
-                return ReaderInterface.SettingsType.SpecificCuvette;
+                return ReaderInterface.SettingsType.Cuvette;
             }
         }
 

@@ -119,7 +119,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
 
         private ParameterSuite GetHelpInformation()
         {
-            return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.TRFSettings], mViewModel.Settings);
+            return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.TimeResolvedSettings], mViewModel.Settings);
         }
     }
 }

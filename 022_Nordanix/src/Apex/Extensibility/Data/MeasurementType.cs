@@ -12,5 +12,9 @@ namespace Apex.Extensibility.Data {
       /// </summary>
       public const MeasureTypes DualWavelength = MeasureTypes.Bichromatic;
       public const MeasureTypes FI = MeasureTypes.Fluorescence, Lum = MeasureTypes.Lumi;
+      /// <summary>
+      /// Data of a kinetic cycle phase (the Paradigm plug-in, 086, tests it).
+      /// </summary>
+      public const MeasureTypes ceCyclePhase = MeasureTypes.CyclePhase;
    }
 }

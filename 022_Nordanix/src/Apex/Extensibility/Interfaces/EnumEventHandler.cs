@@ -78,7 +78,19 @@ namespace Apex.Extensibility.Interfaces
         Lumi                =0x400,
         LinearKinetic       =0x800,
         FluorEx = Fluorescence, Spectrum = WavelengthScan, Scanning = AreaScan, Line = LinearScan,
-        Absorbance = 0x1000, FP = 0x2000, Time = 0x4000, BRET = 0x8000, FRET = 0x10000, PseudoKW = 0x20000, HiSpeed = 0x40000, InjectOnly = 0x80000, Injectors = 0x100000, Otf2Dimension = 0x200000, Otf3Dimension = 0x400000, AbsSpecWL340Min = 0x800000, TI = 0x1000000, PolarizationDual = 0x2000000, PolarizationUnwiredDual = 0x4000000, Absorption = Absorbance, AbsMode = Absorbance, Luminescence = Lumi, luminescence = Lumi, Polarization = FP, TRFMode = Time, TimeResolvedFluorescence = Time, FTR = Time, Scan = AreaScan, Spectral = WavelengthScan, SpectralData = WavelengthScan, WL = WavelengthScan, WlScan = WavelengthScan, WavelengthScanEmission = WavelengthScan, Absorbance2 = Bichromatic, DualWavelength = Bichromatic, TimeTwoEmWL = Bichromatic, dualFluo = Bichromatic, FI_Dual = Bichromatic, Endpoint = Monochromatic, SinglePoint = Monochromatic, PseudoSingle = Monochromatic, FI = Fluorescence, FluoIntensity = Fluorescence, fluorescence = Fluorescence, MultiChrom = Multichromatic, Multj = Multichromatic, MultiChromFluoIntensity = Multichromatic
+        Absorbance = 0x1000, FP = 0x2000, Time = 0x4000, BRET = 0x8000, FRET = 0x10000, PseudoKW = 0x20000, HiSpeed = 0x40000, InjectOnly = 0x80000, Injectors = 0x100000, Otf2Dimension = 0x200000, Otf3Dimension = 0x400000, AbsSpecWL340Min = 0x800000, TI = 0x1000000, PolarizationDual = 0x2000000, PolarizationUnwiredDual = 0x4000000, Absorption = Absorbance, AbsMode = Absorbance, Luminescence = Lumi, luminescence = Lumi, Polarization = FP, TRFMode = Time, TimeResolvedFluorescence = Time, FTR = Time, Scan = AreaScan, Spectral = WavelengthScan, SpectralData = WavelengthScan, WL = WavelengthScan, WlScan = WavelengthScan, WavelengthScanEmission = WavelengthScan, Wavelength = WavelengthScan, mtFluorescenceFreqResolved = Multichromatic, Absorbance2 = Bichromatic, DualWavelength = Bichromatic, TimeTwoEmWL = Bichromatic, dualFluo = Bichromatic, FI_Dual = Bichromatic, Endpoint = Monochromatic, SinglePoint = Monochromatic, PseudoSingle = Monochromatic, FI = Fluorescence, FluoIntensity = Fluorescence, fluorescence = Fluorescence, MultiChrom = Multichromatic, Multj = Multichromatic, MultiChromFluoIntensity = Multichromatic, SingleWL = Monochromatic, DualWL = Multichromatic,
+        // Names the Paradigm plug-in (086) uses.
+        ABS = Absorbance,
+        EndPnt = Monochromatic,
+        MultiMode = 0x7f000000,
+        None = 0,
+        Point = Monochromatic,
+        SpectrumScan = WavelengthScan,
+        WavelengthBased = 0x7f000001,
+        // Names the Paradigm plug-in (086) uses.
+        CyclePhase = 0x8000000,
+        // Names the Paradigm plug-in (086) uses.
+        Background = 0x10000000
     }
 
     /// <summary>
@@ -108,9 +120,66 @@ namespace Apex.Extensibility.Interfaces
         Backglow = 0x1000000, FITuneEmissionNg = 0x2000000, FITuneFlash = 0x4000000, FluorescenceIntensity = 0x8000000, FluorescenceIntensityTopFRET = 0x10000000, LBA = 0x20000000, Nano_TRF = 0x40000000,
         None = Undefined, Generic = Undefined, Abs = Absorbance, AbsDualWl = Absorbance_Spectral, Transmittance = Absorbance_Standard, Lumi = Luminescence, Glow = LuminescenceGlow, LumSPA = Luminescence_Standard, Scinvitation = Luminescence_Spectral,
         Bioluminescence = BioLuminescenceRET, FRET = FluorescenceRET, FluorescenceIntensityFRET = FluorescenceRET, FITop = FluorescenceIntensityTop, Fluorescence = FluorescenceIntensityTop, FIBottom = FluorescenceIntensityBottom, FIDA = FluorescenceIntensityDual,
-        FP = FluorescencePolarization, Polarization = FluorescencePolarization, TRF = TimeResolvedFluorescence, TimeResolved = TimeResolvedFluorescence, TimeResFluorescence = TimeResolvedFluorescence, TimeResFRET = TimeResolvedFRET,
+        FP = FluorescencePolarization, Polarization = FluorescencePolarization, TRF = TimeResolvedFluorescence, TimeResolved = TimeResolvedFluorescence, TimeResFluorescence = TimeResolvedFluorescence, TimeResFRET = TimeResolvedFRET, TimeRes = TimeResolvedFluorescence,
         Alpha = AlphaScreen, ImageEm = WhiteLightImaging, Injector = Injecting, FluLum = Fluorescence_Standard, FITuneEmission = Fluorescence_Spectral,
-        Absorption = Absorbance, TintAbs = Luminescence, SELVOVAN_FLUOR = Absorbance, TransmissionLum = LuminescenceFlash, Lum = Luminescence, LUM = Luminescence, LUMI = Luminescence, UnfilteredLum = Absorbance, UnfilteredTintLum = LuminescenceGlow, AequorinLuminescence = LuminescenceFlash, PulsedTintLum = AlphaScreen, Bret = BioLuminescenceRET, FI_Top = FluorescenceIntensityTop, Top = FluorescenceIntensityTop, TopReadFluorescence = FluorescenceIntensityTop, FInstFI = FluorescenceIntensityTop, FL = FluorescenceIntensityTop, LED = FluorescenceIntensityTop, TintFl = FluorescenceIntensityDual, FI_Bottom = FluorescenceIntensityBottom, FluorescenceBottom = FluorescenceIntensityBottom, CoronaFluorescence = FluorescenceIntensityBottom, FlPol = FluorescencePolarization, FlPolAnisotropy = FluorescencePolarization, FInstFP = FluorescencePolarization, TimeOneEmWL = TimeResolvedFluorescence, TimeTwoEmWL = TimeResolvedFluorescenceDual, Photomultiplier = TimeResolvedFluorescenceDual, AlphaScreenLuminescence = AlphaScreen, DualFluorescence = FluorescenceIntensityDual, FluoFocusFluorescence = FluorescenceIntensityDual, LedExcitation = WhiteLightImaging, HTRF = TimeResolvedFRET, RET_TRF = TimeResolvedFRET, Injection = Injecting, InjectorOn = Injecting, InjectorPMT = Injecting, NotSpecified = Undefined, Membrane = Nano_TRF
+        Absorption = Absorbance, TintAbs = Luminescence, SELVOVAN_FLUOR = Absorbance, TransmissionLum = LuminescenceFlash, Lum = Luminescence, LUM = Luminescence, LUMI = Luminescence, UnfilteredLum = Absorbance, UnfilteredTintLum = LuminescenceGlow, AequorinLuminescence = LuminescenceFlash, PulsedTintLum = AlphaScreen, Bret = BioLuminescenceRET, FI_Top = FluorescenceIntensityTop, Top = FluorescenceIntensityTop, TopReadFluorescence = FluorescenceIntensityTop, FInstFI = FluorescenceIntensityTop, FL = FluorescenceIntensityTop, LED = FluorescenceIntensityTop, TintFl = FluorescenceIntensityDual, FI_Bottom = FluorescenceIntensityBottom, FluorescenceBottom = FluorescenceIntensityBottom, CoronaFluorescence = FluorescenceIntensityBottom, FlPol = FluorescencePolarization, FlPolAnisotropy = FluorescencePolarization, FInstFP = FluorescencePolarization, TimeOneEmWL = TimeResolvedFluorescence, TimeTwoEmWL = TimeResolvedFluorescenceDual, Photomultiplier = TimeResolvedFluorescenceDual, AlphaScreenLuminescence = AlphaScreen, DualFluorescence = FluorescenceIntensityDual, FluoFocusFluorescence = FluorescenceIntensityDual, LedExcitation = WhiteLightImaging, HTRF = TimeResolvedFRET, RET_TRF = TimeResolvedFRET, Injection = Injecting, InjectorOn = Injecting, InjectorPMT = Injecting, NotSpecified = Undefined, Membrane = Nano_TRF, FLUOR = Absorbance,
+        // Names the Paradigm plug-in (086) uses.
+        ALPHALISA = 0x7f000000,
+        AlphaFC = 0x7f000001,
+        AlphaScreenCounts = 0x7f000002,
+        AlphaScreenSureFire = 0x7f000003,
+        BRET = 0x7f000004,
+        BaseLuminescence = 0x7f000005,
+        BioluminescenceResonanceEnergyTransfer = 0x7f000006,
+        Chemiluminescence = 0x7f000007,
+        ComboKineticLuminescence = 0x7f000008,
+        DirectSpeedKinetics = 0x7f000009,
+        DualLumiFluorescence = 0x7f00000a,
+        DualLuminescence = 0x7f00000b,
+        EnhancedLuminescence = 0x7f00000c,
+        EnhanchedFluorescence = 0x7f00000d,
+        Fluorescence10 = 0x7f00000e,
+        Fluorescence13 = 0x7f00000f,
+        Fluorescence14 = 0x7f000010,
+        Fluorescence15 = 0x7f000011,
+        Fluorescence2 = 0x7f000012,
+        Fluorescence3 = 0x7f000013,
+        Fluorescence4 = 0x7f000014,
+        Fluorescence5 = 0x7f000015,
+        Fluorescence6 = 0x7f000016,
+        Fluorescence8 = 0x7f000017,
+        Fluorescence9 = 0x7f000018,
+        FluorescenceAlphaScreen = 0x7f000019,
+        FluorescenceDual = 0x7f00001a,
+        FluorescenceKinetic = 0x7f00001b,
+        FluorescenceResonanceEnergyTransfer = 0x7f00001c,
+        FluorescentProtein = 0x7f00001d,
+        FluoroNGAlpha = 0x7f00001e,
+        Fp = 0x7f00001f,
+        Fret = 0x7f000020,
+        HomogenousTimeResolvedFluorescence = 0x7f000021,
+        KineticLuminescence = 0x7f000022,
+        LuciferaseFlash = 0x7f000023,
+        LumiDual = 0x7f000024,
+        Luminescence2 = 0x7f000025,
+        LuminescenceBRET = 0x7f000026,
+        LuminescenceDual = 0x7f000027,
+        LuminescenceKinetic = 0x7f000028,
+        LuminescenceMono = 0x7f000029,
+        OnBoardInjection = 0x7f00002a,
+        Richflex = 0x7f00002b,
+        Spectrophotometry = 0x7f00002c,
+        TRFDual = 0x7f00002d,
+        TRFFRET = 0x7f00002e,
+        TRFMembraneScan = 0x7f00002f,
+        TRFRET = 0x7f000030,
+        TimeResolved320 = 0x7f000031,
+        TimeResolvedFluorescenceICCD = 0x7f000032,
+        TotalFluorescenceKinetic = 0x7f000033,
+        TrFrET = 0x7f000034,
+        Trf = 0x7f000035,
+        TrfKineticTrace = 0x7f000036,
+        WhiteLight = 0x7f000037
     }
 
 	/// <summary>
@@ -128,7 +197,30 @@ namespace Apex.Extensibility.Interfaces
 		Vertical = 0x10, W2L1C0R0 = 0x20, W2L1C0R1 = 0x40, W2L1C1R0 = 0x80, W2L1C1R1 = 0x100,
 		Aborbance = 0x200, Average = 0x400, CrossBased = 0x800, Flash = 0x1000, Imaging = 0x2000, IncreasingSpectrumScan = 0x4000, Kinetic = 0x8000, MatrixScan = 0x10000, Scan = 0x20000, Tune = 0x40000, WellScan = 0x80000,
 		Rows = Row, Cols = Column, Columnwise = Column, Wells = Well, PlateCopy = Plate,
-		EndPoint = 0x100000, FastKinetic = 0x200000, CuvetteIntegration = 0x400000, Cycle = 0x800000, Batch = 0x1000000, SingleWl = 0x2000000, ModeLoop = 0x4000000, SRWMode = 0x8000000, Profile = 0x10000000, RunToRun = 0x20000000, RowColumnBatch = 0x40000000, None = 0, All = 0x7FFFFFFF, Endpoint = EndPoint, Point = EndPoint, Single = EndPoint, single = EndPoint, SingleTk = EndPoint, Photometric = EndPoint, Endpoint2Wavelength = EndPoint, ModeEnd = EndPoint, fast = FastKinetic, KineticAny = Kinetic, CycleKinetic = Kinetic, Repeats = Kinetic, PmInjectKinetic = Kinetic, ModeTop = Kinetic, ModeMid = ModeLoop, Cycles = Cycle, Period = Cycle, KineticByRow = Row, RowKinetic = Row, Row_Col = Row, RowByRow = Row, row = Row, ScanByRows = Row, KineticByCol = Column, ColKinetic = Column, ColumnKinetic = Column, CycleCol = Column, Col_Row = Column, ColumnByColumn = Column, Col = Column, col = Column, ScanByCols = Column, WellKinetic = Well, WellByWell = Well, WellMode = Well, ScanByRowsUnidirectional = Well, PlateMode = Plate, Area = Scan, Concurrent = Scan, ScanRead = Scan, TopRead = Plate, BottomRead = Well
+		EndPoint = 0x100000, FastKinetic = 0x200000, CuvetteIntegration = 0x400000, Cycle = 0x800000, Batch = 0x1000000, SingleWl = 0x2000000, ModeLoop = 0x4000000, SRWMode = 0x8000000, Profile = 0x10000000, RunToRun = 0x20000000, RowColumnBatch = 0x40000000, None = 0, All = 0x7FFFFFFF, Endpoint = EndPoint, Point = EndPoint, Single = EndPoint, single = EndPoint, SingleTk = EndPoint, Photometric = EndPoint, Endpoint2Wavelength = EndPoint, ModeEnd = EndPoint, fast = FastKinetic, KineticAny = Kinetic, CycleKinetic = Kinetic, Repeats = Kinetic, PmInjectKinetic = Kinetic, ModeTop = Kinetic, ModeMid = ModeLoop, Cycles = Cycle, Period = Cycle, KineticByRow = Row, RowKinetic = Row, Row_Col = Row, RowByRow = Row, row = Row, ScanByRows = Row, KineticByCol = Column, ColKinetic = Column, ColumnKinetic = Column, CycleCol = Column, Col_Row = Column, ColumnByColumn = Column, Col = Column, col = Column, ScanByCols = Column, WellKinetic = Well, WellByWell = Well, WellMode = Well, ScanByRowsUnidirectional = Well, PlateMode = Plate, Area = Scan, Concurrent = Scan, ScanRead = Scan, TopRead = Plate, BottomRead = Well,
+	    // Names the Paradigm plug-in (086) uses.
+	    COL = Column,
+	    Discrete = 0x7f000000,
+	    DoubleM = 0x7f000001,
+	    Exclusive = 0x7f000002,
+	    Fl = 0x7f000003,
+	    KINETIC = Kinetic,
+	    Linear = 0x7f000004,
+	    LumiDual = 0x7f000005,
+	    LumiExternal = 0x7f000006,
+	    LumiInject1 = 0x7f000007,
+	    MatrixScanning = MatrixScan,
+	    PM_ORD_Well = 0x7f000008,
+	    PlateWavescaleFirst = 0x7f000009,
+	    ROW = Row,
+	    SecondLinear = 0x7f00000a,
+	    Serpentine = 0x7f00000b,
+	    Spectral = 0x7f00000c,
+	    Standard = 0x7f00000d,
+	    WavescalePlateFirst = 0x7f00000e,
+	    WellFirst = 0x7f00000f,
+	    WellKineticBatch = 0x7f000010,
+	    allSpectra = 0x7f000011
 	}
 
 	[Flags]
@@ -172,7 +264,9 @@ namespace Apex.Extensibility.Interfaces
         Plate6 = P6, Plate12 = P12, Plate24 = P24, Plate48 = P48, Plate96 = P96, Plate384 = P384, Plate1536 = P1536, Fmt384 = P384,
         F1 = P1, F6 = P6, F12 = P12, F24 = P24, F48 = P48, F96 = P96, F384 = P384, UF = P1536,
         SBS6 = P6, SBS12 = P12, SBS24 = P24, SBS48 = P48, SBS96 = P96, SBS384 = P384, SBS1536 = P1536,
-        Area = 0x4000, Array = 0x8000, Imaging = 0x10000, Mp32 = 0x20000, NH = 0x40000, P1536FL = 0x80000, PCR384 = 0x100000, Petri = 0x200000, Plate1536ByDesign = 0x400000, Slide = 0x800000, ULD384 = 0x1000000, bd384w = 0x2000000, i_Plate1_2000000 = 0x4000000, None = 0, All96 = P96, All384 = P384, F384Pro = P384, F1536 = P1536, F3456 = P3456, Format96 = P96, Format384 = P384, Format1536 = P1536, Format3456 = P3456, Format8x12 = P96, Microplate1536Wells = P1536, Wells96 = P96, Wells384 = P384, Wells1536 = P1536
+        Area = 0x4000, Array = 0x8000, Imaging = 0x10000, Mp32 = 0x20000, NH = 0x40000, P1536FL = 0x80000, PCR384 = 0x100000, Petri = 0x200000, Plate1536ByDesign = 0x400000, Slide = 0x800000, ULD384 = 0x1000000, bd384w = 0x2000000, i_Plate1_2000000 = 0x4000000, None = 0, All96 = P96, All384 = P384, F384Pro = P384, F1536 = P1536, F3456 = P3456, Format96 = P96, Format384 = P384, Format1536 = P1536, Format3456 = P3456, Format8x12 = P96, Microplate1536Wells = P1536, Wells96 = P96, Wells384 = P384, Wells1536 = P1536,
+	    // Names the Paradigm plug-in (086) uses.
+	    GenericPlate = 0x8000000
 	}
 
  	/// <summary>
@@ -280,7 +374,9 @@ namespace Apex.Extensibility.Interfaces
 		Digital,
 		UltraFlash,
 		Fixed = Manual, Normal = Medium, Optimal = Auto,
-		PMT_GAIN_Factor = 7, FixedPmtGain = Manual, ManualPmtGain = Manual
+		PMT_GAIN_Factor = 7, FixedPmtGain = Manual, ManualPmtGain = Manual,
+	    // Names the Paradigm plug-in (086) uses.
+	    SearchOptimumGain = 14
 	}
 
 	public enum eWellBottomShape

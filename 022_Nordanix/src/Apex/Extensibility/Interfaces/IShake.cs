@@ -19,7 +19,9 @@ namespace Apex.Extensibility.Interfaces
 		Double = 0x40,
 		Clockwise360 = 0x80,
 		All = 0xFF,
-		Double_Orbital = DoubleOrbital, Vortex = Squared
+		Double_Orbital = DoubleOrbital, Vortex = Squared,
+        // Names the Paradigm plug-in (086) uses.
+        OrbitalContinuous = 0x100
     }
 
     /// <summary>

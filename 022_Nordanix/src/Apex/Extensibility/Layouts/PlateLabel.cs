@@ -10,7 +10,9 @@ namespace Apex.Extensibility.Layouts
 	{
 		Alpha = 1,
 		Numeric = 2,
-		NumberingScheme = 3
+		NumberingScheme = 3,
+	    // Names the Paradigm plug-in (086) uses.
+	    A = 4
 	}
 
 	/// <summary>
@@ -26,6 +28,9 @@ namespace Apex.Extensibility.Layouts
 		A1 = Landscape, TopLeftToBottomLeft = Landscape, A12 = Portrait, TopRightToTopLeft = Portrait, H12 = OppositeLandscape, BottomRightToTopRight = OppositeLandscape, H1 = OppositePortrait, BottomLeftToBottomRight = OppositePortrait,
 		PortraitLeft, PortraitReverseLeft, Rows, ReverseRows,
 		Normal = Landscape, Rot180 = OppositeLandscape, PortraitReverse = OppositePortrait,
-		Landscape0 = Landscape, Landscape180 = OppositeLandscape, PortraitFlipped = OppositePortrait
+		Landscape0 = Landscape, Landscape180 = OppositeLandscape, PortraitFlipped = OppositePortrait,
+	    // Names the Paradigm plug-in (086) uses.
+	    Portrait90 = Portrait,
+	    Portrait270 = OppositePortrait
 	}
 }
