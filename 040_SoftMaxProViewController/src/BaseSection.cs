@@ -5,8 +5,6 @@ using System.Linq;
 using System.Windows.Input;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using GALRARIX.Utilities.WPF;
-using SoftMaxPro.Interfaces;
 using SoftMaxPro.Logger;
 using System.Xml.Serialization;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
@@ -631,7 +629,7 @@ namespace SoftMaxPro.ViewController
                 // Created lazily and cached; the default command can never execute, so subclasses
                 // override it to provide settings.
                 return _defaultSettingsCommand ??
-                    (_defaultSettingsCommand = new RelayCommand(name: "SettingsCommand",
+                    (_defaultSettingsCommand = new RelayCommand(commandName: "SettingsCommand",
                     execute: obj =>
                     {
                     },

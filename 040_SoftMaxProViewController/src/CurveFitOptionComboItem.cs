@@ -191,13 +191,4 @@ namespace SoftMaxPro.ViewController
             return DisplayText;
         }
     }
-
-    /// <summary>
-    /// Wraps the confidence interval method for the combo box. It does not override Equals, so two
-    /// instances with the same method are not equal to each other.
-    /// </summary>
-    public class CurveFitConfidenceIntervalMethodComboItem
-    {
-        public DocumentModelWrapper.ConfidenceIntervalMethod IntervalMethod { get; set; }
-    }
 }

@@ -1,7 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using GraphPlotVM = SoftMaxPro.GraphFramework.ViewModel;
+using GraphPlotVM = SoftMaxPro.DataPersistence;
 
 namespace SoftMaxPro.ViewController
 {
@@ -231,7 +231,7 @@ namespace SoftMaxPro.ViewController
                 // the other result fields show empty text or zero.
                 if (null == lResultArray || this.mParameterIndex >= lResultArray.Length) return Properties.Resources.NoFitComboItem;
                 double lParamValue = lResultArray[this.mParameterIndex].mValue;
-                var lFormattedParamValue = Utilities.NumericFormatter.FormatNumber( lParamValue, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
+                var lFormattedParamValue = SoftMaxPro.Utilities.NumericFormatter.FormatNumber( lParamValue, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
                 // An empty formatter result is also shown as the no-fit text, so a blank never
                 // appears in the value cell.
                 return string.IsNullOrEmpty( lFormattedParamValue ) ? Properties.Resources.NoFitComboItem : lFormattedParamValue;
@@ -266,7 +266,7 @@ namespace SoftMaxPro.ViewController
                 DocumentModelWrapper.ParameterData[] lResultArray = this.mModelParameterContainer.GetParameterResults();
                 if (null == lResultArray || this.mParameterIndex >= lResultArray.Length) return string.Empty;
                 double lStdErr = lResultArray[this.mParameterIndex].mStandardError;
-                return Utilities.NumericFormatter.FormatNumber( lStdErr, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
+                return SoftMaxPro.Utilities.NumericFormatter.FormatNumber( lStdErr, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
             }
         }
 
@@ -278,7 +278,7 @@ namespace SoftMaxPro.ViewController
                 DocumentModelWrapper.ParameterData[] lResultArray = this.mModelParameterContainer.GetParameterResults();
                 if (null == lResultArray || this.mParameterIndex >= lResultArray.Length) return string.Empty;
                 double lLowerCI = lResultArray[this.mParameterIndex].mCILower;
-                return Utilities.NumericFormatter.FormatNumber( lLowerCI, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
+                return SoftMaxPro.Utilities.NumericFormatter.FormatNumber( lLowerCI, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
             }
         }
 
@@ -290,7 +290,7 @@ namespace SoftMaxPro.ViewController
                 DocumentModelWrapper.ParameterData[] lResultArray = this.mModelParameterContainer.GetParameterResults();
                 if (null == lResultArray || this.mParameterIndex >= lResultArray.Length) return string.Empty;
                 double lUpperCI = lResultArray[this.mParameterIndex].mCIUpper;
-                return Utilities.NumericFormatter.FormatNumber( lUpperCI, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
+                return SoftMaxPro.Utilities.NumericFormatter.FormatNumber( lUpperCI, ConstNumberOfSignificantFigures, ConstSigFiguresForScientificDisplay );
             }
         }
 

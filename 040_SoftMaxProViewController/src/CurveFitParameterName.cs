@@ -1,4 +1,3 @@
-using GALRARIX.CommonComponents.Util;
 
 namespace SoftMaxPro.ViewController
 {

@@ -13,8 +13,6 @@ using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.PlateMapModel;
 using GALRARIX.PlateMap.ViewModel;
 using GALRARIX.PlateControl.ViewModel;
-using GALRARIX.PlateControl.WellControl;
-using GALRARIX.PlateControl.WellControl.ViewModel;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using GALRARIX.PlateControl;
 using GALRARIX.PluginManager;
@@ -26,11 +24,10 @@ using SoftMaxPro.ViewController.ViewModel;
 using SoftMaxPro.ViewController.DisplayModel;
 using GALRARIX.SoftMaxProGxPInterface;
 using DocumentModelWrapper;
+using Measurement = DocumentModelWrapper.Measurement;
 using DocumentModelInterface;
 using SoftMaxPro.NaNUtility;
-using GALRARIX.CommonComponents.ReductionMethods;
 using System.Collections.Generic;
-using SoftMaxPro.ViewController.Utilities.Clipboard;
 using SoftMaxPro.Services.Notification;
 using SoftMaxPro.AuditTrail;
 
@@ -2269,6 +2266,12 @@ namespace SoftMaxPro.ViewController
             // longer points at the cuvette being filled.
             RemoveSelectionOfCuvette();
             return true;
+        }
+
+        public override bool OverwriteData()
+        {
+            // The cuvette about to be read is the one whose data would be replaced.
+            return PerformPreReadChecks(false);
         }
 
         private bool PerformPreReadChecks(bool isAppendRead)

@@ -31,13 +31,13 @@ namespace SoftMaxPro.ViewController
         /// Holds the data for Raw and ref wells. Wl x TimePoints are the first dimension with all kinetic times for
         /// wl1 and then kinetic times for wl 2 etc. For endpoint mode, it is Wl x 1. For other rows it is the cuvette index.
         /// </summary>
-        private static List<Utilities.Measurement>[,] mWellMeasurements;
+        private static List<SoftMaxPro.Utilities.Measurement>[,] mWellMeasurements;
 
         /// <summary>
         /// Holds the ref data for Raw and ref wells. Wl x TimePoints are the first dimension with all kinetic times for
         /// wl1 and then kinetic times for wl 2 etc. For endpoint mode, it is Wl x 1. For other rows it is the cuvette index.
         /// </summary>
-        private static List<Utilities.Measurement>[,] mRefWellMeasurements;
+        private static List<SoftMaxPro.Utilities.Measurement>[,] mRefWellMeasurements;
 
         /// <summary>
         /// Holds the data reduction for each cuvette.
@@ -458,7 +458,7 @@ namespace SoftMaxPro.ViewController
             // initialisation.
             if (mSelectedCuvetteHasData[selectionIndex])
             {
-                Utilities.Measurement measurementValues = GetMeasurementValuesForClipboard(cuvetteSetSection, cuvetteIndex, timeIndex, spectralIndex);
+                SoftMaxPro.Utilities.Measurement measurementValues = GetMeasurementValuesForClipboard(cuvetteSetSection, cuvetteIndex, timeIndex, spectralIndex);
                 SetClipboardMeasurement(selectionIndex, spectralIndex, timeIndex, measurementValues, true);
             }
         }
@@ -466,33 +466,33 @@ namespace SoftMaxPro.ViewController
         private static void FillClipboardWithRefMeasurements(ICuvetteSection cuvetteSetSection, int selectionIndex, ushort spectralIndex, ushort timeIndex)
         {
             ushort cuvetteIndex = (ushort)cuvetteSetSection.SelectedCuvetteIndices[selectionIndex];
-            Utilities.Measurement measurementRefValues = GetMeasurementRefValuesForClipboard(cuvetteSetSection, cuvetteIndex, timeIndex, spectralIndex);
+            SoftMaxPro.Utilities.Measurement measurementRefValues = GetMeasurementRefValuesForClipboard(cuvetteSetSection, cuvetteIndex, timeIndex, spectralIndex);
             SetClipboardMeasurement(selectionIndex, spectralIndex, timeIndex, measurementRefValues, false);
         }
 
-        private static Utilities.Measurement GetMeasurementValuesForClipboard(ICuvetteSection cuvetteSetSection, ushort cuvetteIndex, ushort timeIndex, ushort spectralIndex)
+        private static SoftMaxPro.Utilities.Measurement GetMeasurementValuesForClipboard(ICuvetteSection cuvetteSetSection, ushort cuvetteIndex, ushort timeIndex, ushort spectralIndex)
         {
             DocumentModelWrapper.Measurement measurement = cuvetteSetSection.GetMeasurementRaw(cuvetteIndex, timeIndex, spectralIndex);
             return CreateMeasurementValues(measurement);
         }
 
-        private static Utilities.Measurement GetMeasurementRefValuesForClipboard(ICuvetteSection cuvetteSetSection, ushort cuvetteIndex, ushort timeIndex, ushort spectralIndex)
+        private static SoftMaxPro.Utilities.Measurement GetMeasurementRefValuesForClipboard(ICuvetteSection cuvetteSetSection, ushort cuvetteIndex, ushort timeIndex, ushort spectralIndex)
         {
             DocumentModelWrapper.Measurement measurement = cuvetteSetSection.GetMeasurementRef(cuvetteIndex, timeIndex, spectralIndex);
             return CreateMeasurementValues(measurement);
         }
 
-        private static Utilities.Measurement CreateMeasurementValues(DocumentModelWrapper.Measurement docModelMeasurement)
+        private static SoftMaxPro.Utilities.Measurement CreateMeasurementValues(DocumentModelWrapper.Measurement docModelMeasurement)
         {
-            var result = new Utilities.Measurement();
+            var result = new SoftMaxPro.Utilities.Measurement();
             result.Value = docModelMeasurement.mValue;
             result.Time = docModelMeasurement.mTime;
             return result;
         }
 
-        private static void SetClipboardMeasurement(int selectionIndex, int spectralIndex, int timeIndex, Utilities.Measurement inValue, bool isRawData)
+        private static void SetClipboardMeasurement(int selectionIndex, int spectralIndex, int timeIndex, SoftMaxPro.Utilities.Measurement inValue, bool isRawData)
         {
-            List<Utilities.Measurement>[,] measurements = isRawData ? mWellMeasurements : mRefWellMeasurements;
+            List<SoftMaxPro.Utilities.Measurement>[,] measurements = isRawData ? mWellMeasurements : mRefWellMeasurements;
             int internalIndex = GetMeasurementIndex(timeIndex, spectralIndex);
             // Indices at or beyond the list size are silently dropped, so a read count larger than
             // the copied wavelengths x time points never throws here.
@@ -747,7 +747,7 @@ namespace SoftMaxPro.ViewController
           ushort spectralIndex,
           ushort timeIndex)
         {
-            Utilities.Measurement clipBoardValue = GetClipboardMeasurement(selectionIndex, spectralIndex, timeIndex, true);
+            SoftMaxPro.Utilities.Measurement clipBoardValue = GetClipboardMeasurement(selectionIndex, spectralIndex, timeIndex, true);
             var measurement = new DocumentModelWrapper.Measurement(clipBoardValue.Value, clipBoardValue.Time);
             cuvetteSetSection.SetMeasurementValue((ushort)cuvetteIndex, timeIndex, spectralIndex, measurement);
         }
@@ -758,7 +758,7 @@ namespace SoftMaxPro.ViewController
           ushort spectralIndex,
           ushort timeIndex)
         {
-            Utilities.Measurement clipBoardValue = GetClipboardMeasurement(selectionIndex, spectralIndex, timeIndex, false);
+            SoftMaxPro.Utilities.Measurement clipBoardValue = GetClipboardMeasurement(selectionIndex, spectralIndex, timeIndex, false);
             var measurement = new DocumentModelWrapper.Measurement(clipBoardValue.Value, clipBoardValue.Time);
             cuvetteSetSection.SetMeasurementRefValue((ushort)cuvetteIndex, timeIndex, spectralIndex, measurement);
         }
@@ -785,8 +785,8 @@ namespace SoftMaxPro.ViewController
             // wavelengths and 10 reads give 20 entries per cuvette, for both raw and ref.
             var pointsPerTimeSeries = mWavelengths * mTimePoints;
 
-            mWellMeasurements = new List<Utilities.Measurement>[wellRows, cuvettes];
-            mRefWellMeasurements = new List<Utilities.Measurement>[wellRows, cuvettes];
+            mWellMeasurements = new List<SoftMaxPro.Utilities.Measurement>[wellRows, cuvettes];
+            mRefWellMeasurements = new List<SoftMaxPro.Utilities.Measurement>[wellRows, cuvettes];
             // Reduced values are sized per cuvette here, so reduced data can only be filled after
             // the measurement buffers have been created.
             mReducedValues = new string[numberOfCuvettes];
@@ -796,12 +796,12 @@ namespace SoftMaxPro.ViewController
             {
                 for (int wellColumn = 0; wellColumn < cuvettes; wellColumn++)
                 {
-                    mWellMeasurements[wellRow, wellColumn] = new List<Utilities.Measurement>();
-                    mRefWellMeasurements[wellRow, wellColumn] = new List<Utilities.Measurement>();
+                    mWellMeasurements[wellRow, wellColumn] = new List<SoftMaxPro.Utilities.Measurement>();
+                    mRefWellMeasurements[wellRow, wellColumn] = new List<SoftMaxPro.Utilities.Measurement>();
                     for (int measIndex = 0; measIndex < pointsPerTimeSeries; measIndex++)
                     {
-                        mWellMeasurements[wellRow, wellColumn].Add(new Utilities.Measurement());
-                        mRefWellMeasurements[wellRow, wellColumn].Add(new Utilities.Measurement());
+                        mWellMeasurements[wellRow, wellColumn].Add(new SoftMaxPro.Utilities.Measurement());
+                        mRefWellMeasurements[wellRow, wellColumn].Add(new SoftMaxPro.Utilities.Measurement());
                     }
                 }
             }
@@ -842,11 +842,11 @@ namespace SoftMaxPro.ViewController
             return mWavelengths * timeIndex + spectralIndex;
         }
 
-        private static Utilities.Measurement GetClipboardMeasurement(int selectionIndex, int spectralIndex, int timeIndex, bool isRawData)
+        private static SoftMaxPro.Utilities.Measurement GetClipboardMeasurement(int selectionIndex, int spectralIndex, int timeIndex, bool isRawData)
         {
-            List<Utilities.Measurement>[,] measurements = isRawData ? mWellMeasurements : mRefWellMeasurements;
+            List<SoftMaxPro.Utilities.Measurement>[,] measurements = isRawData ? mWellMeasurements : mRefWellMeasurements;
             int internalIndex = GetMeasurementIndex(timeIndex, spectralIndex);
-            var result = new Utilities.Measurement();
+            var result = new SoftMaxPro.Utilities.Measurement();
             // An index past the end of the list yields a fresh default Measurement instead of
             // throwing, so pasting into a larger layout writes default values for the extra
             // points.
@@ -857,16 +857,16 @@ namespace SoftMaxPro.ViewController
             return result;
         }
 
-        private static Utilities.Measurement ConvertStringToMeasurement(string valueString)
+        private static SoftMaxPro.Utilities.Measurement ConvertStringToMeasurement(string valueString)
         {
             // An empty string pastes as a default measurement rather than failing.
-            if (string.IsNullOrEmpty(valueString)) return new Utilities.Measurement();
+            if (string.IsNullOrEmpty(valueString)) return new SoftMaxPro.Utilities.Measurement();
             double value;
             // Parsing uses the current culture, the same one used for formatting copies, so
             // decimal separators round-trip within one locale.
             if (double.TryParse(valueString, NumberStyles.Float, mConvertCulture, out value))
             {
-                var result = new Utilities.Measurement();
+                var result = new SoftMaxPro.Utilities.Measurement();
                 result.Value = value;
                 return result;
             }
@@ -888,8 +888,8 @@ namespace SoftMaxPro.ViewController
         private class ClipboardDataGenerator
         {
 
-            private List<Utilities.Measurement>[,] mWellMeasurements;
-            private List<Utilities.Measurement>[,] mRefWellMeasurements;
+            private List<SoftMaxPro.Utilities.Measurement>[,] mWellMeasurements;
+            private List<SoftMaxPro.Utilities.Measurement>[,] mRefWellMeasurements;
             private int mWavelengths = 1; // this ist to 1 at start but will be updated as soon as the Clipboard is used...
             private int mTimePoints = 1; // this ist to 1 at start but will be updated as soon as the Clipboard is used...
 
@@ -900,7 +900,7 @@ namespace SoftMaxPro.ViewController
             /// <param name="refWellMeasurements">The ref well measurements.</param>
             /// <param name="wavelengths">The wavelengths.</param>
             /// <param name="timePoints">The time points.</param>
-            public ClipboardDataGenerator(List<Utilities.Measurement>[,] wellMeasurements, List<Utilities.Measurement>[,] refWellMeasurements, int wavelengths, int timePoints)
+            public ClipboardDataGenerator(List<SoftMaxPro.Utilities.Measurement>[,] wellMeasurements, List<SoftMaxPro.Utilities.Measurement>[,] refWellMeasurements, int wavelengths, int timePoints)
             {
                 mWellMeasurements = wellMeasurements;
                 mRefWellMeasurements = refWellMeasurements;

@@ -18,9 +18,7 @@ using DocumentModelWrapper;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.DeviceDetection;
 using GALRARIX.DeviceInterface;
-using MD.ErrorHandlingInterface;
 using GALRARIX.ExceptionLogging;
-using MD.LoggingInterface;
 using GALRARIX.PlateControl;
 using GALRARIX.PlateMap.ViewModel;
 using GALRARIX.PluginManager;
@@ -32,37 +30,26 @@ using GALRARIX.Utilities;
 using SoftMaxPro.AuditTrail;
 using SoftMaxPro.Constants;
 using SoftMaxPro.DataPersistence;
-using SoftMaxPro.DataPersistence.Serialization;
 using SoftMaxPro.DynamicHelp;
 using SoftMaxPro.Enums;
-using SoftMaxPro.Interfaces;
 using SoftMaxPro.ImportFeature.Interfaces;
-using SoftMaxPro.LegacyDataFileConverter;
 using SoftMaxPro.Logger;
-using SoftMaxPro.PlateLayouts;
 using SoftMaxPro.ReaderFramework;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Reduction;
 using SoftMaxPro.Services;
 using SoftMaxPro.Services.Notification;
-using SoftMaxPro.Services.Notification.ThreadSafeNotifier;
 using SoftMaxPro.UserConfig.Interfaces;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
-using SoftMaxPro.ViewController.Import;
-using SoftMaxPro.ViewController.Licensing;
-using SoftMaxPro.ViewController.ModelModifier;
 using SoftMaxPro.ViewController.OptionsModel;
 using SoftMaxPro.ViewController.Properties;
-using SoftMaxPro.ViewController.Remote;
 using SoftMaxPro.ViewController.Services;
-using SoftMaxPro.ViewController.Services.ExportService;
-using SoftMaxPro.ViewController.Utility;
 using SoftMaxPro.ViewController.ViewModel;
 using SoftMaxPro.ViewController.ViewModel.Licensing;
-using SoftMaxPro.ViewController.ViewModelInterface;
 using System.Windows.Input;
 using SoftMaxPro.DocumentExtensions;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
 
 namespace SoftMaxPro.ViewController
 {
@@ -560,7 +547,7 @@ namespace SoftMaxPro.ViewController
 
         private void AutoSelect_LogAuditEntry(object sender, IAuditEntry e)
         {
-            Trace.WriteLine(e.Message + @" | " + e.OldValue + @" | " + e.NewValue);
+            System.Diagnostics.Trace.WriteLine(e.Message + @" | " + e.OldValue + @" | " + e.NewValue);
             try
             {
                 switch (e.EventKind)
@@ -579,7 +566,7 @@ namespace SoftMaxPro.ViewController
             {
                 // Audit write failures are only traced, so a failing audit trail never interrupts
                 // the file operation that raised the entry.
-                Trace.WriteLine(@"Error writing AuditTraiL: " + ex.Message);
+                System.Diagnostics.Trace.WriteLine(@"Error writing AuditTraiL: " + ex.Message);
                 return;
             }
         }
@@ -1479,23 +1466,23 @@ namespace SoftMaxPro.ViewController
         {
             string baseNameTemp = ResourceHelper.GetString("DocumentBaseName");
             if (baseNameTemp != null)
-                Document.SetBaseName(baseNameTemp);
+                DocumentModelWrapper.Document.SetBaseName(baseNameTemp);
 
             baseNameTemp = ResourceHelper.GetString("ExperimentSectionBaseName");
             if (baseNameTemp != null)
-                ExperimentSection.SetBaseName(baseNameTemp);
+                DocumentModelWrapper.ExperimentSection.SetBaseName(baseNameTemp);
 
             baseNameTemp = ResourceHelper.GetString("PlateSectionBaseName");
             if (baseNameTemp != null)
-                PlateSection.SetBaseName(baseNameTemp);
+                DocumentModelWrapper.PlateSection.SetBaseName(baseNameTemp);
 
             baseNameTemp = ResourceHelper.GetString("NoteSectionBaseName");
             if (baseNameTemp != null)
-                NoteSection.SetBaseName(baseNameTemp);
+                DocumentModelWrapper.NoteSection.SetBaseName(baseNameTemp);
 
             baseNameTemp = ResourceHelper.GetString("GraphSectionBaseName");
             if (baseNameTemp != null)
-                GraphSection.SetBaseName(baseNameTemp);
+                DocumentModelWrapper.GraphSection.SetBaseName(baseNameTemp);
 
             baseNameTemp = ResourceHelper.GetString("PlotBaseName");
             if (baseNameTemp != null)
@@ -3459,7 +3446,7 @@ namespace SoftMaxPro.ViewController
 
         public SmpExportFeatureVm ExportVm { get { return _export; } }
 
-        private ConnectionState mConnectionState = ConnectionState.OffLine;
+        private ConnectionState mConnectionState = ConnectionState.Offline;
         public ConnectionState GxPConnectionState { get { return mConnectionState; } }
 
         private string mConnectionStateToolTip;

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Linq;
-using GALRARIX.Utilities.Core;
 using SoftMaxPro.DocumentExtensions;
 using SoftMaxPro.Services;
 

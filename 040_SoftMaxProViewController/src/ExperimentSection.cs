@@ -15,12 +15,10 @@ namespace SoftMaxPro.ViewController
     using System.Windows;
     using System.Xml.Linq;
 
-    using GALRARIX.LoggingInterface;
     using GALRARIX.Licensing;
     using GALRARIX.MovableControls;
     using GALRARIX.PlateMap.ViewModel;
     using GALRARIX.PlateMapModel;
-    using GALRARIX.PlateUtilities;
     using GALRARIX.SoftMaxPro.CommonWpfLibrary;
     using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
     using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM;
@@ -29,13 +27,9 @@ namespace SoftMaxPro.ViewController
 
     using SoftMaxPro.AuditTrail;
     using SoftMaxPro.Constants;
-    using SoftMaxPro.Constants.GraphSectionConstants;
-    using SoftMaxPro.Constants.ReductionSettings;
-    using SoftMaxPro.ContentExport;
-    using SoftMaxPro.DocumentModelWrapper;
+    using DocumentModelWrapper;
     using SoftMaxPro.FormulaEditor;
     using SoftMaxPro.ImportFeature.Interfaces;
-    using SoftMaxPro.Interfaces;
     using SoftMaxPro.Logger;
     using SoftMaxPro.NaNUtility;
     using SoftMaxPro.Reduction;
@@ -47,7 +41,6 @@ namespace SoftMaxPro.ViewController
     using SoftMaxPro.Utilities;
     using SoftMaxPro.ViewController.AuditTrail.Messages;
     using SoftMaxPro.ViewController.DisplayModel;
-    using SoftMaxPro.ViewController.PlateClone;
 
     using GraphType = DocumentModelWrapper.GraphType;
     using Group = GALRARIX.PlateMapModel.Group;
@@ -1917,7 +1910,7 @@ namespace SoftMaxPro.ViewController
                     {
                         // The blank-update list is captured before the samples are cleared,
                         // because afterwards the section no longer reports which groups it fed.
-                        updateListForGroupCorrection = new Collection<Group>(readerSection.GetGroupBlankUpdateList());
+                        updateListForGroupCorrection = new Collection<Group>(System.Linq.Enumerable.ToList(readerSection.GetGroupBlankUpdateList()));
 
                         // Removes the PlateSection clones.
                         PlateSection plateSection = readerSection as PlateSection;

@@ -1,16 +1,11 @@
 using GALRARIX.MovableControls;
 using GALRARIX.MovableControls.ViewModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM;
-using GALRARIX.PlateControl.Interface;
 using GALRARIX.PlateMap.ViewModel;
 using GALRARIX.PlateMapModel;
-using GALRARIX.PlateUtilities;
 using GALRARIX.SoftMaxProGxPInterface;
-using GALRARIX.SoftMaxProGxPInterface.Logic;
-using GALRARIX.SoftMaxProGxPInterface.UInterface;
 using GALRARIX.Utilities;
 using SoftMaxPro.DataPersistence;
-using SoftMaxPro.DocumentModel;
 using SoftMaxPro.Reduction;
 using SoftMaxPro.ReaderFramework;
 using SoftMaxPro.ReaderInterface;

@@ -7,7 +7,6 @@ using System.Linq;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GraphType = DocumentModelWrapper.GraphType;
 using SoftMaxPro.ViewController.Properties;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.ViewModel;
 using SoftMaxPro.ViewController.ViewModel;
 using System.Collections;
 

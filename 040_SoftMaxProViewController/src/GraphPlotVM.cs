@@ -11,7 +11,6 @@ using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController.Properties;
-using SoftMaxPro.ViewController.Utility;
 
 namespace SoftMaxPro.ViewController
 {

@@ -9,28 +9,21 @@ using System.Text;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.AuditTrail.Messages;
-using SoftMaxPro.GraphUtility;
 using SoftMaxPro.NaNUtility;
-using SoftMaxPro.Services.Graph;
 using SoftMaxPro.Services.Notification;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.AuditTrail;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
-using SoftMaxPro.ViewController.Graph;
-using SoftMaxPro.ViewController.GraphPlot;
 using SoftMaxPro.ViewController.Properties;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.PlateMapModel;
 using GALRARIX.ExceptionLogging;
 using SoftMaxPro.Logger;
 using DocumentModelWrapper;
-using SoftMaxPro.Services.UserInterface;
 using GroupSection = SoftMaxPro.ViewController.GroupSection;
 using SoftMaxPro.Constants;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.DataPersistence;
-using SoftMaxPro.DocumentModel;
 
 namespace SoftMaxPro.ViewController
 {
@@ -1981,7 +1974,7 @@ namespace SoftMaxPro.ViewController
 
                 // A failed clipboard write does not throw. It only shows a warning to the user,
                 // and the rendered image stays in _bitmapGraphImage.
-                if (!Clipboard.TrySetClipboard(clipboardObject))
+                if (!Clipboard.TrySetClipboard(clipboardObject, false))
                 {
                     _userInterface.NotifyOrConfirm(new NotificationParameters(Resources.SoftMaxPro, Resources.ClipboardCopyFailed, ConfirmationOption.OK, MessageBoxImage.Warning));
                 }

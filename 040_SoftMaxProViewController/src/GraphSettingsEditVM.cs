@@ -11,7 +11,6 @@ using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.FormulaEditor.ViewModel;
 using System.ComponentModel;
 using System.Collections.ObjectModel;
-using SoftMaxPro.DocumentModel;
 using System.Collections;
 
 #endregion using directives

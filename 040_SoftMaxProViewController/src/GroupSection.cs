@@ -11,22 +11,13 @@ using GALRARIX.Utilities;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM;
-using GALRARIX.Licensing.Interface;
-using GALRARIX.PlateMap.MapEditor.ViewModel;
 using GALRARIX.PlateMap.ViewModel;
 using GALRARIX.PlateMapModel;
-using GALRARIX.PluginsFrameworkManager.Instance;
-using GALRARIX.PluginsFrameworkManager.Interface;
 
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.DataPersistence.Interface;
 using SoftMaxPro.Enums;
 using SoftMaxPro.FormulaEditor.ViewModel;
-using SoftMaxPro.ReportGeneration.Common;
-using SoftMaxPro.UserConfig.Interface;
-using SoftMaxPro.UserConfig.Interface.Enums;
 using SoftMaxPro.Utilities.NumberFormatting;
-using SoftMaxPro.ViewController.Messenger.Messages;
 using SoftMaxPro.ViewController.ViewModel;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
 
@@ -247,7 +238,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         public bool IsDeleteOrHideColumnPossible
         {
-            get { return !IsSampleColumnSelected && mGroupTableViewModel.SelectedFields.Count > 0; }
+            get { return !IsSampleColumnSelected && mGroupTableViewModel.SelectedFields.Any(); }
         }
 
         /// <summary>
@@ -255,7 +246,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         public bool IsCutColumnPossible
 		{
-            get { return !IsSampleColumnSelected && mGroupTableViewModel.SelectedFields.Count > 0 && mGroupTableViewModel.IsFieldsSelectedContiguously; }
+            get { return !IsSampleColumnSelected && mGroupTableViewModel.SelectedFields.Any() && mGroupTableViewModel.IsFieldsSelectedContiguously; }
 		}
 
         /// <summary>
@@ -791,7 +782,7 @@ namespace SoftMaxPro.ViewController
 
         public bool IsAutoSizeColumnPossible
         {
-            get { return GroupTableViewModel.SelectedFields.Count > 0; }
+            get { return GroupTableViewModel.SelectedFields.Any(); }
         }
 
 		#region Excel Mode
@@ -944,7 +935,7 @@ namespace SoftMaxPro.ViewController
             // section without data, shows none. Otherwise one value is shown per spectral sample.
             if (section.ReductionSettings.GroupBlankMode == GroupBlankModes.None)
                 numSpectrum = 1;
-            else if (section.CurrentReaderSettings.ReadType != ReadTypes.SPECTRA)
+            else if (section.CurrentReaderSettings.ReadType != SoftMaxPro.ReaderInterface.ReadType.Spectrum)
                 numSpectrum = 0;
             else if (!section.HasData)
                 numSpectrum = 0;

@@ -3,14 +3,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Media;
-using CommonComponents.Utility;
-using GALRARIX.CommonComponents.PlateResource;
-using GALRARIX.CommonComponents.Util;
 using SoftMaxPro.Constants;
-using SoftMaxPro.DocumentModelWrapper;
-using SoftMaxPro.FormulaEditor.Constants;
-using SoftMaxPro.FormulaEditor.DocModelWrapper;
-using SoftMaxPro.FormulaEditor.FormulaParser;
+using DocumentModelWrapper;
 using SoftMaxPro.FormulaEditor.ViewModel;
 
 namespace SoftMaxPro.ViewController

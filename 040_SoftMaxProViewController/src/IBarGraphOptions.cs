@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using GALRARIX.CommonComponents.PlateResource;
 
 namespace SoftMaxPro.ViewController
 {

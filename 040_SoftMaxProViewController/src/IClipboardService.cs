@@ -2,10 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using GALRARIX.CommonComponents.ErrorHandling;
-using CommonComponents.Logging;
-using GALRARIX.CommonComponents.Util;
-using GALRARIX.SoftMaxPro.Logger;
-using SoftMaxPro.Constants.Logger;
 
 namespace SoftMaxPro.ViewController
 {

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GALRARIX.CommonComponents.Util;
-using SoftMaxPro.DocumentModelWrapper;
-using SoftMaxPro.DocumentModelWrapper.Protocol;
-using SoftMaxPro.Properties;
+using DocumentModelWrapper;
 
 namespace SoftMaxPro.ViewController
 {

@@ -1,19 +1,6 @@
 using System;
-using CommonComponents.Parameters;
-using CommonComponents.Utility;
-using GALRARIX.CommonComponents.PlateResource;
-using SoftMaxPro.ApplicationObjectModel.ANOVA;
-using SoftMaxPro.ApplicationObjectModel.CurveFitting;
-using SoftMaxPro.ApplicationObjectModel.CurveFitting.GlobalAnalysis.EscapeFormulaFunction;
-using SoftMaxPro.Calculations;
-using SoftMaxPro.DocumentModelWrapper;
-using SoftMaxPro.DocumentModelWrapper.Protocol;
-using SoftMaxPro.Model.CurveFitting;
-using SoftMaxPro.Model.CurveFitting.GlobalAnalysis.EscapeFormulaFunction;
-using SoftMaxPro.Properties;
-using SoftMaxPro.StatAnalysis;
+using DocumentModelWrapper;
 using SoftMaxPro.UserConfig;
-using ValueType = SoftMaxPro.ApplicationObjectModel.CurveFitting.ValueType;
 
 namespace SoftMaxPro.ViewController
 {

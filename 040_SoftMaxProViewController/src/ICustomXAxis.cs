@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GALRARIX.CommonComponents.PlateResource;
 
 namespace SoftMaxPro.ViewController
 {

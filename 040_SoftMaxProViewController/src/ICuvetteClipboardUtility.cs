@@ -1,20 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using CommonComponents.Logging;
 using GALRARIX.CommonComponents.ErrorHandling;
-using GALRARIX.CommonComponents.Util;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using GALRARIX.SoftMaxPro.Logger;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.Constants.Logger;
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.UserConfig;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
 using SoftMaxPro.ViewController.DisplayModel;
 using SoftMaxPro.ViewController.ViewModel;
-using SoftMaxPro.Utilities.Settings;
 
 namespace SoftMaxPro.ViewController
 {

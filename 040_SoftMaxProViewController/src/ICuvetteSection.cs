@@ -2,12 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using CommonComponents.Enums;
 using SoftMaxPro.AuditTrail;
 using SoftMaxPro.Constants;
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
+using Measurement = DocumentModelWrapper.Measurement;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.Resources.Resources;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController.ViewModel;
 

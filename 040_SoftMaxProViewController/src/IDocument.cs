@@ -17,11 +17,7 @@ namespace SoftMaxPro.ViewController
   using GALRARIX.SoftMaxProGxPInterface;
   using GALRARIX.Utilities;
   using SoftMaxPro.AuditTrail;
-  using SoftMaxPro.CurveFitting;
-  using SoftMaxPro.Documentation;
   using SoftMaxPro.DocumentExtensions;
-  using SoftMaxPro.Formula;
-  using SoftMaxPro.GxP;
   using SoftMaxPro.ImportFeature.Interfaces;
   using SoftMaxPro.NaNUtility;
   using SoftMaxPro.Reduction.ViewModel;
@@ -578,7 +574,7 @@ namespace SoftMaxPro.ViewController
     /// Raises SectionSelectionModified with the clicked section, the kind of click and the click
     /// count.
     /// </summary>
-    void RaiseSectionSelectionChanged(ISection selectedSection, ClickedOn clickedOn, ClickCount clickCount);
+    void RaiseSectionSelectionChanged(ISection selectedSection, ClickedOn clickedOn, ClickCount clickCount = ClickCount.SingleClick);
     /// <summary>
     /// Changes the document's data file name. DataFileName reflects the new name afterwards.
     /// </summary>

@@ -7,11 +7,8 @@ namespace SoftMaxPro.ViewController
   using System.Windows.Forms;
   using DocumentModelInterface;
   using DocumentModelWrapper;
-  using MD.ErrorHandling;
-  using MD.LoggingInterface;
   using GALRARIX.PluginsFrameworkManager;
   using GALRARIX.Printing;
-  using MD.ReaderWriterInterface;
   using GALRARIX.SoftMaxPro.CommonWpfLibrary;
   using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
   using GALRARIX.SoftMaxProGxPInterface;
@@ -19,9 +16,7 @@ namespace SoftMaxPro.ViewController
   using GALRARIX.Utilities;
   using SoftMaxPro.AuditTrail;
   using SoftMaxPro.Constants;
-  using SoftMaxPro.Documentation;
   using SoftMaxPro.DocumentExtensions;
-  using SoftMaxPro.GxP;
   using SoftMaxPro.ImportFeature.Interfaces;
   using SoftMaxPro.ReaderFramework;
   using SoftMaxPro.Services;
@@ -29,9 +24,6 @@ namespace SoftMaxPro.ViewController
   using SoftMaxPro.Utilities;
   using SoftMaxPro.ViewController.SerializationModel;
   using SoftMaxPro.ViewController.ViewModel;
-  using SoftMaxPro.ViewController.ViewModel.Import;
-  using SoftMaxPro.ViewController.ViewModel.Export;
-  using ExportVM = SoftMaxPro.ViewController.ViewModel.Export;
 
   /// <summary>
   /// Application-level controller that owns the open documents, read control, licensing, GxP user

@@ -14,7 +14,6 @@ namespace SoftMaxPro.ViewController
   using SoftMaxPro.Reduction.ViewModel;
   using SoftMaxPro.ViewController.DisplayModel;
   using DocumentModelWrapper;
-  using SoftMaxPro.Documentation;
   using SoftMaxPro.ImportFeature.Interfaces;
 
   /// <summary>

@@ -5,7 +5,6 @@ namespace SoftMaxPro.ViewController
   using GALRARIX.PlateMap.ViewModel;
   using GALRARIX.PlateMapModel;
   using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-  using SoftMaxPro.Documentation;
   using SoftMaxPro.ReaderInterface;
   using SoftMaxPro.ViewController.SerializationModel;
   using SoftMaxPro.ViewController.ViewModel;

@@ -4,7 +4,6 @@ using DocumentModelWrapper;
 using SoftMaxPro.ReaderFramework;
 using SoftMaxPro.ReaderFramework.ReadEvents;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.ViewController.DataManagement;
 
 namespace SoftMaxPro.ViewController
 {

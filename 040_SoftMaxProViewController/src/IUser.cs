@@ -1,4 +1,5 @@
 using SoftMaxPro.DocumentExtensions;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
 using SoftMaxPro.Services.Notification;
 using System.IO;
 using GALRARIX.ExceptionLogging;

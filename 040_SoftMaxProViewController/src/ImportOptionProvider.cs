@@ -48,7 +48,7 @@ namespace SoftMaxPro.ViewController
          var dllLocation = new FileInfo(Assembly.GetExecutingAssembly().Location).DirectoryName;
 
          // Get the *Import*.dll files from our folder
-         var importFilesCatalogAll = new DirectoryCatalog(dllLocation, "MD*Import*.dll");
+         var importFilesCatalogAll = new DirectoryCatalog(dllLocation, "GALRARIX*Import*.dll");
          // Both name patterns are scanned in the application folder. A DLL that matches both is
          // catalogued twice.
          var importFilesCatalogSMP = new DirectoryCatalog(dllLocation, "SoftMaxPro*Import*.dll");
@@ -80,7 +80,7 @@ namespace SoftMaxPro.ViewController
          // any depth whose name starts with "Import" is scanned.
          var importFolders = Directory.GetDirectories(pluginFolder, "Import*", SearchOption.AllDirectories);
          composablePartCatalogs.AddRange(
-             importFolders.Select(folder => new DirectoryCatalog(folder, "MD*Import*.dll")));
+             importFolders.Select(folder => new DirectoryCatalog(folder, "GALRARIX*Import*.dll")));
          var pluginImportCatalog = new AggregateCatalog(composablePartCatalogs);
 
          SImportCompositionContainer = new CompositionContainer(pluginImportCatalog);

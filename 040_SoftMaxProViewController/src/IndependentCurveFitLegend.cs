@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using DocumentModelWrapper;
 using GALRARIX.ExceptionLogging;
-using SoftMaxPro.Util;
 
 namespace SoftMaxPro.ViewController
 {

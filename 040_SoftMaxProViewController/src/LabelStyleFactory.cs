@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DocumentModelWrapper.Interface;
 using GALRARIX.ExceptionLogging;
 
 namespace SoftMaxPro.ViewController

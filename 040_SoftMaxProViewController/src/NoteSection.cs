@@ -74,7 +74,7 @@ namespace SoftMaxPro.ViewController
             set
             {
                 mModelNoteSection.Name = value;
-                RaiseSectionModifiedEvent(this);
+                RaiseSectionModifiedEvent(this, EventArgs.Empty);
                 OnPropertyChanged("Name");
             }
         }
@@ -237,6 +237,16 @@ namespace SoftMaxPro.ViewController
         public override bool IsPasteEnabled()
         {
             return false;
+        }
+
+        public override void Copy()
+        {
+            throw new NotSupportedException(Properties.Resources.CopyNotAvailableExceptionMessage);
+        }
+
+        public override bool Paste()
+        {
+            throw new NotSupportedException(Properties.Resources.PasteNotAvailableExceptionMessage);
         }
 
         private void Dispose(bool disposing)

@@ -1,6 +1,4 @@
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.FormulaEditor;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using SoftMaxPro.FormulaEditor.View;
 using System.Windows;
 using SoftMaxPro.FormulaEditor.ViewModel;
 using DocumentModelInterface;

@@ -1,5 +1,6 @@
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.DocumentExtensions;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
 using SoftMaxPro.Services.Notification;
 using System;
 using System.Collections.ObjectModel;
@@ -8,8 +9,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using SoftMaxPro.Utilities;
-using DataPersistenceBase = SoftMaxPro.DataPersistence.Models.DataPersistenceBase;
-using Convert = SoftMaxPro.LegacyDataFileConverter.Convert;
 
 namespace SoftMaxPro.ViewController
 {
@@ -69,7 +68,7 @@ namespace SoftMaxPro.ViewController
 
         public FileSelection OpenDataFile()
         {
-            var fileSelection = DocumentController.User.GetDataFileName(FileAccess.Read, DocumentController.LastOpenFolder);
+            var fileSelection = DocumentController.User.GetDataFileName(FileAccess.Read, DocumentController.LastOpenFolder, null);
             return OpenProtocolOrDataFile(fileSelection, true);
         }
 
@@ -98,7 +97,7 @@ namespace SoftMaxPro.ViewController
             }
             catch (Exception ex)
             {
-                Trace.WriteLine("Error RecentFile: " + ex.Message);
+                System.Diagnostics.Trace.WriteLine("Error RecentFile: " + ex.Message);
             }
             return fullName;
         }

@@ -1,3 +1,4 @@
+using DocumentModelInterface;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.PlateControl.ViewModel;
 using GALRARIX.PlateControl.WellControls.ViewModel;
@@ -7,14 +8,12 @@ using GALRARIX.Printing;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.AuditTrail.AuditAttributes;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Services;
 using SoftMaxPro.Services.Notification;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
 using SoftMaxPro.ViewController.DisplayModel;
-using SoftMaxPro.ViewController.Helper;
 using SoftMaxPro.ViewController.Properties;
 using SoftMaxPro.ViewController.ViewModel;
 using System;
@@ -26,6 +25,7 @@ using System.Linq;
 using System.Windows;
 
 using GALRARIX.Utilities;
+using NumericFormatter = SoftMaxPro.Utilities.NumericFormatter;
 using static GALRARIX.PluginManager.PluginManager;
 
 
@@ -627,6 +627,11 @@ namespace SoftMaxPro.ViewController
         public override bool Paste()
         {
             return mParentPlateSectionViewModel.Paste();
+        }
+
+        public override bool OverwriteData()
+        {
+            return mParentPlateSectionViewModel.OverwriteData();
         }
 
         /// <summary>

@@ -36,6 +36,7 @@ using SoftMaxPro.ViewController.SerializationModel;
 using SoftMaxPro.ViewController.ViewModel;
 using SoftMaxPro.ViewController.Properties;
 using Measurement = SoftMaxPro.Utilities.Measurement;
+using Sample = GALRARIX.PlateMapModel.Sample;
 
 namespace SoftMaxPro.ViewController
 {
@@ -46,7 +47,7 @@ namespace SoftMaxPro.ViewController
     /// - implements INotifyPropertyChanged via BaseSection class
     /// </summary>
     [SuppressMessage ("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-    public abstract class PlateOrCuvetteSetSection : BaseSection, IExperimentsChildSection, IThreeDGraphDataSource, IReaderDataSectionConfiguration, IPlateSectionPublic, IExternalDataSource
+    public abstract class PlateOrCuvetteSetSection : BaseSection, IExperimentsChildSection, IThreeDGraphDataSource, IReaderDataSectionConfiguration, IPlateSectionPublic, IExternalDataSource, ISettingsContainer
     {
         // A reasonable label length.
         private const int ConstStringLength = 25;

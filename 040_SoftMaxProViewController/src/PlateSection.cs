@@ -1,21 +1,15 @@
 namespace SoftMaxPro.ViewController
 {
-    using InfragisticsWPF3.Controls.Primitives;
-    using GALRARIX.CaptureInterface;
     using GALRARIX.CommonComponents.Logging;
     using GALRARIX.CommonComponents.PlateUtility;
-    using GALRARIX.CommonComponents.Printing;
     using GALRARIX.Import.Interfaces;
     using GALRARIX.PlateControl.ViewModel;
     using GALRARIX.PlateControl.WellControls.ViewModel;
     using GALRARIX.PlateMap.ViewModel;
     using GALRARIX.PlateMapModel;
-    using GALRARIX.SoftMaxPro.AarControls.Model;
     using GALRARIX.SoftMaxPro.CommonWpfLibrary;
     using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
     using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.NumberFormatting;
-    using GALRARIX.SoftMaxPro.PlateMapAddOnCommonModel;
-    using GALRARIX.SoftMaxPro.PlateMapModel;
     using GALRARIX.SoftMaxProGxPInterface;
     using GALRARIX.Utilities;
     using Properties;
@@ -43,7 +37,7 @@ namespace SoftMaxPro.ViewController
     using System.IO;
     using System.Linq;
     using System.Text;
-    using WellTypes = GALRARIX.PlateControl.WellControls.ViewModel.WellTypes;
+    using WellTypes = GALRARIX.PlateControl.ViewModel.WellTypes;
 
     [ExcludeFromCodeCoverage]
     public class PlateSection : PlateOrCuvetteSetSection, IPlateSection

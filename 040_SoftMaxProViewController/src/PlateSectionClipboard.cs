@@ -9,7 +9,6 @@ using System.Windows;
 using DocumentModelWrapper;
 using GALRARIX.Import.Interfaces;
 using GALRARIX.PlateControl.WellControls.ViewModel;
-using Model.Reader.Interlaces;
 using SoftMaxPro.Constants;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Utilities;
@@ -327,7 +326,7 @@ namespace SoftMaxPro.ViewController
             }
             catch (Exception ex)
             {
-                Trace.WriteLine("Error pasting data from clipboard: " + ex.Message);
+                System.Diagnostics.Trace.WriteLine("Error pasting data from clipboard: " + ex.Message);
             }
             return dataPasted;
         }
@@ -768,7 +767,7 @@ namespace SoftMaxPro.ViewController
             }
             catch (Exception ex)
             {
-                Trace.WriteLine("Error pasting data: " + ex.Message);
+                System.Diagnostics.Trace.WriteLine("Error pasting data: " + ex.Message);
             }
 
             return "";

@@ -15,10 +15,7 @@ using SoftMaxPro.Services.Notification;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
 using SoftMaxPro.ViewController.Properties;
-using SoftMaxPro.ViewController.UnitTesting;
-using SoftMaxPro.DocumentModel;
 using static SoftMaxPro.ReaderFramework.ReaderManager;
-using static SoftMaxPro.AuditTrail.ExceptionAuditMessage;
 using SoftMaxPro.ViewController.ReadDataHandlers;
 using System.Collections.ObjectModel;
 using System.Windows;
@@ -495,7 +492,7 @@ namespace SoftMaxPro.ViewController
                     // locked but is not locked may not.
                     if (!GxPLockStatus && !IsSimulated)
                     {
-                        SmpLogger.Trace(200, "[ReadController.ReadData] Read aborted. " + Resources.InstrumentNotInGxpMode);
+                        SmpLogger.Trace(TraceEventId.ReadStart, "[ReadController.ReadData] Read aborted. " + Resources.InstrumentNotInGxpMode, string.Empty);
                         // Automation callers get an exception instead of a dialog, since no user
                         // is there to dismiss it.
                         if (IsInAutomationMode)
@@ -528,7 +525,7 @@ namespace SoftMaxPro.ViewController
                     mReadingPlate = null;
                     if (IsReaderInErrorState())
                     {
-                        SmpLogger.Trace(200, "[ReadController.ReadData] Read aborted, reader in error state");
+                        SmpLogger.Trace(TraceEventId.ReadStart, "[ReadController.ReadData] Read aborted, reader in error state", string.Empty);
                         return false;
                     }
                     else

@@ -10,14 +10,12 @@ using System.Text;
 using System.Xml.Linq;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.CommonComponents.SerializationContainers;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.SerializationModel;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.TemplatePlate;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.AuditTrail;
 using SoftMaxPro.Constants;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.DocumentExtensions;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
 using SoftMaxPro.Enums;
 using SoftMaxPro.Logger;
 using SoftMaxPro.Services;
@@ -28,7 +26,6 @@ using SoftMaxPro.ViewController.Properties;
 using SoftMaxPro.ViewController.Services;
 using SoftMaxPro.ViewController.SerializationModel;
 using GALRARIX.PluginManager;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Utils;
 using System.IO;
 using System.Windows.Media.Imaging;
 using SoftMaxPro.ViewController.ViewModel;
@@ -123,7 +120,7 @@ namespace SoftMaxPro.ViewController
                     {
                         var errorMessage = "Error exporting data to Xml-V5: " + ex.Message;
 
-                        Trace.WriteLine(errorMessage);
+                        System.Diagnostics.Trace.WriteLine(errorMessage);
                         DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.OK, errorMessage));
                         DocumentController.AuditLog.Audit(new AutoExportErrorAuditMessage(DocumentController.SelectedDocument, dataFileName, errorMessage));
                     }
@@ -158,7 +155,7 @@ namespace SoftMaxPro.ViewController
                     {
                         var errorMessage = "Error exporting data to Xml: " + ex.Message;
 
-                        Trace.WriteLine(errorMessage);
+                        System.Diagnostics.Trace.WriteLine(errorMessage);
                         DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.OK, errorMessage));
                         DocumentController.AuditLog.Audit(new AutoExportErrorAuditMessage(DocumentController.SelectedDocument, dataFileName, errorMessage));
                     }

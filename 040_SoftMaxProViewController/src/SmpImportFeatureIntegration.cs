@@ -7,7 +7,7 @@ using GALRARIX.Import.Interfaces;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using SoftMaxPro.Import.ReaderSettings;
 using SoftMaxPro.ImportFeature.Interfaces;
 using SoftMaxPro.ReaderFramework;

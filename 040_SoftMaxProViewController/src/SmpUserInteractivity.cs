@@ -1,5 +1,5 @@
 using System.ComponentModel.Composition;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using SoftMaxPro.Services.Notification;
 
 

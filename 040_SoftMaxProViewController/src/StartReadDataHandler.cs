@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 
 namespace SoftMaxPro.ViewController
 {

@@ -1,7 +1,7 @@
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using SoftMaxPro.DocumentModelWrapper;
+using DocumentModelWrapper;
 using SoftMaxPro.ViewController.DisplayModel;
 using System;
 using System.Collections.Generic;

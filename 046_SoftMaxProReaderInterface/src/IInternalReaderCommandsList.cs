@@ -13,7 +13,9 @@ namespace SoftMaxPro.ReaderInterface
         Instrument,
         Diagnostics,
         Internal,
-        Transport
+        Transport,
+        // Name the EmaxPlus model (183) uses.
+        CommandButton
     }
 
     /// <summary>
@@ -24,7 +26,9 @@ namespace SoftMaxPro.ReaderInterface
         Large,
         Small,
         OneByOneSquare,
-        OneByOneRoundedSquare
+        OneByOneRoundedSquare,
+        // Name the EmaxPlus model (183) uses.
+        None
     }
 
     /// <summary>

@@ -19,7 +19,9 @@ namespace SoftMaxPro.ReaderInterface
         BRET = 10,
         CarouselEx = 11,
         Scanning = 12,
-        Optimization = 13
+        Optimization = 13,
+        // Name the Flex3 settings (009) use.
+        FRET = 14
     }
 
     /// <summary>
@@ -56,7 +58,7 @@ namespace SoftMaxPro.ReaderInterface
         Membrane = MembraneScan,
         MembraneRead = MembraneScan,
         SinglePointOrKinetic = 20,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         KineticRead = Kinetic,
         SpectrumRead = Spectrum,
         Spectral = Spectrum,
@@ -69,7 +71,9 @@ namespace SoftMaxPro.ReaderInterface
         Line,
         MultiScan,
         PlateVisionMiniPlateImaging,
-        Top
+        Top,
+        // Names the view controller (040) uses.
+        Ratiometric
     }
 
     /// <summary>
@@ -92,7 +96,10 @@ namespace SoftMaxPro.ReaderInterface
         Measurement = 10,
         Read = 11,
         // Names the Paradigm plug-in (086) uses.
-        Standard = Plate
+        Standard = Plate,
+        // Names the EmaxPlus model (183) uses.
+        Extended = 12,
+        EmaxPlus = Extended
     }
 
     /// <summary>
@@ -171,7 +178,15 @@ namespace SoftMaxPro.ReaderInterface
         SetOrGetIsAutomated = 28,
         Temperature = 29,
         TopRowCalibration = 30,
-        // Names the view controller's (040) subfolders use.
-        StatusChanged = 31
+        // Names the view controller (040) uses.
+        StatusChanged = 31,
+        // Names the EmaxPlus model (183) uses.
+        Reset = 32,
+        CloseDevice = 33,
+        GetCommandsList = 34,
+        IsReaderSupported = 35,
+        SetAutomated = 36,
+        IsSettingSupported = 37,
+        SendPrint = 38
     }
 }

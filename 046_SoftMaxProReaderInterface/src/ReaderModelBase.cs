@@ -75,7 +75,7 @@ namespace SoftMaxPro.ReaderInterface
         InitializationError = 50,
         NotBusy = 51,
         Success = 52,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         OFFLINE = Offline,
         Ready = 1000,
         READER_STATUS_READY = Ready,
@@ -83,7 +83,9 @@ namespace SoftMaxPro.ReaderInterface
         NotLoggedIn,
         REMOTELYOFFLINE,
         Starting,
-        Warning
+        Warning,
+        // Names the EmaxPlus model (183) uses.
+        Running
     }
 
     /// <summary>
@@ -104,7 +106,9 @@ namespace SoftMaxPro.ReaderInterface
         Open = 5,
         // Names the Paradigm plug-in (086) uses.
         Opened = Open,
-        Unknown = 6
+        Unknown = 6,
+        // Name the EmaxPlus model (183) uses.
+        None = 7
     }
 
     /// <summary>

@@ -365,9 +365,11 @@ namespace SoftMaxPro.Logger {
         ParadigmPlugIn = 505,
         ParadigmPlugInError = 506,
         ReaderModel_DiagnosticsMode = 507,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         Application,
         HelpTopic,
-        SerializablePlateSection
+        SerializablePlateSection,
+        // Name the EmaxPlus model (183) uses.
+        EMaxRead
     }
 }

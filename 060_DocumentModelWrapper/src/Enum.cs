@@ -44,8 +44,10 @@ using System;
     Scatter = ScatterPlot,
     Line = ScatterPlot,
     Barchart = BarGraph,
-        // Names the view controller's (040) subfolders use.
-    Plot = ScatterPlot
+    // Names the view controller (040) uses.
+    Plot = ScatterPlot,
+    // Names the view controller (040) uses.
+    None = 1000
   }
 
   /**
@@ -134,7 +136,9 @@ using System;
     ProfileT,
     // Names the view controller (040) uses.
     ProfileChiSquared = ProfileChiSqd,
-    ProfilePFungible = ProfileF
+    ProfilePFungible = ProfileF,
+    // Names the view controller (040) uses.
+    None = 1000
   };
 
   /**
@@ -147,8 +151,12 @@ using System;
     AfterReduction = PostReduction,
     BeforeReduction = Raw,
     RawValues = Raw,
-        // Names the view controller's (040) subfolders use.
-    Blank = 1000
+    // Names the view controller (040) uses.
+    Blank = 1000,
+    // Names the view controller (040) uses.
+    None = 1001,
+    Well,
+    Both
   }
 
 
@@ -184,8 +192,10 @@ using System;
     Raw = UnDefined,
     // Name the view controller (040) uses.
     Absorbance = OpticalDensity,
-        // Names the view controller's (040) subfolders use.
+    // Names the view controller (040) uses.
     AbsorbanceLogic = OpticalDensity,
-    TransmittanceLogic = Transmittance
+    TransmittanceLogic = Transmittance,
+    // Names the view controller (040) uses.
+    ConvertToAbsorbance = 1000
   }
 }

@@ -105,12 +105,18 @@ namespace DocumentModelWrapper
         CUSTOM = Custom,
         CustomFormula = Custom,
         TimeMax = TimeAtMaximum,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         OffScale = 1000,
         VMaxLine,
         PointToPoint,
         MaxSlopeOverX,
         K,
-        K5PL
+        K5PL,
+        // Names the view controller (040) uses.
+        Vmax40,
+        Vmax_n_Points,
+        Time24,
+        Time_nPeak,
+        Time_nPeakl40
     }
 }

@@ -15,7 +15,7 @@ namespace GALRARIX.SoftMaxProGxPInterface
         ClientIsServer,
         // States the plug-ins set themselves (107's web client, 100's and 164's defaults), after the server's 1 to 7.
         UnknownError, WebserverNotReachable, Database, File, Initializing, Connecting, Connected,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         DBOfflineLocalUser
     }
 }

@@ -132,7 +132,7 @@ namespace GALRARIX.SoftMaxProGxPInterface
         /// Must stay the highest bit; new permissions go before it and it moves up one.
         /// </summary>
         PermissionCount = 1L << 55, // Must be last
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         PERM_Default = None,
         SMPAdminPermission_Remote = RemoteControlPermission,
         AllowEditOfFormulaFieldsAndAdjustValuesToWithinToleranceParameters = EditFormulaPermission,

@@ -16,8 +16,10 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// SymbolCount is the number of symbols, not a symbol; values 0 to 9 are the drawable ones.
         /// </summary>
         SymbolCount = 10,
-        // Names the view controller's (040) subfolders use.
-        Dot = FullCircle
+        // Names the view controller (040) uses.
+        Dot = FullCircle,
+        // Names the view controller (040) uses.
+        Line = HorizontalLine
     }
 
     public enum ChartSymbolSize

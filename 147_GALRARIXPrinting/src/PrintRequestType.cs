@@ -10,6 +10,8 @@ namespace GALRARIX.Printing
         /// </summary>
         Print,
         Preview,
-		Pdf
+		Pdf,
+        // Names the view controller (040) uses.
+        SelectedSectionsWithData
     }
 }

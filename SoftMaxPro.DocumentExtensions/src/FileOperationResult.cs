@@ -54,7 +54,7 @@ namespace SoftMaxPro
         NoPermission = InsufficientPrivileges,
         Offline = OfflineError,
         Corrupt = FileCorrupted,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         DocumentDoesNotExist = FileNotFound,
         FailedToWrite = WriteError,
         Empty = 1000,

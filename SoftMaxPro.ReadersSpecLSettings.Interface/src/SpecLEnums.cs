@@ -10,7 +10,13 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         FastKinetic,
         DualRead,
         Top,
-        Bottom
+        Bottom,
+        // Names the SpecL settings model (168) uses.
+        FastKinetics = FastKinetic,
+        SpectralScan,
+        Spectral = SpectralScan,
+        DualWavelengthEndpoint,
+        Automix
     }
 
     /// <summary>
@@ -19,7 +25,14 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
     public enum ReadModeSpecL
     {
         Luminescence,
-        Absorbance
+        Absorbance,
+        // Names the SpecL settings model (168) uses.
+        FL,
+        Fluorescence = FL,
+        Monochromatic,
+        Cuvette,
+        Dual_Wavelength,
+        MaxSignal
     }
 
     /// <summary>
@@ -30,7 +43,14 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Integrated,
         Optimized,
         TimeResolved,
-        ExtraSensitive
+        ExtraSensitive,
+        // Names the SpecL settings model (168) uses.
+        Auto,
+        Automatic = Auto,
+        Manual,
+        User = Manual,
+        Fixed,
+        Custom
     }
 
     /// <summary>
@@ -40,6 +60,10 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
     {
         Standard,
         High,
-        Highest
+        Highest,
+        // Names the SpecL settings model (168) uses.
+        Normal = Standard,
+        Halved,
+        Quartered
     }
 }

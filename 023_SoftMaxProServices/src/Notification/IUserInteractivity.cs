@@ -37,7 +37,7 @@ namespace SoftMaxPro.Services.Notification
         Completed,
         OKCancel = OkCancel,
         OKOnly = Ok,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         Yes = Completed + 1
     }
 
@@ -58,7 +58,7 @@ namespace SoftMaxPro.Services.Notification
         NoCancelYes,
         NoFirst,
         OkOnly,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         OkCancel
     };
 

@@ -8,7 +8,6 @@ using SoftMaxPro.ViewController.Properties;
 using SoftMaxPro.Logger;
 using System.Windows;
 using SoftMaxPro.Utilities;
-using OpenSaveAutoSelectInfo = SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.AutoSelect;
 
 namespace SoftMaxPro.ViewController.AuditTrail
 {
@@ -96,7 +95,7 @@ namespace SoftMaxPro.ViewController.AuditTrail
                         _gxp.StartupLogOn();
 
                         // update open save user in case a different account was used to log in
-                        OpenSaveAutoSelectInfo.User = DocumentController.GetOpenSaveUser(null);
+                        SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.AutoSelect.User = DocumentController.GetOpenSaveUser(null);
                     }
                 }
             }

@@ -88,7 +88,7 @@ namespace SoftMaxPro.ViewController.ExternalDataSupport
             var parameters = externalDataSource.GetParametersForExternalOperation(displayOptionsOperation.OperationInfo.OperationID);
 
             // When only the default ID was found, the external data passed to the plugin is null.
-            displayOptionsOperation.Execute(global::SoftMaxPro.ViewController. ExternalDataControlOperationsParamFactory.Generate(externalDataSource.ExternalDataControl, exterrnalData, plateInfo, parameters));
+            displayOptionsOperation.Execute(global::SoftMaxPro.ViewController.ExternalDataSupport.ExternalDataControlOperationsParamFactory.Generate(externalDataSource.ExternalDataControl, exterrnalData, plateInfo, parameters));
 
             // Save our result to IExternalDataSource, so extender carries it on.
             externalDataSource.SetParametersForExternalOperation(displayOptionsOperation.OperationInfo.OperationID, displayOptionsOperation.SerializedConfig);

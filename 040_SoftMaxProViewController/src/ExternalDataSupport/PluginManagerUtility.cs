@@ -1,6 +1,5 @@
 using System.Linq;
 using GALRARIX.PluginsFrameworkManager;
-using SoftMaxPro.Interfaces;
 
 namespace SoftMaxPro.ViewController.ExternalDataSupport
 {

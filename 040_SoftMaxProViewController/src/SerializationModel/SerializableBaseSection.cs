@@ -3,7 +3,6 @@ using GALRARIX.PluginManager;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.ImportFeature.Interfaces;
-using SoftMaxPro.LegacyDataFileConverter;
 
 namespace SoftMaxPro.ViewController.SerializationModel
 {

@@ -6,28 +6,18 @@ using System.Data.Common;
 using System.IO;
 using System.Linq;
 using System.Windows;
-using GALRARIX.FileOperations;
 using GALRARIX.Import.Interfaces;
 using GALRARIX.PlateMapModel;
 using GALRARIX.PluginManager;
-using GALRARIX.PrintingModel;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Audit;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Helper;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.AutoSave.Api;
-using SoftMaxPro.AutoSave.Services;
-using SoftMaxPro.Convert;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.Import.ReaderSettings;
 using SoftMaxPro.ImportFeature.Interfaces;
 using DocumentModelWrapper;
 using SoftMaxPro.Enums;
-using SoftMaxPro.Protocol;
 using SoftMaxPro.Reduction;
 using SoftMaxPro.Services;
-using SoftMaxPro.UserConfiguration;
-using GALRARIX.Plugins.Framework;
 
 namespace SoftMaxPro.ViewController.SerializationModel
 { 

@@ -10,8 +10,7 @@ using SoftMaxPro.ViewController.ViewModel;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.NaNUtility;
 using SoftMaxPro.Utilities;
-using SoftMaxPro.ViewController.Exporting;
-using MPIR.Import.ReaderSettings;
+using SoftMaxPro.Import.ReaderSettings;
 namespace SoftMaxPro.ViewController.SerializationModel {
     /// <summary>
     /// Wraps a SerializableDocumentPlateDataInfo: copies a plate section's results into it for

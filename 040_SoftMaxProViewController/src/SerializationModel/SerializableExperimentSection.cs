@@ -1,15 +1,10 @@
 using GALRARIX.MovableControls;
 using GALRARIX.MovableControls.ViewModel;
-using GALRARIX.PlateMap.Interfaces;
 using GALRARIX.PlateMapModel;
 using SoftMaxPro.DataPersistence;
-using SoftMaxPro.DocumentModel;
 using SoftMaxPro.Enums;
-using SoftMaxPro.Interfaces.Readers;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.SectionInterface;
 using SoftMaxPro.ViewController.DisplayModel;
-using SoftMaxPro.ViewController.DynamicNotification;
 using SoftMaxPro.ViewController.ViewModel;
 using System;
 using System.Collections.Generic;

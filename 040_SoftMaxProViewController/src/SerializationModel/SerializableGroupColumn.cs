@@ -1,5 +1,5 @@
 using GALRARIX.PlateMapModel;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using SoftMaxPro.DataPersistence;
 
 namespace SoftMaxPro.ViewController.SerializationModel

@@ -1,7 +1,5 @@
 using GALRARIX.MovableControls;
 using SoftMaxPro.DataPersistence;
-using SoftMaxPro.Interfaces.Readers;
-using SoftMaxPro.SectionInterface;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController.ViewModel;
 using System;

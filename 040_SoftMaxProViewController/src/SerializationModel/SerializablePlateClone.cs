@@ -50,9 +50,9 @@ namespace SoftMaxPro.ViewController.SerializationModel
             // The accessor-to-index map is written only for export and only when version-2 reader
             // settings are set up for external measurements; otherwise AccessorIndexMap is left as
             // it was.
-            if ((settingsV2 != null) && ReaderSettingsHelper.IsConfiguredForExternalMeasurements(settingsV2) && serializeForExport)
+            if ((settingsV2 != null) && ReaderSettingsHelper.IsConfiguredForExternalMeasurements((ReaderSettingsBase)settingsV2) && serializeForExport)
             {
-                data.AccessorIndexMap = settingsV2.Measurements()
+                data.AccessorIndexMap = ((ReaderSettingsBase)settingsV2).Measurements()
                                                   .Select(measurementInfo => new KeyValuePair<string, int>(
                                                                                 measurementInfo.Accessor.AccessorName,
                                                                                 plateCloneViewModel.ModelPlateSection.GetExternalMeasurementIndexForDataType(

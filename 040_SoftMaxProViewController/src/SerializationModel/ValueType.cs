@@ -1,4 +1,3 @@
-using DocumentModelInterface.Exceptions;
 using SoftMaxPro.Constants;
 using System;
 using System.Diagnostics.CodeAnalysis;

@@ -88,7 +88,7 @@ namespace SoftMaxPro.ViewController.Services
             get { return _userInteractivity; }
         }
 
-        public AuditTrail.IAudit Audit => _documentController.AuditLog;
+        public SoftMaxPro.AuditTrail.IAudit Audit => _documentController.AuditLog;
 
         public ILogger Log { get; }
         public IPlugins Plugins { get; }

@@ -1,6 +1,5 @@
 using System;
 using SoftMaxPro.DocumentExtensions;
-using SoftMaxPro.ViewController.DocumentUI;
 
 namespace SoftMaxPro.ViewController.Services
 {

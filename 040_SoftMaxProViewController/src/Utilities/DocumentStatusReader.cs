@@ -9,6 +9,8 @@ using SoftMaxPro.ViewController.ViewModel;
 
 namespace SoftMaxPro.ViewController.Utilities
 {
+    using Trace = System.Diagnostics.Trace;
+
     /// <summary>
     /// Builds the permitted document status transitions for a permission set from a signed XML file
     /// in the program data folder.
@@ -27,7 +29,7 @@ namespace SoftMaxPro.ViewController.Utilities
         private void WriteConfigFile()
         {
             if (File.Exists(mFile) &&
-                XMLDocumentUtilities.VerifyDocument(mFile) == XMLDocumentUtilities.VerificationResult.Success)
+                XMLDocumentUtilities.VerifyDocument(mFile) == XMLDocumentUtilities.VerificationResult.Verified)
                 return;
 
             if (WriteSchema())

@@ -16,10 +16,7 @@ namespace SoftMaxPro.ViewController.Utilities
     using System.Globalization;
     using System.IO;
     using System.Linq;
-    using GALRARIX.CommonComponents.Utilities;
     using System.Runtime.InteropServices;
-    using GALRARIX.Controls.MessageClasses;
-    using MD.LoggingInterfaceComponent.Internal;
     using GALRARIX.CommonComponents.ErrorHandling;
     using System.Threading;
 

@@ -4,7 +4,6 @@ using SoftMaxPro.Utilities;
 using System;
 using System.Linq;
 using System.Windows;
-using ViewController.ViewModel.Data;
 
 namespace SoftMaxPro.ViewController.ViewModel
 {

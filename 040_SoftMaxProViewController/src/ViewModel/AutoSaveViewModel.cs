@@ -14,9 +14,7 @@ namespace SoftMaxPro.ViewController.ViewModel
 	using SoftMaxPro.Constants;
 	using SoftMaxPro.DataPersistence;
 	using SoftMaxPro.DocumentExtensions;
-	using SoftMaxPro.DocumentModel;
 	using SoftMaxPro.Enums;
-	using SoftMaxPro.UserConfig.Utilities;
 	using SoftMaxPro.ViewController;
 	using SoftMaxPro.ViewController.Properties;
 	using GALRARIX.CommonComponents.Logging;
@@ -217,7 +215,7 @@ namespace SoftMaxPro.ViewController.ViewModel
 			this.mAssignedFileName = Resources.DefaultAssignedFileName;
             // When a database store is selected the folder starts empty, so OK stays disabled
             // until a folder is chosen.
-            this.mAssignedFolderName = OpenSaveDialogHelper.DataPersistence.IsDatabaseSelected ? "" : DocumentController.GetAutoSaveFolder();
+            this.mAssignedFolderName = OpenSaveDialogHelper.DataPersistence.IsDatabaseSelected ? "" : ViewController.DocumentController.GetAutoSaveFolder();
 			this.mSelectedFolderName = mAssignedFolderName;
 			// This must run before line 214. The lazily built default entry reads
 			// SelectedExportDataFormat and the other fields set above.
@@ -1641,7 +1639,7 @@ namespace SoftMaxPro.ViewController.ViewModel
 				{
 					// A stored data-type format that is no longer offered in the filter list is
 					// reset to the protocol and data extension, so the combo box can show it.
-					SMPFileType t = DocumentController.GetSMPFiletype(autoLoc.FileFormat);
+					SMPFileType t = ViewController.DocumentController.GetSMPFiletype(autoLoc.FileFormat);
                     if (!this.FileFilterList.Contains(autoLoc.FileFormat) && t == SMPFileType.Data)
                     {
 						// The entry object is shared with the source model, so this format rewrite
@@ -1706,7 +1704,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                     // Entries under either legacy default root are moved to the current auto-save
                     // folder. Any other custom folder is left as it is.
                     if (IsOldDefaultFolderUsed(location.FileLocation))
-                        location.FileLocation = DocumentController.GetAutoSaveFolder();
+                        location.FileLocation = ViewController.DocumentController.GetAutoSaveFolder();
                 }
             }
         }

@@ -7,7 +7,6 @@ namespace SoftMaxPro.ViewController.ViewModel
     using GALRARIX.PlateControl.ViewModel;
     using GALRARIX.PlateControl.WellControls.ViewModel;
     using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-    using SoftMaxPro.DocumentModel;
 
     /// <summary>
     /// Model definitions for Cuvette Set display

@@ -41,7 +41,7 @@ namespace SoftMaxPro.ViewController.ViewModel
             get
             {
                 // Looks up the status name as a resource key; a missing key yields null.
-                return global::SoftMaxPro.Properties.Resources.ResourceManager.GetString(this.CurrentStatus.ToString());
+                return global::SoftMaxPro.ViewController.Properties.Resources.ResourceManager.GetString(this.CurrentStatus.ToString());
             }
         }
 

@@ -17,6 +17,8 @@ using System.Windows.Shapes;
 
 namespace SoftMaxPro.ViewController.ViewModel
 {
+    using Trace = System.Diagnostics.Trace;
+
     /// <summary>
     /// View model for the legacy import dialog: it holds the source selection, file type, reader
     /// and destination, and after an import it holds the lists of files that did and did not come

@@ -1,6 +1,4 @@
 using System;
-using Infragistics.Windows.Controls.Events;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.Calibration;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ViewController.ViewModel;
 

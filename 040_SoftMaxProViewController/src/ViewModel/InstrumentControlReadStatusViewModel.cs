@@ -3,13 +3,14 @@
 using SoftMaxPro.ReaderInterface;
 using GALRARIX.Utilities;
 
-using DynamicHelp;
+using SoftMaxPro.DynamicHelp;
 using System;
 using System.Windows;
 using SoftMaxPro.ViewController.ViewModel;
 using GALRARIX.SoftMaxProGxPInterface;
 using System.Collections.Generic;
 using SoftMaxPro.Constants;
+using SoftMaxPro.Services;
 using System.Globalization;
 
 #endregion Using

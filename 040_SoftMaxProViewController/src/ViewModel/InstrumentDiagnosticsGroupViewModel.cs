@@ -13,6 +13,7 @@ using GALRARIX.ExceptionLogging;
 using SoftMaxPro.Logger;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ViewController.Properties;
+using Resources = SoftMaxPro.ViewController.Properties.Resources;
 using Infragistics.Windows.Ribbon;
 
 namespace SoftMaxPro.ViewController.ViewModel

@@ -2,7 +2,6 @@ using SoftMaxPro.ViewController.OptionsModel;
 using System.Collections.Generic;
 using GALRARIX.PluginManager;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.StandardProperties;
 using GALRARIX.SoftMaxProGxPInterface;
 
 namespace SoftMaxPro.ViewController.ViewModel

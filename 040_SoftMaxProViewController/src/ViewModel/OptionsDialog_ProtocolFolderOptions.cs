@@ -1,6 +1,5 @@
 using SoftMaxPro.ViewController.Utilities;
 using SoftMaxPro.ViewController.OptionsModel;
-using SoftMaxPro.DocumentModel;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -10,13 +9,13 @@ using System.Linq;
 using System.Windows;
 using GALRARIX.PluginManager;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using GALRARIX.PlateUtilities;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.Constants;
 using SoftMaxPro.DocumentExtensions;
 using SoftMaxPro.Enums;
 using SoftMaxPro.Services.Notification;
 using GALRARIX.CommonDialogs;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
 
 namespace SoftMaxPro.ViewController.ViewModel
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.PluginManager;
-using GALRARIX.Printing.Services;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.DocumentExtensions;

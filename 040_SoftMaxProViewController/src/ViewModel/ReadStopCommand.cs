@@ -1,7 +1,5 @@
-using SoftMaxPro.DocumentModel;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ViewController.Properties;
-using SoftMaxPro.ViewController.ViewModel.Design;
 
 namespace SoftMaxPro.ViewController.ViewModel
 {

@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using SoftMaxPro.DocumentModel;
 
 namespace SoftMaxPro.ViewController.ViewModel
 {

@@ -1,11 +1,10 @@
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.Constants;
-using SoftMaxPro.ImportFeature.ViewModel;
 using SoftMaxPro.ReaderInterface;
 using System;
 using System.ComponentModel;
 using System.Windows;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 
 namespace SoftMaxPro.ViewController.ViewModel
 {

@@ -32,7 +32,7 @@ namespace GALRARIX.PlateControl.ViewModel
         EndpointWell = TextWell,
         KineticWell = GraphWell,
         PointsWell = ColorRampWell,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         TextWells = TextWell,
         Traces = GraphWell,
         ColorWells = ColorRampWell

@@ -25,7 +25,11 @@ namespace SoftMaxPro.FormulaEditor.ViewModel
         kBoolKind,
         kBoolArrayKind,
         kBoolArrayListKind,
-        kPlotKind
+        kPlotKind,
+        // Names the view controller (040) uses.
+        Other = 1000,
+        Unitless,
+        Independent
     };
 
     public class Parameter

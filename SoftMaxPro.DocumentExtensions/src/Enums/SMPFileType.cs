@@ -41,7 +41,7 @@ namespace SoftMaxPro.Enums
         XmlV7,
         Auto = Auto_Save,
         Template = TemplateFile,
-        // Names the view controller's (040) subfolders use.
+        // Names the view controller (040) uses.
         DataFile = Data,
         ProtocolFile = Protocol,
         XmlFile = Xml,

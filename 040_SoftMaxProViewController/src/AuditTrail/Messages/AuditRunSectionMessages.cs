@@ -1,5 +1,5 @@
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using SoftMaxPro.Logger;
 
 namespace SoftMaxPro.ViewController.AuditTrail.Messages

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 
 namespace SoftMaxPro.ViewController.AuditTrail.Messages
 {

@@ -1,6 +1,6 @@
 using System;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 
 namespace SoftMaxPro.ViewController.AuditTrail.Messages
 {

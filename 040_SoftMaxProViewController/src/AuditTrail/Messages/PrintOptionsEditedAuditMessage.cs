@@ -1,7 +1,7 @@
 using System;
 using GALRARIX.Printing;
 using SoftMaxPro.AuditTrail;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 
 namespace SoftMaxPro.ViewController.AuditTrail.Messages
 {

@@ -1,4 +1,3 @@
-using GALRARIX.Licensing.Common.Log;
 using System;
 using System.Collections.Generic;
 

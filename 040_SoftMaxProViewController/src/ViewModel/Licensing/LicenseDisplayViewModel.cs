@@ -3,7 +3,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows;
 using System.Windows.Input;
-using GALRARIX.CommonComponents.ExceptionHandling;
 using GALRARIX.Licensing;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;

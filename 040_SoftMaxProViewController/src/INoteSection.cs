@@ -1,0 +1,9 @@
+namespace SoftMaxPro.ViewController
+{
+    /// <summary>
+    /// A note section inside an experiment.
+    /// </summary>
+    internal interface INoteSection : IExperimentsChildSection
+    {
+    }
+}
