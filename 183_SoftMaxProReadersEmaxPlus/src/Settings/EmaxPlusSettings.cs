@@ -10,7 +10,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings {
   using GALRARIX.MultiModeDeviceWrapper;
   using GALRARIX.Utilities;
 
-  using SoftMaxPro.DocumentModelInterface;
+  using DocumentModelInterface;
   using SoftMaxPro.Readers;
   using SoftMaxPro.Readers.SettingsModel;
   using SoftMaxPro.Readers.SettingsViewController;
