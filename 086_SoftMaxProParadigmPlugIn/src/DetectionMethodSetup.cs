@@ -3,7 +3,6 @@ using System.Globalization;
 using System.Linq;
 using Apex.Device;
 using Apex.Device.Methods;
-using MD.LoggingInterface;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
@@ -63,7 +62,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 case MeasureTech.BaseLuminescence:
                 case MeasureTech.FRET:
                 case MeasureTech.TimeResolvedFRET:
-                case MeasureTech.HTRF:
+                // HTRF is the same value as TimeResolvedFRET, so it needs no case of its own.
                     SetupNonAbsorbanceProtocol(method, labw, layout);
                     break;
             }

@@ -3,9 +3,7 @@ using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.LabwareLib;
 using Apex.Remoting;
-using MD.PlateUtilities.Heights;
 using System.Collections.Generic;
-using MD.PlateUtilities;
 using SoftMaxPro.Readers.SettingsModel;
 
 namespace SoftMaxPro.ParadigmPlugIn

@@ -1,6 +1,5 @@
 using Apex.Device.Cartridges;
 using Apex.Device.Filters;
-using Apex.Device.Interfaces;
 using SoftMaxPro.DynamicHelp;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SoftMaxPro.Interfaces;
 using ExternalArgs = SoftMaxPro.ReaderInterface.IExternalDataReadArgs;
 using PMTSettings = SoftMaxPro.ParadigmPlugIn.Settings.ParadigmMembranePMTSettings;
 using ReadAreaSettings = SoftMaxPro.ParadigmPlugIn.Settings.ParadigmMembraneReadAreaSettings;

@@ -9,10 +9,7 @@ using GALRARIX.CommonComponents.PlateUtility;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Data;
 using Apex.Device.Methods;
-using Apex.Device.Methods.Ex.Spot;
 using SoftMaxPro.ReaderInterface.ReadDataTypes;
-using SoftMaxPro.ReaderInterface.DataReduction;
-using SoftMaxPro.ReaderInterface.DataProperties;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Logger;
 
@@ -89,7 +86,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             // can also read a second BRET value per well. Note that && binds tighter than ||, so
             // AlphaLISA goes there whatever the flag says.
             if (mCurrentReaderSettings.SelectedMethod == MeasureTech.LUM &&
-                    !((mMethodController.Method as IDetectMethod).MeasType.HasFlag(MeasType.Background)) ||
+                    !((mMethodController.Method as IDetectMethod).MeasType.HasFlag(MeasureTypes.Background)) ||
                 mCurrentReaderSettings.SelectedMethod == MeasureTech.ALPHALISA)
             {
                 HandleKineticAbsfpData(mArgs);
@@ -162,7 +159,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 HandleEndpointAbsfpData(mArgs);
                 return;
             }
-            if (mCurrentReaderSettings.SelectedMethod == MeasureTech.LUM && !((mMethodController.Method as IDetectMethod).MeasType.HasFlag(MeasType.Background)))
+            if (mCurrentReaderSettings.SelectedMethod == MeasureTech.LUM && !((mMethodController.Method as IDetectMethod).MeasType.HasFlag(MeasureTypes.Background)))
             {
                 HandleEndpointAbsfpData(mArgs);
                 return;

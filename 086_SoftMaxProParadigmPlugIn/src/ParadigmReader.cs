@@ -12,20 +12,13 @@ using Nordanix.ResourceReader;
 using Apex.Device;
 using Apex.Device.Cartridges;
 using Apex.Device.Methods;
-using SoftMaxPro.Interfaces;
 using SoftMaxPro.Logger;
 using GALRARIX.ExceptionLogging;
 using System.Windows.Forms;
-using SoftMaxPro.ParadigmPlugIn.UI;
 using SoftMaxPro.ParadigmPlugIn.DeviceDetection;
 using System.Diagnostics;
 using System.Globalization;
-using MD.Logging;
-using MD.PlateUtilities;
-using GALRARIX.Utilities.Reliability;
-using SoftMaxPro.Readers.ExperimentModel.UpgradeFixes;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
-using SoftMaxPro.LabwareLib;
 using SoftMaxPro.Utilities;
 namespace SoftMaxPro.ParadigmPlugIn
 {
@@ -34,6 +27,15 @@ namespace SoftMaxPro.ParadigmPlugIn
     /// </summary>
     public class ParadigmReader : ParadigmFilterMaxReader, IParadigmReader
     {
+        /// <summary>
+        /// The Paradigm reader is always a FluoroNG instrument.
+        /// </summary>
+        protected new FluoroNG Reader
+        {
+            get { return base.Reader as FluoroNG; }
+            set { base.Reader = value; }
+        }
+
         /// <summary>
         /// Paradigm Factory
         /// </summary>
@@ -624,7 +626,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     throw;
                 else if (ex.ExtInfo.Contains("- Reader not connected"))
                 {
-                    SmpLogger.Error("GimliReader exception on Initialize: Simulator and Offline", new Object[0]);
+                    SmpLogger.Error("GimliReader exception on Initialize: Simulator and Offline");
                     // A reader object built for an empty port name replaces the failed one so the
                     // rest of the code still has a reader while Disconnected is returned.
                     this.Reader = this.mParadigmDetector.GetReaderObject("", version) as FluoroNG;

@@ -13,18 +13,13 @@ using Apex.Extensibility.Interfaces;
 using DocumentModelInterface;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
-using SoftMaxPro.DynamicHelpLib;
 using SoftMaxPro.ParadigmPlugIn.Fluidics;
 using SoftMaxPro.ParadigmPlugIn.SettingsViewController;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.Readers;
-using SoftMaxPro.Readers.PlatePalette;
-using SoftMaxPro.Readers.PlatePallet;
-using SoftMaxPro.Readers.ReaderWizard;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
-using SoftMaxPro.ReadersCommon.CriticalWizard;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReaderInterface.ExternalDataSupport;
 using ReadMode = SoftMaxPro.ReaderInterface.ReadMode;
@@ -758,7 +753,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                   }
               }
           }
-          else if (ReadMode == ReadMode.FluorescenceIntensity || ReadMode == ReadMode.Scanning
+          else if (ReadMode == ReadMode.Fluorescence || ReadMode == ReadMode.Scanning
                    || ReadMode == ReadMode.Optimization)
           {
               plateOrCuvetteDataAccess.SetProperty("!ExFixedOn", true);

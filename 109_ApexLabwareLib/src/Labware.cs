@@ -50,6 +50,60 @@ namespace Apex.LabwareLib
 		private string _name;
 		//==================================== Methods ==================================
 		/// <summary>
+		/// A default labware with no parent, to be filled by onLoad.
+		/// </summary>
+		public Labware() : this(null)
+		{
+		}
+
+		/// <summary>
+		/// Takes the plate fields of the first Labware row, the well geometry of the first lot row
+		/// into the current lot, and the supported measurement techniques. Columns that are missing
+		/// or empty keep the default values.
+		/// </summary>
+		public void onLoad(DSLabware ds)
+		{
+			if (ds.Labware.Rows.Count > 0)
+			{
+				DataRow row = ds.Labware.Rows[0];
+				if (!row.IsNull("GUID")) _guid = (string)row["GUID"];
+				if (!row.IsNull("Name")) _name = (string)row["Name"];
+				if (!row.IsNull("Notes")) _Notes = (string)row["Notes"];
+				if (!row.IsNull("PlateLength_X")) _PlateLength_X = (double)row["PlateLength_X"];
+				if (!row.IsNull("PlateLength_Y")) _PlateLength_Y = (double)row["PlateLength_Y"];
+				if (!row.IsNull("PlateHeight_Z")) _PlateHeight_Z = (double)row["PlateHeight_Z"];
+				if (!row.IsNull("PlateHeightWithLid_Z")) _PlateHeightWithLid_Z = (double)row["PlateHeightWithLid_Z"];
+				if (!row.IsNull("DefaultReadingHeight_Z")) _DefaultReadingHeight_Z = (double)row["DefaultReadingHeight_Z"];
+				if (!row.IsNull("Wells_X")) _Wells_X = (int)row["Wells_X"];
+				if (!row.IsNull("Wells_Y")) _Wells_Y = (int)row["Wells_Y"];
+				if (!row.IsNull("WellVolume")) _WellVolume = (int)row["WellVolume"];
+				if (!row.IsNull("WellBottomThickness")) _WellBottomThickness = (int)row["WellBottomThickness"];
+				if (!row.IsNull("LabelType")) _LabelType = (PlateLabel)(int)row["LabelType"];
+				if (!row.IsNull("WellShape")) _WellShape = (eWellShape)(int)row["WellShape"];
+				if (!row.IsNull("WellBottomShape")) _WellBottomShape = (eWellBottomShape)(int)row["WellBottomShape"];
+			}
+			if (ds.LabwareLot.Rows.Count > 0)
+			{
+				DataRow lot = ds.LabwareLot.Rows[0];
+				if (!lot.IsNull("Well1_X")) _currentLabwareLot.Well1_X = (double)lot["Well1_X"];
+				if (!lot.IsNull("Well1_Y")) _currentLabwareLot.Well1_Y = (double)lot["Well1_Y"];
+				if (!lot.IsNull("WellLength_X")) _currentLabwareLot.WellLength_X = (double)lot["WellLength_X"];
+				if (!lot.IsNull("WellWidth_Y")) _currentLabwareLot.WellWidth_Y = (double)lot["WellWidth_Y"];
+				if (!lot.IsNull("WellDepth_Z")) _currentLabwareLot.WellDepth_Z = (double)lot["WellDepth_Z"];
+				if (!lot.IsNull("WellDistance_X")) _currentLabwareLot.WellDistance_X = (double)lot["WellDistance_X"];
+				if (!lot.IsNull("WellDistance_Y")) _currentLabwareLot.WellDistance_Y = (double)lot["WellDistance_Y"];
+				if (!lot.IsNull("LotNumber")) _currentLabwareLot.LotNumber = (string)lot["LotNumber"];
+				if (!lot.IsNull("DateOptimized")) _currentLabwareLot.DateOptimized = (DateTime)lot["DateOptimized"];
+				if (!lot.IsNull("Orientation")) _currentLabwareLot.Orientation = (int)lot["Orientation"];
+				if (!lot.IsNull("OptimizationTechnic")) _currentLabwareLot.OptimizationTechnic = (int)lot["OptimizationTechnic"];
+			}
+			foreach (DataRow tech in ds.LabwareMeasTech.Rows)
+			{
+				if (!tech.IsNull("MeasTech")) addMeasureTech((MeasureTech)(int)tech["MeasTech"]);
+			}
+		}
+
+		/// <summary>
 		/// A 96-well plate (12 x 8) with one default lot that is the current one, and no
 		/// measurement technique.
 		/// </summary>

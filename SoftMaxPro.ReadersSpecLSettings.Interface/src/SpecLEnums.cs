@@ -15,7 +15,8 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         FastKinetics = FastKinetic,
         SpectralScan,
         Spectral = SpectralScan,
-        DualWavelengthEndpoint,
+        DualWavelengthEndpoint = DualRead,
+        EndpointDual = DualRead,
         Automix
     }
 
@@ -29,9 +30,11 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         // Names the SpecL settings model (168) uses.
         FL,
         Fluorescence = FL,
-        Monochromatic,
+        Monochromatic = Luminescence,
+        Monochromator = Luminescence,
         Cuvette,
         Dual_Wavelength,
+        DualLuminescence = Dual_Wavelength,
         MaxSignal
     }
 

@@ -62,7 +62,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
 
         public override double GetMinimumIntervalCalibrateBeginning()
         {
-            if (mReaderSettings != null && mReaderSettings.SettingsType == SettingsType.GUI && PlateMinimumInterval != null)
+            if (mReaderSettings != null && mReaderSettings.SettingsType == SettingsType.Plate && PlateMinimumInterval != null)
             {
                 Double minimumTimeInterval = PlateMinimumInterval.GetMinimumPlateIntervalCalibrateBeginning(mReaderSettings);
                 Flex3Settings settings = mReaderSettings as Flex3Settings;
@@ -87,7 +87,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
 
         public override double GetMinimumInterval()
         {
-            if (mReaderSettings != null && mReaderSettings.SettingsType == SettingsType.GUI && PlateMinimumInterval != null)
+            if (mReaderSettings != null && mReaderSettings.SettingsType == SettingsType.Plate && PlateMinimumInterval != null)
             {
                 Double minimumTimeInterval = PlateMinimumInterval.GetMinimumPlateInterval(mReaderSettings);
                 Flex3Settings settings = mReaderSettings as Flex3Settings;

@@ -37,7 +37,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
             InitializeReaderFeatures();
         }
 
-        private FluidicSettings _mFluidicSettings;
+        private FluidicSettings _mFluidicSettings = new FluidicSettings(); // set before the base constructor calls UpdateReadAreaSettings
 
         /// <summary>
         ///  Create a new Maxline settings instance that is the same as the supplied instance.
@@ -114,7 +114,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         }
 
 
-        public event EventHandler TransferRelatedDependenciesUpdated;
+        public event EventHandler TransferRelatedDependenciesUpdated = (b, e) => { };
 
         /// <summary>
         /// Calculate Minimum Read Time
@@ -189,7 +189,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         {
             get
             {
-                return SettingsType.GUI;
+                return SettingsType.Plate;
             }
         }
 
@@ -441,14 +441,14 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                             if (CalibrateInterval != CalibrationIntervalType.Off && !SpeedReadSettings.SpeedReadEnabled)
                                 return true;
                         }
-                        else if (CalibrateInterval == CalibrationIntervalType.BeforeReading || CalibrateInterval == CalibrationIntervalType.BeforeReadingAndAfterPlate)
+                        else if (CalibrateInterval == CalibrationIntervalType.Once || CalibrateInterval == CalibrationIntervalType.On)
                             return true;
                         break;
                     case ReadMode.Fluorescence:
                     case ReadMode.TimeResolvedFluorescence:
                     case ReadMode.Luminescence:
                     case ReadMode.FRET:
-                        if (CalibrateInterval == CalibrationIntervalType.BeforeReading || CalibrateInterval == CalibrationIntervalType.BeforeReadingAndAfterPlate)
+                        if (CalibrateInterval == CalibrationIntervalType.Once || CalibrateInterval == CalibrationIntervalType.On)
                             return true;
                         break;
                 }

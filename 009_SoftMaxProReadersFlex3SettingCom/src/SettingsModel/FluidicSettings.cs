@@ -6,11 +6,11 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
-using GALRARIX.ReaderWriter;
+using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
 using GALRARIX.CommonComponents.ReaderWriter;
 using SoftMaxPro.CompoundSourceLibrary;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using SoftMaxPro.ReaderFluidicsInterface;
 using SoftMaxPro.Readers.ReaderSettings5XConverter;
 using SoftMaxPro.Readers;

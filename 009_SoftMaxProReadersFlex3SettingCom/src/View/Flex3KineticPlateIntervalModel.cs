@@ -98,7 +98,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
             CutoffFilterWavelengths.Clear();
 
             bool hasFilter = false;
-            if (!KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(settings, ExcitationWavelengths, EmissionWavelengths, ref hasFilter))
+            if (!KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(settings, ExcitationWavelengths, EmissionWavelengths, out hasFilter))
             {
                 return cMinimumPlateIntervalDefault;
             }
@@ -297,7 +297,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
             CutoffFilterWavelengths.Clear();
 
             bool hasFilter = false;
-            if (!KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(settings, ExcitationWavelengths, EmissionWavelengths, ref hasFilter))
+            if (!KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(settings, ExcitationWavelengths, EmissionWavelengths, out hasFilter))
             {
                 return cMinimumPlateIntervalDefault;
             }

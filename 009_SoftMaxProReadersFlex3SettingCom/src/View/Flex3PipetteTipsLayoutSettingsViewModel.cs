@@ -132,7 +132,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
 
         private ParameterSuite GetHelpInformation()
         {
-            return mViewModel.GetHelpInformation(ReaderSettingsTabType.READ_AREA.ToString(), mViewModel.Settings);
+            return mViewModel.GetHelpInformation(ReaderSettingsTabType.ReadArea.ToString(), mViewModel.Settings);
         }
 
         /// <summary>

@@ -147,7 +147,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
                 }
             }
 
-            if (SelectedReadType != SoftMaxPro.ReaderInterface.ReadType.TOP_READ && SelectedReadType != SoftMaxPro.ReaderInterface.ReadType.BOTTOM_READ)
+            if (SelectedReadType != SoftMaxPro.ReaderInterface.ReadType.Top && SelectedReadType != SoftMaxPro.ReaderInterface.ReadType.Bottom)
             {
                 var obj = new NavigationObject
                 {
@@ -221,7 +221,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
                     System.UriKind.RelativeOrAbsolute)),
                 Image = new System.Windows.Media.Imaging.BitmapImage(new System.Uri("/SoftMaxPro.ReadersFlex3SettingComponents;component/Resources/Icon_Flex.png",
                     System.UriKind.RelativeOrAbsolute)),
-                ReadType = SoftMaxPro.ReaderInterface.ReadType.FLEX,
+                ReadType = SoftMaxPro.ReaderInterface.ReadType.Flex,
                 ImageText = Properties.Resources.MaxlineSettingsPaneViewModel_FlexReadTypeText,
                 SelectedEvent = OnReadTypeSelected
             };

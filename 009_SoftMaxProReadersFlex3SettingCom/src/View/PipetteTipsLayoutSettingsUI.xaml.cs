@@ -22,7 +22,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
             this.mViewModel = new Flex3PipetteTipsLayoutSettingsViewModel(viewModel);
             // Chosen once at construction; later changes to the view model do not update the
             // selection behavior.
-            mPlateControl.SelectionBehavior = mViewModel.IsExtendedAreaSelection ? GALRARIX.PlateControl.SelectionBehavior.ExtendedArea : GALRARIX.PlateControl.SelectionBehavior.Well;
+            mPlateControl.SelectionBehavior = mViewModel.IsExtendedAreaSelection ? GALRARIX.PlateControl.SelectionBehavior.Extended : GALRARIX.PlateControl.SelectionBehavior.Single;
             viewModel.HelpParameterSuite = viewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab("PIPETTETIPSLAYOUT", (ISMPReaderSettings)viewModel.FlexSettings);
         }
 

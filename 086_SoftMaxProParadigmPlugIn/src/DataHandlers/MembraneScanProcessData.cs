@@ -8,15 +8,12 @@ using Apex.Extensibility.Data;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using GALRARIX.CommonComponents.PlateUtility;
-using GALRARIX.ErrorHandling;
 using SoftMaxPro.MembraneReadLibrary;
 using SoftMaxPro.MembraneReadLibrary.ScanData;
 using SoftMaxPro.ParadigmPlugIn.DataHandlers.Events;
-using SoftMaxPro.ParadigmPlugIn.NativeMethods;
 using SoftMaxPro.ParadigmPlugIn.Properties;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.Readers.SettingsModel;
-using SoftMaxPro.ReaderFramework.Library;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReaderInterface.ReadDataTypes;
 

@@ -4,7 +4,6 @@ using Apex.Device.Methods;
 using Apex.Extensibility.Data;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Apex.Struct;
 using GALRARIX.CommonComponents.PlateUtility;
 using SoftMaxPro.ParadigmPlugIn.DataHandlers.Events;
 using SoftMaxPro.ParadigmPlugIn.Properties;

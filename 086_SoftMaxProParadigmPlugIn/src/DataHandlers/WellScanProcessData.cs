@@ -62,7 +62,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
         private void WellScanIterateNewData()
         {
             // Despite the name, bottomRead is true for FluoTop mode.
-            var bottomRead = mCurrentReaderSettings.ReadMode == ReadMode.FluoTop;
+            var bottomRead = mCurrentReaderSettings.ReadMode == ReadMode.Fluorescence;
 
             int currentWavelengthIndex = 0;
             var wells = new Collection<RowColumnBase>();

@@ -195,7 +195,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Fluidics
             get
             {
                 // use the assembly version as the object's version.
-                return this.GetType().Assembly.VersionNumber();
+                return SerializationUtilities.VersionNumber(this.GetType().Assembly);
             }
         }
 

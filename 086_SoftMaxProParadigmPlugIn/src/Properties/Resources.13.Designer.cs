@@ -550,5 +550,17 @@ namespace SoftMaxPro.ParadigmPlugIn.Properties {
                 return ResourceManager.GetString("ZoomInOperationToolTip", resourceCulture);
             }
         }
+        
+        public static string ErrorNone {
+            get {
+                return ResourceManager.GetString("ErrorNone", resourceCulture);
+            }
+        }
+        
+        public static string Settings_illegal_Parameters {
+            get {
+                return ResourceManager.GetString("Settings_illegal_Parameters", resourceCulture);
+            }
+        }
     }
 }

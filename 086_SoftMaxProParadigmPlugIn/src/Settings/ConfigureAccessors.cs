@@ -4,7 +4,7 @@ using System.Globalization;
 using Apex.Device.Methods;
 using Apex.Extensibility.Interfaces;
 using GALRARIX.Utilities;
-using SoftMaxPro.DocumentModelInterface;
+using DocumentModelInterface;
 using SoftMaxPro.ParadigmPlugIn.Properties;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
@@ -54,7 +54,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             // Spectral is reset to false here so only ConfigureSpectrum, which runs later, can
             // turn it back on.
             plateDataAccess.SetDataSpectral(false);
-            plateDataAccess.SetDataIsFP(mSetting.ReadMode == ReadMode.FP);
+            plateDataAccess.SetDataIsFP(mSetting.ReadMode == ReadMode.FluorescencePolarization);
             mSetting.ConfigureSettingsHelper(plateDataAccess);
             ConfigurePmtSettings();
             mSetting.UpdateCustomParameters();
@@ -114,14 +114,14 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
         /// </summary>
         private void ConfigureAbsSettings(bool wavelengthsSet, string emWavelengthListString)
         {
-            if (mSetting.ReadMode == ReadMode.ABS && mSetting.SpeedReadSettings != null)
+            if (mSetting.ReadMode == ReadMode.Absorbance && mSetting.SpeedReadSettings != null)
             {
                 // A speed read stores 6 reads per well, otherwise 20; this overwrites any flash
                 // count written earlier.
                 plateDataAccess.SetProperty("!ReadsPerWell", mSetting.SpeedReadSettings.SpeedReadEnabled ? 6 : 20);
             }
 
-            if (mSetting.ReadMode == ReadMode.ABS && mSetting.ReadType != ReadType.Spectrum)
+            if (mSetting.ReadMode == ReadMode.Absorbance && mSetting.ReadType != ReadType.Spectrum)
             {
                 // This local list shadows the field, so the stored emission list is left
                 // unchanged.
@@ -321,22 +321,22 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             // If the current read order is not one the detect method supports, it is replaced. The
             // checks run Endpoint, Kinetic, Spectral, so the last supported mode wins.
             if (mSetting.DetectMethod != null
-                && (mSetting.DetectMethod.AllModes & mSetting.MoreSettings.ReadOrder) == 0)
+                && (mSetting.DetectMethod.AllModes & ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder) == 0)
             {
                 if ((mSetting.DetectMethod.AllModes & ProcModes.Endpoint) != 0)
-                    mSetting.MoreSettings.ReadOrder = ProcModes.Endpoint;
+                    ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder = ProcModes.Endpoint;
 
                 if ((mSetting.DetectMethod.AllModes & ProcModes.Kinetic) != 0)
-                    mSetting.MoreSettings.ReadOrder = ProcModes.Kinetic;
+                    ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder = ProcModes.Kinetic;
 
                 if ((mSetting.DetectMethod.AllModes & ProcModes.Spectral) != 0)
-                    mSetting.MoreSettings.ReadOrder = ProcModes.Spectral;
+                    ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder = ProcModes.Spectral;
             }
 
             var startSweep = 0d;
             var stepSweep = 0d;
             var numSweeps = 0;
-            mSetting.GetSpectralWavelengthRange(ref startSweep, ref stepSweep, ref numSweeps);
+            mSetting.GetSpectralWavelengthRange(out startSweep, out stepSweep, out numSweeps);
 
             plateDataAccess.SetProperty("!StartSweep", startSweep);
             plateDataAccess.SetProperty("!StepSweep", stepSweep);
@@ -344,7 +344,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             // start 400, step 10 and 5 sweeps gives 440.
             plateDataAccess.SetProperty("!EndSweep", startSweep + stepSweep * (numSweeps - 1));
 
-            if (mSetting.ReadMode == ReadMode.ABS || mSetting.ReadMode == ReadMode.TRF)
+            if (mSetting.ReadMode == ReadMode.Absorbance || mSetting.ReadMode == ReadMode.TimeResolvedFluorescence)
             {
                 var maxlineFluorescenceSpectrumWavelengthSettings = mSetting.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
                 if (maxlineFluorescenceSpectrumWavelengthSettings != null)
@@ -368,7 +368,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                     }
                 }
             }
-            else if (mSetting.ReadMode == ReadMode.FI_Top || mSetting.ReadMode == ReadMode.FI_Bottom)
+            else if (mSetting.ReadMode == ReadMode.Fluorescence)
             {
                 for (var j = 0; j < numSweeps; j++)
                     emWavelengthList.Add(startSweep + j * stepSweep);

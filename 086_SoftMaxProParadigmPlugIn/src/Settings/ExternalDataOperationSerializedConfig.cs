@@ -1,7 +1,4 @@
 using System;
-using Apex.Application.UI;
-using Apex.Extensibility.Interfaces.UI;
-using Apex.Serialization;
 using GALRARIX.CommonComponents.ReaderWriter;
 using SoftMaxPro.ParadigmPlugIn.Properties;
 

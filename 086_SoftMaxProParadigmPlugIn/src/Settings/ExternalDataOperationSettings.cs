@@ -1,6 +1,5 @@
 using System;
 using System.Collections.ObjectModel;
-using Apex.Extensibility.Interfaces.UI;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using GALRARIX.CommonComponents.ReaderWriter;
 using SoftMaxPro.ParadigmPlugIn.Properties;

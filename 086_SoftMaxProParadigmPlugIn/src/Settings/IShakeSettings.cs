@@ -28,7 +28,9 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
         High = 0,
         Normal = 1,
         Low = 2,
-        ExtraHigh = 3
+        ExtraHigh = 3,
+        // Names the Paradigm plug-in (086) uses.
+        Default = 5
     }
 
     public interface IShakeSettings : INotifyPropertyChanged

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Xml.Linq;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
-using SoftMaxPro.ParadigmPlugIn.Interfaces;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ParadigmPlugIn.Properties;

@@ -7,7 +7,6 @@ using System.Xml.Linq;
 using System.Xml.Serialization;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
-using Device;
 using DocumentModelInterface;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
@@ -15,21 +14,12 @@ using GALRARIX.Utilities;
 using SoftMaxPro.ReaderFramework;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ReaderInterface;
-using LabwareLib;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.DynamicHelp;
 using System.Resources;
 using SoftMaxPro.Constants;
 using ReadType = SoftMaxPro.ReaderInterface.ReadType;
-using MD.LoggingInterface;
-using Apex.Extensibility.UserExceptions;
-using MD.ErrorHandling;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using SoftMaxPro.ParadigmPlugIn.Backend;
-using SoftMaxPro.ReadersCommon.WavelengthSelectionFramework;
-using SoftMaxPro.ReadersCommon.WavelengthSelectionFramework.FilterTuberSetting;
-using SoftMaxPro.WaveLengthSelectionFramework.NewEmFilterTuber;
-using XMLPlateLibrary;
 
 namespace SoftMaxPro.ParadigmPlugIn.Settings
 {
@@ -1173,7 +1163,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 case MeasureTech.Fluorescence9:
                 case MeasureTech.Fluorescence10:
                 case MeasureTech.Fluorescence14:
-                    return ReadMode.FluorescenceTimeResolved;
+                    return ReadMode.TimeResolvedFluorescence;
                 case MeasureTech.Fluorescence8:
                     return ReadMode.FluorescencePolarization;
                 // Unlisted techniques fall back to Absorbance.

@@ -9,7 +9,6 @@ using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
-using SoftMaxPro.Readers.UserInterface;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.ParadigmPlugIn.UserInterface;

@@ -11,6 +11,7 @@ using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.Utilities;
 using SoftMaxPro.ParadigmPlugIn.Properties;
+using Resources = SoftMaxPro.ParadigmPlugIn.Properties.Resources;
 using SoftMaxPro.ReaderFramework;
 using SoftMaxPro.Readers.SettingsModel;
 

@@ -7,7 +7,6 @@ using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.Utilities;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.Readers;
-using SoftMaxPro.Readers.HardwareModel;
 using SoftMaxPro.Readers.SettingsModel;
 
 namespace SoftMaxPro.ParadigmPlugIn.Settings

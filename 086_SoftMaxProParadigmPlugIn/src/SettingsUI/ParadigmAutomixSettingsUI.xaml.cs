@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using SoftMaxPro.Readers;
 using SoftMaxPro.ParadigmPlugIn.SettingsViewController;
 using SoftMaxPro.Readers.SettingsUI;
-using SoftMaxPro.Readers.SettingsUI.Support;
 using GALRARIX.Utilities;
 
 namespace SoftMaxPro.ParadigmPlugIn.SettingsUI

@@ -18,10 +18,9 @@ using SoftMaxPro.Logger;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
-using SoftMaxPro.Utilities.OpenSaveDialogHelper;
+using SoftMaxPro.Utilities;
 using Microplate = SoftMaxPro.PlateLibrary.Microplate;
 using SoftMaxPro.Readers;
-using SoftMaxPro.ReadersModel;
 
 namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 {
@@ -517,7 +516,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
             // In these two read modes, any well count with at least one plate in the current group
             // is offered, whatever the detection method's formats say.
             if (mViewModel.Settings.ReadMode == ReadMode.AlphaScreen ||
-                mViewModel.Settings.ReadMode == ReadMode.TimeResolvedFLIntensity)
+                mViewModel.Settings.ReadMode == ReadMode.TimeResolvedFluorescence)
             {
                 if (mMicroplateLibrary.GetPlateNames(wellnumber,mReaderSettings.MicroplateGroup).Count > 0)
                     return true;

@@ -7,7 +7,6 @@ using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn.SettingsViewController;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
-using SoftMaxPro.Interfaces;
 using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.Readers;
 using GALRARIX.Utilities;

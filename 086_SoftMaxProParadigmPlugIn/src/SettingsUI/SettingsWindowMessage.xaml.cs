@@ -20,7 +20,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
         {
             InitializeComponent();
 
-            label1.Content = string.Format(Resources.CartridgeMissing, missingCartridge);
+            label1.Content = string.Format(Properties.Resources.CartridgeMissing, missingCartridge);
 
             mReaderModel = readerModel;
         }
@@ -28,6 +28,12 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
         private void ExitButton_Click(object sender, RoutedEventArgs e)
         {
             Close();
+        }
+
+        // The message window edits no settings.
+        public ReaderSettingsBase GetEditedSettings()
+        {
+            return null;
         }
     }
 }

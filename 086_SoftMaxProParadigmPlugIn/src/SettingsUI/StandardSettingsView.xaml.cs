@@ -16,7 +16,6 @@ using GALRARIX.CommonComponents.Logging;
 using GALRARIX.Utilities;
 
 using SoftMaxPro.DynamicHelp;
-using SoftMaxPro.ParadigmPlugIn.SettingsViewController.Commands;
 using SoftMaxPro.ParadigmPlugIn.SettingsViewController;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsUI;
@@ -254,7 +253,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
                 }
                 catch (Exception ex)
                 {
-                    Logger.Logger.Error(ex.ToString());
+                    Logger.SmpLogger.Error(ex.ToString());
                 }
                 return false;
             }

@@ -332,7 +332,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 		{
 			// Bit test on the supported levels. Bottom reading is offered only when the BOTTOM
 			// flag is set.
-			get { return (this.mSettings.SupportedLevels & ParadigmPlugIn.Settings.ReadingLevel.BOTTOM) == ParadigmPlugIn.Settings.ReadingLevel.BOTTOM ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed; }
+			get { return (this.mSettings.SupportedLevels & Apex.Device.Cartridges.CartridgeLevel.Bottom) == Apex.Device.Cartridges.CartridgeLevel.Bottom ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed; }
 		}
 
 		public bool IntegrationTimeIsEnabled

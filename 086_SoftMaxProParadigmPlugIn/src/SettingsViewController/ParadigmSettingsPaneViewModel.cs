@@ -6,15 +6,10 @@ using Apex.Extensibility.Interfaces;
 using Apex.Device.Cartridges;
 using Apex.Device.Methods;
 using GALRARIX.CommonComponents.Logging;
-using SoftMaxPro.CommonUI.Core.ViewModels;
-using SoftMaxPro.ParadigmPlugIn.Errors.Identification;
 using SoftMaxPro.ParadigmPlugIn.Settings;
-using SoftMaxPro.ParadigmPlugIn.Settings.DisplayMappers;
-using SoftMaxPro.ParadigmPlugIn.Settings.SettingExtensions;
 using SoftMaxPro.ParadigmPlugIn.SettingsUI;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.Readers;
-using SoftMaxPro.Readers.Settings;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
 using SoftMaxPro.ReaderInterface;
@@ -28,12 +23,17 @@ using GALRARIX.Utilities;
 using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.ReaderFramework;
 using SoftMaxPro.ParadigmPlugIn.Properties;
-using SoftMaxPro.Readers.SettingsModel.SpeedRead;
 
 namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 {
     public class ParadigmSettingsPaneViewModel : MaxlineSettingsPaneViewModel
     {
+        /// <summary>
+        /// Text describing the current settings error; the kinetic pane sets it to ErrorNone when
+        /// its input is valid again.
+        /// </summary>
+        public string ErrorDetails { get; set; }
+
         #region constants
 
         private const string CEndpoint = "Endpoint";

@@ -10,7 +10,6 @@ using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using GALRARIX.ExceptionLogging;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using SoftMaxPro.Package.AddInAPI;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.Readers;

@@ -31,7 +31,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
         #endregion
         internal BootClass()
         {
-            MFwType = FWTypes.FW;
+            MFwType = FWTypes.Instrument;
         }
 
         /// <summary>

@@ -4,7 +4,7 @@ using Nordanix.ResourceReader;
 using Apex.Device;
 using Apex.Remoting;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
 {
@@ -30,7 +30,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
         #endregion
         internal EepromClass()
         {
-            MFwType = FWTypes.FW;
+            MFwType = FWTypes.Instrument;
         }
 
 

@@ -6,7 +6,7 @@ using SoftMaxPro.ParadigmPlugIn.Properties;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using Nordanix.ResourceReader;
 using Nordanix.Controls;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
 {
@@ -32,7 +32,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
         #endregion
         internal FirmwareClass()
         {
-            MFwType = FWTypes.FW;
+            MFwType = FWTypes.Instrument;
         }
 
         protected override void ParseDatsSetRow(DSSysItems.UpdatePackageRow updrow)

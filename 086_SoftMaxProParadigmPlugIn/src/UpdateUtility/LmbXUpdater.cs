@@ -6,7 +6,7 @@ using Nordanix.ResourceReader;
 using GALRARIX.ExceptionLogging;
 using Nordanix.Controls.IInteractionServices;
 using Nordanix.Controls.InteractionServices;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
 {

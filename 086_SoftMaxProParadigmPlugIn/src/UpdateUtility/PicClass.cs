@@ -6,7 +6,7 @@ using SoftMaxPro.ParadigmPlugIn.Properties;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using Nordanix.ResourceReader;
 using Nordanix.Controls;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
 {

@@ -8,6 +8,7 @@ using Apex.Remoting;
 using Nordanix.ResourceReader;
 using GALRARIX.ExceptionLogging;
 using SoftMaxPro.ParadigmPlugIn.Properties;
+using Resources = SoftMaxPro.ParadigmPlugIn.Properties.Resources;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using Nordanix.Controls;
 

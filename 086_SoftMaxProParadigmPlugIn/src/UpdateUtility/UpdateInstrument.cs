@@ -1,12 +1,13 @@
 using System;
 using Apex.Device;
 using SoftMaxPro.ParadigmPlugIn.Properties;
+using Resources = SoftMaxPro.ParadigmPlugIn.Properties.Resources;
 using SoftMaxPro.ReaderInterface;
 using Nordanix.ResourceReader;
 using Nordanix.Controls;
 using Nordanix.Controls.IInteractionServices;
 using Nordanix.Controls.InteractionServices;
-using Text = Nordanix.ResourceReader.Resources.Text;
+using static Nordanix.ResourceReader.Resources;
 
 namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
 {

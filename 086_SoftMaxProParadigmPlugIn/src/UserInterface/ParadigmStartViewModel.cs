@@ -436,7 +436,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
                         wl.SetNumberOfWavelengths(1);
 
                         wl.LuminescenceWavelengths[0].IsAll = false;
-                        wl.LuminescenceWavelengths[0].Wavelength = wavelength.StartEmission.Value;
+                        wl.LuminescenceWavelengths[0].Wavelength = wavelength.StartEmission;
 
                         wl.UseSpectralOptimizer = false;
 
@@ -447,8 +447,8 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
                         ParadigmTuneWavelengthSettings wl1 = mSettings.WavelengthSettings as ParadigmTuneWavelengthSettings;
                         if (wl1 != null)
                         {
-                            wl1.Emission = wavelength.StartEmission.Value;
-                            wl1.Excitation = wavelength.StartExcitation.Value;
+                            wl1.Emission = wavelength.StartEmission;
+                            wl1.Excitation = wavelength.StartExcitation;
 
                             wl1.UseSpectralOptimizer = false;
                         }

@@ -45,8 +45,8 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
         #region Dialog Handling
         private static void NavigateToTopicIdInHelpFile()
         {
-            var helpTopicId = Resources.TemperatureHelpTopicId;
-            DynamicHelp.ShowHelpTopic(null, helpTopicId);
+            var helpTopicId = Properties.Resources.TemperatureHelpTopicId;
+            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, helpTopicId);
         }
         //******* Event Handlers *******
         private void HelpCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)

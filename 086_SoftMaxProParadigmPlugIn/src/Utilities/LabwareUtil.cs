@@ -6,7 +6,6 @@ using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using Apex.LabwareLib;
 
-using SoftMaxPro.Constants.TypeConverters;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.PlateLibrary;

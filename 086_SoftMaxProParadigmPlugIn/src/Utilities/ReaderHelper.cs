@@ -9,7 +9,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Utilities
         /// Matches by substring, so a model name containing "F5" and "800" would count as both F3
         /// and F5; a null model name throws.
         /// </summary>
-        public static bool IsFilterMaxF3(string modelName)
+        public static bool IsFilterMaxF3(this string modelName)
         {
             return modelName.Contains("F3") || modelName.Contains("800") || modelName.Contains("1100");
         }

@@ -1,0 +1,70 @@
+using System;
+using SoftMaxPro.ParadigmPlugIn;
+using SoftMaxPro.ParadigmPlugIn.Utilities;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The Paradigm plug-in's firmware version rules (which decide whether an instrument is
+    /// updated) and its filter legal-value strings. The reader, its settings window and the
+    /// instrument need WPF or hardware, so they are not run here.
+    /// </summary>
+    public class ParadigmPlugInTests
+    {
+        [Fact]
+        public void GetVersionSubInfo_SplitsVersionBuildAndGermanDate()
+        {
+            MultiModeReader.GetVersionSubInfo("V7.31 b12 15.03.2020", out double majmin, out int build, out DateTime date);
+
+            Assert.Equal(7.31, majmin, 6);
+            Assert.Equal(12, build);
+            Assert.Equal(new DateTime(2020, 3, 15), date);
+        }
+
+        [Fact]
+        public void CompareFWVersions_UpdatesOnNewerVersionBuildOrDate()
+        {
+            Assert.False(MultiModeReader.CompareFWVersions("V7.31 b12 15.03.2020", "V7.31 b12 15.03.2020"));
+            Assert.True(MultiModeReader.CompareFWVersions("V7.31 b12 15.03.2020", "V7.40 b0 15.03.2020"));
+            Assert.True(MultiModeReader.CompareFWVersions("V7.31 b12 15.03.2020", "V7.31 b13 15.03.2020"));
+            Assert.True(MultiModeReader.CompareFWVersions("V7.31 b12 15.03.2020", "V7.31 b12 16.03.2020"));
+            Assert.False(MultiModeReader.CompareFWVersions("V7.40 b12 15.03.2020", "V7.31 b12 15.03.2020"));
+        }
+
+        [Fact]
+        public void CompareFWVersions_BadCurrentUpdatesAndBadAvailableThrows()
+        {
+            Assert.True(MultiModeReader.CompareFWVersions("garbage", "V7.31 b12 15.03.2020"));
+            Assert.Throws<ArgumentException>(() => MultiModeReader.CompareFWVersions("V7.31 b12 15.03.2020", "garbage"));
+        }
+
+        [Fact]
+        public void CompareBootVersions_ReadsUnderscoreFractionAndBuild()
+        {
+            Assert.True(MultiModeReader.CompareBootVersions("7_31", "7_5"));
+            Assert.True(MultiModeReader.CompareBootVersions("7_31_1", "7_31_2"));
+            Assert.False(MultiModeReader.CompareBootVersions("7_5", "7_31"));
+            // A current version that cannot be read is updated; an unreadable package is not used.
+            Assert.True(MultiModeReader.CompareBootVersions("x", "7_31"));
+            Assert.False(MultiModeReader.CompareBootVersions("7_31", "x"));
+        }
+
+        [Fact]
+        public void FilterParam_RoundTripsWavelengthAndSlide()
+        {
+            string filter = FilterUtil.CreateFilterParam(485, 2);
+
+            Assert.Equal("485 SL 2", filter);
+            Assert.Equal(2, FilterUtil.GetSlideIdFromFilterString(filter));
+            Assert.Equal(485.0, FilterUtil.GetWLFromFilterString(filter));
+        }
+
+        [Fact]
+        public void FilterParam_MalformedStringGivesZero()
+        {
+            Assert.Equal(0, FilterUtil.GetSlideIdFromFilterString("485"));
+            Assert.Equal(0.0, FilterUtil.GetWLFromFilterString("485.5 SL 1"));
+        }
+    }
+}
