@@ -15,6 +15,7 @@ using SoftMaxPro.ReadersSpecLSettings.UiComponents.Properties;
 using SoftMaxPro.Readers.CommonSettingsComponents;
 using SoftMaxPro.DynamicHelp;
 using SoftMaxPro.ReadersSpecLResourceHelper;
+using ResourceHelper = SoftMaxPro.ReadersSpecLResourceHelper.ResourceHelper;
 
 
 namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
@@ -37,7 +38,7 @@ namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
             InitializeComponent();
 
             Title = SoftMaxPro.ReadersCommon.Properties.Resources.Settings;
-            ModifyWindow(GALRARIX.SoftMaxPro.CommonWpfLibrary.SystemMenuMode.None);
+            ModifyWindow(GALRARIX.SoftMaxPro.CommonWpfLibrary.SystemMenuMode.NoButtons);
 
             if (Application.Current != null)
                 Owner = Application.Current.MainWindow;
@@ -154,7 +155,7 @@ namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
         {
             if (!CheckCanOkExecute())
             {
-                MessageBox.Show(Resources.SettingsCannotBeSaved, Resources.SpectraMaxLSettings,MessageBoxButton.OK, MessageBoxImage.Error);
+                MessageBox.Show(Properties.Resources.SettingsCannotBeSaved, Properties.Resources.SpectraMaxLSettings,MessageBoxButton.OK, MessageBoxImage.Error);
                 return;
             }
             // DialogResult is set only after validation passes. Cancel leaves it unset.

@@ -54,6 +54,8 @@ namespace SoftMaxPro.ReadersSpecLSettings
             get { return IntegrateTimeInSeconds; }
         }
 
+        public override double PreMeasurementTimeInSeconds => MainMeasurementTimeInSeconds;
+
         /// <summary>
         /// The number of reads per well in a Fast-Kinetic reading.
         /// </summary>

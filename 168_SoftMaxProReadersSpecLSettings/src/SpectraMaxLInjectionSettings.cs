@@ -297,14 +297,14 @@ namespace SoftMaxPro.ReadersSpecLSettings
                 // The as cast yields null if the map is a different ReadAreaSettings type, and the
                 // call would then throw.
                 var valueString = string.Format("{0} ", Properties.Resources.LabelP) + (PInjectorMap as SpectraMaxLWellSelections).GetSelectedRowColumnString();
-                var param = new ValueParameter(null, "PInjectionMapID", valueString);
+                var param = new ValueParameter(null, "PInjectionMapID", "PInjectionMapID", valueString);
                 suite.AddParameter(param);
             }
 
             if (MInjectorSettings.DoInjection && MInjectorMap.SelectedRowColumns.Count>0)
             {
                 string valueString = string.Format("{0} ", Properties.Resources.LabelM) + (MInjectorMap as SpectraMaxLWellSelections).GetSelectedRowColumnString();
-                var param = new ValueParameter(null, "MInjectionMapID", valueString);
+                var param = new ValueParameter(null, "MInjectionMapID", "MInjectionMapID", valueString);
                 suite.AddParameter(param);
             }
             return suite;

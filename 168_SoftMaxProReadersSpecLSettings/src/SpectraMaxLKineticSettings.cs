@@ -31,6 +31,8 @@ namespace SoftMaxPro.ReadersSpecLSettings
             }
         }
 
+        public override double PreMeasurementTimeInSeconds => MainMeasurementTimeInSeconds;
+
         public double IntegrateTimeInSeconds { get; set; }
 
         public double RunTimeInSeconds { get; set; }

@@ -162,6 +162,15 @@ namespace SoftMaxPro.ReadersSpecLSettings
             }
         }
 
+        public override void CreateWavelengths(Collection<WavelengthValues> wavelengthValues)
+        {
+            TargetWavelengths = new Collection<int>();
+            foreach (WavelengthValues wavelength in wavelengthValues)
+            {
+                TargetWavelengths.Add((int)wavelength.EmWavelength);
+            }
+        }
+
         public override void Serialize(ISectionWriter sectionWriter)
         {
             base.Serialize(sectionWriter);

@@ -210,7 +210,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             if (!pmtSel.PmtSelectAuto)
             {
                 // Counts only the selections equal to PothosPMTtype.About.
-                return pmtSel.PmtSelections.Count(selection => selection == PothosPMTtype.About);
+                return pmtSel.PmtSelections.Count(selection => selection == PothosPMTtype.PMTFirst);
             }
             return 0;
         }

@@ -371,7 +371,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             IElement darkAdaptElement = sectionReader.GetNext();
             // Older documents may store the delay as whole seconds, an integer, rather than real
             // minutes; for example 90 becomes 1.5 minutes.
-            if (darkAdaptElement.Type == ReaderWriterType.RW_REAL)
+            if (darkAdaptElement.Type == DataTypes.TypeDouble)
             {
                 DarkAdaptDelayInMinutes = darkAdaptElement.ReadItem<double>();
             }

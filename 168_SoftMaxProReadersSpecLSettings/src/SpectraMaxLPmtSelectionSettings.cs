@@ -77,7 +77,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
         /// <returns>true if selected</returns>
         public bool GetIsPmtSelected(int index)
         {
-            if (PmtSelections[index] == PothosPMTtype.PothosPmtDefault)
+            if (PmtSelections[index] == PothosPMTtype.PMTFirst)
                 return true;
             return false;
         }
@@ -89,7 +89,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
         /// <param name="isSelected">new value used to flag if pmt is used</param>
         public void SetIsPmtSelected(int index, bool isSelected)
         {
-            PmtSelections[index] = isSelected ? PothosPMTtype.PothosPmtDefault : PothosPMTtype.PothosPmtOff;
+            PmtSelections[index] = isSelected ? PothosPMTtype.PMTFirst : PothosPMTtype.PMTBoth;
         }
         /// <summary>
         /// Gets or sets the PmtSelections
@@ -111,7 +111,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             for (int i = 0; i < SpecLMaximumNumberOfPmtPositions; i++)
             {
                 PmtRuns.Add(0);
-                PmtSelections.Add(PothosPMTtype.PothosPmtDefault);
+                PmtSelections.Add(PothosPMTtype.PMTFirst);
             }
         }
 
@@ -283,7 +283,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 
             for (int i = 0; i < MaximumNumberOfPmtPositions; i++)
             {
-                if (PmtSelections[i] == PothosPMTtype.PothosPmtDefault)
+                if (PmtSelections[i] == PothosPMTtype.PMTFirst)
                     positions += array[i];
             }
             return positions.TrimEnd();

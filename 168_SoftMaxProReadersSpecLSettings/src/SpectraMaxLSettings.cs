@@ -165,7 +165,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
         {
             get
             {
-                return SettingsType.PointToPoint;
+                return SettingsType.Plate;
             }
         }
 
@@ -176,6 +176,15 @@ namespace SoftMaxPro.ReadersSpecLSettings
                 return false;
             }
         }
+
+        // Luminescence only: no cutoff or path-check filters, no flashes, no wavelength ranges, read from the top.
+        public override Collection<double> GetCutoffFilter() => new Collection<double>();
+        public override Collection<double> GetInstalledPathCheckFilters() => new Collection<double>();
+        public override int FlashPerRead() => 0;
+        protected override WavelengthRanges GetSupportedWavelengthRanges() => new WavelengthRanges();
+        protected override void UpdatePathCheckSettings() { }
+        public override bool IsCalibrateBetweenReadsSupported() => false;
+        public override bool IsReadFromBottom() => false;
 
         public override bool IsPreReadUsed
         {
@@ -648,12 +657,12 @@ namespace SoftMaxPro.ReadersSpecLSettings
             {
                 case ReadTypeSpecL.Endpoint:
                 case ReadTypeSpecL.DualWavelengthEndpoint:
-                    return ReadType.Single;
+                    return ReadType.Endpoint;
                 case ReadTypeSpecL.Kinetic:
                 case ReadTypeSpecL.FastKinetic:
                     return ReadType.Kinetic;
                 default:
-                    return ReadType.Single;
+                    return ReadType.Endpoint;
             }
         }
 
@@ -1434,14 +1443,14 @@ namespace SoftMaxPro.ReadersSpecLSettings
             // The type to read is taken from the current TimeBasedSettings instance, which the
             // ReadTypeSpecL setter has just replaced. Reordering the reads above would make this
             // read a different subclass.
-            TimeBasedSettings = sectionReader.GetNext().ReadItemOfParticularType<TimeBasedSettings>(TimeBasedSettings.GetType());
+            TimeBasedSettings = SerializableObjectUtilities.ReadItemOfParticularType<TimeBasedSettings>(sectionReader.GetNext(), TimeBasedSettings.GetType());
             WavelengthSettings.Deserialize(sectionReader.GetNext().ReadSection());
 
             Plate = sectionReader.GetNext().ReadItem<PlateDescriptor>();
             SpecLNumberOfPmts = sectionReader.GetNext().ReadItem<int>();
 
             ReadAreaSettings = sectionReader.GetNext().ReadItem<SpectraMaxLWellSelections>();
-            AutomixSettings = sectionReader.GetNext().ReadItemOfParticularType<SpectraMaxLAutomixSettings>(AutomixSettings.GetType());
+            AutomixSettings = SerializableObjectUtilities.ReadItemOfParticularType<SpectraMaxLAutomixSettings>(sectionReader.GetNext(), AutomixSettings.GetType());
             SensitivitySettings = sectionReader.GetNext().ReadItem<SpectraMaxLSensitivitySettings>();
             MoreSettings = sectionReader.GetNext().ReadItem<SpectraMaxLMoreSettings>();
             InjectionSettings = sectionReader.GetNext().ReadItem<SpectraMaxLInjectionSettings>();
@@ -1497,7 +1506,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             ReadModeSpecL = SpectraMaxLSettingsHelper.ConvertFromPothosReadType(settings5X.PothosReadType);
             ReadTypeSpecL = SpectraMaxLSettingsHelper.ConvertFromReadType5X(settings5X.ReadType5X);
 
-            if (settings5X.ReadMode5X != ReadMode5X.Luminescence ||
+            if (settings5X.ReadMode5X != ReadMode5X.LUMINESCENCE ||
                 ReadModeSpecL == ReadModeSpecL.MaxSignal ||
                 ReadTypeSpecL == ReadTypeSpecL.Automix)
             {

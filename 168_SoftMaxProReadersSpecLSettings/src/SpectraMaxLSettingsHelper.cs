@@ -14,9 +14,9 @@ namespace SoftMaxPro.ReadersSpecLSettings
         {
             switch (pothosReadType)
             {
-                case PothosReadType.AbsorbanceMode:
+                case PothosReadType.NO_MWL:
                     return ReadModeSpecL.Absorbance;
-                case PothosReadType.UltraViolet:
+                case PothosReadType.MWL:
                     return ReadModeSpecL.FL;
                 default:
                     return ReadModeSpecL.Fluorescence;
@@ -27,13 +27,13 @@ namespace SoftMaxPro.ReadersSpecLSettings
         {
             switch (readType5X)
             {
-                case ReadType5X.EndPoint:
+                case ReadType5X.STANDARD:
                     return ReadTypeSpecL.Endpoint;
-                case ReadType5X.DualReadMode:
+                case ReadType5X.MULTIREAD:
                     return ReadTypeSpecL.DualRead;
-                case ReadType5X.KineticMode:
+                case ReadType5X.KINETIC:
                     return ReadTypeSpecL.Kinetic;
-                case ReadType5X.FastKineticMode:
+                case ReadType5X.FAST_KINETIC:
                     return ReadTypeSpecL.FastKinetics;
                 default:
                     return ReadTypeSpecL.Spectral;
@@ -102,15 +102,15 @@ namespace SoftMaxPro.ReadersSpecLSettings
             var vType = settings5X.PMTVoltageType;
             switch (vType)
             {
-                case PothosVolType.Manual:
+                case PothosVolType.PothosPMTManual:
                     settings.PmtMode = PmtModes.Manual;
                     settings.RluCalWaveIndex = ConvertCalibrationWavelength(settings5X.CalibrateWave);
                     break;
-                case PothosVolType.Fixed:
+                case PothosVolType.PothosPMTDefault:
                     settings.PmtMode = PmtModes.Fixed;
                     settings.RluCalWaveIndex = ConvertCalibrationWavelength(settings5X.CalibrateWave);
                     break;
-                case PothosVolType.Custom:
+                case PothosVolType.PothosPMTCombined:
                     settings.PmtMode = PmtModes.Custom;
                     var customCorrection = settings5X.PhotonCorrectionOption;
                     // Any bit in the high byte turns custom correction on. The low byte selects
@@ -132,11 +132,11 @@ namespace SoftMaxPro.ReadersSpecLSettings
         {
             switch (calWave)
             {
-                case PothosCalWave.Max:
+                case PothosCalWave.PothosCalWave620:
                     return 0;
-                case PothosCalWave.Wave1:
+                case PothosCalWave.PothosCalWave665:
                     return 1;
-                case PothosCalWave.Wave2:
+                case PothosCalWave.PothosCalWave740:
                     return 2;
                 default:
                     return 3;
@@ -174,11 +174,11 @@ namespace SoftMaxPro.ReadersSpecLSettings
         {
             switch (shakeType)
             {
-                case PothosShakeType.Orbital:
+                case PothosShakeType.PothosShakeOrbital:
                     return AutomixType.Orbital;
-                case PothosShakeType.Linear:
+                case PothosShakeType.PothosShakeLinear:
                     return AutomixType.Linear;
-                case PothosShakeType.Shorter:
+                case (PothosShakeType)4: // "shorter" linear: no PothosShakeType name in 046
                     return AutomixType.LinearShorter;
                 default:
                     return AutomixType.DoubleOrbital;
@@ -208,9 +208,9 @@ namespace SoftMaxPro.ReadersSpecLSettings
         {
             switch (aperture)
             {
-                case PothosApertureType.Normal:
+                case PothosApertureType.PothosApertureStandard:
                     return ApertureType.Normal;
-                case PothosApertureType.Halved:
+                case PothosApertureType.PothosApertureSensitive:
                     return ApertureType.Halved;
                 default:
                     return ApertureType.Quartered;

@@ -9,7 +9,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 	/// <summary>
 	/// This class contains settings applicable to SpectraMax L in single time-point measurement mode
 	/// </summary>
-	public class SpectraMaxLSingleTimePointSettings : SpectraMaxLTimeBasedSettings, SettingsViewController.IEndpointSettings, SettingsViewController.ITimeBasedSettings
+	public class SpectraMaxLSingleTimePointSettings : SpectraMaxLTimeBasedSettings, Readers.CommonSettingsComponents.SettingsViewController.IEndpointSettings, Readers.CommonSettingsComponents.SettingsViewController.ITimeBasedSettings
 	{
 		/// <summary>
 		/// Constructor
@@ -50,6 +50,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 		/// the time the plate stays in reader for measurement
 		/// </summary>
 		public override double MainMeasurementTimeInSeconds { get { return IntegrateTimeInSeconds ; } }
+		public override double PreMeasurementTimeInSeconds => MainMeasurementTimeInSeconds;
 
 		public override double GetMinimumInterval()
 		{

@@ -1,14 +1,14 @@
 using System;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
-using GarriVan.Readers.CommonSettingsComponents.SettingsUI;
-using GarriVan.ReadersCommon;
-using GarriVan.Readers.SettingsModel;
-using GarriVan.ReadersSpecLSettings.Interface;
-using GarriVan.ReadersSpecLSettings.Properties;
-using SensitivitySettings = GarriVan.ReadersSpecLSettings.Properties.Resources;
+using SoftMaxPro.Readers.CommonSettingsComponents.SettingsUI;
+using SoftMaxPro.ReadersCommon;
+using SoftMaxPro.Readers.SettingsModel;
+using SoftMaxPro.ReadersSpecLSettings.Interface;
+using SoftMaxPro.ReadersSpecLSettings.Properties;
+using SensitivitySettings = SoftMaxPro.ReadersSpecLSettings.Properties.Resources;
 
-namespace GarriVan.ReadersSpecLSettings
+namespace SoftMaxPro.ReadersSpecLSettings
 {
     /// <summary>
     /// Spectrum sensitivity settings

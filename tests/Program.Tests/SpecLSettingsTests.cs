@@ -1,0 +1,90 @@
+using System;
+using System.IO;
+using GALRARIX.CommonComponents.ErrorHandling;
+using GALRARIX.CommonComponents.ReaderWriter;
+using SoftMaxPro.PlateLibrary;
+using SoftMaxPro.ReadersSpecLSettings;
+using SoftMaxPro.ReadersSpecLSettings.Interface;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The SpecL settings model: copying, saving through the section writer/reader, the minimum
+    /// interval estimate and the settings export.
+    /// </summary>
+    [Collection("PlateLibraryTests")]
+    public class SpecLSettingsTests : IDisposable
+    {
+        public SpecLSettingsTests()
+        {
+            PlateLibrarySerializer.CustomFileName = Path.Combine(Path.GetTempPath(), "SpecLSettingsTests-" + Guid.NewGuid() + ".plt");
+        }
+
+        public void Dispose()
+        {
+            PlateLibrarySerializer.CustomFileName = null;
+        }
+
+        private static SpectraMaxLSettings KineticSettings(double integrateTime)
+        {
+            var settings = new SpectraMaxLSettings { ReadTypeSpecL = ReadTypeSpecL.Kinetic };
+            ((SpectraMaxLKineticSettings)settings.TimeBasedSettings).IntegrateTimeInSeconds = integrateTime;
+            return settings;
+        }
+
+        [Fact]
+        public void CopyKeepsTheReadTypeAndTimeInANewTimeSettingsObject()
+        {
+            var original = KineticSettings(2.5);
+
+            var copy = new SpectraMaxLSettings(original);
+
+            Assert.Equal(ReadTypeSpecL.Kinetic, copy.ReadTypeSpecL);
+            var time = Assert.IsType<SpectraMaxLKineticSettings>(copy.TimeBasedSettings);
+            Assert.Equal(2.5, time.IntegrateTimeInSeconds);
+            Assert.NotSame(original.TimeBasedSettings, copy.TimeBasedSettings);
+        }
+
+        [Fact]
+        public void SettingsWrittenThroughTheSectionWriterReadBackTheSame()
+        {
+            var writer = new BinaryDataWriter();
+            writer.CreateMemoryWriter();
+            var stream = (MemoryStream)writer.GetWriter().GetStream();
+            ISectionWriter sectionWriter = writer.GetSectionWriter(new SectionObject("Root") { Version = 1 });
+            KineticSettings(2.5).Serialize(sectionWriter);
+            sectionWriter.Done();
+            writer.Done();
+
+            IComponentError error;
+            var reader = BinaryDataReader.CreateBinaryReader(new MemoryStream(stream.ToArray()), out error, true).GetSectionReader("Root");
+            var read = new SpectraMaxLSettings();
+            Assert.True(read.Deserialize(reader));
+
+            Assert.Equal(ReadTypeSpecL.Kinetic, read.ReadTypeSpecL);
+            Assert.Equal(2.5, ((SpectraMaxLKineticSettings)read.TimeBasedSettings).IntegrateTimeInSeconds);
+        }
+
+        [Fact]
+        public void MinimumIntervalIsNaNWithoutSettingsAndGrowsWithTheIntegrateTime()
+        {
+            Assert.True(double.IsNaN(new SpectraMaxLMinimumIntervalCalculator().GetMinimumInterval()));
+
+            var shortRead = new SpectraMaxLMinimumIntervalCalculator { Settings = KineticSettings(1), NumberOfPmts = 1 }.GetMinimumInterval();
+            var longRead = new SpectraMaxLMinimumIntervalCalculator { Settings = KineticSettings(2), NumberOfPmts = 1 }.GetMinimumInterval();
+
+            Assert.True(shortRead > 0);
+            Assert.True(longRead > shortRead);
+        }
+
+        [Fact]
+        public void ExportGivesAnElementAndATabDelimitedHeader()
+        {
+            var settings = KineticSettings(1);
+
+            Assert.NotNull(SpectraMaxLSettingsExportHelper.GetSettingsXElement(settings));
+            Assert.Contains("\t", SpectraMaxLSettingsExportHelper.GetTabDelimitedSettingsHeader(settings));
+        }
+    }
+}
