@@ -15,7 +15,9 @@ namespace SoftMaxPro.ReaderInterface
         Internal,
         Transport,
         // Name the EmaxPlus model (183) uses.
-        CommandButton
+        CommandButton,
+        // Names the SpecL model (137) uses.
+        Tertiary
     }
 
     /// <summary>
@@ -28,7 +30,9 @@ namespace SoftMaxPro.ReaderInterface
         OneByOneSquare,
         OneByOneRoundedSquare,
         // Name the EmaxPlus model (183) uses.
-        None
+        None,
+        // Names the SpecL model (137) uses.
+        Custom
     }
 
     /// <summary>

@@ -152,7 +152,7 @@ namespace SoftMaxPro.ReaderInterface
 
     public enum PothosCalWave { PothosCalWaveNone, PothosCalWave620, PothosCalWave665, PothosCalWave740 }
 
-    public enum PothosPMTtype { PMTFirst, PMT1, PMT2, PMTBoth }
+    public enum PothosPMTtype { PMTFirst, PMT1, PMT2, PMTBoth, POTHOS_PMT_TYPE_KNOWN }
 
     public enum ReadMode5X
     {

@@ -114,7 +114,9 @@ namespace SoftMaxPro.ReaderInterface
         // Names the Paradigm plug-in (086) uses.
         ChecksumMismatch = Fail,
         NoChecksum = NotAvailable,
-        SUCCESS = Pass
+        SUCCESS = Pass,
+        // Names the SpecL model (137) uses.
+        Irrelevant_SpectraMax = NotAvailable
     }
 
     /// <summary>
@@ -126,7 +128,9 @@ namespace SoftMaxPro.ReaderInterface
         Failed,
         Error,
         // Names the Paradigm plug-in (086) uses.
-        Failure = Failed
+        Failure = Failed,
+        // Names the SpecL model (137) uses.
+        OkCommandExecuted = Success
     }
 
     /// <summary>
@@ -187,6 +191,10 @@ namespace SoftMaxPro.ReaderInterface
         IsReaderSupported = 35,
         SetAutomated = 36,
         IsSettingSupported = 37,
-        SendPrint = 38
+        SendPrint = 38,
+        // Names the SpecL model (137) uses.
+        SendString,
+        OpenCloseDrawer,
+        GetCanReadCuvette
     }
 }

@@ -85,7 +85,16 @@ namespace SoftMaxPro.ReaderInterface
         Starting,
         Warning,
         // Names the EmaxPlus model (183) uses.
-        Running
+        Running,
+        // Names the SpecL model (137) uses.
+        Exiting = 38,
+        OkReadStarted,
+        ComponentsNotDetected,
+        Ok,
+        ExitCommTaskToOkIdle,
+        ErrorFatal,
+        Waiting,
+        ExecutingMeasurement
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ namespace SoftMaxPro.Logger {
         /// <param name="eventId">Event Id</param>
         /// <param name="message">Message</param>
         /// <param name="details">Details</param>
-        public static void Trace(TraceEventId eventId, string message, string details) {
+        public static void Trace(TraceEventId eventId, string message, string details = null) {
             // Details are appended only when they are non-empty, so a null or empty value leaves
             // the message unchanged and adds no trailing separator.
             if (!string.IsNullOrEmpty(details)) {
@@ -370,6 +370,19 @@ namespace SoftMaxPro.Logger {
         HelpTopic,
         SerializablePlateSection,
         // Name the EmaxPlus model (183) uses.
-        EMaxRead
+        EMaxRead,
+        // Names the SpecL model (137) uses.
+        ReaderRead,
+        SpectraMaxLPlugin,
+        ReaderDataProcessing,
+        ReaderStopRead,
+        Toolbar,
+        SPECL_WARNING,
+        SPECL_ERROR,
+        ReaderHardware,
+        SpecLReaderUtility,
+        ExceptionError,
+        Default,
+        Custom05
     }
 }

@@ -44,7 +44,13 @@ namespace GALRARIX.DeviceInterface
         /// </summary>
         Success = Ok,
         SendCompleted = Ok,
-        ReceivedExpectedData = Ok
+        ReceivedExpectedData = Ok,
+        // Names the SpecL model (137) uses.
+        NoError = Ok,
+        CmdTimedOut = Timeout,
+        InvalidResponce,
+        PortNotOpen,
+        CommReturnedError
     }
 
 

@@ -1,4 +1,3 @@
-using SoftMaxPro.Readers.CommonReadersControls.Configuration;
 
 namespace SoftMaxPro.ReadersSpecL
 {

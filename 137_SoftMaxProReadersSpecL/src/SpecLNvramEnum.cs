@@ -250,6 +250,15 @@ namespace SoftMaxPro.ReadersSpecL
         /// <summary>
         /// Ultubecate upper tubing life limit (for USW). 
         /// </summary>
-        ultot              
+        ultot,
+        // Items the calibration code reads and writes.
+        custcala,
+        custcalb,
+        detectorRLU1DigPerM2s,
+        detectorRLU2DigPerM2s,
+        DetKCust1Cal,
+        DetKCust2Cal,
+        DetDarkOffPlsLow,
+        DetDarkOffPlsPlat              
     }
 }

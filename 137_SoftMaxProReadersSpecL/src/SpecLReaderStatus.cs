@@ -59,7 +59,9 @@ namespace SoftMaxPro.ReadersSpecL
         /// <summary>
         /// status is Empty.
         /// </summary>
-        Empty
+        Empty,
+        // State the model and simulator use for an open drawer.
+        Operational
     }
 
     /// <summary>

@@ -13,7 +13,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 using GALRARIX.DeviceInterface;
-using GALRARIX.PluginsFramework;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using SoftMaxPro.Logger;
 using SoftMaxPro.NaNUtility;
@@ -3920,7 +3919,7 @@ namespace SoftMaxPro.ReadersSpecL
 		{
 			if (settings5X.IsForCuvetteRead())
 				return null;
-			var legacyReaderSettings = new ReaderSettings5XConverter.Legacy5XReaderSettings(settings5X);
+			var legacyReaderSettings = new SoftMaxPro.Readers.ReaderSettings5XConverter.Legacy5XReaderSettings(settings5X);
 
 			var plateReaderSettings = new SpectraMaxLSettings();
 			return plateReaderSettings.ConvertFrom5XReaderSettings(legacyReaderSettings) ? plateReaderSettings : null;
@@ -4017,6 +4016,19 @@ namespace SoftMaxPro.ReadersSpecL
 
 		private SpecLStatusItems _specLStatusItems = new SpecLStatusItems();
 		private readonly string[] _mRowLabels = new[] {"A", "B", "C", "D", "E", "F", "G", "H", "I", "J", "K", "L", "M", "N", "O", "P"};
+
+		// StartRead and InstrumentPollingThread are overridden with the SpecL read flow (commands
+		// from SpecLCommandBuilder, data from SpecLTransferParser), so the base queue-based steps are unused.
+		public override object GetReaderCalibrationUI() { return null; }
+		protected override bool PerformPreReadOperation() { return true; }
+		protected override void EnqueueStartReadCommands() { }
+		protected override void SendStartReadCommands() { }
+		protected override Collection<WavelengthData> ParseQueueData(string dataString, out ChecksumResult result, out float readTemperature, double startTime)
+		{
+			result = ChecksumResult.NotAvailable;
+			readTemperature = 0;
+			return null;
+		}
 
 		/// <summary>
 		/// The drawer event is closed and cleared so a pending drawer timer does not set it later.

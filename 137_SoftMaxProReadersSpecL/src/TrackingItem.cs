@@ -13,6 +13,9 @@ namespace SoftMaxPro.ReadersSpecL
         /// <summary>
         /// Reader calls Shake period.
         /// </summary>
-        ShakeStart = 1
+        ShakeStart = 1,
+        // Items the model tracks around a read.
+        PreMeasurement,
+        Measurement
     }
 }

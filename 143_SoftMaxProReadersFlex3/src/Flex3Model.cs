@@ -1091,7 +1091,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         public override void InstrumentPollingThread()
         {
-            SmpLogger.Trace(TraceEventId.Polling, "[Flex3Model.PollingThread] ***** Polling thread started");
+            SmpLogger.Trace(TraceEventId.Polling, "[Flex3Model.PollingThread] ***** Polling thread started", string.Empty);
 
             while (true)
             {
@@ -1211,7 +1211,7 @@ namespace SoftMaxPro.ReadersFlex3
                     }
                 }
             }
-            SmpLogger.Trace(TraceEventId.Warning, string.Format("[Flex3Model.PollingThread] Exit thread: {0}", Status));
+            SmpLogger.Trace(TraceEventId.Warning, string.Format("[Flex3Model.PollingThread] Exit thread: {0}", Status), string.Empty);
         }
 
         private void LogFluidicTimingRecord(FluidicStatus oldFluidicStatus)
@@ -1602,7 +1602,7 @@ namespace SoftMaxPro.ReadersFlex3
             // NumberOfTimeSamples data sets.
             readCommand.ExpectedNumberOfDataSets = this.GetReaderSettings().NumberOfTimeSamples;
 
-            lock (mCommandsToSendQueue.SyncRoot)
+            lock (((System.Collections.ICollection)mCommandsToSendQueue).SyncRoot)
             {
                 mCommandsToSendQueue.Enqueue(readCommand);
             }
@@ -1627,7 +1627,7 @@ namespace SoftMaxPro.ReadersFlex3
                 // processing is not lost; the queue is drained fully under the lock anyway.
                 mSyncEvents.DataReadyEvent.Reset();
 
-                lock (mReceivedDataQueue.SyncRoot)
+                lock (((System.Collections.ICollection)mReceivedDataQueue).SyncRoot)
                 {
                     while (mReceivedDataQueue.Count > 0)
                     {
@@ -1792,7 +1792,7 @@ namespace SoftMaxPro.ReadersFlex3
                 return false;
             }
 
-            if (!flex3Settings.IsAssayPlateCompatibleWithCompoundPlate(ref errorMessage))
+            if (!flex3Settings.IsAssayPlateCompatibleWithCompoundPlate(out errorMessage))
             {
                 return false;
             }
@@ -1863,7 +1863,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         private void EnqueueTransferResponseFromReader(string responseString)
         {
-            lock (mReceivedDataQueue.SyncRoot)
+            lock (((System.Collections.ICollection)mReceivedDataQueue).SyncRoot)
             {
                 mDataSetIndex++;
                 ReadQueueData readQueueData = new ReadQueueData();

@@ -72,7 +72,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             // Wavelength headers start a new block. Column rows ("n:") hold values, and "nT:" rows
             // hold tick times for a column already seen in the current block.
-            while (GetNextLine(ref s))
+            while (GetNextLine(out s))
             {
                 int i;
                 if (LineStartsWithLAndColon(s))

@@ -302,7 +302,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         protected virtual ReaderCommand GetCarriageSpeedCommand()
         {
-            var str = ((MaxlineSettings)Settings).MoreSettings.CarriageSpeed == CarriageSpeed.Normal ? "8" : "1";
+            var str = ((MaxlineSettings)Settings).MoreSettings.CarriageSpeed == SoftMaxPro.Readers.SettingsModel.CarriageSpeed.Normal ? "8" : "1";
             ReaderCommand cmd = mReaderCommands[ReaderCommandEnum.CSpeed].Clone() as ReaderCommand;
             cmd.CommandString += " " + str;
             return cmd;
@@ -915,7 +915,7 @@ namespace SoftMaxPro.ReadersFlex3
             commands.Add(GetSpectrumWavelengthCommands());
             commands.Add(GetAutoFilterCommand());
             commands.Add(GetSpectrumEmissionFilterCommand());
-            this.AddCommandToList(commands, GetExcitationAutoFilterCommand());
+            AddCommandToList(commands, GetExcitationAutoFilterCommand());
             return commands;
         }
 

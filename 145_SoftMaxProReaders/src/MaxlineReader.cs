@@ -59,7 +59,20 @@ namespace SoftMaxPro.Readers
         YPos,
         Wavelength,
         WellScanMode,
-        Default
+        Default,
+        // Names the SpecL model (137) uses.
+        CALIBRATE = Calibration,
+        CANCEL = Cancel,
+        CLEAR = Clear,
+        CLOSE = Close,
+        EMWAVELENGTH = EmissionWavelength,
+        EXWAVELENGTH = ExcitationWavelength,
+        OPEN = Open,
+        QUEUE = Queue,
+        SHAKE = Shake,
+        USER_NUMBER = UserNumber,
+        OpenDrawer,
+        CloseDrawer
     }
 
     public delegate bool CommandResponseHandler(string response);

@@ -18,7 +18,7 @@ namespace SoftMaxPro.Readers
         /// <param name="terminatingCharacter">Character Array</param>
         /// <param name="numberOfTerminatingCharacters">Integer</param>
 
-        public ReaderCommand(string command, int timeoutDuration, char[] terminatingCharacter, int numberOfTerminatingCharacters)
+        public ReaderCommand(string command, int timeoutDuration, char[] terminatingCharacter, int numberOfTerminatingCharacters = 1)
         {
             CommandString = command;
             CommandTimeout = timeoutDuration;

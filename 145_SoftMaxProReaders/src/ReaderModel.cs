@@ -27,7 +27,7 @@ namespace SoftMaxPro.Readers
 		private Thread mInstrumentPollingThread;
 		protected Thread mProcessDataThread;
 
-		protected internal enum WaitResult { IsIdle, NotIdle, Disposed, Error }
+		protected internal enum WaitResult { IsIdle, NotIdle, Disposed, Error, WasIdle = IsIdle, TimedOut = NotIdle, Exiting = Disposed }
 
 		protected SyncEvents mSyncEvents = new SyncEvents();
 		protected readonly Queue<ReadQueueData> mReceivedDataQueue = new Queue<ReadQueueData>();

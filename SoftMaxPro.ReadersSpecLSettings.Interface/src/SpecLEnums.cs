@@ -17,7 +17,12 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Spectral = SpectralScan,
         DualWavelengthEndpoint = DualRead,
         EndpointDual = DualRead,
-        Automix
+        Automix,
+        // Names the SpecL model (137) uses.
+        Spectrum = SpectralScan,
+        EndpointInjection,
+        Probe,
+        AutomixKinetic
     }
 
     /// <summary>
@@ -35,7 +40,12 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Cuvette,
         Dual_Wavelength,
         DualLuminescence = Dual_Wavelength,
-        MaxSignal
+        MaxSignal,
+        // Names the SpecL model (137) uses.
+        Lum = Luminescence,
+        NormalRLU,
+        DualRLU,
+        Single
     }
 
     /// <summary>
@@ -53,7 +63,13 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Manual,
         User = Manual,
         Fixed,
-        Custom
+        Custom,
+        // Names the SpecL model (137) uses.
+        Photoncounting,
+        Low,
+        Autorange,
+        Autorangemax,
+        Analog
     }
 
     /// <summary>
@@ -67,6 +83,9 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         // Names the SpecL settings model (168) uses.
         Normal = Standard,
         Halved,
-        Quartered
+        Quartered,
+        // Names the SpecL model (137) uses.
+        Small,
+        Large
     }
 }

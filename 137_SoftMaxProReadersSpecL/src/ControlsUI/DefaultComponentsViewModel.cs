@@ -1,7 +1,6 @@
 using System;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.Logger;
-using SoftMaxPro.ReadersSpecL.Readers;
 
 namespace SoftMaxPro.ReadersSpecL.ControlsUI
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Input;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using SoftMaxPro.ReadersSpecLResourceHelper;
-using SoftMaxPro.ReadersSpecL.Readers;
 
 namespace SoftMaxPro.ReadersSpecL.ControlsUI
 {

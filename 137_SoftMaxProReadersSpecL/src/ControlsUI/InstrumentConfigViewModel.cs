@@ -2,7 +2,6 @@ using System;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.ReadersSpecLResourceHelper;
-using SoftMaxPro.ReadersSpecL.Readers;
 
 namespace SoftMaxPro.ReadersSpecL.ControlsUI
 {
