@@ -1,4 +1,3 @@
-using SoftMaxPro.Common;
 using SoftMaxPro.FilterMaxPlugIn.DeviceDetection;
 
 namespace SoftMaxPro.FilterMaxPlugIn

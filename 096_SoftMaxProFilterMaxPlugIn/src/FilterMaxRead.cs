@@ -103,7 +103,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             mSettings.Plate.Microplate = ParadigmFilterMaxReaderSetting.PlateLibrary.GetUpdatedPlateIfChanged(mSettings.Plate.Microplate,mSettings.MicroplateGroup);
       
             ILayout layout = LayoutUtil.CreateLayout(mSettings);
-            ILabware labw = LabwareUtil.CreateLabware(mSettings.Plate, this);
+            ILabware labw = LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)mSettings.Plate, this);
             try
             {
                 SetupProtocol(readMethod, labw, layout);
@@ -141,7 +141,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 }
                 // The dialog may change the layout orientation, which is copied back so the plate
                 // settings match what is read.
-                mSettings.Plate.Orientation = layout.Orientation;
+                ((ParadigmPlateDescriptorSettings)mSettings.Plate).Orientation = layout.Orientation;
             }
 
             // The drawer is closed before automix, which loads the plate and shakes it before the
@@ -670,7 +670,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     IDetectMethod readMethod = mReader.CreateDetectionMethod(mSettings);
                     mSettings.DetectMethod = readMethod;
                     ILayout layout = LayoutUtil.CreateLayout(mSettings);
-                    ILabware labw = LabwareUtil.CreateLabware(mSettings.Plate, this);
+                    ILabware labw = LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)mSettings.Plate, this);
 
                     SetupProtocol(readMethod, labw, layout);
 

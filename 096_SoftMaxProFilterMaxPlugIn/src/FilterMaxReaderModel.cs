@@ -10,7 +10,6 @@ using Apex.Device;
 using Apex.Extensibility.Interfaces;
 using GALRARIX.DeviceInterface;
 using GALRARIX.ExceptionLogging;
-using MD.ReaderWriterInterface;
 using GALRARIX.Utilities;
 using SoftMaxPro.FilterMaxPlugIn.SettingsViewController;
 using SoftMaxPro.FilterMaxPlugIn.UserInterface;

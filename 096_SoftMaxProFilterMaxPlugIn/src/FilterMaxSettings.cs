@@ -13,9 +13,9 @@ namespace SoftMaxPro.FilterMaxPlugIn
     using Apex.Extensibility.Interfaces;
 
     using GALRARIX.Utilities;
-    using Nordanix.ResourceReader.Resources;
+    using static Nordanix.ResourceReader.Resources;
 
-    using SoftMaxPro.DocumentModelInterface;
+    using DocumentModelInterface;
     using SoftMaxPro.ParadigmPlugIn;
     using SoftMaxPro.ParadigmPlugIn.Utilities;
     using SoftMaxPro.ParadigmPlugIn.Settings;

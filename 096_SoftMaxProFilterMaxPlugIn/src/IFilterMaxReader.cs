@@ -17,7 +17,10 @@ namespace SoftMaxPro.FilterMaxPlugIn
         F3 = 0,
         F5,
         DTX800,
-        DTX880
+        DTX880,
+        // Names FilterMaxReaderModel.GetCompatibleVersion uses.
+        F5_81_FP,
+        None
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                 //Connect to the local server
                 CommClientSink sink = new CommClientSink(false);
                 ICommServer server = ServerConfig.ConfigureAndConnectToServer(GetMultimodePath() + "templates\\Client.exe.config", out wulfResult);
-                server.Join((Guid)sink.AttendeeID, sink);
+                server.Join(sink.AttendeeID, sink);
                 server.Refresh();
                 //Check for connected devices
                 foreach (ICommDevice device in server.Devices)
@@ -76,7 +76,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                     }
                 }
                 // Exit is skipped when an exception is thrown above, leaving this client joined.
-                server.Exit((Guid)sink.AttendeeID);
+                server.Exit(sink.AttendeeID);
 
             }
             catch
@@ -133,7 +133,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                 bool multiModeTechInstalled;
                 CommClientSink sink = new CommClientSink(false);
                 ICommServer server = ServerConfig.ConfigureAndConnectToServer(GetMultimodePath() + "templates\\Client.exe.config", out multiModeTechInstalled);
-                server.Join((Guid)sink.AttendeeID, sink);
+                server.Join(sink.AttendeeID, sink);
 
                 server.Refresh();
                 //get instrument
@@ -145,8 +145,8 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                         (device.State == DeviceStates.Ready && device.Port == communication))
                     {
                         // Control is taken and released at once; the returned stream is not read.
-                        MemoryStream ms = server.GainControl((Guid)sink.AttendeeID, device, device.State);
-                        server.ReleaseControl((Guid)sink.AttendeeID, true);
+                        MemoryStream ms = server.GainControl(sink.AttendeeID, device, device.State);
+                        server.ReleaseControl(sink.AttendeeID, true);
                         // The reader is built from the requested model, not from the alias found
                         // on the server.
                         reader = CreateNewReader(desiredVersion);
@@ -154,7 +154,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                         break;
                     }
                 }
-                server.Exit((Guid)sink.AttendeeID);
+                server.Exit(sink.AttendeeID);
             }
             catch (Exception ex)
             {

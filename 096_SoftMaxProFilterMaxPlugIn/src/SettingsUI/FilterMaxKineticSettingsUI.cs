@@ -1,3 +1,4 @@
+using ResourceHelper = SoftMaxPro.FilterMaxPlugIn.Utilities.ResourceHelper;
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
@@ -92,7 +93,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
                 int minimumRunTime = 0;
                 // Rounded up to whole seconds, e.g. 12.3 s becomes 13 s. Run time and interval
                 // both take this value, so exactly one read results.
-                double kineticMinimum = Math.Ceiling(mKineticSettings.GetMinimumIntervalCalibrateBeginning());  //Round value to next sec
+                double kineticMinimum = Math.Ceiling((double)mKineticSettings.GetMinimumIntervalCalibrateBeginning());  //Round value to next sec
                 double recommendedKineticRuntime = Math.Max(minimumRunTime, kineticMinimum);
                 mKineticSettings.RunTimeInSeconds = recommendedKineticRuntime;
                 mKineticSettings.TimeIntervalInSeconds = recommendedKineticRuntime;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using SoftMaxPro.ParadigmPlugIn.Settings;
-using SoftMaxPro.Readers.Settings;
 
 using SoftMaxPro.ParadigmPlugIn.SettingsViewController;
 using SoftMaxPro.Readers.SettingsViewController;
@@ -11,7 +10,6 @@ using GALRARIX.Utilities;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using System.Windows.Controls.Primitives;
-using MD.Plate;
 using SoftMaxPro.Readers;
 using SoftMaxPro.FilterMaxPlugIn.Utilities;
 

@@ -1,3 +1,4 @@
+using ResourceHelper = SoftMaxPro.FilterMaxPlugIn.Utilities.ResourceHelper;
 using System;
 using System.Windows.Controls;
 using System.Windows;

@@ -1,3 +1,4 @@
+using ResourceHelper = SoftMaxPro.FilterMaxPlugIn.Utilities.ResourceHelper;
 using GALRARIX.Utilities;
 using SoftMaxPro.FilterMaxPlugIn.SettingsViewController;
 using SoftMaxPro.FilterMaxPlugIn.Utilities;

@@ -5,6 +5,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
     using SoftMaxPro.FilterMaxPlugIn.SettingsViewController;
     using SoftMaxPro.FilterMaxPlugIn.Utilities;
     using SoftMaxPro.ReaderInterface;
+    using ResourceHelper = SoftMaxPro.FilterMaxPlugIn.Utilities.ResourceHelper;
     using SoftMaxPro.Readers;
     using SoftMaxPro.Readers.SettingsViewController;
     using System;

@@ -4,27 +4,18 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Linq;
 
-using SoftMaxPro.ParadigmPlugIn.Verification;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 
-using SoftMaxPro.Filter.Readers;
 using SoftMaxPro.FilterMaxPlugIn.Settings;
-using SoftMaxPro.FilterMaxPlugIn.Verification;
 
 using Apex.Extensibility.Interfaces;
 
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Dialog;
-using GALRARIX.Utilities.ReportWriter;
 
 using SoftMaxPro.Readers;
 using SoftMaxPro.ReadersCommon;
 using SoftMaxPro.ReadersCommon.Properties;
 using SoftMaxPro.Readers.SettingsModel;
-using SoftMaxPro.FilterMaxPlugIn.Collections;
-using SoftMaxPro.ParadigmPlugIn.Controls;
-using Apex.Extensibility.Exceptions;
-using SoftMaxPro.FilterMaxPlugIn.Readers.Shaker;
 
 
 namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController

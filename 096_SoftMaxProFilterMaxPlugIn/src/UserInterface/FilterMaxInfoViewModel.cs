@@ -12,7 +12,6 @@ using Nordanix.ResourceReader;
 using Apex.Extensibility.Device;
 
 using GALRARIX.ExceptionLogging;
-using MD.ReaderWriterInterface;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 
 using SoftMaxPro.ParadigmPlugIn;

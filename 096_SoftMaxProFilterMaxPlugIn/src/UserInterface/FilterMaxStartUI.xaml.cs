@@ -8,10 +8,7 @@ using SoftMaxPro.DynamicHelp;
 using SoftMaxPro.FilterMaxPlugIn.Utilities;
 
 using Apex.Extensibility.Layouts;
-using Apex.Extensibility.Reader;
 
-using MD.Readers;
-using MD.Readers.Workflow;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.Utilities;
 
