@@ -1,12 +1,10 @@
 using System;
-using System.CodeDom.Compiler;
 using System.IO;
 using System.Linq;
 using GALRARIX.CommonComponents.PluginFramework;
 using GALRARIX.DeviceDetection;
 using GALRARIX.DeviceInterface;
 using GALRARIX.PluginsFrameworkManager;
-using Microsoft.CSharp;
 using Xunit;
 
 namespace Program.Tests
@@ -87,14 +85,8 @@ namespace DeviceDetectionTests
             Directory.CreateDirectory(Path.Combine(Folder, "Readers"));
             Directory.CreateDirectory(EmptyFolder);
 
-            using (var provider = new CSharpCodeProvider())
-            {
-                var parameters = new CompilerParameters(
-                    new[] { "System.dll", typeof(PluginAttribute).Assembly.Location, typeof(IReaderModelPlugin).Assembly.Location },
-                    Path.Combine(Folder, "Readers", "DeviceDetectionFake.SoftMaxPro.Readers.dll"));
-                var results = provider.CompileAssemblyFromSource(parameters, PluginSource);
-                Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>()));
-            }
+            PluginFolderFixture.Compile(PluginSource, Path.Combine(Folder, "Readers", "DeviceDetectionFake.SoftMaxPro.Readers.dll"),
+                typeof(PluginAttribute).Assembly.Location, typeof(IReaderModelPlugin).Assembly.Location);
         }
 
         public string Folder { get; private set; }

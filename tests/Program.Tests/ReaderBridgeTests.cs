@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -7,7 +6,6 @@ using GALRARIX.CommonComponents.PluginFramework;
 using GALRARIX.DeviceDetection;
 using GALRARIX.DeviceInterface;
 using GALRARIX.PluginsFrameworkManager;
-using Microsoft.CSharp;
 using SoftMaxPro.MultiModeReadersInterfaces;
 using SoftMaxPro.ReaderInterface;
 using Xunit;
@@ -156,16 +154,9 @@ namespace ReaderBridgeTests
             // the bridge is laid out in the Readers folder as the program does, not loaded from here
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SoftMaxProReader.dll"), Path.Combine(ReadersFolder, "SoftMaxProReader.dll"));
 
-            using (var provider = new CSharpCodeProvider())
-            {
-                var references = new[] { typeof(PluginAttribute), typeof(IReaderModelPlugin), typeof(ReaderStatus), typeof(IReaderDevice) }
-                    .Select(type => type.Assembly.Location)
-                    .Concat(new[] { "System.dll" })
-                    .ToArray();
-                var parameters = new CompilerParameters(references, Path.Combine(ReadersFolder, "ReaderBridgeSim.SoftMaxPro.Devices.dll"));
-                var results = provider.CompileAssemblyFromSource(parameters, PluginSource);
-                Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>()));
-            }
+            PluginFolderFixture.Compile(PluginSource, Path.Combine(ReadersFolder, "ReaderBridgeSim.SoftMaxPro.Devices.dll"),
+                new[] { typeof(PluginAttribute), typeof(IReaderModelPlugin), typeof(ReaderStatus), typeof(IReaderDevice) }
+                    .Select(type => type.Assembly.Location).ToArray());
         }
 
         public string Folder { get; private set; }

@@ -1,5 +1,4 @@
 using System;
-using System.CodeDom.Compiler;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
@@ -13,7 +12,6 @@ using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.PluginFramework;
 using GALRARIX.DeviceInterface;
 using GALRARIX.PluginsFrameworkManager;
-using Microsoft.CSharp;
 using SoftMaxPro.ReaderFramework;
 using SoftMaxPro.ReaderFramework.ReadEvents;
 using SoftMaxPro.ReaderInterface;
@@ -191,16 +189,9 @@ namespace ReaderFrameworkTests
             ReadersFolder = Path.Combine(Folder, "Readers");
             Directory.CreateDirectory(ReadersFolder);
 
-            using (var provider = new CSharpCodeProvider())
-            {
-                var references = new[] { typeof(PluginAttribute), typeof(IReaderModelPlugin), typeof(ReaderModelBase), typeof(RowColumnBase) }
-                    .Select(type => type.Assembly.Location)
-                    .Concat(new[] { "System.dll" })
-                    .ToArray();
-                var parameters = new CompilerParameters(references, Path.Combine(ReadersFolder, "ReaderFrameworkSim.SoftMaxPro.Readers.dll"));
-                var results = provider.CompileAssemblyFromSource(parameters, PluginSource);
-                Assert.False(results.Errors.HasErrors, string.Join(Environment.NewLine, results.Errors.Cast<CompilerError>()));
-            }
+            PluginFolderFixture.Compile(PluginSource, Path.Combine(ReadersFolder, "ReaderFrameworkSim.SoftMaxPro.Readers.dll"),
+                new[] { typeof(PluginAttribute), typeof(IReaderModelPlugin), typeof(ReaderModelBase), typeof(RowColumnBase) }
+                    .Select(type => type.Assembly.Location).ToArray());
         }
 
         public string Folder { get; private set; }
