@@ -7,6 +7,12 @@ namespace BelleRo.DeviceWrapper
     /// </summary>
     public enum ApplicationNotification
     {
+        PositionChanged,
+        ManualPositionChanged,
+        ParameterChanged,
+        OlympusAsyncStageMoveStarted,
+        OlympusAsyncStageMoveEnded,
+
         /// <summary>
         /// Signifies that an exposure has been completed.
         /// </summary>
@@ -15,7 +21,17 @@ namespace BelleRo.DeviceWrapper
         /// <summary>
         /// Signifies that an exposure has been initiated.
         /// </summary>
-        ExposureInitiated
+        ExposureInitiated,
+
+        /// <summary>
+        /// Signifies that live mode has been switched on.
+        /// </summary>
+        LiveOn,
+
+        /// <summary>
+        /// Signifies that live mode has been switched off.
+        /// </summary>
+        LiveOff
     }
 
     /// <summary>

@@ -5,7 +5,7 @@ namespace BelleRo.DeviceWrapper
     /// <summary>
     /// Wrapper for Device Driver.
     /// </summary>
-    public sealed class DeviceDriverWrapper
+    public sealed partial class DeviceDriverWrapper
     {
         /// <summary>
         /// Prevents the default instance of the <see cref="DeviceDriverWrapper"/> class from being created.
@@ -21,7 +21,7 @@ namespace BelleRo.DeviceWrapper
         {
             // Forwards to the native side; it applies to the whole process, not to one wrapper
             // instance.
-            Module1.SetConfigurationFolder(configurationFolder);
+            Module1.SetDeviceConfigurationFolder(configurationFolder);
         }
     }
 }

@@ -9,7 +9,7 @@ namespace BelleRo.DeviceWrapper
     /// <summary>
     /// Callback wrapper for Validation Input.
     /// </summary>
-    public sealed class VInputCallbackWrapper
+    public sealed partial class VInputCallbackWrapper
     {
         /// <summary>App notification callback wrapper.</summary>
         static unsafe VInputCallback * s_viCallback = null;
@@ -96,22 +96,22 @@ namespace BelleRo.DeviceWrapper
         private unsafe static int _DisplayDialogCallbackImpl(sbyte* pszText, sbyte * pszTitle, uint uType)
         {
             // Create the new style dialog button type.
-            DialogButtonType dbt = DialogButtonType.OK;
+            DialogButtonType dbt = DialogButtonType.Ok;
             // The low four bits choose the buttons: 1 gives OK/Cancel, 3 Yes/No/Cancel, 4 Yes/No,
             // and any other value plain OK. For example, 0x24 & 15 is 4, so Yes/No.
             switch(uType & (uint)15U)
             {
                 default:
-                    dbt = DialogButtonType.OK;
+                    dbt = DialogButtonType.Ok;
                 break;
                 case (uint) 1U:
-                    dbt = DialogButtonType.OKCANCEL;
+                    dbt = DialogButtonType.OkCancel;
                 break;
                 case (uint) 3U:
-                    dbt = DialogButtonType.YESNOCANCEL;
+                    dbt = DialogButtonType.YesNoCancel;
                 break;
                 case (uint) 4U:
-                    dbt = DialogButtonType.YESNO;
+                    dbt = DialogButtonType.YesNo;
                 break;
             }
             // Create the new style dialog icon type.
@@ -130,7 +130,7 @@ namespace BelleRo.DeviceWrapper
                     dit = DialogIconType.Question;
                 break;
                 case (uint) 48:
-                    dit = DialogIconType.Exclamation;
+                    dit = DialogIconType.Warning;
                 break;
                 case (uint) 64:
                     dit = DialogIconType.Information;
@@ -165,22 +165,22 @@ namespace BelleRo.DeviceWrapper
         [SuppressMessage("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode", Justification = "It is called (see above) but warning fires nevertheless.")]
         private static DialogButtonType _GetDialogButtonTypeFromMessageBoxType(uint uType)
         {
-            DialogButtonType dbt = DialogButtonType.OK;
+            DialogButtonType dbt = DialogButtonType.Ok;
             // Uses the same mapping as the inline switch in _DisplayDialogCallbackImpl; change
             // both together.
             switch (uType & (uint)15U)
             {
                 default:
-                    dbt = DialogButtonType.OK;
+                    dbt = DialogButtonType.Ok;
                     break;
                 case (uint)1U:
-                    dbt = DialogButtonType.OKCANCEL;
+                    dbt = DialogButtonType.OkCancel;
                     break;
                 case (uint)3U:
-                    dbt = DialogButtonType.YESNOCANCEL;
+                    dbt = DialogButtonType.YesNoCancel;
                     break;
                 case (uint)4U:
-                    dbt = DialogButtonType.YESNO;
+                    dbt = DialogButtonType.YesNo;
                     break;
             }
             return dbt;
@@ -208,7 +208,7 @@ namespace BelleRo.DeviceWrapper
                     dit = DialogIconType.Question;
                     break;
                 case (uint)48:
-                    dit = DialogIconType.Exclamation;
+                    dit = DialogIconType.Warning;
                     break;
                 case (uint)64:
                     dit = DialogIconType.Information;
@@ -260,7 +260,7 @@ namespace BelleRo.DeviceWrapper
                         }
                     }
                     break;
-                case DialogResult.OK:
+                case DialogResult.Ok:
                     {
                         returnVal = (int)MBReturn.OK;
                     }

@@ -3,9 +3,10 @@ using System.IO;
 using System.Globalization;
 using System.Security.Permissions;
 using System.Diagnostics.CodeAnalysis;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Globals;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.DeviceWrapper
 {
@@ -40,7 +41,7 @@ namespace BelleRo.DeviceWrapper
 
             // Set the configuration folder.
             string currentDir = Directory.GetCurrentDirectory();
-            Module1.VInputSetConfigurationFolder(configurationFolder);
+            Module1.SetVInputConfigurationFolder(configurationFolder);
             returnWrapper = new VInputWrapper();
             try
             {
@@ -54,7 +55,7 @@ namespace BelleRo.DeviceWrapper
                 Reporter.HandleException(dwfe, ExceptionStatus.Error);
                 // The partly built wrapper is torn down before the exception is wrapped and thrown
                 // again.
-                Module1.VInputDestroySingletonObject(returnWrapper);
+                Module1.UnloadVInputWrapper(returnWrapper);
                 returnWrapper = null;
                 throw new DeviceWrapperFailureException(string.Format(CultureInfo.InvariantCulture, @"VInputFactory failed to load driver: {0}\{1}", vinputDir, driverFileName), dwfe);
             }

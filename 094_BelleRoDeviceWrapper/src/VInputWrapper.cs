@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Security.Permissions;
 using System.Diagnostics.CodeAnalysis;
 using DalsaDex.Camera;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Globals;
