@@ -51,7 +51,9 @@ namespace Apex.Remoting
         Available = Online,
         Connected = Online,
         Free = Online,
-        Updating = FWUpdate
+        Updating = FWUpdate,
+        // Name the FilterMax plug-in (096) uses.
+        Locked = Online
     };
 
     /// <summary>
@@ -101,7 +103,11 @@ namespace Apex.Remoting
         App = Instrument,
         Custom = 6,
         F_0 = 7,
-        ModuleFirmware = Module
+        ModuleFirmware = Module,
+        // Names the FilterMax plug-in (096) uses.
+        Default = Instrument,
+        MAIN = Instrument,
+        Processor = PIC
     };
 
     /// <summary>

@@ -30,7 +30,15 @@ namespace SoftMaxPro.Readers
         PlateDescriptor = 16,
         SensitivitySettings = 17,
         TuneWavelengthSettingsTab = 18,
-        WellScan = 19
+        WellScan = 19,
+        // Names the FilterMax plug-in (096) uses.
+        AbsorbanceWavelength = Wavelength,
+        FilterMaxWavelengthTab = Wavelength,
+        OtherSettings = MoreSettings,
+        MaxlinePmtTab = PmtOptics,
+        PlateDescriptors = PlateType,
+        PlugInProtocolSpecificTab_1 = Automix,
+        PlugInProtocolSpecificTab_5 = WellScanSetting
     }
 
     /// <summary>
@@ -58,7 +66,10 @@ namespace SoftMaxPro.Readers
         TabError,
         // Names the Paradigm plug-in (086) uses.
         HelpImage = 16,
-        HelpLabel = 17
+        HelpLabel = 17,
+        // Names the FilterMax plug-in (096) uses. Help text and link take the header and content texts.
+        Help = HeaderText,
+        HelpButtonUrl = ContentText
     }
 
     /// <summary>

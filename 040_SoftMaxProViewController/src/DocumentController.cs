@@ -15,6 +15,7 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Threading;
 using DocumentModelWrapper;
+using LegacyDataFileConverter;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.DeviceDetection;
 using GALRARIX.DeviceInterface;
@@ -3639,7 +3640,7 @@ namespace SoftMaxPro.ViewController
                 options.Where(importOption => importOption.LicenseFeatureId.HasValue)
                 .Select(importOption => new SmpLicensingMetadata(importOption.LicenseFeatureName,
                     @"pack://application:,,,/SoftMaxPro.ViewController;component/Resources/Import.png",
-                    importOption.LicenseFeatureId.Value)));
+                    new[] { importOption.LicenseFeatureId.Value })));
             var combinedOptions = new IImportOption[options.Length + 1];
             options.CopyTo(combinedOptions, 0);
 

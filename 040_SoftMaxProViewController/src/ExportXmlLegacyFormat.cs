@@ -229,7 +229,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         internal static string GetValueFromParameter(string parameterName, ParameterSuite parameterSuite, string defaultValue)
         {
-            foreach (var parameterList in parameterSuite.Parameters)
+            foreach (ParameterSuite parameterList in parameterSuite.Parameters)
             {
                 foreach (var parameter in parameterList.Parameters)
                 {

@@ -35,6 +35,10 @@ namespace SoftMaxPro.ViewController
     /// Update visual items for use after paste complete
     /// </summary>
     void UpdateVisualAfterPaste(bool useInternalData);
+
+    int NumberOfRows { get; }
+
+    int NumberOfColumns { get; }
   }
 
 

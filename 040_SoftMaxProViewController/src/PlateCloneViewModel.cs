@@ -37,6 +37,11 @@ namespace SoftMaxPro.ViewController
     /// </summary>
     public class PlateCloneViewModel : PlateOrCuvetteSetSection
     {
+        /// <summary>
+        /// Fluidic transfer events a plate holds ("!TransferRate1" to "!TransferRate3").
+        /// </summary>
+        public const int MAX_NUM_DISCONTINUOUS_FLUIDIC_EVENTS = 3;
+
         #region Private Members
 
         private PlateControlViewModel mMainPlateControlViewModel;

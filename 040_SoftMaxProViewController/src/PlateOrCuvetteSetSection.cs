@@ -2726,6 +2726,8 @@ namespace SoftMaxPro.ViewController
                         continue;
                     }
 
+                    GetYAxisReducedDataRange(out double minYValue, out double maxYValue);
+                    ColorMapper heatColorMapper = new ColorMapper(SMPHeatColors.GetSMPHeatColorList(), minYValue, maxYValue);
                     int totalPoints = MaxPointsReadInAllWells;
                     // The curve is indexed up to the largest point count across all wells, so each
                     // well's reduced array must hold at least that many values.
@@ -2735,7 +2737,7 @@ namespace SoftMaxPro.ViewController
                         wellPointsVM = wellVM as WellPointsVM;
                         if (wellPointsVM != null)
                         {
-                            wellPointsVM.AddWellPoint(xPosition, yPosition, yValues[idx]);
+                            wellPointsVM.AddWellPoint(xPosition, yPosition, yValues[idx], heatColorMapper.GetColor(yValues[idx]));
                         }
                     }
                 }

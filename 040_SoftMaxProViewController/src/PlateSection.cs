@@ -983,7 +983,7 @@ namespace SoftMaxPro.ViewController
 
                     // Only groups the editor reports as pasted get an entry in the result. The
                     // samples are pasted even when the group has none.
-                    if (templateEditorViewModel.GetGroupToPasteCopiedSamples(copiedGroup, withNewGroups, ref pastedGroup))
+                    if (templateEditorViewModel.GetGroupToPasteCopiedSamples(copiedGroup, withNewGroups, out pastedGroup))
                         groupsPastedInExPl.Add(copiedGroup, pastedGroup);
 
                     templateEditorViewModel.PasteSamplesForGroup(plateSamplesPerGroup, pastedGroup);

@@ -296,14 +296,14 @@ namespace SoftMaxPro.ViewController
             {
                 // Every well type other than Cuvette is parsed as kinetic text. The Cuvette check
                 // repeated further down is therefore always true when reached.
-                if (plate.GetReaderDataSectionConfiguration().InstrumentSettingsWellType != WellType.Cuvette)
+                if (plate.GetReaderDataSectionConfiguration().InstrumentSettingsWellType != SMPWellType.EndpointWell)
                 {
                     return PasteKineticDataFromExternalClipboardToPlate(plate, clipboardString, measurementProvider);
                 }
 
                 PlateParams plateParams = GetPlateParameters(plate);
                 var utility = new PlateDataConversionUtility { ConvertCulture = mConvertCulture };
-                if (plate.GetReaderDataSectionConfiguration().InstrumentSettingsWellType == WellType.Cuvette
+                if (plate.GetReaderDataSectionConfiguration().InstrumentSettingsWellType == SMPWellType.EndpointWell
                     && !ReaderSettingsHelper.IsConfiguredForExternalMeasurements(plate.GetReaderDataSectionConfiguration().CurrentReaderSettings)
                     && utility.CreatePlateModelEndpointData(clipboardString, plateParams.Rows, plateParams.Columns,
                         plateParams.Wavelengths, plateParams.TimePoints))

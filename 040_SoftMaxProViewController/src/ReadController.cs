@@ -1073,10 +1073,10 @@ namespace SoftMaxPro.ViewController
                 return;
             mReadingPlate.HasData = true;
 
-            DataReady(e.ReadData, e.GetRowColumns(), e.StartingWavelength, e.NumberOfWavelengths, e.DataLost);
+            DataReady((int)e.ReadData, e.GetRowColumns(), e.StartingWavelength, e.NumberOfWavelengths, e.DataLost);
             // The legend is updated only when the reader reported a checksum; a passing checksum
             // maps to an empty legend string, and only Fail shows text.
-            if (e.ChecksumResults != ChecksumResult.NotAvailable)
+            if ((ChecksumResult)e.ChecksumResults != ChecksumResult.NotAvailable)
             {
                 mReadingPlate.UpdateLegendData(DataAcquisitionSectionOperation.DataReady,
                     MapChecksumEnumToDisplayString((ChecksumResult)e.ChecksumResults), string.Empty,

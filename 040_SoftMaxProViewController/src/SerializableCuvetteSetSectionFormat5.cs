@@ -321,7 +321,7 @@ namespace SoftMaxPro.ViewController
             plateSection.Add(new XElement("plateSectionName", selectedPlateCloneData.CuvetteSetData.CuvetteSetName));
 
             plateSection.Add(new XElement("plateReadTime",
-                ParseReadTime(mData.ReadInfoLegend.ReadDetails)));
+                SerializationModel.SerializableBaseSection.ParseReadTime(mData.ReadInfoLegend.ReadDetails)));
 
             plateSection.Add(new XElement("instrumentInfo", mData.ReadInfoLegend.DeviceInfo));
 

@@ -181,7 +181,7 @@ namespace SoftMaxPro.ViewController
             plateSection.Add(new XElement("plateSectionName", selectedPlateCloneData.Name));
 
             plateSection.Add(new XElement("plateReadTime",
-                ParseReadTime(Data.PlateLegendInfo.ReadDetails)));
+                SerializationModel.SerializableBaseSection.ParseReadTime(Data.PlateLegendInfo.ReadDetails)));
             // Line breaks in the device text are replaced with spaces before it goes into the
             // element.
             plateSection.Add(new XElement("instrumentInfo", Data.PlateLegendInfo.DeviceInfo.ExchangeCrLfXmlWithSpace()));

@@ -150,6 +150,9 @@ namespace SoftMaxPro.Constants
         /// </summary>
         public static string ReaderPluginsRegistryPath => @"SOFTWARE\IxleRix\Readers\SMP";
 
+        /// <summary>Protocol file extension (no dot) used when no GxP plug-in gives one.</summary>
+        public const string SmpProtocolsExtension = "spr";
+
         #endregion
     }
 }

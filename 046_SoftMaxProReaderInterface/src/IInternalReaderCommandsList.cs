@@ -17,7 +17,13 @@ namespace SoftMaxPro.ReaderInterface
         // Name the EmaxPlus model (183) uses.
         CommandButton,
         // Names the SpecL model (137) uses.
-        Tertiary
+        Tertiary,
+        // Name the FilterMax plug-in (096) uses.
+        Drawer = Instrument,
+        // Names the Flex3 model (143) uses.
+        ToolBarItemsLeft = Instrument,
+        DrawerBar = Instrument,
+        Tools = Diagnostics
     }
 
     /// <summary>
@@ -32,7 +38,13 @@ namespace SoftMaxPro.ReaderInterface
         // Name the EmaxPlus model (183) uses.
         None,
         // Names the SpecL model (137) uses.
-        Custom
+        Custom,
+        // Names the FilterMax plug-in (096) uses.
+        SmallButton = Small,
+        LargeButton = Large,
+        // Names the Flex3 model (143) uses.
+        MediumSquare = OneByOneSquare,
+        Default = Large
     }
 
     /// <summary>

@@ -56,6 +56,7 @@ namespace SoftMaxPro.ReaderInterface
         bool MovePlateEvent(IPlateInfo source, IPlateInfo destination, bool showDialog);
         bool CopyPlateEvent(IPlateInfo source, IPlateInfo destination, bool showDialog);
         bool DeleteExperimentEvent(IPlateInfo source, bool showProgressDialog);
+        bool IsNameValidForDataOperation(string name, out string errorMessage);
     }
 
     /// <summary>

@@ -21,7 +21,22 @@ namespace SoftMaxPro.ReaderInterface
         Scanning = 12,
         Optimization = 13,
         // Name the Flex3 settings (009) use.
-        FRET = 14
+        FRET = 14,
+        // Names the FilterMax plug-in (096) uses.
+        Normal = 15,
+        Kinetic = 16,
+        Spectrum = 17,
+        WLScan = 18,
+        WavelengthScan = WLScan,
+        Automix = 19,
+        // Names the Flex3 model (143) uses.
+        TimeBased = Absorbance,
+        WellScan = Fluorescence,
+        Monochromator = Luminescence,
+        Flashes = FluorescencePolarization,
+        AlphaTRED = TimeResolvedFluorescence,
+        TimeResolved = TimeResolvedFluorescence,
+        Cuvette = 30
     }
 
     /// <summary>
@@ -73,7 +88,17 @@ namespace SoftMaxPro.ReaderInterface
         PlateVisionMiniPlateImaging,
         Top,
         // Names the view controller (040) uses.
-        Ratiometric
+        Ratiometric,
+        // Names the FilterMax plug-in (096) uses.
+        TopRead = Top,
+        BottomRead = Bottom,
+        CenterScan = WellScan,
+        Kinetics = Kinetic,
+        CuvetteRead = 1100,
+        // Names the Flex3 model (143) uses.
+        Time = Kinetic,
+        ScanWellArea = WellScan,
+        SpectrumTimeResolved = TimeResolvedSpectrum
     }
 
     /// <summary>
@@ -99,7 +124,11 @@ namespace SoftMaxPro.ReaderInterface
         Standard = Plate,
         // Names the EmaxPlus model (183) uses.
         Extended = 12,
-        EmaxPlus = Extended
+        EmaxPlus = Extended,
+        // Names the FilterMax plug-in (096) uses.
+        Normal = Plate,
+        // Names the Flex3 model (143) uses.
+        FluidicSettings = 13
     }
 
     /// <summary>
@@ -116,7 +145,14 @@ namespace SoftMaxPro.ReaderInterface
         NoChecksum = NotAvailable,
         SUCCESS = Pass,
         // Names the SpecL model (137) uses.
-        Irrelevant_SpectraMax = NotAvailable
+        Irrelevant_SpectraMax = NotAvailable,
+        // Names the FilterMax plug-in (096) uses.
+        Success = Pass,
+        // Names the Flex3 model (143) uses.
+        Ok = Pass,
+        Valid = Pass,
+        Invalid = Fail,
+        ParseError = NotAvailable
     }
 
     /// <summary>
@@ -130,7 +166,12 @@ namespace SoftMaxPro.ReaderInterface
         // Names the Paradigm plug-in (086) uses.
         Failure = Failed,
         // Names the SpecL model (137) uses.
-        OkCommandExecuted = Success
+        OkCommandExecuted = Success,
+        // Names the FilterMax plug-in (096) uses.
+        OK = Success,
+        DeviceError = Error,
+        // Names the Flex3 model (143) uses.
+        Ok = Success
     }
 
     /// <summary>
@@ -195,6 +236,19 @@ namespace SoftMaxPro.ReaderInterface
         // Names the SpecL model (137) uses.
         SendString,
         OpenCloseDrawer,
-        GetCanReadCuvette
+        GetCanReadCuvette,
+        // Names the FilterMax plug-in (096) uses.
+        ForceOnLine = GoOffline,
+        GetInternalCommandsList = GetCommandsList,
+        SetAutomationMode = SetIsInAutomationMode,
+        DisableTempControl = 60,
+        Abort = 61,
+        // Names the Flex3 model (143) uses.
+        RawCommand = SendCommand,
+        DrawerShake = StartShake,
+        DrawerOpenClose = OpenOrCloseDrawer,
+        TemperatureControl = SetTemperature,
+        DrawerOpen = OpenDrawer,
+        DrawerClose = CloseDrawer
     }
 }

@@ -94,7 +94,22 @@ namespace SoftMaxPro.ReaderInterface
         ExitCommTaskToOkIdle,
         ErrorFatal,
         Waiting,
-        ExecutingMeasurement
+        ExecutingMeasurement,
+        // Names the FilterMax plug-in (096) uses.
+        OK = Ok,
+        Failure = Failed,
+        InTransition = Busy,
+        // Names the Flex3 model (143) uses.
+        Endpoint = Connected,
+        Endpoint_AirCal = Cancelling,
+        Invalid = Timeout,
+        Fatal = Error,
+        ValidationCheck = Debug,
+        ReaderReadyToRun = Idle,
+        ReaderDisconnected = Disconnected,
+        StartMeasurements = Measuring,
+        ReadInitializing = 2001,
+        PlateDrawerInitializing = 2002
     }
 
     /// <summary>
@@ -117,7 +132,10 @@ namespace SoftMaxPro.ReaderInterface
         Opened = Open,
         Unknown = 6,
         // Name the EmaxPlus model (183) uses.
-        None = 7
+        None = 7,
+        // Names the FilterMax plug-in (096) uses.
+        ExcitationDrawerClosed = Closed,
+        ExcitationDrawerOpen = Open
     }
 
     /// <summary>

@@ -383,6 +383,20 @@ namespace SoftMaxPro.Logger {
         SpecLReaderUtility,
         ExceptionError,
         Default,
-        Custom05
+        Custom05,
+        // Names the FilterMax plug-in (096) uses.
+        InstrumentError,
+        InstrumentInitialize,
+        // Names the Flex3 model (143) uses.
+        Flex3Model = Readers,
+        MaxlineModel = Readers,
+        ReaderModel = Readers,
+        ValidationCheck = Readers,
+        Plugin = ReaderPlugin,
+        PluginDataReceived = ReadData,
+        Timeout = ReadTimings,
+        Communication = ComPortDiscovery,
+        StopRead = ReaderStopRead,
+        ProcessData = ReaderDataProcessing
     }
 }

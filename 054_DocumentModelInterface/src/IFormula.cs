@@ -8,5 +8,7 @@ namespace DocumentModelInterface
         string GetFormula();
 
         void SetNumberFormat(NumberFormatBase numberFormat);
+
+        NumberFormatBase GetNumberFormat();
     }
 }

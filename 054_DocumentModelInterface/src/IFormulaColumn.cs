@@ -13,6 +13,8 @@ namespace DocumentModelInterface
         [return: MarshalAs(UnmanagedType.U1)]
         bool IsListColumn();
 
+        bool IsNumerical();
+
         /// <summary>
         /// The formatted result for one sample (record) of the group.
         /// </summary>

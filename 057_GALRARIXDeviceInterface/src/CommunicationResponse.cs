@@ -50,7 +50,13 @@ namespace GALRARIX.DeviceInterface
         CmdTimedOut = Timeout,
         InvalidResponce,
         PortNotOpen,
-        CommReturnedError
+        CommReturnedError,
+        // Names the Flex3 model (143) uses.
+        None = Ok,
+        Fail = NotOk,
+        Disconnected = NotConnected,
+        NotExists = NotConnected,
+        InUse = PortInUse
     }
 
 

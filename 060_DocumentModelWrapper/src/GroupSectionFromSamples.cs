@@ -63,6 +63,16 @@ namespace DocumentModelWrapper
             return Module1.GetGroupSampleAverage(this.mModelObject, sampleIndex, descriptorIndex);
         }
 
+        /// <summary>
+        /// The average of the group's blank wells in the given template and spectral index.
+        /// </summary>
+        public virtual unsafe Measurement GetGroupBlankAverageMeasurement(uint templateIndex, uint spectralIndex)
+        {
+            SampleModel.Measurement average;
+            Module1.GetGroupBlankAverage(this.mModelObject, templateIndex, spectralIndex, &average);
+            return new Measurement(&average);
+        }
+
         public unsafe uint GetNumCols()
         {
             uint result;

@@ -3,7 +3,7 @@ namespace GALRARIX.SoftMaxProGxPInterface
     using System;
 
     /// <summary>
-    /// Flags over long because the bits reach position 55, beyond the 32 bits an int holds.
+    /// Flags over long because the bits reach position 59, beyond the 32 bits an int holds.
     /// </summary>
     [Flags]
     public enum SMPAdminPermissions : long
@@ -87,6 +87,11 @@ namespace GALRARIX.SoftMaxProGxPInterface
         /// order.
         /// </summary>
         DocSetOutdated = 1L << 54,
+        // Permissions of the view controller (040) with no equivalent above; no GxP permission maps to them.
+        Admin = 1L << 55,
+        OpenAutoRecoveryFiles = 1L << 56,
+        IgnoreChecksum = 1L << 57,
+        EditAppAuxiliaryLocations = 1L << 58,
         // Names the view controller (040) uses for the same permissions.
         SaveDataFilePermission = SaveDataFilesPermission,
         SaveAsDataFilePermission = SaveDataFilesPermission,
@@ -128,10 +133,22 @@ namespace GALRARIX.SoftMaxProGxPInterface
         CreateSPFfromSPRWhenUnlocked = SaveProtocolFilesPermission,
         CreateSPRFromUnlockedSPR = SaveProtocolFilesPermission,
         CreateSPRNewFileFromExistingSPR = SaveProtocolFilesPermission,
+        ReadInstrumentLocked = SmpUnlockLockInstrument,
+        ReadInstrumentUnlocked = ReadPlatePermission,
+        ModifyProtocolAndData = SaveDataFilesPermission,
+        ConvertNonGxPFileToGxP = DocImportLegacy,
+        AddAppendedNotes = EditNotesPermission,
+        AllowsEditingOfAppendedNotes = EditNotesPermission,
+        DeleteNotes = EditNotesPermission,
+        GraphPropertiesPermission = ChangeReductionPermission,
+        DeleteGraphs = ChangeReductionPermission,
+        DeleteGroups = ModifyGroupLayoutPermission,
+        NoPrivileges = None,
+        LoggedInWithoutPrivileges = None,
         /// <summary>
         /// Must stay the highest bit; new permissions go before it and it moves up one.
         /// </summary>
-        PermissionCount = 1L << 55, // Must be last
+        PermissionCount = 1L << 59, // Must be last
         // Names the view controller (040) uses.
         PERM_Default = None,
         SMPAdminPermission_Remote = RemoteControlPermission,

@@ -52,6 +52,22 @@ namespace SoftMaxPro.ParadigmPlugIn
         }
 
         /// <summary>
+        /// A plate or experiment name becomes a folder name, so it may hold no character that a
+        /// file name may not.
+        /// </summary>
+        public virtual bool IsNameValidForDataOperation(string name, out string errorMessage)
+        {
+            if(name.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0)
+            {
+                errorMessage = String.Format(CultureInfo.CurrentCulture, Resources.InvalidPath, Resources.InvalidPathMessage);
+                return false;
+            }
+
+            errorMessage = String.Empty;
+            return true;
+        }
+
+        /// <summary>
         /// Renames the plate event.
         /// </summary>
         /// <param name="source">The source.</param>

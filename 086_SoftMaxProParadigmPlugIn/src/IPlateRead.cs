@@ -14,7 +14,15 @@ namespace SoftMaxPro.ParadigmPlugIn
         Failed = 2,
         Stopping = 3,
         Completed = 4,
-        Initializing = 5
+        Initializing = 5,
+        // Names the FilterMax plug-in (096) uses.
+        Error = Failed,
+        Busy = Started,
+        Stopped = Stopping,
+        Aborted = 6,
+        Computing = 7,
+        Loading = 8,
+        Reading = 9
     }
 
     /// <summary>

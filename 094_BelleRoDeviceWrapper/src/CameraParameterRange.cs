@@ -7,6 +7,9 @@ namespace BelleRo.DeviceWrapper
     {
         IntegralValues,
         RealValues,
-        EnumerationValues
+        EnumerationValues,
+
+        // The names 113 (BelleRo.Hardware) uses; a parameter that has no range.
+        NoRange = 3,
     }
 }

@@ -97,6 +97,20 @@ namespace BelleRo.DeviceWrapper
         MicropointMosaicMaskWidth = 0x20003909,
         MicropointMosaicMaskHeight = 0x2000390A,
         MicropointMosaicMask = 0x7000390B,
-        MicropointMosaicExternalTrigger = 0x1000390C
+        MicropointMosaicExternalTrigger = 0x1000390C,
+
+        // The names 113 (BelleRo.Hardware) uses; aliases of the members above.
+        LaserSetDeferredPositionToX = LaserSetDeferredX,
+        LaserGetDeferredPositionXMin = LaserGetDeferredXMin,
+        LaserGetDeferredPositionXMax = LaserGetDeferredXMax,
+        LaserSetDeferredPositionToY = LaserSetDeferredY,
+        LaserGetDeferredPositionYMin = LaserGetDeferredYMin,
+        LaserGetDeferredPositionYMax = LaserGetDeferredYMax,
+        LaserGetCanPulseAndAcquireSameTime = LaserGetCanPulseAndAcquireAtSameTime,
+        MicropointLaserGetAttenuation = MicropointLaserAttenuationValue,
+        MicroPointLaserGetMosaicMaskWidth = MicropointMosaicMaskWidth,
+        MicroPointLaserGetMosaicMaskHeight = MicropointMosaicMaskHeight,
+        MicroPointLaserMosaicMask = MicropointMosaicMask,
+        MicroPointLaserEnableExternalTrigger = MicropointMosaicExternalTrigger,
     }
 }

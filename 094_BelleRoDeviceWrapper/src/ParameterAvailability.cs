@@ -8,6 +8,16 @@ namespace BelleRo.DeviceWrapper
         Unavailable,
         ReadOnly,
         WriteOnly,
-        ReadWrite
+        ReadWrite,
+
+        // The names 113 (BelleRo.Hardware) uses; Deprecated and UnsupportedByDriver are states of their own, the rest aliases.
+        None = Unavailable,
+        NotApplicable = Unavailable,
+        NotAvailable = Unavailable,
+        Read = ReadOnly,
+        Write = WriteOnly,
+        Writable = ReadWrite,
+        Deprecated = 4,
+        UnsupportedByDriver = 5,
     }
 }

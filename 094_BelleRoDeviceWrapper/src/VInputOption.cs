@@ -70,5 +70,9 @@ namespace BelleRo.DeviceWrapper
         OptionZallevelProcessingLoadBackgroundCorrectionFile = 0x515,
         OptionZallevelProcessingSaveBackgroundCorrectionFile,
         OptionCreateZallevelProcessingInterface = 0x578,
+
+        // The names 113 (BelleRo.Hardware) uses; read-noise calibration, a run of its own after the processing-interface option (0x578).
+        IL_START_INCREMENTAL_CALIBRATE_READ_NOISE = 0x5DC,
+        IL_STOP_INCREMENTAL_CALIBRATE_READ_NOISE = 0x5DD,
     }
 }

@@ -30,6 +30,7 @@ using SoftMaxPro.FilterMaxPlugIn.Properties;
 using MessageBox = System.Windows.MessageBox;
 using Application = System.Windows.Forms.Application;
 using Resources = SoftMaxPro.FilterMaxPlugIn.Properties.Resources;
+using ReaderFeatures = Apex.Device.FluoroFeatures;
 
 namespace SoftMaxPro.FilterMaxPlugIn
 {

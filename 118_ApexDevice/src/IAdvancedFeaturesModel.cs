@@ -30,7 +30,12 @@ namespace Apex.Device
         QuickModeSupport = 0x40000,
         BootUpInfoModeSupport = 0x80000,
         // Names the Paradigm plug-in (086) uses.
-        MultimodeHighSensitivityPMT = 0x100000
+        MultimodeHighSensitivityPMT = 0x100000,
+        // Names the FilterMax plug-in (096) uses.
+        AbsorbanceVIS = AbsorbanceVI,
+        Fluorescence = FITop,
+        TRF = TimeResolved,
+        Alphascreen = 0x200000
     }
     public enum FluoroTransports
     {

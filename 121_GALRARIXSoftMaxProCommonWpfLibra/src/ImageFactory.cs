@@ -25,7 +25,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// <param name="penWidth">Width of Pen used to create symbol image.</param>      
         /// <returns>image based on the input.</returns>
         public static Image GetImage(ChartSymbol symbolName, Color foregroundColor,
-            int imageSize, int symbolSize, float penWidth)
+            int imageSize, int symbolSize, float penWidth = 1f)
         {
             // The key omits penWidth, so a second call differing only in pen width returns the
             // first image drawn.

@@ -19,6 +19,10 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// </summary>
         UseCustom,
         // Names the Paradigm plug-in (086) uses.
-        DisableExitButton = NoButtons
+        DisableExitButton = NoButtons,
+        // Name the FilterMax plug-in (096) uses.
+        HideAllCustomizing = NoButtons,
+        // Name the Flex3 calibration dialog (143) uses.
+        PreventSizeChanges = CloseButtonOnly
     }
 }

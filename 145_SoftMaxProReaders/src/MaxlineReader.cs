@@ -72,7 +72,32 @@ namespace SoftMaxPro.Readers
         SHAKE = Shake,
         USER_NUMBER = UserNumber,
         OpenDrawer,
-        CloseDrawer
+        CloseDrawer,
+        // Names the Flex3 command builder (143) uses.
+        Calibrate = Calibration,
+        EmFilter = EmissionFilter,
+        EmWavelength = EmissionWavelength,
+        ExWavelength = ExcitationWavelength,
+        NvRam = Nvram,
+        Top = ReadFromTop,
+        Temperature = Temp,
+        SetUserNumber = UserNumber,
+        PathCheck = PathCheckWaterConstant,
+        GetWaterConstant = PathCheckWaterConstant,
+        PreTrace = PmtCalibration,
+        Probe = Blank,
+        GetMaxlineReadType = ReadType,
+        DrawerOpen = Open,
+        DrawerClose = Close,
+        ActionSamplerUp = Open,
+        ComPortSetting = Baud,
+        AutoGain = AutoPmt,
+        ExecuteAutoGain = AutoPmt,
+        ExecuteCalibrate = Calibration,
+        Autocalibrate = Calibration,
+        ACKStrip = Strip,
+        TagNumber = Tag,
+        Kinetic = Shake
     }
 
     public delegate bool CommandResponseHandler(string response);

@@ -18,7 +18,7 @@ namespace SoftMaxPro
         Obsolete,
         Archived,
         Deleted,
-        BackupTested,
+        BackupTested_Saved_Dirty,
         NotQuarantined,
         INWORK,
         TOBEREVIEWED,

@@ -33,6 +33,15 @@ namespace SoftMaxPro
         }
 
         /// <summary>
+        /// True for a protocol released for use (being released or released): such a protocol is
+        /// locked and opens view-only for a user who may not lock and unlock it.
+        /// </summary>
+        public static bool IsKindOfLockedProtocol(this DocumentStatus status)
+        {
+            return status == DocumentStatus.ReleaseProtocol || status == DocumentStatus.ReleasedProtocol;
+        }
+
+        /// <summary>
         /// The state's name as shown to the user.
         /// </summary>
         public static string DisplayName(this DocumentStatus status)

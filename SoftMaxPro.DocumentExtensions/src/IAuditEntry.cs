@@ -3,7 +3,7 @@ namespace SoftMaxPro
     /// <summary>
     /// An audit entry raised by an open/save service, with the values before and after.
     /// </summary>
-    public interface IAuditEntry
+    public interface IAuditEntry : AuditTrail.IAuditObjectIdentifier
     {
         string AuditEventName { get; }
 

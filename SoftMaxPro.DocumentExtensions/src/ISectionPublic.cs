@@ -5,6 +5,6 @@ namespace SoftMaxPro
     /// </summary>
     public interface ISectionPublic
     {
-        string Name { get; }
+        string Name { get; set; }
     }
 }

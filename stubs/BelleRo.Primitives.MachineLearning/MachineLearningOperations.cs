@@ -32,6 +32,11 @@ namespace BelleRo.Primitives.MachineLearning
             string model, ImageFeaturesHandle imageFeaturesHandle);
 
         bool PerformObjectClassification(double[][] measurements, string model, ref int[] classes);
+
+        bool CreateObjectClassificationTrainingModel(double[][] measurements, int[] labels, out string trainedModel);
+
+        bool ShrinkCell(void* sourcePixels, int sourceWidth, int sourceHeight, int sourceBitDepth,
+            void* resultPixels, int resultWidth, int resultHeight, int resultBitDepth, int scale, int iterations);
     }
 
     [CLSCompliant(false)]
@@ -79,6 +84,18 @@ namespace BelleRo.Primitives.MachineLearning
         }
 
         public bool PerformObjectClassification(double[][] measurements, string model, ref int[] classes)
+        {
+            return false;
+        }
+
+        public bool CreateObjectClassificationTrainingModel(double[][] measurements, int[] labels, out string trainedModel)
+        {
+            trainedModel = null;
+            return false;
+        }
+
+        public bool ShrinkCell(void* sourcePixels, int sourceWidth, int sourceHeight, int sourceBitDepth,
+            void* resultPixels, int resultWidth, int resultHeight, int resultBitDepth, int scale, int iterations)
         {
             return false;
         }

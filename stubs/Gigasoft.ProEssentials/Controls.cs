@@ -1,7 +1,9 @@
 // Stands in for the Gigasoft ProEssentials charting library (not served): the Pego, Pesgo and Pe3do
 // WinForms graph controls with the option groups that the labware graphs set. The options and the
 // data are kept; the control draws nothing.
+using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Windows.Forms;
 using Gigasoft.ProEssentials.Enums;
 
@@ -33,6 +35,9 @@ namespace Gigasoft.ProEssentials
 
     public class PeConfigureOptions
     {
+        public RenderEngine RenderEngine { get; set; }
+        public bool AntiAliasGraphics { get; set; }
+        public bool AntiAliasText { get; set; }
         public bool PrepareImages { get; set; }
         public bool CacheBmp { get; set; }
         public TABorder BorderTypes { get; set; }
@@ -65,12 +70,40 @@ namespace Gigasoft.ProEssentials
 
     public class PeScrollbarOptions
     {
+        public int ViewingHeight { get; set; }
+        public int DegreeOfRotation { get; set; }
+        public bool MouseDraggingX { get; set; }
+        public bool MouseDraggingY { get; set; }
         public bool ScrollingHorzZoom { get; set; }
         public bool ScrollingVertZoom { get; set; }
     }
 
+    public class PeMenuOptions
+    {
+        public MenuControl DataPrecision { get; set; }
+        public MenuControl ShowLegend { get; set; }
+    }
+
+    /// <summary>Low-level settings: the native object handle and the print resolution.</summary>
+    public class PeSpecialOptions
+    {
+        public IntPtr HObject { get; set; }
+        public int DpiX { get; set; }
+        public int DpiY { get; set; }
+    }
+
+    /// <summary>The native entry points; with no native engine the values are not taken.</summary>
+    public static class Api
+    {
+        public static int PEvsetW(IntPtr hObject, int property, float[] values, int count)
+        {
+            return 0;
+        }
+    }
+
     public class PeUserInterfaceOptions
     {
+        public PeMenuOptions Menu { get; } = new PeMenuOptions();
         public PeAllowOptions Allow { get; } = new PeAllowOptions();
         public PeCursorOptions Cursor { get; } = new PeCursorOptions();
         public PeDialogOptions Dialog { get; } = new PeDialogOptions();
@@ -128,11 +161,13 @@ namespace Gigasoft.ProEssentials
 
     public class PeFontStyle
     {
+        public bool Underline { get; set; }
         public bool Bold { get; set; }
     }
 
     public class PeFontOptions
     {
+        public float SizeAxisLabelCntl { get; set; }
         public FontSize FontSize { get; set; }
         public bool Fixed { get; set; }
         public PeFontStyle MainTitle { get; } = new PeFontStyle();
@@ -142,6 +177,13 @@ namespace Gigasoft.ProEssentials
 
     public class PeColorOptions
     {
+        public Color XZBackColor { get; set; }
+        public Color YBackColor { get; set; }
+        public Color GraphBackground { get; set; }
+        public Color GraphForeground { get; set; }
+        public Color BarBorderColor { get; set; }
+        public Color Desk { get; set; }
+        public Color Text { get; set; }
         public bool BitmapGradientMode { get; set; }
         public QuickStyle QuickStyle { get; set; }
     }
@@ -206,6 +248,9 @@ namespace Gigasoft.ProEssentials
 
     public class PePlotOption
     {
+        public ShadingStyle ShadingStyle { get; set; }
+        public ShowBoundingBox ShowBoundingBox { get; set; }
+        public RotationDetail RotationDetail { get; set; }
         public AllowDataLabels AllowDataLabels { get; set; }
         public int GradientBars { get; set; }
         public bool GraphDataLabels { get; set; }
@@ -252,6 +297,7 @@ namespace Gigasoft.ProEssentials
         public PeFontOptions PeFont { get; } = new PeFontOptions();
         public PeColorOptions PeColor { get; } = new PeColorOptions();
         public PeDataOptions PeData { get; } = new PeDataOptions();
+        public PeSpecialOptions PeSpecial { get; } = new PeSpecialOptions();
         public PeFunctionOptions PeFunction { get; }
     }
 

@@ -4,7 +4,7 @@ using System;
 
 namespace Gigasoft.ProEssentials.Enums
 {
-    public enum QuickStyle { LightLine, MediumLine, GreenRed }
+    public enum QuickStyle { LightLine, MediumLine, GreenRed, LightNoBorder }
     [Flags]
     public enum TABorder { NoBorder = 0, None = 0, Single = 1, Double = 2, Inset = 4 }
     public enum TextShadows { Enabled, Shadows }
@@ -14,7 +14,7 @@ namespace Gigasoft.ProEssentials.Enums
     public enum MultiAxisStyle { GroupAllAxes }
     public enum LegendLocation { Left, Bottom }
     public enum LegendStyle { OneLine, LeftLegend }
-    public enum SimpleLegendStyle { Shadow, LeftLegend }
+    public enum SimpleLegendStyle { Shadow, LeftLegend, TwoLine }
     public enum GraphPlottingMethod { Line, Bar, Point }
     public enum SGraphPlottingMethod { Line, Bar, Point, Contour, SurfaceCAT }
     public enum ThreeDGraphPlottingMethod { One, Two, Three, Four, BarGraph }
@@ -29,4 +29,8 @@ namespace Gigasoft.ProEssentials.Enums
     public enum RotationDetail { Medium, FullDetail }
     public enum RotationIncrement { IncBy1, EveryFour }
     public enum ManualScaleControl { MinMax }
+    public enum MenuControl { Show, Hide }
+    public enum ShadingStyle { White, Color }
+    public enum ShowBoundingBox { Never, WhileRotating, Always }
+    public enum RenderEngine { Gdi, GdiPlus }
 }

@@ -12,5 +12,11 @@ namespace Gma.UserActivityMonitor
         public static void ForceUnsunscribeFromGlobalMouseEvents()
         {
         }
+
+        public static event System.Windows.Forms.MouseEventHandler MouseWheel
+        {
+            add { }
+            remove { }
+        }
     }
 }

@@ -1,9 +1,10 @@
 // Stands in for the ribbon of the outside Infragistics WPF library (Infragistics.Windows.Ribbon in
 // InfragisticsWPF3.Ribbon.v10.3), which is not served here. The ribbon window is a plain Window,
 // its content host a ContentControl that shows the content below the ribbon, the ribbon an empty
-// Control that only remembers whether it is minimized, a button tool a plain Button that keeps
-// its caption and large image, a screen tip a plain ToolTip, a ribbon group a plain ItemsControl
+// Control that only remembers whether it is minimized and holds its tabs, application menu and quick
+// access toolbar, a button tool a plain Button that keeps its caption and images, a screen tip a plain ToolTip, a ribbon group a plain ItemsControl
 // with the tool sizing property, and a tool wrap panel a plain WrapPanel.
+using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Markup;
@@ -17,9 +18,16 @@ namespace Infragistics.Windows.Ribbon
     {
     }
 
+    [ContentProperty("Tabs")]
     public class XamRibbon : Control
     {
         public bool IsMinimized { get; set; }
+
+        public ObservableCollection<RibbonTabItem> Tabs { get; } = new ObservableCollection<RibbonTabItem>();
+
+        public ApplicationMenu ApplicationMenu { get; set; }
+
+        public QuickAccessToolbar QuickAccessToolbar { get; set; } = new QuickAccessToolbar();
     }
 
     public class RibbonWindowContentHost : ContentControl
@@ -29,9 +37,27 @@ namespace Infragistics.Windows.Ribbon
 
     public class ButtonTool : Button
     {
+        public static readonly DependencyProperty LargeImageProperty =
+            DependencyProperty.Register("LargeImage", typeof(ImageSource), typeof(ButtonTool));
+
+        public static readonly DependencyProperty SmallImageProperty =
+            DependencyProperty.Register("SmallImage", typeof(ImageSource), typeof(ButtonTool));
+
         public string Caption { get; set; }
 
-        public ImageSource LargeImage { get; set; }
+        public string Id { get; set; }
+
+        public ImageSource LargeImage
+        {
+            get { return (ImageSource)GetValue(LargeImageProperty); }
+            set { SetValue(LargeImageProperty, value); }
+        }
+
+        public ImageSource SmallImage
+        {
+            get { return (ImageSource)GetValue(SmallImageProperty); }
+            set { SetValue(SmallImageProperty, value); }
+        }
     }
 
     public class XamRibbonScreenTip : ToolTip
@@ -53,9 +79,18 @@ namespace Infragistics.Windows.Ribbon
         public static readonly DependencyProperty MaximumSizeProperty =
             DependencyProperty.RegisterAttached("MaximumSize", typeof(RibbonToolSizingMode), typeof(RibbonGroup),
                 new PropertyMetadata(RibbonToolSizingMode.ImageAndTextLarge));
+
+        public static readonly DependencyProperty MinimumSizeProperty =
+            DependencyProperty.RegisterAttached("MinimumSize", typeof(RibbonToolSizingMode), typeof(RibbonGroup),
+                new PropertyMetadata(RibbonToolSizingMode.ImageOnly));
+
+        public string Caption { get; set; }
     }
 
     public class ToolHorizontalWrapPanel : WrapPanel
     {
+        public int MinRows { get; set; }
+
+        public int MaxRows { get; set; }
     }
 }

@@ -439,6 +439,10 @@ namespace SampleModel
             return string.Empty;
         }
 
+        public static unsafe void GetGroupBlankAverage(SampleModel.CGroupSectionFromSamples* p0, uint p1, uint p2, SampleModel.Measurement* p3)
+        {
+        }
+
         public static unsafe SampleModel.CSample* GetGroupSample(SampleModel.CGroupSectionFromSamples* p0)
         {
             return null;

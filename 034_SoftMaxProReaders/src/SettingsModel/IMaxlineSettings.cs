@@ -93,7 +93,11 @@ namespace SoftMaxPro.Readers.SettingsModel
     {
         On,
         Off,
-        Once
+        Once,
+        // Names the Flex3 command builder (143) uses.
+        AutoCalibration = On,
+        NoCalibration = Off,
+        ManualCalibration = Once
     }
     
     /// <summary>
@@ -178,6 +182,8 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// once for each wavelength.
         /// </summary>
         Column,
-        Wavelength
+        Wavelength,
+        // Name the Flex3 command builder (143) uses.
+        EntirePlate = Column
     }
 }

@@ -57,7 +57,10 @@ namespace Apex.Device.Cartridges
        // Names the Paradigm plug-in (086) uses.
        DTALower = 105,
        Puffer = 106,
-       TA = 107
+       TA = 107,
+       // Names the FilterMax plug-in (096) uses.
+       Alpha = ALPHA,
+       Ampli = 108
    }
 
 }

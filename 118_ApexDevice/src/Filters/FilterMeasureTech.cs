@@ -22,7 +22,9 @@ namespace Apex.Device.Filters
        // Names the Paradigm plug-in (086) uses.
        FluorescencePolarization = Polarization,
        TimeResolvedFluorescence = TimeResolved,
-       Unknown = None
+       Unknown = None,
+       // Names the FilterMax plug-in (096) uses. Cal is the value of no technique.
+       Cal = None, Abs = Absorbance, Fl = Fluorescence, FP = Polarization, TRF = TimeResolved, Lum = Luminescence
    }
 
 }

@@ -10,7 +10,10 @@ namespace Apex.Device.Filters
    public enum FilterType
    {
       Emission = 0,
-      Excitation = 1
+      Excitation = 1,
+      // Names the FilterMax plug-in (096) uses.
+      em = Emission,
+      ex = Excitation
    }
 
 }

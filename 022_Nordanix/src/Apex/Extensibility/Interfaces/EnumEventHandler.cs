@@ -90,7 +90,9 @@ namespace Apex.Extensibility.Interfaces
         // Names the Paradigm plug-in (086) uses.
         CyclePhase = 0x8000000,
         // Names the Paradigm plug-in (086) uses.
-        Background = 0x10000000
+        Background = 0x10000000,
+        // Names the FilterMax plug-in (096) uses.
+        Normal = Monochromatic, Single = Monochromatic, SingleWithRef = Bichromatic
     }
 
     /// <summary>
@@ -179,7 +181,21 @@ namespace Apex.Extensibility.Interfaces
         TrFrET = 0x7f000034,
         Trf = 0x7f000035,
         TrfKineticTrace = 0x7f000036,
-        WhiteLight = 0x7f000037
+        WhiteLight = 0x7f000037,
+        // Names the FilterMax plug-in (096) uses. The read setup tells the seven dye-specific
+        // time-resolved techniques apart, so they keep values of their own.
+        Collimated = Absorbance, ABS = Absorbance, CHEMI = Chemiluminescence, BioLUM = Bioluminescence, BioLUMHP = WhiteLightImaging,
+        FI = FluorescenceIntensity, FIBI = FluorescenceIntensityBottom, FIA = FluorescenceIntensityDual, QUENCH = FluorescenceIntensityDual, QUENCH_LUM = LuminescenceDual,
+        FIP = FluorescencePolarization, FPOL = Fp, FRET_FI = FluorescenceRET, BET = BioLuminescenceRET,
+        ALPHA = AlphaScreen, ALPHASCREEN = AlphaScreenCounts, ALPHAIMBA = ALPHALISA,
+        TIER = TimeResolvedFluorescenceDual, TIER_FI = TimeResolvedFRET, TR_FRET = TimeResolvedFRET, DTFL = TimeResolvedFluorescenceDual, TR_FL = Trf, MsForTrf = TimeResolvedFluorescence,
+        TimeResolvedFluorescenceFluorescein = 0x7f000038,
+        TimeResolvedFluorescenceTerbium = 0x7f000039,
+        TimeResolvedFluorescenceEuropium = 0x7f00003a,
+        TimeResolvedFluorescenceLana = 0x7f00003b,
+        TimeResolvedFluorescenceDyelight = 0x7f00003c,
+        TimeResolvedFluorescenceAPC = 0x7f00003d,
+        TimeResolvedFluorescenceHtrf = 0x7f00003e
     }
 
 	/// <summary>
@@ -220,7 +236,9 @@ namespace Apex.Extensibility.Interfaces
 	    WavescalePlateFirst = 0x7f00000e,
 	    WellFirst = 0x7f00000f,
 	    WellKineticBatch = 0x7f000010,
-	    allSpectra = 0x7f000011
+	    allSpectra = 0x7f000011,
+	    // Name the FilterMax plug-in (096) uses.
+	    ColumnFirst = Column
 	}
 
 	[Flags]

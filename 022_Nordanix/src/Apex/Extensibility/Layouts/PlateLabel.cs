@@ -31,6 +31,9 @@ namespace Apex.Extensibility.Layouts
 		Landscape0 = Landscape, Landscape180 = OppositeLandscape, PortraitFlipped = OppositePortrait,
 	    // Names the Paradigm plug-in (086) uses.
 	    Portrait90 = Portrait,
-	    Portrait270 = OppositePortrait
+	    Portrait270 = OppositePortrait,
+	    // Names the FilterMax plug-in (096) uses.
+	    OppLandscape = OppositeLandscape,
+	    OppPortrait = OppositePortrait
 	}
 }

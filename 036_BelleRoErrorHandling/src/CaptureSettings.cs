@@ -1,0 +1,50 @@
+using System.Collections.Generic;
+using System.IO;
+
+namespace BelleRo.ErrorHandling
+{
+  /// <summary>
+  /// Keeps copies of settings files for diagnosis: a snapshot holds the file's content as it is when
+  /// captured, a deferred capture holds the path so the file is read as it is later on.
+  /// </summary>
+  public class CaptureSettings
+  {
+    private static readonly CaptureSettings s_uniqueInstance = new CaptureSettings();
+
+    private readonly object _syncObject = new object();
+    private readonly Dictionary<string, string> _snapshots = new Dictionary<string, string>();
+    private readonly Dictionary<string, string> _deferredFiles = new Dictionary<string, string>();
+
+    public static CaptureSettings UniqueInstance
+    {
+      get { return s_uniqueInstance; }
+    }
+
+    /// <summary>
+    /// Copies the file's content now, under the capture name; a file that does not exist yet is not
+    /// captured.
+    /// </summary>
+    public void CaptureFileSnapshot(string filePath, string captureName)
+    {
+      if (File.Exists(filePath))
+      {
+        string content = File.ReadAllText(filePath);
+        lock (_syncObject)
+        {
+          _snapshots[captureName] = content;
+        }
+      }
+    }
+
+    /// <summary>
+    /// Notes the file under the capture name, to be read when the captures are taken.
+    /// </summary>
+    public void CaptureFileDeferred(string filePath, string captureName)
+    {
+      lock (_syncObject)
+      {
+        _deferredFiles[captureName] = filePath;
+      }
+    }
+  }
+}

@@ -1,0 +1,132 @@
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using GALRARIX.Utilities;
+using SoftMaxPro.Services;
+using SoftMaxPro.Services.AutomationCommand;
+using SoftMaxPro.ViewController;
+using SoftMaxPro.ViewController.Services;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The view controller (040): its automation command service, its remote-control TCP server
+    /// and the value lookup of the legacy XML export.
+    /// </summary>
+    public class ViewControllerTests
+    {
+        private class Result : ICommandResult
+        {
+            public bool IsSuccessful { get; set; }
+            public string ErrorString { get; set; }
+        }
+
+        private class Command : IAutomationCommand
+        {
+            public string Name { get; set; }
+            public ICommandResult Answer { get; set; }
+            public int Runs { get; private set; }
+
+            public ICommandResult Execute()
+            {
+                Runs++;
+                return Answer;
+            }
+        }
+
+        [Fact]
+        public void AutomationCommandRunsByNameAndUnknownNamesGiveNull()
+        {
+            var service = new AutomationCommandService();
+            var open = new Command { Name = "OpenDrawer", Answer = new Result { IsSuccessful = true } };
+            service.AddAutomationCommand(open);
+            service.AddAutomationCommand(new Command { Name = "CloseDrawer" });
+
+            Assert.Same(open.Answer, service.ExecuteAutomationCommand("OpenDrawer"));
+            Assert.Equal(1, open.Runs);
+            Assert.Null(service.ExecuteAutomationCommand("Shake"));
+        }
+
+        [Fact]
+        public void AutomationCommandNamesAreUnique()
+        {
+            var service = new AutomationCommandService();
+            service.AddAutomationCommand(new Command { Name = "Read" });
+
+            Assert.Throws<InvalidOperationException>(() => service.AddAutomationCommand(new Command { Name = "Read" }));
+        }
+
+        [Fact]
+        public void RemoteServerSplitsMessagesOnEndOfTextAndAnswersTheClient()
+        {
+            int port;
+            var probe = new TcpListener(IPAddress.Loopback, 0);
+            probe.Start();
+            port = ((IPEndPoint)probe.LocalEndpoint).Port;
+            probe.Stop();
+
+            var received = new List<string>();
+            var twoMessages = new ManualResetEventSlim();
+            EventHandler<TCPServerEventArgs> handler = (sender, e) =>
+            {
+                if (e.GetKind() != EventKind.MessageReceived)
+                    return;
+                lock (received)
+                {
+                    received.Add(e.GetMessage());
+                    if (received.Count == 2)
+                        twoMessages.Set();
+                }
+                e.GetConnection().SendMessage("Q");
+            };
+
+            using (var server = TCPServer.StartNewTCPServer(port, handler))
+            {
+                var client = new TcpClient();
+                for (int attempt = 0; !client.Connected && attempt < 50; attempt++)
+                {
+                    try { client.Connect(IPAddress.Loopback, port); }
+                    catch (SocketException) { Thread.Sleep(100); }
+                }
+
+                using (client)
+                {
+                    NetworkStream stream = client.GetStream();
+                    stream.ReadTimeout = 5000;
+                    byte[] request = Encoding.ASCII.GetBytes("ND\u0003IT37.5\u0003");
+                    stream.Write(request, 0, request.Length);
+
+                    Assert.True(twoMessages.Wait(5000));
+                    Assert.Equal(new[] { "ND", "IT37.5" }, received);
+
+                    var reply = new StringBuilder();
+                    var buffer = new byte[64];
+                    while (reply.ToString() != "Q\u0003Q\u0003")
+                    {
+                        int read = stream.Read(buffer, 0, buffer.Length);
+                        Assert.NotEqual(0, read);
+                        reply.Append(Encoding.ASCII.GetString(buffer, 0, read));
+                    }
+                    Assert.Equal(port, server.GetPort());
+                }
+            }
+        }
+
+        [Fact]
+        public void LegacyExportTakesTheFirstParameterWhoseNameContainsTheTextWithoutMm()
+        {
+            var suite = new ParameterSuite("Settings");
+            var optics = new ParameterSuite("Optics");
+            suite.Parameters.Add(optics);
+            new ValueParameter(optics, "height", "Read Height", "1.13mm");
+            new ValueParameter(optics, "height2", "Read Height 2", "2.00mm");
+
+            Assert.Equal("1.13", ExportXmlLegacyFormat.GetValueFromParameter("Read Height", suite, "0"));
+            Assert.Equal("0", ExportXmlLegacyFormat.GetValueFromParameter("Gain", suite, "0"));
+        }
+    }
+}
