@@ -69,7 +69,7 @@ namespace BelleRo.Hardware
 				Parameters = new DeviceParameterSuite(Name, UniqueID, new IDeviceParameter[]
 				{
 					new PeripheralDeviceEnumParameter("position", "Position",
-						"The device position", DeviceParameterPollingMode.Continuous, new Collection<string>() { falseLabel, trueLabel},
+						"The device position", DeviceParameterPollingMode.ForcePoll, new Collection<string>() { falseLabel, trueLabel},
 						_SetPosition, _GetPosition),
 				});
 			}

@@ -27,7 +27,7 @@ namespace BelleRo.Hardware
         /// </summary>
         public override void Execute()
         {
-            ExtendedError error = _camera.ExecuteOption(VInputOption.IllumCalibStart, 0, 0, 0, 0) != 0 ?
+            ExtendedError error = _camera.ExecuteOption(VInputOption.OptionZallevelProcessingAlignmentCalibrationStart, 0, 0, 0, 0) != 0 ?
                 _WaitForCalibrateDone() :
                 ExtendedError.UfGeneralFailure;
 
@@ -81,25 +81,25 @@ namespace BelleRo.Hardware
                     }
                     // didCancel ensures the abort is sent at most once. The loop keeps running
                     // until the device confirms.
-                    if (done && !didCancel && _camera.IsOptionAvailable(VInputOption.IllumCalibAbort))
+                    if (done && !didCancel && _camera.IsOptionAvailable(VInputOption.OptionZallevelProcessingAlignmentCalibrationStop))
                     {
-                        _camera.ExecuteOption(VInputOption.IllumCalibAbort, 0, 0, 0, 0);
+                        _camera.ExecuteOption(VInputOption.OptionZallevelProcessingAlignmentCalibrationStop, 0, 0, 0, 0);
                         error = ExtendedError.UfUserAborted;
                         didCancel = true;
                     }
-                    if (_camera.GetParameterAvailability(CameraParameter.IllumCalibProgress) == ParameterAvailability.NotAvailable)
+                    if (_camera.GetParameterAvailability(CameraParameter.ZallevelProcessingCalibrationIsBusy) == ParameterAvailability.NotAvailable)
                     {
                         break;
                     }
                     double statusValue;
-                    _camera.GetParameter(CameraParameter.IllumCalibProgress, out statusValue);
+                    _camera.GetParameter(CameraParameter.ZallevelProcessingCalibrationIsBusy, out statusValue);
                     if ((int)statusValue == 0) break;
                 }
 
-                if (_camera.GetParameterAvailability(CameraParameter.CameraErrorCode) != ParameterAvailability.NotAvailable)
+                if (_camera.GetParameterAvailability(CameraParameter.ExtendedError) != ParameterAvailability.NotAvailable)
                 {
                     double errVal;
-                    _camera.GetParameter(CameraParameter.CameraErrorCode, out errVal);
+                    _camera.GetParameter(CameraParameter.ExtendedError, out errVal);
                     error = (ExtendedError)(int)errVal;
                 }
             }

@@ -96,7 +96,7 @@ namespace BelleRo.Hardware
         {
             get
             {
-                return DeviceCategory.VInput;
+                return DeviceCategory.ImageAcquisition;
             }
         }
 
@@ -130,7 +130,7 @@ namespace BelleRo.Hardware
             get
             {
                 _CheckVInputExists();
-                return (int)_wrapper.CamGetParameter(CameraParameter.CameraBitDepth);
+                return (int)_wrapper.CamGetParameter(CameraParameter.BitDepth);
             }
         }
 
@@ -1022,7 +1022,7 @@ namespace BelleRo.Hardware
                 parameters.Add(
                     new CameraDeviceFacadeParameter<bool>(
                         this, 
-                        VInputOption.IL_IMPORT_CALIBRATION_FILE.ToString(),
+                        VInputOption.OptionZallevelProcessingLoadAlignmentCalibrationFile.ToString(),
                         String.Empty,
                         String.Empty,
                         this._CanLoadZallevelCalibrationFile,
@@ -1037,7 +1037,7 @@ namespace BelleRo.Hardware
                 parameters.Add(
                     new CameraDeviceFacadeParameter<bool>(
                         this, 
-                        VInputOption.IL_EXPORT_CALIBRATION_FILE.ToString(),
+                        VInputOption.OptionZallevelProcessingSaveAlignmentCalibrationFile.ToString(),
                         String.Empty,
                         String.Empty,
                         this._CanSaveZallevelCalibrationFile,
@@ -1067,7 +1067,7 @@ namespace BelleRo.Hardware
                 parameters.Add(
                     new CameraDeviceFacadeParameter<bool>(
                         this, 
-                        VInputOption.IL_EXPORT_BACKGROUND_CORRECTION.ToString(),
+                        VInputOption.OptionZallevelProcessingSaveBackgroundCorrectionFile.ToString(),
                         String.Empty,
                         String.Empty,
                         this._CanSaveZallevelBackgroundCorrectionFile,
@@ -1259,7 +1259,7 @@ namespace BelleRo.Hardware
 
             if (_IsExposureAvailable())
             {
-                _exposure = _wrapper.CamGetParameter(CameraParameter.ExposureTime);
+                _exposure = _wrapper.CamGetParameter(CameraParameter.ExposureTimeInMsec);
             }
 
             // Create the RoiX wrapper parameter.
@@ -1488,7 +1488,7 @@ namespace BelleRo.Hardware
                     }
                     else
                     {
-                        double syncedExposure = _SyncDoubleParameter(CameraParameter.ExposureTime, _exposure);
+                        double syncedExposure = _SyncDoubleParameter(CameraParameter.ExposureTimeInMsec, _exposure);
                         if (_exposure != syncedExposure)
                         {
                             _exposure = syncedExposure;
@@ -1584,7 +1584,7 @@ namespace BelleRo.Hardware
                 return binningParameterAvailability;
             }
 
-            binningParameterAvailability = this.GetParameterAvailability(CameraParameter.HBinning);
+            binningParameterAvailability = this.GetParameterAvailability(CameraParameter.HBin);
             if (binningParameterAvailability != ParameterAvailability.NotApplicable)
             {
                 isBinningParameter = false;
@@ -1633,7 +1633,7 @@ namespace BelleRo.Hardware
                 ParameterAvailability makePreviewSelection = this._GetBinningParameterAvailability();
                 if (makePreviewSelection == ParameterAvailability.ReadOnly || makePreviewSelection == ParameterAvailability.Writable)
                 {
-                    return _wrapper.CamGetParameter(this._IsBinningParameterBinningInsteadOfHBin() ? CameraParameter.Binning : CameraParameter.HBinning);
+                    return _wrapper.CamGetParameter(this._IsBinningParameterBinningInsteadOfHBin() ? CameraParameter.Binning : CameraParameter.HBin);
                 }
             }
 
@@ -1662,13 +1662,13 @@ namespace BelleRo.Hardware
                     {
                         // The facade keeps one binning value, so horizontal and vertical binning
                         // are kept equal. VBinning is set only when it is writable.
-                        _wrapper.CamSetParameter(CameraParameter.HBinning, value);
+                        _wrapper.CamSetParameter(CameraParameter.HBin, value);
 
                         // Bug #5832 - must set vertical binning if it is available
-                        ParameterAvailability vBinningAvailability = this.GetParameterAvailability(CameraParameter.VBinning);
+                        ParameterAvailability vBinningAvailability = this.GetParameterAvailability(CameraParameter.VBin);
                         if (vBinningAvailability == ParameterAvailability.Writable)
                         {
-                            _wrapper.CamSetParameter(CameraParameter.VBinning, value);
+                            _wrapper.CamSetParameter(CameraParameter.VBin, value);
                         }
                     }
                 }
@@ -1699,18 +1699,18 @@ namespace BelleRo.Hardware
 
         private bool _IsExposureAvailable()
         {
-            return GetParameterAvailability(CameraParameter.ExposureTime) != ParameterAvailability.NotApplicable;
+            return GetParameterAvailability(CameraParameter.ExposureTimeInMsec) != ParameterAvailability.NotApplicable;
         }
 
         private bool _IsExposureVisible()
         {
-            ParameterAvailability exposureAvailability = this.GetParameterAvailability(CameraParameter.ExposureTime);
+            ParameterAvailability exposureAvailability = this.GetParameterAvailability(CameraParameter.ExposureTimeInMsec);
             return exposureAvailability == ParameterAvailability.Writable || exposureAvailability == ParameterAvailability.ReadOnly;
         }
 
         private bool _IsExposureModifiable()
         {
-            return GetParameterAvailability(CameraParameter.ExposureTime) == ParameterAvailability.Writable;
+            return GetParameterAvailability(CameraParameter.ExposureTimeInMsec) == ParameterAvailability.Writable;
         }
 
         private static bool _AlwaysTrue()
@@ -1812,11 +1812,11 @@ namespace BelleRo.Hardware
             // alarm reset.
             if (_IsResetAlarmAvailable())
             {
-                _wrapper.ExecuteOption(VInputOption.VIN_RESET_EM_ALARM, 0, 0, 0, 0);
+                _wrapper.ExecuteOption(VInputOption.OptionResetAlarm, 0, 0, 0, 0);
             }
             else if (_IsResetProtectionAvailable())
             {
-                _wrapper.ExecuteOption(VInputOption.VIN_RESET_EM_PROTECTION, 0, 0, 0, 0);
+                _wrapper.ExecuteOption(VInputOption.OptionResetProtection, 0, 0, 0, 0);
             }
         }
 
@@ -1827,12 +1827,12 @@ namespace BelleRo.Hardware
 
         private bool _IsResetAlarmAvailable()
         {
-            return _wrapper.OptionAvailable(VInputOption.VIN_RESET_EM_ALARM);
+            return _wrapper.OptionAvailable(VInputOption.OptionResetAlarm);
         }
 
         private bool _IsResetProtectionAvailable()
         {
-            return _wrapper.OptionAvailable(VInputOption.VIN_RESET_EM_PROTECTION);
+            return _wrapper.OptionAvailable(VInputOption.OptionResetProtection);
         }
 
         /// <summary>
@@ -1840,7 +1840,7 @@ namespace BelleRo.Hardware
         /// </summary>
         private bool _CanCreateZallevelProcessingInterface()
         {
-            return _wrapper.OptionAvailable(VInputOption.IL_DRIVER_INSTALL_PROCESSING_INTERFACE);
+            return _wrapper.OptionAvailable(VInputOption.OptionCreateZallevelProcessingInterface);
         }
 
         private void _CreateZallevelProcessingInterface(bool obj)
@@ -1850,7 +1850,7 @@ namespace BelleRo.Hardware
                 // Installing the processing interface can add channels. The counts before and
                 // after are compared so listeners hear about any change.
                 ushort oldChannelCount = _wrapper.GetChannelCount();
-                _wrapper.ExecuteOption(VInputOption.IL_DRIVER_INSTALL_PROCESSING_INTERFACE, 0, 0, 0, 0);
+                _wrapper.ExecuteOption(VInputOption.OptionCreateZallevelProcessingInterface, 0, 0, 0, 0);
                 ushort newChannelCount = _wrapper.GetChannelCount();
 
                 if (oldChannelCount != newChannelCount)
@@ -1865,7 +1865,7 @@ namespace BelleRo.Hardware
         /// </summary>
         private bool _CanLoadZallevelCalibrationFile()
         {
-            return _wrapper.OptionAvailable(VInputOption.IL_IMPORT_CALIBRATION_FILE);
+            return _wrapper.OptionAvailable(VInputOption.OptionZallevelProcessingLoadAlignmentCalibrationFile);
         }
 
         private void _LoadZallevelCalibrationFile(bool obj)
@@ -1874,9 +1874,9 @@ namespace BelleRo.Hardware
             {
                 // A non-zero return from the driver means the file loaded. Only then are listeners
                 // told about the parameter values the calibration affects.
-                if (_wrapper.ExecuteOption(VInputOption.IL_IMPORT_CALIBRATION_FILE, 0, 0, 0, 0) != 0)
+                if (_wrapper.ExecuteOption(VInputOption.OptionZallevelProcessingLoadAlignmentCalibrationFile, 0, 0, 0, 0) != 0)
                 {
-                    this._AfterExecuteOption(VInputOption.IL_IMPORT_CALIBRATION_FILE);
+                    this._AfterExecuteOption(VInputOption.OptionZallevelProcessingLoadAlignmentCalibrationFile);
                 }
                 else
                 {
@@ -1894,7 +1894,7 @@ namespace BelleRo.Hardware
         /// </summary>
         private bool _CanSaveZallevelCalibrationFile()
         {
-            return _wrapper.OptionAvailable(VInputOption.IL_EXPORT_CALIBRATION_FILE);
+            return _wrapper.OptionAvailable(VInputOption.OptionZallevelProcessingSaveAlignmentCalibrationFile);
         }
 
         private void _SaveZallevelCalibrationFile(bool obj)
@@ -1902,7 +1902,7 @@ namespace BelleRo.Hardware
             if (this._CanSaveZallevelCalibrationFile())
             {
                 // Zero from the driver means the export failed.
-                if (_wrapper.ExecuteOption(VInputOption.IL_EXPORT_CALIBRATION_FILE, 0, 0, 0, 0) == 0)
+                if (_wrapper.ExecuteOption(VInputOption.OptionZallevelProcessingSaveAlignmentCalibrationFile, 0, 0, 0, 0) == 0)
                 {
                     throw new CameraDeviceException("Calibration file could not be saved.");
                 }
@@ -1950,7 +1950,7 @@ namespace BelleRo.Hardware
         /// </summary>
         private bool _CanLoadZallevelBackgroundCorrectionFile()
         {
-            return _wrapper.OptionAvailable(VInputOption.IL_LOAD_BACKGROUND_CORRECTION);
+            return _wrapper.OptionAvailable(VInputOption.OptionZallevelProcessingLoadBackgroundCorrectionFile);
         }
 
         private void _LoadZallevelBackgroundCorrectionFile(string obj)
@@ -1961,10 +1961,10 @@ namespace BelleRo.Hardware
                 // rather than reading it back from the driver.
                 _zallevelBackgroundFilePath = obj;
 
-                _wrapper.CamSetStringParameter(CameraParameter.BackgroundCalibrationFilePath, obj);
+                _wrapper.CamSetStringParameter(CameraParameter.ZallevelProcessingBackgroundCorrectionFilePath, obj);
                 // The path must be stored in the driver parameter before the load option runs,
                 // because the option takes no path argument.
-                _wrapper.ExecuteOption(VInputOption.IL_LOAD_BACKGROUND_CORRECTION, 1 /* unused */, 0, 0, 0);
+                _wrapper.ExecuteOption(VInputOption.OptionZallevelProcessingLoadBackgroundCorrectionFile, 1 /* unused */, 0, 0, 0);
             }
         }
 
@@ -1979,8 +1979,8 @@ namespace BelleRo.Hardware
         [SuppressMessage("Microsoft.StyleCop.CSharp.MaintainabilityRules", "SA1119:StatementMustNotUseUnnecessaryParenthesis", Justification = "Reviewed. Suppression is OK here.")]
         private bool _CanSaveZallevelBackgroundCorrectionFile()
         {
-            return (_wrapper.OptionAvailable(VInputOption.IL_EXPORT_BACKGROUND_IMAGE) &&
-                    _wrapper.OptionAvailable(VInputOption.IL_EXPORT_BACKGROUND_CORRECTION));
+            return (_wrapper.OptionAvailable(VInputOption.OptionZallevelProcessingDefineBackgroundCorrection) &&
+                    _wrapper.OptionAvailable(VInputOption.OptionZallevelProcessingSaveBackgroundCorrectionFile));
         }
 
         [SuppressMessage("Microsoft.StyleCop.CSharp.MaintainabilityRules", "SA1119:StatementMustNotUseUnnecessaryParenthesis", Justification = "Reviewed. Suppression is OK here.")]
@@ -1990,8 +1990,8 @@ namespace BelleRo.Hardware
             {
                 // The background image is exported before the correction. Both options must be
                 // present for this button to be offered.
-                _wrapper.ExecuteOption(VInputOption.IL_EXPORT_BACKGROUND_IMAGE, 0, 0, 0, 0);
-                _wrapper.ExecuteOption(VInputOption.IL_EXPORT_BACKGROUND_CORRECTION, 0, 0, 0, 0);
+                _wrapper.ExecuteOption(VInputOption.OptionZallevelProcessingDefineBackgroundCorrection, 0, 0, 0, 0);
+                _wrapper.ExecuteOption(VInputOption.OptionZallevelProcessingSaveBackgroundCorrectionFile, 0, 0, 0, 0);
             }
         }
 
@@ -2000,7 +2000,7 @@ namespace BelleRo.Hardware
         /// </summary>
         private bool _IsShowCameraInformationAvailable()
         {
-            return _wrapper.CamParameterAvailable(CameraParameter.ShowCameraInformation) != ParameterAvailability.NotApplicable;
+            return _wrapper.CamParameterAvailable(CameraParameter.CameraInformation) != ParameterAvailability.NotApplicable;
         }
 
         private void _ShowCameraInformation(bool obj)
@@ -2008,7 +2008,7 @@ namespace BelleRo.Hardware
             if (this._IsShowCameraInformationAvailable())
             {
                 // Writing 1 acts as a button press. The parameter's value is not meaningful state.
-                _wrapper.CamSetParameter(CameraParameter.ShowCameraInformation, 1);
+                _wrapper.CamSetParameter(CameraParameter.CameraInformation, 1);
             }
         }
 
@@ -2160,7 +2160,7 @@ namespace BelleRo.Hardware
             double adjustedExposure = _exposure * exposureScale * exposureScale;
             // Only the driver's exposure is changed here. _exposure keeps the unscaled value so
             // that StopLive can put it back.
-            _SyncDoubleParameter(CameraParameter.ExposureTime, adjustedExposure);
+            _SyncDoubleParameter(CameraParameter.ExposureTimeInMsec, adjustedExposure);
         }
 
         /// <summary>

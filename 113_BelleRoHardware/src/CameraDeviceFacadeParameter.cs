@@ -3,7 +3,7 @@ using BelleRo.DeviceWrapper;
 using BelleRo.Globals;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 
 namespace BelleRo.Hardware
 {
@@ -58,7 +58,7 @@ namespace BelleRo.Hardware
             Func<bool> isParameterVisible,
             Action<T> deviceSetValue,
             Func<T> deviceGetValue)
-        : base(name, displayName, description, DeviceParameterPollingMode.NoPolling) // no limiter for now
+        : base(name, displayName, description, DeviceParameterPollingMode.NeverPoll) // no limiter for now
         {
             // The device closures must all be supplied, since every getter and setter calls them
             // with no null check of its own.

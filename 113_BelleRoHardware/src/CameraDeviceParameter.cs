@@ -79,7 +79,7 @@ namespace BelleRo.Hardware
             CameraDeviceParameterInfo.GetCameraParameterName(idCameraParameter),
             CameraDeviceParameterInfo.GetCameraParameterDisplayName(idCameraParameter),
             CameraDeviceParameterInfo.GetCameraParameterDescription(idCameraParameter),
-            DeviceParameterPollingMode.NoPolling,
+            DeviceParameterPollingMode.NeverPoll,
             limiter)
         {
             if (camera == null)

@@ -3,7 +3,7 @@ using System.Globalization;
 using BelleRo.DeviceWrapper;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 using BelleRo.Utilities.Parameters;
 
 namespace BelleRo.Hardware

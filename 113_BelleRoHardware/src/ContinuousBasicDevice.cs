@@ -2,6 +2,7 @@ using System.Threading;
 using BelleRo.DeviceWrapper;
 using BelleRo.Utilities;
 using BelleRo.Globals;
+using BelleRo.Utilities.BaseTypes;
 
 namespace BelleRo.Hardware
 {
@@ -84,7 +85,7 @@ namespace BelleRo.Hardware
                         _SetPosition,
                         _GetPosition,
                         DeviceParameterId.None, 
-                        DeviceParameterPollingMode.NotPolled
+                        DeviceParameterPollingMode.NeverPoll
             ));
 
             // Unit parameters have no setter, so they are read-only.
@@ -95,7 +96,7 @@ namespace BelleRo.Hardware
                         null,
                         _GetDeviceUnits,
                         DeviceParameterId.None,
-                        DeviceParameterPollingMode.UserPolled
+                        DeviceParameterPollingMode.PollWhenEnabled
             ));
 
             parameterCollection.Add(new PeripheralDeviceParameter<string>(
@@ -105,7 +106,7 @@ namespace BelleRo.Hardware
                         null,
                         _GetDeviceUnitsLabels,
                         DeviceParameterId.None,
-                        DeviceParameterPollingMode.UserPolled
+                        DeviceParameterPollingMode.PollWhenEnabled
             ));
 
             parameterCollection.Add(new PeripheralDeviceParameter<double>(
@@ -115,7 +116,7 @@ namespace BelleRo.Hardware
                         null,
                         _GetUserUnits,
                         DeviceParameterId.None,
-                        DeviceParameterPollingMode.UserPolled
+                        DeviceParameterPollingMode.PollWhenEnabled
             ));
 
             parameterCollection.Add(new PeripheralDeviceParameter<string>(
@@ -125,7 +126,7 @@ namespace BelleRo.Hardware
                         null,
                         _GetUserUnitsLabel,
                         DeviceParameterId.None,
-                        DeviceParameterPollingMode.UserPolled
+                        DeviceParameterPollingMode.PollWhenEnabled
             ));
 
             parameterCollection.Add(new PeripheralDeviceParameter<bool>(
@@ -135,7 +136,7 @@ namespace BelleRo.Hardware
                         SetPollingAllowed,
                         GetPollingAllowed,
                         DeviceParameterId.None,
-			DeviceParameterPollingMode.UserPolled
+			DeviceParameterPollingMode.PollWhenEnabled
                         ));
         }
 

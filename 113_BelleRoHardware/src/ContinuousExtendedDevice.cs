@@ -95,9 +95,7 @@ namespace BelleRo.Hardware
                 // For focus-type usages the origin is required, so a missing origin stops
                 // parameter creation with an exception. Other usages just go without the Origin
                 // entry.
-                if (Usage == DeviceUsage.Autofocus      ||
-                    Usage == DeviceUsage.ZFocus         ||
-                    Usage == DeviceUsage.ProgressiveScan)
+                if (Usage == DeviceUsage.ZMotor)
                 {
                     throw new PeripheralDeviceException("Continuous extended device does not have expected origin parameter: " + Name); 
                 }
@@ -143,12 +141,12 @@ namespace BelleRo.Hardware
                 // ParameterPolledOnGet is used for state the hardware changes by itself, such as
                 // whether continuous autofocus is on, its offset, status and hardware enable.
                 // These are re-read on each get.
-                parameterCollection.Add(new PeripheralDeviceParameter<bool>("AutofocusContinuousIsOn", UserStrings.ContinuousExtendedDeviceParameterIsContinuousAutofocusOnDisplayName, UserStrings.ContinuousExtendedDeviceParameterIsContinuousAutofocusOnDescription, null, GetBoolParameter, DmsParameterConstants.KCpAutofocusContinuousStateMtr, DeviceParameterPollingMode.ParameterPolledOnGet));
+                parameterCollection.Add(new PeripheralDeviceParameter<bool>("AutofocusContinuousIsOn", UserStrings.ContinuousExtendedDeviceParameterIsContinuousAutofocusOnDisplayName, UserStrings.ContinuousExtendedDeviceParameterIsContinuousAutofocusOnDescription, null, GetBoolParameter, DmsParameterConstants.KCpAutofocusContinuousStateMtr, DeviceParameterPollingMode.PollWhenEnabled));
             }
             
             if (_IsParameterAvailable(DmsParameterConstants.KCpAutofocusContinuousOffsetMtr))
             {
-                parameterCollection.Add(new PeripheralDeviceParameter<double>("AutofocusContinuousOffset", UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusOffsetDisplayName, UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusOffsetDescription, SetDoubleParameter, GetDoubleParameter, DmsParameterConstants.KCpAutofocusContinuousOffsetMtr, DeviceParameterPollingMode.ParameterPolledOnGet));
+                parameterCollection.Add(new PeripheralDeviceParameter<double>("AutofocusContinuousOffset", UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusOffsetDisplayName, UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusOffsetDescription, SetDoubleParameter, GetDoubleParameter, DmsParameterConstants.KCpAutofocusContinuousOffsetMtr, DeviceParameterPollingMode.PollWhenEnabled));
             }
             
             if (_IsParameterAvailable(DmsParameterConstants.KCpAutofocusOffsetResolutionMtr))
@@ -190,12 +188,12 @@ namespace BelleRo.Hardware
             {
                 // The status is exposed twice: as an enum here, and as the device's own text under
                 // a separate constant below.
-                parameterCollection.Add(new PeripheralDeviceParameter<FocusStabilizerContinuousStatus>("AutofocusContinuousStatusEnum", UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusDisplayName, UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusDescription, null, _GetAutofocusContinuousStatusEnum, DmsParameterConstants.KCpAutofocusContinuousStatusMtr, DeviceParameterPollingMode.ParameterPolledOnGet));
+                parameterCollection.Add(new PeripheralDeviceParameter<FocusStabilizerContinuousStatus>("AutofocusContinuousStatusEnum", UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusDisplayName, UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusDescription, null, _GetAutofocusContinuousStatusEnum, DmsParameterConstants.KCpAutofocusContinuousStatusMtr, DeviceParameterPollingMode.PollWhenEnabled));
             }
             
             if (_IsParameterAvailable(DmsParameterConstants.KCpAutofocusContinuousStatus))
             {
-                parameterCollection.Add(new PeripheralDeviceParameter<string>("AutofocusContinuousStatusString", UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusStringDisplayName, UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusStringDescription, null, GetStringParameter, DmsParameterConstants.KCpAutofocusContinuousStatus, DeviceParameterPollingMode.ParameterPolledOnGet));
+                parameterCollection.Add(new PeripheralDeviceParameter<string>("AutofocusContinuousStatusString", UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusStringDisplayName, UserStrings.ContinuousExtendedDeviceParameterContinuousAutofocusStatusStringDescription, null, GetStringParameter, DmsParameterConstants.KCpAutofocusContinuousStatus, DeviceParameterPollingMode.PollWhenEnabled));
             }
 
             // Other
@@ -206,7 +204,7 @@ namespace BelleRo.Hardware
             
             if (_IsParameterAvailable(DmsParameterConstants.KCpAutofocusHardwareEnable))
             {
-                parameterCollection.Add(new PeripheralDeviceParameter<bool>("AutofocusHardwareEnable", UserStrings.ContinuousExtendedDeviceParameterAutofocusHardwareEnableStateDisplayName, UserStrings.ContinuousExtendedDeviceParameterAutofocusHardwareEnableStateDescription, SetBoolParameter, GetBoolParameter, DmsParameterConstants.KCpAutofocusHardwareEnable, DeviceParameterPollingMode.ParameterPolledOnGet));
+                parameterCollection.Add(new PeripheralDeviceParameter<bool>("AutofocusHardwareEnable", UserStrings.ContinuousExtendedDeviceParameterAutofocusHardwareEnableStateDisplayName, UserStrings.ContinuousExtendedDeviceParameterAutofocusHardwareEnableStateDescription, SetBoolParameter, GetBoolParameter, DmsParameterConstants.KCpAutofocusHardwareEnable, DeviceParameterPollingMode.PollWhenEnabled));
             }
 
             // Functions are added to the same collection as parameters. Each one runs through

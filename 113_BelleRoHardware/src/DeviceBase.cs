@@ -1,7 +1,7 @@
 using BelleRo.ErrorHandling;
 using BelleRo.Globals;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 using System;
 
 ///<summary>The BelleRo.Hardware namespace contains abstractions of all peripheral hardware, including microscopy

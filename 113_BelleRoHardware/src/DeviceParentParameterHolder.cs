@@ -36,11 +36,11 @@ namespace BelleRo.Hardware
             // is polled, because both use polling mode None.
             if (type == typeof(IntPtr))
             {
-                DeviceParameter = new PeripheralDeviceParameter<DeviceIntPtr>(name, name, name, _SetIntPtrValue, _GetIntPtrValue, id, Globals.DeviceParameterPollingMode.None);
+                DeviceParameter = new PeripheralDeviceParameter<DeviceIntPtr>(name, name, name, _SetIntPtrValue, _GetIntPtrValue, id, Globals.DeviceParameterPollingMode.NeverPoll);
             }
             else if (type == typeof(bool))
             {
-                DeviceParameter = new PeripheralDeviceParameter<bool>(name, name, name, _SetParentBooleanValue, _GetParentBooleanValue, id, Globals.DeviceParameterPollingMode.None);
+                DeviceParameter = new PeripheralDeviceParameter<bool>(name, name, name, _SetParentBooleanValue, _GetParentBooleanValue, id, Globals.DeviceParameterPollingMode.NeverPoll);
             }
             else
             {

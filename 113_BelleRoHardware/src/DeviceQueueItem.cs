@@ -118,11 +118,11 @@ namespace BelleRo.Hardware
             var messageId = ErrorHandlingMessageId.CameraGeneral;
             if (camera != null)
             {
-                ParameterAvailability availability = camera.GetParameterAvailability(CameraParameter.CameraErrorCode);
+                ParameterAvailability availability = camera.GetParameterAvailability(CameraParameter.ExtendedError);
                 if (availability == ParameterAvailability.ReadOnly || availability == ParameterAvailability.ReadWrite)
                 {
                     double errVal;
-                    camera.GetParameter(CameraParameter.CameraErrorCode, out errVal);
+                    camera.GetParameter(CameraParameter.ExtendedError, out errVal);
                     // The device reports the code as a double. Truncating it to int gives the
                     // ExtendedError value.
                     var errorCode = (int)errVal;
@@ -217,9 +217,9 @@ namespace BelleRo.Hardware
                     double exposureTime = -1;
                     try
                     {
-                        ParameterAvailability availability = camera.GetParameterAvailability(CameraParameter.Exposure);
+                        ParameterAvailability availability = camera.GetParameterAvailability(CameraParameter.ExposureTimeInMsec);
                         if(availability != ParameterAvailability.NotAvailable && availability != ParameterAvailability.UnsupportedByDriver)
-                            camera.GetParameter(CameraParameter.Exposure, out exposureTime);
+                            camera.GetParameter(CameraParameter.ExposureTimeInMsec, out exposureTime);
                     }
                     catch (NotImplementedException e)
                     {

@@ -11,8 +11,9 @@ using BelleRo.Globals;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 using BelleRo.Utilities.Image;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Hardware
 {
@@ -534,20 +535,20 @@ namespace BelleRo.Hardware
             if (args.NotificationType == ApplicationNotification.LiveOn)
             {
                 // Set Parameters for Immediate Check in the Monitor Thread
-                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.XYStageComponent);
+                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.Continuous);
                 // LiveOn and LiveOff trigger the same refresh of stage, filter block and camera
                 // parameters on the next worker pass.
-                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.FilterBlockComponent);
-                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.CameraComponent);
+                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.Discrete);
+                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.ImageAcquisition);
             }
 
             // If LiveOff Notification
             if (args.NotificationType == ApplicationNotification.LiveOff)
             {
                 // Set Parameters for Immediate Check in the Monitor Thread
-                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.XYStageComponent);
-                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.FilterBlockComponent);
-                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.CameraComponent);
+                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.Continuous);
+                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.Discrete);
+                s_parameterNotifier.SetItemsToUpdateImmediately(DeviceCategory.ImageAcquisition);
             }
         }
 
@@ -613,7 +614,7 @@ namespace BelleRo.Hardware
                 else
                 {
                     // use a generic error message
-                    errorCode = (int)ErrorHandlingMessageId.Err_Hw_FailedToSetDevicePosition;
+                    errorCode = (int)ErrorHandlingMessageId.GeneralFailure;
                 }
 
                 // fire the event to humans

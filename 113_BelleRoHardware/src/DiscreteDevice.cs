@@ -53,7 +53,7 @@ namespace BelleRo.Hardware
         /// The component ID.
         /// </param>
         internal DiscreteDevice(System.Threading.SynchronizationContext context, DmsSession dmsSession, string name, int componentID)
-            : base(context, dmsSession, name, componentID, DeviceCategory.DiscreteComponent)
+            : base(context, dmsSession, name, componentID, DeviceCategory.Discrete)
         {
         }
 
@@ -200,7 +200,7 @@ namespace BelleRo.Hardware
                     "position", 
                     "Position", 
                     "The device position", 
-                    DeviceParameterPollingMode.UserAccessible, 
+                    DeviceParameterPollingMode.PollWhenEnabled, 
                     this._GetPositionLabels(), 
                     this._SetPosition, 
                     this._GetPosition), 
@@ -211,7 +211,7 @@ namespace BelleRo.Hardware
                     null, 
                     this._GetNumberOfPositions, 
                     DeviceParameterId.None, 
-                    DeviceParameterPollingMode.NotPolled));
+                    DeviceParameterPollingMode.NeverPoll));
 
             // We may disable polling while acquiring because some hardware responds slowly 
             // when we check their states frequently, which can slow down our data transfers.
@@ -223,7 +223,7 @@ namespace BelleRo.Hardware
                     this.SetPollingAllowed, 
                     this.GetPollingAllowed, 
                     DeviceParameterId.None, 
-                    DeviceParameterPollingMode.NotPolled));
+                    DeviceParameterPollingMode.NeverPoll));
 
             // Each optional holder is added only when Create returns non-null, so devices without
             // the matching parameter get no such entry.
@@ -283,7 +283,7 @@ namespace BelleRo.Hardware
                     ((DeviceParameterId)1342194580).ToString(),
                     UserStrings.ZallevelDsdFilterSetDisplayName,
                     UserStrings.ZallevelDsdFilterSetDescription,
-                    DeviceParameterPollingMode.NotPolled,
+                    DeviceParameterPollingMode.NeverPoll,
                     filterSetNames,
                     this._SetZallevelDsdFilterSetIndex,
                     this._GetZallevelDsdFilterSetIndex);

@@ -9,7 +9,7 @@ using BelleRo.ErrorHandling;
 using BelleRo.Globals;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 
 namespace BelleRo.Hardware
 {

@@ -16,6 +16,7 @@ using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Image;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Hardware
 {

@@ -70,7 +70,7 @@ namespace BelleRo.Hardware
           foreach (IDeviceParameter p in device.Parameters)
           {
             // Parameters marked Never are left out entirely and are never reported.
-            if(p.PollingMode != DeviceParameterPollingMode.Never)
+            if(p.PollingMode != DeviceParameterPollingMode.NeverPoll)
               _deviceParameterNotificationList.Add(new DeviceParameterNotificationItem(device,p.Name, DateTime.Now));
           }
         }
@@ -109,7 +109,7 @@ namespace BelleRo.Hardware
             {
               // With polling disabled, only Always parameters are still read; others are skipped
               // but still rescheduled below.
-              if (IsPollingEnabled || p.PollingMode == DeviceParameterPollingMode.Always)
+              if (IsPollingEnabled || p.PollingMode == DeviceParameterPollingMode.ForcePoll)
               {
                 object value = p.GetValueAsObject();
                 // Fires only on change, so an unchanged value is posted once and not on every

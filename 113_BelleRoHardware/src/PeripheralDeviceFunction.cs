@@ -32,7 +32,7 @@ namespace BelleRo.Hardware
             string description,
             Action<DeviceFunctionId> deviceCallFunction,
             DeviceFunctionId functionId)
-            : base(name, displayName, description, DeviceParameterPollingMode.Undefined)
+            : base(name, displayName, description, DeviceParameterPollingMode.NeverPoll)
         {
             // Store the action to call
             if (deviceCallFunction == null)

@@ -68,7 +68,7 @@ namespace BelleRo.Hardware
             Action<DeviceParameterId, T> deviceSetValue,
             Func<DeviceParameterId, T> deviceGetValue,
             DeviceParameterId parameterId = 0,
-            DeviceParameterPollingMode pollingMode = DeviceParameterPollingMode.Undefined)
+            DeviceParameterPollingMode pollingMode = DeviceParameterPollingMode.NeverPoll)
             : base(name, displayName, description, pollingMode)
         {
             // Save these values
