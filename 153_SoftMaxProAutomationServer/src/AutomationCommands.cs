@@ -19,6 +19,7 @@ namespace SoftMaxPro.AutomationServer
 	using GALRARIX.CommonComponents.Logging;
 	using GALRARIX.ExceptionLogging;
 	using GALRARIX.GuiAccessor;
+	using GALRARIX.GuiAccessorInterface;
 	using GALRARIX.PluginManager;
 
 	using GALRARIX.SoftMaxProGxPInterface;
@@ -29,7 +30,6 @@ namespace SoftMaxPro.AutomationServer
 	using SoftMaxPro.Constants;
 	using SoftMaxPro.DataPersistence;
 	using SoftMaxPro.DocumentExtensions;
-	using SoftMaxPro.DataPersistence.GxPPersistence;
 	using SoftMaxPro.Enums;
 	using SoftMaxPro.ImportFeature.Interfaces;
 	using SoftMaxPro.Logger;
@@ -45,7 +45,7 @@ namespace SoftMaxPro.AutomationServer
 	/// command processor for automation.  Contains PollingThread member
 	/// to handle polling output from PollingThread.
 	/// </summary>
-	public class AutomationCommands : PollingThread, IAutomationCommands2, IHGAutomationCommands
+	public class AutomationCommands : PollingThread, IAutomationCommands, IAutomationCommands2, IHGAutomationCommands
 	{
 		#region Private members
 		#region Different levels of asynchronousness
@@ -166,7 +166,7 @@ namespace SoftMaxPro.AutomationServer
 			protected override void PreCommand()
 			{
 				mCommandObject.LastAppAutomationState = // store
-					SoftMaxPro.ViewController.ApplicationAutomationState.Reader;
+					SoftMaxPro.ViewController.ApplicationAutomationState.ProcessingCommand;
 			}
 		}
 
@@ -471,7 +471,7 @@ namespace SoftMaxPro.AutomationServer
                     SerializableDocument.CopyToSerializableProperties(
                                                                          document,
                                                                          serializedData,
-                                                                         SMPFileType.UniversallyReadable,
+                                                                         SMPFileType.ProtocolAndData,
                                                                          string.Empty,
                                                                          false,
                                                                          true
@@ -490,7 +490,7 @@ namespace SoftMaxPro.AutomationServer
                                                                   FileType,
                                                                   FileName,
                                                                   FileName,
-                                                                  ExportOption.All,
+                                                                  ExportOption.RawAndReduced,
                                                                   false);
 
                     documentController.AuditLog.Audit(
@@ -530,7 +530,7 @@ namespace SoftMaxPro.AutomationServer
                     SerializableDocument.CopyToSerializableProperties(
                                                                          document,
                                                                          serializedData,
-                                                                         SMPFileType.UniversallyReadable,
+                                                                         SMPFileType.ProtocolAndData,
                                                                          string.Empty,
                                                                          false,
                                                                          true
@@ -550,7 +550,7 @@ namespace SoftMaxPro.AutomationServer
                                                                   FileType,
                                                                   FileName,
                                                                   FileName,
-                                                                   ExportOption.All,
+                                                                   ExportOption.RawAndReduced,
                                                                    AppendToFile);
                 }
                 mCommandSuccessful = true;
@@ -637,7 +637,7 @@ namespace SoftMaxPro.AutomationServer
                 }
                 if(documentController.Reader.ModelName == "SpectraMax Paradigm" || documentController.Reader.ModelName == "FilterMax")
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.PlateDefinition.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.UseInstSettingPermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -687,7 +687,7 @@ namespace SoftMaxPro.AutomationServer
                     mCommandObject.Resume(cTimeout);
                     return;
                 }
-                if (!HasUserPermission(SMPAdminPermissions.Calculations.ToString()))
+                if (!HasUserPermission(SMPAdminPermissions.EditFormulaPermission.ToString()))
                 {
                     mCommandSuccessful = false;
                     mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -813,15 +813,15 @@ namespace SoftMaxPro.AutomationServer
                 var hasRight = false;
                 if (saveAsFileSelection.FileType == SMPFileType.Document)
                 {
-                    hasRight = HasUserPermission(SMPAdminPermissions.ExportExperimentAs.ToString());
+                    hasRight = HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString());
                     if (IsGxP())
                     {
                         hasRight = false;
                     }
                 }
-                else if (saveAsFileSelection.FileType == SMPFileType.UniversallyReadable)
+                else if (saveAsFileSelection.FileType == SMPFileType.ProtocolAndData)
                 {
-                    hasRight = HasUserPermission(SMPAdminPermissions.SaveExperiment.ToString());
+                    hasRight = HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString());
                 }
                 if (!hasRight)
                 {
@@ -1187,7 +1187,7 @@ namespace SoftMaxPro.AutomationServer
                     mCommandObject.Resume(cTimeout);
                     return;
                 }
-                if (!HasUserPermission(SMPAdminPermissions.SaveExperiment.ToString()))
+                if (!HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString()))
                 {
                     mCommandSuccessful = false;
                     mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1236,7 +1236,7 @@ namespace SoftMaxPro.AutomationServer
                     mCommandObject.Resume(cTimeout);
                     return;
                 }
-                 if (!HasUserPermission(SMPAdminPermissions.AddNote.ToString()))
+                 if (!HasUserPermission(SMPAdminPermissions.EditNotesPermission.ToString()))
                 {
                     mCommandSuccessful = false;
                     mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1284,7 +1284,7 @@ namespace SoftMaxPro.AutomationServer
                     mCommandObject.Resume(cTimeout);
                     return;
                 }
-                if (!HasUserPermission(SMPAdminPermissions.PlateDefinition.ToString()))
+                if (!HasUserPermission(SMPAdminPermissions.UseInstSettingPermission.ToString()))
                 {
                     mCommandSuccessful = false;
                     mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1453,6 +1453,34 @@ namespace SoftMaxPro.AutomationServer
             {
                 GetGxPFilename(mFilename, false);
             }
+
+            protected override void Command()
+            {
+                if (!IsLoggedIn())
+                {
+                    mCommandSuccessful = false;
+                    mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNotLoggedIn;
+                    mCommandObject.Resume(cTimeout);
+                    return;
+                }
+                var fileName = IsGxP() ? GetGxPFilename(mFilename, false) : mFilename;
+                if (fileName == "PATH_DOES_NOT_EXIST")
+                {
+                    mCommandSuccessful = false;
+                    mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPPathNotExisting;
+                    mCommandObject.Resume(cTimeout);
+                    return;
+                }
+                var fileSelection = documentController.OpenedDocuments.OpenProtocolOrDataFile(
+                    new FileSelection { FileName = fileName, UseFilebased = !IsGxP() }, true);
+                mCommandSuccessful = fileSelection != null && fileSelection.FileOperationResult == FileOperationResult.Success;
+                if (!mCommandSuccessful)
+                {
+                    mErrorString = fileSelection == null ? SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission
+                                                         : documentController.ShowOpenFileResult(fileSelection);
+                }
+                mCommandObject.Resume(cTimeout);
+            }
 		}
 		#endregion
 
@@ -1474,9 +1502,9 @@ namespace SoftMaxPro.AutomationServer
 				{
                     if (document.IsDirty)
                     {
-                        if (!HasUserPermission(SMPAdminPermissions.SaveExperiment.ToString()))
+                        if (!HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString()))
                         {
-                            if (!HasUserPermission(SMPAdminPermissions.ExportExperimentAs.ToString()))
+                            if (!HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString()))
                             {
                                 mCommandSuccessful = false;
                                 mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1492,7 +1520,7 @@ namespace SoftMaxPro.AutomationServer
 					fileSelection.FileName += @"\";
 					fileSelection.FileName += document.Name;
                     fileSelection.FileName += ".sda";
-					fileSelection.FileType = SMPFileType.UniversallyReadable;
+					fileSelection.FileType = SMPFileType.ProtocolAndData;
 					
 					document.Save(fileSelection, true);
 				}
@@ -1517,7 +1545,7 @@ namespace SoftMaxPro.AutomationServer
 				var document = documentController.SelectedDocument;
                 if (document != null && document.IsDirty)
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.SaveExperiment.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1564,8 +1592,8 @@ namespace SoftMaxPro.AutomationServer
                 }
                 if (documentController.SelectedDocument != null)
                 {
-                    if ((documentController.SelectedDocument.SelectedExperiment.SingleSelectedSection is GroupSection && !HasUserPermission(SMPAdminPermissions.RenameGroups.ToString()))
-                     || (!HasUserPermission(SMPAdminPermissions.RenameExperiment.ToString())))
+                    if ((documentController.SelectedDocument.SelectedExperiment.SingleSelectedSection is GroupSection && !HasUserPermission(SMPAdminPermissions.ModifyGroupPropertiesPermission.ToString()))
+                     || (!HasUserPermission(SMPAdminPermissions.ModifyProtocolAndData.ToString())))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1615,7 +1643,7 @@ namespace SoftMaxPro.AutomationServer
                     mCommandObject.Resume(cTimeout);
                     return;
                 }
-                if (!HasUserPermission(SMPAdminPermissions.AddNote.ToString()))
+                if (!HasUserPermission(SMPAdminPermissions.EditNotesPermission.ToString()))
                 {
                     mCommandSuccessful = false;
                     mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1695,13 +1723,13 @@ namespace SoftMaxPro.AutomationServer
             private bool IsSelectedPlateOrCuvetteConfiguredForTimepointRead()
             {
                 ISettingsContainer section = GetCurrentPlateSection();
-                if (section != null && section.CurrentReaderSettings.ReadType == ReadType.Timepoint)
+                if (section != null && section.CurrentReaderSettings.ReadType == ReadType.Endpoint)
                 {
                     return true;
                 }
 
                 section = GetCurrentCuvetteSection();
-                if (section != null && section.CurrentReaderSettings.ReadType == ReadType.Timepoint)
+                if (section != null && section.CurrentReaderSettings.ReadType == ReadType.Endpoint)
                 {
                     return true;
                 }
@@ -1735,9 +1763,9 @@ namespace SoftMaxPro.AutomationServer
                     mCommandObject.Resume(cTimeout);
                     return;
                 }
-                if (!HasUserPermission(SMPAdminPermissions.ReadEmptyPlateOrCuvette.ToString()))
+                if (!HasUserPermission(SMPAdminPermissions.EmptyPlateReadingPermission.ToString()))
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.ReadPlateOrCuvette.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.PlateReadingPermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1790,7 +1818,7 @@ namespace SoftMaxPro.AutomationServer
                 var plateSection = dataSection as PlateSection;
                 if (plateSection != null && plateSection.HasData)
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.ReadPlateOrCuvette.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.PlateReadingPermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1802,7 +1830,7 @@ namespace SoftMaxPro.AutomationServer
                 var cuvetteSection = dataSection as CuvetteSetSection;
                 if (cuvetteSection != null && cuvetteSection.SelectedCuvetteSetHasData())
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.ReadPlateOrCuvette.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.PlateReadingPermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -2308,7 +2336,7 @@ namespace SoftMaxPro.AutomationServer
 					mCommandObject.Resume(cTimeout);
 					return;
 				}
-				if (!HasUserPermission(SMPAdminPermissions.PlateDefinition.ToString()))
+				if (!HasUserPermission(SMPAdminPermissions.UseInstSettingPermission.ToString()))
 				{
 					mCommandSuccessful = false;
                     mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -2534,7 +2562,7 @@ namespace SoftMaxPro.AutomationServer
 			{
 				fileInfo = new FileInfo(fileName + ".sdax");
 			}
-			SmpLogger.Debug(TraceEventId.GxPLogging, "[AutomationCommands::GetGxPFilename] FileName: " + fileInfo.Name);
+			SmpLogger.Debug(TraceEventId.DataPersistence, "[AutomationCommands::GetGxPFilename] FileName: " + fileInfo.Name);
 			string path = fileInfo.DirectoryName.Replace(Environment.CurrentDirectory, String.Empty);
 			while (path.StartsWith("\\"))
 			{
@@ -2548,11 +2576,11 @@ namespace SoftMaxPro.AutomationServer
 			}
 			mFileForGxPDatabase = string.Empty;
 			bool documentExists = OpenSaveDialogHelper.DataPersistence.AutoSelect.DocumentExistsInFolder(fileInfo.Name, folderGuid.ToString());
-			SmpLogger.Debug(TraceEventId.GxPLogging, "[AutomationCommands::GetGxPFilename] FileExists: " + fileInfo.Name + " - " +
+			SmpLogger.Debug(TraceEventId.DataPersistence, "[AutomationCommands::GetGxPFilename] FileExists: " + fileInfo.Name + " - " +
 				documentExists.ToString());
 			if (saving && documentExists)
 			{
-				SmpLogger.Debug(TraceEventId.GxPLogging, "[AutomationCommands::GetGxPFilename] SaveAndExists: " + mFileForGxPDatabase);
+				SmpLogger.Debug(TraceEventId.DataPersistence, "[AutomationCommands::GetGxPFilename] SaveAndExists: " + mFileForGxPDatabase);
 				return mFileForGxPDatabase;
 			}
 
@@ -2564,11 +2592,11 @@ namespace SoftMaxPro.AutomationServer
 				if (tempGuid != Guid.Empty)
 				{
 					documentGuid = tempGuid;
-					SmpLogger.Debug(TraceEventId.GxPLogging, @"[AutomationCommands::GetGxPFilename] Guid to load document: " + documentGuid);
+					SmpLogger.Debug(TraceEventId.DataPersistence, @"[AutomationCommands::GetGxPFilename] Guid to load document: " + documentGuid);
 				}
 				else
 				{
-					SmpLogger.Debug(TraceEventId.GxPLogging, @"[AutomationCommands::GetGxPFilename] Metadata == null");
+					SmpLogger.Debug(TraceEventId.DataPersistence, @"[AutomationCommands::GetGxPFilename] Metadata == null");
 				}
 			}
 			mFileForGxPDatabase = string.Format(@"{0}/{1}/{2}/{3}",
@@ -2576,7 +2604,7 @@ namespace SoftMaxPro.AutomationServer
 								folderGuid,
 								documentGuid,
 								fileInfo.Name);
-			SmpLogger.Debug(TraceEventId.GxPLogging, "[AutomationCommands::GetGxPFilename] FileForGxPDatabase: " + mFileForGxPDatabase);
+			SmpLogger.Debug(TraceEventId.DataPersistence, "[AutomationCommands::GetGxPFilename] FileForGxPDatabase: " + mFileForGxPDatabase);
 			return mFileForGxPDatabase;
 		}
         #endregion
@@ -2638,7 +2666,7 @@ namespace SoftMaxPro.AutomationServer
 			// keep these for later
 			mDocumentController = documentController;
 			mDispatcher = dispatcher;
-            LastAppAutomationState = ApplicationAutomationState.None;
+            LastAppAutomationState = ApplicationAutomationState.ReadyForNextCommand;
 		}
 
 
@@ -2710,8 +2738,8 @@ namespace SoftMaxPro.AutomationServer
         {
             // if nextAppAutomationState is None or
             //  nextAppAutomationState is Reader and the new state is idle, resume automation
-            if (automationState == ApplicationAutomationState.None &&
-                LastAppAutomationState != ApplicationAutomationState.None)
+            if (automationState == ApplicationAutomationState.ReadyForNextCommand &&
+                LastAppAutomationState != ApplicationAutomationState.ReadyForNextCommand)
             {
                 Resume(cTimeout);
             }
@@ -2850,6 +2878,26 @@ namespace SoftMaxPro.AutomationServer
 		}
 		#endregion
 
+		#region SaveAs
+		/// <summary>
+		/// Save the selected document under the given name; with the GxP plug-in the name is
+		/// resolved to its place in the database ("project/folder/document/name").
+		/// </summary>
+		/// <param name="fileName"></param>
+		public void SaveAs(string fileName)
+		{
+			var fileSelection = new FileSelection
+			{
+				FileName = IsGxP() ? GetGxPFilename(fileName, true) : fileName,
+				FileType = GetSMPFileType(Path.GetExtension(fileName).ToLower(CultureInfo.InvariantCulture))
+			};
+			var parts = fileSelection.FileName.Split('/');
+			fileSelection.ItemGuid = parts.Length == 4 ? new Guid(parts[2]) : mDocumentController.SelectedDocument?.DocumentGuid ?? Guid.Empty;
+			mLastCommand = new SaveAsGUI { dispatcher = mDispatcher, documentController = mDocumentController, mCommandObject = this, saveAsFileSelection = fileSelection };
+			mLastCommand.RunCommand();
+		}
+		#endregion
+
 		#region ExportSectionAs
 		/// <summary>
 		/// Output the file to the "Derived Data" folder as a different file format
@@ -2920,9 +2968,9 @@ namespace SoftMaxPro.AutomationServer
             {
                 return SMPFileType.Document;
             }
-            if (lowerCaseFileExtension.Equals("." + DocumentController.GetExtensionForFileType(SMPFileType.UniversallyReadable).ToLower(CultureInfo.InvariantCulture)))
+            if (lowerCaseFileExtension.Equals("." + DocumentController.GetExtensionForFileType(SMPFileType.ProtocolAndData).ToLower(CultureInfo.InvariantCulture)))
             {
-                return SMPFileType.UniversallyReadable;
+                return SMPFileType.ProtocolAndData;
             }
             return SMPFileType.None;
         }
@@ -4033,7 +4081,7 @@ namespace SoftMaxPro.AutomationServer
                         return false;
                     }
 
-                    if (!HasUserPermission(SMPAdminPermissions.UserStatements.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.ModifyEStatements.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -4120,7 +4168,7 @@ namespace SoftMaxPro.AutomationServer
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNotLoggedIn;
                         return false;
                     }
-                    if (!HasUserPermission(SMPAdminPermissions.UserStatements.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.ModifyEStatements.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -4203,7 +4251,7 @@ namespace SoftMaxPro.AutomationServer
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNotLoggedIn;
                         return false;
                     }
-                    if (!HasUserPermission(SMPAdminPermissions.UserStatements.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.ModifyEStatements.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -4293,7 +4341,7 @@ namespace SoftMaxPro.AutomationServer
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNotLoggedIn;
                         return false;
                     }
-                    if (!HasUserPermission(SMPAdminPermissions.StatementSignOff.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.SignStatements.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -4382,7 +4430,7 @@ namespace SoftMaxPro.AutomationServer
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNotLoggedIn;
                         return false;
                     }
-                    if (!HasUserPermission(SMPAdminPermissions.StatementSignOffRemoval.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.RemoveSignatures.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -4708,8 +4756,8 @@ namespace SoftMaxPro.AutomationServer
             {
                 var readerStatusEnum = documentController.ReadController.ReaderStatusEnum;
                 if (readerStatusEnum == ReaderStatus.Offline ||
-                    readerStatusEnum == ReaderStatus.ConnectionError ||
-                    readerStatusEnum == ReaderStatus.UpgradeRequired)
+                    readerStatusEnum == ReaderStatus.CommunicationError ||
+                    readerStatusEnum == ReaderStatus.FirmwareDownload)
                 {
                     throw new TargetException("The reader is not connected to execute the command.");
                 }

@@ -80,17 +80,17 @@ namespace SoftMaxPro.AutomationServer
             }
             catch (CommunicationException ex)
             {
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error", ex.Message);
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error", ex.Message);
             }
             catch (ObjectDisposedException ex)
             {
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error: "
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error: "
                                 + "The communication object is in a closing or closed state and cannot be modified.",
                                 ex.Message);
             }
             catch (InvalidOperationException ex)
             {
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error: "
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error: "
                                 + "The communication object is in Faulted state.",
                                 ex.Message);
             }
@@ -127,7 +127,7 @@ namespace SoftMaxPro.AutomationServer
         // Called by WCF and initiated by the client connection
         public void ClientDisconnection()
         {
-            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server", "ClientDisconnection called");
+            SmpLogger.Trace(TraceEventId.Automation, "Automation Server", "ClientDisconnection called");
             this.mAutomationDialog.Close();
 
             this.mDocumentController.SetIsInAutomationMode(false);
@@ -174,7 +174,7 @@ namespace SoftMaxPro.AutomationServer
                 }
                 catch (CommunicationException ex)
                 {
-                    SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error", ex.Message);
+                    SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error", ex.Message);
                 }
             }
         }
@@ -191,22 +191,25 @@ namespace SoftMaxPro.AutomationServer
         {
             switch (status)
             {
-                case ReaderStatus.NoInstrument:
-                    return SMPInstrumentStatus.Disconnected;
+                case ReaderStatus.NotConnected:
+                    return SMPInstrumentStatus.Offline;
                 case ReaderStatus.NotReady:
-                    return SMPInstrumentStatus.NotReady;
+                    return SMPInstrumentStatus.Initializing;
                 case ReaderStatus.Ready:
-                    return SMPInstrumentStatus.Ready;
+                case ReaderStatus.ReaderStopped:
+                    return SMPInstrumentStatus.Idle;
                 case ReaderStatus.Reading:
-                    return SMPInstrumentStatus.Reading;
+                case ReaderStatus.Started:
+                    return SMPInstrumentStatus.Busy;
                 case ReaderStatus.Busy:
                     return SMPInstrumentStatus.Busy;
                 case ReaderStatus.Stopping:
-                    return SMPInstrumentStatus.Stopped;
+                    return SMPInstrumentStatus.Stopping;
                 case ReaderStatus.Error:
+                case ReaderStatus.Failed:
                     return SMPInstrumentStatus.Error;
                 default:
-                    return SMPInstrumentStatus.Disconnected;
+                    return SMPInstrumentStatus.Offline;
             }
         }
 

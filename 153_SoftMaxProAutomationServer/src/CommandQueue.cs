@@ -53,7 +53,7 @@ namespace SoftMaxPro.AutomationServer
                                  "Executing immediate command={0}", command.Command));
 
                 this.SendCommand(command);
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Command Result CommandQueue.AddCommand",
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Command Result CommandQueue.AddCommand",
                             string.Format("Command {0} :{1}---{2}---{3}",
                             Enum.GetName(typeof(Command), this.mPreviousCommand),
                             (this.mInstrumentData != null ? this.mInstrumentData.stringData : string.Empty),
@@ -144,11 +144,11 @@ namespace SoftMaxPro.AutomationServer
                         {
                             // Client could be disconnected in this case, since client posted read and disconnected before the callback was returned.
                             // Client received the read data, and disconnected. Ignore this error.
-                            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error CommandQueue.Poll", ex.Message);
+                            SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error CommandQueue.Poll", ex.Message);
                         }
                         catch (CommunicationException ex)
                         {
-                            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error CommandQueue.Poll", ex.Message);
+                            SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error CommandQueue.Poll", ex.Message);
                         }
 
                         this.mCommands.ClearError();
@@ -175,11 +175,11 @@ namespace SoftMaxPro.AutomationServer
                         {
                             // Client could be disconnected in this case, since client posted read and disconnected before the callback was returned.
                             // Client received the read data, and disconnected. Ignore this error.
-                            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error CommandQueue.Poll", ex.Message);
+                            SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error CommandQueue.Poll", ex.Message);
                         }
                         catch (CommunicationException ex)
                         {
-                            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error CommandQueue.Poll", ex.Message);
+                            SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error CommandQueue.Poll", ex.Message);
                         }
 
                         this.mInstrumentData = null;
@@ -192,7 +192,7 @@ namespace SoftMaxPro.AutomationServer
 
                         this.mQueue.RemoveAt(0);
 
-                        SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - CommandQueue.Poll", "Command=" + command.Command + " popped from queue");
+                        SmpLogger.Trace(TraceEventId.Automation, "Automation Server - CommandQueue.Poll", "Command=" + command.Command + " popped from queue");
                     }
                 }
 
@@ -215,7 +215,7 @@ namespace SoftMaxPro.AutomationServer
             }
             catch (Exception ex)
             {
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - error CommandQueue.Poll", ex.ToString());
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server - error CommandQueue.Poll", ex.ToString());
                 throw;
             }
             finally
@@ -226,7 +226,7 @@ namespace SoftMaxPro.AutomationServer
         public void SendCommand(
             SMPAutomationCommand command)
         {
-            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - SendCommand", Enum.GetName(typeof(Command), command.Command));
+            SmpLogger.Trace(TraceEventId.Automation, "Automation Server - SendCommand", Enum.GetName(typeof(Command), command.Command));
             try
             {
                 IAutomationCommands2 commands2 = this.mCommands as IAutomationCommands2;
@@ -250,19 +250,19 @@ namespace SoftMaxPro.AutomationServer
                             }
                         }
                         break;
-                    case (int)Command.StartRead:
+                    case (int)Command.Read:
                         this.mCommands.StartRead(command.bool1);
                         break;
 
-                    case (int)Command.SetSimulationMode:
+                    case (int)Command.SetSimulation:
                         this.mCommands.SetSimulationMode(command.bool1);
                         break;
 
-                    case (int)Command.SetInstrument:
+                    case (int)Command.SetReader:
                         this.mCommands.SetReader(command.string1, command.string2);
                         break;
 
-                    case (int)Command.GetInstrumentName:
+                    case (int)Command.GetReaderName:
                         this.mCommands.GetReaderName();
                         break;
 
@@ -306,31 +306,31 @@ namespace SoftMaxPro.AutomationServer
                         }
                         break;
 
-                    case (int)Command.CopyData:
+                    case (int)Command.CopyToClient:
                         this.mCommands.CopyToClient();
                         break;
 
-                    case (int)Command.ExportData:
+                    case (int)Command.ExportAs:
                         {
-                            SMPFileType fileType = SMPFileType.AllSoftMaxData;
+                            SMPFileType fileType = SMPFileType.Xml;
                             switch (command.int1)
                             {
-                                case 0: fileType = SMPFileType.AllSoftMaxData; break;
-                                case 1: fileType = SMPFileType.ASCIITable; break;
-                                case 2: case 3: fileType = SMPFileType.Excel; break;
+                                case 0: fileType = SMPFileType.Xml; break;
+                                case 1: fileType = SMPFileType.PlateFormat; break;
+                                case 2: case 3: fileType = SMPFileType.TimeFormat; break;
                             }
                             this.mCommands.ExportAs(command.string1, fileType);
                         }
                         break;
 
-                    case (int)Command.ExportSectionData:
+                    case (int)Command.ExportSectionAs:
                         {
-                            SMPFileType fileType = SMPFileType.AllSoftMaxData;
+                            SMPFileType fileType = SMPFileType.Xml;
                             switch (command.int1)
                             {
-                                case 0: fileType = SMPFileType.AllSoftMaxData; break;
-                                case 1: fileType = SMPFileType.ASCIITable; break;
-                                case 2: case 3: fileType = SMPFileType.Excel; break;
+                                case 0: fileType = SMPFileType.Xml; break;
+                                case 1: fileType = SMPFileType.PlateFormat; break;
+                                case 2: case 3: fileType = SMPFileType.TimeFormat; break;
                             }
                             this.mCommands.ExportSectionAs(command.string1, fileType, command.bool1);
                         }
@@ -340,15 +340,15 @@ namespace SoftMaxPro.AutomationServer
                         this.mCommands.ImportPlateType(command.string1);
                         break;
 
-                    case (int)Command.ImportTemplate:
+                    case (int)Command.ImportPlateTemplate:
                         this.mCommands.ImportPlateTemplate(command.string1);
                         break;
 
-                    case (int)Command.GetAutoSave:
+                    case (int)Command.GetAutoSaveState:
                         this.mCommands.GetAutoSaveState();
                         break;
 
-                    case (int)Command.GetNumberSections:
+                    case (int)Command.GetNumPlateSections:
                         this.mCommands.GetNumberPlateSections();
                         break;
 
@@ -367,7 +367,7 @@ namespace SoftMaxPro.AutomationServer
                         }
                         break;
 
-                    case (int)Command.NewDoc:
+                    case (int)Command.NewDocument:
                         this.mCommands.NewDocument();
                         break;
 
@@ -387,11 +387,11 @@ namespace SoftMaxPro.AutomationServer
                         this.mCommands.OpenFile(command.string1);
                         break;
 
-                    case (int)Command.Quit:
+                    case (int)Command.Close:
                         this.mCommands.Close();
                         break;
 
-                    case (int)Command.Calculate:
+                    case (int)Command.GetFormulaResult:
                         this.mCommands.GetFormulaResult(command.string1);
                         break;
 
@@ -403,11 +403,11 @@ namespace SoftMaxPro.AutomationServer
                         this.mCommands.SaveAs(command.string1);
                         break;
 
-                    case (int)Command.SelectNextSection:
+                    case (int)Command.SelectNextPlateSection:
                         this.mCommands.SelectNextPlateSection();
                         break;
 
-                    case (int)Command.SelectSectionNumber:
+                    case (int)Command.SelectSectionIndex:
                         this.mCommands.SelectSection(command.int1);
                         break;
 
@@ -435,7 +435,7 @@ namespace SoftMaxPro.AutomationServer
                         this.mCommands.StopRead();
                         break;
 
-                    case (int)Command.GetSoftMaxProVersion:
+                    case (int)Command.GetVersion:
                         this.mCommands.GetVersion();
                         break;
 
@@ -459,15 +459,8 @@ namespace SoftMaxPro.AutomationServer
                         this.mCommands.DeleteStatements();
                         break;
 
-                    case (int)Command.StartReadAsync:
-                        // Start read async is now the default behavior.
-                        this.mCommands.CommandDeprecated(((Command)Command.StartReadAsync).ToString());
-                        break;
-
-                    case (int)Command.BlockingStartRead:
-                        // Deprecated - GetInstrumentStatus() can be used instead.
-                        this.mCommands.CommandDeprecated(((Command)Command.BlockingStartRead).ToString());
-                        break;
+                    // StartReadAsync and BlockingStartRead, the retired commands, have no value in the
+                    // extensions' Command enum any more, so no client can send them.
 
                     case (int)Command.SelectDatabaseFromFile:
                         this.mCommands.SelectDatabaseFromFile(command.string1);
@@ -530,7 +523,7 @@ namespace SoftMaxPro.AutomationServer
             }
             catch (Exception ex)
             {
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - SendCommand Error", ex.Message);
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server - SendCommand Error", ex.Message);
                 throw;
             }
         }

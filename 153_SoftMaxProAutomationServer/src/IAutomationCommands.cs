@@ -1,17 +1,11 @@
 using System.Windows;
-using MD.LoggingInterface;
 using GALRARIX.PluginManager;
-using GALRARIX.SoftMaxPro.ReaderInterface;
-using GALRARIX.SoftMaxPro.ReaderInterface.Exceptions;
 using SoftMaxPro.AutomationInterface;
 using SoftMaxPro.AutomationExtensions;
 using SoftMaxPro.ImportFeature.Interfaces;
-using SoftMaxPro.Interfaces;
 using SoftMaxPro.Enums;
 using SoftMaxPro.Logger;
 using SoftMaxPro.DataPersistence;
-using MDR = GALRARIX.SoftMaxPro.ReaderInterface;
-using SoftMaxPro.ImportFeature;
 using System.Linq;
 using System.Windows.Threading;
 

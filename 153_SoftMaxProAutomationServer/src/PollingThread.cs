@@ -129,7 +129,7 @@ namespace SoftMaxPro.AutomationServer
         /// </summary>
         public bool Destroy(int timeOut)                                    
         {
-            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - PollingThread.Destroy", "Start Destroy");
+            SmpLogger.Trace(TraceEventId.Automation, "Automation Server - PollingThread.Destroy", "Start Destroy");
             if (mThread == null)
             {
                 return true;
@@ -140,7 +140,7 @@ namespace SoftMaxPro.AutomationServer
                 return false;
             }
 
-            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - PollingThread.Destroy", "mNeeded = false");
+            SmpLogger.Trace(TraceEventId.Automation, "Automation Server - PollingThread.Destroy", "mNeeded = false");
             mNeeded = false;
 
             // The result is ignored because the IsAlive loop below is what confirms the exit.
@@ -176,7 +176,7 @@ namespace SoftMaxPro.AutomationServer
                 
         protected void ThreadProc()       
         {
-            SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server", "PollingThread started");
+            SmpLogger.Trace(TraceEventId.Automation, "Automation Server", "PollingThread started");
 
             try
             {
@@ -192,17 +192,17 @@ namespace SoftMaxPro.AutomationServer
                     mClient.Poll();
                 }
 
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server", "PollingThread loop exited");
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server", "PollingThread loop exited");
 
                 mClient.OnThreadFinish();
             }
             catch (Exception ex)
             {
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server - Error", ex.ToString());
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Error", ex.ToString());
             }       
             finally
             {
-                SmpLogger.Trace(TraceEventId.AutomationServer, "Automation Server", "PollingThread exiting");
+                SmpLogger.Trace(TraceEventId.Automation, "Automation Server", "PollingThread exiting");
             }
         }
                         

@@ -21,7 +21,7 @@ namespace SoftMaxPro.AutomationServer
         /// </summary>
         public AutomationDialog()
         {
-            this.ModifyWindow(SystemMenuMode.Close);
+            this.ModifyWindow(SystemMenuMode.CloseButtonOnly);
             InitializeComponent();
 
             // The window is its own DataContext, so bindings can reach Messages.

@@ -25,14 +25,14 @@ namespace SoftMaxPro.ApplicationController.Licensing.Access
 
                     if (instanceType == "MD.SoftMaxProGxP.SoftMaxProGxP")
                     {
-                        key = SoftMaxPlugin.Gxp.ToString();
+                        key = SoftMaxPlugin.GxPDatabaseBased.ToString();
                         // Loading the database-based plugin's details also sets the application
                         // subtitle as a side effect.
                         ApplicationSettingsHelper.ApplicationSubtitle = softMaxProGxP.ApplicationSubTitle; 
                     }
                     if (instanceType == "MD.SoftMaxProNoGxP.SoftMaxProNoGxP")
                     {
-                        key = SoftMaxPlugin.NoGxp.ToString();
+                        key = SoftMaxPlugin.GxPDefault.ToString();
                     }
 
                     // Plugins of any other type are left out; Add throws if two plugins map to the
@@ -50,22 +50,22 @@ namespace SoftMaxPro.ApplicationController.Licensing.Access
 
         public bool TryToLoadGxPDatabaseBasedPlugin()
         {
-            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.Gxp);
+            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.GxPDatabaseBased);
         }
 
         public bool TryToLoadDefaultGxPPlugin()
         {
-            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.NoGxp);
+            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.GxPDefault);
         }
 
         public bool SelectDatabaseBasedPlugin()
         {
-            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.Gxp);
+            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.GxPDatabaseBased);
         }
 
         public bool SelectDefaultPlugin()
         {
-            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.NoGxp);
+            return PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, SoftMaxPlugin.GxPDefault);
         }
 
         private Dictionary<string, object> GetAvailablePlugins()

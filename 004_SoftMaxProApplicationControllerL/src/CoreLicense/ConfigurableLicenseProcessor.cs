@@ -235,7 +235,7 @@ namespace SoftMaxPro.ApplicationController.Licensing.CoreLicense
         /// <returns></returns>
         private int ProcessAndChooseConfigurableGxPChoice(string userChoice)
         {
-            if (SoftMaxPlugin.Gxp.ToString() == userChoice)
+            if (SoftMaxPlugin.GxPDatabaseBased.ToString() == userChoice)
             {
                 if (!GxpAccess.SelectDatabaseBasedPlugin())
                 {
@@ -245,7 +245,7 @@ namespace SoftMaxPro.ApplicationController.Licensing.CoreLicense
                 return (int) CoreEnum;
             }
 
-            if (SoftMaxPlugin.NoGxp.ToString() == userChoice)
+            if (SoftMaxPlugin.GxPDefault.ToString() == userChoice)
             {
                 if (!GxpAccess.SelectDefaultPlugin())
                 {

@@ -7,6 +7,7 @@ namespace SoftMaxPro.ApplicationController.Licensing.CoreLicense
     using System.Linq;
     using System.Reflection;
     using System.Text;
+    using BCrypt.Net;
     using GALRARIX.CommonComponents.Logging;
     using GALRARIX.Licensing;
     using SoftMaxPro.ApplicationController.Licensing.Access;
@@ -305,7 +306,7 @@ namespace SoftMaxPro.ApplicationController.Licensing.CoreLicense
                                              mLicenseFileExtension);
 
                 if (string.IsNullOrEmpty(mPassword)) return false;
-                return LicenseKeyExists(key) && BCrypt.CheckPassword(GetKeyString(), mPassword);
+                return LicenseKeyExists(key) && BCrypt.Verify(GetKeyString(), mPassword);
             }
             catch (Exception ex)
             {
