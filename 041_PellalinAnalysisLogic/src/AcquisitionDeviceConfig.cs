@@ -8,10 +8,7 @@ namespace Pellalin.Analysis.Logic
 
     using GALRARIX.ImageAcquisitionInterface;
     using GALRARIX.ImagingDeviceInterface;
-    using GALRARIX.PluginsFrameworkManager.Conversion;
-    using GALRARIX.PluginsFrameworkManager.Utilities;
     using BelleRo.Globals;
-    using BelleRo.Primitives.MachineLearning.Common.UID;
 
     /// <summary>
     /// Implementation for a standard acquisition device config and the PellalinAcquisition IAcquisitionSettings.

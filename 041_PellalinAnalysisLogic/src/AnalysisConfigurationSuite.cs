@@ -147,7 +147,7 @@ namespace Pellalin.Analysis.Logic
             IsPresent = ValueParameter<bool>.Create( null, "IsActive", string.Empty, string.Empty, true );
 
             AnalysisType = FixedEnumParameter<AnalysisType>.Create( this, "AnalysisTypeId", string.Empty, string.Empty,
-                                     (int) Pellalin.Analysis.Logic.AnalysisType.PELLALIN );
+                                     (int) Pellalin.Analysis.Logic.AnalysisType.Legacy );
 
             SharedDisplaySettings = ValueParameter<string>.Create(null, "SharedDisplaySettingsId", string.Empty,
                                                                   string.Empty, string.Empty);

@@ -199,7 +199,7 @@ namespace Pellalin.Analysis.Logic
             try
             {
 
-                if (_analysisManager.ActiveAnalysis.AnalysisType.GetValueAsEnum() == AnalysisType.Count)
+                if (_analysisManager.ActiveAnalysis.AnalysisType.GetValueAsEnum() == AnalysisType.None)
                 {
                     // Count analyses skip measurement, but the site must still be reported so the
                     // well can reach its expected total.

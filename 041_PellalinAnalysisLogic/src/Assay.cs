@@ -18,6 +18,11 @@ namespace Pellalin.Analysis.Logic
     /// <summary>
     /// Assay measuring the expression of antigenic markers on cells.
     /// </summary>
-    MarkerExpression
+    MarkerExpression,
+
+    /// <summary>
+    /// User-defined assay; its summaries take every object, with no area filter.
+    /// </summary>
+    Custom
   }
 }

@@ -312,7 +312,7 @@ namespace Pellalin.Analysis.Logic
             // segmentation and measurement set are still written, with zero objects.
             if (classificationInputData.AnyItemInMeasurementData &&
                 !MachineLearningLibraryManager.MachineLearningLibrary.PerformObjectClassification(
-                    measurementData.ToArray(), trainingParameters.ClassificationModel, out classificationResult))
+                    measurementData.ToArray(), trainingParameters.ClassificationModel, ref classificationResult))
             {
                 throw new PellalinAnalysisAppLogicFailureException("Run object classification failed");
             }

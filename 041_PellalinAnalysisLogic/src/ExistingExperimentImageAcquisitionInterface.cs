@@ -86,7 +86,7 @@ namespace Pellalin.Analysis.Logic
             {
                 if (DeviceErrorEvent != null)
                     DeviceErrorEvent.BeginInvoke(this,
-                                                 new CommunicationErrorEventArgs(error),
+                                                 new GALRARIX.ImageAcquisitionInterface.CommunicationErrorEventArgs(error),
                                                  null,
                                                  null);
                 _cancelEvent.Set();
@@ -246,7 +246,7 @@ namespace Pellalin.Analysis.Logic
         }
 
         public event ImageReady ImageReadyEvent;
-        public event CommunicationError DeviceErrorEvent;
+        public event GALRARIX.ImageAcquisitionInterface.CommunicationError DeviceErrorEvent;
 
         public void Dispose()
         {

@@ -83,7 +83,7 @@ namespace Pellalin.Analysis.Logic
                 serializer._dataDirectoryNames.Add(dataset.DataDirectory);
                 serializer._thumbnailDirectoryNames.Add(dataset.ThumbnailDirectory);
                 serializer._datasetNames.Add(dataset.Name);
-                serializer._datasetInfoFileNames.Add(dataset.FileName);
+                serializer._datasetInfoFileNames.Add(((BelleRo.ExperimentManager.Dataset)dataset).FileName);
             }
 
             // serialize the masks
@@ -125,7 +125,7 @@ namespace Pellalin.Analysis.Logic
                 serializer._dataDirectoryNames.Add(dataset.DataDirectory);
                 serializer._thumbnailDirectoryNames.Add(dataset.ThumbnailDirectory);
                 serializer._datasetNames.Add(dataset.Name);
-                serializer._datasetInfoFileNames.Add(dataset.FileName);
+                serializer._datasetInfoFileNames.Add(((BelleRo.ExperimentManager.Dataset)dataset).FileName);
             }
 
             // set user-defined values and write the input file
@@ -163,7 +163,7 @@ namespace Pellalin.Analysis.Logic
             var serializer = new ExternalSegmentationTrainerInputDataSerializer();
             // An Advanced suite is registered first so the import has a target for the settings;
             // the actual type is unknown until TransformId has been read.
-            serializer._trainingSettings = SegmentationTrainingSettingFactory.CreateDefaultSetting(SegmentationSettingType.Advanced);
+            serializer._trainingSettings = SegmentationTrainingSettingFactory.CreateDefaultSetting(SegmentationSettingType.Basic);
             serializer.AddParameter(serializer._trainingSettings);
             ParameterSerialization.ImportParameterFromStream(serializer, element);
 
@@ -175,7 +175,7 @@ namespace Pellalin.Analysis.Logic
                 // Re-importing with the correct suite type lets settings absent from the Advanced
                 // suite be read too; the old suite must be removed first so two suites do not
                 // share an ID.
-                if (settingsType != SegmentationSettingType.Advanced)
+                if (settingsType != SegmentationSettingType.Basic)
                 {
                     serializer.RemoveParameter(serializer._trainingSettings.ID);
                     serializer._trainingSettings = SegmentationTrainingSettingFactory.CreateDefaultSetting(settingsType);

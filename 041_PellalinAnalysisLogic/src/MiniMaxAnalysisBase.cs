@@ -52,7 +52,7 @@ namespace Pellalin.Analysis.Logic
                     this, _AvailableSummaryMeasurementsId, string.Empty, string.Empty);
 
             this.AnalysisType = FixedEnumParameter<AnalysisType>.Create(
-                    this, "AnalysisTypeId", string.Empty, string.Empty, AnalysisType.PerObject);
+                    this, "AnalysisTypeId", string.Empty, string.Empty, (int)Logic.AnalysisType.PerObject);
             this.AnalysisType.SetIsPersistent(true);
 
             this.WellRois = CollectionParameter<SiteRoi>.Create(this, _WellRoisId, string.Empty, string.Empty);
@@ -403,7 +403,7 @@ namespace Pellalin.Analysis.Logic
             // Local thresholding builds its configuration from the step's fields; any other method
             // uses the stored training parameters, which may be null, and in that case null is
             // returned.
-            if (step.SegmentationMethod == MiniMaxSegmentationMethod.LocalThresholding)
+            if (step.SegmentationMethod == MiniMaxSegmentationMethod.LocalThreshold)
             {
                 configuration =
                     new LocalThresholdSegmentationConfiguration
@@ -874,10 +874,10 @@ namespace Pellalin.Analysis.Logic
         {
             switch (type)
             {
-                case AnalysisType.PerObject:
+                case Logic.AnalysisType.PerObject:
                     return true;
 
-                case AnalysisType.NonSplitting:
+                case Logic.AnalysisType.NonSplitting:
                     return true;
 
                 default:

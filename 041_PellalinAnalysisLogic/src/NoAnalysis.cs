@@ -16,7 +16,7 @@ namespace Pellalin.Analysis.Logic
         public NoAnalysis() : base(_NoAnalysisId, string.Empty)
         {
             Name = ValueParameter<string>.Create(this, _NoAnalysisId, UserStrings.NoAnalysisName, UserStrings.NoAnalysisDescription, UserStrings.NoAnalysisName);
-            AnalysisType.SetValue((int)MiniMaxAnalysisType.NoAnalysis);
+            AnalysisType.SetValue((int)Logic.AnalysisType.None);
         }
 
         public override bool IsClassificationEnabled => false;

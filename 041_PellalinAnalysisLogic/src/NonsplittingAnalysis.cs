@@ -18,7 +18,7 @@ namespace Pellalin.Analysis.Logic
             Steps.Add(SegmentationStep.CreateNonSplittingStep(this));
             Steps.Add(new MeasurementSelectionStep(this));
 
-            AnalysisType.SetValue((int)MiniMaxAnalysisType.NonSplittingAnalysis);
+            AnalysisType.SetValue((int)Logic.AnalysisType.NonSplitting);
         }
 
         public override bool IsClassificationEnabled => false;

@@ -19,7 +19,6 @@ using BelleRo.CacheManager;
 using BelleRo.Globals;
 using GALRARIX.PluginsFrameworkManager;
 using GALRARIX.ImagingDeviceInterface;
-using MD.Primitives;
 using GALRARIX.CommonComponents.Logging;
 
 namespace Pellalin.Analysis.Logic

@@ -26,7 +26,7 @@ namespace Pellalin.Analysis.Logic
             Steps.Add(_classificationStep);
             Steps.Add(new MeasurementSelectionStep(this));
 
-            AnalysisType.SetValue((int)MiniMaxAnalysisType.PerObjectAnalysis);
+            AnalysisType.SetValue((int)Logic.AnalysisType.PerObject);
             // A persistent copy of the enabled flag, seeded from the step's current state, so the
             // setting is saved along with this analysis.
             _isClassificationEnabled = ValueParameter<bool>.Create(this, _IsClassificationEnabledId, string.Empty, string.Empty, _classificationStep.IsEnabled.GetValue());

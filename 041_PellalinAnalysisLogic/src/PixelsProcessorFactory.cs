@@ -92,7 +92,7 @@ namespace Pellalin.Analysis.Logic
                     var shadingPath = _pathfinder.GetShadingPath(wavelength);
                     // A missing path or file stores null, so later lookups fall through to the
                     // plain conversion. A repeated wavelength replaces the earlier entry.
-                    _shadingPixels[wavelength] = shadingPath != null && File.Exists(shadingPath) ? PixelsUtilities.Factory(shadingPath) : null;
+                    _shadingPixels[wavelength] = shadingPath != null && File.Exists(shadingPath) ? PixelsUtilities.Factory(shadingPath, 0, 0) : null;
                 }
             }
         }

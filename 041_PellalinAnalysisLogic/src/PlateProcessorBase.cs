@@ -225,7 +225,7 @@ namespace Pellalin.Analysis.Logic
             case 16:
               // get file name formatting for image save
               IImageFileNameFormatter imageFileNameFormatter =
-                  ImageFileNameFormatterFactory.GetFileNameFormatter(_experiment, analysisChannel.Step,
+                  ImageFileNameFormatterFactory.GetFileNameFormatter(analysisWellDataset, analysisChannel.Step,
                                                                  imageDescription.SiteInfo.SiteX, imageDescription.SiteInfo.SiteY,
                                                                  _experimentInfo.ImagesDirectoryRelative);
 
@@ -367,7 +367,7 @@ namespace Pellalin.Analysis.Logic
             // opening.
             var dataset = _experiment.CreateNewDataset(name, _channels);
 
-            DatasetMeasurementManager.CreateAndLinkManager(dataset, null);
+            DatasetMeasurementManager.CreateAndLinkManager(dataset, null, false);
             // create the rest of the data sets in non immediate mode
             foreach (var datasetName in arrDatasetNames.Skip(1))
             {

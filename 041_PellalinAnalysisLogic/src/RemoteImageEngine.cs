@@ -164,7 +164,7 @@ namespace Pellalin.Analysis.Logic
              return objExecutingAssemblies;
         }
 
-        private void _AcquisitionDeviceDeviceErrorEvent(object sender, CommunicationErrorEventArgs e)
+        private void _AcquisitionDeviceDeviceErrorEvent(object sender, GALRARIX.ImageAcquisitionInterface.CommunicationErrorEventArgs e)
         {
             _OnErrorEvent(this, new ErrorEventArgs(e.Error));
         }
@@ -293,7 +293,7 @@ namespace Pellalin.Analysis.Logic
             if (experimentParameters == null || experimentParameters.AcquisitionInfo == null)
             {
                 _ReportErrorAndCleanup(AssemblyErrorCodeHelper.WrongArgumentError);
-                return RejectionCode.Accepted;
+                return RejectionCode.Success;
             }
             try
             {
@@ -311,19 +311,19 @@ namespace Pellalin.Analysis.Logic
                         // request that arrives while an experiment runs still overwrites this
                         // field.
                         _analysisManager = new MiniMaxAnalysisManager();
-                        _analysisManager.CreateAnalysis(analysisConfiguration);
+                        _analysisManager.CreateAnalysis(analysisConfiguration, null);
                     }
                     catch (PellalinAnalysisAppLogicFailureException analysisCreateError)
                     {
                         _experimentProcessing = null;
                         this._ReportExceptionAndCleanup(analysisCreateError);
-                        return RejectionCode.Accepted;
+                        return RejectionCode.Success;
                     }
                 }
                 else
                 {
                     _analysisManager = new MiniMaxAnalysisManager();
-                    _analysisManager.CreateAnalysis(null);
+                    _analysisManager.CreateAnalysis(null, null);
                 }
 
                 // Critical Section Starts //
@@ -338,7 +338,7 @@ namespace Pellalin.Analysis.Logic
                     if (_experimentRunning || !_InitializeAcquisitionDevice())
                     {
                         _ReportErrorAndCleanup(new ComponentError(AssemblyErrorCode.InstrumentNotReady));
-                        return RejectionCode.Accepted;
+                        return RejectionCode.Success;
                     }
 
                     experimentOut.ExperimentName = experimentParameters.ExperimentInfo.Name;
@@ -369,16 +369,16 @@ namespace Pellalin.Analysis.Logic
                             ExperimentPath = plateProcessor.FullExperimentPath
                         };
 
-                        return RejectionCode.Accepted;
+                        return RejectionCode.Success;
                     }
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
                 // Critical Section ends //
             }
             catch (Exception exception)
             {
                 _ReportExceptionAndCleanup(exception);
-                return RejectionCode.UnSpecifiedError;
+                return RejectionCode.Unknown;
             }
         }
 
@@ -430,7 +430,7 @@ namespace Pellalin.Analysis.Logic
         public RejectionCode Initialize()
         {
             StopExperiment();
-            return RejectionCode.Accepted;
+            return RejectionCode.Success;
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:Do not catch general exception types")]
@@ -460,7 +460,7 @@ namespace Pellalin.Analysis.Logic
                 }
             }
 
-            return RejectionCode.Accepted;
+            return RejectionCode.Success;
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:Do not catch general exception types")]
@@ -470,7 +470,7 @@ namespace Pellalin.Analysis.Logic
             {
                 LoggerFactory.Logger.Debug("ProcessDataset - command parameters missing");
                 _ReportErrorAndCleanup(AssemblyErrorCodeHelper.WrongArgumentError);
-                return RejectionCode.Accepted;
+                return RejectionCode.Success;
             }
             // AcquisitionInfo may be null here. The helper skips null.
             SetZeroForTLEmissionWavelength(processDataset.AcquisitionInfo);
@@ -479,7 +479,7 @@ namespace Pellalin.Analysis.Logic
             {
                 LoggerFactory.Logger.Debug("ProcessDataset - Experiment images does not exist.");
                 _ReportErrorAndCleanup(AssemblyErrorCodeHelper.ExperimentDoesNotExistsError);
-                return RejectionCode.Accepted;
+                return RejectionCode.Success;
 
             }
             
@@ -489,7 +489,7 @@ namespace Pellalin.Analysis.Logic
                 {
                     LoggerFactory.Logger.Debug("ProcessDataset - Experiment running");
                     _ReportErrorAndCleanup(AssemblyErrorCodeHelper.InstrumentNotReadyError);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
 
                 try
@@ -497,12 +497,12 @@ namespace Pellalin.Analysis.Logic
                     string analysisConfiguration = processDataset.AnalysisInfo.SerializedData;
                     _ValidateConfiguration(analysisConfiguration);
                     _analysisManager = new MiniMaxAnalysisManager();
-                    _analysisManager.CreateAnalysis(analysisConfiguration);
+                    _analysisManager.CreateAnalysis(analysisConfiguration, null);
                 } catch(PellalinAnalysisAppLogicFailureException analysisCreateError)
                 {
                     _experimentProcessing = null;
                     this._ReportExceptionAndCleanup(analysisCreateError);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
 
                 try
@@ -519,7 +519,7 @@ namespace Pellalin.Analysis.Logic
                     {
                         LoggerFactory.Logger.Debug("ProcessDataset - Acquisition Device initialization failed.");
                         _ReportErrorAndCleanup(AssemblyErrorCodeHelper.InstrumentNotReadyError);
-                        return RejectionCode.Accepted;
+                        return RejectionCode.Success;
                     }
                     _experimentProcessing = ExistingPlateProcessor.CreatetExperimentProcessing(acquisitionDeviceConfig, _analysisEngine, _RaiseExperimentDatasetCreatedEvent,
                         processDataset.AcquisitionInfo, processDataset.ExperimentInfo, _currentAcquisitionDevice);
@@ -528,13 +528,13 @@ namespace Pellalin.Analysis.Logic
                     _experimentProcessing.ErrorEvent += _OnErrorEvent;
                     
                     _experimentProcessing.StartProcessing();
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
                 catch (Exception e)
                 {
                     LoggerFactory.Logger.Debug("ProcessDataset - Exception \n" + e.Message + "\n" + e.StackTrace);
                     _ReportExceptionAndCleanup(e);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
             }
         }
@@ -568,13 +568,13 @@ namespace Pellalin.Analysis.Logic
         public RejectionCode ExperimentExists(NewExperimentParams experimentParameters, out ExperimentExistsParams valueOut)
         {
             valueOut = null;
-            return RejectionCode.Accepted;
+            return RejectionCode.Success;
         }
 
         public RejectionCode GetInstrumentStatus(ref ImagingSystemStatus systemStatus)
         {
             systemStatus.Info = "Test Info";
-            return RejectionCode.Accepted;
+            return RejectionCode.Success;
         }
 
         public RejectionCode GetInstrumentInfo(ref ImagingSystemInfo systemInfo)
@@ -583,7 +583,7 @@ namespace Pellalin.Analysis.Logic
             AssemblyName assemblyName = executingAssembly.GetName();
             systemInfo.ApplicationName = assemblyName.Name;
             systemInfo.ApplicationVersion = assemblyName.Version.Major.ToString(CultureInfo.InvariantCulture);
-            return RejectionCode.Accepted;
+            return RejectionCode.Success;
         }
 
         [SuppressMessage("Microsoft.Design", "CA1031:Do not catch general exception types")]
@@ -596,7 +596,7 @@ namespace Pellalin.Analysis.Logic
                 if (imageParameters == null || null == imageParameters.AcquisitionInfo)
                 {
                     _ReportErrorAndCleanup(AssemblyErrorCodeHelper.WrongArgumentError);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
                 LoggerFactory.Logger.Debug("RequestImages - Getting Acquisition Device");
                 // Discarded by the initialize call below, which closes it and fetches the device
@@ -606,7 +606,7 @@ namespace Pellalin.Analysis.Logic
                 {
                     LoggerFactory.Logger.Debug("RequestImages - Either experiment Running or AcquisitionDevice Not initialized");
                     _ReportErrorAndCleanup(AssemblyErrorCodeHelper.InstrumentNotReadyError);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
                 
                 try
@@ -620,7 +620,7 @@ namespace Pellalin.Analysis.Logic
                 {
                     LoggerFactory.Logger.Debug(exception.Message);
                     _ReportErrorAndCleanup(AssemblyErrorCodeHelper.WrongArgumentError);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
                 _experimentProcessing.ExperimentComplete += _ExperimentCommandCompleted;
                 _experimentProcessing.ErrorEvent += _OnErrorEvent;
@@ -631,13 +631,13 @@ namespace Pellalin.Analysis.Logic
                 LoggerFactory.Logger.Debug("RequestImages - Done");
 
             }
-            return RejectionCode.Accepted;
+            return RejectionCode.Success;
            }
             catch (Exception exception)
             {
                 LoggerFactory.Logger.Debug("RequestImages - Exception \n" + exception.Message + "\n" + exception.StackTrace);
                 _ReportExceptionAndCleanup(exception);
-                return RejectionCode.Accepted;
+                return RejectionCode.Success;
             }
         }
 
@@ -649,7 +649,7 @@ namespace Pellalin.Analysis.Logic
                 if (null == imageParameters || imageParameters.ExperimentInfo == null)
                 {
                     _ReportErrorAndCleanup(AssemblyErrorCodeHelper.WrongArgumentError);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
                 SetZeroForTLEmissionWavelength(imageParameters.AcquisitionInfo);
                 
@@ -657,7 +657,7 @@ namespace Pellalin.Analysis.Logic
                 {
                     LoggerFactory.Logger.Debug("RequestDatasetImages - Experiment Images does not exist");
                     _ReportErrorAndCleanup(AssemblyErrorCodeHelper.ExperimentDoesNotExistsError);
-                    return RejectionCode.Accepted;
+                    return RejectionCode.Success;
                 }
                 
                 lock (_lockObject)
@@ -667,7 +667,7 @@ namespace Pellalin.Analysis.Logic
                     {
                         LoggerFactory.Logger.Debug("RequestDatasetImages - Experiment running or acquisition device initialization failed.");
                         _ReportErrorAndCleanup(AssemblyErrorCodeHelper.InstrumentNotReadyError);
-                        return RejectionCode.Accepted;
+                        return RejectionCode.Success;
                     }
 
                     _experimentProcessing = new RequestedExperimentDataProcessing(imageParameters.AcquisitionInfo, ImageNotificaton, _currentAcquisitionDevice, _ReanalysisTrue);
@@ -681,9 +681,9 @@ namespace Pellalin.Analysis.Logic
             {
                 LoggerFactory.Logger.Debug("RequestDatasetImages - Exception \n" + exception.Message + "\n" + exception.StackTrace);
                 _ReportExceptionAndCleanup(exception);
-                return RejectionCode.Accepted;
+                return RejectionCode.Success;
             }
-            return RejectionCode.Accepted;
+            return RejectionCode.Success;
         }
 
         /// <summary>
@@ -737,7 +737,7 @@ namespace Pellalin.Analysis.Logic
         #endregion 
 
         #region Logging
-        static void _OnDeviceErrorEvent(object sender, CommunicationErrorEventArgs communicationErrorEventArgs)
+        static void _OnDeviceErrorEvent(object sender, GALRARIX.ImagingDeviceInterface.CommunicationErrorEventArgs communicationErrorEventArgs)
         {
         }
 

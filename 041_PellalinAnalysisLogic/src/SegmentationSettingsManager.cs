@@ -76,13 +76,13 @@ namespace Pellalin.Analysis.Logic {
 
 		internal static string GetFileExtension(SegmentationSettingType settingType, double wavelength) {
 			switch (settingType) {
-				case SegmentationSettingType.TLObj:
+				case SegmentationSettingType.CellCount:
 					// A wavelength matching 0.0 is treated as transmitted light; any other
 					// wavelength gets the fluorescence extension, so the mode selects which files
 					// are listed.
 					return WavelengthUtilities.DoesWavelengthMatch(wavelength, 0.0) ? _TLCellSettingFileExtension : _FLCellSettingFileExtension;
 
-				case SegmentationSettingType.TLBasic:
+				case SegmentationSettingType.Basic:
 					return WavelengthUtilities.DoesWavelengthMatch(wavelength, 0.0) ? _TLBasicSettingFileExtension : _FLBasicSettingFileExtension;
 
 				default:
@@ -131,7 +131,7 @@ namespace Pellalin.Analysis.Logic {
 		private void _InitializeSettings(SegmentationTrainingParameters storedParameters) {
 			// initialize to a default setting
 			_availableSettings.Clear();
-			SegmentationTrainingParameters segmentationParameters = _settingType == SegmentationSettingType.TLObj ? new TLCountCellsSegmentationTrainingParameters() : new SegmentationTrainingParameters();
+			SegmentationTrainingParameters segmentationParameters = _settingType == SegmentationSettingType.CellCount ? new TLCountCellsSegmentationTrainingParameters() : new SegmentationTrainingParameters();
 			string settingName = UserStrings.SegmentationSettingNew;
 			_settingExtension = GetFileExtension(_settingType, _wavelength);
 			_availableSettings[settingName] = new SettingData(settingName, string.Empty, _settingExtension, _storedSettingName, StoredSettingUpdateTime, segmentationParameters);

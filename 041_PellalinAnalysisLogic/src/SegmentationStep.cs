@@ -217,7 +217,7 @@ namespace Pellalin.Analysis.Logic
             Name = ValueParameter<string>.Create(this, _NameId, splitCells ? UserStrings.PerObjectSegmentationStepName : UserStrings.NonSplittingSegmentationStepName, splitCells ? UserStrings.PerObjectSegmentationStepDescription : UserStrings.NonSplittingSegmentationStepDescription, string.Empty);
 
             _parentAnalysis = parentAnalysis;
-            _settingType = splitCells ? SegmentationSettingType.PerObject : SegmentationSettingType.NonSplitting;
+            _settingType = splitCells ? SegmentationSettingType.CellCount : SegmentationSettingType.Basic;
 
             SegmentationSettingsManager = new SegmentationSettingsManager(_settingType, _parentAnalysis.SelectedWavelengthForFind.GetValue());
 

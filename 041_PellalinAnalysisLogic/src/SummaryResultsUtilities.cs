@@ -213,12 +213,12 @@ namespace Pellalin.Analysis.Logic
             // Classification columns are switched on because the callback filters rows by boolean
             // columns named after classifications and the exclude label.
             query.EnableDefaultColumns();
-            query.SetColumnSourceEnableState(ColumnSource.Classifications, true);
+            query.SetColumnSourceEnableState(ColumnSource.Classification, true);
 
             var configuration = analysis as AnalysisConfigurationSuite;
             // Only non-custom assays get the area filter; custom assays and analyses that are not
             // AnalysisConfigurationSuite summarize every object.
-            if ((configuration != null) && (configuration.SelectedAssay.GetValueAsEnum() != AssayType.Custom))
+            if ((configuration != null) && (configuration.SelectedAssay.GetValueAsEnum() != Assay.Custom))
             {
                 // Only add filters when we have standard assays chosen
                 query.AddRangeFilter(

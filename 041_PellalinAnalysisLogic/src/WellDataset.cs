@@ -383,10 +383,10 @@ namespace Pellalin.Analysis.Logic
       var stageStep = StageFromSite(x, y);
 
       var planeLocation = new SinglePlaneLocation(
-          timePointIndex: 0, 
-          zStackIndex: 0, 
-          channelIndex: channel, 
-          stageIndex: stageStep);
+          zStep: 0, 
+          timeStep: 0, 
+          channelStep: channel, 
+          stageStep: stageStep);
       return planeLocation;
     }
 

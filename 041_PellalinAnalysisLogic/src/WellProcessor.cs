@@ -179,7 +179,7 @@ namespace Pellalin.Analysis.Logic
 
         for (var channelStep = 0; channelStep < channelFilenames.Count; channelStep++)
         {
-          dataTable.AddMetadataToDataTable(_dataset.GetSitePlaneLocation(siteX, siteY, channelStep));
+          dataTable.AddMetadataToDataTable(_dataset.GetSitePlaneLocation(siteX, siteY, channelStep), null);
         }
 
         dataTable.UpdateDatasetMetadata();

@@ -9,9 +9,10 @@ using System.Windows.Input;
 using System.Windows.Media;
 using Infragistics.Windows.Editors;
 using Infragistics.Windows.Ribbon;
+using Key = System.Windows.Input.Key;
 using BelleRo.Globals;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using static BelleRo.Utilities.ExceptionReporter;
 using BelleRo.Utilities.Parameters;
 
 namespace BelleRo.Controls

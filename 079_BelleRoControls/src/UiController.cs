@@ -8,6 +8,7 @@ using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Parameters;
 using BelleRo.StatusOutput;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 #endregion
 
