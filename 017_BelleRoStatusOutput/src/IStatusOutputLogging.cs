@@ -13,7 +13,11 @@ namespace BelleRo.StatusOutput
         Info,
         Warn,
         Error,
-        Fatal
+        Fatal,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Detail = Debug,
+        Performance = Debug,
     }
 
     #endregion

@@ -10,6 +10,7 @@ using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 using System.Xml;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Acquisition
 {
@@ -162,6 +163,12 @@ namespace BelleRo.Acquisition
 		{
 			throw new NotSupportedException(
 				"Empty constructor not supported in AcquisitionClientAction");
+		}
+
+		///Runs the action with itself as the argument, which is what ActionCallback expects.
+		public void Execute()
+		{
+			Execute(this);
 		}
 
 		///Add the Action to the queue manager queue,

@@ -17,6 +17,7 @@ using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
 using BelleRo.Utilities.Parameters;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Acquisition
 {
@@ -638,10 +639,10 @@ namespace BelleRo.Acquisition
                 {
                     switch (device.Usage)
                     {
-                        case DeviceUsage.XMotor:
+                        case DeviceUsage.StageX:
                             StageSettings.AddDeviceXToXMotorCollection(device.Name);
                             break;
-                        case DeviceUsage.YMotor:
+                        case DeviceUsage.StageY:
                             StageSettings.AddDeviceYToYMotorCollection(device.Name);
                             break;
                         case DeviceUsage.ZMotor:
@@ -1899,11 +1900,11 @@ namespace BelleRo.Acquisition
         {
             // These Z motor roles follow whichever of Z1 or Z2 the selector names, but only if
             // that axis is connected. Otherwise the role is disconnected.
-            if (StageSettings.AutofocusZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z1 && ActiveZPosition.IsConnected)
+            if (StageSettings.AutofocusZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z1Motor && ActiveZPosition.IsConnected)
             {
                 AutofocusZMotor.ConnectToClientParameter(ActiveZPosition.DeviceName, "position");
             }
-            else if (StageSettings.AutofocusZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z2 && ActiveZ2Position.IsConnected)
+            else if (StageSettings.AutofocusZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z2Motor && ActiveZ2Position.IsConnected)
             {
                 AutofocusZMotor.ConnectToClientParameter(ActiveZ2Position.DeviceName, "position");
             }
@@ -1920,11 +1921,11 @@ namespace BelleRo.Acquisition
 
         internal void ConnectToCorrectTravelOffsetZMotor()
         {
-            if (StageSettings.TravelOffsetZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z1 && ActiveZPosition.IsConnected)
+            if (StageSettings.TravelOffsetZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z1Motor && ActiveZPosition.IsConnected)
             {
                 TravelOffsetZMotor.ConnectToClientParameter(ActiveZPosition.DeviceName, "position");
             }
-            else if (StageSettings.TravelOffsetZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z2 && ActiveZ2Position.IsConnected)
+            else if (StageSettings.TravelOffsetZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z2Motor && ActiveZ2Position.IsConnected)
             {
                 TravelOffsetZMotor.ConnectToClientParameter(ActiveZ2Position.DeviceName, "position");
             }
@@ -1941,11 +1942,11 @@ namespace BelleRo.Acquisition
 
         internal void ConnectToCorrectZSeriesZMotor()
         {
-            if (StageSettings.ZSeriesZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z1 && ActiveZPosition.IsConnected)
+            if (StageSettings.ZSeriesZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z1Motor && ActiveZPosition.IsConnected)
             {
                 ZSeriesZMotor.ConnectToClientParameter(ActiveZPosition.DeviceName, "position");
             }
-            else if (StageSettings.ZSeriesZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z2 && ActiveZ2Position.IsConnected)
+            else if (StageSettings.ZSeriesZMotorSelector.GetValueAsEnum() == ZMotorSelector.Z2Motor && ActiveZ2Position.IsConnected)
             {
                 ZSeriesZMotor.ConnectToClientParameter(ActiveZ2Position.DeviceName, "position");
             }

@@ -18,6 +18,8 @@ using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
+using ParameterFacet = BelleRo.Utilities.Parameters.Facets;
 
 namespace BelleRo.Acquisition
 {
@@ -114,7 +116,7 @@ namespace BelleRo.Acquisition
 
 			SetFocusStabilizerRunner(focusStabilizerRunner);
 
-			SecondsUntilNextAcquisition = ValueParameter<double>.Create(this, "SecondsUntilNextAcquisition", UserStrings.SecondsUntilNextAcquisitionDisplayName, UserStrings.SecondsUntilNextAcquisitionDescription, ParameterFacet.IsValuePeeked | ParameterFacet.IsHardware);
+			SecondsUntilNextAcquisition = ValueParameter<double>.Create(this, "SecondsUntilNextAcquisition", UserStrings.SecondsUntilNextAcquisitionDisplayName, UserStrings.SecondsUntilNextAcquisitionDescription, ParameterFacet.IsValuePeeked | ParameterFacet.IsHardware, 0.0);
 
 			TimeSeries = new TimeSeries(this);
 			AddParameter(TimeSeries);
@@ -132,7 +134,7 @@ namespace BelleRo.Acquisition
 			// If we don't do this, the collection doesn't get sorted at all.
 			StageSeries.StagePositions.GetDefaultCollectionView();
 
-			IsDisplayUpdateDisabled = ValueParameter<bool>.Create(this, "IsUpdateDisplayEnabled", UserStrings.AcquisitionIsDisplayUpdateDisabledName, UserStrings.AcquisitionIsDisplayUpdateDisabledDescription, ParameterFacet.IsValuePeeked | ParameterFacet.IsValuePersisted, initialValue: false);
+			IsDisplayUpdateDisabled = ValueParameter<bool>.Create(this, "IsUpdateDisplayEnabled", UserStrings.AcquisitionIsDisplayUpdateDisabledName, UserStrings.AcquisitionIsDisplayUpdateDisabledDescription, ParameterFacet.IsValuePeeked | ParameterFacet.IsValuePersisted, defaultValue: false);
 
 			var values =
 				new[]
@@ -141,10 +143,10 @@ namespace BelleRo.Acquisition
 					UserStrings.FrapModeTimelapseText // must match index/value of above
 				};
 			FrapAcquisitionMode = FixedEnumParameter<FrapMode>.Create(this, FrapModeId, string.Empty, string.Empty,
-				ParameterFacet.None, initialValue: (int) FrapMode.Timelapse, pretty: values);
+				ParameterFacet.None, defaultValue: (int) FrapMode.Timelapse, setValueAction: null, valueLabels: values);
 			FrapAcquisitionMode.ValuePropertyChanged += _HandleFrapModeChanged;
 
-			FrapPulseTimePoint = ValueParameter<int>.Create(this, FrapPulseTimePointId, UserStrings.FrapPulseTimePointDisplayName, UserStrings.FrapPulseTimePointDescription, ParameterFacet.IsValuePersisted | ParameterFacet.IsValuePeeked, initialValue:0, parameterLimit:new FixedLimitInt(0, Int32.MaxValue));
+			FrapPulseTimePoint = ValueParameter<int>.Create(this, FrapPulseTimePointId, UserStrings.FrapPulseTimePointDisplayName, UserStrings.FrapPulseTimePointDescription, ParameterFacet.IsValuePersisted | ParameterFacet.IsValuePeeked, defaultValue:0, limiter:new FixedLimitInt(0, Int32.MaxValue));
 
 			_DoUpdateAcquisitionSequence();
 

@@ -145,6 +145,10 @@ namespace BelleRo.Acquisition
 		/// Acquisition is a failure.
 		/// </summary>
 		Failure,
+
+		// The names the background correction runners set.
+		Completed,
+		Error,
 	}
 
 	/// <summary>

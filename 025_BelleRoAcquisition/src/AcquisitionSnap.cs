@@ -9,6 +9,7 @@ namespace BelleRo.Acquisition
     using Globals;
     using Hardware;
     using StatusOutput;
+    using Utilities;
     using Utilities.BaseTypes;
     using Utilities.Core;
     using Utilities.Image;
@@ -91,7 +92,7 @@ namespace BelleRo.Acquisition
             double exposureTimeMilliseconds = _GetExposureTimeForSnap();
             int binning = _GetBinningForSnap();
             int bitDepth = _GetCameraBitDepthForSnap();
-            Wavelength sourceWavelength = illuminationSetting.Wavelength;
+            var sourceWavelength = illuminationSetting.Wavelength;
             double sourceWavelengthNanometers = sourceWavelength.GetValue();
 
             var dictionary = new Dictionary<string, object>

@@ -6,9 +6,7 @@ namespace BelleRo.Acquisition
     using System.Globalization;
     using System.Threading;
 
-    using BelleRo.AcquisitionContracts;
     using BelleRo.Hardware;
-    using BelleRo.PersistentStorageContracts;
     using BelleRo.Utilities;
     using BelleRo.Utilities.Parameters;
 

@@ -9,6 +9,7 @@ using BelleRo.Globals;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Parameters;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Acquisition
 {
@@ -236,7 +237,7 @@ namespace BelleRo.Acquisition
             }
 
             _loadedContinuousDeviceNames = AcquisitionManager.Manager
-                .GetDeviceNamesByCategory(DeviceCategory.ContinuousDevice);
+                .GetDeviceNamesByCategory(DeviceCategory.Continuous);
 
             List<MouseControlSettingItem> oldItems =
                 MouseControllableDevices.Where(device =>

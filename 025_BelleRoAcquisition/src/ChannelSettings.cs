@@ -180,7 +180,7 @@ namespace BelleRo.Acquisition
             _runTimeExposure = new Dictionary<Int32, Double>();
 
             _IlluminationSettingName = ValueParameter<String>.Create(
-              parameterSuite: this,
+              container: this,
               id: _IlluminationSettingID,
               displayName: UserStrings.ChannelIlluminationSettingDisplayName,
               description: UserStrings.ChannelIlluminationSettingDescription,
@@ -193,7 +193,7 @@ namespace BelleRo.Acquisition
             IlluminationSetting = AcquisitionManager.Manager.GetIlluminationSettingByName("< None >");
 
             Name = ValueParameter<String>.Create(
-             parameterSuite: this,
+             container: this,
              id: _ChannelSettingNameID,
              displayName: UserStrings.ChannelDisplayName,
              description: UserStrings.ChannelDisplayDescription,
@@ -201,13 +201,13 @@ namespace BelleRo.Acquisition
              defaultValue: "< None >");
 
             PerChannelCameraParameters = CollectionParameter<ProtocolCameraParameter>.Create(
-              parameterSuite: this,
+              container: this,
               id: _PerChannelCameraParametersID,
               displayName: UserStrings.PerChannelCameraParameters,
               description: UserStrings.PerChannelCameraParametersDescription);
 
             PerChannelDeviceSettingItems = CollectionParameter<ProtocolPerChannelDeviceSetting>.Create(
-                parameterSuite: this,
+                container: this,
                 id: _PerChannelDeviceSettingItemsID,
                 displayName: String.Empty,
                 description: String.Empty);
@@ -216,13 +216,13 @@ namespace BelleRo.Acquisition
             // parameters. It only holds the snapshot taken by
             // StoreChannelDeviceParameterInformation.
             _tempPerChannelDeviceSettingItems = CollectionParameter<ProtocolPerChannelDeviceSetting>.Create(
-                parameterSuite: null,
+                container: null,
                 id: _PerChannelDeviceSettingItemsID,
                 displayName: String.Empty,
                 description: String.Empty);
 
             Exposure = ValueParameter<Double>.Create(
-                parameterSuite: this,
+                container: this,
                 id: ExposureID,
                 displayName: UserStrings.ExposureParameterDisplayName,
                 description: UserStrings.ExposureParameterDescription,
@@ -232,7 +232,7 @@ namespace BelleRo.Acquisition
             #region Acquisition Settings
 
             CenterOnly = ValueParameter<Boolean>.Create(
-                parameterSuite: this,
+                container: this,
                 id: _CenterOnlyID,
                 displayName: UserStrings.CenterOnlyDisplayName,
                 description: UserStrings.CenterOnlyDescription,
@@ -240,7 +240,7 @@ namespace BelleRo.Acquisition
                 defaultValue: false);
 
             ZOffset = ValueParameter<Double>.Create(
-                parameterSuite: this,
+                container: this,
                 id: _ZOffsetID,
                 displayName: UserStrings.ZOffsetDisplayName,
                 description: UserStrings.ZOffsetDescription,
@@ -248,15 +248,15 @@ namespace BelleRo.Acquisition
                 defaultValue: 0);
 
             AcquisitionFrequency = FixedEnumParameter<TimeAcquisitionFrequency>.Create(
-                parameterSuite: this,
-                id: _AcquisitionFrequencyID,
+                container: this,
+                name: _AcquisitionFrequencyID,
                 displayName: UserStrings.AcquisitionFrequencyDisplayName,
                 description: UserStrings.AcquisitionFrequencyDescription,
                 facets: Facets.ModifiableExternally | Facets.ModifiableInternally | Facets.Saved | Facets.Recalled,
                 defaultValue: (Int32)TimeAcquisitionFrequency.Once);
 
             AcquisitionRate = ValueParameter<Int32>.Create(
-                parameterSuite: this,
+                container: this,
                 id: _AcquisitionRateID,
                 displayName: UserStrings.AcquisitionRateDisplayName,
                 description: UserStrings.AcquisitionRateDescription,
@@ -264,7 +264,7 @@ namespace BelleRo.Acquisition
                 defaultValue: 1);
 
             AutoExposeRate = ValueParameter<Int32>.Create(
-              parameterSuite: this,
+              container: this,
               id: _AutoExposeRateID,
               displayName: UserStrings.AutoExposeRateDisplayName,
               description: UserStrings.AutoExposeRateDescription,
@@ -272,15 +272,15 @@ namespace BelleRo.Acquisition
               defaultValue: 1);
 
             AutoExposeFrequency = FixedEnumParameter<AutoExposeFrequency>.Create(
-              parameterSuite: this,
-              id: _AutoExposeFrequencyID,
+              container: this,
+              name: _AutoExposeFrequencyID,
               displayName: UserStrings.AutoExposeFrequencyDisplayName,
               description: UserStrings.AutoExposeFrequencyDescription,
               facets: Facets.ModifiableExternally | Facets.ModifiableInternally | Facets.Saved | Facets.Recalled,
               defaultValue: (Int32)BelleRo.Globals.AutoExposeFrequency.Once);
 
             IsAutoExposeUsed = ValueParameter<Boolean>.Create(
-                parameterSuite: this,
+                container: this,
                 id: _IsAutoExposeUsedID,
                 displayName: UserStrings.IsAutoExposeUsedDisplayName,
                 description: UserStrings.IsAutoExposeUsedDescription,
@@ -288,27 +288,27 @@ namespace BelleRo.Acquisition
                 defaultValue: false);
 
             AddDevice = CommandParameter.Create(
-                parameterSuite: this,
+                container: this,
                 id: _AddDeviceID,
                 displayName: UserStrings.ChannelSettingsAddDeviceDisplayname,
                 description: UserStrings.ChannelIlluminationSettingDescription,
-                executeDelegate: _AddDeviceSetting);
+                action: _AddDeviceSetting);
 
             RemoveDevice = CommandParameter.Create(
-                parameterSuite: this,
+                container: this,
                 id: _RemoveDeviceID,
                 displayName: UserStrings.ChannelSettingsRemoveDeviceDisplayname,
                 description: UserStrings.ChannelSettingRemoveDeviceDescription,
-                executeDelegate: _RemoveDeviceSetting);
+                action: _RemoveDeviceSetting);
 
             _AutoExposeEnableStateAccess = StateAccessParameter.Create(
-              parameterSuite: this, id: _AutoExposeEnableStateAccessID);
+              container: this, id: _AutoExposeEnableStateAccessID);
 
             // When IsAutoExposeUsed changes, the state access is re-evaluated, which in turn gates
             // every auto-expose parameter listed below.
             _AutoExposeEnableStateAccess.AddDependencyOn(
-              independentParameter: IsAutoExposeUsed,
-              machineIndependentAction:
+              dependedOn: IsAutoExposeUsed,
+              dependentDelegate:
                 _HandleIsAutofocusUsedChanged);
 
             AutoExposeSetting = new AutoExposeSetting();

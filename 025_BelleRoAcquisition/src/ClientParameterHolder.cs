@@ -2,10 +2,10 @@ using System;
 using System.Xml;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Parameters;
-using BelleRo.Utilities.Parameters.ParameterTypes;
 using System.Diagnostics.CodeAnalysis;
 using BelleRo.Utilities.BaseTypes;
 using System.Xml.Linq;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Acquisition
 {

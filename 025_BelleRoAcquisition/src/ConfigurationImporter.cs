@@ -453,6 +453,28 @@ namespace BelleRo.Acquisition
         }
 
         /// <summary>
+        /// Finds the loaded device of the given name and type.
+        /// </summary>
+        /// <exception cref="ConfigurationImporterException">Thrown when no loaded device of that name and type exists.</exception>
+        private static T _FindDeviceWithType<T>(string deviceName) where T : class, IDevice
+        {
+            foreach (IDevice loadedDevice in HardwareManager.LoadedDevices)
+            {
+                T device = loadedDevice as T;
+                if (device != null && device.Name == deviceName)
+                {
+                    return device;
+                }
+            }
+
+            throw new ConfigurationImporterException(
+                    string.Format(
+                    CultureInfo.CurrentCulture,
+                    "No device named {0} is loaded",
+                    deviceName));
+        }
+
+        /// <summary>
         /// Parses a device setting string
         /// </summary>
         /// <param name="keys">Setting string to parse as an array</param>
@@ -529,13 +551,13 @@ namespace BelleRo.Acquisition
                         switch (componentKey)
                         {
                             case MMShutterStateClose:
-                                item.Value.SetValueAsObject(ShutterCommand.Close);
+                                item.Value.SetValueAsObject(ShutterState.Close);
                                 break;
                             case MMShutterStateActive:
-                                item.Value.SetValueAsObject(ShutterCommand.AutomaticOpenClose);
+                                item.Value.SetValueAsObject(ShutterState.Active);
                                 break;
                             case MMShutterStateOpen:
-                                item.Value.SetValueAsObject(ShutterCommand.Open);
+                                item.Value.SetValueAsObject(ShutterState.Open);
                                 break;
                             default:
                                 _RaiseParsingException(keys[0]);

@@ -245,7 +245,8 @@ namespace BelleRo.Acquisition
                 parameter.Description,
                 (Facets.ManualSetup | Facets.Persistent),
                 ((IEnumParameter) parameter).EnumNames,
-                (int) parameter.GetValueAsObject());
+                (int) parameter.GetValueAsObject(),
+                null);
         }
 
         private void _LinkValueParameterToDevice<T> (IDeviceParameter parameter) where T : IComparable

@@ -14,6 +14,7 @@ using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
 using BelleRo.Utilities.Parameters;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Acquisition
 {

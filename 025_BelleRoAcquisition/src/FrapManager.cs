@@ -11,6 +11,7 @@ namespace BelleRo.Acquisition
 
    using BelleRo.Utilities.BaseTypes;
    using BelleRo.Utilities.Parameters;
+   using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 
    public class FrapManager

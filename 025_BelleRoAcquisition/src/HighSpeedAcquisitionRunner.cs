@@ -15,6 +15,7 @@ using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 using BelleRo.StatusOutput;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Acquisition
 {
@@ -423,7 +424,7 @@ namespace BelleRo.Acquisition
 
             IlluminationSetting illuminationSetting = HighSpeedSettings.InitialIlluminationSetting;
             bool isStreamToRam = (HighSpeedSettings.ImageSavingMode.GetValueAsEnum() ==
-                                  HighSpeedAcquisitionImageSavingMode.StreamToRam);
+                                  HighSpeedAcquisitionImageSavingMode.StreamToRAM);
             int numberOfImagesToBeAcquired = HighSpeedSettings.NumberOfTimePoints.GetValue();
             NumberOfImagesToBeAcquired = numberOfImagesToBeAcquired;
             _numberOfFramesQueuedToTransfer = 0;
@@ -474,11 +475,11 @@ namespace BelleRo.Acquisition
                     // When no frames were acquired there is nothing to keep, so the keep-data
                     // question is skipped and treated as No.
                     DialogResult userResponse = (NumberOfImagesToBeAcquired == 0)
-                        ? DialogResult.NO
+                        ? DialogResult.No
                         : QueryUser.DisplayYesNoDialog(
                             UserStrings.HighSpeedAcquisitionKeepAcquiredDataMessage,
-                            DialogResult.YES);
-                    if (userResponse == DialogResult.NO)
+                            DialogResult.Yes);
+                    if (userResponse == DialogResult.No)
                     {
                         shouldSaveData = false;
                         KeepData = false;
@@ -789,8 +790,8 @@ namespace BelleRo.Acquisition
                 if (_CancelProtocolIsPending())
                 {
                     DialogResult responseToUser = QueryUser.DisplayYesNoDialog(UserStrings.HighSpeedAcquisitionSaveAllDataMessage,
-                       DialogResult.YES);
-                    if (responseToUser == DialogResult.NO)
+                       DialogResult.Yes);
+                    if (responseToUser == DialogResult.No)
                     {
                         NumberOfImagesToBeAcquired = _numberOfFramesQueuedToTransfer;
                         break;

@@ -176,7 +176,8 @@ namespace BelleRo.Acquisition
 				UserStrings.DurationDescription,
 				Facets.IsSaved | Facets.IsModifiable | Facets.IsVisible,
 				0.0,
-				durationLimit);
+				durationLimit,
+				null);
 
 			// Assign the duration parameter we just created to the duration limiter
 			durationLimit.CurrentDuration = Duration;
@@ -194,7 +195,7 @@ namespace BelleRo.Acquisition
 					UserStrings.HighSpeedAcquisitionImageSavingModeDisplayName,
 					UserStrings.HighSpeedAcquisitionImageSavingModeDescription,
 					Facets.IsSaved | Facets.IsModifiable | Facets.IsVisible | Facets.IsLogged,
-					(int)HighSpeedAcquisitionImageSavingMode.RAMOnly,
+					(int)HighSpeedAcquisitionImageSavingMode.StreamToRAM,
 					null,
 					new Collection<string>
 					{
@@ -223,9 +224,9 @@ namespace BelleRo.Acquisition
 		internal void UpdateImageSavingMode(bool isCirularModeSupported)
 		{
 			_isCircularModeSupported = isCirularModeSupported;
-			if (!_isCircularModeSupported && ImageSavingMode.GetValueAsEnum() == HighSpeedAcquisitionImageSavingMode.SaveWhileAcquire)
+			if (!_isCircularModeSupported && ImageSavingMode.GetValueAsEnum() == HighSpeedAcquisitionImageSavingMode.SaveWhileAcquiring)
 			{
-				ImageSavingMode.ForceSetValue((int)HighSpeedAcquisitionImageSavingMode.RAMOnly);
+				ImageSavingMode.ForceSetValue((int)HighSpeedAcquisitionImageSavingMode.StreamToRAM);
 			}
 			ImageSavingMode.SetIsModifiable(_isCircularModeSupported);
 		}
@@ -276,7 +277,7 @@ namespace BelleRo.Acquisition
 						{
 							AcquisitionClientParameter circularModeProperty = cameraSettings["SequenceCircularModeEnable"];
 							bool isCirular = (ImageSavingMode.GetValueAsEnum() ==
-								HighSpeedAcquisitionImageSavingMode.SaveWhileAcquire);
+								HighSpeedAcquisitionImageSavingMode.SaveWhileAcquiring);
 							if ((bool)circularModeProperty.SynchronousGetValue(10000) != isCirular)
 							{
 								circularModeProperty.Value = isCirular;

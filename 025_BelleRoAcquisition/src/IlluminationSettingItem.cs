@@ -70,7 +70,7 @@ namespace BelleRo.Acquisition
         {
             // Shutter positions get an enum parameter so the value reads as a ShutterState, and
             // every other usage keeps the base value parameter.
-            if(usage == DeviceUsage.ShutterPosition)
+            if(usage == DeviceUsage.Shutter)
             {
                 Value = FixedEnumParameter<ShutterState>.Create(this,
                                                                 parameter.Name,
@@ -91,7 +91,7 @@ namespace BelleRo.Acquisition
         /// </summary>
         internal override void AddToQueue()
         {
-            if(Usage.GetValue() == DeviceUsage.ShutterPosition)
+            if(Usage.GetValueAsEnum() == DeviceUsage.Shutter)
             {
                 IDevice device = LocateLoadedDeviceOrCamera(DeviceName.GetValue());
                 switch((ShutterState)Value.Value)

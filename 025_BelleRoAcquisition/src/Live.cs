@@ -5,7 +5,7 @@ using BelleRo.Hardware;
 using BelleRo.PersistentStorage;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Parameters;
-using BelleRo.Utilities.Parameters.ParameterTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.Acquisition
 {

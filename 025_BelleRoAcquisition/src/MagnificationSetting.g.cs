@@ -156,7 +156,7 @@ namespace BelleRo.Acquisition
                   /* parameterID           */ _ObjectiveRefractionIndexMediaTypeParameterID,
                   /* displayName           */ UserStrings.MagnificationSettingObjectiveRefractionIndexMediaTypeDisplayName,
                   /* description           */ UserStrings.MagnificationSettingObjectiveRefractionIndexMediaTypeDescription,
-                  /* defaultValue          */ defaultValue: ObjectiveImmersionMediaType.Air);
+                  /* defaultValue          */ defaultValue: (int)ObjectiveImmersionMediaType.Air);
 
               EffectiveRefractionIndex.AddDependencyOn(
                   IsInManualMode,

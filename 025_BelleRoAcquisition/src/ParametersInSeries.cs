@@ -51,7 +51,7 @@ namespace BelleRo.Acquisition
         /// <param name="description">The description purposes.</param>
         /// <param name="facets">Which facets to have in the parameter.</param>
         public StepCount(ParameterSuite parameterSuite, string displayName, string description, Facets facets) :
-                        base(parameterSuite, NumberOfStepsID, displayName, description, facets, 1, new FixedLimitInt(1, int.MaxValue))
+                        base(parameterSuite, NumberOfStepsID, displayName, description, facets, 1, new FixedLimitInt(1, int.MaxValue), null)
         {
         }
 
@@ -102,8 +102,8 @@ namespace BelleRo.Acquisition
         /// <param name="displayName">The name to use for display purposes.</param>
         /// <param name="description">The description purposes.</param>
         /// <param name="facets">Which facets to have in the parameter.</param>
-        public IsUsed(ParameterSuite parameterSuite, string displayName, string description, Facets facets) :
-                        base(parameterSuite, IsSeriesUsedID, displayName, description, facets, false)
+        public IsUsed(ParameterSuite parameterSuite, string displayName, string description, Facets facets = Facets.Default) :
+                        base(parameterSuite, IsSeriesUsedID, displayName, description, facets, false, null, null)
         {
         }
 

@@ -5,7 +5,6 @@ using BelleRo.Utilities;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
 using BelleRo.Hardware;
-using BelleRo.Hardware.Camera;
 using BelleRo.PersistentStorage;
 using BelleRo.Utilities.Image.Arithmetic;
 using BelleRo.Utilities.Core;

@@ -20,6 +20,8 @@ using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Core.DisplayOperations;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
+using License = BelleRo.Licensing.License;
 
 namespace BelleRo.Acquisition
 {

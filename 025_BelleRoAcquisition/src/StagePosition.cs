@@ -6,7 +6,6 @@ using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
-using LocalizedDescriptionAttribute = BelleRo.Utilities.BaseTypes.LocalizedDescriptionAttribute;
 
 namespace BelleRo.Acquisition
 {

@@ -17,6 +17,7 @@ namespace BelleRo.Acquisition
 
   using CommandParameter = Utilities.Parameters.Windows.CommandParameter;
   using System.Xml.Linq;
+  using ParameterFacetId = BelleRo.Utilities.Parameters.Facets;
 
   [SuppressMessage("Microsoft.Naming", "CA1710:IdentifiersShouldHaveCorrectSuffix")]
   public class StageSeries : ProtocolSeriesBase, IProtocolSeriesInternal

@@ -340,7 +340,7 @@ namespace BelleRo.Acquisition
                                                                deviceName,
                                                                "tempDisplayName",
                                                                "tempDescription",
-                                                               Facets.StorageEnabled | Facets.DeviceRelated);
+                                                               Facets.StorageEnabled | Facets.DeviceRelated, null);
             motorToBeAdded.SetValue(deviceName);
             XMotorCollection.Add(motorToBeAdded);
         }
@@ -351,7 +351,7 @@ namespace BelleRo.Acquisition
                                                                deviceName,
                                                                "tempDisplayName",
                                                                "tempDescription",
-                                                               Facets.StorageEnabled | Facets.DeviceRelated);
+                                                               Facets.StorageEnabled | Facets.DeviceRelated, null);
             motorToBeAdded.SetValue(deviceName);
             YMotorCollection.Add(motorToBeAdded);
         }
@@ -363,7 +363,7 @@ namespace BelleRo.Acquisition
                 deviceName,
                 deviceName,
                 "tempDescription",
-                Facets.StorageEnabled | Facets.DeviceRelated);
+                Facets.StorageEnabled | Facets.DeviceRelated, null);
 
             motorToBeAdded.SetValue(deviceName);
             Z1MotorCollection.Add(motorToBeAdded);

@@ -74,7 +74,8 @@ namespace BelleRo.Acquisition
                 UserStrings.IntervalDescription,
                 Facets.UiIsModifiable | Facets.UiIsAvailable | Facets.UiIsVisible | Facets.IsPersistent,
                 (double) 0,
-                new FixedLimitDouble(0, Double.MaxValue));
+                new FixedLimitDouble(0, Double.MaxValue),
+                null);
 
             // create duration
             Duration = TimePeriodParameter.Create(
@@ -84,7 +85,8 @@ namespace BelleRo.Acquisition
                 UserStrings.DurationDescription,
                 Facets.UiIsModifiable | Facets.UiIsAvailable | Facets.UiIsVisible | Facets.IsPersistent,
                 (double) 0,
-                new FixedLimitDouble(0, Double.MaxValue));
+                new FixedLimitDouble(0, Double.MaxValue),
+                null);
 
             // create number of time points
             NumberOfTimePoints = ValueParameter<int>.Create(

@@ -3,12 +3,19 @@ namespace BelleRo.Globals
     public enum AcquisitionActionType
     {
         MoveDevices,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Hardware,
     }
 
     public enum AcquisitionActionTimeFrequency
     {
         SinglePoint,
         EveryNthPoint,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Once,
+        Frequent,
     }
 
     /// <summary>
@@ -37,6 +44,22 @@ namespace BelleRo.Globals
         OnCancel,
         //Add new trigger steps between here... 
         //...and here so the XML that we parse still works.
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        OnProtocolStart,
+        OnProtocolEnd,
+        OnProtocolOneStepBegin,
+        OnProtocolTriggerTime,
+        OnProtocolTriggerZ,
+        OnProtocolTriggerStagePosition,
+        BeforeProtocolAutofocus,
+        BeforeProtocolFocusStabilizer,
+        AfterProtocolTimeStep,
+        BeforePushToHardwareQueue,
+        OnCapture,
+        AllCaptureFinished,
+        ZStack,
+        StagePosition,
     }
 
     public enum AcquisitionModeType
@@ -45,5 +68,10 @@ namespace BelleRo.Globals
         SingleImageAcquisition,
         HighSpeedAcquisition,
         FrapAcquisition,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Multidimensional,
+        Interactive,
+        Frap,
     }
 }

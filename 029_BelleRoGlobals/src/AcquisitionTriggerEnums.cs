@@ -16,5 +16,9 @@ namespace BelleRo.Globals
         TimePoint,
         Channel,
         Special,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        None,
+        Time,
     };
 }

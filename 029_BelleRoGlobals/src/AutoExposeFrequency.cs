@@ -19,5 +19,9 @@ namespace BelleRo.Globals
         /// Specifies that auto-exposure should be performed for every nth location.
         /// </summary>
         EveryNthPoint,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Once,
+        Temporal,
     }
 }

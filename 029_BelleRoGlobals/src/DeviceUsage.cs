@@ -15,5 +15,12 @@ namespace BelleRo.Globals
         Magnification = 7,
         Camera = 8,
         Laser = 9,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Frap = 10,
+        MagnificationObjectiveControlDeviceRevolver = 11,
+        MagnificationObjectiveControlDeviceXPosition = 12,
+        MagnificationObjectiveControlDeviceYPosition = 13,
+        MagnificationObjectiveControlDeviceZPosition = 14,
     };
 }

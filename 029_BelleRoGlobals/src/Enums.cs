@@ -11,6 +11,10 @@ namespace BelleRo.Globals
         Undefined,
         Idle,
         Focusing,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Off,
+        On,
     }
 
     /// <summary>
@@ -27,6 +31,12 @@ namespace BelleRo.Globals
         /// Specifies that a specific channel should be collected in the channel dimension.
         /// </summary>
         SpecificChannel,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Always,
+        AllChannelSteps,
+        FirstUsedChannel,
+        SpecificStep,
     }
 
     /// <summary>
@@ -53,6 +63,10 @@ namespace BelleRo.Globals
         /// Specifies that an image should be acquired from a camera for the first and last time points.
         /// </summary>
         FirstAndLast,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Once,
+        Temporal,
     }
 
     /// <summary>
@@ -74,6 +88,9 @@ namespace BelleRo.Globals
         /// Specifies that autofocus should be performed for every nth location.
         /// </summary>
         EveryNthPoint,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        Nplanes,
     }
 
     [Scriptable]
@@ -125,6 +142,12 @@ namespace BelleRo.Globals
         /// Added after FirstAndLast, so earlier members keep their values.
         /// </summary>
         Never,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        AllTimeSteps,
+        FirstTimeStep,
+        NoTimeSteps,
+        Periodic,
     }
 
     /// <summary>
@@ -154,6 +177,16 @@ namespace BelleRo.Globals
         All,
 
         SpecificZ,
+
+        // The names 025 (BelleRo.Acquisition) uses.
+        AllZSteps,
+        NoZSteps,
+        SpecificStep,
+        AllPlanes,
+        TopPlane,
+        BottomPlane,
+        AtCorrectedZCenter,
+        NoZAction,
     }
 
     /// <summary>

@@ -865,5 +865,17 @@ namespace BelleRo.DeviceWrapper
         IXTriggerOut2Polarity = 0x08E8C239,
         IXTriggerOut1PulseWidth = 0x08E8C43A,
         IXTriggerOut2PulseWidth = 0x08E8C43B,
+
+        // The names 025 (BelleRo.Acquisition) uses; looked up by name, so each has a value of its own (family 0x08E9).
+        CAMERA_PARAM_Binning = 0x08E9C700,
+        CAMERA_PARAM_TRIGGER_SOFTWARE = 0x08E9C101,
+        CAMERA_PARAM_DISPLAY_BKGND_PROCESSED_FILENAME = 0x08E9C302,
+        CALIBRATION_STATE = 0x08E94103,
+        ZallevelDSD_DsdInterface = 0x08E9CD04,
+        ZallevelDSD_DsdInterfaceHandle = 0x08E9C705,
+        ZallevelDSD_AcousticFilterInterfaceHandle = 0x08E9C706,
+        ZallevelDSD_CalibrationFilePath = 0x08E9C307,
+        ZallevelDsd_LaserLine1 = 0x08E9C708,
+        ZallevelDsd_LaserLine2 = 0x08E9C709,
     }
 }

@@ -112,5 +112,10 @@ namespace BelleRo.DeviceWrapper
         MicroPointLaserGetMosaicMaskHeight = MicropointMosaicMaskHeight,
         MicroPointLaserMosaicMask = MicropointMosaicMask,
         MicroPointLaserEnableExternalTrigger = MicropointMosaicExternalTrigger,
+
+        // The names 025 (BelleRo.Acquisition) uses; looked up by name, a run of their own at 0x3A00.
+        DSD_CALIB_MODE = 0x10003A00,
+        DSD_STANDBY_MODE = 0x10003A01,
+        ZallevelDSD_FilterSet = 0x70003A02,
     }
 }

@@ -74,5 +74,11 @@ namespace BelleRo.DeviceWrapper
         // The names 113 (BelleRo.Hardware) uses; read-noise calibration, a run of its own after the processing-interface option (0x578).
         IL_START_INCREMENTAL_CALIBRATE_READ_NOISE = 0x5DC,
         IL_STOP_INCREMENTAL_CALIBRATE_READ_NOISE = 0x5DD,
+
+        // The names 025 (BelleRo.Acquisition) uses; looked up by name, a run of their own at 0x640.
+        POPUP_COMMAND_DSD_START_CALIBRATION = 0x640,
+        DSD_TRIGGER_FILE_IMPORT = 0x641,
+        DSD_TRIGGER_FILE_EXPORT = 0x642,
+        SAVE_PROCESSED_BACKGROUND_FILE = 0x643,
     }
 }

@@ -33,7 +33,12 @@ namespace BelleRo.Hardware
 		StreamEnd,
 		StreamImageReady,
 		EndSetParameter,
-		EndExecuteFunction
+		EndExecuteFunction,
+
+		// The names 025 (BelleRo.Acquisition) uses for the same messages.
+		Finish = EndTransfer,
+		StreamTransferDone = StreamImageReady,
+		Failure = Error,
 	}
 
 	/// <summary>

@@ -408,6 +408,14 @@ namespace BelleRo.Hardware
         }
 
         /// <summary>
+        /// Wait without a time limit for the queue being idle
+        /// </summary>
+        public static bool WaitForQueueIdle()
+        {
+            return WaitForQueueIdle(Timeout.Infinite);
+        }
+
+        /// <summary>
         /// Trigger the monitor thread to wake and check for work.
         /// </summary>
         private static void _TriggerMonitorWakeup()
@@ -735,6 +743,14 @@ namespace BelleRo.Hardware
         }
 
         /// <summary>
+        /// Pushes a set position operation with no action before the set.
+        /// </summary>
+        public static int PushSetPosition(IDevice device, object value, bool serializeMove)
+        {
+            return PushSetPosition(device, value, serializeMove, null);
+        }
+
+        /// <summary>
         /// Pushes a set position operation onto the device queue
         /// </summary>
         /// <param name="device"> The device from which to set position </param>
@@ -811,6 +827,14 @@ namespace BelleRo.Hardware
             }
 
             return operationId;
+        }
+
+        /// <summary>
+        /// Pushes a get parameter operation whose callback takes the value as T.
+        /// </summary>
+        public static int PushGetParameter<T>(IDeviceParameter deviceParameter, Action<T> action)
+        {
+            return PushGetParameter(deviceParameter, value => action((T)value));
         }
 
         /// <summary>

@@ -135,6 +135,14 @@ namespace BelleRo.Utilities.Parameters
     IsDefault = Modifiable | Overridable,
     Enabled = Modifiable | Available,
     Invisible = Modifiable | Available | Overridable,
-    Hidden = Invisible
+    Hidden = Invisible,
+
+    // The names 025 (BelleRo.Acquisition) uses, under its old names ParameterFacet and ParameterFacetId.
+    IsValuePeeked = Visible,
+    IsValuePersisted = Persistent,
+    IsHardware = DeviceRelated,
+    StateAccess = Modifiable,
+    CurrentValueChanged = Value,
+    IsAvailableChanged = Available
   }
 }

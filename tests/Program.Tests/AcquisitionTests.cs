@@ -1,0 +1,89 @@
+using System;
+using System.Collections.ObjectModel;
+using BelleRo.Acquisition;
+using BelleRo.Globals;
+using BelleRo.Utilities.BaseTypes;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The acquisition engine's logic that needs no hardware: the auto-expose exposure search, the
+    /// trigger specifications protocol actions are built from, and time-series segment planning.
+    /// </summary>
+    public class AcquisitionTests
+    {
+        private static Collection<ExposureInfo> Attempts(params ExposureInfo[] attempts)
+        {
+            return new Collection<ExposureInfo>(attempts);
+        }
+
+        private static ExposureInfo Attempt(double exposure, int intensity, bool saturated = false)
+        {
+            return new ExposureInfo { Exposure = exposure, RankIntensity = intensity, Saturated = saturated };
+        }
+
+        [Fact]
+        public void AutoExposeScalesOneAttemptToTheTargetIntensity()
+        {
+            ExposureCalculationReturn result = ExposureCalculator.CalculateNextExposure(Attempts(Attempt(100, 1500)), 3000, 1, 10000);
+
+            Assert.Equal(ExposureCalculationSuccessCode.Valid, result.SuccessCode);
+            Assert.Equal(200, result.Exposure);
+        }
+
+        [Fact]
+        public void AutoExposeInterpolatesThroughTheLastTwoAttemptsAndCutsSaturatedOnes()
+        {
+            ExposureCalculationReturn linear = ExposureCalculator.CalculateNextExposure(Attempts(Attempt(10, 1000), Attempt(20, 2000)), 3000, 1, 10000);
+            ExposureCalculationReturn saturated = ExposureCalculator.CalculateNextExposure(Attempts(Attempt(50, 4095, true)), 3000, 1, 10000);
+
+            Assert.Equal(30, linear.Exposure);
+            Assert.Equal(ExposureCalculationSuccessCode.Valid, linear.SuccessCode);
+            Assert.Equal(5, saturated.Exposure);
+        }
+
+        [Fact]
+        public void AutoExposeStopsAtTheLimitsAndOnUnchangedIntensities()
+        {
+            ExposureCalculationReturn atMax = ExposureCalculator.CalculateNextExposure(Attempts(Attempt(500, 100)), 3000, 1, 500);
+            ExposureCalculationReturn repeated = ExposureCalculator.CalculateNextExposure(Attempts(Attempt(10, 1000), Attempt(20, 1000)), 3000, 1, 10000);
+
+            Assert.Equal(ExposureCalculationSuccessCode.ExceedsExposureMax, atMax.SuccessCode);
+            Assert.Equal(ExposureCalculationSuccessCode.RepeatIntensities, repeated.SuccessCode);
+            Assert.Throws<AcquisitionFailureException>(() => ExposureCalculator.CalculateNextExposure(Attempts(Attempt(10, 1000)), 3000, 100, 10));
+        }
+
+        [Fact]
+        public void ActionSpecificationsFireAtTheirStepsAndCombineWithAnd()
+        {
+            var repeating = new RepeatingTimeSpecification(AcquisitionActionTriggerStep.AllCaptureFinished, 2, 3);
+            var channel = new SpecificChannelSpecification(AcquisitionActionTriggerStep.AllCaptureFinished, 1);
+            IActionSpecification<AcquisitionActionTriggerStep, PlaneLocation> both = repeating.And(channel);
+
+            Assert.True(repeating.IsTriggeredAt(AcquisitionActionTriggerStep.AllCaptureFinished, new PlaneLocation(0, 5, 0, 0)));
+            Assert.False(repeating.IsTriggeredAt(AcquisitionActionTriggerStep.AllCaptureFinished, new PlaneLocation(0, 4, 0, 0)));
+            Assert.False(repeating.IsTriggeredAt(AcquisitionActionTriggerStep.OnCapture, new PlaneLocation(0, 5, 0, 0)));
+            Assert.True(both.IsTriggeredAt(AcquisitionActionTriggerStep.AllCaptureFinished, new PlaneLocation(0, 8, 1, 0)));
+            Assert.False(both.IsTriggeredAt(AcquisitionActionTriggerStep.AllCaptureFinished, new PlaneLocation(0, 8, 0, 0)));
+            // A missing half leaves the other to decide alone.
+            Assert.True(channel.And(null).IsTriggeredAt(AcquisitionActionTriggerStep.AllCaptureFinished, new PlaneLocation(0, 0, 1, 0)));
+            Assert.Throws<ArgumentOutOfRangeException>(() => new RepeatingTimeSpecification(AcquisitionActionTriggerStep.AllCaptureFinished, 0, 0));
+        }
+
+        [Fact]
+        public void TimeSegmentKeepsDurationAndTimePointsInStep()
+        {
+            var segment = new TimeSeriesSegment();
+            // The time series opens its segments this way while the series is in use.
+            segment.EnableStateAccess.SetIsModifiable(true);
+
+            segment.Interval.Value = 100.0;
+            segment.NumberOfTimePoints.Value = 11;
+            Assert.Equal(1000.0, segment.Duration.GetValue());
+
+            segment.Duration.Value = 2000.0;
+            Assert.Equal(21, segment.NumberOfTimePoints.GetValue());
+        }
+    }
+}
