@@ -23,5 +23,29 @@ namespace SoftMaxPro.DynamicHelp
         {
             Help.ShowHelp(owner, HelpFile, HelpNavigator.TopicId, topicId);
         }
+
+        /// <summary>
+        /// Opens the help file at its contents.
+        /// </summary>
+        public static void ShowApplicationHelp()
+        {
+            Help.ShowHelp(null, HelpFile, HelpNavigator.TableOfContents);
+        }
+
+        /// <summary>
+        /// Opens the formula reference guide beside the executable.
+        /// </summary>
+        public static void ShowFormulaGuide()
+        {
+            System.Diagnostics.Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "FormulaReferenceGuide.pdf"));
+        }
+
+        /// <summary>
+        /// Opens the release notes beside the executable.
+        /// </summary>
+        public static void ShowReleaseNotes()
+        {
+            System.Diagnostics.Process.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ReleaseNotes.pdf"));
+        }
     }
 }

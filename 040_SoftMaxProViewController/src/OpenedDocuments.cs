@@ -66,6 +66,14 @@ namespace SoftMaxPro.ViewController
             return OpenProtocolOrDataFile(fileToBeOpened, true);
         }
 
+        /// <summary>
+        /// Opens a file of the recent-files list from the file system.
+        /// </summary>
+        public FileSelection OpenRecentFile(string fileName)
+        {
+            return OpenProtocolOrDataFile(new FileSelection { FileName = fileName, UseFilebased = true }, true);
+        }
+
         public FileSelection OpenDataFile()
         {
             var fileSelection = DocumentController.User.GetDataFileName(FileAccess.Read, DocumentController.LastOpenFolder, null);

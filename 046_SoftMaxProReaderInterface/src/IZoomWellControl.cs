@@ -7,7 +7,7 @@ namespace SoftMaxPro.ReaderInterface
     /// <summary>
     /// A reader's own control that shows selected wells enlarged (a window or a user control).
     /// </summary>
-    public interface IZoomWellControl
+    public interface IZoomWellControl : IDisposable
     {
         bool IsUserControl { get; }
         bool IsWindow { get; }

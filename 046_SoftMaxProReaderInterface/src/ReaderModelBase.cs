@@ -109,7 +109,9 @@ namespace SoftMaxPro.ReaderInterface
         ReaderDisconnected = Disconnected,
         StartMeasurements = Measuring,
         ReadInitializing = 2001,
-        PlateDrawerInitializing = 2002
+        PlateDrawerInitializing = 2002,
+        // Names the desktop program (063) uses.
+        StatusIdle = Idle
     }
 
     /// <summary>

@@ -397,6 +397,15 @@ namespace SoftMaxPro.Logger {
         Timeout = ReadTimings,
         Communication = ComPortDiscovery,
         StopRead = ReaderStopRead,
-        ProcessData = ReaderDataProcessing
+        ProcessData = ReaderDataProcessing,
+        // Names the desktop program (063) uses.
+        UserInteraction = 5000,
+        PlateEditor,
+        ExportFile,
+        Operational,
+        PROCESS_START,
+        SectionHierarchyWidget,
+        SmpClosedApplication,
+        CuvetteSetSectionReadSettingsUpdated
     }
 }

@@ -123,7 +123,13 @@ using System;
     ParabolaForMaxResp,
     ParabolaForMinResp,
     NonlinearRegressionFourParameterCode,
-    NonlinearRegressionThreeParameterCode
+    NonlinearRegressionThreeParameterCode,
+    // Names the desktop program (063) uses.
+    BestCustom = 2000,
+    Empirical,
+    LowerCustom,
+    UpperCustom,
+    Parametric
   };
 
   /**

@@ -11,15 +11,11 @@ using Infragistics.Windows.DataPresenter;
 using SoftMaxPro.Constants;
 using SoftMaxPro.DynamicHelp;
 using SoftMaxPro.ReaderFramework;
-using Infragistics.Windows.Helpers;
 using SMPProperties = SoftMaxProApp.Properties;
 using SoftMaxPro.ViewController.ViewModel;
-using SoftMaxPro.Reduction.Helpers;
 using SoftMaxPro.Reduction.ViewModel;
-using SoftMaxPro.Reduction;
 using SoftMaxPro.Reduction.UI;
-using SoftMaxPro.Plugin;
-using SoftMaxPro.Plugin.ViewController;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {

@@ -108,7 +108,7 @@ namespace SoftMaxProApp
 
         private void CommandBinding_PrintPreviewAllExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-                mSnapshotManagerUI.DoPrintOperation(new PrintRequest() {RequestType = PrintRequestType.PrintPreview,AdvancedPrintingViewModel = mAdvancePrintViewModel});
+                mSnapshotManagerUI.DoPrintOperation(new PrintRequest() {RequestType = PrintRequestType.Preview,AdvancedPrintingViewModel = mAdvancePrintViewModel});
                 Close();
         }
 

@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Services;
 using SoftMaxPro.DynamicHelp;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.ViewModel;

@@ -40,7 +40,7 @@ namespace SoftMaxProApp
             CommonHelpViewModel.NewInstance(this).TopicId = Properties.Resources.TopicIdAutoExportProperties;
 
             // in GxPDataPersistence you cannot select from protocol root folder
-            this.mProtocolFolder.IsEnabled = !SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.AutoSelect.IsGxP;
+            this.mProtocolFolder.IsEnabled = !((SoftMaxPro.IGxPOpenSave)SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.AutoSelect).IsGxP;
         }
 
         /// <summary>

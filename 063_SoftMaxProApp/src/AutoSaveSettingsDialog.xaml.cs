@@ -7,9 +7,9 @@ using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.Constants;
-using SoftMaxPro.Utilities.OpenSaveDialogHelper;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.ViewModel;
+using static SoftMaxPro.Utilities.OpenSaveDialogHelper;
 
 namespace SoftMaxProApp
 {

@@ -25,6 +25,7 @@ namespace SoftMaxProApp
     using SoftMaxProApp.Graph;
 
     using SystemColors = Infragistics.UltraChart.Shared.Styles.SystemColors;
+    using ApplicationController = SoftMaxPro.ApplicationController;
 
     /// <summary>
     /// This class is implementation of SmpGraph for bar graph.
@@ -169,8 +170,8 @@ namespace SoftMaxProApp
             // Options are applied and zoom is reset on both axes, so a new dataset never opens
             // inside the previous graph's zoom window.
             SetGraphOptions(GraphPlotControlVm.GraphPlotOptions);
-            ResetZoomingAndScrolling(AxisType.X_Axis, false);
-            ResetZoomingAndScrolling(AxisType.Y_Axis, false);
+            ResetZoomingAndScrolling(AxisType.X, false);
+            ResetZoomingAndScrolling(AxisType.Y, false);
         }
 
         private void SetChartTypeAndAxisLabels()
@@ -183,7 +184,7 @@ namespace SoftMaxProApp
             // The X axis is always linear because bars are placed by slot index. Only Y follows
             // the log-scale option.
             Chart.Axis.X.NumericAxisType = NumericAxisType.Linear;
-            Chart.Axis.Y.NumericAxisType = GraphOptions.YAxisScaleProperty == AxisScale.LinearScale ? NumericAxisType.Linear : NumericAxisType.Logarithmic;
+            Chart.Axis.Y.NumericAxisType = GraphOptions.YAxisScaleProperty == AxisScale.Linear ? NumericAxisType.Linear : NumericAxisType.Logarithmic;
             SetAxisXRange(GraphPlotControlVm.XAxisRangeMin, GraphPlotControlVm.XAxisRangeMax);
             SetAxisYRange(GraphPlotControlVm.YAxisRangeMin, GraphPlotControlVm.YAxisRangeMax);
             Chart.Axis.X.Labels.Visible = false;

@@ -13,7 +13,7 @@ namespace SoftMaxProApp
 		{
 			InitializeComponent();
 			// Sets the Window so that the Maximize and Minimize Buttons do not show up
-			ModifyWindow(SystemMenuMode.NoMaximizeOrMinimize);
+			ModifyWindow(SystemMenuMode.UseCustom);
 		}
 
 		/// <summary>

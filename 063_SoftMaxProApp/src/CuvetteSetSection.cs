@@ -245,6 +245,11 @@ namespace SoftMaxProApp
             this.ControllerCuvetteSetSection.ShowDisplayOptions(false);
         }
 
+        public override void NewFormula()
+        {
+            throw new NotImplementedException();
+        }
+
         public override void SwitchBetweenViews(bool isAlternateViewSelected)
         {
             if (mUserControl != null)
@@ -271,7 +276,7 @@ namespace SoftMaxProApp
                 {
                     // Owning the dialog by the main window keeps it modal over and centred on the
                     // application.
-                    readerSettingsPane.Owner = App.Current.MainWindow;
+                    readerSettingsPane.Owner = Application.Current.MainWindow;
                     readerSettingsPane.ShowDialog();
                     if (readerSettingsPane.DialogResult == true)
                     {

@@ -21,7 +21,7 @@ namespace SoftMaxProApp
         /// Controller section currently bound through DataContext; null whenever the DataContext is
         /// not a CuvetteSetSection.
         /// </summary>
-        CuvetteSetSection mControllerCuvetteSetSection;
+        SoftMaxPro.ViewController.CuvetteSetSection mControllerCuvetteSetSection;
         /// <summary>
         /// Holds the last cuvette view model used by add, insert or keyboard navigation; it does
         /// not track the current selection.
@@ -59,13 +59,13 @@ namespace SoftMaxProApp
         {
             // The old controls belong to the previous section's cuvettes and are disposed here,
             // not reused.
-            if ((e.OldValue is CuvetteSetSection) && mControllerCuvetteSetSection != null)
+            if ((e.OldValue is SoftMaxPro.ViewController.CuvetteSetSection) && mControllerCuvetteSetSection != null)
             {
                 RemoveAllCuvetteControls();
                 ((NotifyPropertyChanged)mControllerCuvetteSetSection).PropertyChanged -= mControllerCuvetteSetSection_PropertyChanged;
                 mControllerCuvetteSetSection = null;
             }
-            CuvetteSetSection controllerCuvetteSetSection = e.NewValue as CuvetteSetSection;
+            SoftMaxPro.ViewController.CuvetteSetSection controllerCuvetteSetSection = e.NewValue as SoftMaxPro.ViewController.CuvetteSetSection;
 
             if (controllerCuvetteSetSection != null)
             {

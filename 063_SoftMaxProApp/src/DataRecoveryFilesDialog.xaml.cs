@@ -26,7 +26,7 @@ namespace SoftMaxProApp
         {
             mAllAutoSaveFiles = allAutoSaveFilesFound;
             InitializeComponent();
-            ModifyWindow(SystemMenuMode.NoMaximizeOrMinimize);
+            ModifyWindow(SystemMenuMode.UseCustom);
             mAllAutoSaveFiles = allAutoSaveFilesFound;
 
             foreach (AutoRecoveryFile file in mAllAutoSaveFiles)

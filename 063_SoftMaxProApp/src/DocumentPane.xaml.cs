@@ -154,7 +154,7 @@ namespace SoftMaxProApp
 
         private void mDocument_ViewChanged(object sender, EventArgs e)
         {
-            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.ON);
+            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Wait);
             // The view being left is cleared: when switching to comparison view the classic view
             // loses its column selection and pushes its notes, and the reverse when switching
             // away.
@@ -169,7 +169,7 @@ namespace SoftMaxProApp
                 mMainView.PushNotesContent();
             }
             ShowSelectedView();
-            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.OFF);
+            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
         }
 
         /// <summary>
@@ -230,7 +230,7 @@ namespace SoftMaxProApp
         private void ShowComparisonView(ISection sectionToShow)
         {
             mMainView.SetUIObjectsOfAllShownSectionToViewControllerObjects();
-            mMainView.ShowSection(sectionToShow, ClickCount.SINGLE, ClickedOn.UNDEFINED);
+            mMainView.ShowSection(sectionToShow, ClickCount.Single, ClickedOn.UNDEFINED);
         }
 
         /// <summary>
@@ -293,9 +293,9 @@ namespace SoftMaxProApp
             if (section.GetType().BaseType == typeof(SummaryContainerSection))
             {
                 (section as SummaryContainerSection).NotesUI = null;
-                if (section.GetType() == typeof(GroupSection))
+                if (section.GetType() == typeof(SoftMaxPro.ViewController.GroupSection))
                 {
-                    (section as GroupSection).GroupUI = null;
+                    (section as SoftMaxPro.ViewController.GroupSection).GroupUI = null;
                 }
             }
             if (section.GetType().BaseType == typeof(PlateOrCuvetteSetSection))
@@ -665,12 +665,12 @@ namespace SoftMaxProApp
         {
             // The wait visual wraps the key handling; Delete removes the selected sections, other
             // keys only toggle the visual.
-            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.ON);
+            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Wait);
             if (e.Key == Key.Delete)
             {
                 ApplicationController.DocumentController.DeleteSections();
             }
-            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.OFF);
+            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
         }
 
         /// <summary>

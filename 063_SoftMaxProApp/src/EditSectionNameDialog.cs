@@ -29,6 +29,14 @@ namespace SoftMaxProApp
 
         #endregion
 
+        public EditSectionNameDialog(string oldName, BaseSection section)
+        {
+            InitializeComponent();
+            mOriginalName = oldName;
+            mSection = section;
+            SectionName = oldName;
+            Loaded += EditSectionNameDialog_Loaded;
+        }
 
         /// <summary>
         /// Pushes the initial text through the binding so its validation rule runs at once.

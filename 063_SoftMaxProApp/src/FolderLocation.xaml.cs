@@ -1,6 +1,5 @@
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using SoftMaxPro.DynamicHelp;
-using SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence;
 using SoftMaxPro.ViewController.ViewModel;
 using System.Windows;
 using System.Windows.Input;

@@ -56,7 +56,7 @@ namespace SoftMaxProApp
 
 
 				var selectedItem = graphCurveFitPicker.SelectedItem;
-				var graphSection = graphCurveFitPicker.DataContext as GraphSection;
+				var graphSection = graphCurveFitPicker.DataContext as SoftMaxPro.ViewController.GraphSection;
 				// A parametric option takes the id of the section's curve fit when every plot
 				// shares the same fit model. The id is written to both Id and DisplayText.
 				if (selectedItem?.Option == DocumentModelWrapper.FitModel.Parametric

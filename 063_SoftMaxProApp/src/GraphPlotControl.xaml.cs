@@ -22,7 +22,6 @@ namespace SoftMaxProApp
 
     using SoftMaxPro.Constants;
     using SoftMaxPro.ViewController;
-    using SoftMaxPro.Winform;
 
     /// <summary>
     /// Interaction logic for GraphPlotControl.xaml

@@ -548,5 +548,25 @@ namespace SoftMaxProApp
         {
             this.ShowFitSettingsDialog();
         }
+
+        public override void Print()
+        {
+        }
+
+        public override void PrintPreview()
+        {
+        }
+
+        public override void TemplateEditor()
+        {
+        }
+
+        public override void NewFormula()
+        {
+        }
+
+        public override void AcquiredDataDisplay()
+        {
+        }
     }
 }

@@ -266,7 +266,7 @@ namespace SoftMaxProApp
         {
             // Reads the controller without a null check, so this must only be called once a group
             // controller is attached.
-            if (this.GroupSectionController.GroupBlankVisibility == ShowHide.Show)
+            if (this.GroupSectionController.GroupBlankVisibility == Visibility.Visible)
             {
                 // Assumes body child 0 is the group user control, as AddBody puts it there first.
                 return ((GroupSectionUserControl)base.mBody.Children[0]).mGroupBlankStackPanel;               
@@ -285,6 +285,30 @@ namespace SoftMaxProApp
             // Body child 1 is the note editor added by InitializeNoteSection after the group
             // control.
             return (FrameworkElement)base.mBody.Children[1];
+        }
+
+        public override void Print()
+        {
+        }
+
+        public override void PrintPreview()
+        {
+        }
+
+        public override void Settings()
+        {
+        }
+
+        public override void TemplateEditor()
+        {
+        }
+
+        public override void AcquiredDataDisplay()
+        {
+        }
+
+        public override void GraphSettings()
+        {
         }
 
         /// <summary>

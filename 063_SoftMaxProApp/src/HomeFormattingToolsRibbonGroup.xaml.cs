@@ -98,8 +98,8 @@ namespace SoftMaxProApp
             // Only a single selected section receives commands. A note section and a group section
             // are both supported, and any other section type is ignored.
             if (!ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected) return;
-            var noteSection = ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as NoteSection;
-            var groupSection = ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            var noteSection = ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.NoteSection;
+            var groupSection = ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (noteSection != null)
                 noteSection.ApplyToolBarCommandToNotesEditor(e);
             if (groupSection != null)

@@ -5,11 +5,10 @@ using System.Windows.Media.Animation;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.Constants;
 using SoftMaxPro.ViewController;
-using SoftMaxPro.ViewController.Commands;
 using SoftMaxPro.Services.Notification;
 using SoftMaxProApp.Properties;
 using System.ComponentModel.Composition;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.ViewModel;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 
 namespace SoftMaxProApp
@@ -135,7 +134,7 @@ namespace SoftMaxProApp
         {
             // The wait visual is shown first, so every early return below must hide it again or it
             // stays visible.
-            ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Show);
+            ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Wait);
             var selectedDoc = ApplicationController.ApplicationController.DocumentController.SelectedDocument;
             // Stays false when no document is selected, so deleting then runs without any save
             // before or after.
@@ -156,7 +155,7 @@ namespace SoftMaxProApp
                         if (ApplicationController.ApplicationController.DocumentController.User.NotifyOrConfirm(
                                             new NotificationParameters(Properties.Resources.SoftMaxPro, Properties.Resources.SaveDocumentBeforePerfromingOperation, ConfirmationOption.OkCancel)) != ConfirmResponse.Ok)
                         {
-                            ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Hide);
+                            ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
                             return;
                         }
 
@@ -171,7 +170,7 @@ namespace SoftMaxProApp
                     // document that could not be saved first.
                     if (result == false)
                     {
-                        ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Hide);
+                        ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
                         return;
                     }
                 }
@@ -186,7 +185,7 @@ namespace SoftMaxProApp
                 // save was required.
                 ApplicationController.ApplicationController.DocumentController.SaveDocument(false);
             }
-            ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Hide);
+            ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
            
         }
 

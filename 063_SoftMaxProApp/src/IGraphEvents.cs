@@ -2,7 +2,6 @@ using System;
 using Infragistics.UltraChart.Shared.Events;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinChart;
-using Infragistics.UltraChart.Core.Layout;
 using Infragistics.UltraChart.Core.Primitives;
 using Infragistics.UltraChart.Resources.Appearance;
 using Infragistics.UltraChart.Resources;

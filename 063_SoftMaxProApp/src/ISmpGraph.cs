@@ -1,7 +1,6 @@
 using Infragistics.Win.UltraWinChart;
 using System;
 using Infragistics.UltraChart.Resources.Appearance;
-using Infragistics.UltraChart.Core.Layout;
 using Infragistics.UltraChart.Shared.Events;
 using System.Windows.Forms;
 using System.Windows;

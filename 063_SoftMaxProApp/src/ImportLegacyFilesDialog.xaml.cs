@@ -35,7 +35,7 @@ namespace SoftMaxProApp
 
             // Sets a flag on the shared database persistence, so it stays set for any later use of
             // that object after this dialog closes.
-            OpenSaveDialogHelper.DataPersistence.Database.IsGxP = true;
+            ((SoftMaxPro.IGxPOpenSave)OpenSaveDialogHelper.DataPersistence.Database).IsGxP = true;
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)
@@ -89,12 +89,12 @@ namespace SoftMaxProApp
 
         private void WaitCursor()
         {
-            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.ForceWait);
+            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Wait);
         }
 
         private void NormalCursor()
         {
-            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.ForceNormal);
+            ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
         }
 
         private void Button_Click_4(object sender, RoutedEventArgs e)

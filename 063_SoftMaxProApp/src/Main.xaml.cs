@@ -9,67 +9,36 @@ using System.Windows.Interop;
 
 using GALRARIX.EnterpriseLoggingFramework;
 using GALRARIX.ExceptionLogging;
-using GALRARIX.LoggingInterface;
-using GALRARIX.LoggingInterface.ExceptionLogging;
-using GALRARIX.LoggingInterface.PerformanceLog;
-using GALRARIX.LoggingInterface.ActivityLog;
-using GALRARIX.LoggingInterface.AuditLog;
 using GALRARIX.MovableControls;
 using GALRARIX.MovableControls.ViewModel;
 using GALRARIX.PluginManager;
-using GALRARIX.PluginManager.Api;
 using GALRARIX.PluginsFrameworkManager;
-using GALRARIX.PlateBase;
 using GALRARIX.PlateMap;
 using GALRARIX.Printing;
-using GALRARIX.PlateUtilities.Controls;
 using GALRARIX.SoftMaxProGxPInterface;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.TreeView.View;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.Utilities;
-using Microsoft.DwayneNeed.Win32;
 
 using SoftMaxPro;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.AutomationServer;
-using SoftMaxPro.AxisFormula;
-using SoftMaxPro.Constants.AuditTrail;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.DocumentExtensions;
 using SoftMaxPro.Enums;
 using SoftMaxPro.FormulaEditor;
 using SoftMaxPro.Logger;
 using SoftMaxPro.ReaderFramework;
-using SoftMaxPro.Reduction;
 using SoftMaxPro.Services;
-using SoftMaxPro.Statistics;
 using SoftMaxPro.Utilities;
-using GroupData = SoftMaxPro.GroupData;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
 using SoftMaxPro.ViewController.Services;
 
-using Infragistics.Windows.OutlookBar;
-using UserInstructionInterface.UserInstructionBase;
-using SmpPackageConstProviderLibrary;
-using MessageBoxResult = Infragistics.Windows.Controls.MessageBoxResult;
-using UserInstructionInterface;
 using SoftMaxPro.Services.ApplicationMenu;
-using MessageBox = Infragistics.Windows.Controls.MessageBox;
 using SoftMaxPro.ApplicationController.Licensing;
-using GALRARIX.SoftMaxPro.Infrastructure.Services.Backup;
-using GALRARIX.SoftMaxPro.Infrastructure.Network;
 using GALRARIX.Licensing;
-using GALRARIX.Licensing.Core.services.Constants;
-using GALRARIX.SoftMaxPro.Infrastructure;
-using GALRARIX.SoftMaxPro.Infrastructure.Services;
-using GALRARIX.SoftMaxPro.Infrastructure.Services.SmartBackup;
-using GALRARIX.Licensing.Server.services.licensing.constants;
-using GALRARIX.SoftMaxPro.GenesysLicensing.License.Model;
-using GALRARIX.SoftMaxPro.GenesysLicensing.ExternalService.Utilities;
-using Microsoft.Practices.EnterpriseLogging.Common.ConfigurationManagement;
-using MessageBoxButton = Infragistics.Windows.Controls.MessageBoxButton;
-using GALRARIX.SoftMaxPro.GenesysLicensing.Domain.Services;
+using SoftMaxPro.ViewController.ViewModel;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {
@@ -206,7 +175,7 @@ namespace SoftMaxProApp
       if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
         return;
 
-      var selectedPlateSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as PlateSection;
+      var selectedPlateSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.PlateSection;
       if (selectedPlateSection != null)
       {
         var settingsCmd = selectedPlateSection.SettingsCommand;
@@ -370,10 +339,10 @@ namespace SoftMaxProApp
     {
       // The wait visual is stopped before the result is checked, so it also ends on the early
       // returns below.
-      SetWaitVisual(SmpWaitOption.Start);
+      SetWaitVisual(SmpWaitOption.Wait);
       var fileSelection = OpenFile(GetDefaultProtocolLoadFile(name), true);
 
-      SetWaitVisual(SmpWaitOption.Stop);
+      SetWaitVisual(SmpWaitOption.Normal);
 
       // A null selection or any result other than Success means no document was opened, so nothing
       // further is done.
@@ -497,9 +466,9 @@ namespace SoftMaxProApp
     {
       // The null-conditional chain makes a missing document, experiment or section fall through to
       // the last branch, which checks only IsNewFormulaEnabled.
-      if (ApplicationController.ApplicationController.DocumentController.SelectedDocument?.SelectedExperiment?.SingleSelectedSection is NoteSection)
+      if (ApplicationController.ApplicationController.DocumentController.SelectedDocument?.SelectedExperiment?.SingleSelectedSection is SoftMaxPro.ViewController.NoteSection)
         e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsNewFormulaEnabled && ApplicationController.ApplicationController.DocumentController.CommandController.HasUserPermissionToEditNotesText;
-      else if (ApplicationController.ApplicationController.DocumentController.SelectedDocument?.SelectedExperiment?.SingleSelectedSection is GroupSection)
+      else if (ApplicationController.ApplicationController.DocumentController.SelectedDocument?.SelectedExperiment?.SingleSelectedSection is SoftMaxPro.ViewController.GroupSection)
         e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsNewFormulaEnabled && ApplicationController.ApplicationController.DocumentController.CommandController.UserHasPermissionToEditGroupSection;
       else
         e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsNewFormulaEnabled;
@@ -686,7 +655,7 @@ namespace SoftMaxProApp
     private void CreateNewDocumentPane(Document document, IDocumentViews views)
     {
       //when loading a document, make sure to select the last section
-      ApplicationController.ApplicationController.DocumentController.ApplicationAutomationState = ApplicationAutomationState.LoadedWithoutSelectedSection;
+      ApplicationController.ApplicationController.DocumentController.ApplicationAutomationState = ApplicationAutomationState.ReadyForNextCommand;
       
       var documentpane = new DocumentPane(document, views);
       // Both handlers subscribed here are removed in OnClosingDocument. The pair must stay matched

@@ -1,6 +1,5 @@
 using GALRARIX.MovableControls;
 using GALRARIX.MovableControls.ViewModel;
-using GALRARIX.PlateUtilities;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using GALRARIX.Utilities;
@@ -346,7 +345,7 @@ namespace SoftMaxProApp
             if (this.mMovableObjectContainerViewModel != null && this.GetType().IsSubclassOf(typeof(MovableObjectContainer)))
             {
                 if (this.mControllerDocument.DocumentController.User != null)
-                    this.mControllerDocument.DocumentController.User.SetWaitVisual(SmpWaitOption.Set);
+                    this.mControllerDocument.DocumentController.User.SetWaitVisual(SmpWaitOption.Wait);
                 this.mMovableObjectContainerViewModel.AddMovableControlViewModel(sectionbase.ViewModel);
                 this.AddToCanvas(sectionbase, Double.NaN, true, true);
             }
@@ -444,7 +443,7 @@ namespace SoftMaxProApp
                 {
                     Application.Current.MainWindow.Cursor = null;
                     if (this.mControllerDocument.DocumentController.User != null)
-                        this.mControllerDocument.DocumentController.User.SetWaitVisual(SmpWaitOption.Separate);
+                        this.mControllerDocument.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
                 }
                 catch (Exception ex)
                 {

@@ -1,7 +1,6 @@
 using GALRARIX.MovableControls;
 using GALRARIX.PlateControl;
 using GALRARIX.Printing;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.Presentation.Converters;
 using GALRARIX.Utilities;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ViewController;
@@ -12,7 +11,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.Presentation;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {
@@ -94,9 +93,9 @@ namespace SoftMaxProApp
 
                         // The wait visual is set and cleared around the snapshot; if GetSnapshot
                         // throws, it is never cleared.
-                        SoftMaxPro.ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Set);
+                        SoftMaxPro.ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Wait);
                         this.mMovableSectionImageViewModel.ImageSource = SoftMaxProPrintManager.GetSnapshot(this.mMovableSectionImageViewModel.ReferenceSection);
-                        SoftMaxPro.ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Separate);
+                        SoftMaxPro.ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
 
                         this.mMovableSectionImageViewModel.ReferenceSection.IsExpanded = lastState;
 

@@ -14,6 +14,7 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Media;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {
@@ -303,7 +304,7 @@ namespace SoftMaxProApp
                 SetMousePointToNull();                
             }
             // Unfreeze document 
-            SoftMaxPro.ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Free);
+            SoftMaxPro.ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
         }
 
         /// <summary>

@@ -12,7 +12,6 @@ using System.Windows.Media.Imaging;
 using System.Timers;
 using System.Windows.Data;
 using System.Windows.Media;
-using SoftMaxPro.DocumentModel.Extensions;
 using Timer = System.Timers.Timer;
 
 namespace SoftMaxProApp
@@ -280,7 +279,7 @@ namespace SoftMaxProApp
 
 		private void RefreshSectionImages()
 		{
-			ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Set);
+			ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Wait);
 
 			// Only controls whose exact type is MovableSectionImage are refreshed; derived types
 			// are skipped. The wait cursor is set around the whole loop.
@@ -292,7 +291,7 @@ namespace SoftMaxProApp
 				}
 			}
 
-			ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Clear);
+			ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
 		}
 
 		public override FrameworkElement GetFrameworkElementForPrinting()

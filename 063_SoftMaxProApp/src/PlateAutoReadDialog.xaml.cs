@@ -1,5 +1,4 @@
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.Presentation.Converters;
 using GALRARIX.Utilities;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ViewController.ViewModel;

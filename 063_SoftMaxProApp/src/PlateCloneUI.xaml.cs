@@ -179,7 +179,7 @@ namespace SoftMaxProApp
             if (selectedWellList.Count == 0)
                 return;
 
-            selectedWellList.AssignSymbolsForSelectedWells();
+            PlotSymbolAssigner.AssignSymbolsForSelectedWells(selectedWellList);
         }
 
         public void ShowZoomedWellScanWindow()

@@ -3,10 +3,7 @@ using System.Windows.Controls;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ReaderFramework;
-using SoftMaxPro.ApplicationController.Definitions;
 using SoftMaxPro.ViewController;
-using SoftMaxPro.DocumentModel;
-using SoftMaxPro.DocumentModel.Extensions;
 
 namespace SoftMaxProApp
 {

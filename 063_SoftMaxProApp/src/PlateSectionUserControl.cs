@@ -15,6 +15,8 @@ using System.Diagnostics;
 using SoftMaxPro.Logger;
 using System.Xml.Serialization;
 using SoftMaxPro.AutomationServer;
+using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {
@@ -27,7 +29,7 @@ namespace SoftMaxProApp
         /// Controller section; set by the constructor overload or a DataContext change, and cleared
         /// on dispose.
         /// </summary>
-        private PlateSection mControllerPlateSection;
+        private SoftMaxPro.ViewController.PlateSection mControllerPlateSection;
         private PlateCloneUI mPlateCloneUI;
 
         /// <summary>
@@ -72,7 +74,7 @@ namespace SoftMaxProApp
 
             if (e.NewValue != null)
             {
-                mControllerPlateSection = e.NewValue as PlateSection;
+                mControllerPlateSection = e.NewValue as SoftMaxPro.ViewController.PlateSection;
             }
         }
 
@@ -107,7 +109,7 @@ namespace SoftMaxProApp
         /// Chains to the default constructor, which already called InitializeComponent and hooked
         /// DataContextChanged.
         /// </summary>
-        public PlateSectionUserControl(PlateSection controllerPlateSection)
+        public PlateSectionUserControl(SoftMaxPro.ViewController.PlateSection controllerPlateSection)
             : this()
         {
             mControllerPlateSection = controllerPlateSection;

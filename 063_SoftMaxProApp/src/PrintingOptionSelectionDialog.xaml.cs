@@ -1,7 +1,6 @@
 using GALRARIX.Printing;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using SoftMaxPro.DynamicHelp;
-using SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence;
 using System.IO;
 using System.Windows;
 using System.Windows.Controls;
@@ -88,7 +87,7 @@ namespace SoftMaxProApp
             }
 
             // Owner may be null when this dialog is the main window.
-            filename = Filebased.GetFilename(Owner, filename,
+            filename = SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.Filebased.GetFilename(Owner, filename,
                                              Properties.Resources.OpenFileDialogDefaultDirectory,
                                              Properties.Resources.OpenFileDialogFilter,
                                              false, Properties.Resources.OpenFileDialogTitle);

@@ -205,12 +205,12 @@ namespace SoftMaxProApp
         /// <summary>
         /// Named and owned by AutoExportViewModel.
         /// </summary>
-        public static readonly RoutedCommand ShowAutoExportDialog = new RoutedCommand("ShowAutoExportDialog", typeof(AutoExportViewModel));
+        public static readonly RoutedCommand ShowAutoExportDialog = new RoutedCommand("ShowAutoExportDialog", typeof(AutoExport));
         /// <summary>
         /// Owned by AutoSaveViewModel. ShowFolderBrowserDialog shares that owner.
         /// </summary>
-        public static readonly RoutedCommand ShowAutoSaveDialog = new RoutedCommand("ShowAutoSaveDialog", typeof(AutoSaveViewModel));
-        public static readonly RoutedCommand ShowFolderBrowserDialog = new RoutedCommand("ShowFolderBrowserDialog", typeof(AutoSaveViewModel));
+        public static readonly RoutedCommand ShowAutoSaveDialog = new RoutedCommand("ShowAutoSaveDialog", typeof(SoftMaxPro.ViewController.ViewModel.AutoSaveViewModel));
+        public static readonly RoutedCommand ShowFolderBrowserDialog = new RoutedCommand("ShowFolderBrowserDialog", typeof(SoftMaxPro.ViewController.ViewModel.AutoSaveViewModel));
         #endregion       
        
        #region ZoomInOut
@@ -222,15 +222,15 @@ namespace SoftMaxProApp
         /// <summary>
         /// Add and edit dialogs are owned by different types (AutoSaveAdd and AutoSaveEdit).
         /// </summary>
-        public static readonly RoutedCommand ShowAddAutoSaveSettingsDialog = new RoutedCommand("ShowAddAutoSaveSettingsDialog", typeof(AutoSaveAdd));
-        public static readonly RoutedCommand ShowEditAutoSaveSettingsDialog = new RoutedCommand("ShowEditAutoSaveSettingsDialog", typeof(AutoSaveEdit));
+        public static readonly RoutedCommand ShowAddAutoSaveSettingsDialog = new RoutedCommand("ShowAddAutoSaveSettingsDialog", typeof(AutoSaveSettingsDialog));
+        public static readonly RoutedCommand ShowEditAutoSaveSettingsDialog = new RoutedCommand("ShowEditAutoSaveSettingsDialog", typeof(AutoSaveSettingsDialog));
        #endregion
 
         #region Open File
         /// <summary>
         /// Owned by PlateVM, from the plate control library, not the app.
         /// </summary>
-        public static readonly RoutedCommand ShowOpenFileDialog = new RoutedCommand("ShowOpenFileDialog", typeof(GALRARIX.PlateControl.WellControls.ViewModel.PlateVM));
+        public static readonly RoutedCommand ShowOpenFileDialog = new RoutedCommand("ShowOpenFileDialog", typeof(GALRARIX.PlateControl.ViewModel.PlateControlViewModel));
         #endregion
     
         #region WellDisplayCells

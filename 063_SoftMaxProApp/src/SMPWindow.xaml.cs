@@ -20,6 +20,7 @@ using SoftMaxPro.ViewController.OptionsModel;
 using SoftMaxPro.ViewController.ViewModel;
 using ApplicationController = SoftMaxPro.ApplicationController;
 using PluginManager = GALRARIX.PluginManager;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
 
 namespace SoftMaxProApp
 {
@@ -285,7 +286,7 @@ namespace SoftMaxProApp
 
         private void CommandBinding_PrintAllPDFExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PrintPreviewAll(PrintRequestType.PrintToPdf);
+            PrintPreviewAll(PrintRequestType.Pdf);
         }
         
         /// <summary>
@@ -310,7 +311,7 @@ namespace SoftMaxProApp
 
         private void CommandBinding_PrintPreviewAllExecuted(object sender, ExecutedRoutedEventArgs e)
         {
-            PrintPreviewAll(PrintRequestType.PrintPreview);
+            PrintPreviewAll(PrintRequestType.Preview);
         }
 
         /// <summary>
@@ -698,7 +699,7 @@ namespace SoftMaxProApp
             // Export applies only to data files; protocols and an empty selection disable it.
             e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsExportCommandEnabled
                 && ApplicationController.ApplicationController.DocumentController.SelectedDocument != null
-                    && ApplicationController.ApplicationController.DocumentController.SelectedDocument.DocumentType == DocumentType.DataFile;
+                    && ApplicationController.ApplicationController.DocumentController.SelectedDocument.DocumentType == DocumentType.Data;
         }
 
         private void CommandBinding_ExportDataCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
@@ -708,7 +709,7 @@ namespace SoftMaxProApp
             e.CanExecute = mGxPPlugin.HasGxPMenu 
                 && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ExportDataFiles) 
                     && ApplicationController.ApplicationController.DocumentController.SelectedDocument != null 
-                        && ApplicationController.ApplicationController.DocumentController.SelectedDocument.DocumentType == DocumentType.DataFile;
+                        && ApplicationController.ApplicationController.DocumentController.SelectedDocument.DocumentType == DocumentType.Data;
         }
 
         private void CommandBinding_ExportProtocolCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)

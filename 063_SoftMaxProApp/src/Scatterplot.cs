@@ -240,8 +240,8 @@ namespace SoftMaxProApp
                 {
                     // Scale-to-data holds only when both axes are autoscaled.
                     IsScaleToData = GraphOptions.AutoscaleXAxis && GraphOptions.AutoscaleYAxis;
-                    ResetZoomingAndScrolling(AxisType.YAxis, false);
-                    ResetZoomingAndScrolling(AxisType.XAxis, false);
+                    ResetZoomingAndScrolling(AxisType.Y, false);
+                    ResetZoomingAndScrolling(AxisType.X, false);
                     mResized = true;
 
                     if (((IScatterGraphOptions)GraphOptions).ShowSymbols != currentGraphOptions.ShowSymbols)
@@ -504,11 +504,11 @@ namespace SoftMaxProApp
             {
                 if (plot.FitTrace != null)
                 {
-                    plot.FillInFitTrace(xAxisWidth, GraphPlotControlVm as GraphPlotControlVM, FitTraceKind.FitTrace);
+                    plot.FillInFitTrace(xAxisWidth, GraphPlotControlVm as GraphPlotControlVM, FitTraceKind.FunctionValue);
                     AddSeriesForTrace(plot.FitTrace);
                     if (plot.CalculateConfidenceBand)
                     {
-                        plot.FillInFitTrace(xAxisWidth, GraphPlotControlVm as GraphPlotControlVM, FitTraceKind.ConfidenceBand);
+                        plot.FillInFitTrace(xAxisWidth, GraphPlotControlVm as GraphPlotControlVM, FitTraceKind.FunctionCI);
                         if (plot.FitCILowerTrace != null)
                         {
                             // Band traces take the fit's colour and never show symbols.
@@ -521,7 +521,7 @@ namespace SoftMaxProApp
                     }
                     if (plot.CalculatePredictionBand)
                     {
-                        plot.FillInFitTrace(xAxisWidth, GraphPlotControlVm as GraphPlotControlVM, FitTraceKind.PredictionBand);
+                        plot.FillInFitTrace(xAxisWidth, GraphPlotControlVm as GraphPlotControlVM, FitTraceKind.FunctionPI);
                         if (plot.FitPILowerTrace != null)
                         {
                             AddSeriesForTrace(plot.FitPILowerTrace, false, plot.FitTrace.Color);
@@ -1032,11 +1032,11 @@ namespace SoftMaxProApp
             mScaling = true;
             if (Chart.Axis.X.TickmarkStyle == AxisTickStyle.Custom)
             {
-                InitializeAxisTickMarks(AxisType.XAxis);
+                InitializeAxisTickMarks(AxisType.X);
             }
             if (Chart.Axis.Y.TickmarkStyle == AxisTickStyle.Custom)
             {
-                InitializeAxisTickMarks(AxisType.YAxis);
+                InitializeAxisTickMarks(AxisType.Y);
             }
             base.NotifyGraphScaling(e);
         }

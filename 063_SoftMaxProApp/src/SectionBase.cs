@@ -318,6 +318,13 @@ namespace SoftMaxProApp
 			}
 		}
 
+		protected SectionBase()
+			: base(new GALRARIX.MovableControls.ViewModel.MovableControlViewModel())
+		{
+			InitializeSectionBase();
+			base.DataContextChanged += SectionBase_DataContextChanged;
+		}
+
 		private void InitializeSectionBase()
 		{
 			InitializeComponent();

@@ -14,7 +14,7 @@ namespace SoftMaxProApp
         public SimpleNotes(string message, string caption)
         {
             InitializeComponent();
-            ModifyWindow(SystemMenuMode.CloseOnly);
+            ModifyWindow(SystemMenuMode.CloseButtonOnly);
 
             NotesTextBox.Text = string.Empty;
             MessageLabel.Text = message;

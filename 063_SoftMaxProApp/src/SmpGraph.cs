@@ -99,8 +99,8 @@ namespace SoftMaxProApp
             if (chart == null)
                 throw new ArgumentNullException("chart");
             Chart = chart;
-            YAxisDetails = new AxisDetails(ViewControllerAxisType.Ordinate);
-            XAxisDetails = new AxisDetails(ViewControllerAxisType.Abscissa);
+            YAxisDetails = new AxisDetails(ViewControllerAxisType.Y);
+            XAxisDetails = new AxisDetails(ViewControllerAxisType.X);
         }
 
         public virtual void NotifyGraphSizeChanged(EventArgs e)
@@ -343,13 +343,13 @@ namespace SoftMaxProApp
 
         private AxisDetails GetAxisDetails(ViewControllerAxisType axisType)
         {
-            AxisDetails axisDetails = axisType == ViewControllerAxisType.Abscissa ? XAxisDetails : YAxisDetails;
+            AxisDetails axisDetails = axisType == ViewControllerAxisType.X ? XAxisDetails : YAxisDetails;
             return axisDetails;
         }
 
         private AxisAppearance GetAxisObject(ViewControllerAxisType axisType)
         {
-            AxisAppearance axisAppearance = axisType == ViewControllerAxisType.Abscissa ? Chart.Axis.X : Chart.Axis.Y;
+            AxisAppearance axisAppearance = axisType == ViewControllerAxisType.X ? Chart.Axis.X : Chart.Axis.Y;
             return axisAppearance;
         }
 
@@ -414,7 +414,7 @@ namespace SoftMaxProApp
             }
             catch (ArgumentException ex)
             {
-                Trace.WriteLine("Setting Font: " + ex.Message);
+                System.Diagnostics.Trace.WriteLine("Setting Font: " + ex.Message);
             }
             return defaultFont;
         }
@@ -425,7 +425,7 @@ namespace SoftMaxProApp
         /// </summary>
         private void InitializeXAxis(double rangeMin, double rangeMax)
         {
-            XAxisDetails = new AxisDetails(ViewControllerAxisType.Abscissa);
+            XAxisDetails = new AxisDetails(ViewControllerAxisType.X);
             XAxisDetails.RangeMin = rangeMin;
             XAxisDetails.RangeMax = rangeMax;
             if(!IsScaleToData)
@@ -439,7 +439,7 @@ namespace SoftMaxProApp
 
         private void InitializeYAxis(double rangeMin, double rangeMax)
         {
-            YAxisDetails = new AxisDetails(ViewControllerAxisType.Ordinate);
+            YAxisDetails = new AxisDetails(ViewControllerAxisType.Y);
             YAxisDetails.RangeMin = rangeMin;
             YAxisDetails.RangeMax = rangeMax;
             SetYAxisType(Chart.Axis.Y.NumericAxisType);
@@ -490,13 +490,13 @@ namespace SoftMaxProApp
                             remainingWidth, XAxisMinimumTickIncrement);
                     Chart.Axis.X.RangeMin = xAxisRange.Min;
                     Chart.Axis.X.TickmarkInterval = xAxisRange.Increment;
-                    Chart.Axis.X.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.X.TickmarkInterval, ViewControllerAxisType.Abscissa);
+                    Chart.Axis.X.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.X.TickmarkInterval, ViewControllerAxisType.X);
                 }
                 else if(GraphPlotControlVm != null)
                 {
                     Chart.Axis.X.TickmarkInterval = GraphPlotControlVm.RoundToNearestScale((Chart.Axis.X.RangeMax - Chart.Axis.X.RangeMin) / 10);
                     Chart.Axis.X.TickmarkInterval = ResetTickMarkInterval(Chart.Axis.X.RangeMax, Chart.Axis.X.TickmarkInterval);
-                    Chart.Axis.X.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.X.TickmarkInterval, ViewControllerAxisType.Abscissa);
+                    Chart.Axis.X.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.X.TickmarkInterval, ViewControllerAxisType.X);
                 }
                 else
                 {
@@ -541,9 +541,9 @@ namespace SoftMaxProApp
         /// </summary>
         private string ResetAxisLabelItemString(double interval, ViewControllerAxisType axisType)
         {
-            var minExponentialValue = axisType == ViewControllerAxisType.Abscissa ? 0.00001 : 0.0001;
-            var maxExponentialValue = axisType == ViewControllerAxisType.Abscissa ? 100000 : 10000;
-            var labelRange = axisType == ViewControllerAxisType.Abscissa ? 3 : 4;
+            var minExponentialValue = axisType == ViewControllerAxisType.X ? 0.00001 : 0.0001;
+            var maxExponentialValue = axisType == ViewControllerAxisType.X ? 100000 : 10000;
+            var labelRange = axisType == ViewControllerAxisType.X ? 3 : 4;
             var itemString = GetPrecisionAxisFormatString(NumericDataValueFormat, labelRange);
             if (interval <= minExponentialValue || interval >= maxExponentialValue)
             {
@@ -595,13 +595,13 @@ namespace SoftMaxProApp
                             remainingHeight, YAxisMinimumIncrement);
                     Chart.Axis.Y.RangeMin = yAxisRange.Min;
                     Chart.Axis.Y.TickmarkInterval = yAxisRange.Increment;
-                    Chart.Axis.Y.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.Y.TickmarkInterval, ViewControllerAxisType.Ordinate);
+                    Chart.Axis.Y.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.Y.TickmarkInterval, ViewControllerAxisType.Y);
                 }
                 else if (GraphPlotControlVm != null)
                 {
                     Chart.Axis.Y.TickmarkInterval = GraphPlotControlVm.RoundToNearestScale((Chart.Axis.Y.RangeMax - Chart.Axis.Y.RangeMin) / 10);
                     Chart.Axis.Y.TickmarkInterval = ResetTickMarkInterval(Chart.Axis.Y.RangeMax, Chart.Axis.Y.TickmarkInterval);
-                    Chart.Axis.Y.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.Y.TickmarkInterval, ViewControllerAxisType.Ordinate);
+                    Chart.Axis.Y.Labels.ItemFormatString = ResetAxisLabelItemString(Chart.Axis.Y.TickmarkInterval, ViewControllerAxisType.Y);
                 }
                 else
                 {

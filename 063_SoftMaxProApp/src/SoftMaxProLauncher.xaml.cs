@@ -3,13 +3,11 @@ using System;
 using Infragistics.Windows.DockManager;
 
 using GALRARIX.Licensing;
-using GALRARIX.PlateUtilities;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.Utilities;
 
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ApplicationController.Licensing.Access;
-using SoftMaxPro.ApplicationController.Registry;
 using SoftMaxPro.DynamicHelp;
 using SoftMaxPro.Logger;
 using System.Windows;
@@ -25,7 +23,7 @@ namespace SoftMaxProApp
         public SoftMaxProLauncher()
         {
             InitializeComponent();
-            ModifyWindow(SystemMenuMode.CloseOnly);
+            ModifyWindow(SystemMenuMode.CloseButtonOnly);
         }
 
         /// <summary>

@@ -14,7 +14,7 @@ using ExecutedRoutedEventArgs = System.Windows.Input.ExecutedRoutedEventArgs;
 using SoftMaxPro.ViewController.OptionsModel;
 using SoftMaxPro.ViewController.ViewModel;
 using RadioButton = System.Windows.Controls.RadioButton;
-using UserControl = SoftMaxPro.ViewController.UserControl;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {
@@ -189,7 +189,7 @@ namespace SoftMaxProApp
             mAutoSaveOptionsControl.IsEnabled=false;
             mGrid.Children.Add(mAutoSaveOptionsControl);
             // SelectedPanel is what the F1 help handlers pass on.
-            mController.SelectedPanel = SoftMaxProOptionType.AutoSaveOptions;
+            mController.SelectedPanel = SoftMaxProOptionType.AutoSave;
         }
 
         /// <summary>
@@ -214,7 +214,7 @@ namespace SoftMaxProApp
                 mGrid.Children.Clear();
                 mBrowserTabOptionsControl.IsEnabled = true;
                 mGrid.Children.Add(mBrowserTabOptionsControl);
-                mController.SelectedPanel = SoftMaxProOptionType.BrowserTabOptions;
+                mController.SelectedPanel = SoftMaxProOptionType.HideBrowserTab;
      
         }
 
@@ -237,7 +237,7 @@ namespace SoftMaxProApp
                 mGrid.Children.Clear();
                 mPlateWizardTabOptionsControl.IsEnabled = true;
                 mGrid.Children.Add(mPlateWizardTabOptionsControl);
-                mController.SelectedPanel = SoftMaxProOptionType.PlateWizardOptions;
+                mController.SelectedPanel = SoftMaxProOptionType.PlateWizardTab;
         
         }
 
@@ -261,7 +261,7 @@ namespace SoftMaxProApp
             mGrid.Children.Clear();
             mSiLaSupportTabOptionsControl.IsEnabled = true;
             mGrid.Children.Add(mSiLaSupportTabOptionsControl);
-            mController.SelectedPanel = SoftMaxProOptionType.SiLASupportOption;
+            mController.SelectedPanel = SoftMaxProOptionType.SiLATab;
 
         }
 
@@ -284,7 +284,7 @@ namespace SoftMaxProApp
 
             mPlateHeightWarningTabOptionsControl.IsEnabled = true;
             mGrid.Children.Add(mPlateHeightWarningTabOptionsControl);
-            mController.SelectedPanel = SoftMaxProOptionType.PlateHeightWarningOptions;
+            mController.SelectedPanel = SoftMaxProOptionType.PlateHeightWarningTab;
         }
 
         /// <summary>
@@ -307,7 +307,7 @@ namespace SoftMaxProApp
             
             mPlateEjectAfterReadTabOptionsControl.IsEnabled = true;
             mGrid.Children.Add(mPlateEjectAfterReadTabOptionsControl);
-            mController.SelectedPanel = SoftMaxProOptionType.PlatesEjectAfterReadOptions;
+            mController.SelectedPanel = SoftMaxProOptionType.PlateEjectTab;
         }
 
         /// <summary>
@@ -328,7 +328,7 @@ namespace SoftMaxProApp
             mGrid.Children.Clear();
             mRemoteTabOptionsControl.IsEnabled = true;
             mGrid.Children.Add(mRemoteTabOptionsControl);
-            mController.SelectedPanel = SoftMaxProOptionType.RemoteServerOptions;
+            mController.SelectedPanel = SoftMaxProOptionType.RemoteTab;
             
         }
 
@@ -350,7 +350,7 @@ namespace SoftMaxProApp
             mGrid.Children.Clear();
             mCalculationTabOptionsControl.IsEnabled = true;
             mGrid.Children.Add(mCalculationTabOptionsControl);
-            mController.SelectedPanel = SoftMaxProOptionType.CalculationOptions;
+            mController.SelectedPanel = SoftMaxProOptionType.CalculationTab;
         }
 
         /// <summary>
@@ -406,7 +406,7 @@ namespace SoftMaxProApp
         private static void NavigateToTopicIdInHelpFile(SoftMaxProOptionType optionType)
         {
             // optionType is not read here; every panel leads to the same help topic.
-            string topicId = Resources.TopicIdSoftMaxProOptionsAutoSaveDialog;
+            string topicId = Properties.Resources.TopicIdSoftMaxProOptionsAutoSaveDialog;
             // No owner control is passed to the help call.
             DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, topicId);
         }

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using System.Globalization;
-using GALRARIX.ErrorHandling;
 using GALRARIX.PluginManager;
 using GALRARIX.Printing;
 using GALRARIX.SoftMaxProGxPInterface;
@@ -431,7 +430,7 @@ namespace SoftMaxProApp
                 Application.Current.MainWindow.Focus();
                 // This blocks the calling thread, polling every 100 ms, until the target file is
                 // written after the print started or the print is canceled; there is no timeout.
-                while (mPrintResult != PrintResult.NotPrinted)
+                while (mPrintResult != PrintResult.Fail)
                 {
                     if (System.IO.File.Exists(fileTargetLocation) && System.IO.File.GetLastWriteTime(fileTargetLocation) > timeBeforePrint)
                         break;
@@ -447,7 +446,7 @@ namespace SoftMaxProApp
 
         private bool WaitForPrintFinished(DateTime timeBeforePrint, string bioPDFSettingFullpath, string fileTargetLocation)
         {
-            while (mPrintResult != PrintResult.NotPrinted)
+            while (mPrintResult != PrintResult.Fail)
             {
                 if (System.IO.File.Exists(fileTargetLocation) && System.IO.File.GetLastWriteTime(fileTargetLocation) > timeBeforePrint)
                     break;
@@ -490,20 +489,20 @@ namespace SoftMaxProApp
             {
                 switch (printRequest.RequestType)
                 {
-                    case PrintRequestType.PrintRequest:
+                    case PrintRequestType.Print:
                         ApplicationController.DocumentController.AuditLog.Audit(new PrintAuditMessage(ApplicationController.DocumentController.SelectedDocument));
                         break;
 
-                    case PrintRequestType.SaveRequest:
+                    case PrintRequestType.Pdf:
                         ApplicationController.DocumentController.AuditLog.Audit(new SaveAsPDFAuditMessage(ApplicationController.DocumentController.SelectedDocument,
                             ApplicationController.DocumentController.SelectedDocument.Name));
                         break;
 
-                    case PrintRequestType.PrintPreviewRequest:
+                    case PrintRequestType.Preview:
                     default:
                         // A preview is audited as a print only when the user actually printed from
                         // it.
-                        if (mPrintResult == PrintResult.Printed)
+                        if (mPrintResult == PrintResult.Success)
                         {
                             ApplicationController.DocumentController.AuditLog.Audit(new PrintAuditMessage(ApplicationController.DocumentController.SelectedDocument));
                         }
@@ -570,7 +569,7 @@ namespace SoftMaxProApp
         {
             // Cancel records a failed print audit and then runs the normal completion cleanup, so
             // both paths release the same resources.
-            mPrintResult = PrintResult.NotPrinted;
+            mPrintResult = PrintResult.Fail;
             ApplicationController.DocumentController.AuditLog.Audit(new PrintFailedAuditMessage(ApplicationController.DocumentController.SelectedDocument));
             OnPrintOperationCompleted(sender, e);
         }
@@ -662,22 +661,22 @@ namespace SoftMaxProApp
             mPrintUtility.CustomizableHeaderAndFooterViewModel = ApplicationController.DocumentController.SelectedDocument.CustomizableHeaderAndFooterViewModel;
             switch (mCurrentPrintRequest.RequestType)
             {
-                case PrintRequestType.PrintRequest:
+                case PrintRequestType.Print:
 
                     // Print and save are assumed printed up front; a cancel later overwrites the
                     // result with NotPrinted.
-                    mPrintResult = PrintResult.Printed;
+                    mPrintResult = PrintResult.Success;
                     mPrintUtility.Print(this);
                     break;
 
-                case PrintRequestType.PrintPreviewRequest:
+                case PrintRequestType.Preview:
                     // Only preview returns its outcome directly, which the preview audit depends
                     // on.
                     mPrintResult = mPrintUtility.Preview(this);
                     break;
 
-                case PrintRequestType.SaveRequest:
-                    mPrintResult = PrintResult.Printed;
+                case PrintRequestType.Pdf:
+                    mPrintResult = PrintResult.Success;
                     mPrintUtility.Print2Pdf(this);
                     break;
 

@@ -1,9 +1,7 @@
 using Infragistics.Windows.Ribbon;
-using Infragistics.Windows.Ribbon.Events;
 using Infragistics.Windows.DockManager.Events;
 using Infragistics.Windows.DockManager;
 using GALRARIX.ExceptionLogging;
-using MD.LoggingInterface;
 using GALRARIX.SoftMaxProGxPInterface;
 using GALRARIX.PluginManager;
 using System;
@@ -32,7 +30,8 @@ using SoftMaxProApp.Properties;
 using System.Globalization;
 using System.Threading;
 using SoftMaxProApp.Instrument;
-using SoftMaxPro.ViewController.ViewModel.Instrument;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {
@@ -465,7 +464,7 @@ namespace SoftMaxProApp
             if (ApplicationController.ApplicationController.DocumentController.SelectedDocument.IsUntitled)
             {
                 this.NotifyOrConfirm(new NotificationParameters(ResourceHelper.GetString("SoftMaxPro"),
-                                                                Resources.SaveDocumentPriorSetState,
+                                                                Properties.Resources.SaveDocumentPriorSetState,
                                                                 ConfirmationOption.OK));
                 return;
             }
@@ -759,7 +758,7 @@ namespace SoftMaxProApp
                 var fileInfo = recentFileButton.Tag as FileInfo;
                 if (fileInfo != null)
                 {
-                    recentFileButton.Content = this.GetRecentFileButtonContent(counter, GetFileNameString(fileInfo));
+                    recentFileButton.Content = GetRecentFileButtonContent(counter, GetFileNameString(fileInfo));
                     ++counter;
                 }
             }
@@ -785,7 +784,7 @@ namespace SoftMaxProApp
         {
             RecentFileButton newRecentFileButton = new RecentFileButton
                 {
-                    Content = this.GetRecentFileButtonContent(positionIndex, GetFileNameString(fileInfo)),
+                    Content = GetRecentFileButtonContent(positionIndex, GetFileNameString(fileInfo)),
                     Tag = fileInfo
                 };
             newRecentFileButton.Click += this.recentFileButton_Click;

@@ -1,6 +1,5 @@
 using Infragistics.Windows.Controls;
 using Infragistics.Windows.Ribbon;
-using Infragistics.Windows.Ribbon.Events;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.PlateControl;
 using GALRARIX.PluginManager;
@@ -9,7 +8,6 @@ using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro;
 using SoftMaxPro.ApplicationController;
-using SoftMaxPro.CloudSupport;
 using SoftMaxPro.Constants;
 using SoftMaxPro.DocumentExtensions;
 using SoftMaxPro.Enums;
@@ -18,7 +16,6 @@ using SoftMaxPro.Services.Notification;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.AuditTrail.Messages;
-using SoftMaxProApp.Encryption;
 using SoftMaxProApp.Properties;
 using System;
 using System.Collections.Generic;
@@ -31,6 +28,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Threading;
+using GALRARIX.ExceptionLogging;
+using FileSelection = SoftMaxPro.DocumentExtensions.FileSelection;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {
@@ -78,7 +78,7 @@ namespace SoftMaxProApp
                 messageText = string.Format(CultureInfo.CurrentCulture, ResourceHelper.GetString(resourceKey), GetFileNameString(new FileInfo(fileSelection.FileName)));
             }
 
-            NotificationParameters notificationArgs = new NotificationParameters(ConfirmationOption.Notify) { MessageText = messageText, Caption = caption };
+            NotificationParameters notificationArgs = new NotificationParameters(ConfirmationOption.Ok) { MessageText = messageText, Caption = caption };
 
             ApplicationController.ApplicationController.DocumentController.User.NotifyOrConfirm(notificationArgs);
         }
@@ -172,11 +172,11 @@ namespace SoftMaxProApp
                     // Otherwise the user gets a message and the loop prompts to lock again.
                     if (readInProgress)
                     {
-                        MessageBox.Show(Resources.CloseOnReadMessage, Resources.SoftMaxPro, MessageBoxButton.OK);
+                        MessageBox.Show(Properties.Resources.CloseOnReadMessage, Properties.Resources.SoftMaxPro, MessageBoxButton.OK);
                     }
                     else if (dirtyDocuments)
                     {
-                        MessageBox.Show(Resources.CloseOnDirtyDocumentsMessage, Resources.SoftMaxPro, MessageBoxButton.OK);
+                        MessageBox.Show(Properties.Resources.CloseOnDirtyDocumentsMessage, Properties.Resources.SoftMaxPro, MessageBoxButton.OK);
                     }
                     else
                     {
@@ -210,7 +210,7 @@ namespace SoftMaxProApp
 
         static void HandleLockSessionStopInstrument()
         {
-            if (MessageBox.Show(Resources.StopInstrumentRead, Resources.SoftMaxPro, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
+            if (MessageBox.Show(Properties.Resources.StopInstrumentRead, Properties.Resources.SoftMaxPro, MessageBoxButton.YesNo) == MessageBoxResult.Yes)
             {
                 if (ApplicationController.ApplicationController.DocumentController.ApplicationServiceProvider.WorkflowAudit.WorkflowIsRunning())
                 {
@@ -339,8 +339,8 @@ namespace SoftMaxProApp
 
             if (OpenSaveDialogHelper.DataPersistence.IsDatabaseSelected)
             {
-                OpenSaveDialogHelper.DataPersistence.AutoSelect.User = ViewController.DocumentController.GetOpenSaveUser(null);
-                OpenSaveDialogHelper.DataPersistence.AutoSelect.IsGxP = mGxPPlugin.HasGxPMenu;
+                OpenSaveDialogHelper.DataPersistence.AutoSelect.User = SoftMaxPro.ViewController.DocumentController.GetOpenSaveUser(null);
+                ((SoftMaxPro.IGxPOpenSave)OpenSaveDialogHelper.DataPersistence.AutoSelect).IsGxP = mGxPPlugin.HasGxPMenu;
 
                 if (document != null && document.TagList != null)
                 {
@@ -362,18 +362,18 @@ namespace SoftMaxProApp
             {
                 if (fileSelection != null && fileSelection.FileOperationResult == FileOperationResult.CopiedOfflineFile)
                 {
-                    NotifyOrConfirm(new NotificationParameters(Resources.SoftMaxPro, Resources.Offline, ConfirmationOption.Notify, MessageBoxImage.Exclamation));
+                    NotifyOrConfirm(new NotificationParameters(Properties.Resources.SoftMaxPro, Properties.Resources.Offline, ConfirmationOption.Ok, MessageBoxImage.Exclamation));
                 }
 
                 // The wait cursor is held only while the file type and last folder are resolved.
                 // The call pairs with Remove below and shares the single mCursorToken.
-                SetWaitVisual(SmpWaitOption.Add);
+                SetWaitVisual(SmpWaitOption.Wait);
 
-                fileSelection.FileType = ViewController.DocumentController.GetSMPFiletype(fileToOpen);
+                fileSelection.FileType = SoftMaxPro.ViewController.DocumentController.GetSMPFiletype(fileToOpen);
 
                 SetLastOpenOrSaveFolder(fileAccess, ConvertToDirectory(fileToOpen));
 
-                SetWaitVisual(SmpWaitOption.Remove);
+                SetWaitVisual(SmpWaitOption.Normal);
 
                 // Names of 256 characters or more are rejected with a message and the method
                 // returns null. The last folder has already been updated at this point.
@@ -382,8 +382,8 @@ namespace SoftMaxProApp
                     return fileSelection;
                 }
 
-                string errorMessage = string.Format(Resources.FileNameIsTooLong, fileToOpen);
-                NotifyOrConfirm(new NotificationParameters(Resources.SoftMaxPro, errorMessage, ConfirmationOption.Notify, MessageBoxImage.Exclamation));
+                string errorMessage = string.Format(Properties.Resources.FileNameIsTooLong, fileToOpen);
+                NotifyOrConfirm(new NotificationParameters(Properties.Resources.SoftMaxPro, errorMessage, ConfirmationOption.Ok, MessageBoxImage.Exclamation));
             }
 
             return null;
@@ -518,7 +518,7 @@ namespace SoftMaxProApp
 
             ApplicationController.ApplicationController.DocumentController.OpenSavePersistence.AutoSelect.ReInitializeDatastore();
 
-            Collection<AutoRecoveryFile> autoSaveFilesFound = ViewController.DocumentController.GetUnhandledDataRecoveryAutoSaveFiles();
+            Collection<AutoRecoveryFile> autoSaveFilesFound = SoftMaxPro.ViewController.DocumentController.GetUnhandledDataRecoveryAutoSaveFiles();
 
             if (autoSaveFilesFound != null && autoSaveFilesFound.Count > 0)
             {
@@ -539,6 +539,24 @@ namespace SoftMaxProApp
             }
 
             return returnValue;
+        }
+
+        /// <summary>
+        /// Opens each recovered auto-save file as a recovered document and reports each result.
+        /// </summary>
+        private static void OpenFiles(Collection<AutoRecoveryFile> filesToOpen)
+        {
+            foreach (AutoRecoveryFile file in filesToOpen)
+            {
+                FileSelection selectedFile = new FileSelection
+                {
+                    FileName = file.FilePath,
+                    ItemGuid = file.ItemGuid,
+                    IsAutoRecover = true,
+                    UseFilebased = true
+                };
+                ShowOpenFileResult(ApplicationController.ApplicationController.DocumentController.OpenedDocuments.OpenProtocolOrDataFile(selectedFile, true));
+            }
         }
 
         Collection<AutoRecoveryFile> GetDataRecoverySaveFileList(Collection<AutoRecoveryFile> autoSaveFilesFound)
@@ -631,7 +649,7 @@ namespace SoftMaxProApp
         /// </summary>
         public void SetWaitVisual(SmpWaitOption smpWaitOption)
         {
-                if (smpWaitOption == SmpWaitOption.Add)
+                if (smpWaitOption == SmpWaitOption.Wait)
                 {
                     mCursorToken = OverrideCursor2.Instance.Wait();
                 }
@@ -648,9 +666,9 @@ namespace SoftMaxProApp
             if (!Dispatcher.CheckAccess())
             {
                 NotifyOrConfirmDelegate notifyOrConfirm = NotifyOrConfirm;
-                DispatcherOperation result = Dispatcher.BeginInvoke(notifyOrConfirm, smpNotification);
-                result.Wait();
-                return (ConfirmResponse)result.Result;
+                DispatcherOperation operation = Dispatcher.BeginInvoke(notifyOrConfirm, smpNotification);
+                operation.Wait();
+                return (ConfirmResponse)operation.Result;
             }
 
             MessageBoxButton button;
@@ -664,11 +682,11 @@ namespace SoftMaxProApp
                     button = MessageBoxButton.OKCancel;
                     break;
 
-                case ConfirmationOption.Notify:
+                case ConfirmationOption.Ok:
                     button = MessageBoxButton.OK;
                     break;
 
-                case ConfirmationOption.YesOrNo:
+                case ConfirmationOption.YesNo:
                     // YesOrNo shows Yes, No and Cancel, so the caller still gets Cancel when the
                     // user backs out.
                     button = MessageBoxButton.YesNoCancel;
@@ -681,7 +699,7 @@ namespace SoftMaxProApp
                     WindowCollection mws = Application.Current.MainWindow.OwnedWindows;
                     if (mws != null && mws.Count > 0)
                     {
-                        if (mws[0].Name.Equals(Resources.MessageBoxName))
+                        if (mws[0].Name.Equals(Properties.Resources.MessageBoxName))
                         {
                             mShowMessage = (ShowMessage)mws[0];
                             mShowMessage.Title = messageText ?? caption;
@@ -695,16 +713,16 @@ namespace SoftMaxProApp
                         mShowMessage.Show();
                         mShowMessage.Dispose();
                     }
-                    return ConfirmResponse.Unknown;
+                    return ConfirmResponse.None;
 
                 // Closes the message window remembered from the last NotifyDialog, if there is
                 // one.
-                case ConfirmationOption.CloseDialog:
+                case ConfirmationOption.Close:
                     if (mShowMessage != null)
                     {
                         mShowMessage.Close();
                     }
-                    return ConfirmResponse.Unknown;
+                    return ConfirmResponse.None;
 
                 default:
                     button = MessageBoxButton.OKCancel;
@@ -722,11 +740,11 @@ namespace SoftMaxProApp
                 // The box is owned by the active window so it appears over any open child dialog.
                 // If no window is active, this window owns it. SingleOrDefault throws if more than
                 // one window reports active.
-                result = MessageBox.Show(Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive) ?? this, messageText, caption, button, smpNotification.Image, MessageBoxResult.Cancel);
+                result = MessageBox.Show(Application.Current.Windows.OfType<Window>().SingleOrDefault(x => x.IsActive) ?? this, messageText, caption, button, smpNotification.MessageBoxImage, MessageBoxResult.Cancel);
             }
             else if (w != null)
             {
-                 result = MessageBox.Show(Application.Current.MainWindow, messageText, caption, button, smpNotification.Image, MessageBoxResult.Cancel);
+                 result = MessageBox.Show(Application.Current.MainWindow, messageText, caption, button, smpNotification.MessageBoxImage, MessageBoxResult.Cancel);
             }
             else
             {

@@ -14,40 +14,22 @@ using Infragistics.Windows.Controls;
 using Infragistics.Windows.DockManager;
 using Infragistics.Windows.Ribbon;
 
-using GALRARIX.Licensing.Util;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.LeftNavigation.EditGroup;
 
 using SoftMaxPro.ApplicationController;
-using SoftMaxPro.ApplicationController.ReaderInteraction;
 using SoftMaxPro.AutomationServer;
-using SoftMaxPro.DocumentModel;
 using SoftMaxPro.Logger;
-using SoftMaxPro.ReaderFramework.Device;
-using SoftMaxPro.ReaderFramework.Device.MonoChromator.GratingMath;
-using SoftMaxPro.Services.ChatPanelCommandInput;
-using SoftMaxPro.Services.MessageView;
-using SoftMaxPro.Services.Tools;
 using SoftMaxPro.Services.Notification;
 using SoftMaxPro.Utilities;
 using SoftMaxPro.ViewController;
 
-using SoftMaxProApp.HomeRibbon;
-using SoftMaxProApp.HomeRibbon.EditGroup;
-using SoftMaxProApp.ImageCapture;
 using SoftMaxProApp.Instrument;
-using SoftMaxProApp.Printing;
 using SoftMaxProApp.Ribbon;
-using SoftMaxProApp.ViewModel.Document;
-using SoftMaxProApp.ViewModel.LeftNavigation;
 
-using DXM = SoftMaxProApp.Core.SoftMaxProViewModel;
-using SMPTile = SoftMaxPro.Utilities.RibbonTile;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-using SoftMaxPro.Interfaces;
-using GALRARIX.LoggingInterface;
 using SoftMaxPro.ReaderInterface;
 using GALRARIX.GuiAccessorInterface;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp
 {

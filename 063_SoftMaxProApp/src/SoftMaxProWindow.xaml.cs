@@ -31,12 +31,10 @@ using GALRARIX.SoftMaxProGxPInterface;
 using SoftMaxPro.Constants;
 using SoftMaxProApp.Ribbon;
 
-using MD.PlateUtilities;
 using GALRARIX.PluginManager;
 #endregion
 
 #region using directives
-using Instrument = SoftMaxPro.AutomationServer.Instrument;
 using ApplicationController = SoftMaxPro.ApplicationController;
 #endregion
 
@@ -280,7 +278,7 @@ namespace SoftMaxProApp
 
             try
             {
-                SetWaitVisual(SmpWaitOption.WaitOnlyForWindowCreation);
+                SetWaitVisual(SmpWaitOption.Wait);
                 // Process.Start on a URL string hands it to the shell, so the page opens in the
                 // default external browser, not in mBrowserPane.
                 Process.Start(destinationUri.ToString());
@@ -294,7 +292,7 @@ namespace SoftMaxProApp
             {
                 // This runs in finally so the wait visual is always cleared, even when the launch
                 // throws.
-                SetWaitVisual(SmpWaitOption.Done);
+                SetWaitVisual(SmpWaitOption.Normal);
             }
             return isOpened;
         }
@@ -538,7 +536,7 @@ namespace SoftMaxProApp
             // GroupSection.
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 groupSection.DeleteSelectedColumns();
@@ -582,7 +580,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 FormulaEditorViewModel formulaEditorViewModel = groupSection.AddNewColumn();
@@ -622,7 +620,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 groupSection.CutColumn();
@@ -643,7 +641,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 groupSection.CopyColumn();
@@ -659,7 +657,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 groupSection.PasteColumn();
@@ -687,7 +685,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection == null)
                 return;
             FormulaEditorViewModel formulaEditorViewModel = groupSection.EditSelectedColumn();
@@ -716,7 +714,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 groupSection.HideSelectedColumns();
@@ -727,7 +725,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 ItemChoiceViewModel itemChoiceViewModel = groupSection.EditGroupColumnsVisibility();
@@ -763,7 +761,7 @@ namespace SoftMaxProApp
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GroupSection;
+            SoftMaxPro.ViewController.GroupSection groupSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GroupSection;
             if (groupSection != null)
             {
                 groupSection.AutoSizeSelectedColumns();

@@ -1,5 +1,4 @@
 using GALRARIX.ExceptionLogging;
-using GALRARIX.PlateControl.WellControls.Utilities;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
@@ -28,7 +27,7 @@ namespace SoftMaxProApp
             DataContext = mOptions;
             InitializeComponent();
             SetOwner(parent);
-            ModifyWindow(SystemMenuMode.CloseOnly);
+            ModifyWindow(SystemMenuMode.CloseButtonOnly);
             Closing += new CancelEventHandler(ZoomWellOptionsDialog_Closing);
         }
 

@@ -13,16 +13,12 @@ namespace SoftMaxProApp
     using Infragistics.UltraChart.Data.Series;
     using Infragistics.UltraChart.Resources.Appearance;
     using GALRARIX.CommonComponents.PlateUtility;
-    using MD.Exceptions;
-    using MD.LoggingInterface.Constants;
     using GALRARIX.Printing;
     using GALRARIX.SoftMaxPro.CommonWpfLibrary;
     using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
-    using GALRARIX.PlateControl.WellControls.Model;
     using GALRARIX.PlateControl.WellControls.ViewModel;
     using SoftMaxPro.Reduction.UI;
     using SoftMaxPro.Reduction.ViewModel;
-    using UserControls;
     using SoftMaxPro.ViewController.ViewModel;
     using SoftMaxPro.Services.Notification;
     using SoftMaxPro.ViewController;
@@ -134,12 +130,12 @@ namespace SoftMaxProApp
                 // Removing old indicator trace and redraw.
                 foreach (ISeries series in this.mZoomedGraphControl.Series.ToArray())
                 {
-                    if (series.Label.Equals(Resources.IndicatorTraceName))
+                    if (series.Label.Equals(Properties.Resources.IndicatorTraceName))
                     {
                         this.mZoomedGraphControl.Series.Remove(series);
                     }
 
-                    if (series.Label.Contains(Resources.ReducedDataTraceName))
+                    if (series.Label.Contains(Properties.Resources.ReducedDataTraceName))
                     {
                         this.mZoomedGraphControl.Series.Remove(series);
                     }
@@ -152,7 +148,7 @@ namespace SoftMaxProApp
                     var isIndicatorTraceAvailable = ZoomControlViewModel.GetIsIndicatorTraceAvailable(currentWell);
                     if (ZoomControlViewModel.GetIsReducedDataTraceAvailable(currentWell))
                     {
-                        var reducedDataTraces = currentWell.Traces.Where(trace => trace.Name.Contains(Resources.ReducedDataTraceName));
+                        var reducedDataTraces = currentWell.Traces.Where(trace => trace.Name.Contains(Properties.Resources.ReducedDataTraceName));
                         foreach (var fTrace in reducedDataTraces)
                         {
                             this.mZoomedGraphControl.AddTrace(fTrace);
@@ -308,9 +304,9 @@ namespace SoftMaxProApp
             lock (this.mZoomedGraphControl.LockObject)
             {
                 if (this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection != null &&
-                    this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection.GetType() == typeof(CuvetteSetSection))
+                    this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection.GetType() == typeof(SoftMaxPro.ViewController.CuvetteSetSection))
                 {
-                    if ((this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection as CuvetteSetSection).IsReadingCuvetteRef == true)
+                    if ((this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection as SoftMaxPro.ViewController.CuvetteSetSection).IsReadingCuvetteRef == true)
                     {
                         this.UpdateGraph(newTimeIndex);
                     }
@@ -360,7 +356,7 @@ namespace SoftMaxProApp
 
         private void PlotCuvetteWells(GraphWellVM well)
         {
-            CuvetteSetSection czvm = this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection as CuvetteSetSection;
+            SoftMaxPro.ViewController.CuvetteSetSection czvm = this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection as SoftMaxPro.ViewController.CuvetteSetSection;
             var wellIndex = (ushort)czvm.GetCuvetteIndex(well.WellIndex);
             var lastCuvetteTimeIndex = czvm.GetLastCuvetteTimeIndex(wellIndex);
 
@@ -403,7 +399,7 @@ namespace SoftMaxProApp
         {
             foreach (TraceVM reducedDataTrace in well.Traces)
             {
-                if (reducedDataTrace.Name.Contains(Resources.ReducedDataTraceName) && reducedDataTrace.GetPointsCount() > 0)
+                if (reducedDataTrace.Name.Contains(Properties.Resources.ReducedDataTraceName) && reducedDataTrace.GetPointsCount() > 0)
                 {
                     this.mZoomedGraphControl.PlotSeries(this.GetChartSeries(reducedDataTrace), reducedDataTrace.GetPoints(), reducedDataTrace.Name, this.mZoomControlViewModel.IsReducedDataDisplay);
                 }
@@ -585,7 +581,7 @@ namespace SoftMaxProApp
             this.Closing += this.ZoomedGraphWindow_Closing;
             this.Loaded += this.ZoomedGraphWindow_Loaded;
 
-            this.ModifyWindow();
+            this.ModifyWindow(SystemMenuMode.KeepSystemMenu);
             this.Owner = Application.Current.MainWindow;
             this.WindowStartupLocation = WindowStartupLocation.CenterScreen;
 
@@ -652,7 +648,7 @@ namespace SoftMaxProApp
         {
             ReductionViewModel reductionViewModel = this.mZoomControlViewModel.GetReductionViewModel();
 
-            IMeasurementInfo measurementInfo = this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection.CurrentReaderSettings;
+            var measurementInfo = this.mZoomControlViewModel.ZoomPlateOrCuvetteSetSection.CurrentReaderSettings;
             ReductionDialog reductionDialog = new (reductionViewModel);
             reductionDialog.ShowDialog();
             reductionDialog.Dispose();

@@ -1,6 +1,4 @@
 using GALRARIX.ExceptionLogging;
-using GALRARIX.PlateControl.PlatemapGrid.WpfWellControl;
-using GALRARIX.PlateControl.WellControls.Utilities;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using GALRARIX.Printing;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
@@ -9,7 +7,6 @@ using GALRARIX.Utilities;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.Logger;
-using SoftMaxPro.Reduction;
 using SoftMaxPro.ViewController;
 using System.Windows.Controls;
 

@@ -1,6 +1,4 @@
 using GALRARIX.CommonComponents.PlateUtility;
-using GALRARIX.Licensing.GUI.Wpf;
-using GALRARIX.PlateControl.WellControls.Utilities;
 using GALRARIX.PlateControl.WellControls.ViewModel;
 using GALRARIX.Printing;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
@@ -39,7 +37,7 @@ namespace SoftMaxProApp
             mControllerPlateSection = controllerPlateSection;
             PlateName = mControllerPlateSection.Name;
             SetTitle();
-            ModifyWindow(SystemMenuMode.NoChange);
+            ModifyWindow(SystemMenuMode.KeepSystemMenu);
             Owner = Application.Current.MainWindow;
             WindowStartupLocation = WindowStartupLocation.CenterScreen;
             mWellScanWindowVC = new ZoomedWellScanWindowVC(controllerPlateSection);

@@ -18,7 +18,7 @@ namespace SoftMaxProApp
     public sealed partial class GroupSectionUserControl : UserControl
     {
         #region [  class fields  ]
-        private GroupSection mGroupSectionVM;
+        private SoftMaxPro.ViewController.GroupSection mGroupSectionVM;
         #endregion [  class fields  ]
 
         #region [  Constructors  ]
@@ -53,8 +53,8 @@ namespace SoftMaxProApp
 
         private void GroupSectionUserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
-            GroupSection oldSection = e.OldValue as GroupSection;
-            GroupSection newSection = e.NewValue as GroupSection;
+            SoftMaxPro.ViewController.GroupSection oldSection = e.OldValue as SoftMaxPro.ViewController.GroupSection;
+            SoftMaxPro.ViewController.GroupSection newSection = e.NewValue as SoftMaxPro.ViewController.GroupSection;
 
             if (oldSection != null)
             {
@@ -91,7 +91,7 @@ namespace SoftMaxProApp
                 // on other parts of the grid do nothing.
                 if (mouseOverControl != null && (mouseOverControl is LabelPresenter || mouseOverControl is TextBlock))
                 {
-                    SMPCommands.RenameColumn.Execute(null);
+                    SMPCommands.RenameColumn.Execute(null, this);
                 }
             }
         }

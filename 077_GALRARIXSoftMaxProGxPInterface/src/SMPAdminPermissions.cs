@@ -153,6 +153,22 @@ namespace GALRARIX.SoftMaxProGxPInterface
         PERM_Default = None,
         SMPAdminPermission_Remote = RemoteControlPermission,
         AllowEditOfFormulaFieldsAndAdjustValuesToWithinToleranceParameters = EditFormulaPermission,
-        ChangeReaderMode = UseInstSettingPermission
+        ChangeReaderMode = UseInstSettingPermission,
+        // Names the desktop program (063) uses.
+        AdvancedPrint = EditPrintOptionsPermission,
+        AllowSimulator = CanRunSimulation,
+        AutoExport = ChangeAutoExportPermission,
+        AutoSave = ChangeAutosavePermission,
+        AutomationServer = RemoteControlPermission,
+        CanLockInstrument = SmpUnlockLockInstrument,
+        ExportDataFiles = SaveDataFilesPermission,
+        FunctionEditor = SmpFunctionEditor,
+        GxPMenu = ReadPlatePermission,
+        GxP_CustomProtocolManagement_Save = SaveProtocolFilesPermission,
+        NewObject = SaveDataFilesPermission,
+        Open = DocOpenInWork,
+        OpenLegacyFiles = DocImportLegacy,
+        ProtocolManagementAccess = SaveProtocolFilesPermission,
+        ReleaseAssay = DocSetReleased
     }
 }

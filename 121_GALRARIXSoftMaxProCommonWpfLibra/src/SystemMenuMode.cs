@@ -23,6 +23,9 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         // Name the FilterMax plug-in (096) uses.
         HideAllCustomizing = NoButtons,
         // Name the Flex3 calibration dialog (143) uses.
-        PreventSizeChanges = CloseButtonOnly
+        PreventSizeChanges = CloseButtonOnly,
+        // Names the desktop program (063) uses.
+        IgnoreClose = UseCustom + 1,
+        RemoveIcon
     }
 }

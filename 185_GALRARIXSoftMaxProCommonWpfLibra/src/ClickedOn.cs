@@ -18,8 +18,19 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         Keyboard,
         None,
         OnText,
-        Null = None
-
+        Null = None,
+        // Names the desktop program (063) uses.
+        Body = 100,
+        TreeTab,
+        Section,
+        WhiteSpace,
+        MainViewDocument,
+        ExperimentDocumentMemberList,
+        SectionCloseButton,
+        CLASSIC_DATA_GRID,
+        ClickedOnSection,
+        IsHeader = HeaderBar,
+        UNDEFINED = None
     }
 
 }

@@ -16,6 +16,14 @@ namespace SoftMaxPro
         }
 
         /// <summary>
+        /// Gives all users full access to the folder, creating it when missing.
+        /// </summary>
+        public static void GiveAllUsersFullAccessToFolder(System.IO.DirectoryInfo folder)
+        {
+            FileFolderUtility.CreateAndShareFolder(folder.FullName);
+        }
+
+        /// <summary>
         /// Creates the folder when it is missing and createIfNot is set.
         /// </summary>
         public static void CheckDirectoryExists(string path, bool createIfNot)

@@ -62,6 +62,13 @@ namespace SoftMaxPro
         Save,
         SaveErrorDocumentAlreadyExists,
         SaveNameNotAllowed,
-        SaveSuccess
+        SaveSuccess,
+        // Names the desktop program (063) uses.
+        UserAbortion = Cancelled,
+        TamperCheckFailed = SaveSuccess + 1,
+        OverInMemoryDataLimit,
+        OverMaxTimepointsLimit,
+        CopiedOfflineFile,
+        RealTimeOpenSuccess
     }
 }

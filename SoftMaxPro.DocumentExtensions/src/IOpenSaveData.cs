@@ -26,7 +26,7 @@ namespace SoftMaxPro
 
         FileSelection CreateFileSelection(string documentName, string documentFolder, string documentSuffix, SMPFileType documentType, Guid documentGuid);
 
-        FileSelection GetFileSelection(Window owner, string name, string initialFolder, Collection<FileTypeFilterEntry> searchTags, bool saveDialog, string title, List<Tuple<Guid, string, string>> listOfUsers, bool pathSelectionDisabled = false);
+        FileSelection GetFileSelection(Window owner, string name, string initialFolder, Collection<FileTypeFilterEntry> searchTags, bool saveDialog, string title = null, List<Tuple<Guid, string, string>> userNames = null, bool pathSelectionDisabled = false);
 
         string GetFilename(Window owner, string name, string initialFolder, string searchTags, bool saveDialog, string title);
 

@@ -1,6 +1,6 @@
 // Stands in for the data grid of the outside Infragistics WPF library
 // (Infragistics.Windows.DataPresenter in InfragisticsWPF3.DataPresenter.v10.3), which is not served
-// here. The grid is a plain Control that keeps its field layouts, settings and data source; it
+// here. The grid is a plain Control that keeps its field layouts, settings, theme and data source; it
 // draws no records or headers of its own.
 using System.Collections;
 using System.Collections.ObjectModel;
@@ -26,6 +26,11 @@ namespace Infragistics.Windows.DataPresenter
         public FieldSettings FieldSettings { get; set; }
 
         public IEnumerable DataSource { get; set; }
+
+        /// <summary>
+        /// The name of the look; the stand-in draws nothing, so it is only kept.
+        /// </summary>
+        public string Theme { get; set; }
 
         /// <summary>
         /// The stand-in has no scrolling panel, so there is nothing to scroll.

@@ -43,7 +43,14 @@ namespace Infragistics.Windows.Ribbon
         public static readonly DependencyProperty SmallImageProperty =
             DependencyProperty.Register("SmallImage", typeof(ImageSource), typeof(ButtonTool));
 
-        public string Caption { get; set; }
+        public static readonly DependencyProperty CaptionProperty =
+            DependencyProperty.Register("Caption", typeof(string), typeof(ButtonTool));
+
+        public string Caption
+        {
+            get { return (string)GetValue(CaptionProperty); }
+            set { SetValue(CaptionProperty, value); }
+        }
 
         public string Id { get; set; }
 

@@ -38,7 +38,9 @@ namespace SoftMaxPro.Services.Notification
         OKCancel = OkCancel,
         OKOnly = Ok,
         // Names the view controller (040) uses.
-        Yes = Completed + 1
+        Yes = Completed + 1,
+        // Names the desktop program (063) uses.
+        NotifyDialog = Yes + 1
     }
 
     //Acceptable values: "Delete", "Rename", "ApplySettings", "CloseDirtyFile", "Read"
@@ -59,7 +61,9 @@ namespace SoftMaxPro.Services.Notification
         NoFirst,
         OkOnly,
         // Names the view controller (040) uses.
-        OkCancel
+        OkCancel,
+        // Names the desktop program (063) uses.
+        Single
     };
 
     /// <summary>

@@ -7,6 +7,7 @@ using SoftMaxPro.ReaderInterface.ExternalDataSupport;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.Utilities;
 using SoftMaxProApp.Properties;
+using SoftMaxPro.ReaderInterface;
 
 namespace SoftMaxProApp.ExternalDataSupport
 {

@@ -64,10 +64,10 @@ namespace SoftMaxProApp.Instrument
                 string messageBoxText;
                 switch(result)
                 {
-                    case SetInstrumentConnectionResult.ComTestFailed:
+                    case SetInstrumentConnectionResult.PortMissing:
                         messageBoxText = Properties.Resources.InstrumentConnectionSettingPortInvalid;
                         break;
-                    case SetInstrumentConnectionResult.ReaderTestFailed:
+                    case SetInstrumentConnectionResult.ReaderChanged:
                         messageBoxText = Properties.Resources.InstrumentConnectionSettingReaderInvalid;
                         break;
                     default:

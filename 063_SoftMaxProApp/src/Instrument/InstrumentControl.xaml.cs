@@ -6,6 +6,7 @@ using Infragistics.Windows.Controls;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.ViewModel;
 using System.Globalization;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Instrument
 {

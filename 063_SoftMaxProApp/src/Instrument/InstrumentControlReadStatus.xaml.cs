@@ -9,6 +9,7 @@ using System.Windows.Threading;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.ViewModel;
 using SoftMaxPro.ApplicationController;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Instrument
 {

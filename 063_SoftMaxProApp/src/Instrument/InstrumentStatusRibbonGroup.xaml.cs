@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using SoftMaxPro.ViewController.ViewModel;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Instrument
 {

@@ -16,7 +16,7 @@ namespace SoftMaxProApp.Licensing
             InitializeComponent();
             // The window is not resizable, so restore and maximize are removed from the system
             // menu.
-            ModifyWindow(SystemMenuMode.RemoveRestoreAndMaximize);
+            ModifyWindow(SystemMenuMode.UseCustom);
 
             ActivateOfflineControl.LicensingService = licensingService;
             ActivateOfflineControl.OfflineActivationUrl = "https://licensing.example";

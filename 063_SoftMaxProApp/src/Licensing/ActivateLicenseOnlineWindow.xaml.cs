@@ -14,7 +14,7 @@ namespace SoftMaxProApp.Licensing
         {
             InitializeComponent();
 
-            ModifyWindow(SystemMenuMode.RemoveRestoreAndMaximize);
+            ModifyWindow(SystemMenuMode.UseCustom);
 
             ActivateOnlineControl.LicensingService = licensing;
         }

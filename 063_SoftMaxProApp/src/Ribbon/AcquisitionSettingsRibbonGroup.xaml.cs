@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Infragistics.Windows.Ribbon;
 using SoftMaxPro.ApplicationController;
-using SoftMaxPro.Commands;
 using SoftMaxPro.Constants;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.ReaderInterface;

@@ -245,7 +245,7 @@ namespace SoftMaxProApp.Ribbon
 
             // The new note section is created at index 0 before it is named, so the name check
             // below sees the section itself.
-            NoteSection noteSection = ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.AddNewNoteSection(0);
+            SoftMaxPro.ViewController.NoteSection noteSection = ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.AddNewNoteSection(0);
             noteSection.Name = GetNextErrorLogName(noteSection, ErrorLogTarget);
             noteSection.NotesContent = System.Text.Encoding.UTF8.GetBytes(MovableObjectContainerXmlGenerator.GenerateXmlString(strValue));
         }

@@ -6,6 +6,7 @@ using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.Services.Notification;
 using SoftMaxPro.ViewController.ViewModel;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Ribbon
 {
@@ -29,7 +30,7 @@ namespace SoftMaxProApp.Ribbon
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            CuvetteSetSection cuvetteSetSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as CuvetteSetSection;
+            SoftMaxPro.ViewController.CuvetteSetSection cuvetteSetSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.CuvetteSetSection;
             if (cuvetteSetSection != null)
             {
                 cuvetteSetSection.AddCuvette();
@@ -50,7 +51,7 @@ namespace SoftMaxProApp.Ribbon
             // false.
             if (ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
             {
-                CuvetteSetSection cuvetteSetSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as CuvetteSetSection;
+                SoftMaxPro.ViewController.CuvetteSetSection cuvetteSetSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.CuvetteSetSection;
                 if (cuvetteSetSection != null)
                 {
                     if (cuvetteSetSection.IsSelectedSectionLocked)
@@ -70,7 +71,7 @@ namespace SoftMaxProApp.Ribbon
         {
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
-            CuvetteSetSection cuvetteSetSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as CuvetteSetSection;
+            SoftMaxPro.ViewController.CuvetteSetSection cuvetteSetSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.CuvetteSetSection;
             if (cuvetteSetSection != null)
             {
                 // Deletion goes ahead unless the user is asked and answers anything but Yes.
@@ -128,9 +129,9 @@ namespace SoftMaxProApp.Ribbon
                 !ApplicationController.ApplicationController.DocumentController.CommandController
                                        .IsDocumentAndSingleSectionSelected)
                 return false;
-            CuvetteSetSection section =
+            SoftMaxPro.ViewController.CuvetteSetSection section =
                 ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment
-                                     .SingleSelectedSection as CuvetteSetSection;
+                                     .SingleSelectedSection as SoftMaxPro.ViewController.CuvetteSetSection;
             if (section == null)
                 return false;
             if (section.IsSelectedSectionLocked)

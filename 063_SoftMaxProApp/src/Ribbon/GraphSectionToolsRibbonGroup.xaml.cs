@@ -9,8 +9,7 @@ using GALRARIX.Printing;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.ViewModel;
-using SoftMaxPro.ViewController.Commands;
-using SoftMaxPro.ViewController.GraphConfiguration;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Ribbon
 {
@@ -41,7 +40,7 @@ namespace SoftMaxProApp.Ribbon
             if (!ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentAndSingleSectionSelected)
                 return;
 
-            GraphSection selectedGraphSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as GraphSection;
+            SoftMaxPro.ViewController.GraphSection selectedGraphSection = ApplicationController.ApplicationController.DocumentController.SelectedDocument.SelectedExperiment.SingleSelectedSection as SoftMaxPro.ViewController.GraphSection;
             if (selectedGraphSection == null) 
                 return;
 

@@ -3,6 +3,7 @@ using System.Windows.Input;
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ViewController;
 using SoftMaxPro.ViewController.ViewModel;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Ribbon
 {

@@ -68,7 +68,7 @@ namespace SoftMaxProApp.Ribbon
                 return;
 
             // Add Instrument Commands to control bar
-            var commands = mInternalReaderCommands.Where(command => command.Group == CommandGroup.InstrumentCommands)
+            var commands = mInternalReaderCommands.Where(command => command.Group == CommandGroup.Instrument)
                 .SkipWhile(command => command.IsSeparator);
 
             foreach (var internalReaderCommandBase in commands)
@@ -89,7 +89,7 @@ namespace SoftMaxProApp.Ribbon
             foreach (var internalReaderCommandBase in mInternalReaderCommands)
             {
                 // Remove Instrument Commands from control bar
-                if (internalReaderCommandBase.Group == CommandGroup.InstrumentCommands)
+                if (internalReaderCommandBase.Group == CommandGroup.Instrument)
                     ControlsRibbonGroup.RemoveReaderCommandFromRibbon(HorizontalWrapPanel, internalReaderCommandBase);
             }
         }

@@ -2,8 +2,8 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using SoftMaxPro.ViewController;
-using SoftMaxPro.ViewController.Model;
 using SoftMaxPro.ViewController.ViewModel;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Ribbon
 {

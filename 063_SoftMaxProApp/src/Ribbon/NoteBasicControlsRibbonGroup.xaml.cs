@@ -1,8 +1,8 @@
 using SoftMaxPro.ApplicationController;
 using SoftMaxPro.ViewController;
 using System.Windows.Input;
-using SoftMaxPro.ViewController.Model;
 using SoftMaxPro.ViewController.ViewModel;
+using ApplicationController = SoftMaxPro.ApplicationController;
 
 namespace SoftMaxProApp.Ribbon
 {

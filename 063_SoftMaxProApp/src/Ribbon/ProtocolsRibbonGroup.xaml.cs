@@ -80,7 +80,7 @@ namespace SoftMaxProApp.Ribbon
                 if (fileSelection != null)
                 {
                     ApplicationController.DocumentController.SMPSerializer.ExportData(simpleSectionDataList,
-                        SMPFileType.SharedProtocol, fileSelection.FolderName, fileSelection.FileName, ExportOption.Normal, false, null, false);
+                        SMPFileType.SharedProtocol, fileSelection.FolderName, fileSelection.FileName, ExportOption.Raw, false, null, false);
                 }
             }
             else

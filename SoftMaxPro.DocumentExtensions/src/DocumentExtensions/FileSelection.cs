@@ -24,6 +24,11 @@ namespace SoftMaxPro.DocumentExtensions
 
         public string FolderName { get; set; }
 
+        /// <summary>
+        /// The reader the file's data came from, shown in messages about the file.
+        /// </summary>
+        public string ReaderName { get; set; }
+
         public SMPFileType FileType { get; set; }
 
         public ITagList TagList { get; set; }

@@ -67,6 +67,23 @@ namespace SoftMaxPro.Enums
         TextPlate,
         TextPlateTime,
         TimeFile,
-        VALIDATIONREAD
+        VALIDATIONREAD,
+        // Names the desktop program (063) uses.
+        DataDocument = Data,
+        ProtocolDocument = Protocol,
+        SoftMaxProProtocol = Protocol,
+        SharedProtocol = ShareFormat,
+        DataTable = VALIDATIONREAD + 1,
+        Excel,
+        ExcelFile,
+        Text,
+        SMPP,
+        ExportFile,
+        Result,
+        SoftMaxProExport,
+        ExAssayFile,
+        NPXFile,
+        FmaxFile,
+        AutoMateFile
     }
 }
