@@ -20,5 +20,14 @@ namespace BelleRo.Globals
         Red = ByColorRed,
         Green = ByColorGreen,
         Blue = ByColorBlue,
+
+        // The names 082 (BelleRo.NX.DataVisualizationControls) uses.
+        Wavelength = ByWavelength,
+        PseudocolorMode = ByColor,
+        CustomMode = ByColorMap,
+        White = Grayscale,
+        RedMode = ByColorRed,
+        GreenMode = ByColorGreen,
+        BlueMode = ByColorBlue,
     }
 }

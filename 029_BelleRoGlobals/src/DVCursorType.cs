@@ -8,5 +8,7 @@ namespace BelleRo.Globals
         Standard,
         DrawRegion,
         Dragging,
+        // The crosshair shown while a region is drawn.
+        RegionCrossHairs,
     }
 }

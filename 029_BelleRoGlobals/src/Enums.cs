@@ -102,6 +102,8 @@ namespace BelleRo.Globals
         MultipleTime,
         MultipleZ,
         MultipleChannel,
+        // All channels of a plane blended into one composite image.
+        Blended,
     }
 
     [Scriptable]
@@ -228,11 +230,16 @@ namespace BelleRo.Globals
     public enum ImageDisplayLayer
     {
         /// <summary>
-        /// Region is last and has no trailing comma; values follow declaration order from zero.
+        /// Values follow declaration order from zero.
         /// </summary>
         PixelData,
         Segmentation,
         Threshold,
-        Region
+        Region,
+        // The overlay drawn over a live image.
+        Graphical,
+
+        // The name 082 (BelleRo.NX.DataVisualizationControls) uses.
+        Image = PixelData,
     }
 }

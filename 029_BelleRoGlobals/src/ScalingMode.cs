@@ -15,6 +15,7 @@ namespace BelleRo.Globals
         PercentRange = ByPercent,
         FixedRange = Fixed,
         MaskedToImage = BinaryMask,
+        Mask = BinaryMask,
     }
 
     public enum ScalingMode
@@ -26,5 +27,10 @@ namespace BelleRo.Globals
         // The names the display code uses for the same modes.
         BitDepth = ByCamera,
         Percent = ByPercent,
+
+        // The names 082 (BelleRo.NX.DataVisualizationControls) uses.
+        AutomaticBasedOnDataOfInterest = ByCamera,
+        ManualBasedOnPercent = ByPercent,
+        ManualBasedOnEntireRange = Fixed,
     }
 }

@@ -11,6 +11,7 @@ using BelleRo.Globals;
 using BelleRo.Utilities;
 using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using Visibility = System.Windows.Visibility;
+using Rectangle = System.Windows.Shapes.Rectangle;
 
 #endregion
 

@@ -16,6 +16,7 @@ using BelleRo.CacheManager;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.NX.DataVisualizationControls
 {

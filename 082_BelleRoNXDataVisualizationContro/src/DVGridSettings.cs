@@ -67,7 +67,7 @@ namespace BelleRo.NX.DataVisualizationControls
             // Created with a null owner, so, unlike the other parameters here, it is not
             // registered with this suite.
             DisplayedChannelCount = ValueParameter<int>.Create(null, "DisplayedChannelCount", string.Empty,
-                                                               string.Empty);
+                                                               string.Empty, 0);
             // Rows and columns start at 3 and are limited to at least 1.
             DisplayedRows = ValueParameter<int>.Create(this, "DisplayedRows", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.EditableInUi, 3, new FixedLimitInt(1, int.MaxValue));
             DisplayedColumns = ValueParameter<int>.Create(this, "DisplayedColumns", UserStrings.DisplayedColumnsDisplayName, UserStrings.DisplayedColumnsDescription, Facets.EditableInUi, 3, new FixedLimitInt(1, int.MaxValue));

@@ -5,7 +5,6 @@ using System.Collections.ObjectModel;
 using System.Diagnostics.CodeAnalysis;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Parameters;
-using BelleRo.Utilities.ComponentModel;
 
 namespace BelleRo.NX.DataVisualizationControls
 {

@@ -300,12 +300,23 @@ namespace BelleRo.NX.DataVisualizationControls {
                     break;
                 case 6:
                     this._ctlLowRangeSplitter = ((FixedGridSplitter) (target));
+                    // The splitters' events as the markup attaches them.
+                    this._ctlLowRangeSplitter.DragDelta += this._HandleLowRangeSplitterPositionChanged;
+                    this._ctlLowRangeSplitter.DragStarted += this._CtlSplitter_DragStarted;
+                    this._ctlLowRangeSplitter.DragCompleted += this._CtlSplitter_DragCompleted;
+                    this._ctlLowRangeSplitter.MouseEnter += this._CtlSplitter_MouseEnter;
+                    this._ctlLowRangeSplitter.MouseLeave += this._CtlSplitter_MouseLeave;
                     return;
                 case 7:
                     this._ctlLowRangeToolTip = ((System.Windows.Controls.Primitives.Popup) (target));
                     return;
                 case 8:
                     this._ctlHighRangeSplitter = ((FixedGridSplitter) (target));
+                    this._ctlHighRangeSplitter.DragDelta += this._HandleHighRangeSplitterPositionChanged;
+                    this._ctlHighRangeSplitter.DragStarted += this._CtlSplitter_DragStarted;
+                    this._ctlHighRangeSplitter.DragCompleted += this._CtlSplitter_DragCompleted;
+                    this._ctlHighRangeSplitter.MouseEnter += this._CtlSplitter_MouseEnter;
+                    this._ctlHighRangeSplitter.MouseLeave += this._CtlSplitter_MouseLeave;
                     return;
                 case 9:
                     this._ctlHighRangeToolTip = ((System.Windows.Controls.Primitives.Popup) (target));

@@ -11,6 +11,8 @@ using BelleRo.Globals;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
+using Key = System.Windows.Input.Key;
 
 namespace BelleRo.NX.DataVisualizationControls {
     public class LiveImageDisplay : DVGridElement, System.Windows.Markup.IComponentConnector {

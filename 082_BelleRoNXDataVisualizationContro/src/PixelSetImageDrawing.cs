@@ -7,6 +7,7 @@ using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.NX.DataVisualizationControls
 {

@@ -7,7 +7,6 @@ using System.Windows.Media;
 using Microsoft.Practices.Composite;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Image;
-using BelleRo.Utilities.Image.Enumerations;
 
 
 namespace BelleRo.NX.DataVisualizationControls

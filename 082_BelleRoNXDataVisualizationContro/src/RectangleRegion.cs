@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Media;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Image;
-using BelleRo.Utilities.Image.Enumerations;
 
 
 namespace BelleRo.NX.DataVisualizationControls

@@ -16,6 +16,8 @@ using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
 using BelleRo.Utilities.Parameters;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
+using Key = System.Windows.Input.Key;
 
 namespace BelleRo.NX.DataVisualizationControls
 {

@@ -19,6 +19,10 @@ namespace BelleRo.Utilities.Parameters {
   public enum DestinationResizeMode {
     ExactSize,
     None,
-    GrowAsNeeded
+    GrowAsNeeded,
+    // The names 082 (BelleRo.NX.DataVisualizationControls) uses: the copy of a channel list
+    // takes the source's size, and the copy back keeps the destination's size.
+    DisposeMissing = ExactSize,
+    ExpandWhenNeeded = None
   }
 }

@@ -17,5 +17,10 @@ namespace BelleRo.Utilities
 		public string Name { get; set; }
 
 		public double Wavelength { get; set; }
+
+		/// <summary>
+		/// Whether the channel holds a binary mask rather than intensities.
+		/// </summary>
+		public bool IsMask { get; set; }
 	}
 }
