@@ -7,10 +7,10 @@ using Xunit;
 namespace Program.Tests
 {
     /// <summary>
-    /// The application-level plug-in selector (178) over a temp program folder whose
-    /// Plugins\GxPDefault holds the "no compliance" GxP plug-in (164) and its back end (100),
-    /// the files copied from beside the tests. The selector appends "\Plugins" to the folder it
-    /// is given, so the tests lay out exactly that path.
+    /// The application-level plug-in selector (178) over the program's own output folder, whose
+    /// Plugins\GxPDefault holds the "no compliance" GxP plug-in (164) and its back end (100), and
+    /// over temp folders for the failure cases. The selector appends "\Plugins" to the folder it
+    /// is given.
     /// </summary>
     [Collection("PluginManagerFactory")]
     public class PluginManagerTests : IDisposable
@@ -36,16 +36,13 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void LoadsTheNoGxPPluginFromThePluginsFolderAndReturnsItAsSelected()
+        public void LoadsTheNoGxPPluginFromTheProgramsPluginsFolderAndReturnsItAsSelected()
         {
-            var gxpDefault = Path.Combine(PluginsFolder, "GxPDefault");
-            Directory.CreateDirectory(gxpDefault);
-            foreach (var file in new[] { "GALRARIX.SoftMaxProNoGxP.dll", "GALRARIX.GxPDefault.dll" })
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file), Path.Combine(gxpDefault, file));
-            }
+            // The program's build (063) lays out Plugins\GxPDefault beside SoftMaxProApp.exe.
+            var testOutput = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var programFolder = Path.Combine(testOutput.Parent.Parent.Parent.Parent.FullName, "063_SoftMaxProApp", "bin", testOutput.Name);
 
-            Assert.True(PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, mAppFolder));
+            Assert.True(PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder));
 
             var plugin = PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin);
             Assert.Equal(PluginNames.GxPDefault, plugin.GetType().ToString());
@@ -53,7 +50,7 @@ namespace Program.Tests
             Assert.Equal("PluginName", plugin.PluginName);
 
             // A later load for the same name keeps the first selection, whatever folder it names.
-            Assert.True(PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, mAppFolder + "Missing"));
+            Assert.True(PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder + "Missing"));
             Assert.Same(plugin, PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin));
         }
 
