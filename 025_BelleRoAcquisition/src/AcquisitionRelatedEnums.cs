@@ -183,7 +183,12 @@ namespace BelleRo.Acquisition
 		/// <summary>
 		/// User tried to run FRAP with no FRAP regions defined.
 		/// </summary>
-		FrapNoRegions
+		FrapNoRegions,
+
+		/// <summary>
+		/// The camera could not write its images to disk (the id 081, BelleRo.NX.Logic, reports).
+		/// </summary>
+		CameraDiskCouldNotWrite
 	}
 
 	/// <summary>

@@ -73,5 +73,12 @@ namespace BelleRo.Globals
         Multidimensional,
         Interactive,
         Frap,
+
+        // The names 081 (BelleRo.NX.Logic) uses; Snap, AllChannels and Panorama run no protocol.
+        Snap,
+        AllChannels,
+        Panorama,
+        HighSpeed = HighSpeedAcquisition,
+        SingleImage = SingleImageAcquisition,
     }
 }

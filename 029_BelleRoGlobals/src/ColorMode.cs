@@ -29,5 +29,11 @@ namespace BelleRo.Globals
         RedMode = ByColorRed,
         GreenMode = ByColorGreen,
         BlueMode = ByColorBlue,
+
+        // The names 133 (Pellalin.NX.ViewModels) uses.
+        None = Disabled,
+        Monochrome = Grayscale,
+        BaseOnWavelength = ByWavelength,
+        PaletteWavelength = Grayscale + 1,
     }
 }

@@ -10,5 +10,10 @@ namespace BelleRo.Globals
         Class1,
         Class2,
         Excluded,
+        NonCentered,
+        StrictlyCentered,
+
+        // The name 133 (Pellalin.NX.ViewModels) uses for objects with no category.
+        Unclassified = None,
     }
 }

@@ -32,5 +32,8 @@ namespace BelleRo.Globals
         AutomaticBasedOnDataOfInterest = ByCamera,
         ManualBasedOnPercent = ByPercent,
         ManualBasedOnEntireRange = Fixed,
+
+        // The name 133 (Pellalin.NX.ViewModels) uses for a range set from pixel values.
+        PixelBasedRange = Fixed,
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 
@@ -14,6 +15,8 @@ namespace BelleRo.ErrorHandling
     private readonly object _syncObject = new object();
     private readonly Dictionary<string, string> _snapshots = new Dictionary<string, string>();
     private readonly Dictionary<string, string> _deferredFiles = new Dictionary<string, string>();
+    private readonly Dictionary<string, KeyValuePair<string, DateTime>> _deferredPatterns = new Dictionary<string, KeyValuePair<string, DateTime>>();
+    private readonly Dictionary<string, Action<string>> _deferredSettings = new Dictionary<string, Action<string>>();
 
     public static CaptureSettings UniqueInstance
     {
@@ -44,6 +47,44 @@ namespace BelleRo.ErrorHandling
       lock (_syncObject)
       {
         _deferredFiles[captureName] = filePath;
+      }
+    }
+
+    /// <summary>
+    /// Notes the files of the folder whose names match the pattern and that were written since the
+    /// given time, to be read when the captures are taken; the pattern is the capture name.
+    /// </summary>
+    public void CaptureFilePatternDeferred(string directoryPath, string pattern, DateTime since)
+    {
+      lock (_syncObject)
+      {
+        _deferredPatterns[pattern] = new KeyValuePair<string, DateTime>(Path.Combine(directoryPath, pattern), since);
+      }
+    }
+
+    /// <summary>
+    /// Notes a writer that saves the settings to the path it is given, to be called under the
+    /// capture name when the captures are taken.
+    /// </summary>
+    public void CaptureSettingsDeferred(Action<string> saveSettings, string captureName)
+    {
+      lock (_syncObject)
+      {
+        _deferredSettings[captureName] = saveSettings;
+      }
+    }
+
+    /// <summary>
+    /// Drops every capture held under the name.
+    /// </summary>
+    public void RemoveCapture(string captureName)
+    {
+      lock (_syncObject)
+      {
+        _snapshots.Remove(captureName);
+        _deferredFiles.Remove(captureName);
+        _deferredPatterns.Remove(captureName);
+        _deferredSettings.Remove(captureName);
       }
     }
   }

@@ -84,6 +84,9 @@ namespace BelleRo.NX.Logic
 
         private const string _FacilityID = "ApplicationLogic";
 
+        // Configuration name of the Zallevel DSD component settings.
+        internal const string ZallevelSettings = "ZallevelDsdConfiguration";
+
         private static ErrorNotificationHandler s_errorNotificationHandler;
         private readonly Dictionary<string, ILogicComponent> _components = new Dictionary<string, ILogicComponent>();
 

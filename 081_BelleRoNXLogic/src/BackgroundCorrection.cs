@@ -12,6 +12,7 @@ using BelleRo.Acquisition;
 using BelleRo.Licensing;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
 
@@ -149,7 +150,7 @@ namespace BelleRo.NX.Logic
             }
             // Passing null hides background correction and turns off its dependency.
             IsAvailable.SetValue(_backgroundCorrectionManager != null);
-            IProtocol activeProtocol = AcquisitionManager.Manager.ProtocolManager.ActiveProtocol;
+            IAcquisitionProtocol activeProtocol = AcquisitionManager.Manager.ProtocolManager.ActiveProtocol;
             // Each time a handler is set, the active protocol gets this class's file naming,
             // binning included.
             activeProtocol.ChannelSeries.GetBackgroundFilePath = _GenerateBackgroundFilePath;
@@ -163,7 +164,7 @@ namespace BelleRo.NX.Logic
 
         private static void _RefreshProtocolFilePaths()
         {
-            IProtocol activeProtocol = AcquisitionManager.Manager.ProtocolManager.ActiveProtocol;
+            IAcquisitionProtocol activeProtocol = AcquisitionManager.Manager.ProtocolManager.ActiveProtocol;
             activeProtocol.ChannelSeries.RefreshBackgroundFilePaths();
         }
 
@@ -196,20 +197,20 @@ namespace BelleRo.NX.Logic
             AcquisitionState state;
             switch (inState)
             {
-                case BackgroundCorrectionAcquisitionState.BeginAcquire:
+                case BackgroundCorrectionAcquisitionState.Idle:
                     // BeginAcquire maps to Idle, and Aborted maps to Completed just like Finished.
                     state = AcquisitionState.Idle;
                     break;
-                case BackgroundCorrectionAcquisitionState.PrepareForAcquire:
+                case BackgroundCorrectionAcquisitionState.Pending:
                     state = AcquisitionState.Pending;
                     break;
-                case BackgroundCorrectionAcquisitionState.Acquire:
+                case BackgroundCorrectionAcquisitionState.Acquiring:
                     state = AcquisitionState.Acquiring;
                     break;
-                case BackgroundCorrectionAcquisitionState.Finished:
+                case BackgroundCorrectionAcquisitionState.Completed:
                     state = AcquisitionState.Completed;
                     break;
-                case BackgroundCorrectionAcquisitionState.Aborted:
+                case BackgroundCorrectionAcquisitionState.Error:
                     state = AcquisitionState.Completed;
                     break;
                 default:
@@ -311,7 +312,7 @@ namespace BelleRo.NX.Logic
                     {
                         // The file is saved only on Finished, never on Aborted, so an earlier
                         // background stays in place when a run is cancelled.
-                        if (state == BackgroundCorrectionAcquisitionState.Finished)
+                        if (state == BackgroundCorrectionAcquisitionState.Completed)
                         {
                             string fullName = _GenerateBackgroundFilePath(illuminationSetting.Name.GetValue());
                             _SaveBackground(fullName);
@@ -321,7 +322,7 @@ namespace BelleRo.NX.Logic
                         // collecting to true and any other state sets it to false.
                         if (illuminationSetting == null)
                         {
-                            IsCollectingBackgrounds = (state == BackgroundCorrectionAcquisitionState.PrepareForAcquire);
+                            IsCollectingBackgrounds = (state == BackgroundCorrectionAcquisitionState.Pending);
                         }
                     });
                     IsCollectingBackgrounds = true;

@@ -140,7 +140,7 @@ namespace BelleRo.NX.Logic
             {
                 // in case some exception was thrown, we have to cancel this operation (notice that these exceptions are 
                 // also related to some error in the renderer)
-                if (State != CacheItemState.LoadingInProgress) { return; }
+                if (State != CacheItemState.DataPending) { return; }
                 // After one plane fails, the held planes are released and the whole composite
                 // fails. Later callbacks then return early at the state check above.
                 if (exception != null)

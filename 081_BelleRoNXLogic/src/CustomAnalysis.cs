@@ -20,6 +20,7 @@ namespace BelleRo.NX.Logic
 	using BelleRo.Measurement;
 	using BelleRo.Utilities;
 	using BelleRo.Utilities.BaseTypes;
+	using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 	using BelleRo.Utilities.Image;
 	using BelleRo.Utilities.Image.Arithmetic;
 	using BelleRo.Utilities.Parameters;
@@ -108,7 +109,7 @@ namespace BelleRo.NX.Logic
 
 			RepresentativeThumbnailCollection.DatasetThumbnailFilter = _DatasetThumbnailFilter;
 
-			TransformStepCards = CollectionParameter<StepCard>.Create(this, "StepCards");
+			TransformStepCards = CollectionParameter<StepCard>.Create(this, "StepCards", string.Empty, string.Empty);
 
             // Set up our interactive Transform runner.
             _customTransformRunner = new InteractiveCustomTransformRunner(ActiveExperiment as AnalysisExperiment);
@@ -343,8 +344,7 @@ namespace BelleRo.NX.Logic
 			{
 				// ChildRemoved and ChannelRemoved are handled alike: losing the template dataset
 				// disables location editing and clears the reference, so it is not used again.
-				case ExperimentDatasetCollectionChangedEventType.ChildRemoved:
-				case ExperimentDatasetCollectionChangedEventType.ChannelRemoved:
+				case ExperimentDatasetCollectionChangedEventType.DatasetRemoved:
 					// Disable when source datatset removed
 					if (e.Dataset == _templateDataset)
 					{
@@ -358,7 +358,7 @@ namespace BelleRo.NX.Logic
 					}
 					break;
 
-				case ExperimentDatasetCollectionChangedEventType.ChildAdded:
+				case ExperimentDatasetCollectionChangedEventType.DatasetAdded:
 					// Add when dataset added
 					_EnableSelectImageModifiability(true);
 					break;
@@ -381,7 +381,7 @@ namespace BelleRo.NX.Logic
 		[SuppressMessage("Microsoft.Naming", "CA1702:CompoundWordsShouldBeCasedCorrectly", MessageId = "Dataset")]
 		public void SetDatasetLabelProvider(Func<INamedItem, string> labelProvider)
 		{
-			RepresentativeThumbnailCollection.DatasetLabelProvider = labelProvider;
+			RepresentativeThumbnailCollection.DatasetLabelProvider = dataset => labelProvider((INamedItem)dataset);
 		}
 
 		public CommandParameter Refresh { get; private set; }
@@ -1066,10 +1066,10 @@ namespace BelleRo.NX.Logic
                     // Use the channel corresponding to inputPlaneIndex for required channel wavelength.
                     // If the dataset doesn't have a channel for this index, use the last channel in the dataset.
                     var requiredInputChannelIndex = Math.Min(inputPlaneIndex,
-                        _templateDataset.Channels.Count - 1);
+                        ((IThumbnailSource)_templateDataset).Channels.Count - 1);
 
                     // Fetch channel corresponding to requiredInputChannelIndex from collection data is acquired on.
-                    var acquiredChannel = _templateDataset.Channels[requiredInputChannelIndex];
+                    var acquiredChannel = ((IThumbnailSource)_templateDataset).Channels[requiredInputChannelIndex];
 
                     // Construct plane matching z/t/s value to the current Sources parameters.
                     var plane = _templateDataset.GetPlaneByLocation(zStep, timeStep, 

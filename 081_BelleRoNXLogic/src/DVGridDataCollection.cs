@@ -15,6 +15,7 @@ using BelleRo.StatusOutput;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using System.Data;
 
 namespace BelleRo.NX.Logic
@@ -223,7 +224,7 @@ namespace BelleRo.NX.Logic
                     gridItem.SetPixelsPendingRefresh(_currentPixelsHint);
                     // Passes loadValuesOnly true, unlike RefreshGrid, which passes false for the
                     // threshold.
-                    gridItem.SetThresholdPendingRefresh(_currentThresholdDisplayHint, loadValuesOnly: true);
+                    gridItem.SetThresholdPendingRefresh(_currentThresholdDisplayHint, true);
                     gridItem.SetResultPendingRefresh(_currentPixelsHint, false);
                     gridItem.SetSegmentationPendingRefresh(_currentSegmentationHint, true);
                     if(!_itemRefreshQueue.Contains(gridItem))

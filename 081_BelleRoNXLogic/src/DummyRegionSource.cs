@@ -43,7 +43,7 @@ namespace BelleRo.NX.Logic
             _regionPenSize = FixedEnumParameter<PenSize>.Create(null,
                                                                 "DummyRegionPenSize",
                                                                 UserStrings.RegionSourceRegionPenSizeName,
-                                                                UserStrings.RegionSourceRegionPenSizeDescription);
+                                                                UserStrings.RegionSourceRegionPenSizeDescription, 0);
 
             // Nothing in this class ever sets a value on this state access.
             RegionsSupportedStateAccess = StateAccessParameter.Create(null, "RegionsSupportedStateAccess");

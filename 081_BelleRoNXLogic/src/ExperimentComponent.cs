@@ -14,6 +14,7 @@ using BelleRo.PersistentStorage;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Measurement;
@@ -159,10 +160,10 @@ namespace BelleRo.NX.Logic
         {            
             // Format preferences are applied every time, even when the path and prefix block below
             // finds nothing changed; each boolean maps to 1 for true and 0 for false.
-            ImageIO.SetFormatPreference(FormatId.Leica, ImageFormatPreference.LeicaTileScanInvertXExpected, (Settings.LeicaTileScanInvertXMode.GetValue()) ? 1 : 0);
-            ImageIO.SetFormatPreference(FormatId.Leica, ImageFormatPreference.LeicaTileScanInvertYExpected, (Settings.LeicaTileScanInvertYMode.GetValue()) ? 1 : 0);
-            ImageIO.SetFormatPreference(FormatId.Leica, ImageFormatPreference.LeicaTileScanSwapXYExpected, (Settings.LeicaTileScanSwapXYMode.GetValue()) ? 1 : 0);
-            ImageIO.SetFormatPreference(FormatId.OlympusOif, ImageFormatPreference.IgnoreHardwareDataMode, (Settings.OlympusOifSeriesOpenMode.GetValue()) ? 1 : 0);            
+            ImageIO.SetFormatPreference(FormatId.LeicaLif, ImageFormatPreference.PrefTileScanImageSetInvertXMode, (Settings.LeicaTileScanInvertXMode.GetValue()) ? 1 : 0);
+            ImageIO.SetFormatPreference(FormatId.LeicaLif, ImageFormatPreference.PrefTileScanImageSetInvertYMode, (Settings.LeicaTileScanInvertYMode.GetValue()) ? 1 : 0);
+            ImageIO.SetFormatPreference(FormatId.LeicaLif, ImageFormatPreference.PrefTileScanImageSetSwapXYMode, (Settings.LeicaTileScanSwapXYMode.GetValue()) ? 1 : 0);
+            ImageIO.SetFormatPreference(FormatId.OlympusFluoViewOif, ImageFormatPreference.PrefOifOpenMode, (Settings.OlympusOifSeriesOpenMode.GetValue()) ? 1 : 0);            
             
             // Note: if ExperimentConfiguration is enhanced with another parameter (or more), a copy of the 
             // if statement below will need to be added in each of the ||s. Otherwise it is possible that
@@ -279,10 +280,10 @@ namespace BelleRo.NX.Logic
             Settings.ExperimentNamePrefix.SetValue(Experiment.ExperimentNamePrefix);
             // Any nonzero stored preference reads as true, matching the 1 and 0 written by
             // ApplyConfiguration.
-            Settings.LeicaTileScanInvertXMode.SetValue((ImageIO.GetFormatPreference(FormatId.Leica, ImageFormatPreference.LeicaTileScanInvertXExpected) == 0) ? false : true);
-            Settings.LeicaTileScanInvertYMode.SetValue((ImageIO.GetFormatPreference(FormatId.Leica, ImageFormatPreference.LeicaTileScanInvertYExpected) == 0) ? false : true);
-            Settings.LeicaTileScanSwapXYMode.SetValue((ImageIO.GetFormatPreference(FormatId.Leica, ImageFormatPreference.LeicaTileScanSwapXYExpected) == 0) ? false : true);
-            Settings.OlympusOifSeriesOpenMode.SetValue((ImageIO.GetFormatPreference(FormatId.OlympusOif, ImageFormatPreference.IgnoreHardwareDataMode) == 0) ? false : true);  
+            Settings.LeicaTileScanInvertXMode.SetValue((ImageIO.GetFormatPreference(FormatId.LeicaLif, ImageFormatPreference.PrefTileScanImageSetInvertXMode) == 0) ? false : true);
+            Settings.LeicaTileScanInvertYMode.SetValue((ImageIO.GetFormatPreference(FormatId.LeicaLif, ImageFormatPreference.PrefTileScanImageSetInvertYMode) == 0) ? false : true);
+            Settings.LeicaTileScanSwapXYMode.SetValue((ImageIO.GetFormatPreference(FormatId.LeicaLif, ImageFormatPreference.PrefTileScanImageSetSwapXYMode) == 0) ? false : true);
+            Settings.OlympusOifSeriesOpenMode.SetValue((ImageIO.GetFormatPreference(FormatId.OlympusFluoViewOif, ImageFormatPreference.PrefOifOpenMode) == 0) ? false : true);  
         }
 
         /// <summary>
@@ -743,7 +744,7 @@ namespace BelleRo.NX.Logic
                 experiment = CreateNewExperiment();
             }
 
-            if (imageSeriesType == ImageSeriesType.None)
+            if (imageSeriesType == ImageSeriesType.NotImageSeries)
             {
                 experiment.LinkImagesAsDatasets(filesToOpen);
             }

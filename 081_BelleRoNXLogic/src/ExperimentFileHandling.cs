@@ -7,7 +7,7 @@ using BelleRo.ExperimentManager;
 using BelleRo.FileEngine;
 using BelleRo.Globals;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.ExceptionReporter;
+using BelleRo.Utilities;
 
 namespace BelleRo.NX.Logic
 {   

@@ -55,7 +55,7 @@ namespace BelleRo.NX.Logic
             {
                 // Any exception here is reported twice, first as a zombie by its handler and then
                 // as delayed by the helper.
-                pixels = PixelsUtilities.Factory(_fileName);
+                pixels = PixelsUtilities.Factory(_fileName, 0, 0);
             }
             catch (UriFormatException ex)
             {

@@ -44,32 +44,32 @@ namespace BelleRo.NX.Logic
 
             if (minFilter != null)
             {
-                filterData.FilterType.SetValue((int)ConfigureFilterType.Min);
+                filterData.FilterType.SetValue((int)ConfigureFilterType.MinFilter);
                 filterData.MinValue.SetValue(minFilter.MinValue.GetValue());
                 filterData.UseInclusiveRange.SetValue(minFilter.UseInclusiveRange.GetValue());
             }
             else if (maxFilter != null)
             {
-                filterData.FilterType.SetValue((int)ConfigureFilterType.Max);
+                filterData.FilterType.SetValue((int)ConfigureFilterType.MaxFilter);
                 filterData.MaxValue.SetValue(maxFilter.MaxValue.GetValue());
                 filterData.UseInclusiveRange.SetValue(maxFilter.UseInclusiveRange.GetValue());
             }
             else if (matchFilter != null)
             {
-                filterData.FilterType.SetValue((int)ConfigureFilterType.Match);
+                filterData.FilterType.SetValue((int)ConfigureFilterType.MatchFilter);
                 filterData.MatchValue.SetValue(matchFilter.MatchValue.GetValue());
                 filterData.UseInclusiveRange.SetValue(matchFilter.UseInclusiveRange.GetValue());
             }
             else if (rangeFilter != null)
             {
-                filterData.FilterType.SetValue((int)ConfigureFilterType.Range);
+                filterData.FilterType.SetValue((int)ConfigureFilterType.RangeFilter);
                 filterData.MaxValue.SetValue(rangeFilter.MaxValue.GetValue());
                 filterData.MinValue.SetValue(rangeFilter.MinValue.GetValue());
                 filterData.UseInclusiveRange.SetValue(rangeFilter.UseInclusiveRange.GetValue());
             }
             else if (nullDataFilter != null)
             {
-                filterData.FilterType.SetValue((int)ConfigureFilterType.NonNullData);
+                filterData.FilterType.SetValue((int)ConfigureFilterType.NullDataFilter);
                 filterData.NonNullData.SetValue(nullDataFilter.NonNullData.GetValue());
             }
         }
@@ -163,10 +163,10 @@ namespace BelleRo.NX.Logic
                     "QueryFilterType",
                     BelleRo.Utilities.Transforms.UserStrings.MeasurementQueryFilterTypeName,
                     BelleRo.Utilities.Transforms.UserStrings.MeasurementQueryFilterTypeDescription,
-                    (int)ConfigureFilterType.Min);
+                    (int)ConfigureFilterType.MinFilter);
                 // The enum value is set as well as the integer default, so both representations
                 // start at Min.
-                FilterType.Value = ConfigureFilterType.Min;
+                FilterType.Value = ConfigureFilterType.MinFilter;
 
                 MinValue = ValueParameter<T>.Create(
                     this,
@@ -266,7 +266,7 @@ namespace BelleRo.NX.Logic
 
             switch (filterData.FilterType.GetValueAsEnum())
             {
-                case ConfigureFilterType.Match:
+                case ConfigureFilterType.MatchFilter:
                     // The inclusive flag is passed through for Match too. Whether a Match filter
                     // uses it depends on MatchFilter.
                     simpleFilter = new MatchFilter<T>(
@@ -275,21 +275,21 @@ namespace BelleRo.NX.Logic
                         filterData.MatchValue.GetValue(),
                         filterData.UseInclusiveRange.GetValue());
                     break;
-                case ConfigureFilterType.Min:
+                case ConfigureFilterType.MinFilter:
                     simpleFilter = new MinFilter<T>(
                         ColumnInfo.Name,
                         ColumnInfo.Source,
                         filterData.MinValue.GetValue(),
                         filterData.UseInclusiveRange.GetValue());
                     break;
-                case ConfigureFilterType.Max:
+                case ConfigureFilterType.MaxFilter:
                     simpleFilter = new MaxFilter<T>(
                         ColumnInfo.Name,
                         ColumnInfo.Source,
                         filterData.MaxValue.GetValue(),
                         filterData.UseInclusiveRange.GetValue());
                     break;
-                case ConfigureFilterType.Range:
+                case ConfigureFilterType.RangeFilter:
                     simpleFilter = new RangeFilter<T>(
                         ColumnInfo.Name,
                         ColumnInfo.Source,
@@ -297,7 +297,7 @@ namespace BelleRo.NX.Logic
                         filterData.MaxValue.GetValue(),
                         filterData.UseInclusiveRange.GetValue());
                     break;
-                case ConfigureFilterType.NonNullData:
+                case ConfigureFilterType.NullDataFilter:
                     simpleFilter = new NullDataFilter(
                         ColumnInfo.Name,
                         ColumnInfo.Source,

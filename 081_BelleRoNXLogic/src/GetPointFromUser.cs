@@ -66,7 +66,7 @@ namespace BelleRo.NX.Logic
         {
             // The cursor stays the default arrow, so nothing on screen shows that a point is being
             // requested.
-            get { return DVCursorType.DefaultArrow; }
+            get { return DVCursorType.Standard; }
         }
 
         #endregion

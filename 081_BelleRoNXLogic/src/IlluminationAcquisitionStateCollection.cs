@@ -21,7 +21,7 @@ namespace BelleRo.NX.Logic
         /// <param name="statusTextCallback">The status text callback.</param>
         [SuppressMessage("Microsoft.Design", "CA1006:DoNotNestGenericTypesInMemberSignatures")]
         public IlluminationAcquisitionStateCollection(StatusTextCallback statusTextCallback)
-            : base(parent: null, id: "IlluminationAcquisitionState", displayName: string.Empty)
+            : base(container: null, id: "IlluminationAcquisitionState", displayName: string.Empty, description: string.Empty)
         {
             this._StatusTextCallback = statusTextCallback;
         }

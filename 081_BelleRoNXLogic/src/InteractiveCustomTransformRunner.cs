@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.Linq;
 using BelleRo.Acquisition;
-using BelleRo.Cache.Cells;
 using BelleRo.ErrorHandling;
 using BelleRo.ExperimentManager;
 using BelleRo.Globals;
@@ -96,7 +95,7 @@ namespace BelleRo.NX.Logic
             var imageNamesMap = new Dictionary<string, int>();
             // Later channels with the same name overwrite earlier ones, so each name maps to the
             // last channel index that carries it.
-            foreach (var channel in _analysisExperiment.SourceDataset.Channels)
+            foreach (var channel in ((IThumbnailSource)_analysisExperiment.SourceDataset).Channels)
             {
                 imageNamesMap[channel.Value.Name] = channel.Key;
             }
@@ -280,7 +279,7 @@ namespace BelleRo.NX.Logic
             }
 
             // Create a new dataset with the result images
-            return _analysisExperiment.CreateNewDataset("ResultFromRunTransform", allPixels, datasetMetadataList, allChannels);
+            return _analysisExperiment.CreateNewDataset("ResultFromRunTransform", allPixels, datasetMetadataList, allChannels, false);
         }
 
         /// <summary>
@@ -537,7 +536,7 @@ namespace BelleRo.NX.Logic
                 // 0.
                 if (imageParameter.GetExtendedData("RestrictToModuleInputs") != null)
                 {
-                    foreach (var location in _analysisExperiment.SourceDataset.Channels
+                    foreach (var location in ((IThumbnailSource)_analysisExperiment.SourceDataset).Channels
                         .Where(channel => channel.Value.Name == imageParameter.GetValue())
                         .Select(channel => new SinglePlaneLocation(_templateLocation.ZStep, _templateLocation.TimeStep, channel.Key, _templateLocation.StageStep)))
                     {

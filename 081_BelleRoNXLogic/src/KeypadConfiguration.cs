@@ -28,7 +28,7 @@ namespace BelleRo.NX.Logic
 		/// <summary>
 		/// The key used to clear the selected devices.
 		/// </summary>
-		public const Key KeyToClearSelectedDevices = Key.F12;
+		public const System.Windows.Input.Key KeyToClearSelectedDevices = System.Windows.Input.Key.F12;
 		#endregion
 
 		#region Public Properties

@@ -7,6 +7,7 @@ using BelleRo.ImageAnalysis.Core;
 using BelleRo.ImageAnalysis.Transforms;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
 
@@ -266,8 +267,8 @@ namespace BelleRo.NX.Logic
          var inputImages = parameters.InputImageNames;
          var inputMasks = parameters.InputMaskNames;
 
-         var imageNames = inputImages.Select(name => name.ID).ToList();
-         var maskNames = inputMasks.Select(name => name.ID).ToList();
+         var imageNames = inputImages.Select((ValueParameter<string> name) => name.ID).ToList();
+         var maskNames = inputMasks.Select((ValueParameter<string> name) => name.ID).ToList();
 
          string tempImageName, tempMaskName;
          int index = 1;

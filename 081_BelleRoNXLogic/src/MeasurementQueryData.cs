@@ -14,6 +14,7 @@ namespace BelleRo.NX.Logic
     using BelleRo.Measurement;
     using BelleRo.Utilities;
     using BelleRo.Utilities.BaseTypes;
+    using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
     using BelleRo.Utilities.Parameters;
 
     using Microsoft.Practices.Composite.Events;

@@ -20,7 +20,7 @@ namespace BelleRo.NX.Logic
         /// </summary>
         private const int _MaximumMemoryUsageLimitMBLowerBound = 10;
         private const int _MaximumMemoryUsageLimitMBUpperBound = int.MaxValue;
-        private const MaximumMemorySizeAlgorithm _MaximumMemoryUsageAlgorithmDefault = MaximumMemorySizeAlgorithm.NiceAlgorithm;
+        private const MaximumMemorySizeAlgorithm _MaximumMemoryUsageAlgorithmDefault = MaximumMemorySizeAlgorithm.Nice;
         private readonly int _niceMaximumMemoryUsageLimitMB;
 
         public FixedEnumParameter<MaximumMemorySizeAlgorithm> MaximumMemoryUsageAlgorithm
@@ -116,7 +116,7 @@ namespace BelleRo.NX.Logic
             {
                 switch (MaximumMemoryUsageAlgorithm.GetValueAsEnum())
                 {
-                case MaximumMemorySizeAlgorithm.GreedyAlgorithm:
+                case MaximumMemorySizeAlgorithm.Greedy:
                     // Greedy split of the limit: cache gets the percentage, display gets the
                     // remainder. With a 6000 MB limit and the default 60 percent, cache is 3600 MB
                     // and display 2400 MB. The multiply happens before the divide so integer
@@ -129,7 +129,7 @@ namespace BelleRo.NX.Logic
                     DisplayMaximumMemoryUsageLimitMB.SetIsModifiable(false);
                     break;
 
-                case MaximumMemorySizeAlgorithm.NiceAlgorithm:
+                case MaximumMemorySizeAlgorithm.Nice:
                     // Same split applied to the nice limit, for example 1000 MB at 60 percent
                     // gives 600 MB cache and 400 MB display. Because of integer truncation the two
                     // shares can sum to 1 MB below the limit.

@@ -4,6 +4,7 @@ using System.Diagnostics.CodeAnalysis;
 using BelleRo.NX.DataVisualizationControls;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Parameters;
 
 namespace BelleRo.NX.Logic

@@ -7,6 +7,7 @@ using BelleRo.NX.DataVisualizationControls;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Core.DisplayOperations;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 
@@ -135,7 +136,7 @@ namespace BelleRo.NX.Logic
                         // two panes are built separately as source-only and results-only.
                         CompositeChannelSelection selection = CompositeChannelSelection.AllChannels;
                         if (_gridSettings.IsInSplitView.GetValue())
-                            selection = isResultsOnly ? CompositeChannelSelection.ResultsOnly : CompositeChannelSelection.SourceOnly;
+                            selection = isResultsOnly ? CompositeChannelSelection.ResultChannels : CompositeChannelSelection.SourceChannels;
                         // The key is cloned because the caller may keep mutating its
                         // PlaneLocation, which would corrupt the hash key.
                         operation = new CompositeRenderOperation(this, location, selection, _renderSettings);

@@ -6,6 +6,7 @@ using System.Linq;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace BelleRo.NX.Logic
 {

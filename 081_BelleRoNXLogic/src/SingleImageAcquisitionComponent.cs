@@ -14,6 +14,7 @@ using BelleRo.Globals;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
@@ -734,7 +735,7 @@ namespace BelleRo.NX.Logic
                     // The new stage step index equals the current count, so with 3 existing steps
                     // the planes go into step 3 and file names read "SingleImage_t0003_c{n}.tif".
                     int stageStep = targetDataset.NumberOfStageSteps;
-                    targetDataset.StartAddStageStep(stageStep);
+                    ((Dataset)targetDataset).StartAddStageStep(stageStep);
 
                     IList<SingleImageSingleChannelData> channelsToSave = seriesData.GetAcquiredChannelData();
 
@@ -754,7 +755,7 @@ namespace BelleRo.NX.Logic
                         // Copy the last acquired image corresponding to the current channel to the desired location.
                         this._DuplicatePixelsFile(channelData.FileName, filePath);
 
-                        targetDataset.AddPlaneInStageStep(location, filePath, null);
+                        ((Dataset)targetDataset).AddPlaneInStageStep(location, filePath, null);
                         // A zero width marks a dataset created empty; the first saved series
                         // defines its size and depth, so later saves with the same size can reuse
                         // it.
@@ -769,14 +770,14 @@ namespace BelleRo.NX.Logic
 
                     // The saved state is changed only after the stage step commits, so a failed
                     // save leaves the series available to save again.
-                    targetDataset.EndAddStageStep(commitImmediately: true);
+                    ((Dataset)targetDataset).EndAddStageStep(raiseDatasetChangedEvent: true);
                     seriesData.SavingStateAccess.SetIsModifiable(false);
                     }
                 catch (Exception exception)
                     {
                     // Any failure, including file copy errors, rolls back the partly built stage
                     // step before being reported and rethrown to _SaveImages.
-                    targetDataset.RollbackStageStep();
+                    ((Dataset)targetDataset).RollbackStageStep();
 
                     ExceptionReporter.Reporter.HandleException(exception, ExceptionStatus.SaveCurrentExperimentFilePath);
 
@@ -830,7 +831,7 @@ namespace BelleRo.NX.Logic
                 requiresNewExperimentSave = true;
                 }
             else if (null == TargetDataset ||
-                     !_ChannelsMatch(TargetDataset.Channels, displaySeries.Channels) ||
+                     !_ChannelsMatch(((IThumbnailSource)TargetDataset).Channels, displaySeries.Channels) ||
                      _targetWidth != displaySeries.Width ||
                      _targetHeight != displaySeries.Height ||
                      _targetBitDepth != displaySeries.BitDepth ||
@@ -953,7 +954,7 @@ namespace BelleRo.NX.Logic
             {
             // Only removal of the exact target dataset clears it; other dataset changes keep the
             // target.
-            if ((e.EventType == ExperimentDatasetCollectionChangedEventType.Removed) && // If a dataset was removed
+            if ((e.EventType == ExperimentDatasetCollectionChangedEventType.Remove) && // If a dataset was removed
                 (e.Dataset == this.TargetDataset)) // And the removed dataset was the target dataset
                 {
                 this.TargetDataset = null; // We must clear the target experiment

@@ -3,6 +3,7 @@ using BelleRo.Globals;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Image;
 
 namespace BelleRo.NX.Logic

@@ -5,6 +5,7 @@ using BelleRo.Globals;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Image;
 
 namespace BelleRo.NX.Logic
@@ -59,7 +60,7 @@ namespace BelleRo.NX.Logic
         {
             // An earlier failed load leaves the pixel item Invalid, and this plane then refuses
             // further pixel requests.
-            get { return _pixels.State == CacheItemState.Invalid; }
+            get { return _pixels.State == CacheItemState.FailedToLoad; }
         }
 
         public SinglePlaneLocation Location

@@ -6,7 +6,6 @@ using BelleRo.Hardware;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
-using BelleRo.Utilities.SystemLibraryExtensions;
 
 namespace BelleRo.NX.Logic
 {

@@ -7,7 +7,6 @@ using BelleRo.Utilities.Core.DisplayOperations;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Transforms;
-using TransformationsCore = BelleRo.Utilities.Transforms.Core;
 
 namespace BelleRo.NX.Logic
 {

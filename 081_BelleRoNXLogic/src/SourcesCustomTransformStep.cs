@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows;
 using BelleRo.ImageAnalysis.AdvancedProcessing.Primitives;
-using BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.Keys;
 using BelleRo.ImageAnalysis.Core;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities.Image;

@@ -110,7 +110,7 @@ namespace BelleRo.NX.Logic
                     TimeStepId,
                     UserStrings.SourcesStepTimePointLabel,
                     UserStrings.SourcesStepTimePointDescription,
-                    ParameterBase.DefaultFacets,
+                    Facets.DefaultFacets,
                     timeStep,
                     new FixedLimitInt(0, maxTimeStep));
 
@@ -119,7 +119,7 @@ namespace BelleRo.NX.Logic
                     StageStepId,
                     UserStrings.SourcesStepStagePositionLabel,
                     UserStrings.SourcesStepStagePositionDescription,
-                    ParameterBase.DefaultFacets,
+                    Facets.DefaultFacets,
                     stageStep,
                     new FixedLimitInt(0, maxStageStep));
 
@@ -130,7 +130,7 @@ namespace BelleRo.NX.Logic
                     ZStepId,
                     UserStrings.SourcesStepZStepLabel,
                     UserStrings.SourcesStepZStepDescription,
-                    ParameterBase.DefaultFacets,
+                    Facets.DefaultFacets,
                     zStep,
                     new FixedLimitInt(0, maxZStep));
             }

@@ -137,7 +137,7 @@ namespace BelleRo.NX.Logic
                 "MinimumLoggingThresholdLevel",
                 UserStrings.ThresholdDisplayName,
                 UserStrings.ThresholdDescription,
-                ParameterBase.DefaultFacets,
+                Facets.DefaultFacets,
                 _DefaultThreshold,
                 new FixedLimitInt(0, 4));
             // The size is set in megabytes, from 0.01 to 1000, with a default of 10.
@@ -146,7 +146,7 @@ namespace BelleRo.NX.Logic
                 "MaximumFileSizeMB",
                 UserStrings.FileMaximumSizeDisplayName,
                 UserStrings.FileMaximumSizeDescription,
-                ParameterBase.DefaultFacets,
+                Facets.DefaultFacets,
                 _DefaultFileMaximumSizeMB,
                 new FixedLimitDouble(_MinimumFileSizeMB, _MaximumFileSizeMB));
 
@@ -155,7 +155,7 @@ namespace BelleRo.NX.Logic
                 "EnableDebugOutput",
                 UserStrings.EnableDebugOutputDisplayName,
                 UserStrings.EnableDebugOutputDescription,
-                ParameterBase.DefaultFacets,
+                Facets.DefaultFacets,
                 false,
                 null);
         }
@@ -214,7 +214,7 @@ namespace BelleRo.NX.Logic
             if (!StatusLogFileName.IsLegal)
             {
                 errorMessage = "Illegal characters in status log file name: {0}";
-                errorCode = (int)StringTableIndices.IndexIllegalStatusLogFilename;
+                errorCode = ErrorMessageId.IllegalCharactersInStatusLogFileName;
             }
             else
             {
@@ -238,7 +238,7 @@ namespace BelleRo.NX.Logic
                     // a warning or as an ArgumentException.
                     ExceptionReporter.Reporter.HandleException(repException, ExceptionStatus.SystemError);
                     errorMessage = "Error configuring the status output subsystem with the target file: {0}";
-                    errorCode = (int)StringTableIndices.ErrorConfigureStatusOutput;
+                    errorCode = ErrorMessageId.ErrorConfiguringStatusOutput;
                 }
             }
 

@@ -10,6 +10,7 @@ namespace BelleRo.NX.Logic
     using BelleRo.ImageAnalysis.Core;
     using BelleRo.Utilities;
     using BelleRo.Utilities.BaseTypes;
+    using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
     using BelleRo.Utilities.Image;
     using BelleRo.Utilities.Parameters;
     using BelleRo.Utilities.Parameters.Windows;
@@ -614,7 +615,7 @@ namespace BelleRo.NX.Logic
                         // Clamps to the last channel when the recorded channel index is beyond the
                         // dataset. For example, index 3 on a 2-channel dataset reads channel 1. A
                         // dataset with zero channels gives -1.
-                        int channelIndex = dataset.Channels.Count > sourceInfo.ChannelIndex ? sourceInfo.ChannelIndex : dataset.Channels.Count - 1;
+                        int channelIndex = ((IThumbnailSource)dataset).Channels.Count > sourceInfo.ChannelIndex ? sourceInfo.ChannelIndex : ((IThumbnailSource)dataset).Channels.Count - 1;
                         IPlane requestedPlane = dataset.GetPlaneByLocation(0, 0, channelIndex, 0);
                         neededDataMonitor.AddDataRequest(name, new Channel(channel, name), requestedPlane);
                     }

@@ -29,22 +29,22 @@ namespace BelleRo.NX.Logic
             AddValueChangeHandler( GridXSize, ChangeMode.Status, () => GridXSize.SetValue( ( Dataset == null ) ? 0 : Dataset.NumberOfTimeSteps ) );
 
             AddValueChangeHandler
-            (  GridYSize, ChangeMode.Init, () => GridYSize.SetValue(GridSettings.DisplayedChannelCount)
+            (  GridYSize, ChangeMode.Init, () => GridYSize.SetValue(GridSettings.DisplayedChannelCount.GetValue())
             ,  GridSettings.DisplayedChannelCount
             );
 
             AddValueChangeHandler
-            (  WindowXSize, ChangeMode.Init, () => WindowXSize.SetValue( GridSettings.DisplayedColumns )
+            (  WindowXSize, ChangeMode.Init, () => WindowXSize.SetValue( GridSettings.DisplayedColumns.GetValue() )
             ,  GridSettings.DisplayedColumns
             );
 
             AddValueChangeHandler
-            (  WindowYSize, ChangeMode.Init, () => WindowYSize.SetValue(GridYSize)
+            (  WindowYSize, ChangeMode.Init, () => WindowYSize.SetValue(GridYSize.GetValue())
             ,  GridYSize
             );
 
             AddValueChangeHandler
-            (  WindowXOffset, ChangeMode.Init, () => WindowXOffset.SetValue(FirstTimePositionInWindow)
+            (  WindowXOffset, ChangeMode.Init, () => WindowXOffset.SetValue(FirstTimePositionInWindow.GetValue())
             ,  FirstTimePositionInWindow
             );
 
@@ -74,14 +74,14 @@ namespace BelleRo.NX.Logic
             // Clamps the current Z step so it never exceeds the last valid Z index.
             AddValueChangeHandler
             (  FirstZPositionInWindow, ChangeMode.Init
-            ,  () => FirstZPositionInWindow.SetValue( ( GridSettings == null ) ? 0 : System.Math.Min( LimitedZStep, MaxFirstZPositionInWindow ) )
+            ,  () => FirstZPositionInWindow.SetValue( ( GridSettings == null ) ? 0 : System.Math.Min( LimitedZStep, MaxFirstZPositionInWindow.GetValue() ) )
             ,  GridSettings.CurrentZStep
             ,  MaxFirstZPositionInWindow
             );
 
             // Only one focus plane is shown at a time, so the Z window spans a single step.
             AddValueChangeHandler
-            (  LastZPositionInWindow, ChangeMode.Init, () => LastZPositionInWindow.SetValue(FirstZPositionInWindow)
+            (  LastZPositionInWindow, ChangeMode.Init, () => LastZPositionInWindow.SetValue(FirstZPositionInWindow.GetValue())
             ,  FirstZPositionInWindow
             );
 
@@ -102,14 +102,14 @@ namespace BelleRo.NX.Logic
         /// </summary>
         int _GetLastTimePositionInWindow()
         {
-            return System.Math.Min( LimitedTimeStep + WindowXSize, GridXSize ) - 1;
+            return System.Math.Min( LimitedTimeStep + WindowXSize.GetValue(), GridXSize.GetValue() ) - 1;
         }
         /// <summary>
         /// First visible time index, never past the largest allowed window start.
         /// </summary>
         int _GetFirstTimePositionInWindow()
         {
-            return ( GridSettings == null ) ? 0 : System.Math.Min( LimitedTimeStep, MaxFirstTimePositionInWindow );
+            return ( GridSettings == null ) ? 0 : System.Math.Min( LimitedTimeStep, MaxFirstTimePositionInWindow.GetValue() );
         }
 
         /// <summary>
@@ -119,13 +119,13 @@ namespace BelleRo.NX.Logic
         {
             return  (  Dataset != null
                     )
-                &&  (  gridXPosition < GridXSize
+                &&  (  gridXPosition < GridXSize.GetValue()
                     )
-                &&  (  gridYPosition < GridYSize
+                &&  (  gridYPosition < GridYSize.GetValue()
                     )
                 &&  (  gridXPosition < Dataset.NumberOfTimeSteps
                     )
-                &&  (  gridYPosition < NumberOfDisplayedChannels
+                &&  (  gridYPosition < NumberOfDisplayedChannels.GetValue()
                     )
             ;
         }

@@ -116,7 +116,7 @@ namespace BelleRo.NX.Logic
                 this._InitializeInputsFromCatalog();
             }
 
-            if (e.EventType == TransformCatalogCollectionChangedEventType.Added)
+            if (e.EventType == TransformCatalogCollectionChangedEventType.Add)
             {
                 // Only the first matching catalog entry is added, even if several transforms share
                 // the unique id.
@@ -136,7 +136,7 @@ namespace BelleRo.NX.Logic
                 }
             }
 
-            if (e.EventType == TransformCatalogCollectionChangedEventType.Removed)
+            if (e.EventType == TransformCatalogCollectionChangedEventType.Remove)
             {
                 // The removal key is the transform id, so it relies on each setting being
                 // registered under its transform id.

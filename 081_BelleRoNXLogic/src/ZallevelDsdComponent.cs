@@ -9,6 +9,7 @@ using BelleRo.CacheManager;
 using BelleRo.Globals;
 using BelleRo.StatusOutput;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Parameters.Windows;
 using BelleRo.Utilities;
@@ -91,7 +92,7 @@ namespace BelleRo.NX.Logic
 
             // Loads the persisted illumination setting names, so it must come after those
             // parameters are created.
-            if (UemStorage.IsInitialized) UemStorage.LoadAndTrackConfiguration(this);
+            if (UemStorage.IsInitialized) UemStorage.LoadAndTrackConfiguration(this, true);
 
             // Created without a due time, so it does not fire until _UpdateCalibrationStateText
             // calls Change on it.
@@ -587,9 +588,9 @@ namespace BelleRo.NX.Logic
             // A single entry keeps the enum non-empty; its value is never used.
             ZallevelDsdFilterSet = DynamicEnumParameter.Create(null, "ZallevelDsdFilterSet", string.Empty, string.Empty, new List<string> { "placeholder" }, 0);
 
-            ZallevelAcquireCalibration = CommandParameter.Create(this, "ZallevelAcquireCalibration", string.Empty, string.Empty, CommandParameter.DoNothing);
-            ZallevelSetProcessingModeToConfocal = CommandParameter.Create(this, "ZallevelSetProcessingModeToConfocal", string.Empty, string.Empty, CommandParameter.DoNothing);
-            ZallevelSetProcessingModeToWidefield = CommandParameter.Create(this, "ZallevelSetProcessingModeToWidefield", string.Empty, string.Empty, CommandParameter.DoNothing);
+            ZallevelAcquireCalibration = CommandParameter.Create(this, "ZallevelAcquireCalibration", string.Empty, string.Empty, _ => { });
+            ZallevelSetProcessingModeToConfocal = CommandParameter.Create(this, "ZallevelSetProcessingModeToConfocal", string.Empty, string.Empty, _ => { });
+            ZallevelSetProcessingModeToWidefield = CommandParameter.Create(this, "ZallevelSetProcessingModeToWidefield", string.Empty, string.Empty, _ => { });
         }
 
         #region ILogicComponent implementation

@@ -5,6 +5,14 @@ namespace BelleRo.Utilities
 	/// </summary>
 	public class Channel
 	{
+		/// <summary>
+		/// A channel with no wavelength (0), such as a computed result or mask.
+		/// </summary>
+		public Channel(int step, string name)
+			: this(step, name, 0)
+		{
+		}
+
 		public Channel(int step, string name, double wavelength)
 		{
 			Step = step;
@@ -12,7 +20,7 @@ namespace BelleRo.Utilities
 			Wavelength = wavelength;
 		}
 
-		public int Step { get; private set; }
+		public int Step { get; set; }
 
 		public string Name { get; set; }
 
@@ -22,5 +30,10 @@ namespace BelleRo.Utilities
 		/// Whether the channel holds a binary mask rather than intensities.
 		/// </summary>
 		public bool IsMask { get; set; }
+
+		/// <summary>
+		/// Whether the channel holds a result computed by an analysis rather than acquired data.
+		/// </summary>
+		public bool IsResult { get; set; }
 	}
 }
