@@ -18,6 +18,7 @@ using BelleRo.NX.DataVisualizationControls;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.CacheManager;
 
 using BelleRo.StatusOutput;
