@@ -16,6 +16,18 @@ namespace BelleRo.Utilities.Transforms {
       PlaneInfo,
 
       /// <summary>The classification results, if classification is applicable</summary>
-      Classification
+      Classification,
+
+      /// <summary>The dataset identifier.</summary>
+      DatasetId,
+
+      /// <summary>The well identifier.</summary>
+      WellId,
+
+      /// <summary>The region identifier.</summary>
+      Region,
+
+      /// <summary>The site identifier.</summary>
+      Site
    }
 }

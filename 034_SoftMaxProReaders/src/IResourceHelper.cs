@@ -38,7 +38,13 @@ namespace SoftMaxPro.Readers
         MaxlinePmtTab = PmtOptics,
         PlateDescriptors = PlateType,
         PlugInProtocolSpecificTab_1 = Automix,
-        PlugInProtocolSpecificTab_5 = WellScanSetting
+        PlugInProtocolSpecificTab_5 = WellScanSetting,
+        // Names the LMB plug-in (075) uses.
+        ReadAreaTab = ReadArea, Sensitivity = PmtOptics, WavelengthSetup = Wavelength,
+        // Names the LMB acquisition-plan manager (110) uses.
+        Wavelengths = Wavelength, IntegrationTime = PmtOptics, Shake = Automix, Speed = SpeedRead,
+        // Names the iD5 plug-in (084) uses.
+        WavelengthSettings = Wavelength, FluorescencePolarization = 20
     }
 
     /// <summary>
@@ -69,7 +75,9 @@ namespace SoftMaxPro.Readers
         HelpLabel = 17,
         // Names the FilterMax plug-in (096) uses. Help text and link take the header and content texts.
         Help = HeaderText,
-        HelpButtonUrl = ContentText
+        HelpButtonUrl = ContentText,
+        // Names the LMB plug-in (075) uses. The help text and summary take the header and content texts.
+        SecondaryResourceKeyPostfix = HeaderText, SummaryResourceKeyPostfix = ContentText
     }
 
     /// <summary>

@@ -21,5 +21,9 @@ namespace Pellalin.Analysis.Logic
     /// The per object analysis type.
     /// </summary>
     PerObject,
+    /// <summary>
+    /// The analysis type the setup wizard starts with when channels exist.
+    /// </summary>
+    FindBrightestPixel,
   }
 }

@@ -23,6 +23,11 @@ namespace Pellalin.Analysis.Logic
     /// <summary>
     /// User-defined assay; its summaries take every object, with no area filter.
     /// </summary>
-    Custom
+    Custom,
+
+    /// <summary>
+    /// Multi-channel DNA assay with the same settings on each channel.
+    /// </summary>
+    MultiDnaSame
   }
 }

@@ -8,5 +8,6 @@ namespace Pellalin.Transforms
     {
         MachineLearning,
         LocalThreshold,
+        CellThreshold,
     }
 }

@@ -23,7 +23,10 @@ namespace SoftMaxPro.ReaderInterface
         // Names the Flex3 model (143) uses.
         ToolBarItemsLeft = Instrument,
         DrawerBar = Instrument,
-        Tools = Diagnostics
+        Tools = Diagnostics,
+        // Names the LMB plug-in (075) uses.
+        Action = 7,
+        Advanced = 8
     }
 
     /// <summary>

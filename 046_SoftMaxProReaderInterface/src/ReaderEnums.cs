@@ -36,7 +36,19 @@ namespace SoftMaxPro.ReaderInterface
         Flashes = FluorescencePolarization,
         AlphaTRED = TimeResolvedFluorescence,
         TimeResolved = TimeResolvedFluorescence,
-        Cuvette = 30
+        Cuvette = 30,
+        // Names the LMB plug-in (075) uses.
+        FluorescenceIntensity = Fluorescence, TRF = TimeResolvedFluorescence, ImageReadMode = Imaging, kMultimodeImaging = Imaging, ImageAnalysisMode = ImageAnalysis, kMultimodeSegmentation = ImageAnalysis,
+        Sequential = 31,
+        Simultaneous = 32,
+        EndpointReadMode = 33,
+        TimeResolvedFluorescenceSpectrum = 34,
+        // Name the Flex3 sample app (124) uses.
+        Abs = Absorbance,
+        // Name the LMB acquisition-plan manager (110) uses.
+        EndpointFluor = Fluorescence,
+        // Names the Gimli (131) and iD5 (084) plug-ins use.
+        Photometric = Absorbance, Polarization = FluorescencePolarization, SpectrumScan = Spectrum
     }
 
     /// <summary>
@@ -98,7 +110,18 @@ namespace SoftMaxPro.ReaderInterface
         // Names the Flex3 model (143) uses.
         Time = Kinetic,
         ScanWellArea = WellScan,
-        SpectrumTimeResolved = TimeResolvedSpectrum
+        SpectrumTimeResolved = TimeResolvedSpectrum,
+        // Names the LMB plug-in (075) uses.
+        Fluorescence = 1101,
+        Bandwith = 1102,
+        Ascending = 1103,
+        Manual = 1104,
+        // Names the LMB acquisition-plan manager (110) uses.
+        NONE = Plate, WELL_SCAN = WellScan, SPECTRUM = Spectrum, MEMBRANE = MembraneScan,
+        INJECTOR = 1105,
+        // Names the Gimli (131) and iD5 (084) plug-ins use.
+        WavelengthScan = Spectrum, SpectrumScan = Spectrum,
+        BRET = 1106
     }
 
     /// <summary>
@@ -128,7 +151,10 @@ namespace SoftMaxPro.ReaderInterface
         // Names the FilterMax plug-in (096) uses.
         Normal = Plate,
         // Names the Flex3 model (143) uses.
-        FluidicSettings = 13
+        FluidicSettings = 13,
+        // Names the LMB plug-in (075) uses.
+        FullR = 14,
+        Results = 15
     }
 
     /// <summary>
@@ -152,7 +178,9 @@ namespace SoftMaxPro.ReaderInterface
         Ok = Pass,
         Valid = Pass,
         Invalid = Fail,
-        ParseError = NotAvailable
+        ParseError = NotAvailable,
+        // Names the LMB plug-in (075) uses.
+        None = NotAvailable
     }
 
     /// <summary>
@@ -171,7 +199,11 @@ namespace SoftMaxPro.ReaderInterface
         OK = Success,
         DeviceError = Error,
         // Names the Flex3 model (143) uses.
-        Ok = Success
+        Ok = Success,
+        // Names the LMB plug-in (075) uses.
+        NotSupported = 3,
+        // Name the Gimli plug-in (131) uses.
+        Communicationfailure = 4
     }
 
     /// <summary>
@@ -249,6 +281,15 @@ namespace SoftMaxPro.ReaderInterface
         DrawerOpenClose = OpenOrCloseDrawer,
         TemperatureControl = SetTemperature,
         DrawerOpen = OpenDrawer,
-        DrawerClose = CloseDrawer
+        DrawerClose = CloseDrawer,
+        // Names the LMB plug-in (075) uses.
+        ShutDown = 62,
+        // Names the Flex3 sample app (124) uses.
+        Start = StartRead,
+        Stop = StopRead,
+        SendCustom = 70,
+        // Names the Gimli plug-in (131) uses.
+        OpenLoadDrawer = OpenOrCloseDrawer,
+        UpdateSettings = 71
     }
 }

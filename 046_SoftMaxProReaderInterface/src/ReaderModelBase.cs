@@ -111,7 +111,15 @@ namespace SoftMaxPro.ReaderInterface
         ReadInitializing = 2001,
         PlateDrawerInitializing = 2002,
         // Names the desktop program (063) uses.
-        StatusIdle = Idle
+        StatusIdle = Idle,
+        // Names the LMB plug-in (075) uses.
+        Simulation = 2003,
+        Online = 2004,
+        BarcodeReading = 2005,
+        AfscPaused = 2006,
+        // Names the Gimli plug-in (131) uses.
+        Available = Idle,
+        Disabled = 2101
     }
 
     /// <summary>

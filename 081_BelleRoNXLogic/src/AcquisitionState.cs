@@ -35,5 +35,11 @@ namespace BelleRo.NX.Logic
         , BackgroundOperation
         /// <summary>Request specific to the generation of information for mouse over events (mouse pop-up timer).</summary>
         , MouseOverInfo
+        /// <summary>Request for the low-resolution pixels of images shown in a well grid display.</summary>
+        , LowRes
+        /// <summary>Request for the segmentation border overlays drawn over displayed images.</summary>
+        , BorderBitmaps
+        /// <summary>Request for data loaded by a chart in the experiment viewer.</summary>
+        , ExperimentViewerChart
     }
 }

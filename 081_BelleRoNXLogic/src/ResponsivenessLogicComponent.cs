@@ -86,7 +86,8 @@ namespace BelleRo.NX.Logic
         private static int _RequestTypeToPriority(CacheRequestType requestType)
         {
             // Higher value means higher priority: acquisition ranks above display, and background
-            // work lowest. DisplayedMeasurement and MouseOverInfo share 4.
+            // work lowest. DisplayedMeasurement and MouseOverInfo share 4, and LowRes (grid images on
+            // screen) ranks with DisplayedImage.
             int priority;
             switch (requestType)
             {
@@ -105,7 +106,13 @@ namespace BelleRo.NX.Logic
                 case CacheRequestType.MouseOverInfo:
                     priority = 4;
                     break;
+                case CacheRequestType.BorderBitmaps:
+                case CacheRequestType.ExperimentViewerChart:
+                    // Overlays and charts show data of displayed images, like DisplayedMeasurement.
+                    priority = 4;
+                    break;
                 case CacheRequestType.DisplayedImage:
+                case CacheRequestType.LowRes:
                     priority = 5;
                     break;
                 case CacheRequestType.AcquisitionData:

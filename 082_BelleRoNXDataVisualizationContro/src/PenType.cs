@@ -25,12 +25,14 @@ namespace BelleRo.NX.DataVisualizationControls
     }
 
     /// <summary>
-    /// Members are ordered from thinnest to thickest.
+    /// Thin to Thick are ordered from thinnest to thickest; OnePixel, a single-pixel pen, comes
+    /// last so the earlier values stay unchanged.
     /// </summary>
     public enum PenSize
     {
         Thin,
         Medium,
-        Thick
+        Thick,
+        OnePixel
     }
 }

@@ -572,6 +572,7 @@ namespace BelleRo.NX.DataVisualizationControls
                     break;
 
                 case RegionAction.CreateObjectAndBorderRegion:
+                case RegionAction.Find:
                     _newRegionType = BelleRo.Globals.RegionType.ObjectAndBorder;
                     _drawingMode = DrawingMode.Create;
                     break;
@@ -997,6 +998,9 @@ namespace BelleRo.NX.DataVisualizationControls
                     return 0.6;
                 case PenSize.Thick:
                     return 2.0;
+                case PenSize.OnePixel:
+                    // 0.5 or less draws exactly one pixel per point, see PixelSetRegion._DrawPoint.
+                    return 0.5;
                 default:
                     return 0.5;
             }

@@ -72,13 +72,33 @@ namespace BelleRo.NX.DataVisualizationControls
 		/// Creates dark object regions.
 		/// </summary>
 		CreateAutoRegionForDarkObject,
+
+        /// <summary>
+        /// Object drawing action of the find segmentation: draws an object and its border, like
+        /// CreateObjectAndBorderRegion, but is a value of its own because callers tell it apart
+        /// from DrawObjectNonOverlapping and AutoDrawObject.
+        /// </summary>
+        Find,
+
+        /// <summary>
+        /// Names the segmentation drawing controls use for the tools above; each has the value of
+        /// the tool it starts. They stay after Find, since a member without a value that followed
+        /// one of them would take that tool's value plus one.
+        /// </summary>
+        ManualDraw = CreateJoinRegion,
+        AutoDrawObject = CreateAutoRegion,
+        ManualNonObjectDraw = CreateCutRegion,
+        Erase = CreateEraseRegion,
+        DrawRoi = CreateRectangleRegion,
+        DrawObjectNonOverlapping = CreateObjectAndBorderRegion,
+        DrawObjectConfluentArea = CreateJoinRegion,
     }
 
 
     /// <summary>
     /// Receives the grid item whose loading has finished. Members of RegionAction above take their
     /// numbers from position, so inserting one changes the value of every later member;
-    /// CreateAutoRegionForDarkObject is last.
+    /// Find is the last positional one, the names after it are aliases.
     /// </summary>
     public delegate void LoadingCompleted(DVGridItem gridItem);
 

@@ -4,6 +4,7 @@ using SoftMaxPro.ReadersFlex3;
 namespace ReadersFlex3_Test
 {
   [TestFixture]
+  [Platform(Exclude = "Mono", Reason = "Flex3Model needs WPF (PresentationFramework) at run time")]
   public class Flex3ModelTest
   {
     Flex3Model model;

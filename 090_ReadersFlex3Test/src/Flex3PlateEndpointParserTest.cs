@@ -18,7 +18,7 @@ namespace ReadersFlex3_Test
     [Test]
     public void Test_ParseColumn3Data()
     {
-      string inputData = File.OpenText(@"TestData\FlexFluoDataColumn31Wavelength4Rows.txt").ReadToEnd();
+      string inputData = File.OpenText(@"TestData/FlexFluoDataColumn31Wavelength4Rows.txt").ReadToEnd();
       int startColumn = 3;
       int endColumn = 6;
       // Columns 3 to 6 are requested, yet the data lands at column index 2, the column found in
@@ -60,7 +60,7 @@ namespace ReadersFlex3_Test
     public void Test_ParseColumn4Data()
     {
       //ColumnIndex = 3 , data parsed at column location 3
-      string inputData = File.OpenText(@"TestData\FlexFluoDataColumn41Wavelength4Rows.txt").ReadToEnd();
+      string inputData = File.OpenText(@"TestData/FlexFluoDataColumn41Wavelength4Rows.txt").ReadToEnd();
       int startColumn = 3;
       int endColumn = 6;
       // Same arguments as the column 3 test; only the input file differs, so the changed
@@ -100,7 +100,7 @@ namespace ReadersFlex3_Test
     public void Test_ParseColumn42WavelengthsData()
     {
       //ColumnIndex = 3 , data parsed at column location 3
-      string inputData = File.OpenText(@"TestData\Flex2WavelengthsData.txt").ReadToEnd();
+      string inputData = File.OpenText(@"TestData/Flex2WavelengthsData.txt").ReadToEnd();
       int startColumn = 3;
       int endColumn = 6;
       // This file needs a different fourth argument than the single-wavelength files.
@@ -168,7 +168,7 @@ namespace ReadersFlex3_Test
     [Test]
     public void Test_CheckSumNotFound()
     {
-      string inputData = File.OpenText(@"TestData\TestDataWithoutChecksum.txt").ReadToEnd();
+      string inputData = File.OpenText(@"TestData/TestDataWithoutChecksum.txt").ReadToEnd();
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);

@@ -7,7 +7,6 @@ using System.Windows.Controls;
 
 using Microsoft.Win32;//For the file dialog
 
-using MD.PlateUtilities;
 using GALRARIX.DeviceInterface;
 using GALRARIX.CommonComponents.PlateUtility;
 using SoftMaxPro.Readers.SettingsUI;
@@ -19,7 +18,6 @@ using SoftMaxPro.ReadersFlex3;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel;
 
-using SoftMaxPro.Readers.WFSettings;
 
 namespace ReadersFlex3SampleApp
 {

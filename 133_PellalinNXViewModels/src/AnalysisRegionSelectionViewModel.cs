@@ -7,6 +7,7 @@ using System.Windows;
 using System.Xml;
 using Pellalin.Analysis.Logic;
 using Pellalin.NX.Logic;
+using Pellalin.Transforms;
 using BelleRo.ExperimentManager;
 using BelleRo.NX.DataVisualizationControls;
 using BelleRo.NX.Logic;

@@ -10,6 +10,7 @@ using GALRARIX.ImagingDeviceInterface;
 using BelleRo.ExperimentManager;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
 

@@ -6,6 +6,9 @@ namespace Pellalin.NX.ViewModels
     public enum ChartType
     {
         ScatterChart,
-        HistogramChart
+        HistogramChart,
+
+        // The name the display configuration uses for the scatter chart.
+        ScatterPlot = ScatterChart
     }
 }

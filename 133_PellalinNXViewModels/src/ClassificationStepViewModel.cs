@@ -11,6 +11,7 @@ using BelleRo.Globals;
 using BelleRo.NX.DataVisualizationControls;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
 

@@ -4,9 +4,9 @@ using BelleRo.Globals;
 using BelleRo.NX.DataVisualizationControls;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
-using Microsoft.Practices.Composite.Presentation.Commands;
 using BelleRo.Utilities.Core;
 
 namespace Pellalin.NX.ViewModels

@@ -31,7 +31,7 @@ namespace Pellalin.NX.ViewModels
                 throw new ArgumentNullException("parentController", "parentController can't be null");
             }
             AutoScaleAction = CommandParameter.Create(this, _AutoScaleActionId, UserStrings.ImageDisplayLayers_AutoScaleDisplayName, UserStrings.ImageDisplayLayers_AutoScaleDescription,_AutoScale);
-            ImageColor = FixedEnumParameter<ImagePalette>.Create(null, _ImageColorId, UserStrings.MultiWell_ImageColorDisplayName, UserStrings.MultiWell_ImageColorDescription);
+            ImageColor = FixedEnumParameter<ImagePalette>.Create(null, _ImageColorId, UserStrings.MultiWell_ImageColorDisplayName, UserStrings.MultiWell_ImageColorDescription, 0);
             // Null layers are replaced with empty ones, so both overlays always exist as tabs
             // after Setup.
             ObjectOverlay = objectOverlay ?? new OverlayDisplayLayer();

@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
 using BelleRo.Controls;
-using BelleRo.NX.ExperimentManager;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Parameters;
 using BelleRo.NX.DataVisualizationControls;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using System.ComponentModel;
-using BelleRo.Controls.ObjectDetection.Segmentation;
 using System.Diagnostics.CodeAnalysis;
 using BelleRo.Utilities.Core.DisplayOperations;
 

@@ -9,7 +9,12 @@ namespace Pellalin.NX.ViewModels
         Wavelength,
         Red,
         Green,
-        Blue
+        Blue,
+        White,
+
+        // The names the configuration and the brush converter use for the monochrome palette.
+        Grayscale = Monochrome,
+        Gray = Monochrome
     }
     /// <summary>
     /// Picks which of the two well images an event refers to.
@@ -17,6 +22,11 @@ namespace Pellalin.NX.ViewModels
     public enum ImageType
     {
         PositiveWellImage,
-        NegativeWellImage
+        NegativeWellImage,
+
+        // The names the controls and the plug-in use for the same two images.
+        Positive = PositiveWellImage,
+        PositiveImage = PositiveWellImage,
+        NegativeImage = NegativeWellImage
     }
 }

@@ -4,7 +4,6 @@ using BelleRo.Globals;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Core.DisplayOperations;
 using BelleRo.Utilities.Parameters;
-using Microsoft.Practices.Composite.Presentation.Commands;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Globalization;

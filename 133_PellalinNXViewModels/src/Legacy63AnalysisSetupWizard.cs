@@ -7,10 +7,10 @@ using System.Windows.Media;
 using BelleRo.Controls.Charts;
 using BelleRo.ExperimentManager;
 using BelleRo.Measurement;
-using BelleRo.NX.Charts;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
 using BelleRo.Utilities.Parameters;
@@ -1015,7 +1015,8 @@ namespace Pellalin.NX.ViewModels
 			// current is ignored.
 			if (ReferenceEquals(source, _currentPositivePlane) && pixels != null)
 			{
-				using (pixels.Hold())
+				pixels.Hold();
+				try
 				{
 					// Compute new histogram
 					_histogramInfo = new HistogramInfo(pixels);
@@ -1023,7 +1024,7 @@ namespace Pellalin.NX.ViewModels
 					// Fills _thresholdOffset from the 2% and 10% histogram points; this offset is
 					// passed to every SetLow/SetHighThresholdPercent call, so thresholds set
 					// before the first positive image loads use an offset of zero.
-					_histogramInfo.ComputePixelValuesFromPercentages(2, 10, ref _thresholdOffset, ref highPixelValue);
+					_histogramInfo.ComputePixelValuesFromPercentages(2, 10, out _thresholdOffset, out highPixelValue);
 					// Zeroes the first histogram bin before it is published as
 					// PositiveHistogramData.
 					_histogramInfo.HistogramData[0] = 0;
@@ -1034,6 +1035,10 @@ namespace Pellalin.NX.ViewModels
 					// Only the positive well's pixels build the histogram, so the histogram-range
 					// percents and the auto threshold describe the positive image alone.
 					RaisePropertyChangedEvent("PositiveHistogramData");
+				}
+				finally
+				{
+					pixels.Release();
 				}
 			}
 		}

@@ -9,6 +9,7 @@ namespace Pellalin.NX.ViewModels
         AutoDrawObject,
         Object,
         NonObject,
-        Erase
+        Erase,
+        FindThresholds
     }
 }

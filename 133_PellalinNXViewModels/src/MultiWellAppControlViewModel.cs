@@ -222,7 +222,7 @@ namespace Pellalin.NX.ViewModels
                 throw new ArgumentNullException("wellPositions");
             }
 
-            var wellNames = wellPositions.Select(w => WellHelper.WellNameFromIndex(w.RowIndex, w.ColumnIndex)).ToList();
+            var wellNames = wellPositions.Select(w => Pellalin.Analysis.Logic.WellHelper.WellNameFromIndex(w.RowIndex, w.ColumnIndex)).ToList();
             // Each well name gets a ".dataset" file name, for example "A1" becomes "A1.dataset".
             var wellFileNames = wellNames.Select(w => Path.ChangeExtension(w, ".dataset"));
 

@@ -16,10 +16,9 @@ using GALRARIX.CommonComponents.PlateUtility;
 using BelleRo.Controls.Charts;
 using BelleRo.Measurement;
 using BelleRo.NX.Logic;
-using BelleRo.NX.Logic.ApplicationLogic;
-using BelleRo.NX.Logic.ApplicationLogic.Measurement;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Core.DisplayOperations;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Parameters.Windows;
@@ -172,12 +171,12 @@ namespace Pellalin.NX.ViewModels
 
             // Set up the commands.
             ExportToExcel = CommandParameter.Create(this, _ExportToExcelId, UserStrings.MultiWell_ExportToExcelDisplayName, UserStrings.MultiWell_ExportToExcelDescription, _HandleExportToExcel);
-            ExportToExcel.SetIsModifiable(ExcelMeasurementExporter.IsExcelExportAvailable);
-            ExportToExcel.AddModifiableDependencyOn(ExcelMeasurementExporter.ExcelExporterEnabled);
+            ExportToExcel.SetIsModifiable(ApplicationLogic.Measurement.ExcelMeasurementExporter.IsExcelExportAvailable);
+            ExportToExcel.AddModifiableDependencyOn(ApplicationLogic.Measurement.ExcelMeasurementExporter.ExcelExporterEnabled);
 
             ExportToPowerPoint = CommandParameter.Create(this, _ExportToPowerPointId, UserStrings.MultiWell_ExportToPowerPointDisplayName, UserStrings.MultiWell_ExportToPowerPointDescription, _HandleExportToPowerPoint);
-            ExportToPowerPoint.SetIsModifiable(PowerPointExporter.IsPowerPointExportAvailable);
-            ExportToPowerPoint.AddModifiableDependencyOn(PowerPointExporter.PowerPointExporterEnabled);
+            ExportToPowerPoint.SetIsModifiable(ApplicationLogic.PowerPointExporter.IsPowerPointExportAvailable);
+            ExportToPowerPoint.AddModifiableDependencyOn(ApplicationLogic.PowerPointExporter.PowerPointExporterEnabled);
             
             MaximumScalingValueList = new List<int>();
             MinimumScalingValueList = new List<int>();
@@ -297,7 +296,7 @@ namespace Pellalin.NX.ViewModels
         private static IDataset _GetDataset(string datasetPath, int xSiteCount, int ySiteCount, RowColumnBase well)
         {
             // The file name is the well name followed by ".dataset", inside datasetPath.
-            var wellName = string.Format(CultureInfo.InvariantCulture, "{0}{1}", WellHelper.WellNameFromIndex(well.RowIndex, well.ColumnIndex), ".dataset");
+            var wellName = string.Format(CultureInfo.InvariantCulture, "{0}{1}", Pellalin.Analysis.Logic.WellHelper.WellNameFromIndex(well.RowIndex, well.ColumnIndex), ".dataset");
             var fullPath = Path.Combine(datasetPath, wellName);
 
             return WellDataset.Create(datasetPath, datasetPath, wellName, fullPath, xSiteCount, ySiteCount);
@@ -543,7 +542,7 @@ namespace Pellalin.NX.ViewModels
                 var parameters = new ExcelMeasurementExportParameters();
                 parameters.WorksheetTitle.SetValue(_GetTitleForAllWells());
 
-                ExcelMeasurementExporter.AsynchronousExportToExcel(parameters, tables);
+                ApplicationLogic.Measurement.ExcelMeasurementExporter.AsynchronousExportToExcel(parameters, tables);
             }
         }
 
@@ -560,7 +559,7 @@ namespace Pellalin.NX.ViewModels
             var exportParameters = new PowerPointExportParameters();
             exportParameters.SlideTitle.SetValue(_GetTitleForAllWells());
 
-            PowerPointExporter.AsynchronousExportToPowerPoint(exportParameters, parameters.Bitmap);
+            ApplicationLogic.PowerPointExporter.AsynchronousExportToPowerPoint(exportParameters, parameters.Bitmap);
         }
 
         public void Close()

@@ -12,6 +12,7 @@ namespace Pellalin.NX.ViewModels
    using BelleRo.NX.DataVisualizationControls;
    using BelleRo.Utilities;
    using BelleRo.Utilities.BaseTypes;
+   using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
    using BelleRo.Utilities.Core.DisplayOperations;
    using BelleRo.Utilities.Image;
    using BelleRo.Utilities.Parameters;

@@ -148,7 +148,7 @@ namespace Pellalin.NX.ViewModels
                     double red = 0;
                     double green = 0;
                     double blue = 0;
-                    ColorMap.WavelengthToRgb(wavelength, ref red, ref green, ref blue);
+                    ColorMap.WavelengthToRgb(wavelength, out red, out green, out blue);
                     // Scaling by 127.5 maps a component of 2 to 255; for example 1.0 gives 127, so
                     // a value above 2 would exceed the byte range.
                     viewModel.ValueBarColor = Color.FromArgb(255,

@@ -14,6 +14,7 @@ using BelleRo.NX.DataVisualizationControls;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 using BelleRo.Utilities.Core.DisplayOperations;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
@@ -791,7 +792,7 @@ namespace Pellalin.NX.ViewModels
             }
         }
 
-        public void UpdateSegmentation(int measurementSetId, bool objectsAreSelectable)
+        public void UpdateSegmentation(int measurementSetId, bool objectsAreSelectable = false)
         {
             if (_segmentationRenderEngine == null)
             {

@@ -250,6 +250,18 @@ namespace SoftMaxPro.ReadersFlex3
             return double.Parse(resp[1], CultureInfo.InvariantCulture);
         }
 
+        /// <summary>
+        /// Settings of this reader's own type are taken as they are, others are converted first. The
+        /// command builder reads the same settings.
+        /// </summary>
+        public override void SetReaderSettings(ReaderSettingsBase inReaderSettings)
+        {
+            var readerSettings = NewReaderSettings(inReaderSettings.SettingsType);
+            mSettings = (readerSettings.GetType() == inReaderSettings.GetType() ?
+                         inReaderSettings : readerSettings.ExtractValuesFromExistingReaderSettings(inReaderSettings)) as ISMPReaderSettings;
+            mMaxlineCommandBuilder.Settings = mSettings;
+        }
+
         public override ReaderSettingsUIWrapper GetReaderSettingsUI(ReaderSettingsBase readerSettingsToModify)
         {
             var newSettings = NewReaderSettings(readerSettingsToModify.SettingsType).ExtractValuesFromExistingReaderSettings(readerSettingsToModify);

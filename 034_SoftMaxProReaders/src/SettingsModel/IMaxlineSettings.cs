@@ -119,7 +119,10 @@ namespace SoftMaxPro.Readers.SettingsModel
         FillWellStagger = 6,
         CustomMatrix = 7,
         SerpentineRow = 8,
-        SerpentineColumn = 9
+        SerpentineColumn = 9,
+        // Names the LMB plug-in (075) uses.
+        Spiral = 10,
+        Orbital = 11
     }
     
     /// <summary>

@@ -1,0 +1,71 @@
+using System.Linq;
+using BelleRo.Globals;
+using Pellalin.NX.ViewModels;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The parts of the imaging view-models (133) that run without WPF: the plate data sent to the
+    /// well viewer, the palette and scale helpers, and the number-box input filters.
+    /// </summary>
+    public class PellalinNXViewModelsTests
+    {
+        [Fact]
+        public void PlateData_IsReadBackAsItWasWritten()
+        {
+            var written = new PlateDataSerializer("<cfg/>", "/data/plate", new[] { "A01.dataset", "B02.dataset" }, 3, 2, new[] { "A01", "B02" });
+
+            var read = new PlateDataSerializer(written.SerializedData);
+
+            Assert.Equal("<cfg/>", read.Configuration);
+            Assert.Equal("/data/plate", read.DatasetDirectory);
+            Assert.Equal(new[] { "A01.dataset", "B02.dataset" }, read.WellFileNames.ToArray());
+            Assert.Equal(new[] { "A01", "B02" }, read.WellNames.ToArray());
+            Assert.Equal(3, read.XSiteCount);
+            Assert.Equal(2, read.YSiteCount);
+        }
+
+        [Fact]
+        public void PlateData_WithMissingOrBadSiteCounts_ReadsOneSiteAndNoWells()
+        {
+            var read = new PlateDataSerializer("<wellData><xSiteCount>many</xSiteCount></wellData>");
+
+            Assert.Equal(1, read.XSiteCount);
+            Assert.Equal(1, read.YSiteCount);
+            Assert.Equal(string.Empty, read.Configuration);
+            Assert.Empty(read.WellFileNames);
+        }
+
+        [Fact]
+        public void Palettes_MapToColorModes_AndUnlistedOnesToNone()
+        {
+            Assert.Equal(ColorMode.Red, ImagePalette.Red.ToColorMode());
+            Assert.Equal(ColorMode.Wavelength, ImagePalette.Wavelength.ToColorMode());
+            Assert.Equal(ColorMode.None, ImagePalette.Monochrome.ToColorMode());
+            Assert.Equal(ImagePalette.Wavelength, ColorMode.PaletteWavelength.ToImagePalette());
+            Assert.Equal(ImagePalette.Monochrome, ColorMode.ByColorMap.ToImagePalette());
+        }
+
+        [Fact]
+        public void AutoScale_KeepsAtLeastTheMinimumRangeWithinZeroAnd4095()
+        {
+            var widened = WellImageDisplayViewModel.CalculateAutoScaleAdjustment(100, 200);
+            Assert.Equal(100, widened.Min);
+            Assert.Equal(1100, widened.Max);
+
+            var atTop = WellImageDisplayViewModel.CalculateAutoScaleAdjustment(4000, 4050);
+            Assert.Equal(3095, atTop.Min);
+            Assert.Equal(4095, atTop.Max);
+        }
+
+        [Fact]
+        public void InputFilters_AcceptDigitsOnly_AndALoneDecimalSeparator()
+        {
+            Assert.True(UserInputFilters.IntegerInputTextFilter("123"));
+            Assert.False(UserInputFilters.IntegerInputTextFilter("1.5"));
+            Assert.True(UserInputFilters.FixedPointInputTextFilter(System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator));
+            Assert.False(UserInputFilters.FixedPointInputTextFilter("1a"));
+        }
+    }
+}

@@ -1,0 +1,165 @@
+using System;
+using System.Collections.ObjectModel;
+using System.Linq;
+using GALRARIX.CommonComponents.PlateUtility;
+using GALRARIX.DeviceInterface;
+using SoftMaxPro.PlateLibrary;
+using SoftMaxPro.ReaderInterface;
+using SoftMaxPro.Readers;
+using SoftMaxPro.Readers.SettingsModel;
+using SoftMaxPro.ReadersFlex3;
+using SoftMaxPro.ReadersFlex3.MaxlineUI;
+using SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel;
+using Xunit;
+using MaxlineReaderStatus = SoftMaxPro.ReadersFlex3.MaxlineReaderStatus;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The Flex3 reader driver beneath its WPF parts: the simulated port answered command by
+    /// command, the status parsers and the start-read command sequences. The model itself holds
+    /// WPF fields and does not load here; its end-point parser and configuration file are covered
+    /// by the part's own NUnit tests (090).
+    /// </summary>
+    [Collection("PlateLibraryTests")]
+    public class ReadersFlex3Tests : IDisposable
+    {
+        // The settings load the plate library; a file that does not exist gives the built-in plates.
+        public ReadersFlex3Tests()
+        {
+            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ReadersFlex3Tests-" + Guid.NewGuid() + ".plt");
+        }
+
+        public void Dispose()
+        {
+            PlateLibrarySerializer.CustomFileName = null;
+        }
+
+        private sealed class AirGapReader : IReaderWithAirGap
+        {
+            public int AirGap { get; set; }
+        }
+
+        private static string Reply(Communication port, string command)
+        {
+            var response = (SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }, 1));
+            Assert.Equal(CommunicationResult.Success, response.CommandResult);
+            return response.ResponseString;
+        }
+
+        // a fluorescence endpoint read of rows A..D of columns 3 and 4
+        private static Flex3Settings Settings()
+        {
+            var settings = new Flex3Settings { ReadMode = ReadMode.Fluorescence, ReadType = ReadType.Endpoint };
+            settings.Plate = new PlateDescriptor(96);
+            var rowCols = new Collection<RowColumnBase>();
+            for (var row = 0; row < 4; row++)
+                for (var col = 2; col < 4; col++)
+                    rowCols.Add(new RowColumn(row, col));
+            settings.ReadAreaSettings = new ReadAreaSettings { SelectedRowColumns = rowCols };
+            return settings;
+        }
+
+        [Fact]
+        public void SimulatedStatusReplyParsesToIdleReaderWithPlateAndIdleFluidics()
+        {
+            var port = new SimulatedFlex3ComPort();
+            DrawerStatus drawer;
+            MaxlineReaderStatus reader;
+            PlateStatus plate;
+            FluidicStatus fluid;
+            var wavelength = 0;
+
+            Assert.True(Flex3ModelParsers.ParseFlex3StatusResponse(Reply(port, "!STATUS"), out drawer, out reader, ref wavelength, out plate, out fluid));
+            Assert.Equal(MaxlineReaderStatus.Idle, reader);
+            Assert.Equal(PlateStatus.Present, plate);
+            Assert.Equal(FluidicStatus.Idle, fluid);
+        }
+
+        [Fact]
+        public void SimulatedPortPipettesAfterModeNoneUntilItsCyclesRunOut()
+        {
+            var port = new SimulatedFlex3ComPort();
+            DrawerStatus drawer;
+            MaxlineReaderStatus reader;
+            PlateStatus plate;
+            FluidicStatus fluid;
+            var wavelength = 0;
+
+            Reply(port, "!MODE NONE");
+            Flex3ModelParsers.ParseFlex3StatusResponse(Reply(port, "!STATUS"), out drawer, out reader, ref wavelength, out plate, out fluid);
+            Assert.Equal(FluidicStatus.Busy, fluid);
+
+            // ten pipetting replies in all
+            for (var i = 0; i < 9; i++)
+                Reply(port, "!STATUS");
+            Flex3ModelParsers.ParseFlex3StatusResponse(Reply(port, "!STATUS"), out drawer, out reader, ref wavelength, out plate, out fluid);
+            Assert.Equal(FluidicStatus.Idle, fluid);
+        }
+
+        [Fact]
+        public void SimulatedHeadCountIsEightChannels()
+        {
+            Assert.Equal(8, Flex3ModelParsers.ParseHeadCountResponse(Reply(new SimulatedFlex3ComPort(), "!HEADCOUNT")));
+        }
+
+        [Fact]
+        public void FluidicStatusLine_FatalWithUndispensedReagentIsAnEmptyReservoir()
+        {
+            FluidicStatus fluid;
+            Assert.True(Flex3ModelParsers.ConvertStatusStringToFluidicStatus("FLUID FATAL UNDISPENSED", out fluid));
+            Assert.Equal(FluidicStatus.FatalUndispensed, fluid);
+            Assert.True(Flex3ModelParsers.ConvertStatusStringToFluidicStatus("FLUID FATAL", out fluid));
+            Assert.Equal(FluidicStatus.Fatal, fluid);
+            Assert.False(Flex3ModelParsers.ConvertStatusStringToFluidicStatus("PLATE PRESENT", out fluid));
+        }
+
+        [Fact]
+        public void StatusWithUnknownPlateLineFails()
+        {
+            DrawerStatus drawer;
+            MaxlineReaderStatus reader;
+            PlateStatus plate;
+            FluidicStatus fluid;
+            var wavelength = 0;
+            Assert.False(Flex3ModelParsers.ParseFlex3StatusResponse("OK\r\n>\r\nCLOSED\r\nIDLE\r\nNOPLATE\r\nFLUID IDLE\r\n>", out drawer, out reader, ref wavelength, out plate, out fluid));
+        }
+
+        [Fact]
+        public void FStatusReportsOpenTipsAndClosedReagentDrawers()
+        {
+            bool tipsOpen, reagentOpen;
+            Assert.True(Flex3ModelParsers.ParseFlex3FStatusResponse("OK\t\r\n>\r\n\r\nTIPS OPEN\t\r\nREAGENT CLOSED\t\r\nIDLE\t\r\n\r\n>", out tipsOpen, out reagentOpen));
+            Assert.True(tipsOpen);
+            Assert.False(reagentOpen);
+        }
+
+        [Fact]
+        public void PlateStartReadClearsDataFirstAndReadsLast()
+        {
+            var builder = new Flex3CommandBuilder(Settings(), new AirGapReader());
+            var commands = builder.GetPlateStartReadCommands(0).Select(c => c.CommandString).ToList();
+
+            Assert.Equal("!CLEAR DATA", commands.First());
+            Assert.Equal("!READ", commands.Last());
+            Assert.Contains("!TAG OFF", commands);
+            Assert.Contains("!MODE ENDPOINT", commands);
+            Assert.Contains("!READSTAGE TOP", commands);
+        }
+
+        [Fact]
+        public void FlexReadStripsTheAssayColumnWithAcknowledge()
+        {
+            var settings = Settings();
+            settings.ReadType = ReadType.Kinetic;
+            settings.IsForFlexRead = true;
+            var builder = new Flex3CommandBuilder(settings, new AirGapReader());
+
+            var commands = builder.GetFlexPlateStartReadCommands(1).Select(c => c.CommandString).ToList();
+
+            // starting column 3 (index 2), relative column 1: assay column 4
+            Assert.Contains("!STRIP 4 1", commands);
+            Assert.Contains(commands, c => c.StartsWith("!MODE KINETIC ", StringComparison.Ordinal));
+        }
+    }
+}
