@@ -35,5 +35,13 @@ namespace BelleRo.Globals
         Monochrome = Grayscale,
         BaseOnWavelength = ByWavelength,
         PaletteWavelength = Grayscale + 1,
+
+        // The names 176 (Pellalin.NX.Controls) uses.
+        WavelengthToColor = ByWavelength,
+        GrayScale = Grayscale,
+        RedScale = ByColorRed,
+        GreenScale = ByColorGreen,
+        BlueScale = ByColorBlue,
+        RandomNotImplemented = Grayscale + 2,
     }
 }

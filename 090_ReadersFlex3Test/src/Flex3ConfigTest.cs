@@ -21,7 +21,7 @@ namespace ReadersFlex3_Test
     [Test]
     public void TestSaveAndLoad()
     {
-      const string inputInternalDataFile = @"TestData\TestFlex3Config.cfg";
+      const string inputInternalDataFile = @"TestData/TestFlex3Config.cfg";
       // The file must not exist beforehand, otherwise the load could read stale data instead of
       // what this test saved.
       Assert.That(File.Exists(inputInternalDataFile) == false);
@@ -44,7 +44,7 @@ namespace ReadersFlex3_Test
     public void TestSaveNullConfig_DoesNotCreateOrSaveFile()
     {
       // A name no other test uses, so the absence check is not upset by files other tests write.
-      const string inputInternalDataFile = @"TestData\SomeUniqueFlex3Config.cfg";
+      const string inputInternalDataFile = @"TestData/SomeUniqueFlex3Config.cfg";
       Assert.That(File.Exists(inputInternalDataFile) == false);
 
       //By default if the file doesn't already exists and the config data is null

@@ -14,6 +14,7 @@ using BelleRo.Controls.Charts;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Parameters;
+using AppContext = BelleRo.Utilities.BaseTypes.AppContext;
 
 namespace Pellalin.NX.Controls
 {

@@ -47,7 +47,7 @@ namespace Pellalin.NX.Controls
             // not undo.
             if (Keyboard.Modifiers == ModifierKeys.Control &&
                 e.Key.Equals(Key.Z) &&
-                viewModel.Undo.IsModifiable)
+                viewModel.Undo.GetIsModifiable())
             {
                 viewModel.Undo.Execute(null);
             }
@@ -56,7 +56,7 @@ namespace Pellalin.NX.Controls
             // one runs.
             if (Keyboard.Modifiers == ModifierKeys.Control &&
                 e.Key.Equals(Key.Y) &&
-                viewModel.Redo.IsModifiable)
+                viewModel.Redo.GetIsModifiable())
             {
                 viewModel.Redo.Execute(null);
             }

@@ -12,7 +12,7 @@ namespace Pellalin.NX.Controls
     /// <summary>
     /// Container that zooms, pans and scrolls the well display.
     /// </summary>
-    public class WellDisplayContainer : System.Windows.Controls.UserControl, IScrollInfo
+    public partial class WellDisplayContainer : System.Windows.Controls.UserControl, IScrollInfo
     {
 
         #region Private constants

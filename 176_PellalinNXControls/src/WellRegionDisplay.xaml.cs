@@ -6,7 +6,7 @@ namespace Pellalin.NX.Controls
     using System.Windows.Shapes;
     using BelleRo.NX.DataVisualizationControls;
     using BelleRo.NX.Logic;
-    using Rectangle = BelleRo.NX.Logic.Rectangle;
+    using Rectangle = BelleRo.Utilities.Rectangle;
 
     /// <summary>
     /// Region display that follows the zoom, pan and scroll of the well display container.

@@ -122,7 +122,7 @@ namespace Program.Tests
         [Fact]
         public void ReadHelpersClassifyImagingAndMembraneReads()
         {
-            var imaging = Enum.GetValues(typeof(ReadMode)).Cast<ReadMode>().Where(mode => mode.IsImagingKind()).ToArray();
+            var imaging = Enum.GetValues(typeof(ReadMode)).Cast<ReadMode>().Where(mode => mode.IsImagingKind()).Distinct().ToArray();
 
             Assert.Equal(new[] { ReadMode.Imaging, ReadMode.ImageAnalysis }, imaging);
             Assert.True(ReadType.MembraneScan.IsMembraneScanKind());

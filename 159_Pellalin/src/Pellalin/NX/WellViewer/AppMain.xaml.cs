@@ -74,7 +74,7 @@ namespace Pellalin.NX.WellViewer
                 // The size limit is set before ConfigureAndWatch and ChangeLogFile so the first
                 // log file already uses it.
                 StatusOutputManager.SetFileMaximumSize(10240); // Normal program sets this when it reads the config file. We know what we want to read, so we're doing it here because this program doesn't have a config file.
-                StatusOutputManager.ConfigureAndWatch(configFilePath);
+                StatusOutputManager.ConfigureAndWatch(configFilePath, null);
                 // The callback is left empty, so nothing further happens once the log file
                 // changes.
                 StatusOutputManager.ChangeLogFile(logFilePath, param0 => { });

@@ -1,8 +1,8 @@
 namespace Pellalin.NX.WellViewer
 {
     using GALRARIX.CommonComponents.Logging;
-    using GALRARIX.ErrorHandling;
-    using GALRARIX.LoggingInterface;
+    // using GALRARIX.ErrorHandling; (nothing of it is used, and no part holds such a namespace)
+    // using GALRARIX.LoggingInterface; (nothing of it is used, and no part holds such a namespace)
     using BelleRo.CacheManager;
     using BelleRo.ExperimentManager;
     using BelleRo.Utilities.BaseTypes;
