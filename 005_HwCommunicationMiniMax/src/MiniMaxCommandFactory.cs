@@ -11,7 +11,9 @@ namespace Hw.Communication.MiniMax
         Disable = 0,
         Bottom = 1,
         Top = 2,
-        Adaptive = 3
+        Adaptive = 3,
+        // Names the LMB plug-in (075) uses. The protocol's well-bottom search is the adaptive mode.
+        Search = Adaptive
     }
 
     /// <summary>

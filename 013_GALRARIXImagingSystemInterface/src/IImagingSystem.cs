@@ -14,7 +14,9 @@ namespace GALRARIX.ImagingSystemInterface
         InstrumentNotReady,
         InvalidParameters,
         TimeOut,
-        FailedUnknown
+        FailedUnknown,
+        // Names the LMB plug-in (075) uses.
+        CommandAccepted = Accepted, Success = Done
     }
     
     public interface IImagingSystem

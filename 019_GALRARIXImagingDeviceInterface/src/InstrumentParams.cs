@@ -25,7 +25,15 @@ namespace GALRARIX.ImagingDeviceInterface
     [EnumMember]
     Offline,
     [EnumMember]
-    ExperimentInProgress
+    ExperimentInProgress,
+    // Names the LMB plug-in (075) uses.
+    NotReady = Offline, Ready = Idle, Aborting = Stopping, FinishedWithError = Error,
+    [EnumMember]
+    Aborted = 9,
+    [EnumMember]
+    BadArgument = 10,
+    [EnumMember]
+    UnexpectedError = 11
   }
   public class ImagingSystemStateParams : CommandParams
   {

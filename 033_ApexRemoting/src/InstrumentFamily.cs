@@ -27,6 +27,8 @@ namespace Apex.Remoting
 	    // Names the Paradigm plug-in (086) uses.
 	    POLARStar = 18,
 	    POLARStar2 = 19,
-	    POLARStar3 = 20
+	    POLARStar3 = 20,
+	    // Names the LMB plug-in (075) uses.
+	    MiniMax = 21
 	}
 }

@@ -1,5 +1,4 @@
 using Pellalin.Analysis.Logic.AnalysisSettings;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Interfaces;
 
 namespace SoftMaxPro.LMBPlugIn
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using Nordanix.Controls;
-using Nordanix.Controls.InteractionServices;
 using System.Globalization;
 using Nordanix.Controls.IInteractionServices;
 using Apex.Device;
@@ -17,6 +16,7 @@ using SoftMaxPro.ParadigmPlugIn;
 using System.Diagnostics;
 using System.Linq;
 using SoftMaxPro.Utilities;
+using Nordanix.Controls.InteractionServices;
 
 namespace SoftMaxPro.LMBPlugIn
 {

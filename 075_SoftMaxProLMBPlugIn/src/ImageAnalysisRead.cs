@@ -2,7 +2,6 @@ namespace SoftMaxPro.LMBPlugIn
 {
   using System.Reflection;
   using Apex.Extensibility.Device;
-  using Apex.Extensibility.PellalinExtensions;
   using Apex.Extensibility.Interfaces;
   using Pellalin.Analysis.Logic;
   using GALRARIX.CommonComponents.ErrorHandling;

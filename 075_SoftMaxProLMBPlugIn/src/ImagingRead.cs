@@ -7,8 +7,6 @@ using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.Logging;
-using GALRARIX.SoftMaxPro.Logger;
-using GALRARIX.SoftMaxPro.Logger.LoggingUtils;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.Settings;

@@ -19,7 +19,6 @@ using SoftMaxPro.Logger;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.PellalinControls;
 using SoftMaxPro.LMBPlugIn.Settings;
-using MD.PlateUtilities;
 using SoftMaxPro.LMBPlugIn.Utilities;
 using Apex.Extensibility.Device;
 
@@ -848,7 +847,7 @@ namespace SoftMaxPro.LMBPlugIn
             }
 
             // The voltage always starts at 500.0, whether or not PMT commands are available.
-            lmbSensitivitySettings.PmtVoltage = 500.0;
+            lmbSensitivitySettings.PmtVoltage = 500;
 
 
             // With no detect method, the defaults set above are kept and the timing fields stay
@@ -1046,7 +1045,7 @@ namespace SoftMaxPro.LMBPlugIn
 
         protected virtual string GetTabDelimitedSettingsHeader()
         {
-            string ret = ExcitationFilter + "\t";
+            string ret = GetExcitationWavelength + "\t";
 
             if (ReadModeHelper.IsImagingKind(ReadMode) && (ImageAnalysisSettings != null))
             {

@@ -503,7 +503,7 @@ namespace SoftMaxPro.LMBPlugIn
         public override bool IsSelectedCartridgeInCorrectPosition(IMultimodeSettings paradigmSettings, out string message)
         {
             // The message is prepared first so it is already set when the method returns false.
-            message = string.Format(CultureInfo.InvariantCulture, Resources.CartridgeMissing, paradigmSettings.SelectedCartridge);
+            message = string.Format(CultureInfo.InvariantCulture, Properties.Resources.CartridgeMissing, paradigmSettings.SelectedCartridge);
 
             // Position is not actually compared; any non-null cartridge pool counts as correct.
             if (GetVisibleCartridgePool() == null)

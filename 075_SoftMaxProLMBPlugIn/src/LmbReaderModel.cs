@@ -11,52 +11,33 @@ using Nordanix.Utilities;
 using Apex.Device;
 using Apex.Device.Cartridges;
 using Apex.Extensibility.Interfaces;
-using Pellalin.NX.ViewModels.Base;
 using GALRARIX.DeviceInterface;
-using MD.Primitives;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Dialogs;
 using GALRARIX.Utilities;
-using GALRARIX.Utilities.Timers;
 using BelleRo.Utilities;
-using Modal.Common;
-using SoftMaxPro.Device;
-using SoftMaxPro.Device.Common;
 using SoftMaxPro.LMBPlugIn.Converter;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
-using SoftMaxPro.LMBPlugIn.SettingsUI.WavelengthSlideOutOptions;
-using SoftMaxPro.LMBPlugIn.SettingsUI.WavelengthSlideOutOptions.EasyModeWavelengthSettings;
-using SoftMaxPro.LMBPlugIn.SettingsUI.WavelengthSlideOutOptions.ImagingWavelengthSettings.View;
-using SoftMaxPro.LMBPlugIn.SettingsUI.WavelengthSlideOutOptions.KineticWavelengthSettings;
-using SoftMaxPro.LMBPlugIn.SettingsUI.WavelengthSlideOutOptions.ReadAssist;
 using SoftMaxPro.MultiModeReadersInterfaces;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
-using SoftMaxPro.ReaderFramework.SettingsViewModel;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReadersCommon;
 using SoftMaxPro.ReadersCommon.Properties;
 using SoftMaxPro.Utilities;
-using SoftMaxPro.Utilities.WpfFramework;
 using ResourcesCommon = SoftMaxPro.ReadersCommon.Properties.Resources;
 
 namespace SoftMaxPro.LMBPlugIn
 {
-    using SMAParadigm;
-    using SoftMaxPro.ParadigmPlugIn.Settings.InstrumentSpecificSettings;
     using SoftMaxPro.ReaderFramework;
-    using SoftMaxPro.ReaderFramework.ImageAnalysisView;
-    using SoftMaxPro.ReaderFramework.SettingsModel;
-    using SoftMaxPro.ReaderFramework.StatusViewModel;
 
     /// <summary>
     /// Reader model for a Multimode reader.
     /// </summary>
-    public abstract class LmbReaderModel : ParadigmReaderModel, ILmbReaderModel
+    public abstract class LmbReaderModel : ParadigmReaderModel, ILmbReaderModel, IReaderModel
     {
         internal const string ImagingCartridgeNameOrAlias = "IMG-PELLALIN";
         internal const string FamilyName = "LMB";

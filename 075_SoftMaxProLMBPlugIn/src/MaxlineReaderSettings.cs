@@ -13,11 +13,6 @@ using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReaderInterface.ExternalDataSupport;
 using System.Collections.Generic;
-using GALRARIX.Hw.Communication.Fw.Interfaces.Firmware;
-using MD.ReaderWriterInterface;
-using SoftMaxPro.Interfaces;
-using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.Interfaces;
-using SoftMaxPro.Readers.ExternalDataSupport;
 
 namespace SoftMaxPro.LMBPlugIn
 {

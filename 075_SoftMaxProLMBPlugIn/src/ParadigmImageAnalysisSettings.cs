@@ -12,8 +12,6 @@ using Pellalin.NX.Logic;
 using BelleRo.ExperimentManager;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.ErrorHandlingInterface;
-using GALRARIX.SoftMaxPro.CommonWPFLibrary;
 using GALRARIX.Utilities;
 using SoftMaxPro.LMBPlugIn.PellalinAccessors;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;

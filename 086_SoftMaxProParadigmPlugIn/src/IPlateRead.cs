@@ -22,7 +22,9 @@ namespace SoftMaxPro.ParadigmPlugIn
         Aborted = 6,
         Computing = 7,
         Loading = 8,
-        Reading = 9
+        Reading = 9,
+        // Names the LMB plug-in (075) uses.
+        ReadStarted = Started, ReadDone = Completed, ReadCompleted = Completed, ReadFinishedNormally = Completed, ReadError = Failed, ReadFinishedAbnormally = Failed, Invalid = Failed, StopInProgress = Stopping
     }
 
     /// <summary>

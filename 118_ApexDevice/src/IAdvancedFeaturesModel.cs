@@ -35,7 +35,18 @@ namespace Apex.Device
         AbsorbanceVIS = AbsorbanceVI,
         Fluorescence = FITop,
         TRF = TimeResolved,
-        Alphascreen = 0x200000
+        Alphascreen = 0x200000,
+        // Names the LMB plug-in (075) uses.
+        LMB = 0x400000,
+        LMBHS = 0x800000,
+        LMBNano = 0x1000000,
+        LMBVersatile = 0x2000000,
+        // Names the Gimli plug-in (131) uses; its fallback set is the plain LMB one, as in 075.
+        autoPmtSensitivityFlag = 0x4000000,
+        SpeedReadPlateCams = 0x8000000,
+        LmbLumiFeatures = 0x10000000,
+        RebelGimliFeatures = 0x20000000,
+        CommonFeatures = LMB
     }
     public enum FluoroTransports
     {

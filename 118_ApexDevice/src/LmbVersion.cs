@@ -8,6 +8,12 @@ namespace Apex.Device
       P2 = 0,
       P3, // dual reading likears to access slot1 filters of lmb
       P4,
-      P5 // bottom reading discoverable through module type
+      P5, // bottom reading discoverable through module type
+      // Names the LMB plug-in (075) uses.
+      HSFeatureSetLmb = 4,
+      NanoFeatureSetLmb = 5,
+      VersatileFeatureSetLmb = 6,
+      // Names the Gimli (131) and iD5 (084) plug-ins use: the reader versions they report.
+      Lmb1 = 1, Lmb2 = 2, Lmb3 = 3, Two = Lmb2
    }
 }

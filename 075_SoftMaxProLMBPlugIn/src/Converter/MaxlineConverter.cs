@@ -1,6 +1,5 @@
 namespace SoftMaxPro.LMBPlugIn.Converter
 {
-    using Nordanix.ResourceReader.Resources;
     using Apex.Device;
     using Apex.Extensibility;
     using Apex.Extensibility.Device;
@@ -18,7 +17,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
     using System.Diagnostics;
     using System.Globalization;
     using System.Linq;
-    using ResourceText = Nordanix.ResourceReader.Resources.Text;
+    using ResourceText = Nordanix.ResourceReader.Resources;
 
     /// <summary>
     /// Class to convert Maxline configuration file to new format
@@ -129,12 +128,12 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                 // ExtractMaxlineMethod. The one made here is the method this object keeps.
                 this.DetectMethod = this.ParadigmReader.CreateDetectionMethod(this.SelectedCartridge, this);
                 var layout = LayoutUtil.CreateLayout(this);
-                var labware = LabwareUtil.CreateLabware(this.Plate, this);
+                var labware = LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)this.Plate, this);
                 // A failure in SetupProtocol is only logged. The shaking duration below still gets
                 // applied to DetectMethod.
                 try
                 {
-                    using (LMBRead read = new LMBRead(this.ParadigmReader, this))
+                    using (LMBRead read = new LMBRead((ParadigmReader)this.ParadigmReader, this, null))
                     {
                         read.SetupProtocol(this.DetectMethod, labware, layout);
                     }
@@ -280,7 +279,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                 {
                     // A vertical well scan reads down columns, so column order is used. Horizontal
                     // and spiral scans keep sequential order.
-                    if ((this.TimeBasedSettings as ParadigmWellScanSettings).SelectedPattern == WellScanPattern.Vertical)
+                    if ((this.TimeBasedSettings as ParadigmWellScanSettings).SelectedPattern == Readers.SettingsModel.WellScanPattern.Vertical)
                     {
                         (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.column;
                     }
@@ -1173,7 +1172,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
         private string ExtractParadigmMembraneScanSettings(IMaxlineSettings maxlineSettings)
         {
             // The first assignment is replaced straight away by the clone.
-            this.TimeBasedSettings = new ParadigmMembraneReadAreaSettings(this.Plate);
+            this.TimeBasedSettings = new ParadigmMembraneReadAreaSettings((ParadigmPlateDescriptorSettings)this.Plate);
             this.TimeBasedSettings = (maxlineSettings.TimeBasedSettings.Clone()) as ParadigmMembraneReadAreaSettings;
             return string.Empty;
         }
@@ -1184,13 +1183,13 @@ namespace SoftMaxPro.LMBPlugIn.Converter
             // The detection area is built from the plate first, so that X/Y limits exist when no
             // method is present. The method's own area replaces it when the method exists.
             DetectionAreaV2 currentDetArea = new DetectionAreaV2();
-            currentDetArea.OnLabwareChanged(LabwareUtil.CreateLabware(this.Plate, this));
+            currentDetArea.OnLabwareChanged(LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)this.Plate, this));
             if (this.DetectMethod != null)
             {
                 currentDetArea = this.DetectMethod.DetectionArea as DetectionAreaV2;
             }
 
-            this.TimeBasedSettings = new ParadigmWellScanSettings(this.Plate);
+            this.TimeBasedSettings = new ParadigmWellScanSettings((ParadigmPlateDescriptorSettings)this.Plate);
 
             ParadigmWellScanSettings settingsToUse = this.TimeBasedSettings as ParadigmWellScanSettings;
             Readers.SettingsModel.MaxlineWellScanSettings wellScanSettings = (maxlineSettings.TimeBasedSettings as Readers.SettingsModel.MaxlineWellScanSettings);
@@ -1208,19 +1207,19 @@ namespace SoftMaxPro.LMBPlugIn.Converter
             }
 
             settingsToUse.SelectedPattern = wellScanSettings.SelectedPattern;
-            if (wellScanSettings.SelectedPattern == WellScanPattern.Horizontal)
+            if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Horizontal)
             {
                 currentDetArea.Y.Value = 1;
                 densityUsed = wellScanSettings.SelectedDensity;
             }
 
-            if (wellScanSettings.SelectedPattern == WellScanPattern.Vertical)
+            if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Vertical)
             {
                 currentDetArea.X.Value = 1;
                 densityUsed = wellScanSettings.SelectedDensity;
             }
 
-            if (wellScanSettings.SelectedPattern == WellScanPattern.Spiral)
+            if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Spiral)
             {
                 settingsToUse.SelectedPattern = Readers.SettingsModel.WellScanPattern.Spiral;
             }
@@ -1239,12 +1238,12 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                 {
                     currentDetArea.XRes.Value = currentDetArea.YRes.Value = tempRes;
                     double pointsMax = currentDetArea.X.Max * currentDetArea.Y.Max;
-                    if (wellScanSettings.SelectedPattern == WellScanPattern.Horizontal)
+                    if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Horizontal)
                     {
                         pointsMax = currentDetArea.X.Max;
                     }
 
-                    if (wellScanSettings.SelectedPattern == WellScanPattern.Vertical)
+                    if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Vertical)
                     {
                         pointsMax = currentDetArea.Y.Max;
                     }
@@ -1346,7 +1345,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
 
                     this._mSelectedMethod = MeasureTech.Fluorescence;
                     this.ReadMode = ReadMode.Sequential;
-                    this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.GetText((maxlineSettings as ParadigmFilterMaxReaderSetting).SelectedMethod.ToString() + "Short"));
+                    this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.Text.GetText((maxlineSettings as ParadigmFilterMaxReaderSetting).SelectedMethod.ToString() + "Short"));
                 }
                 else
                 {
@@ -1373,7 +1372,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                                     this._mSelectedMethod = MeasureTech.Fluorescence;
                                     this.ReadMode = ReadMode.Sequential;
                                     this.mConvertErrorOccured = true;
-                                    this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.GetText(((MeasureTech)MeasureTech.ActualFluorescencePolarization).ToString() + "Short"));
+                                    this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.Text.GetText(((MeasureTech)MeasureTech.ActualFluorescencePolarization).ToString() + "Short"));
                                 }
 
                                 break;

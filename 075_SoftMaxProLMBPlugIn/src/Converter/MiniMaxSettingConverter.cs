@@ -226,7 +226,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
         // Carries the calibration interval across unchanged. Any reading height is copied only
         // from FilterMax/Paradigm protocols.
         miniMaxSettings.SetCalibratedInterval(maxlineSettings.CalibrateInterval);
-        miniMaxSettings.ShowOptimizationDialog = true;
+        ((IMultimodeSettings)miniMaxSettings).ShowOptimizationDialog = true;
 
         ParadigmFilterMaxReaderSetting paradigmSetting = maxlineSettings as ParadigmFilterMaxReaderSetting;
         if (paradigmSetting != null)
@@ -288,7 +288,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
         ParadigmMoreSettings paraMoreSettings = miniMaxSettings.MoreSettings as ParadigmMoreSettings;
         paraMoreSettings.DetectionMethod = miniMaxSettings.DetectMethod;
 
-        paraMoreSettings.ShowOptimizationDialog = miniMaxSettings.ShowOptimizationDialog = true;
+        paraMoreSettings.ShowOptimizationDialog = ((IMultimodeSettings)miniMaxSettings).ShowOptimizationDialog = true;
 
         // Assigns the property to itself, because both names refer to the same MoreSettings
         // object.

@@ -74,7 +74,7 @@ namespace SoftMaxPro.LMBPlugIn.DeviceDetection
             // version is added in port order, keeping both lists index-aligned.
             foreach (InstrumentVersion version in GetPortsForConnectedReaders(out ports, true))
             {
-                lmbVersions.Add(version);
+                lmbVersions.Add((LmbVersion)version);
             }
 
             // Returns false when no port was found, with both lists still non-null and empty.

@@ -7,7 +7,6 @@ using SoftMaxPro.DynamicHelp;
 
 using GALRARIX.CommonComponents.PluginFramework;
 
-using SoftMaxPro.LMBPlugIn.DocGoverningPlugin;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Utilities;

@@ -2,7 +2,6 @@ using SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure;
 using System;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.Logging;
-using SoftMaxPro.LMBPlugIn.PellalinSystems.ErrorHandling;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

@@ -9,7 +9,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 	/// <summary>
 	/// This class provides an IDataReady event that can catch timeouts and transmit a DataReady event to its handler
 	/// </summary>
-	internal sealed class DataReadyTimeoutInterceptor : IDataReadyTimeoutInterceptor
+	internal sealed class DataReadyTimeoutInterceptor : IDataReadyTimeoutInterceptor, IDataReady
 	{
 		public delegate void DataReadyTimeoutHandler ();
 

@@ -1,5 +1,4 @@
 using GALRARIX.CommonComponents.ErrorHandling;
-using MD.LoggingInterface;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using GALRARIX.ImagingDeviceInterface;
-using SoftMaxPro.Utilities.LabDefinitions;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

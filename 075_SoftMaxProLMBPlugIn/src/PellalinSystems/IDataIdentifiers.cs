@@ -1,4 +1,3 @@
-using SoftMaxPro.ParadigmPlugIn.Data;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

@@ -5,7 +5,6 @@ using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.ImagingDeviceInterface;
 using SoftMaxPro.LMBPlugIn.Settings.WellSites;
 using SoftMaxPro.ParadigmPlugIn;
-using SoftMaxPro.ParadigmPlugIn.Data;
 using SoftMaxPro.ReaderInterface;
 
 #endregion Using Directives

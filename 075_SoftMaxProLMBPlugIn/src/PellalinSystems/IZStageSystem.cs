@@ -5,6 +5,7 @@ using GALRARIX.CommonComponents.ErrorHandling;
 using Apex.Device;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
+using SoftMaxPro.ParadigmPlugIn.UpdateUtility;
 
 #endregion Using Directives
 

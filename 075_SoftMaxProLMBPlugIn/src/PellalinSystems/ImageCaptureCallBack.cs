@@ -5,7 +5,6 @@ using SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure;
 using BELLERO = BelleRo.Utilities;
 using System;
 using System.Threading;
-using SoftMaxPro.LMBPlugIn.PellalinSystems.ErrorHandling;
 using SoftMaxPro.LMBPlugIn.Settings.WellSites;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems

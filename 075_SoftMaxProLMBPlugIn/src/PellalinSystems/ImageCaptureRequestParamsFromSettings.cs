@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using SoftMaxPro.LMBPlugIn.Manipulations;
-using SoftMaxPro.LMBPlugIn.Manipulations.Pellalin;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn;
+using WellSites = SoftMaxPro.LMBPlugIn.Settings.WellSites;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

@@ -1,8 +1,6 @@
 using GALRARIX.ImagingDeviceInterface;
 using GALRARIX.ImagingSystemInterface;
 using SoftMaxPro.ParadigmPlugIn;
-using MD.LoggingInterface;
-using MD.PluginsFramework;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

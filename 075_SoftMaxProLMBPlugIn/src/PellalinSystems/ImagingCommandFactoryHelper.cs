@@ -1,4 +1,3 @@
-using MD.PluginsFramework;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

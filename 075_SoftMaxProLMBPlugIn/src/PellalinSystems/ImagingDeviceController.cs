@@ -4,7 +4,6 @@ using System.Reflection;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.ImagingDeviceInterface;
 using SoftMaxPro.ParadigmPlugIn;
-using SoftMaxPro.Utilities.LabDefinitions;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

@@ -6,17 +6,9 @@ using System.Threading;
 using System.Windows;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.Logging;
-using MD.ErrorHandling;
-using MD.ErrorHandlingInterface;
 using GALRARIX.ImagingDeviceInterface;
-using MD.ImagingSystemCommand;
-using MD.ImagingSystemCommand.Errors;
-using MD.ImagingSystemCommand.Strategies;
-using MD.ImagingSystemCommon;
 using GALRARIX.ImagingSystemInterface;
-using MD.PluginsFramework;
 using SoftMaxPro.Constants;
-using SoftMaxPro.LMBPlugIn.PellalinSystemConfiguration;
 using SoftMaxPro.ParadigmPlugIn;
 
 using SoftMaxPro.ParadigmPlugIn.Properties;

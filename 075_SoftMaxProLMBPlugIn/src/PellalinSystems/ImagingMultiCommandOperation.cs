@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GALRARIX.CommonComponents.ErrorHandling;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.Utilities.General;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

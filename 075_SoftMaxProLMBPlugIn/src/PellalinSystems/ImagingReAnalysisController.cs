@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Reflection;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.ImagingDeviceInterface;
-using SoftMaxPro.LMBPlugIn.PellalinSystemConfiguration;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ReaderInterface;
 

@@ -261,7 +261,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
         /// </summary>
         private static ISmmWavelength FindSmmExitatonWavelength(double wavelengthNM)
         {
-            IList<ISmmWavelength> smmExWavelength = SmmCalibrationFactory.Instance.GetWavelengths().ExcitationWavelengths;
+            IList<ISmmWavelength> smmExWavelength = SmmCalibrationFactory.Instance.GetWavelengths().ExcitationWavelengths.ToList();
             foreach (ISmmWavelength smmWavelength in smmExWavelength)
             {
                 if (WavelengthCalculator.AreWavelengthsEquivalent(wavelengthNM, smmWavelength.CenterWavelengthNM))
@@ -278,7 +278,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
         /// </summary>
         private static ISmmWavelength FindSmmEmissionWavelength(double wavelengthNM)
         {
-            IList<ISmmWavelength> smmEmWavelength = SmmCalibrationFactory.Instance.GetWavelengths().EmissionWavelengths;
+            IList<ISmmWavelength> smmEmWavelength = SmmCalibrationFactory.Instance.GetWavelengths().EmissionWavelengths.ToList();
             foreach (ISmmWavelength smmWavelength in smmEmWavelength)
             {
                 if (WavelengthCalculator.AreWavelengthsEquivalent(wavelengthNM, smmWavelength.CenterWavelengthNM))

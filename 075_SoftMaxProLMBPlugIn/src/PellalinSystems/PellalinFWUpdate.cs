@@ -10,6 +10,7 @@ using GALRARIX.CommonComponents.Logging;
 using GALRARIX.Hw.Communication.Fw.Interfaces;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
+using SoftMaxPro.ParadigmPlugIn.UpdateUtility;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {
@@ -78,7 +79,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 				latestBootVersion == null ||
 				latestBootFilePath == null ||
 				latestNvramFilePath == null)
-				throw new ArgumentNullException(Resources.ExceptionArgumentNull);
+				throw new ArgumentNullException(LMBPlugIn.Properties.Resources.ExceptionArgumentNull);
 
 			if (latestFwFilePath.Length < 1 && latestFwVersion.Length < 1)
 			{

@@ -4,17 +4,16 @@ using System.IO;
 using Apex.Device;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.Hw.Communication.Fw.Interfaces;
-using GALRARIX.Hw.Communication.MiniMax;
 using GALRARIX.ImagingSystemInterface;
-using MD.PlateUtilities;
 using BelleRo.Utilities;
 using SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData;
 using SoftMaxPro.LMBPlugIn.Settings;
-using SoftMaxPro.ParadigmPlugIn.Interfaces;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.ReaderInterface;
 using GALRARIX.CommonComponents.Logging;
 using SoftMaxPro.Constants;
+using SoftMaxPro.ParadigmPlugIn.UpdateUtility;
+using Hw.Communication.MiniMax;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

@@ -1,16 +1,12 @@
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.ImagingDeviceInterface;
 using GALRARIX.ImagingSystemInterface;
-using MD.Primitives.System.Timers;
 using SoftMaxPro.Logger;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.Utilities.General;
-using MD.ErrorHandling;
-using MD.LoggingInterface;
 using System;
 using System.Linq;
 using System.Threading;
@@ -174,7 +170,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                     logLmbSettings.SetMethod(method.MeasTech);
                     // Optimization dialogs are turned off in both places so the prescreen read
                     // runs without user prompts.
-                    logLmbSettings.ShowOptimizationDialog = false;
+                    ((IMultimodeSettings)logLmbSettings).ShowOptimizationDialog = false;
 
                     var moreSettings = logLmbSettings.MoreSettings as ParadigmMoreSettings;
                     if (moreSettings != null && moreSettings.ShowOptimizationDialog == true)
@@ -208,7 +204,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             ParadigmReader lmbReader = readerModel.LmbReader as ParadigmReader;
             ReadArgs p = new ReadArgs(lmbSettings.PlateInfo);
 
-            _read = Factories.ReadFactory.GetLmbRead(lmbReader, lmbSettings, this);
+            _read = ReadFactory.GetLmbRead(lmbReader, lmbSettings, this);
             // The handler is subscribed before StartRead so an early status change is not missed.
             _read.ReadStatusChanged += read_ReadStatusChanged;
             _read.StartRead(p);

@@ -4,7 +4,6 @@ using System.Threading;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.ImagingSystemInterface;
-using SMP.Logs;
 using SoftMaxPro.LMBPlugIn.PellalinAccessors;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ReaderInterface.ReadDataTypes;

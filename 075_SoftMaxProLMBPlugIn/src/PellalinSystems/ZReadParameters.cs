@@ -1,5 +1,3 @@
-using GALRARIX.AnalyticalReaders.Common.Interfaces.Analytical;
-using GALRARIX.AnalyticalReaders.ExposureBasedReaders.Common;
 using GALRARIX.CommonComponents.PlateUtility;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.Settings;

@@ -1,15 +1,10 @@
-using GALRARIX.AnalyticalReaders.Common.Interfaces;
-using GALRARIX.AnalyticalReaders.Common.Interfaces.Analytical;
-using GALRARIX.AnalyticalReaders.ExposureBasedReaders.Common;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.ImagingDeviceInterface;
-using SoftMaxPro.LMBPlugIn.PellalinSystems.ErrorHandling;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.Readers.SettingsModel;
 using System;
 using System.Threading;
-using GALRARIX.CommonComponents.Utilities;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

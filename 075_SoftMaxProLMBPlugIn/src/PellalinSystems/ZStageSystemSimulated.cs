@@ -1,29 +1,19 @@
 using System;
 using System.Globalization;
 using Apex.Device;
-using Hw.Communication.Interfaces;
 using Hw.Communication.MiniMax;
-using GALRARIX.CommonComponents.BaseUtilities;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.Logging;
-using GALRARIX.CommonComponents.Plugins.PluginsFrameworkManager;
-using GALRARIX.CommonComponents.Primitives.Units;
-using MD.Devices.DeviceInterface;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Framework;
 using BelleRo.Utilities;
 using BelleRo.Utilities.Core;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
-using MiniMaxProgramData;
-using SoftMaxPro.Framework.Error;
 using SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData;
-using SoftMaxPro.LMBPlugIn.Manipulations;
-using SoftMaxPro.LMBPlugIn.Manipulations.Pellalin;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.ReaderFramework;
-using SoftMaxPro.Utilities.Units;
+using SoftMaxPro.ParadigmPlugIn.UpdateUtility;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 {

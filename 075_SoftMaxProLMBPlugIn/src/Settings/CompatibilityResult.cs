@@ -1,15 +1,8 @@
 using GALRARIX.Hw.Communication.Fw.Interfaces;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.CommonComponents.Utilities;
-using MD.Primitives;
 using GALRARIX.Utilities;
-using GALRARIX.Utilities.Comparision;
-using GALRARIX.Utilities.Gen.Collections;
-using SoftMaxPro.LMBPlugIn.SettingsViewController.Util;
 using SoftMaxPro.LMBPlugIn.SettingsViewController;
 using System.Linq;
-using GALRARIX.CommonComponents.Wavelengths;
-using WLSpectrum = GALRARIX.CommonComponents.Wavelengths.Spectrum;
 
 namespace SoftMaxPro.LMBPlugIn.Settings
 {

@@ -1,4 +1,3 @@
-using GALRARIX.Utilities.Exceptions;
 
 namespace SoftMaxPro.LMBPlugIn.Settings
 {

@@ -1,11 +1,6 @@
-using MD.Primitives.Wavelengths;
 using GALRARIX.CommonComponents.ReaderWriter;
-using GALRARIX.CommonComponents.Wavelengths;
 using GALRARIX.Utilities;
-using GALRARIX.Utilities.Gen;
-using GALRARIX.Utilities.Gen.Collections;
 using System;
-using WavelengthUnit = GALRARIX.CommonComponents.Wavelengths.WavelengthUnit;
 
 namespace SoftMaxPro.LMBPlugIn.Settings
 {

@@ -1,4 +1,3 @@
-using GALRARIX.CommonComponents.PluginsFramework;
 using SoftMaxPro.Utilities;
 
 namespace SoftMaxPro.LMBPlugIn.Settings

@@ -1,6 +1,4 @@
-using GALRARIX.Utilities.Exceptions;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
-using SoftMaxPro.Readers.Model;
 using SoftMaxPro.Readers.SettingsModel;
 
 namespace SoftMaxPro.LMBPlugIn.Settings

@@ -13,15 +13,12 @@ using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.PlateControl.ViewModel;
 using BelleRo.ExperimentManager;
-using BelleRo.Utilities.Image.ApplicationServices;
-using BelleRo.Utilities.Image.Extension;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
 using SoftMaxPro.LMBPlugIn.SettingsViewController;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Constants;
-using SoftMaxPro.Logging;
 
 // ReSharper disable InconsistentNaming
 namespace SoftMaxPro.LMBPlugIn.Settings

@@ -18,14 +18,6 @@ using SoftMaxPro.Readers.SettingsModel;
 
 namespace SoftMaxPro.LMBPlugIn.Settings
 {
-    /// <summary>
-    /// Interface for Spectral settings that are used for Instrument drawer.
-    /// </summary>
-    public interface IParadigmImagingWavelengthSettings
-    {
-        IEnumerable<ExcitationEmissionWavelengthPair> SelectedWavelengthPairs { get; }
-    }
-
     public class ParadigmImagingWavelengthSettings : ParadigmWavelengthSettings, IParadigmImagingWavelengthSettings
     {
         private List<ExcitationEmissionWavelengthPair> _selectedWavelengthPairs;

@@ -219,7 +219,7 @@ namespace SoftMaxPro.LMBPlugIn.Settings
         public override bool Deserialize(ISectionReader sectionReader)
         {
             // First call the base class de-serialize function.
-            ISectionReader reader = base.Deserialize(sectionReader) ? sectionReader.GetNext() : sectionReader.GetFirst();
+            IElement reader = base.Deserialize(sectionReader) ? sectionReader.GetNext() : sectionReader.GetFirst();
             // The integer is cast back without a range check, so an unknown stored value becomes
             // an undefined Sites value.
             int site = SerializableObjectUtilities.ReadItem<int>(reader);

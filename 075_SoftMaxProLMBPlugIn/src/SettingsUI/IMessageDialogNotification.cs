@@ -1,5 +1,4 @@
 using GALRARIX.CommonComponents;
-using GALRARIX.CommonComponents.ReaderWriter.Localization;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsUI

@@ -1,15 +1,12 @@
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Controls;
 using Apex.Device.Cartridges;
-using GALRARIX.PluginsFramework;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.Common;
 using SoftMaxPro.LMBPlugIn.AcquisitionPlan;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.SettingsUI;
 using SoftMaxPro.ParadigmPlugIn.SettingsViewController;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Utilities;
-using ReadMode = SoftMaxPro.ReaderFramework.ReadMode;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsUI
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using GALRARIX.ErrorHandling;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsUI
 {

@@ -10,7 +10,6 @@ using GALRARIX.Utilities;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.SettingsViewController;
 using SoftMaxPro.LMBPlugIn.Settings;
-using SoftMaxPro.Readers.Settings;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.Readers.SettingsViewController;

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
-using SoftMaxPro.LMBPlugIn.Tools;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.PlateControl;
 using GALRARIX.Utilities;

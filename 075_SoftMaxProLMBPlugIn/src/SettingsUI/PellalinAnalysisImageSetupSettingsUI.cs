@@ -19,7 +19,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
     {
         public static string TitleText
         {
-            get { return Resources.Reanalysis_ImageSetupPageTitle; }
+            get { return Properties.Resources.Reanalysis_ImageSetupPageTitle; }
         }
 
         /// <summary>
@@ -45,7 +45,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
             DataContext = SettingsViewModel;
             
             // Starts with the max-intensity side selected across all wavelengths.
-            SettingsViewModel.SelectMaxIntensity(bAllWaves: true);
+            SettingsViewModel.SelectMaxIntensity(selected: true);
             common.Done();
         }
 
@@ -111,7 +111,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
             // operation stops.
             if (!this.SettingsPaneViewModel.IsInstrumentReadyForImagingOperation(out strApplicationRequestedState))
             {
-                MessageBox.Show(strApplicationRequestedState, Resources.InstrumentErrorDialogCaptionText, MessageBoxButton.OK);
+                MessageBox.Show(strApplicationRequestedState, Properties.Resources.InstrumentErrorDialogCaptionText, MessageBoxButton.OK);
                 return false;
             }
             return true;

@@ -3,8 +3,6 @@ using SoftMaxPro.Readers.SettingsUI;
 using SoftMaxPro.Readers.SettingsViewController;
 using SoftMaxPro.LMBPlugIn.PellalinControls;
 using SoftMaxPro.LMBPlugIn.SettingsViewController;
-using SoftMaxPro.LMBPlugIn.Tools;
-using MD.ErrorHandling;
 using GALRARIX.PlateControl;
 using GALRARIX.Utilities;
 using BelleRo.Utilities;
@@ -241,7 +239,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
             // selected channel's wavelength is passed.
             if (SettingsViewModel.IsLeftImageOverlaySelected())
             {
-                double[] iWaveLengths = (SettingsViewModel.MaxImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
+                double[] iWaveLengths = ((IThumbnailSource)SettingsViewModel.MaxImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MaxImageDataSet, parentWindow,
                                                         iWaveLengths);
             }
@@ -250,7 +248,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MaxImageDataSet, parentWindow,
                                                         new System.Collections.Generic.List<double> (1)
                                                         {
-                                                            SettingsViewModel.MaxImageDataSet.Channels[
+                                                            ((IThumbnailSource)SettingsViewModel.MaxImageDataSet).Channels[
                                                                 SettingsViewModel.SelectedLeftImageChannel].Wavelength
                                                         });
             }
@@ -262,7 +260,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
 
             if (SettingsViewModel.IsRightImageOverlaySelected())
             {
-                double[] iWaveLengths = (SettingsViewModel.MinImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
+                double[] iWaveLengths = ((IThumbnailSource)SettingsViewModel.MinImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MinImageDataSet, parentWindow, iWaveLengths);
             }
             else
@@ -270,7 +268,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MinImageDataSet, parentWindow,
                                                         new System.Collections.Generic.List<double> (1)
                                                         {
-                                                            SettingsViewModel.MinImageDataSet.Channels[
+                                                            ((IThumbnailSource)SettingsViewModel.MinImageDataSet).Channels[
                                                                 SettingsViewModel.SelectedRightImageChannel].Wavelength
                                                         });
             }

@@ -1,7 +1,4 @@
-using MD.BasicUIComponents;
-using GALRARIX.Utilities.MdMath;
 using System.Linq;
-using GALRARIX.SoftMaxPro.CommonWpfLibrary.ImageUI.ViewModel;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
 using System;
@@ -10,24 +7,10 @@ using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.Utilities;
 using GALRARIX.CommonComponents;
-using MD.BasicUIComponents.Windows;
 using GALRARIX.CommonComponents.ErrorHandling;
-using GALRARIX.Utilities.Exceptions;
-using Pellalin.MiniMax.Interop;
-using MD.LoggingInterface;
-using SoftMaxPro.LMBPlugIn.PellalinSystems.Actors;
-using SoftMaxPro.LMBPlugIn.Settings.Util;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
-using SoftMaxPro.Readers.SettingsProvider.Utilities;
 using GALRARIX.PlateControl.ViewModel;
-using GALRARIX.CommonComponents.Utilities;
-using SoftMaxPro.Readers.Model;
-using GALRARIX.CommonComponents.Wavelengths;
-using SoftMaxPro.Readers.Model.Channels.Wells;
 using BelleRo.Utilities;
-using WLSpectrum = GALRARIX.CommonComponents.Wavelengths.Spectrum;
-using static SoftMaxPro.Readers.SettingsViewController.ChannelsFeatureDesignInfo;
-using static GALRARIX.SoftMaxPro.CommonWpfLibraryModel.SettingsUI.PlateImageDisplayViewModel;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 {

@@ -1,9 +1,6 @@
-using MD.BasicUIComponents;
 using GALRARIX.CommonComponents;
-using GALRARIX.CommonComponents.ReaderWriter.Localization;
 using SoftMaxPro.Readers.SettingsViewController;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
-using GALRARIX.Utilities.Exceptions;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 {

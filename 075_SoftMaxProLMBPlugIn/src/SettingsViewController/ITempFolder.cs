@@ -1,7 +1,5 @@
 using System.IO;
-using BelleRo.NetCore;
 using GALRARIX.Utilities;
-using GALRARIX.Utilities.Exceptions;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 {

@@ -4,36 +4,31 @@ using System.Linq;
 using System.Windows;
 using Apex.Device.Cartridges;
 using Apex.Extensibility.Interfaces;
-using SoftMaxPro.LMBPlugIn.Constants;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.LMBPlugIn.Utilities;
 using SoftMaxPro.Logger;
 using SoftMaxPro.MultiModeReadersInterfaces;
 using SoftMaxPro.ParadigmPlugIn;
-using SoftMaxPro.ParadigmPlugIn.Constants;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn.SettingsViewController;
-using SoftMaxPro.Readers.ResourceKeys;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.Readers.SettingsViewController;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using SoftMaxPro.LMBPlugIn.Properties;
 
-using SoftMaxPro.ReaderInterface.ReadInfo;
 using SoftMaxPro.Readers;
 using System.Collections.ObjectModel;
 using GALRARIX.Utilities;
 using Apex.Device;
-using SoftMaxPro.Architecture.Configuration;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 {
     /// <summary>
     /// The ViewModel for Pellalin Reader Settings Pane.
     /// </summary>
-    public class LMBSettingsPaneViewModel : ParadigmSettingsPaneViewModel, ILMBSettingsPaneViewModel
+    public partial class LMBSettingsPaneViewModel : ParadigmSettingsPaneViewModel, ILMBSettingsPaneViewModel
     {
         #region Fields
 
@@ -1135,7 +1130,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             infoMessage = settings.ImageSetupSettings.Validate();
             bool result = string.IsNullOrEmpty( infoMessage );
 
-            if ( result ) result = !SettingsUi.IsUserInterfaceInErrorState( ImageAcquistionSetupNavigationObject, ref infoMessage );
+            if ( result ) result = !SettingsUi.IsUserInterfaceInErrorState( ImageAcquistionSetupNavigationObject, out infoMessage );
 
             return result;
         }
@@ -1503,7 +1498,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         /// count as the same without further checks. Otherwise the substrate technique and the
         /// technique settings must also match. Both switch branches run the same comparison.
         /// </summary>
-        public override bool HaveSameSettingsForEntities(IParadigmSettings settingsNew, Func<MethodProvider, bool> mp)
+        public virtual bool HaveSameSettingsForEntities(IParadigmSettings settingsNew, Func<MethodProvider, bool> mp)
         {
             if ( settingsNew == null ) return false;
 
@@ -1518,11 +1513,11 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             switch (settingsNew.ReadMode)
             {
                 case ReadMode.ImageAnalysis:
-                    if (!base.IsAuroraTechniqueSettingsSame( settingsNew, (ParadigmSettings)mSettings))
+                    if (!IsAuroraTechniqueSettingsSame( settingsNew, (ParadigmSettings)mSettings))
                         return false;
                     break;
                 default:
-                    if (!base.IsAuroraTechniqueSettingsSame(settingsNew, (ParadigmSettings)mSettings))
+                    if (!IsAuroraTechniqueSettingsSame(settingsNew, (ParadigmSettings)mSettings))
                         return false;
                     break;
             }

@@ -19,6 +19,7 @@ using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
 using SoftMaxPro.Readers.SettingsModel;
+using WellSites = SoftMaxPro.LMBPlugIn.Settings.WellSites;
 
 namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 {
@@ -152,8 +153,8 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             mPlateViewModel.SetSelectedWell(MiniMaxSettings.ImageAnalysisSettings.ROIWellRowColumn.RowIndex, MiniMaxSettings.ImageAnalysisSettings.ROIWellRowColumn.ColumnIndex, true);
 
             //Intialize well plate
-            WellHelper.Add0Perefix = false;
-            mWellPlate = WellHelper.GetWellPlate(MiniMaxSettings.PlateNumberOfColumns, MiniMaxSettings.PlateNumberOfRows);
+            GALRARIX.CommonComponents.PlateUtility.WellHelper.Add0Perefix = false;
+            mWellPlate = GALRARIX.CommonComponents.PlateUtility.WellHelper.GetWellPlate(MiniMaxSettings.PlateNumberOfColumns, MiniMaxSettings.PlateNumberOfRows);
 
             var preScreenData = MiniMaxSettings.ImageSetupSettings.PreScreenData;
             if (preScreenData != null && preScreenData.PlateControlData != null)

@@ -5,20 +5,12 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Media;
 using Pellalin.Analysis.Logic;
-using GALRARIX.CommonComponents.Controls.ResolutionIndependence;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.PlateUtility;
-using GALRARIX.CommonComponents.WPFComponents;
 using GALRARIX.PlateControl.WellControls.ViewModel;
-using MD.ReaderWriter.Assay;
-using GALRARIX.Utilities.ExtensionMethods;
-using GALRARIX.Utilities.ImageProcessing;
 using GALRARIX.Utilities;
-using SoftMaxPro.LMBPlugIn.Features.EditMethodPaneController.SettingsViewController;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure;
-using SoftMaxPro.LMBPlugIn.PellalinSystems.AutoFocus;
-using SoftMaxPro.LMBPlugIn.PellalinSystems.Experiment;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.Readers.SettingsModel;
@@ -123,7 +115,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             // channel from here.
             AutoExposureChannelVM = chanImageAcqSettingsVM;
             Action runInBackThread = DoMinAndMaxWellAutoExposure;
-            settingsPaneViewModel.SettingsUi.InvokeActionWithProgressDialog(Resources.AutoExposureInProgressDialogText, runInBackThread);
+            settingsPaneViewModel.SettingsUi.InvokeActionWithProgressDialog(Resources.AutoExposureInProgressDialogText, runInBackThread, null);
 
             // These run after InvokeActionWithProgressDialog returns, so the selection and min/max
             // images refresh with the new results.
@@ -371,7 +363,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
                         double wellValue = wellPoint.Value;  // get exiting value.
                         // Re-adds the well's existing value at offset 0,0 with the heat-map
                         // colour; only the colour changes.
-                        wellVM.AddWellPoint(offsetX: 0, offsetY: 0, value: wellValue, color: colorMapper.GetColor(wellValue));
+                        wellVM.AddWellPoint(xPosition: 0, yPosition: 0, value: wellValue, color: colorMapper.GetColor(wellValue));
                     }
                 }
             }

@@ -20,7 +20,6 @@ using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
-using SoftMaxPro.LMBPlugIn.Logger;
 using SoftMaxPro.LMBPlugIn.Properties;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
@@ -914,7 +913,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
                 }
                 else
                 {
-                    _currentOperation_OperationDone(OperationState.s_OperationCanceled);
+                    _currentOperation_OperationDone(PellalinSystems.OperationState.s_OperationCanceled);
                 }
             }
             catch (Exception ex)

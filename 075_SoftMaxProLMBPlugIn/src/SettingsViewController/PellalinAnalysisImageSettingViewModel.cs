@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using GALRARIX.CommonComponents.PlateControl;
 using GALRARIX.SoftMaxPro.CommonWpfLibraryModel;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.LMBPlugIn.Settings;

@@ -4,6 +4,7 @@ using Pellalin.Analysis.Logic;
 using Pellalin.NX.Logic;
 using BelleRo.ExperimentManager;
 using BelleRo.Utilities;
+using SoftMaxPro.LMBPlugIn.Settings;
 
 namespace SoftMaxPro.LMBPlugIn.Utilities
 {

@@ -35,7 +35,10 @@ namespace GALRARIX.PlateControl.ViewModel
         // Names the view controller (040) uses.
         TextWells = TextWell,
         Traces = GraphWell,
-        ColorWells = ColorRampWell
+        ColorWells = ColorRampWell,
+        // Names the LMB plug-in (075) uses.
+        Image = 7,
+        Manual = 8
     };
 
     public class PlateControlViewModel : NotifyPropertyChanged

@@ -15,7 +15,9 @@ namespace Apex.Device.Cartridges
        // Names the Paradigm plug-in (086) uses.
        Both = 3,
        LuminecentA = 4,
-       Solid = 8
+       Solid = 8,
+       // Names the LMB plug-in (075) uses.
+       MAIN = Top, Primary = Top
    }
 
    /// <summary>
@@ -60,7 +62,12 @@ namespace Apex.Device.Cartridges
        TA = 107,
        // Names the FilterMax plug-in (096) uses.
        Alpha = ALPHA,
-       Ampli = 108
+       Ampli = 108,
+       // Names the LMB plug-in (075) uses.
+       Imaged = ImageEm, PellalinImaged = ImagingPellalin, PELLALINSystem = ImagingPellalin,
+       ImagedOnTop = 109,
+       PellalinOnTop = 110,
+       Manual_Pipette = 111
    }
 
 }

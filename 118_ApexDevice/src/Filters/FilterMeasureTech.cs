@@ -24,7 +24,9 @@ namespace Apex.Device.Filters
        TimeResolvedFluorescence = TimeResolved,
        Unknown = None,
        // Names the FilterMax plug-in (096) uses. Cal is the value of no technique.
-       Cal = None, Abs = Absorbance, Fl = Fluorescence, FP = Polarization, TRF = TimeResolved, Lum = Luminescence
+       Cal = None, Abs = Absorbance, Fl = Fluorescence, FP = Polarization, TRF = TimeResolved, Lum = Luminescence,
+       // Names the iD5 plug-in (084) uses; TRFPolarization matches filters for either technique.
+       Fluo = Fluorescence, Luminiscence = Luminescence, Absorption = Absorbance, TRFPolarization = Polarization | TimeResolved
    }
 
 }

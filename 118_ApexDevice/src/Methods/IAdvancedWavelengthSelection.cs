@@ -92,7 +92,9 @@ namespace Apex.Device.Methods
       None,
        // Names the Paradigm plug-in (086) uses.
        External = 4,
-       Monochromator = Mono
+       Monochromator = Mono,
+       // Name the iD5 plug-in (084) uses.
+       MonoChromator = Mono
    }
 
 }

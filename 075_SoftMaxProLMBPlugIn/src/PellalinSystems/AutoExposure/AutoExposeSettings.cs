@@ -1,4 +1,3 @@
-using GALRARIX.CommonComponents.ExceptionLogging;
 using GALRARIX.CommonComponents.Logging;
 using SoftMaxPro.Constants;
 using System;

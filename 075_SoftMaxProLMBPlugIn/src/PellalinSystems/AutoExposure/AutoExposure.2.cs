@@ -3,7 +3,6 @@ using GALRARIX.CommonComponents;
 using GALRARIX.CommonComponents.ErrorHandling;
 using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
-using GALRARIX.Utilities.MdMath.Statistic;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure
 {
@@ -84,6 +83,10 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure
 
         [DisplayString("Failed to find acceptable exposure for either min or max wells. \r\nTry different well(s) and/or adjust focus.")]
         MinAndMaxAutoExposeFailed = 1315,
+        // Names the exposure calculator and the image settings view use for the same outcomes.
+        Success = Valid,
+        ErrorNeedLessThanMinExposure = ExceedsExposureMin,
+        ErrorNeedMoreThanMaxExposure = ExceedsExposureMax
     }
 
     /// <summary>

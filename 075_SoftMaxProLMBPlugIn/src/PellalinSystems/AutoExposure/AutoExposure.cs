@@ -105,7 +105,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure
                     // repeated exposure overwrites the earlier file.
                     string imageFilename = PellalinImageSaveUtility.ImageFileName(TempFolder(), String.Format(CultureInfo.InvariantCulture, ImageNameFormat,
                                                                                                            _imageIndex, currentExposureMs));
-                    PellalinImageSaveUtility.SaveImage(pixels, imageFilename);
+                    PellalinImageSaveUtility.SaveImage(pixels, imageFilename, null);
                                                   
                     exposure = currentExposureMs;
                     AutoExposeInfo imageValues = PixelsProcessingOperator.CalculateAutoExposeInfo(pixels,

@@ -41,6 +41,8 @@ namespace SoftMaxPro.LMBPlugIn.Settings.WellSites
         TwoSites = 2,
         FourSites = 4,
         NineSites = 9,
-        TwelveSites = 12
+        TwelveSites = 12,
+        // No site configuration: a count of no sites.
+        SitesError = 0
     }
 }

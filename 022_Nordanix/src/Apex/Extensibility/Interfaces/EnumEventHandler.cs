@@ -92,7 +92,11 @@ namespace Apex.Extensibility.Interfaces
         // Names the Paradigm plug-in (086) uses.
         Background = 0x10000000,
         // Names the FilterMax plug-in (096) uses.
-        Normal = Monochromatic, Single = Monochromatic, SingleWithRef = Bichromatic
+        Normal = Monochromatic, Single = Monochromatic, SingleWithRef = Bichromatic,
+        // Names the LMB plug-in (075) uses.
+        Unknown = None, Injector = InjectOnly, WavelenghtScan = WavelengthScan, MultiWavelength = Multichromatic, PointByPoint = Multichromatic,
+        // Names the LMB acquisition-plan manager (110) uses.
+        PointUp = InjectOnly, PointSurface = AreaScan, RowScan = LinearScan, Filter = 0x20000000
     }
 
     /// <summary>
@@ -195,7 +199,51 @@ namespace Apex.Extensibility.Interfaces
         TimeResolvedFluorescenceLana = 0x7f00003b,
         TimeResolvedFluorescenceDyelight = 0x7f00003c,
         TimeResolvedFluorescenceAPC = 0x7f00003d,
-        TimeResolvedFluorescenceHtrf = 0x7f00003e
+        TimeResolvedFluorescenceHtrf = 0x7f00003e,
+        // Names the LMB plug-in (075) uses.
+        Imaging = ImageEm, Inject = Injector, Fluor = Fluorescence, HomogeneousTimeResolvedFluorescence = HomogenousTimeResolvedFluorescence,
+        ActualFluorescencePolarization = 0x7f00003f,
+        TimeResolvedFluorescancePolarization = 0x7f000040,
+        LuminescenceSpectrum = 0x7f000041,
+        TimeResolvedFluorescencePolarizationSpectrum = 0x7f000042,
+        FluorescencePolarizationSpectrum = 0x7f000043,
+        FluorescenceSpectrum = 0x7f000044,
+        FluorescenceCutOffSpectrum = 0x7f000045,
+        FluorescenceCutOffSpectrumTypeK = 0x7f000046,
+        DynamicRangeFluorescence = 0x7f000047,
+        LuminescenceInject = 0x7f000048,
+        LuminescenceNoInject = 0x7f000049,
+        ColorimetricTemperature = 0x7f00004a,
+        FluorescenceLifetime = 0x7f00004b,
+        PellalinImaging = Imaging,
+        PellalinFixedDual = 0x7f00004d,
+        PellalinKinetic = 0x7f00004e,
+        PellalinSpectrum = 0x7f00004f,
+        PellalinPolarization = 0x7f000050,
+        PellalinMembraneScan = 0x7f000051,
+        PellalinMembraneDipping = 0x7f000052,
+        PellalinTimeResolved = 0x7f000053,
+        PellalinRef = 0x7f000054,
+        PellalinRefDual = 0x7f000055,
+        PellalinRef2 = 0x7f000056,
+        LaunchStoic = 0x7f000057,
+        LaunchStoicOverlap = 0x7f000058,
+        PellalinFP = 0x7f000059,
+        Dual = 0x7f00005a,
+        MEASTC_ABSTC = 0x7f00005b,
+        MEASTC_ABSBOTTOMTC = 0x7f00005c,
+        // Names the LMB acquisition-plan manager (110) uses.
+        ABSORBANCE = Absorbance, MEASURE_TECH_ABSORBANCE = Absorbance, MEASURE_TECH_FLUORESCENCE = Fluorescence, MEASURE_TECH_LUMINESCENCE = Luminescence,
+        MEAS_TECH_LUMINESCENCE = Luminescence, MEAS_TECH_FLUORESCENCEBOTTOM = FluorescenceIntensityBottom, MEAS_TECH_CLUMINESCENCE = Chemiluminescence,
+        LIFETIME = FluorescenceLifetime, Fl = FL, LumDual = LuminescenceDual, FRETTop = FluorescenceIntensityTopFRET, TRFDUAL = TimeResolvedFluorescenceDual, Wllight = WhiteLight,
+        MEASURE_TECH_OPTICAL_DENSITY = 0x7f000100,
+        RADIOMETRIC = 0x7f000101,
+        LumEL = 0x7f000102,
+        LumPL = 0x7f000103,
+        FLTop = 0x7f000104,
+        // Names the Gimli (131) and iD5 (084) plug-ins use; 084 maps a stored 8192 to BRET blue-green, its BRET method.
+        PeakPla = 0x7f000180,
+        BretBlueGreen = BioLuminescenceRET
     }
 
 	/// <summary>
@@ -238,7 +286,20 @@ namespace Apex.Extensibility.Interfaces
 	    WellKineticBatch = 0x7f000010,
 	    allSpectra = 0x7f000011,
 	    // Name the FilterMax plug-in (096) uses.
-	    ColumnFirst = Column
+	    ColumnFirst = Column,
+	    // Names the LMB plug-in (075) uses.
+	    sequential = Row, column = Column, well = Well,
+	    Combo = 0x7f000012,
+	    WellBased = 0x7f000013,
+	    FixedWavelength = 0x7f000014,
+	    WavelengthBased = 0x7f000015,
+	    AUTOMATED = 0x7f000016,
+	    Assay = 0x7f000017,
+	    Normal = 0x7f000018,
+	    // Names the LMB acquisition-plan manager (110) uses.
+	    Sequential = Row, ReadStripsAtOnce = Column, Perplate = Plate, Perwell = Well,
+	    Postspin = 0x7f000100,
+	    Prespin = 0x7f000101
 	}
 
 	[Flags]
@@ -394,7 +455,10 @@ namespace Apex.Extensibility.Interfaces
 		Fixed = Manual, Normal = Medium, Optimal = Auto,
 		PMT_GAIN_Factor = 7, FixedPmtGain = Manual, ManualPmtGain = Manual,
 	    // Names the Paradigm plug-in (086) uses.
-	    SearchOptimumGain = 14
+	    SearchOptimumGain = 14,
+	    // Names the LMB plug-in (075) uses.
+	    AutoPmtGain = Auto, AutoSensitivityMode = Auto, HighSensitivityMode = High, NormalSensitivityMode = Normal, ManualGain = Manual, PmtOptimization = SearchOptimumGain,
+	    AttenuationFilterOnly = 15
 	}
 
 	public enum eWellBottomShape

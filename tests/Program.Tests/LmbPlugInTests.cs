@@ -1,0 +1,121 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using GALRARIX.CommonComponents.PlateUtility;
+using SoftMaxPro.LMBPlugIn;
+using SoftMaxPro.LMBPlugIn.PellalinSystems;
+using SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure;
+using SoftMaxPro.LMBPlugIn.Settings;
+using SoftMaxPro.LMBPlugIn.Settings.WellSites;
+using SoftMaxPro.Readers.SettingsModel;
+using Xunit;
+
+namespace Program.Tests
+{
+    /// <summary>
+    /// The LMB reader plug-in: auto-exposure math, well sites, the read-area rule for extended
+    /// selections and the time-out and wavelength calculators. Its reader models (and so the
+    /// factory the reader loader calls) derive from the Paradigm model, whose WPF fields do not
+    /// load under Mono; settings conversion, detection, reads and image acquisition need a
+    /// Paradigm reader object, the instrument server, the imaging host or WPF.
+    /// </summary>
+    public class LmbPlugInTests
+    {
+        private static ExposureCalculationReturn NextExposure(int targetIntensity, params ExposureInfo[] attempts)
+        {
+            return new ExposureCalculator().CalculateNextExposure(new Collection<ExposureInfo>(attempts), targetIntensity, 1, 5000);
+        }
+
+        [Fact]
+        public void AutoExposureScalesTheFirstImageToTheTargetIntensity()
+        {
+            var result = NextExposure(1000, new ExposureInfo { Exposure = 100, RankIntensity = 400 });
+
+            Assert.Equal(ExposureErrors.Valid, result.SuccessCode);
+            Assert.Equal(250, result.Exposure);
+        }
+
+        [Fact]
+        public void AutoExposureInterpolatesBetweenTheLastTwoImages()
+        {
+            var result = NextExposure(1000,
+                new ExposureInfo { Exposure = 100, RankIntensity = 400 },
+                new ExposureInfo { Exposure = 200, RankIntensity = 800 });
+
+            Assert.Equal(ExposureErrors.Valid, result.SuccessCode);
+            Assert.Equal(250, result.Exposure);
+        }
+
+        [Fact]
+        public void AutoExposureStopsAtTheLimitsAndBacksOffFromSaturation()
+        {
+            Assert.Equal(ExposureErrors.ExceedsExposureMax,
+                NextExposure(1000, new ExposureInfo { Exposure = 5000, RankIntensity = 400 }).SuccessCode);
+            Assert.Equal(ExposureErrors.ExceedsExposureMin,
+                NextExposure(1000, new ExposureInfo { Exposure = 1, RankIntensity = 4000 }).SuccessCode);
+            Assert.Equal(50, NextExposure(1000, new ExposureInfo { Exposure = 500, RankIntensity = 4000, Saturated = true }).Exposure);
+        }
+
+        [Fact]
+        public void CentredWellSiteIsTheMiddleSiteOfTheFirstRequestedWell()
+        {
+            var request = new CaptureRequest(new RowColumn(2, 3));
+
+            var sites = CenteredWellSitesGenerator.Create(new[] { request }, Sites.NineSites).GetWellSites().ToList();
+
+            var site = Assert.Single(sites);
+            Assert.Equal(1, site.SiteX);
+            Assert.Equal(1, site.SiteY);
+            Assert.Equal(3, site.WellX);
+            Assert.Equal(2, site.WellY);
+            Assert.Empty(CenteredWellSitesGenerator.Create(new CaptureRequest[0], Sites.NineSites).GetWellSites());
+        }
+
+        [Fact]
+        public void ReadAreaKeepsAnExtendedSelectionOnlyWhenItsWellsAreConnected()
+        {
+            Assert.True(ReadAreaSettingsHelper.HasOnlyConnectedWells(ReadArea(new RowColumn(0, 0), new RowColumn(0, 1), new RowColumn(1, 1))));
+            Assert.False(ReadAreaSettingsHelper.HasOnlyConnectedWells(ReadArea(new RowColumn(0, 0), new RowColumn(1, 1))));
+        }
+
+        [Fact]
+        public void AcquisitionTimeoutAddsEveryWellAndSiteToTheFixedTimes()
+        {
+            // 40 s start + 2 wells x 1 site x (1.4 s move + 100) + 193 s measured read.
+            Assert.Equal(435800, TimeoutCalculator.GetWorstCaseTotalAcquisitionTimeMs(2, 1, 100));
+        }
+
+        [Fact]
+        public void WavelengthPairsMatchByEmissionWithinOneNanometre()
+        {
+            var pairs = new[] { new ExcitationEmissionWavelengthPair(485, 520, string.Empty) };
+
+            Assert.True(WavelengthCalculator.AreWavelengthPairSequencesEquivalent(pairs, new[] { new ExcitationEmissionWavelengthPair(470, 521, string.Empty) }));
+            Assert.False(WavelengthCalculator.AreWavelengthPairSequencesEquivalent(pairs, new[] { new ExcitationEmissionWavelengthPair(485, 530, string.Empty) }));
+            Assert.False(WavelengthCalculator.AreWavelengthPairSequencesEquivalent(pairs, pairs.Concat(pairs)));
+        }
+
+        private static ReadAreaSettings ReadArea(params RowColumnBase[] wells)
+        {
+            return new ReadAreaSettings { SelectedRowColumns = wells.ToList() };
+        }
+
+        private class CaptureRequest : IImageCaptureRequestParams, IGetWell
+        {
+            private readonly RowColumnBase _well;
+
+            internal CaptureRequest(RowColumnBase well)
+            {
+                _well = well;
+            }
+
+            public RowColumnBase GetWell() => _well;
+            public IGetWell Well => this;
+            public Sites WellSites => Sites.NineSites;
+            public string ChannelName => string.Empty;
+            public int FineFocusUM => 0;
+            public int ExposureMS => 0;
+            public ExcitationEmissionSmmWavelengthPair ExcitationEmissionWavelengthPair => null;
+        }
+    }
+}
