@@ -1,7 +1,5 @@
 using System.Windows.Controls;
 
-using Nordanix.Framework;
-
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 
 using SoftMaxPro.LMBPlugIn.AcquisitionPlan;

@@ -9,6 +9,7 @@ using LmbAcquisitionPlanManager.Properties;
 using SoftMaxPro.LMBPlugIn;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn;
+using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;

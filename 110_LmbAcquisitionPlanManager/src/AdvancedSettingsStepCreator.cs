@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using Apex.Extensibility.Interfaces;
 using AcquisitionPlanLib;
 using LmbAcquisitionPlanManager.Properties;
 using LmbAcquisitionPlanManager.Settings;

@@ -9,7 +9,7 @@ using LmbAcquisitionPlanManager.SettingsUI;
 using LmbAcquisitionPlanManager.SettingsViewModel;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn;
-using SoftMaxPro.ParadigmPlugIn.Fluidics.FluidicsSettings;
+using static SoftMaxPro.ParadigmPlugIn.Fluidics.FluidicsSettings;
 
 namespace LmbAcquisitionPlanManager
 {

@@ -300,7 +300,7 @@ namespace LmbAcquisitionPlanManager
         {
             // An edited-plate change returns early, skipping the read-area refresh and the plan
             // rebuild.
-            if (e.PropertyName.Equals(nameof(PlateTypeSettings.PlateEdited)))
+            if (e.PropertyName.Equals("PlateEdited"))
             {
                 SetNewEditedPlate();
                 return;

@@ -12,7 +12,7 @@ namespace LmbAcquisitionPlanManager
         private readonly Control mControl;
         private readonly ISettingsUserControl _settingUserControl;
 
-        public LmbAcquisitionPlanStepSettings(Control control, IStepSummary stepSummary, IDisplayableSetting displayableSetting, INotifyPropertyChanged pvmNotifyPropertyChanged, bool requiresReload = false)
+        public LmbAcquisitionPlanStepSettings(Control control, IStepSummary stepSummary, IDisplayableSetting displayableSetting = null, INotifyPropertyChanged pvmNotifyPropertyChanged = null, bool requiresReload = false)
         {
             mControl = control;
             // Null when the control does not implement ISettingsUserControl; HasError then always

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Apex.Extensibility.Interfaces;
-using SoftMaxPro.AcquisitionPlanLib;
+using AcquisitionPlanLib;
 using SoftMaxPro.LMBPlugIn;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ReaderInterface;

@@ -1,6 +1,6 @@
 using System;
 using Apex.Extensibility.Interfaces;
-using SoftMaxPro.AcquisitionPlanLib;
+using AcquisitionPlanLib;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ParadigmPlugIn.Settings;

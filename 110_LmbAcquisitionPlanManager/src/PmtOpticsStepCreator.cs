@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using Apex.Extensibility.Interfaces;
-using SoftMaxPro.AcquisitionPlanLib;
+using AcquisitionPlanLib;
 using SoftMaxPro.LMBPlugIn;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn;

@@ -1,5 +1,6 @@
 using System;
-using SoftMaxPro.AcquisitionPlanLib;
+using AcquisitionPlanLib;
+using Apex.Extensibility.Interfaces;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Fluidics;
 using SoftMaxPro.ReaderInterface;

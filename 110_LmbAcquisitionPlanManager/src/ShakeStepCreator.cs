@@ -32,7 +32,7 @@ namespace LmbAcquisitionPlanManager
         private readonly int mIndex;
         private readonly bool mKineticShake;
 
-        internal static IStepCreator Generate(ISettingsPaneViewModelWrapper paneViewModel, int index, bool kineticShake)
+        internal static IStepCreator Generate(ISettingsPaneViewModelWrapper paneViewModel, int index, bool kineticShake = false)
         {
             if (paneViewModel == null)
             {

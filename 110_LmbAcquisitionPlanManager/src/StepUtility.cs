@@ -13,7 +13,7 @@ using System.Linq;
 using AcquisitionPlanLib;
 using Apex.Extensibility.Interfaces;
 using SoftMaxPro.ParadigmPlugIn.Fluidics;
-using SoftMaxPro.ParadigmPlugIn.Fluidics.FluidicsSettings;
+using static SoftMaxPro.ParadigmPlugIn.Fluidics.FluidicsSettings;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsViewController;
 
@@ -99,7 +99,7 @@ namespace LmbAcquisitionPlanManager
       internal static AcquisitionPlanStep CreateAcquisitionPlanStep(string image, string name,
                                                                     string tooltip,
                                                                     IStepSettings settings,
-                                                                    IEnumerable<IAcquisitionPlanStep> children)
+                                                                    IEnumerable<IAcquisitionPlanStep> children = null)
       {
           return CreateAcquisitionPlanStep(IconProvider.GetOtherThanAcqIcon(image), name, tooltip, settings, children);
       }
@@ -108,7 +108,7 @@ namespace LmbAcquisitionPlanManager
                                                                     string name,
                                                                     string tooltip,
                                                                     IStepSettings settings,
-                                                                    IEnumerable<IAcquisitionPlanStep> children)
+                                                                    IEnumerable<IAcquisitionPlanStep> children = null)
       {
           // A null children list is replaced with an empty one, so steps never carry null
           // children.

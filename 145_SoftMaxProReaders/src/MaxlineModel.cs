@@ -1405,19 +1405,27 @@ namespace SoftMaxPro.Readers
         /// </summary>
         protected ReaderCommand GetModeCommand()
         {
-            var command = mReaderCommands[ReaderCommandEnum.Mode].Clone() as ReaderCommand;
-            switch (mSettings.ReadType)
+            return GetModeCommand(mReaderCommands[ReaderCommandEnum.Mode], mSettings);
+        }
+
+        /// <summary>
+        /// Builds !MODE from the registered command and the settings; the Flex3 command builder uses it too.
+        /// </summary>
+        public static ReaderCommand GetModeCommand(ReaderCommand modeCommand, SettingsModel.ISMPReaderSettings settings)
+        {
+            var command = modeCommand.Clone() as ReaderCommand;
+            switch (settings.ReadType)
             {
                 case ReadType.Kinetic:
-                    var kineticSettings = mSettings.TimeBasedSettings as MaxlineKineticSettings;
+                    var kineticSettings = settings.TimeBasedSettings as MaxlineKineticSettings;
                     command.CommandString += string.Format(CultureInfo.InvariantCulture, " KINETIC {0} {1}",
-                        kineticSettings.TimeIntervalInSeconds, mSettings.NumberOfTimeSamples);
+                        kineticSettings.TimeIntervalInSeconds, settings.NumberOfTimeSamples);
                     break;
                 case ReadType.Spectrum:
                     double start, step;
                     int steps;
-                    mSettings.GetSpectralWavelengthRange(out start, out step, out steps);
-                    var sweep = mSettings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
+                    settings.GetSpectralWavelengthRange(out start, out step, out steps);
+                    var sweep = settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
                     string mode = sweep == null ? "SPECTRUM" :
                         sweep.mExcitationEmissionType == ExcitationEmission.ExcitationSweep ? "EXSPECTRUM" : "EMSPECTRUM";
                     command.CommandString += string.Format(CultureInfo.InvariantCulture, " {0} {1} {2} {3}", mode, start, step, steps);

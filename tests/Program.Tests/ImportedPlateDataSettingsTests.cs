@@ -16,43 +16,6 @@ namespace Program.Tests
     public class ImportedPlateDataSettingsTests
     {
         /// <summary>
-        /// Answers an interface's calls from a table of method names; other calls return the
-        /// return type's default.
-        /// </summary>
-        private class Fake<T> : RealProxy
-        {
-            private readonly Dictionary<string, object> mAnswers = new Dictionary<string, object>();
-
-            public Fake()
-                : base(typeof(T))
-            {
-            }
-
-            public T Object
-            {
-                get { return (T)GetTransparentProxy(); }
-            }
-
-            public Fake<T> Answer(string method, object value)
-            {
-                mAnswers[method] = value;
-                return this;
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                object value;
-                if (!mAnswers.TryGetValue(call.MethodName, out value))
-                {
-                    var returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                    value = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                }
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
-        /// <summary>
         /// An 8 by 12 plate read in the given read type; the read-type-specific metadata is set by
         /// the caller through the plate data and metadata fakes.
         /// </summary>

@@ -14,38 +14,6 @@ namespace Program.Tests
     // hold WPF or System.Activities types and do not load under Mono.
     public class MaxlineAcquisitionPlanTests
     {
-        /// <summary>
-        /// Answers an interface's property getters from a table; other calls return null.
-        /// </summary>
-        private class Fake<T> : RealProxy
-        {
-            private readonly Dictionary<string, object> mAnswers = new Dictionary<string, object>();
-
-            public Fake()
-                : base(typeof(T))
-            {
-            }
-
-            public T Object
-            {
-                get { return (T)GetTransparentProxy(); }
-            }
-
-            public Fake<T> Answer(string method, object value)
-            {
-                mAnswers[method] = value;
-                return this;
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                object value;
-                mAnswers.TryGetValue(call.MethodName, out value);
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private static IMaxlineSettingsEditorViewModel CreateEditor(PathCheckSettings pathCheckSettings)
         {
             var settings = new Fake<IMaxlineSettings>().Answer("get_PathCheckSettings", pathCheckSettings);

@@ -92,64 +92,6 @@ namespace Program.Tests
             }
         }
 
-        /// <summary>
-        /// Answers an interface's calls from a table of method names; other calls return the
-        /// return type's default. Every call is recorded.
-        /// </summary>
-        private class Fake<T> : RealProxy
-        {
-            private readonly Dictionary<string, Func<object[], object>> mAnswers = new Dictionary<string, Func<object[], object>>();
-
-            public Fake()
-                : base(typeof(T))
-            {
-            }
-
-            public List<KeyValuePair<string, object[]>> Calls { get; } = new List<KeyValuePair<string, object[]>>();
-
-            public T Object
-            {
-                get { return (T)GetTransparentProxy(); }
-            }
-
-            public Fake<T> Answer(string method, Func<object[], object> answer)
-            {
-                mAnswers[method] = answer;
-                return this;
-            }
-
-            public Fake<T> Answer(string method, object value)
-            {
-                return Answer(method, args => value);
-            }
-
-            public object[] LastCall(string method, int argumentCount)
-            {
-                return Calls.Last(call => call.Key == method && call.Value.Length == argumentCount).Value;
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                Calls.Add(new KeyValuePair<string, object[]>(call.MethodName, call.Args));
-                Func<object[], object> answer;
-                object value = null;
-                if (mAnswers.TryGetValue(call.MethodName, out answer))
-                {
-                    value = answer(call.Args);
-                }
-                else
-                {
-                    Type returnType = ((System.Reflection.MethodInfo)call.MethodBase).ReturnType;
-                    if (returnType.IsValueType && returnType != typeof(void))
-                    {
-                        value = Activator.CreateInstance(returnType);
-                    }
-                }
-                return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         private static AbsorbancePlateSettings CreateSettings(params string[] wavelengths)
         {
             var settings = new AbsorbancePlateSettings();

@@ -1,12 +1,9 @@
 using System;
 using System.Windows.Controls;
 using AcquisitionPlanLib;
-using AcquisitionPlanLib.Models;
 using AcquisitionPlanUI;
-using AcquisitionPlanUI.Controls.CustomNamedStepEditor;
 using AcquisitionPlanUI.ViewModels;
 using SoftMaxPro.Readers.SettingsUI;
-using ValidationResult = AcquisitionPlanLib.ValidationResult;
 
 namespace LmbAcquisitionPlanManager.SettingsUI
 {

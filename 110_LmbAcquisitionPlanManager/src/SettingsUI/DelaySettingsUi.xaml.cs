@@ -7,7 +7,6 @@ using SoftMaxPro.Readers.SettingsUI;
 
 using System;
 using System.Linq;
-using GALRARIX.LoggingInterface;
 using GALRARIX.SoftMaxPro.CommonWpfLibrary;
 
 namespace LmbAcquisitionPlanManager.SettingsUI

@@ -1,0 +1,106 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using Apex.Extensibility.Interfaces;
+using GALRARIX.PluginsFrameworkManager;
+using LmbAcquisitionPlanManager;
+using LmbAcquisitionPlanManager.Settings;
+using LmbAcquisitionPlanManager.SettingsViewModel;
+using SoftMaxPro.LMBPlugIn.AcquisitionPlan;
+using SoftMaxPro.ParadigmPlugIn;
+using SoftMaxPro.ParadigmPlugIn.Fluidics;
+using SoftMaxPro.ParadigmPlugIn.Settings;
+using SoftMaxPro.ReaderInterface;
+using Xunit;
+
+namespace Program.Tests
+{
+    // The LMB acquisition-plan manager (part 110): the read-order and read-mode lookups of its step
+    // utility and the step settings behind the step summaries. The steps themselves carry
+    // BitmapImage icons, WPF settings panes and cartridges (ReadObject holds WPF images), and the
+    // manager builds steps as it is made, so they do not load under Mono.
+    public class AcquisitionPlanManagerTests
+    {
+        [Theory]
+        [InlineData(ProcModes.Plate, ProcModes.Perplate)]
+        [InlineData(ProcModes.Well, ProcModes.Perwell)]
+        [InlineData(ProcModes.Postspin, ProcModes.Postspin)]
+        [InlineData(ProcModes.Row, ProcModes.Prespin)]
+        public void ReadOrder_IsReportedAsOneOfTheFourWellModes(ProcModes readOrder, ProcModes expected)
+        {
+            var moreSettings = new ParadigmMoreSettings { ReadOrder = readOrder };
+            var settings = new Fake<IParadigmSettings>().Answer("get_MoreSettings", moreSettings).Object;
+
+            // The text is parsed back into the settings by the plan manager.
+            Assert.Equal(expected, (ProcModes)Enum.Parse(typeof(ProcModes), StepUtility.GetReadOrder(settings)));
+        }
+
+        [Fact]
+        public void ReadOrder_WithoutParadigmMoreSettingsIsPerPlate()
+        {
+            var settings = new Fake<IParadigmSettings>().Object;
+
+            Assert.Equal(ProcModes.Perplate, (ProcModes)Enum.Parse(typeof(ProcModes), StepUtility.GetReadOrder(settings)));
+        }
+
+        [Fact]
+        public void ReadModeAbbreviations_MapToReadModesAndMeasureTechs()
+        {
+            Assert.Equal(ReadMode.Fluorescence, StepUtility.GetReadModeFromAbbreviation("FL"));
+            Assert.Equal(ReadMode.TimeResolvedFluorescence, StepUtility.GetReadModeFromAbbreviation("TRF"));
+            // An unknown abbreviation falls back to absorbance.
+            Assert.Equal(ReadMode.Absorbance, StepUtility.GetReadModeFromAbbreviation("XYZ"));
+
+            Assert.Equal(new List<MeasureTech> { MeasureTech.Lum, MeasureTech.LumEL, MeasureTech.LumPL }, StepUtility.GetMeasureTechsFromAbbreviation("LUM"));
+        }
+
+        [Fact]
+        public void StepSettings_SummariseTheInjectorValuesTheyWrap()
+        {
+            var fluidic = new Fake<IFluidicSettings>();
+            var delay = new DelaySettings(fluidic.Object) { Duration = 2.5 };
+            var baseline = new BaselineSettings(fluidic.Object) { NumberOfReads = 3 };
+            var integration = new IntegrationTimeSettings(fluidic.Object) { IntegrationTime = 12.6 };
+
+            // The settings write through to the injector's fluidic settings.
+            Assert.Equal(2.5, fluidic.Object.DelayTime);
+            Assert.Equal("2.5 secs", delay.GetShortSummary());
+            Assert.Equal("3", baseline.GetShortSummary());
+            Assert.Equal("13", integration.GetShortSummary());
+
+            var temperature = new TemperaturSettings();
+            Assert.Equal("37 \u00b0C" + Environment.NewLine + "Wait: No", temperature.ShortSummary());
+        }
+
+        [Fact]
+        public void DelayText_ThatDoesNotParseKeepsTheDelay()
+        {
+            var viewModel = new DelaySettingsViewModel(new DelaySettings(new Fake<IFluidicSettings>().Object), null);
+            viewModel.DelayTimeString = (1.5).ToString(System.Globalization.CultureInfo.CurrentCulture);
+            viewModel.DelayTimeString = "abc";
+
+            Assert.Equal(1.5, viewModel.DelayTime);
+        }
+    }
+
+    // The LMB reader plug-in (075) finds its plan editor by name pattern and category, as
+    // AcquisitionPlanSettingsWrapperFactory does. The LMB editor (110) holds XAML controls, so its
+    // types cannot be listed under Mono; the Gimli editor (083) is found here. Its provider returns
+    // WPF windows and controls, so it is not made here.
+    [Collection("PluginManagerFactory")]
+    public class AcquisitionPlanEditorPluginTests
+    {
+        [Fact]
+        public void GimliEditorProviderIsFoundUnderItsCategory()
+        {
+            PluginManagerFactory.ClearCache();
+            var manager = PluginManagerFactory.OfType<IReaderSettingsEditorProvider>();
+            manager.LoadPlugins(AppDomain.CurrentDomain.BaseDirectory, "SoftMaxPro.GimliAcquisitionPlanManager", false);
+
+            var factory = Assert.Single(manager.GetPlugins("AcquisitionPlanEditor", "AcquisitionPlanEditor.GimliReaderSettings"));
+            Assert.Equal("AcquisitionPlanEditor", factory.Metadata);
+            PluginManagerFactory.ClearCache();
+        }
+    }
+}
