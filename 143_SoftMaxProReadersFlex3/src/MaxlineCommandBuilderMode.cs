@@ -12,7 +12,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// </summary>
         protected ReaderCommand GetModeCommand()
         {
-            return MaxlineModel.GetModeCommand(mReaderCommands[ReaderCommandEnum.Mode], Settings);
+            return MaxlineModeCommand.Build(mReaderCommands[ReaderCommandEnum.Mode], Settings);
         }
     }
 }

@@ -1405,36 +1405,7 @@ namespace SoftMaxPro.Readers
         /// </summary>
         protected ReaderCommand GetModeCommand()
         {
-            return GetModeCommand(mReaderCommands[ReaderCommandEnum.Mode], mSettings);
-        }
-
-        /// <summary>
-        /// Builds !MODE from the registered command and the settings; the Flex3 command builder uses it too.
-        /// </summary>
-        public static ReaderCommand GetModeCommand(ReaderCommand modeCommand, SettingsModel.ISMPReaderSettings settings)
-        {
-            var command = modeCommand.Clone() as ReaderCommand;
-            switch (settings.ReadType)
-            {
-                case ReadType.Kinetic:
-                    var kineticSettings = settings.TimeBasedSettings as MaxlineKineticSettings;
-                    command.CommandString += string.Format(CultureInfo.InvariantCulture, " KINETIC {0} {1}",
-                        kineticSettings.TimeIntervalInSeconds, settings.NumberOfTimeSamples);
-                    break;
-                case ReadType.Spectrum:
-                    double start, step;
-                    int steps;
-                    settings.GetSpectralWavelengthRange(out start, out step, out steps);
-                    var sweep = settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
-                    string mode = sweep == null ? "SPECTRUM" :
-                        sweep.mExcitationEmissionType == ExcitationEmission.ExcitationSweep ? "EXSPECTRUM" : "EMSPECTRUM";
-                    command.CommandString += string.Format(CultureInfo.InvariantCulture, " {0} {1} {2} {3}", mode, start, step, steps);
-                    break;
-                default:
-                    command.CommandString += " ENDPOINT";
-                    break;
-            }
-            return command;
+            return MaxlineModeCommand.Build(mReaderCommands[ReaderCommandEnum.Mode], mSettings);
         }
 
         protected virtual ReaderCommand GetCarriageSpeedCommand()
@@ -3850,5 +3821,38 @@ namespace SoftMaxPro.Readers
             }
         }
         #endregion
+    }
+
+    public static class MaxlineModeCommand
+    {
+        /// <summary>
+        /// Builds !MODE from the registered command and the settings, for the Maxline model and the
+        /// Flex3 command builder (a class of its own, so that callers do not load the model's WPF fields).
+        /// </summary>
+        public static ReaderCommand Build(ReaderCommand modeCommand, SettingsModel.ISMPReaderSettings settings)
+        {
+            var command = modeCommand.Clone() as ReaderCommand;
+            switch (settings.ReadType)
+            {
+                case ReadType.Kinetic:
+                    var kineticSettings = settings.TimeBasedSettings as MaxlineKineticSettings;
+                    command.CommandString += string.Format(CultureInfo.InvariantCulture, " KINETIC {0} {1}",
+                        kineticSettings.TimeIntervalInSeconds, settings.NumberOfTimeSamples);
+                    break;
+                case ReadType.Spectrum:
+                    double start, step;
+                    int steps;
+                    settings.GetSpectralWavelengthRange(out start, out step, out steps);
+                    var sweep = settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
+                    string mode = sweep == null ? "SPECTRUM" :
+                        sweep.mExcitationEmissionType == ExcitationEmission.ExcitationSweep ? "EXSPECTRUM" : "EMSPECTRUM";
+                    command.CommandString += string.Format(CultureInfo.InvariantCulture, " {0} {1} {2} {3}", mode, start, step, steps);
+                    break;
+                default:
+                    command.CommandString += " ENDPOINT";
+                    break;
+            }
+            return command;
+        }
     }
 }
