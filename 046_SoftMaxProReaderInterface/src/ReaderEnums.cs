@@ -20,8 +20,6 @@ namespace SoftMaxPro.ReaderInterface
         CarouselEx = 11,
         Scanning = 12,
         Optimization = 13,
-        // Name the Flex3 settings (009) use.
-        FRET = 14,
         // Names the FilterMax plug-in (096) uses.
         Normal = 15,
         Kinetic = 16,
@@ -34,6 +32,8 @@ namespace SoftMaxPro.ReaderInterface
         WellScan = Fluorescence,
         Monochromator = Luminescence,
         Flashes = FluorescencePolarization,
+        // Name the Flex3 settings (009) use for polarization; their tests (167) call it FluorescencePolarization.
+        FRET = FluorescencePolarization,
         AlphaTRED = TimeResolvedFluorescence,
         TimeResolved = TimeResolvedFluorescence,
         Cuvette = 30,

@@ -6,6 +6,7 @@ using SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel;
 namespace ReadersFlex3SettingComponentsTest
 {
     [TestFixture]
+    [Platform(Exclude = "Mono", Reason = "The settings pane view model needs WPF (PresentationCore) at run time")]
     public class Flex3SettingsPaneViewModelTest
     {
         private IFlex3MaxlineSettings _mockFlexSettings;

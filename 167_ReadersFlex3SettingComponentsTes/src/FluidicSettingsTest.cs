@@ -16,6 +16,7 @@ namespace ReadersFlex3SettingComponentsTest
     /// Tests for the Fluidic Settings - including the compound dispensing tables.
     /// </summary>
     [TestFixture]
+    [Platform(Exclude = "Mono", Reason = "Every test sets up a Flex3Model, which needs WPF (PresentationFramework) at run time")]
     public class FluidicSettingsTest
     {
         private Flex3Model _mModel;
@@ -837,7 +838,7 @@ namespace ReadersFlex3SettingComponentsTest
         /// This will test the non flex transfer calculations
         /// </summary>
         [Test]
-        [RequiresSTA]
+        [Apartment(System.Threading.ApartmentState.STA)]
         public void CalculateCompoundTransferMinimumDispenseTimes_NonFlexTest()
         {
             TestMinimumCalculationsInDataFile(@"TestData\FlexReads\TestNonFlexTrans.pda");
