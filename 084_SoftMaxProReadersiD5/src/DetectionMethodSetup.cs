@@ -15,7 +15,6 @@ using SoftMaxPro.ParadigmPlugIn.Settings;
 using Apex.Device.Filters;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
-using SoftMaxPro.ReaderInterface.Settings;
 
 namespace SoftMaxPro.ReadersiD5
 {
@@ -56,7 +55,7 @@ namespace SoftMaxPro.ReadersiD5
 
             // Polarization reads are flagged as FP here, before the early returns, so the flag is
             // set even when no filter parameters are touched.
-            if (method.MeasTech == Apex.Device.Readers.MeasurementTechnique.Polarization)
+            if (method.MeasTech == MeasureTech.Polarization)
             {
                 settings.IsFP = true;
             }

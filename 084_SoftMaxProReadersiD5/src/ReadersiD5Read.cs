@@ -1,17 +1,13 @@
-using Apex.Device.FluoroGimli;
 using Apex.Device.Methods;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using SoftMaxPro.GimliPlugin;
-using SoftMaxPro.GimliPlugin.Utilities;
 using SoftMaxPro.LMBPlugIn;
 using SoftMaxPro.Logger;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.ReaderInterface.Settings;
 using SoftMaxPro.ReadersiD5.Settings;
-using static SoftMaxPro.GimliPlugin.Utilities.GimliHardwareFactory;
 
 namespace SoftMaxPro.ReadersiD5
 {

@@ -1,39 +1,26 @@
 using SoftMaxPro.GimliPlugin;
-using SoftMaxPro.GimliPlugin.ReaderModel;
 using SoftMaxPro.GimliPlugin.Settings;
-using SoftMaxPro.GimliPlugin.Utilities;
 using SoftMaxPro.LMBPlugIn;
 using SoftMaxPro.LMBPlugIn.Converter;
 using SoftMaxPro.LMBPlugIn.SettingsUI;
-using SoftMaxPro.LMBPlugIn.UI;
 using SoftMaxPro.Logger;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.DeviceDetection;
-using SoftMaxPro.ParadigmPlugIn.FilterInformation;
-using SoftMaxPro.ParadigmPlugIn.ReaderModel;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
-using SoftMaxPro.ParadigmPlugIn.Validators;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.ReaderInterface.Settings;
 using SoftMaxPro.ReadersiD5.Settings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using GALRARIX.CommonComponents.DeviceDiscovery;
 using GALRARIX.CommonComponents.PluginFramework;
 using GALRARIX.DeviceInterface;
 using System.IO.Ports;
-using MD.CommonWpf.ViewModels;
-using SoftMaxPro.ParadigmPlugIn.UI.UserInformation;
-using Apex.Serial.Device;
-using GALRARIX.DeviceInterface.Collections.Transformation;
 using SoftMaxPro.LMBPlugIn.Utilities;
-using MD.CommonWpf.Converters;
 
 namespace SoftMaxPro.ReadersiD5
 {
@@ -108,11 +95,11 @@ namespace SoftMaxPro.ReadersiD5
                 ParadigmTuneSpectrumWavelengthSettings settingsSpectrum = ((ISMPReaderSettings) settings).WavelengthSettings as ParadigmTuneSpectrumWavelengthSettings;
                 if (settingsSpectrum == null)
                     return base.GetSettingsUIWrapper(settings);
-                if (((ISMPReaderSettings)settings).DetectMethod != null) 
+                if (((IMultimodeSettings)settings).DetectMethod != null) 
                 {                       
                     // Filters are read from the first method parameter; this assumes DetectMethod
                     // has at least one parameter.
-                    settingsSpectrum.ExFilters = SoftMaxPro.ParadigmPlugIn.Utilities.FilterUtil.GetAllFiltersOnSlideString(((ISMPReaderSettings)settings).DetectMethod.Parameters[0], 1);
+                    settingsSpectrum.ExFilters = SoftMaxPro.ParadigmPlugIn.Utilities.FilterUtil.GetAllFiltersOnSlideString(((IMultimodeSettings)settings).DetectMethod.Parameters[0], 1);
                 }
             }
 

@@ -11,7 +11,6 @@ using Apex.Device;
 using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ParadigmPlugIn.Settings;
 using Apex.Device.Cartridges;
-using Apex.ComLink.TransportFramework;
 using GALRARIX.ExceptionLogging;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.LMBPlugIn.Properties;

@@ -70,42 +70,10 @@ namespace Program.Tests
             public bool IsPmtOpticsInError() => false;
         }
 
-        private class EmptyCommServer : ICommServer
-        {
-            public int Refreshes;
-            public ICommDevice[] Devices => new ICommDevice[0];
-            public void Join(string name, ICommAttendee att) { }
-            public void Exit(string attID) { }
-            public void Refresh() { Refreshes++; }
-            public int StartSession(string attID, int sessionID, string protGUID, string resultID) => throw new NotImplementedException();
-            public void EndSession(int sessionID) => throw new NotImplementedException();
-            public void SendCommand(string attID, string cmd, int nrResp, int timeOut) => throw new NotImplementedException();
-            public void SendSequence(string sender, string[] cmd, int nrRespPerCommand, int timeOut) => throw new NotImplementedException();
-            public MemoryStream GainControl(string attID, ICommDevice dev, DeviceStates state) => throw new NotImplementedException();
-            public void ReleaseControl(string attID, bool ignoreActive) => throw new NotImplementedException();
-            public void SaveInstrument(ICommDevice dev, MemoryStream mstream, string prevText) => throw new NotImplementedException();
-            public void UninstallInstrument(ICommDevice dev) => throw new NotImplementedException();
-            public ICommDevice InstallInstrument(string typeName) => throw new NotImplementedException();
-            public ArrayList GetStoredSessions(string attID, string protocolID, string instrumentID) => throw new NotImplementedException();
-            public ArrayList DatabaseProperties { get; set; }
-            public ArrayList GetSQLServers => throw new NotImplementedException();
-            public bool DeleteSession(DateTime date, int session, bool all) => throw new NotImplementedException();
-            public string HostName => "local";
-            public void Stop(string sender) => throw new NotImplementedException();
-            public void UploadFW(string attID, ICommDevice dev, FWTypes fwType, MemoryStream file, byte[] hash, int fileSize) => throw new NotImplementedException();
-            public void ReleaseInstrument(string attID, ICommDevice dev) => throw new NotImplementedException();
-            public string CheckPortState(string attID, ICommDevice port) => throw new NotImplementedException();
-            public bool ReaderDiagnosticMode { get; set; }
-            public void RegisterIntercepter(string attID, ICommIntercepter intcp, ICommDevice interceptOn) => throw new NotImplementedException();
-            public void UnregisterIntercepter(string attID, ICommIntercepter intcp, ICommDevice interceptOn) => throw new NotImplementedException();
-            public void RegisterIntercepter(string attID, ICommIntercepter intcp, ICommDevice interceptOn, string port) => throw new NotImplementedException();
-            public void Refresh(DeviceListTypes dl) => throw new NotImplementedException();
-        }
-
         [Fact]
         public void Detector_WithNoConnectedDevices_FindsNoPorts()
         {
-            var server = new EmptyCommServer();
+            var server = new GimliPluginTests.FakeCommServer();
             var detector = ParadigmDetector.GenerateInstrumentDetector(server);
 
             Assert.Empty(detector.GetInstrumentPorts());

@@ -146,7 +146,7 @@ namespace SoftMaxPro.GimliPlugin.Settings
                 var maxlineConverter = settingsToClone as MaxlineConverter;
                 if (maxlineConverter != null &&
                      maxlineConverter.SensitivitySettings != null &&
-                     maxlineConverter.SensitivitySettings.IsIntegrationTimeAvailable)
+                     maxlineConverter.SensitivitySettings.IsIntegrationTimeEnabled)
                 {
                     gimliSettings = new GimliSettings(settingsToClone as LMBSettings);
                 }
