@@ -3,10 +3,12 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using GALRARIX.CommonComponents.PlateUtility;
 using SoftMaxPro.LMBPlugIn;
+using SoftMaxPro.LMBPlugIn.Converter;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure;
 using SoftMaxPro.LMBPlugIn.Settings;
 using SoftMaxPro.LMBPlugIn.Settings.WellSites;
+using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers.SettingsModel;
 using Xunit;
 
@@ -16,14 +18,28 @@ namespace Program.Tests
     /// The LMB reader plug-in: auto-exposure math, well sites, the read-area rule for extended
     /// selections and the time-out and wavelength calculators. Its reader models (and so the
     /// factory the reader loader calls) derive from the Paradigm model, whose WPF fields do not
-    /// load under Mono; settings conversion, detection, reads and image acquisition need a
-    /// Paradigm reader object, the instrument server, the imaging host or WPF.
+    /// load under Mono; settings conversion runs over interface fakes, while detection, reads and
+    /// image acquisition need the instrument server, the imaging host or WPF.
     /// </summary>
     public class LmbPlugInTests
     {
         private static ExposureCalculationReturn NextExposure(int targetIntensity, params ExposureInfo[] attempts)
         {
             return new ExposureCalculator().CalculateNextExposure(new Collection<ExposureInfo>(attempts), targetIntensity, 1, 5000);
+        }
+
+        [Fact]
+        public void ConvertingAProtocolOfAnotherReaderRunsOnMonoWithItsReadTypeAndReportsTheSteps()
+        {
+            var lmb = new Fake<ILMBSettings>();
+            var maxline = new Fake<IMaxlineSettings>().Answer("get_ReadType", ReadType.Kinetic);
+
+            var messages = lmb.Object.Convert(maxline.Object).ToList();
+
+            Assert.Equal("MONO", lmb.Object.SelectedCartridge);
+            Assert.Equal(ReadType.Kinetic, lmb.Object.ReadType);
+            Assert.True(lmb.Object.IsLoadedFromDisk);
+            Assert.NotEmpty(messages);
         }
 
         [Fact]
