@@ -1,7 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
-using System.IO;
+using System.Linq;
 using System.Reflection;
 using Apex.Device;
 using Apex.Remoting;
@@ -39,17 +38,19 @@ namespace Program.Tests
         [Fact]
         public void DetectorTakesOnlyAvailableJxReadersAsVersionOne()
         {
-            var server = new FakeCommServer(
+            var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[]
+            {
                 new FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available),
                 new FakeDevice("SpectraMax i3x", "COM4", DeviceStates.Available),
-                new FakeDevice("SpectraMax jx", "COM5", DeviceStates.Offline));
-            var detector = (LmbDetector)GimliDetector.GenerateInstrumentDetector(server);
+                new FakeDevice("SpectraMax jx", "COM5", DeviceStates.Offline)
+            });
+            var detector = (LmbDetector)GimliDetector.GenerateInstrumentDetector(server.Object);
 
             Assert.True(detector.IsConnected(out List<string> ports, out List<LmbVersion> versions));
             Assert.Equal(new[] { "COM3" }, ports);
             Assert.Equal(new[] { LmbVersion.Lmb1 }, versions.ToArray());
             Assert.Equal("SpectraMax jx", detector.GetModelName());
-            Assert.Equal(1, server.Exits);
+            Assert.Equal(1, server.Calls.Count(call => call.Key == "Exit"));
         }
 
         [Fact]
@@ -82,40 +83,6 @@ namespace Program.Tests
             public string ToPreviewString() => Alias;
             public bool RawAccess => false;
             public string ToShortDetailedString() => Alias;
-        }
-
-        internal class FakeCommServer : ICommServer
-        {
-            public FakeCommServer(params ICommDevice[] devices) { Devices = devices; }
-            public int Exits;
-            public int Refreshes;
-            public ICommDevice[] Devices { get; }
-            public void Join(string name, ICommAttendee att) { }
-            public void Exit(string attID) { Exits++; }
-            public void Refresh() { Refreshes++; }
-            public int StartSession(string attID, int sessionID, string protGUID, string resultID) => throw new NotImplementedException();
-            public void EndSession(int sessionID) => throw new NotImplementedException();
-            public void SendCommand(string attID, string cmd, int nrResp, int timeOut) => throw new NotImplementedException();
-            public void SendSequence(string sender, string[] cmd, int nrRespPerCommand, int timeOut) => throw new NotImplementedException();
-            public MemoryStream GainControl(string attID, ICommDevice dev, DeviceStates state) => throw new NotImplementedException();
-            public void ReleaseControl(string attID, bool ignoreActive) => throw new NotImplementedException();
-            public void SaveInstrument(ICommDevice dev, MemoryStream mstream, string prevText) => throw new NotImplementedException();
-            public void UninstallInstrument(ICommDevice dev) => throw new NotImplementedException();
-            public ICommDevice InstallInstrument(string typeName) => throw new NotImplementedException();
-            public ArrayList GetStoredSessions(string attID, string protocolID, string instrumentID) => throw new NotImplementedException();
-            public ArrayList DatabaseProperties { get; set; }
-            public ArrayList GetSQLServers => throw new NotImplementedException();
-            public bool DeleteSession(DateTime date, int session, bool all) => throw new NotImplementedException();
-            public string HostName => "local";
-            public void Stop(string sender) => throw new NotImplementedException();
-            public void UploadFW(string attID, ICommDevice dev, FWTypes fwType, MemoryStream file, byte[] hash, int fileSize) => throw new NotImplementedException();
-            public void ReleaseInstrument(string attID, ICommDevice dev) => throw new NotImplementedException();
-            public string CheckPortState(string attID, ICommDevice port) => throw new NotImplementedException();
-            public bool ReaderDiagnosticMode { get; set; }
-            public void RegisterIntercepter(string attID, ICommIntercepter intcp, ICommDevice interceptOn) => throw new NotImplementedException();
-            public void UnregisterIntercepter(string attID, ICommIntercepter intcp, ICommDevice interceptOn) => throw new NotImplementedException();
-            public void RegisterIntercepter(string attID, ICommIntercepter intcp, ICommDevice interceptOn, string port) => throw new NotImplementedException();
-            public void Refresh(DeviceListTypes dl) => throw new NotImplementedException();
         }
     }
 }

@@ -73,11 +73,11 @@ namespace Program.Tests
         [Fact]
         public void Detector_WithNoConnectedDevices_FindsNoPorts()
         {
-            var server = new GimliPluginTests.FakeCommServer();
-            var detector = ParadigmDetector.GenerateInstrumentDetector(server);
+            var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[0]);
+            var detector = ParadigmDetector.GenerateInstrumentDetector(server.Object);
 
             Assert.Empty(detector.GetInstrumentPorts());
-            Assert.Equal(1, server.Refreshes);
+            Assert.Equal(1, server.Calls.Count(call => call.Key == "Refresh"));
             Assert.Equal("SpectraMax Paradigm", detector.GetModelName());
             Assert.Throws<ArgumentNullException>(() => ParadigmDetector.GenerateInstrumentDetector(null));
         }

@@ -7,7 +7,6 @@ using SoftMaxPro.LMBPlugIn.DeviceDetection;
 using SoftMaxPro.ReadersiD5;
 using SoftMaxPro.ReadersiD5.DeviceDetection;
 using Xunit;
-using FakeCommServer = Program.Tests.GimliPluginTests.FakeCommServer;
 using FakeDevice = Program.Tests.GimliPluginTests.FakeDevice;
 
 namespace Program.Tests
@@ -34,10 +33,12 @@ namespace Program.Tests
         [Fact]
         public void DetectorTakesOnlyAvailableiD5ReadersAsVersionTwo()
         {
-            var server = new FakeCommServer(
+            var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[]
+            {
                 new FakeDevice("SpectraMax iD5", "COM6", DeviceStates.Available),
-                new FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available));
-            var detector = (LmbDetector)ReadersiD5Detector.GenerateInstrumentDetector(server);
+                new FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available)
+            });
+            var detector = (LmbDetector)ReadersiD5Detector.GenerateInstrumentDetector(server.Object);
 
             Assert.True(detector.IsConnected(out List<string> ports, out List<LmbVersion> versions));
             Assert.Equal(new[] { "COM6" }, ports);
