@@ -40,9 +40,9 @@ namespace Program.Tests
         {
             var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[]
             {
-                new FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available),
-                new FakeDevice("SpectraMax i3x", "COM4", DeviceStates.Available),
-                new FakeDevice("SpectraMax jx", "COM5", DeviceStates.Offline)
+                FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available),
+                FakeDevice("SpectraMax i3x", "COM4", DeviceStates.Available),
+                FakeDevice("SpectraMax jx", "COM5", DeviceStates.Offline)
             });
             var detector = (LmbDetector)GimliDetector.GenerateInstrumentDetector(server.Object);
 
@@ -69,20 +69,13 @@ namespace Program.Tests
             Assert.Contains("\"user\":{\"user\":\"ann\",\"readEnabled\":true,\"stopEnabled\":false,\"connection\":null}", json);
         }
 
-        internal class FakeDevice : ICommDevice
+        /// <summary>
+        /// An instrument as the comm server lists it: its alias is its type.
+        /// </summary>
+        internal static ICommDevice FakeDevice(string alias, string port, DeviceStates state)
         {
-            public FakeDevice(string alias, string port, DeviceStates state) { Alias = alias; Port = port; State = state; }
-            public string Type => Alias;
-            public string Port { get; }
-            public string SerialNr => "1";
-            public string Guid => "";
-            public DeviceStates State { get; }
-            public bool CanListen => true;
-            public string Alias { get; set; }
-            public bool IsBusy => false;
-            public string ToPreviewString() => Alias;
-            public bool RawAccess => false;
-            public string ToShortDetailedString() => Alias;
+            return new Fake<ICommDevice>().Answer("get_Type", alias).Answer("get_Alias", alias)
+                .Answer("get_Port", port).Answer("get_State", state).Object;
         }
     }
 }

@@ -7,7 +7,6 @@ using SoftMaxPro.LMBPlugIn.DeviceDetection;
 using SoftMaxPro.ReadersiD5;
 using SoftMaxPro.ReadersiD5.DeviceDetection;
 using Xunit;
-using FakeDevice = Program.Tests.GimliPluginTests.FakeDevice;
 
 namespace Program.Tests
 {
@@ -35,8 +34,8 @@ namespace Program.Tests
         {
             var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[]
             {
-                new FakeDevice("SpectraMax iD5", "COM6", DeviceStates.Available),
-                new FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available)
+                GimliPluginTests.FakeDevice("SpectraMax iD5", "COM6", DeviceStates.Available),
+                GimliPluginTests.FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available)
             });
             var detector = (LmbDetector)ReadersiD5Detector.GenerateInstrumentDetector(server.Object);
 
