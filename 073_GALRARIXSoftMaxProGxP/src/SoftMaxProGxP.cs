@@ -731,7 +731,7 @@ namespace GALRARIX.SoftMaxProGxP
 		/// </summary>
 		private void CreatePermissionMapping()
 		{
-			// Each SoftMax Pro permission maps to the GxP permission of the same meaning; RemoteControlPermission has none.
+			// Each SMPAdminPermissions value maps to the GxP permission of the same meaning; RemoteControlPermission has none.
 			this.mPermissionMapping.Add(SMPAdminPermissions.SaveDataFilesPermission, GxPAdminPermission.SaveProtocolAndDataFilesPermission);
 			this.mPermissionMapping.Add(SMPAdminPermissions.ESignaturePermission, GxPAdminPermission.ESignaturePermission);
 			this.mPermissionMapping.Add(SMPAdminPermissions.ModifyEStatements, GxPAdminPermission.ModifyEStatementsPermission);

@@ -4,7 +4,7 @@ using SoftMaxPro.ReaderInterface;
 namespace LegacyDataFileConverter
 {
     /// <summary>
-    /// Converts a SoftMax Pro 5.x data or protocol file into document data for the given reader
+    /// Converts a legacy 5.x data or protocol file into document data for the given reader
     /// model. The file is parsed by the native 5.x document engine; its stand-in
     /// (stubs/LegacyDataFileConverterNative) reads no file, so a conversion here ends Incomplete
     /// and leaves no document data.
