@@ -1,5 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using AcquisitionPlanLib;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using Apex.Extensibility.Interfaces;
@@ -17,7 +21,7 @@ using Xunit;
 namespace Program.Tests
 {
     // The LMB acquisition-plan manager (part 110): the read-order and read-mode lookups of its step
-    // utility and the step settings behind the step summaries. The steps themselves carry
+    // utility, the plans it validates against and the step settings behind the step summaries. The steps themselves carry
     // BitmapImage icons, WPF settings panes and cartridges (ReadObject holds WPF images), and the
     // manager builds steps as it is made, so they do not load under Mono.
     public class AcquisitionPlanManagerTests
@@ -53,6 +57,33 @@ namespace Program.Tests
             Assert.Equal(ReadMode.Absorbance, StepUtility.GetReadModeFromAbbreviation("XYZ"));
 
             Assert.Equal(new List<MeasureTech> { MeasureTech.Lum, MeasureTech.LumEL, MeasureTech.LumPL }, StepUtility.GetMeasureTechsFromAbbreviation("LUM"));
+        }
+
+        // The plans the editors validate against, found as each manager finds them beside its
+        // assembly in the program's Readers folder.
+        [Theory]
+        [InlineData("SoftMaxPro.LmbAcquisitionPlanManager", "LmbAcquisitionPlanManager.LmbAcquisitionPlanManager", "LmbAcquisitionPlanDataSet.xml", true)]
+        [InlineData("SoftMaxPro.GimliAcquisitionPlanManager", "GimliAcquisitionPlanManager.GimliAcquisitionPlanManager", "GimliAcquisitionPlanDataSet.xml", false)]
+        public void ShippedPlans_AcceptTheStepsFactoryOrder(string assemblyName, string managerType, string fileName, bool twoInjectors)
+        {
+            var testOutput = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            var readers = Path.Combine(testOutput.Parent.Parent.Parent.Parent.FullName, "063_SoftMaxProApp", "bin", testOutput.Name, "Readers");
+            var manager = Assembly.LoadFile(Path.Combine(readers, assemblyName + ".dll")).GetType(managerType);
+            var locator = typeof(LmbAcquisitionPlanManager.LmbAcquisitionPlanManager).GetNestedType("DataSetLocator", BindingFlags.NonPublic);
+            var parser = (IPlanParser)locator.GetMethod("GetDataSetParser", BindingFlags.NonPublic | BindingFlags.Static)
+                .Invoke(null, new object[] { manager, fileName });
+
+            Assert.True(parser.IsPlanValid(new List<string> { "Optimization", "Shake", "StartWell", "Baseline", "Inject", "Shake", "Delay", "FL", "EndWell" }));
+            Assert.True(parser.IsPlanValid(new List<string> { "StartWell", "SmartInject", "ABS", "EndWell" }));
+            Assert.Equal(twoInjectors, parser.IsPlanValid(new List<string> { "Inject", "LUM", "Inject", "LUM" }));
+            // A well loop is started and ended together.
+            Assert.False(parser.IsPlanValid(new List<string> { "StartWell", "FL" }));
+
+            // An injection dropped before a read is offered, in the category the manager's injector
+            // check reads; after the read only where a second injector follows.
+            var inject = Assert.Single(parser.GetMatchingElementsAt(new[] { "Inject", "FL" }, 0, null));
+            Assert.Equal("Preparation", inject.Category);
+            Assert.Equal(twoInjectors, parser.GetMatchingElementsAt(new[] { "FL", "Inject" }, 1, null).Any());
         }
 
         [Fact]
