@@ -198,7 +198,7 @@ namespace BelleRo.Acquisition
                 exposureToRestore = new double?(num);
             }
             double num2;
-            if (_GetCameraParameterValue<double>(CameraParameter.CAMERA_PARAM_Binning, out num2))
+            if (_GetCameraParameterValue<double>(CameraParameter.Binning, out num2))
             {
                 binningToRestore = new double?(num2);
             }
@@ -226,7 +226,7 @@ namespace BelleRo.Acquisition
             // restored.
             if (binningToRestore.HasValue)
             {
-                _SynchronousSetCameraParameterValue<int>(CameraParameter.CAMERA_PARAM_Binning, 1);
+                _SynchronousSetCameraParameterValue<int>(CameraParameter.Binning, 1);
             }
             if (roiToRestore.HasValue)
             {
@@ -257,7 +257,7 @@ namespace BelleRo.Acquisition
             }
             if (binningToRestore.HasValue)
             {
-                _SynchronousSetCameraParameterValue<double?>(CameraParameter.CAMERA_PARAM_Binning, binningToRestore);
+                _SynchronousSetCameraParameterValue<double?>(CameraParameter.Binning, binningToRestore);
             }
             if (roiToRestore.HasValue)
             {

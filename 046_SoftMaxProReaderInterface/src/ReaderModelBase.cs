@@ -57,7 +57,7 @@ namespace SoftMaxPro.ReaderInterface
         PlateCalibrate = 34,
         Measuring = 35,
         Moving = 36,
-        OffLine = 37,
+        OffLine = Offline,
         CalTableOff = 38,
         Disconnected = 39,
         // Names the view controller (040) uses.
@@ -66,7 +66,7 @@ namespace SoftMaxPro.ReaderInterface
         Stopping = 42,
         Failed = 43,
         UserPaused = 44,
-        IDLE = 45,
+        IDLE = Idle,
         ERROR = CommunicationError,
         OFF_LINE = OffLine,
         // Connection and firmware check done (038).
@@ -87,14 +87,14 @@ namespace SoftMaxPro.ReaderInterface
         // Names the EmaxPlus model (183) uses.
         Running,
         // Names the SpecL model (137) uses.
-        Exiting = 38,
-        OkReadStarted,
-        ComponentsNotDetected,
-        Ok,
-        ExitCommTaskToOkIdle,
-        ErrorFatal,
-        Waiting,
-        ExecutingMeasurement,
+        Exiting = 53,
+        OkReadStarted = 54,
+        ComponentsNotDetected = 55,
+        Ok = 56,
+        ExitCommTaskToOkIdle = 57,
+        ErrorFatal = Failed,
+        Waiting = 59,
+        ExecutingMeasurement = 60,
         // Names the FilterMax plug-in (096) uses.
         OK = Ok,
         Failure = Failed,

@@ -48,9 +48,9 @@ namespace GALRARIX.DeviceInterface
         // Names the SpecL model (137) uses.
         NoError = Ok,
         CmdTimedOut = Timeout,
-        InvalidResponce,
-        PortNotOpen,
-        CommReturnedError,
+        InvalidResponce = 8,
+        PortNotOpen = 9,
+        CommReturnedError = 10,
         // Names the Flex3 model (143) uses.
         None = Ok,
         Fail = NotOk,

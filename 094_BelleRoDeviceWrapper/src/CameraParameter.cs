@@ -867,7 +867,6 @@ namespace BelleRo.DeviceWrapper
         IXTriggerOut2PulseWidth = 0x08E8C43B,
 
         // The names 025 (BelleRo.Acquisition) uses; looked up by name, so each has a value of its own (family 0x08E9).
-        CAMERA_PARAM_Binning = 0x08E9C700,
         CAMERA_PARAM_TRIGGER_SOFTWARE = 0x08E9C101,
         CAMERA_PARAM_DISPLAY_BKGND_PROCESSED_FILENAME = 0x08E9C302,
         CALIBRATION_STATE = 0x08E94103,

@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 
@@ -78,28 +79,7 @@ namespace BelleRo.DeviceWrapper
         /// <param name="fileName">The driver file name (.vin).</param>
         public static string GetCameraDisplayNameFromVinFile(string directoryName, string fileName)
         {
-            string driverPath = Path.Combine(directoryName, fileName);
-            fixed (char* path = driverPath)
-            {
-                uint handle = 0;
-                uint size = Module1.GetFileVersionInfoSizeW(path, &handle);
-                if (0 == size)
-                {
-                    return string.Empty;
-                }
-                byte[] block = new byte[size];
-                fixed (byte* data = block)
-                fixed (char* subBlock = @"\StringFileInfo\040904b0\FileDescription")
-                {
-                    void* value = null;
-                    uint length = 0;
-                    if (0 == Module1.GetFileVersionInfoW(path, 0, size, data) || 0 == Module1.VerQueryValueW(data, subBlock, &value, &length) || 0 == length)
-                    {
-                        return string.Empty;
-                    }
-                    return new string((char*)value);
-                }
-            }
+            return FileVersionInfo.GetVersionInfo(Path.Combine(directoryName, fileName)).FileDescription ?? string.Empty;
         }
 
         #region Driver information

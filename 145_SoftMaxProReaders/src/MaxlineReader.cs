@@ -71,8 +71,8 @@ namespace SoftMaxPro.Readers
         QUEUE = Queue,
         SHAKE = Shake,
         USER_NUMBER = UserNumber,
-        OpenDrawer,
-        CloseDrawer,
+        OpenDrawer = Open,
+        CloseDrawer = Close,
         // Names the Flex3 command builder (143) uses.
         Calibrate = Calibration,
         EmFilter = EmissionFilter,

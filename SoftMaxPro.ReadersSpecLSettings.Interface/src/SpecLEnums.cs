@@ -13,16 +13,16 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Bottom,
         // Names the SpecL settings model (168) uses.
         FastKinetics = FastKinetic,
-        SpectralScan,
+        SpectralScan = DualRead,
         Spectral = SpectralScan,
         DualWavelengthEndpoint = DualRead,
         EndpointDual = DualRead,
-        Automix,
+        Automix = 7,
         // Names the SpecL model (137) uses.
         Spectrum = SpectralScan,
-        EndpointInjection,
-        Probe,
-        AutomixKinetic
+        EndpointInjection = 8,
+        Probe = 9,
+        AutomixKinetic = 6
     }
 
     /// <summary>
@@ -37,15 +37,15 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Fluorescence = FL,
         Monochromatic = Luminescence,
         Monochromator = Luminescence,
-        Cuvette,
-        Dual_Wavelength,
+        Cuvette = 4,
+        Dual_Wavelength = FL,
         DualLuminescence = Dual_Wavelength,
-        MaxSignal,
+        MaxSignal = 3,
         // Names the SpecL model (137) uses.
         Lum = Luminescence,
-        NormalRLU,
-        DualRLU,
-        Single
+        NormalRLU = Absorbance,
+        DualRLU = Dual_Wavelength,
+        Single = 5
     }
 
     /// <summary>
@@ -82,8 +82,8 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Highest,
         // Names the SpecL settings model (168) uses.
         Normal = Standard,
-        Halved,
-        Quartered,
+        Halved = High,
+        Quartered = Highest,
         // Names the SpecL model (137) uses.
         Small,
         Large

@@ -3,8 +3,9 @@ using GALRARIX.SoftMaxPro.CommonWpfLibraryModel.NumberFormatting;
 namespace SoftMaxPro.Utilities.NumberFormatting
 {
     /// <summary>
-    /// Writes numbers with a fixed number of decimal places. Without a configuration the default
-    /// one is used.
+    /// Writes numbers in decimal, not scientific, notation, rounded to the configuration's decimal
+    /// places or, where it uses significant figures, to its significant figures. Without a
+    /// configuration the default one is used.
     /// </summary>
     public class DecimalNumberToStringConverter : DocumentModelNumberToStringConverterBase
     {
@@ -18,7 +19,7 @@ namespace SoftMaxPro.Utilities.NumberFormatting
 
         protected override DocumentModelWrapper.NumberFormat BuildNumberFormater(NumberToStringConfiguration configuration)
         {
-            return new DocumentModelWrapper.NumberFormat(false, true, configuration.DecimalPlaces, false, configuration.SignificantFigures);
+            return new DocumentModelWrapper.NumberFormat(false, !configuration.UseSignificantFigures, configuration.DecimalPlaces, configuration.UseSignificantFigures, configuration.SignificantFigures);
         }
     }
 }

@@ -33,11 +33,11 @@ namespace SoftMaxPro.Readers.SettingsUI
 
             this.mSettingsModel = settingsModel;
             this.mViewModel = new ReadAreaSettingsViewModel(settingsModel);
-            // Extended-area reads select a continuous block of wells; otherwise wells are picked
-            // individually.
+            // Extended-area reads let Ctrl add wells to the current selection; otherwise each new
+            // selection replaces the last one.
             this.mPlateControl.SelectionBehavior = this.mViewModel.IsExtendedAreaSelection
-                                                       ? SelectionBehavior.Single
-                                                       : SelectionBehavior.Extended;
+                                                       ? SelectionBehavior.Extended
+                                                       : SelectionBehavior.Single;
         }
 
         #endregion
