@@ -147,8 +147,8 @@ namespace BelleRo.Acquisition
 		Failure,
 
 		// The names the background correction runners set.
-		Completed,
-		Error,
+		Completed = Success,
+		Error = Failure,
 	}
 
 	/// <summary>

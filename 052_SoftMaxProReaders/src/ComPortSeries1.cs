@@ -118,7 +118,7 @@ mBytesReceived += numBytesAvailable;
 int errorCode;
 if (CheckForErrorPattern(mBytesBuffer, mBytesReceived, numBytesAvailable, out errorCode))
 {
-SmpLogger.Trace(TraceEventId.ComPortErrors, "[ComPortS1.ReadDataIntoBuffer] Received error string pattern", "");
+SmpLogger.Trace(TraceEventId.ComPortErrors, "[ComPortS1.ReadDataIntoBuffer] Received error string pattern");
 mErrorPatternReceived = true;
 }
 }

@@ -658,7 +658,7 @@ namespace SoftMaxPro.Readers
             mSyncEvents.StopReadEvent.Set();
             this.OnReadCompleted(null);
 
-            SmpLogger.Trace(TraceEventId.ReadStop, "[VMaxModel] Stop read", "");
+            SmpLogger.Trace(TraceEventId.ReadStop, "[VMaxModel] Stop read");
             return new CommandResponse { Result = CommandResult.Success };
         }
 
@@ -1125,7 +1125,7 @@ namespace SoftMaxPro.Readers
         /// <returns>Idle if the read is finished, Shutdown if the model is being disposed, otherwise Busy</returns>
         protected override WaitResult WaitForIdle(int queryInterval, int timeout)
         {
-            SmpLogger.Trace(TraceEventId.ReadStart, "[VMaxModel.WaitForIdle]", "");
+            SmpLogger.Trace(TraceEventId.ReadStart, "[VMaxModel.WaitForIdle]");
             WaitResult success = WaitResult.NotIdle;
             // The number of checks is timeout divided by interval, for example 5000/500 gives 10
             // checks; an interval larger than the timeout gives zero checks and Busy.
@@ -1173,7 +1173,7 @@ namespace SoftMaxPro.Readers
                 this.Status = ReaderStatus.Busy;
                 return true;
             }
-            SmpLogger.Trace(TraceEventId.ReadStart, "[VMaxModel.SendSeriesStartReadCommands] Send read completed", "");
+            SmpLogger.Trace(TraceEventId.ReadStart, "[VMaxModel.SendSeriesStartReadCommands] Send read completed");
             // When setup fails the read is completed with no data and the reader returns to idle.
             this.OnReadCompleted(null);
             this.Status = ReaderStatus.Idle;

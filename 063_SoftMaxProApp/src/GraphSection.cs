@@ -521,8 +521,9 @@ namespace SoftMaxProApp
 
                     // The image is placed at the 5 unit margin from the top-left, and its size is
                     // the zoomed image size divided by the combined factors.
-                    graphImageRect = new Rect(margin, margin, zoomGraphCntrl.Image.Width / sizeFactorX, zoomGraphCntrl.Image.Height / sizeFactorY);
-                    imageSource = PrintUtility.GetGraphImageSource(zoomGraphCntrl.Image, graphImageRect);
+                    var graphImage = zoomGraphCntrl.Image;
+                    graphImageRect = new Rect(margin, margin, graphImage.Width / sizeFactorX, graphImage.Height / sizeFactorY);
+                    imageSource = PrintUtility.GetGraphImageSource(graphImage, graphImageRect);
                 }
             }
 

@@ -548,14 +548,8 @@ namespace SoftMaxProApp
         {
             foreach (AutoRecoveryFile file in filesToOpen)
             {
-                FileSelection selectedFile = new FileSelection
-                {
-                    FileName = file.FilePath,
-                    ItemGuid = file.ItemGuid,
-                    IsAutoRecover = true,
-                    UseFilebased = true
-                };
-                ShowOpenFileResult(ApplicationController.ApplicationController.DocumentController.OpenedDocuments.OpenProtocolOrDataFile(selectedFile, true));
+                FileSelection selectedFile = new FileSelection { FileName = file.FilePath, ItemGuid = file.ItemGuid, UseFilebased = true };
+                ShowOpenFileResult(ApplicationController.ApplicationController.DocumentController.OpenedDocuments.OpenAutoSaveFile(selectedFile));
             }
         }
 

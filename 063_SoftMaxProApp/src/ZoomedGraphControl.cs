@@ -52,7 +52,7 @@ namespace SoftMaxProApp
         }
 
         /// <summary>
-        /// The chart as drawn now, at its current size.
+        /// The chart as drawn now, at its current size; each read renders a new bitmap.
         /// </summary>
         public Image Image
         {

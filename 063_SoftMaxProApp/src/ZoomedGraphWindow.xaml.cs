@@ -792,13 +792,14 @@ namespace SoftMaxProApp
             pageBreakCandidates = null;
             var result = new Collection<SnapshotBitmap>();
 
+            var graphImage = this.mZoomedGraphControl.Image;
             Rect graphSourceSnapshot = new (
                 0,
                 0,
-                this.mZoomedGraphControl.Image.Width / scaleX,
-                this.mZoomedGraphControl.Image.Height / scaleY);
+                graphImage.Width / scaleX,
+                graphImage.Height / scaleY);
 
-            var graphImageSource = PrintUtility.GetGraphImageSource(this.mZoomedGraphControl.Image, graphSourceSnapshot);
+            var graphImageSource = PrintUtility.GetGraphImageSource(graphImage, graphSourceSnapshot);
 
             result.Add(new SnapshotBitmap { SourceBitmap = graphImageSource, Position = graphSourceSnapshot });
             return result;

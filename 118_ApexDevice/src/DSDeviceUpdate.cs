@@ -27,13 +27,8 @@ namespace Apex.Device
                 Columns.Add("DataVersion", typeof(int));
             }
 
-            public UpdatePackageRow AddUpdatePackageRow(string deviceName, int dataVersion)
-            {
-                var row = (UpdatePackageRow)NewRow();
-                row.ItemArray = new object[] { deviceName, dataVersion };
-                Rows.Add(row);
-                return row;
-            }
+            public UpdatePackageRow AddUpdatePackageRow(string deviceName, int dataVersion) =>
+                AddRow(deviceName, dataVersion);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new UpdatePackageRow(builder);
 

@@ -22,15 +22,9 @@ namespace Apex.Device
             Tables.Add(Unit);
             Tables.Add(EepromValue);
             Tables.Add(Dependencies);
-            AddNested("Eeprom_Unit", Eeprom, Unit, "Eeprom_Id");
-            AddNested("Eeprom_EepromValue", Eeprom, EepromValue, "Eeprom_Id");
-            AddNested("EepromValue_Dependencies", EepromValue, Dependencies, "EepromValue_Id");
-        }
-
-        private void AddNested(string name, DataTable parent, DataTable child, string key)
-        {
-            child.Columns.Add(key, typeof(int)).ColumnMapping = MappingType.Hidden;
-            Relations.Add(new DataRelation(name, parent.Columns[key], child.Columns[key]) { Nested = true });
+            TypedDataSet.AddNested(this, "Eeprom_Unit", Eeprom, Unit, "Eeprom_Id");
+            TypedDataSet.AddNested(this, "Eeprom_EepromValue", Eeprom, EepromValue, "Eeprom_Id");
+            TypedDataSet.AddNested(this, "EepromValue_Dependencies", EepromValue, Dependencies, "EepromValue_Id");
         }
 
         public EepromDataTable Eeprom { get; }
@@ -50,13 +44,8 @@ namespace Apex.Device
                 AddKey("Eeprom_Id");
             }
 
-            public EepromRow AddEepromRow(int type, DateTime date, bool complete, int version)
-            {
-                var row = (EepromRow)NewRow();
-                row.ItemArray = new object[] { type, date, complete, version, null };
-                Rows.Add(row);
-                return row;
-            }
+            public EepromRow AddEepromRow(int type, DateTime date, bool complete, int version) =>
+                AddRow(type, date, complete, version, null);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new EepromRow(builder);
 
@@ -87,13 +76,8 @@ namespace Apex.Device
                 Columns.Add("SerialNr", typeof(string));
             }
 
-            public UnitRow AddUnitRow(EepromRow parentEepromRow, int type, int version, string serialNr)
-            {
-                var row = (UnitRow)NewRow();
-                row.ItemArray = new object[] { type, version, serialNr, parentEepromRow["Eeprom_Id"] };
-                Rows.Add(row);
-                return row;
-            }
+            public UnitRow AddUnitRow(EepromRow parentEepromRow, int type, int version, string serialNr) =>
+                AddRow(type, version, serialNr, parentEepromRow["Eeprom_Id"]);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new UnitRow(builder);
 
@@ -120,13 +104,8 @@ namespace Apex.Device
                 AddKey("EepromValue_Id");
             }
 
-            public EepromValueRow AddEepromValueRow(EepromRow parentEepromRow, int address, int value)
-            {
-                var row = (EepromValueRow)NewRow();
-                row.ItemArray = new object[] { address, value, null, parentEepromRow["Eeprom_Id"] };
-                Rows.Add(row);
-                return row;
-            }
+            public EepromValueRow AddEepromValueRow(EepromRow parentEepromRow, int address, int value) =>
+                AddRow(address, value, null, parentEepromRow["Eeprom_Id"]);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new EepromValueRow(builder);
 

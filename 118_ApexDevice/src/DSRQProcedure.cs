@@ -31,13 +31,8 @@ namespace Apex.Device
                 Columns.Add("SerialNr", typeof(string));
             }
 
-            public RQProcedureRow AddRQProcedureRow(string customer, string engineer, string rma, string reason, string instrument, string serialNr)
-            {
-                var row = (RQProcedureRow)NewRow();
-                row.ItemArray = new object[] { customer, engineer, rma, reason, instrument, serialNr };
-                Rows.Add(row);
-                return row;
-            }
+            public RQProcedureRow AddRQProcedureRow(string customer, string engineer, string rma, string reason, string instrument, string serialNr) =>
+                AddRow(customer, engineer, rma, reason, instrument, serialNr);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new RQProcedureRow(builder);
 

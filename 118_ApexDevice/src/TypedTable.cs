@@ -33,5 +33,32 @@ namespace Apex.Device
             PrimaryKey = new[] { id };
             return id;
         }
+
+        /// <summary>
+        /// Adds a row holding the given values, one per column in column order.
+        /// </summary>
+        protected TRow AddRow(params object[] values)
+        {
+            var row = (TRow)NewRow();
+            row.ItemArray = values;
+            Rows.Add(row);
+            return row;
+        }
+    }
+
+    /// <summary>
+    /// Relations of the typed data sets.
+    /// </summary>
+    internal static class TypedDataSet
+    {
+        /// <summary>
+        /// Nests the child table under the parent: the child gets a hidden key column of the parent's
+        /// key name, related to the parent's key column.
+        /// </summary>
+        public static void AddNested(DataSet dataSet, string name, DataTable parent, DataTable child, string key)
+        {
+            child.Columns.Add(key, typeof(int)).ColumnMapping = MappingType.Hidden;
+            dataSet.Relations.Add(new DataRelation(name, parent.Columns[key], child.Columns[key]) { Nested = true });
+        }
     }
 }

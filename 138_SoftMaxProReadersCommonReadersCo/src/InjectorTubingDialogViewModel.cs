@@ -31,7 +31,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _selectedPmtPair = value;
-                OnPropertyChanged(nameof(SelectedPmtPair));
+                OnPropertyChanged();
             }
         }
     }

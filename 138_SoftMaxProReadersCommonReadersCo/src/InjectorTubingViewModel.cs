@@ -77,7 +77,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pmtName = value;
-                OnPropertyChanged(nameof(PmtName));
+                OnPropertyChanged();
             }
         }
 
@@ -88,7 +88,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInjPAvailable = value;
-                OnPropertyChanged(nameof(IsInjPAvailable));
+                OnPropertyChanged();
             }
         }
 
@@ -98,7 +98,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorLifeVolume = value;
-                OnPropertyChanged(nameof(PInjectorLifeVolume));
+                OnPropertyChanged();
             }
         }
 
@@ -108,7 +108,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorUsedVolume = value;
-                OnPropertyChanged(nameof(PInjectorUsedVolume));
+                OnPropertyChanged();
             }
         }
 
@@ -118,7 +118,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorTubeLifeLeft = value;
-                OnPropertyChanged(nameof(PInjectorTubeLifeLeft));
+                OnPropertyChanged();
             }
         }
 
@@ -128,7 +128,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _pInjectorStepsPerMicroLiter = value;
-                OnPropertyChanged(nameof(PInjectorStepsPerMicroLiter));
+                OnPropertyChanged();
                 // Update the underlying data of InjectorTubeInfo[][] array with data.
                 _mInjectorTubingInfos[_mPmtIndex, InjPIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
             }
@@ -142,7 +142,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInjMAvailable = value;
-                OnPropertyChanged(nameof(IsInjMAvailable));
+                OnPropertyChanged();
             }
         }
 
@@ -152,7 +152,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorLifeVolume = value;
-                OnPropertyChanged(nameof(MInjectorLifeVolume));
+                OnPropertyChanged();
             }
         }
 
@@ -162,7 +162,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorUsedVolume = value;
-                OnPropertyChanged(nameof(MInjectorUsedVolume));
+                OnPropertyChanged();
             }
         }
 
@@ -172,7 +172,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorTubeLifeLeft = value;
-                OnPropertyChanged(nameof(MInjectorTubeLifeLeft));
+                OnPropertyChanged();
             }
         }
 
@@ -182,7 +182,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _mInjectorStepsPerMicroLiter = value;
-                OnPropertyChanged(nameof(MInjectorStepsPerMicroLiter));
+                OnPropertyChanged();
                 // Update the underlying data of InjectorTubeInfo[][] array with data.
                 _mInjectorTubingInfos[_mPmtIndex, InjMIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
             }

@@ -129,7 +129,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
         /// </summary>
         private void PrimeCompleted(object obj)
         {
-            SmpLogger.Trace(TraceEventId.Readers,"Prime completed...", "");
+            SmpLogger.Trace(TraceEventId.Readers,"Prime completed...");
             IsOperationRunning = false;
             IsPrimeEnabled = true;
         }
@@ -144,7 +144,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isOperationRunning = value;
-                OnPropertyChanged(nameof(IsOperationRunning));
+                OnPropertyChanged();
             }
         }
         
@@ -154,7 +154,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInError = value;
-                OnPropertyChanged(nameof(IsInError));
+                OnPropertyChanged();
                 // Leaving the error state re-enables Prime only if no operation is running.
                 IsPrimeEnabled = !IsInError;
             }
@@ -168,7 +168,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
                 // Prime can never be enabled while an operation is running, whatever value is
                 // assigned.
                 _isPrimeEnabled = (value && !IsOperationRunning);
-                OnPropertyChanged(nameof(IsPrimeEnabled));
+                OnPropertyChanged();
             }
         }
 
@@ -178,7 +178,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _numberOfInjections = value;
-                OnPropertyChanged(nameof(NumberOfInjections));
+                OnPropertyChanged();
             }
         }
         
@@ -189,7 +189,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _primeSpeed = value;
-                OnPropertyChanged(nameof(PrimeSpeed));
+                OnPropertyChanged();
             }
         }
         #endregion

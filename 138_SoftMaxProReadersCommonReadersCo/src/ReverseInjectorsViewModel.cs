@@ -92,7 +92,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 
         private void ReverseCompleted(object obj)
         {
-            SmpLogger.Trace(TraceEventId.Readers,"Reverse completed...", "");
+            SmpLogger.Trace(TraceEventId.Readers,"Reverse completed...");
             // Cleared before re-enabling, since IsReverseEnabled refuses true while running.
             IsOperationRunning = false;
             IsReverseEnabled = true;
@@ -108,7 +108,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isOperationRunning = value;
-                OnPropertyChanged(nameof(IsOperationRunning));
+                OnPropertyChanged();
             }
         }
         
@@ -118,7 +118,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isInError = value;
-                OnPropertyChanged(nameof(IsInError));
+                OnPropertyChanged();
                 // The running check is repeated here though the setter applies it too.
                 IsReverseEnabled = !IsInError && !IsOperationRunning;
             }
@@ -130,7 +130,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _isReverseEnabled = (value && !IsOperationRunning);
-                OnPropertyChanged(nameof(IsReverseEnabled));
+                OnPropertyChanged();
             }
         }
 
@@ -140,7 +140,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             set
             {
                 _numberOfInjections = value;
-                OnPropertyChanged(nameof(NumberOfInjections));
+                OnPropertyChanged();
             }
         }
         #endregion

@@ -1091,7 +1091,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         public override void InstrumentPollingThread()
         {
-            SmpLogger.Trace(TraceEventId.Polling, "[Flex3Model.PollingThread] ***** Polling thread started", string.Empty);
+            SmpLogger.Trace(TraceEventId.Polling, "[Flex3Model.PollingThread] ***** Polling thread started");
 
             while (true)
             {
@@ -1211,7 +1211,7 @@ namespace SoftMaxPro.ReadersFlex3
                     }
                 }
             }
-            SmpLogger.Trace(TraceEventId.Warning, string.Format("[Flex3Model.PollingThread] Exit thread: {0}", Status), string.Empty);
+            SmpLogger.Trace(TraceEventId.Warning, string.Format("[Flex3Model.PollingThread] Exit thread: {0}", Status));
         }
 
         private void LogFluidicTimingRecord(FluidicStatus oldFluidicStatus)

@@ -1504,13 +1504,10 @@ namespace SoftMaxPro.AutomationServer
                     {
                         if (!HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString()))
                         {
-                            if (!HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString()))
-                            {
-                                mCommandSuccessful = false;
-                                mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
-                                mCommandObject.Resume(cTimeout);
-                                return;
-                            }
+                            mCommandSuccessful = false;
+                            mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
+                            mCommandObject.Resume(cTimeout);
+                            return;
                         }
                     }
 					var fileSelection = new FileSelection

@@ -838,7 +838,7 @@ namespace ReadersFlex3SettingComponentsTest
         /// This will test the non flex transfer calculations
         /// </summary>
         [Test]
-        [Apartment(System.Threading.ApartmentState.STA)]
+        [RequiresSTA]
         public void CalculateCompoundTransferMinimumDispenseTimes_NonFlexTest()
         {
             TestMinimumCalculationsInDataFile(@"TestData\FlexReads\TestNonFlexTrans.pda");

@@ -1,6 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using System.ComponentModel;
+using System.Runtime.CompilerServices;
 
 
 namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
@@ -61,7 +62,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         /// Wrapper PropertyChanged event to expose to derived class
         /// </summary>
         /// <param name="name">name of the property that has been modified.</param>
-        protected void OnPropertyChanged(string name)
+        protected void OnPropertyChanged([CallerMemberName] string name = null)
         {
             // The handler is read twice, so an unsubscribe from another thread between the test
             // and the call can leave it null.

@@ -320,17 +320,20 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
             // If the current read order is not one the detect method supports, it is replaced. The
             // checks run Endpoint, Kinetic, Spectral, so the last supported mode wins.
-            if (mSetting.DetectMethod != null
-                && (mSetting.DetectMethod.AllModes & ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder) == 0)
+            if (mSetting.DetectMethod != null)
             {
-                if ((mSetting.DetectMethod.AllModes & ProcModes.Endpoint) != 0)
-                    ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder = ProcModes.Endpoint;
+                var moreSettings = (ParadigmMoreSettings)mSetting.MoreSettings;
+                if ((mSetting.DetectMethod.AllModes & moreSettings.ReadOrder) == 0)
+                {
+                    if ((mSetting.DetectMethod.AllModes & ProcModes.Endpoint) != 0)
+                        moreSettings.ReadOrder = ProcModes.Endpoint;
 
-                if ((mSetting.DetectMethod.AllModes & ProcModes.Kinetic) != 0)
-                    ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder = ProcModes.Kinetic;
+                    if ((mSetting.DetectMethod.AllModes & ProcModes.Kinetic) != 0)
+                        moreSettings.ReadOrder = ProcModes.Kinetic;
 
-                if ((mSetting.DetectMethod.AllModes & ProcModes.Spectral) != 0)
-                    ((ParadigmMoreSettings)mSetting.MoreSettings).ReadOrder = ProcModes.Spectral;
+                    if ((mSetting.DetectMethod.AllModes & ProcModes.Spectral) != 0)
+                        moreSettings.ReadOrder = ProcModes.Spectral;
+                }
             }
 
             var startSweep = 0d;

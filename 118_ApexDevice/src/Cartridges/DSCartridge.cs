@@ -28,18 +28,12 @@ namespace Apex.Device.Cartridges
             Tables.Add(Filter);
             Tables.Add(FilterSet);
             Tables.Add(FilterPos);
-            AddNested("Cartridge_Parameter", Cartridge, Parameter, "Cartridge_Id");
-            AddNested("Cartridge_InCartrigdeParameter", Cartridge, InCartrigdeParameter, "Cartridge_Id");
-            AddNested("Cartridge_CompatibleWith", Cartridge, CompatibleWith, "Cartridge_Id");
-            AddNested("Cartridge_Filter", Cartridge, Filter, "Cartridge_Id");
-            AddNested("Cartridge_FilterSet", Cartridge, FilterSet, "Cartridge_Id");
-            AddNested("FilterSet_FilterPos", FilterSet, FilterPos, "FilterSet_Id");
-        }
-
-        private void AddNested(string name, DataTable parent, DataTable child, string key)
-        {
-            child.Columns.Add(key, typeof(int)).ColumnMapping = MappingType.Hidden;
-            Relations.Add(new DataRelation(name, parent.Columns[key], child.Columns[key]) { Nested = true });
+            TypedDataSet.AddNested(this, "Cartridge_Parameter", Cartridge, Parameter, "Cartridge_Id");
+            TypedDataSet.AddNested(this, "Cartridge_InCartrigdeParameter", Cartridge, InCartrigdeParameter, "Cartridge_Id");
+            TypedDataSet.AddNested(this, "Cartridge_CompatibleWith", Cartridge, CompatibleWith, "Cartridge_Id");
+            TypedDataSet.AddNested(this, "Cartridge_Filter", Cartridge, Filter, "Cartridge_Id");
+            TypedDataSet.AddNested(this, "Cartridge_FilterSet", Cartridge, FilterSet, "Cartridge_Id");
+            TypedDataSet.AddNested(this, "FilterSet_FilterPos", FilterSet, FilterPos, "FilterSet_Id");
         }
 
         public CartridgeDataTable Cartridge { get; }
@@ -76,17 +70,9 @@ namespace Apex.Device.Cartridges
 
             public CartridgeRow AddCartridgeRow(int type, int version, string name, int nrOfPMTs, int slotAffinity, int levels,
                 int slotsNeeded, string labelSerialNr, string descriptiveName, bool manualInstall, string serialNr, int plateFormats,
-                string iconName, string commercialGroupKey, bool extendedEEPROM, bool isBuiltIn, bool isHidden)
-            {
-                var row = (CartridgeRow)NewRow();
-                row.ItemArray = new object[]
-                {
-                    type, version, name, nrOfPMTs, slotAffinity, levels, slotsNeeded, labelSerialNr, descriptiveName, manualInstall,
-                    serialNr, plateFormats, iconName, commercialGroupKey, extendedEEPROM, isBuiltIn, isHidden, null
-                };
-                Rows.Add(row);
-                return row;
-            }
+                string iconName, string commercialGroupKey, bool extendedEEPROM, bool isBuiltIn, bool isHidden) =>
+                AddRow(type, version, name, nrOfPMTs, slotAffinity, levels, slotsNeeded, labelSerialNr, descriptiveName, manualInstall,
+                    serialNr, plateFormats, iconName, commercialGroupKey, extendedEEPROM, isBuiltIn, isHidden, null);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new CartridgeRow(builder);
 

@@ -22,15 +22,9 @@ namespace Apex.Device.Cartridges
             Tables.Add(Cartridges);
             Tables.Add(Cartridge);
             Tables.Add(FilterSet);
-            AddNested("Technique_Cartridges", Technique, Cartridges, "Technique_Id");
-            AddNested("Cartridges_Cartridge", Cartridges, Cartridge, "Cartridges_Id");
-            AddNested("Cartridge_FilterSet", Cartridge, FilterSet, "Cartridge_Id");
-        }
-
-        private void AddNested(string name, DataTable parent, DataTable child, string key)
-        {
-            child.Columns.Add(key, typeof(int)).ColumnMapping = MappingType.Hidden;
-            Relations.Add(new DataRelation(name, parent.Columns[key], child.Columns[key]) { Nested = true });
+            TypedDataSet.AddNested(this, "Technique_Cartridges", Technique, Cartridges, "Technique_Id");
+            TypedDataSet.AddNested(this, "Cartridges_Cartridge", Cartridges, Cartridge, "Cartridges_Id");
+            TypedDataSet.AddNested(this, "Cartridge_FilterSet", Cartridge, FilterSet, "Cartridge_Id");
         }
 
         public TechniqueDataTable Technique { get; }

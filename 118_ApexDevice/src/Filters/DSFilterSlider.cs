@@ -41,13 +41,8 @@ namespace Apex.Device.Filters
 
             public void AddMeasFilterSliderRow(MeasFilterSliderRow row) => Rows.Add(row);
 
-            public MeasFilterSliderRow AddMeasFilterSliderRow(int id, string name, int type, bool isStandard)
-            {
-                var row = NewMeasFilterSliderRow();
-                row.ItemArray = new object[] { null, id, name, type, isStandard };
-                Rows.Add(row);
-                return row;
-            }
+            public MeasFilterSliderRow AddMeasFilterSliderRow(int id, string name, int type, bool isStandard) =>
+                AddRow(null, id, name, type, isStandard);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new MeasFilterSliderRow(builder);
 
@@ -91,13 +86,8 @@ namespace Apex.Device.Filters
             public void AddFilterRow(FilterRow row) => Rows.Add(row);
 
             public FilterRow AddFilterRow(int position, int applyTo, ushort wl, string name, int bandwidth,
-                MeasFilterSliderRow parentMeasFilterSliderRow, bool isStandard, bool fixPosition, string mdNumber)
-            {
-                var row = NewFilterRow();
-                row.ItemArray = new object[] { position, applyTo, wl, name, bandwidth, parentMeasFilterSliderRow.Index, isStandard, fixPosition, mdNumber };
-                Rows.Add(row);
-                return row;
-            }
+                MeasFilterSliderRow parentMeasFilterSliderRow, bool isStandard, bool fixPosition, string mdNumber) =>
+                AddRow(position, applyTo, wl, name, bandwidth, parentMeasFilterSliderRow.Index, isStandard, fixPosition, mdNumber);
 
             protected override DataRow NewRowFromBuilder(DataRowBuilder builder) => new FilterRow(builder);
 

@@ -188,6 +188,14 @@ namespace Apex.Device.Methods
             }
         }
 
+        protected virtual bool ReadsFromTop {
+            get { return MeasTech == MeasureTech.Top; }
+        }
+
+        protected virtual string FilterPart() {
+            return Fluoro.GetFilterParams(this, _instr);
+        }
+
         public override string[] GetCommands(int x,int y,int ordTempl,int ordKin){
             int intTimeSignificant;
             int intTimeExp;
@@ -196,8 +204,8 @@ namespace Apex.Device.Methods
             // zeros are fixed fields.
             return new string[] { String.Format(
                 "FICONST {0} {1} {2} {3} {4} 0 0 {5} {6} {7} {8} {9} {10} {11} INFO",
-                MeasTech == MeasureTech.Top ? "T" : "B", Fluoro.GetMeasureID(this), 
-                Fluoro.GetFilterParams(this, _instr), Fluoro.GetCommandParameter(x, y, _lay.Orientation, ProcessMode), 
+                ReadsFromTop ? "T" : "B", Fluoro.GetMeasureID(this), 
+                FilterPart(), Fluoro.GetCommandParameter(x, y, _lay.Orientation, ProcessMode), 
                 Fluoro.GetDetectAreaParams(this), intTimeSignificant, intTimeExp,
                 Fluoro.GetCommandParameter(ProcessMode, _lay.Orientation,(IDetectMethod)this), 
                 ordTempl,ordKin,Fluoro.GetKineticIntervalPar(this), Fluoro.GetCommandParameter(ResultType))

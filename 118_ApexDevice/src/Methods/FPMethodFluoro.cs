@@ -27,13 +27,8 @@ namespace Apex.Device.Methods
             }
         }
 
-        public override string[] GetCommands(int x, int y, int ordTempl, int ordKin)
-        {
-            // The base command marks every technique but FI top as a bottom read (B); polarization
-            // is read from the top.
-            string[] cmds = base.GetCommands(x, y, ordTempl, ordKin);
-            cmds[0] = "FICONST T" + cmds[0].Substring("FICONST B".Length);
-            return cmds;
-        }
+        // The base reads every technique but FI top from the bottom; polarization is read from the
+        // top.
+        protected override bool ReadsFromTop { get { return true; } }
     }
 }

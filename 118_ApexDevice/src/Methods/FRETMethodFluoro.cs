@@ -41,23 +41,16 @@ namespace Apex.Device.Methods
             get { return new string[] { GetEmWLValueName(Parameters[1]), GetEmWLValueName(Parameters[3]) }; }
         }
 
-        public override string[] GetCommands(int x, int y, int ordTempl, int ordKin)
+        protected override bool ReadsFromTop { get { return true; } }
+
+        protected override string FilterPart()
         {
-            int intTimeSignificant;
-            int intTimeExp;
-            Fluoro.TranslateTime((double)Parameters[2].Value, out intTimeSignificant, out intTimeExp);
             Fluoro f = _instr as Fluoro;
             // The filter field carries three wavelengths: the excitation, then both emissions.
-            string filters = string.Format("3 {0} {1} {2}",
+            return string.Format("3 {0} {1} {2}",
                 Fluoro.GetWavelength(Parameters[0], f, FilterType.Excitation, FilterTech),
                 Fluoro.GetWavelength(Parameters[1], f, FilterType.Emission, FilterTech),
                 Fluoro.GetWavelength(Parameters[3], f, FilterType.Emission, FilterTech));
-            return new string[] { String.Format(
-                "FICONST T {0} {1} {2} {3} 0 0 {4} {5} {6} {7} {8} {9} {10} INFO",
-                Fluoro.GetMeasureID(this), filters, Fluoro.GetCommandParameter(x, y, _lay.Orientation, ProcessMode),
-                Fluoro.GetDetectAreaParams(this), intTimeSignificant, intTimeExp,
-                Fluoro.GetCommandParameter(ProcessMode, _lay.Orientation, (IDetectMethod)this),
-                ordTempl, ordKin, Fluoro.GetKineticIntervalPar(this), Fluoro.GetCommandParameter(ResultType)) };
         }
     }
 }

@@ -20,14 +20,8 @@ namespace Apex.Device.Modules
             Tables.Add(Device);
             Tables.Add(UpdateUnit);
             Tables.Add(UpdateModule);
-            AddNested("Device_UpdateUnit", Device, UpdateUnit, "Device_Id");
-            AddNested("UpdateUnit_UpdateModule", UpdateUnit, UpdateModule, "UpdateUnit_Id");
-        }
-
-        private void AddNested(string name, DataTable parent, DataTable child, string key)
-        {
-            child.Columns.Add(key, typeof(int)).ColumnMapping = MappingType.Hidden;
-            Relations.Add(new DataRelation(name, parent.Columns[key], child.Columns[key]) { Nested = true });
+            TypedDataSet.AddNested(this, "Device_UpdateUnit", Device, UpdateUnit, "Device_Id");
+            TypedDataSet.AddNested(this, "UpdateUnit_UpdateModule", UpdateUnit, UpdateModule, "UpdateUnit_Id");
         }
 
         public DeviceDataTable Device { get; }
