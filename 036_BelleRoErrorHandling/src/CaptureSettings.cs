@@ -5,8 +5,9 @@ using System.IO;
 namespace BelleRo.ErrorHandling
 {
   /// <summary>
-  /// Keeps copies of settings files for diagnosis: a snapshot holds the file's content as it is when
-  /// captured, a deferred capture holds the path so the file is read as it is later on.
+  /// Notes settings files for diagnosis under capture names: a snapshot notes a file's path only if
+  /// the file exists when captured, a deferred capture notes the path whether or not the file exists
+  /// yet. No file is read here.
   /// </summary>
   public class CaptureSettings
   {
@@ -24,17 +25,16 @@ namespace BelleRo.ErrorHandling
     }
 
     /// <summary>
-    /// Copies the file's content now, under the capture name; a file that does not exist yet is not
+    /// Notes the file under the capture name if it exists now; a file that does not exist yet is not
     /// captured.
     /// </summary>
     public void CaptureFileSnapshot(string filePath, string captureName)
     {
       if (File.Exists(filePath))
       {
-        string content = File.ReadAllText(filePath);
         lock (_syncObject)
         {
-          _snapshots[captureName] = content;
+          _snapshots[captureName] = filePath;
         }
       }
     }

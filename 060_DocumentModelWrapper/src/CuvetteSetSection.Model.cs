@@ -23,12 +23,12 @@ namespace DocumentModelWrapper
 
         public void SetMask(UInt16 cuvetteId, Boolean isMasked)
         {
-            Module1.SetSampleContainerMask((SampleModel.CSampleContainerSection*)mModelObject, cuvetteId, 0, isMasked);
+            SampleContainerSectionModel.SetMask(GetSampleContainerSection(), cuvetteId, 0, isMasked);
         }
 
         public Boolean IsMasked(UInt16 cuvetteId)
         {
-            return Module1.IsSampleContainerMasked((SampleModel.CSampleContainerSection*)mModelObject, cuvetteId, 0);
+            return Module1.IsSampleContainerMasked(GetSampleContainerSection(), cuvetteId, 0);
         }
 
         /// <summary>
@@ -42,31 +42,22 @@ namespace DocumentModelWrapper
 
         public void GetVMaxResults(UInt16 rowIndex, UInt16 colIndex, VMaxResults results)
         {
-            CVMaxResults native;
-            Module1.GetSampleContainerVMaxResults((SampleModel.CSampleContainerSection*)mModelObject, rowIndex, colIndex, &native);
-            results.CopyFrom(&native);
+            SampleContainerSectionModel.GetVMaxResults(GetSampleContainerSection(), rowIndex, colIndex, results);
         }
 
         public DoubleRange GetValueRange()
         {
-            return GetRange(0, 0);
+            return SampleContainerSectionModel.GetRange(GetSampleContainerSection(), 0, 0);
         }
 
         public DoubleRange GetRefRange()
         {
-            return GetRange(4, 0);
+            return SampleContainerSectionModel.GetRange(GetSampleContainerSection(), 4, 0);
         }
 
         public DoubleRange GetTemperatureRange(UInt16 cuvetteIndex)
         {
-            return GetRange(3, cuvetteIndex);
-        }
-
-        private DoubleRange GetRange(int kind, int cuvetteIndex)
-        {
-            double min, max;
-            Module1.GetSampleContainerRange((SampleModel.CSampleContainerSection*)mModelObject, kind, cuvetteIndex, &min, &max);
-            return new DoubleRange(min, max);
+            return SampleContainerSectionModel.GetRange(GetSampleContainerSection(), 3, cuvetteIndex);
         }
     }
 }

@@ -98,7 +98,7 @@ namespace DocumentModelWrapper
 
         public bool AddExplicitFunctionDescriptor(ExplicitFunctionDescriptor descriptor)
         {
-            return AddDescriptor(mExplicitFunctionDescriptors, descriptor, descriptor.Name);
+            return AddDescriptor(mExplicitFunctionDescriptors, descriptor, d => d.Name);
         }
 
         public Dictionary<string, string> SetExplicitFunctionDescriptors(IEnumerable<ExplicitFunctionDescriptor> descriptors)
@@ -118,7 +118,7 @@ namespace DocumentModelWrapper
 
         public bool AddImplicitFunctionDescriptor(FunctionDescriptor descriptor)
         {
-            return AddDescriptor(mImplicitFunctionDescriptors, descriptor, descriptor.Name);
+            return AddDescriptor(mImplicitFunctionDescriptors, descriptor, d => d.Name);
         }
 
         public Dictionary<string, string> SetImplicitFunctionDescriptors(IEnumerable<FunctionDescriptor> descriptors)
@@ -138,7 +138,7 @@ namespace DocumentModelWrapper
 
         public bool AddDifferentialFunctionDescriptor(DifferentialFunctionDescriptor descriptor)
         {
-            return AddDescriptor(mDifferentialFunctionDescriptors, descriptor, descriptor.Name);
+            return AddDescriptor(mDifferentialFunctionDescriptors, descriptor, d => d.Name);
         }
 
         public Dictionary<string, string> SetDifferentialFunctionDescriptors(IEnumerable<DifferentialFunctionDescriptor> descriptors)
@@ -149,9 +149,10 @@ namespace DocumentModelWrapper
         /// <summary>
         /// Adds the descriptor unless one of the same name is already kept.
         /// </summary>
-        private static bool AddDescriptor<T>(ObservableCollection<T> kept, T descriptor, string name)
+        private static bool AddDescriptor<T>(ObservableCollection<T> kept, T descriptor, Func<T, string> getName)
         {
-            if (kept.Cast<object>().Any(d => string.Equals(NameOf(d), name, StringComparison.Ordinal)))
+            string name = getName(descriptor);
+            if (kept.Any(d => string.Equals(getName(d), name, StringComparison.Ordinal)))
                 return false;
             kept.Add(descriptor);
             return true;
@@ -164,16 +165,8 @@ namespace DocumentModelWrapper
         private static Dictionary<string, string> MergeDescriptors<T>(ObservableCollection<T> kept, IEnumerable<T> descriptors, Func<T, string> getName)
         {
             foreach (T descriptor in descriptors.ToList())
-                AddDescriptor(kept, descriptor, getName(descriptor));
+                AddDescriptor(kept, descriptor, getName);
             return new Dictionary<string, string>();
-        }
-
-        private static string NameOf(object descriptor)
-        {
-            var function = descriptor as FunctionDescriptor;
-            if (function != null) return function.Name;
-            var differential = descriptor as DifferentialFunctionDescriptor;
-            return differential != null ? differential.Name : null;
         }
     }
 }

@@ -52,41 +52,32 @@ namespace DocumentModelWrapper
 
         public void SetMask(UInt16 rowIndex, UInt16 colIndex, Boolean isMasked)
         {
-            Module1.SetSampleContainerMask((SampleModel.CSampleContainerSection*)mModelObject, rowIndex, colIndex, isMasked);
+            SampleContainerSectionModel.SetMask(GetSampleContainerSection(), rowIndex, colIndex, isMasked);
         }
 
         public void GetVMaxResults(UInt16 rowIndex, UInt16 colIndex, VMaxResults results)
         {
-            CVMaxResults native;
-            Module1.GetSampleContainerVMaxResults((SampleModel.CSampleContainerSection*)mModelObject, rowIndex, colIndex, &native);
-            results.CopyFrom(&native);
+            SampleContainerSectionModel.GetVMaxResults(GetSampleContainerSection(), rowIndex, colIndex, results);
         }
 
         public DoubleRange GetValueRange()
         {
-            return GetRange(0);
+            return SampleContainerSectionModel.GetRange(GetSampleContainerSection(), 0, 0);
         }
 
         public DoubleRange GetValueBRange()
         {
-            return GetRange(1);
+            return SampleContainerSectionModel.GetRange(GetSampleContainerSection(), 1, 0);
         }
 
         public DoubleRange GetTimeRange()
         {
-            return GetRange(2);
+            return SampleContainerSectionModel.GetRange(GetSampleContainerSection(), 2, 0);
         }
 
         public DoubleRange GetTemperatureRange()
         {
-            return GetRange(3);
-        }
-
-        private DoubleRange GetRange(int kind)
-        {
-            double min, max;
-            Module1.GetSampleContainerRange((SampleModel.CSampleContainerSection*)mModelObject, kind, 0, &min, &max);
-            return new DoubleRange(min, max);
+            return SampleContainerSectionModel.GetRange(GetSampleContainerSection(), 3, 0);
         }
 
         /// <summary>

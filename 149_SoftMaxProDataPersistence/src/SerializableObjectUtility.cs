@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using GALRARIX.CommonComponents.ReaderWriter;
 using GALRARIX.Utilities;
 
@@ -24,38 +22,6 @@ namespace SoftMaxPro.DataPersistence
             long lastIndex;
             var serializableObject = sectionReader.GetElement(elementName, 0, out lastIndex);
             return serializableObject == null ? default(T) : serializableObject.ReadItem<T>();
-        }
-
-        /// <summary>
-        /// Writes the item with no description; it is read back by position.
-        /// </summary>
-        public static void WriteItem(this ISectionWriter sectionWriter, object item)
-        {
-            SerializableObjectUtilities.WriteItem(sectionWriter, item, string.Empty);
-        }
-
-        /// <summary>
-        /// Writes the list with no description; it is read back by position.
-        /// </summary>
-        public static void WriteList<T>(this ISectionWriter sectionWriter, IEnumerable<T> valuesList)
-        {
-            SerializableObjectUtilities.WriteList(sectionWriter, valuesList, string.Empty);
-        }
-
-        /// <summary>
-        /// Reads the bytes of a list element.
-        /// </summary>
-        public static byte[] ReadBytes(this IElement rootListElement)
-        {
-            return SerializableObjectUtilities.ReadBytes(rootListElement);
-        }
-
-        /// <summary>
-        /// Reads the item as the given concrete type.
-        /// </summary>
-        public static T ReadItemOfParticularType<T>(this IElement rootElement, Type itemType)
-        {
-            return SerializableObjectUtilities.ReadItemOfParticularType<T>(rootElement, itemType);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 
 namespace GALRARIX.CommonComponents.ReaderWriter
@@ -10,7 +11,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
     {
         #region Write Extensions
 
-        public static void WriteItem(this ISectionWriter sectionWriter, object item, string description)
+        public static void WriteItem(this ISectionWriter sectionWriter, object item, string description = "")
         {
             SerializableObjectUtilities.WriteItem(sectionWriter, item, description);
         }
@@ -20,7 +21,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             SerializableObjectUtilities.WriteListItem(sectionWriter, item, description);
         }
 
-        public static void WriteList<T>(this ISectionWriter sectionWriter, IEnumerable<T> valuesList, string description)
+        public static void WriteList<T>(this ISectionWriter sectionWriter, IEnumerable<T> valuesList, string description = "")
         {
             SerializableObjectUtilities.WriteList(sectionWriter, valuesList, description);
         }
@@ -32,6 +33,11 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         public static T ReadItem<T>(this IElement rootElement)
         {
             return SerializableObjectUtilities.ReadItem<T>(rootElement);
+        }
+
+        public static T ReadItemOfParticularType<T>(this IElement rootElement, Type itemType)
+        {
+            return SerializableObjectUtilities.ReadItemOfParticularType<T>(rootElement, itemType);
         }
 
         public static double[] ReadListItem(this IElement rootElement)
@@ -57,6 +63,11 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         public static ICollection<TCollectionElement> ReadItemList<TCollectionElement, TElementImplementation>(this IElement rootListElement)
         {
             return SerializableObjectUtilities.ReadItemList<TCollectionElement, TElementImplementation>(rootListElement);
+        }
+
+        public static byte[] ReadBytes(this IElement rootListElement)
+        {
+            return SerializableObjectUtilities.ReadBytes(rootListElement);
         }
 
         #endregion Read Extensions

@@ -1,43 +1,22 @@
 using System;
-using System.Windows.Input;
 
 namespace GALRARIX.SoftMaxProGxP.Commands
 {
     /// <summary>
-    /// A command that relays Execute and CanExecute to the delegates the view model gives it. With
-    /// no canExecute delegate the command can always execute; CanExecuteChanged follows WPF's
+    /// The common WPF library's relay command under the name the GxP view models use: with no
+    /// canExecute delegate the command can always execute; CanExecuteChanged follows WPF's
     /// CommandManager.RequerySuggested.
     /// </summary>
-    public class RelayCommand : ICommand
+    public class RelayCommand : GALRARIX.SoftMaxPro.CommonWpfLibrary.RelayCommand
     {
-        private readonly Action<object> mExecute;
-        private readonly Predicate<object> mCanExecute;
-
         public RelayCommand(Action<object> execute)
-            : this(execute, null)
+            : base(execute)
         {
         }
 
         public RelayCommand(Action<object> execute, Predicate<object> canExecute)
+            : base(execute, canExecute)
         {
-            mExecute = execute;
-            mCanExecute = canExecute;
-        }
-
-        public event EventHandler CanExecuteChanged
-        {
-            add { CommandManager.RequerySuggested += value; }
-            remove { CommandManager.RequerySuggested -= value; }
-        }
-
-        public bool CanExecute(object parameter)
-        {
-            return mCanExecute == null || mCanExecute(parameter);
-        }
-
-        public void Execute(object parameter)
-        {
-            mExecute(parameter);
         }
     }
 }

@@ -483,12 +483,20 @@ namespace SoftMaxPro.Import.ReaderSettings
             }
             else
             {
-                for (var row = 0; row < PlateNumberOfRows; row++)
+                SelectWholePlate();
+            }
+        }
+
+        /// <summary>
+        /// Adds every well of the plate to the read area in row-major order.
+        /// </summary>
+        private void SelectWholePlate()
+        {
+            for (var row = 0; row < PlateNumberOfRows; row++)
+            {
+                for (var column = 0; column < PlateNumberOfColumns; column++)
                 {
-                    for (var column = 0; column < PlateNumberOfColumns; column++)
-                    {
-                        _wellsToRead.Add(new RowColumn(row, column));
-                    }
+                    _wellsToRead.Add(new RowColumn(row, column));
                 }
             }
         }
@@ -854,13 +862,7 @@ namespace SoftMaxPro.Import.ReaderSettings
             PlateNumberOfRows = (int)Math.Round(Math.Sqrt(plateSize * 2 / 3.0));
             PlateNumberOfColumns = plateSize / PlateNumberOfRows;
             _wellsToRead = new List<RowColumn>();
-            for (var row = 0; row < PlateNumberOfRows; row++)
-            {
-                for (var column = 0; column < PlateNumberOfColumns; column++)
-                {
-                    _wellsToRead.Add(new RowColumn(row, column));
-                }
-            }
+            SelectWholePlate();
         }
 
         public void SetReadMode(ReadMode readMode)
