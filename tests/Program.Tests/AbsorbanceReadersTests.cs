@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using GALRARIX.DeviceInterface;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
@@ -16,31 +14,8 @@ namespace Program.Tests
     /// factory that lists them need WPF at run time, so they are not loaded here.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class AbsorbanceReadersTests : IDisposable
+    public class AbsorbanceReadersTests : BuiltInPlatesTestBase
     {
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
-        public AbsorbanceReadersTests()
-        {
-            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "AbsorbanceReadersTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
-        private static SerialCommandResponse Send(Communication port, string command, int terminators = 1)
-        {
-            return (SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }, terminators));
-        }
-
-        private static string Reply(Communication port, string command, int terminators = 1)
-        {
-            var response = Send(port, command, terminators);
-            Assert.Equal(CommunicationResult.SendCompleted, response.CommandResult);
-            return response.ResponseString;
-        }
-
         [Fact]
         public void PathCheckPlateReadOnThePlus384SimulatorGivesTheWellsAndTheWaterBands()
         {
@@ -48,14 +23,14 @@ namespace Program.Tests
             // the plate sequence of the Plus384 model: the read type follows the mode
             foreach (var command in new[] { "!CLEAR DATA", "!TIME", "!DEFAULTPLATE", "!STRIP 1 12", "!WAVELENGTH 405 F900 F1000", "!CALIBRATE ONCE", "!MODE ENDPOINT", "!ORDER COLUMN", "!SPEED OFF", "!READTYPE PLATE", "!READ", "!QUEUE", "!QUEUE" })
             {
-                Reply(port, command);
+                SerialReplies.Reply(port, command);
             }
 
             // the 900/1000 nm filter pair marks a path check; it is not one of the read wavelengths
             Assert.True(port.IsPathCheckUsed);
             Assert.Equal(1, port.NumberOfSpectralSamples);
 
-            var parser = new PlateEndpointParser(Reply(port, "!TRANSFER"), new SpectraMaxPlus384Settings().GetWellsToRead(), 0, 0, 0);
+            var parser = new PlateEndpointParser(SerialReplies.Reply(port, "!TRANSFER"), new SpectraMaxPlus384Settings().GetWellsToRead(), 0, 0, 0);
 
             Assert.Equal(3, parser.ParsedData.Count);
             Assert.Equal(0.01, parser.ParsedData[0][0][0].Value);
@@ -70,11 +45,11 @@ namespace Program.Tests
             var port = new Simulated190ComPort();
             foreach (var command in new[] { "!CLEAR DATA", "!READTYPE CUVETTE", "!WAVELENGTH F900 F1000", "!MODE ENDPOINT", "!READ", "!QUEUE", "!QUEUE" })
             {
-                Reply(port, command);
+                SerialReplies.Reply(port, command);
             }
 
             Assert.True(port.IsReadPathCheckCuvette);
-            var parser = new CuvetteAbsorbanceEndpointParser(Reply(port, "!TRANSFER"), 0);
+            var parser = new CuvetteAbsorbanceEndpointParser(SerialReplies.Reply(port, "!TRANSFER"), 0);
 
             // the cuvette's own readings at 900 and 998 nm, not computed values
             Assert.Equal(new[] { 0.095, 0.242 }, parser.ParsedData.Select(data => data[0][0].Value));
@@ -86,15 +61,15 @@ namespace Program.Tests
             var ports = new SimulatedPlus384ComPort[] { new SimulatedPlus384ComPort(), new Simulated190ComPort(), new Simulated340ComPort(), new SimulatedVersaMaxComPort() };
 
             // model name on the third line, firmware on the sixth
-            var identities = ports.Select(port => Reply(port, "!OPTION", 2).Split(new[] { "\r\n" }, StringSplitOptions.None)).ToList();
+            var identities = ports.Select(port => SerialReplies.Reply(port, "!OPTION", 2).Split(new[] { "\r\n" }, StringSplitOptions.None)).ToList();
             Assert.Equal(new[] { "PLUS384", "PLUS190PC", "340PC384", "VersaMaxPLUS" }, identities.Select(lines => lines[2]));
             Assert.Equal("1.23 Jun 19 2008", identities[3][5]);
             Assert.Equal(new[] { 8, 12 }, new[] { ports[3].NumberOfRows, ports[3].TotalNumberOfColumns });
 
             // the 190-family start sequence: remote and display mode, answered in the form asked for
-            Assert.Equal("OK\t\r\n>\r\nWhatever\t\r\n>", Reply(ports[1], "!REMOTE", 2));
-            Assert.Equal("OK\t\r\n>", Reply(ports[2], "!DISPLAY ON"));
-            Assert.Equal("FAIL\t 100\t\r\n>", Reply(ports[0], "!REMOTE", 2));
+            Assert.Equal("OK\t\r\n>\r\nWhatever\t\r\n>", SerialReplies.Reply(ports[1], "!REMOTE", 2));
+            Assert.Equal("OK\t\r\n>", SerialReplies.Reply(ports[2], "!DISPLAY ON"));
+            Assert.Equal("FAIL\t 100\t\r\n>", SerialReplies.Reply(ports[0], "!REMOTE", 2));
         }
 
         [Fact]

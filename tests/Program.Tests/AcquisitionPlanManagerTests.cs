@@ -66,8 +66,7 @@ namespace Program.Tests
         [InlineData("SoftMaxPro.GimliAcquisitionPlanManager", "GimliAcquisitionPlanManager.GimliAcquisitionPlanManager", "GimliAcquisitionPlanDataSet.xml", false)]
         public void ShippedPlans_AcceptTheStepsFactoryOrder(string assemblyName, string managerType, string fileName, bool twoInjectors)
         {
-            var testOutput = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            var readers = Path.Combine(testOutput.Parent.Parent.Parent.Parent.FullName, "063_SoftMaxProApp", "bin", testOutput.Name, "Readers");
+            var readers = Path.Combine(PluginManagerTests.ProgramFolder, "Readers");
             var manager = Assembly.LoadFile(Path.Combine(readers, assemblyName + ".dll")).GetType(managerType);
             var locator = typeof(LmbAcquisitionPlanManager.LmbAcquisitionPlanManager).GetNestedType("DataSetLocator", BindingFlags.NonPublic);
             var parser = (IPlanParser)locator.GetMethod("GetDataSetParser", BindingFlags.NonPublic | BindingFlags.Static)

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using System.IO;
 using System.Linq;
 using Apex.Device.Filters;
 using Apex.Device.Methods;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
-using Nordanix.ResourceReader;
 using Xunit;
 
 namespace Program.Tests
@@ -22,10 +20,8 @@ namespace Program.Tests
         static ApexDeviceMethodsTests()
         {
             // Layouts read their well identifier types from Templates\Analysis.XML below the
-            // all-users folder; point that folder at a writable temporary one.
-            string baseDir = Path.Combine(Path.GetTempPath(), "ApexDeviceMethodsTests");
-            Directory.CreateDirectory(Path.Combine(baseDir, "Templates"));
-            DirectoryLookup.VersionSubFolder = baseDir;
+            // all-users folder.
+            ApexAllUsersFolder.UseTemporary("ApexDeviceMethodsTests");
         }
 
         private static Layout EndPointLayout()

@@ -52,19 +52,8 @@ namespace Program.Tests
             return file;
         }
 
-        [Fact]
-        public void ModuleUpdaterAsksTheUnitForItsVersionAndCountsOlderModules()
-        {
-            string file = WriteModuleUpdateFile("V1.2 b3", "A");
-            var comm = new FakeDirectCommunication(cmd => "V1.1 b9");
-
-            int needed = DeviceModulesUpdater.Generate(comm, null).UpdateNeeded(7, file);
-
-            Assert.Equal(1, needed);
-            Assert.Equal(new[] { "UPDATE ? 1 0" }, comm.Sent);
-        }
-
         [Theory]
+        [InlineData("V1.1 b9", 1)]       // older version
         [InlineData("V1.2 b3", 0)]       // same version
         [InlineData("E12 busy", 0)]      // error reply
         [InlineData("E50", 1)]           // no firmware yet counts as version 0
@@ -76,6 +65,7 @@ namespace Program.Tests
             var comm = new FakeDirectCommunication(cmd => reply);
 
             Assert.Equal(expected, DeviceModulesUpdater.Generate(comm, null).UpdateNeeded(7, file));
+            Assert.Equal(new[] { "UPDATE ? 1 0" }, comm.Sent);
         }
 
         [Fact]

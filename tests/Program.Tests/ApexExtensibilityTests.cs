@@ -9,7 +9,6 @@ using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using Apex.Extensibility.Utils;
 using Nordanix.Controls;
-using Nordanix.ResourceReader;
 using Xunit;
 
 namespace Program.Tests
@@ -22,10 +21,8 @@ namespace Program.Tests
         static ApexExtensibilityTests()
         {
             // The well identifier types are read from (and first written to) Templates\Analysis.XML
-            // below the all-users folder; point that folder at a writable temporary one.
-            string baseDir = Path.Combine(Path.GetTempPath(), "ApexExtensibilityTests");
-            Directory.CreateDirectory(Path.Combine(baseDir, "Templates"));
-            DirectoryLookup.VersionSubFolder = baseDir;
+            // below the all-users folder.
+            ApexAllUsersFolder.UseTemporary("ApexExtensibilityTests");
         }
 
         private static RawDataContainer FilledContainer()

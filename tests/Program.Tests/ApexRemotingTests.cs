@@ -128,9 +128,12 @@ namespace Program.Tests
                 38400, true, (int)CommunicationProtocol.StxEtx, "", 0, 1));
         }
 
-        private static void WaitFor(Func<bool> condition)
+        /// <summary>
+        /// Polls the condition until it holds or the given seconds have passed.
+        /// </summary>
+        internal static void WaitFor(Func<bool> condition, int seconds = 10)
         {
-            var end = DateTime.Now.AddSeconds(10);
+            var end = DateTime.Now.AddSeconds(seconds);
             while (!condition() && DateTime.Now < end)
                 Thread.Sleep(20);
         }

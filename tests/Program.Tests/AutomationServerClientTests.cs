@@ -67,7 +67,7 @@ namespace Program.Tests
             }
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             var listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
@@ -81,7 +81,7 @@ namespace Program.Tests
 
         // Mono's WCF leaves a finished TransactionScope behind on the calling thread, which later
         // database code on that thread would trip over: each test runs on a thread of its own.
-        private static void OnOwnThread(Action test)
+        internal static void OnOwnThread(Action test)
         {
             Exception failure = null;
             var thread = new Thread(() =>

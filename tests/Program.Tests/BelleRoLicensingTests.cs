@@ -1,8 +1,6 @@
 using System;
-using System.IO;
 using System.Reflection;
 using BelleRo.Licensing;
-using GALRARIX.CommonComponents.ErrorHandling;
 using Xunit;
 
 [assembly: AssemblyBuildDate("2014-03-15T10:30:00")]
@@ -11,21 +9,12 @@ namespace Program.Tests
 {
     public class BelleRoLicensingTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "BelleRoLicensingTests_" + Guid.NewGuid().ToString("N"));
-        private readonly string _oldErrorFolder;
-
-        public BelleRoLicensingTests()
-        {
-            // The HASP farm writes the error file of its enums into the error folder on first use.
-            Directory.CreateDirectory(_folder);
-            _oldErrorFolder = ErrorRegistrations.ErrorFileFolder;
-            ErrorRegistrations.ErrorFileFolder = _folder;
-        }
+        // The HASP farm writes the error file of its enums into the error folder on first use.
+        private readonly LicensingHASPWrapperTests.TemporaryErrorFolder _errorFolder = new LicensingHASPWrapperTests.TemporaryErrorFolder("BelleRoLicensingTests_");
 
         public void Dispose()
         {
-            ErrorRegistrations.ErrorFileFolder = _oldErrorFolder;
-            Directory.Delete(_folder, true);
+            _errorFolder.Dispose();
         }
 
         [Fact]

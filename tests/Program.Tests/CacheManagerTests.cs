@@ -62,13 +62,6 @@ namespace Program.Tests
             return Tuple.Create(delivered, error);
         }
 
-        private static void _WaitFor(Func<bool> condition)
-        {
-            var until = DateTime.Now.AddSeconds(5);
-            while (!condition() && DateTime.Now < until)
-                Thread.Sleep(10);
-        }
-
         [Fact]
         public void RequestedItemIsLoadedOnceAndItsMemoryCounted()
         {
@@ -85,7 +78,7 @@ namespace Program.Tests
                 Assert.Equal(3 * OneMegabyte, first.Item1.MemoryConsumptionInBytes);
                 Assert.Equal(CacheItemState.Loaded, item.State);
                 // The worker counts the memory just after it has handed the data out.
-                _WaitFor(() => Cache.CurrentCacheMemoryUsage != 0);
+                ApexRemotingTests.WaitFor(() => Cache.CurrentCacheMemoryUsage != 0, 5);
                 Assert.Equal(3L * OneMegabyte, Cache.CurrentCacheMemoryUsage);
 
                 // A second request is served from the cache without loading again.
@@ -135,7 +128,7 @@ namespace Program.Tests
 
                 _Request(older);
                 _Request(newer);
-                _WaitFor(() => older.State == CacheItemState.Unloaded);
+                ApexRemotingTests.WaitFor(() => older.State == CacheItemState.Unloaded, 5);
 
                 Assert.Equal(CacheItemState.Unloaded, older.State);
                 Assert.Equal(CacheItemState.Loaded, newer.State);
@@ -157,7 +150,7 @@ namespace Program.Tests
                 var item = new CachedBlock(OneMegabyte);
                 Cache.InsertCacheItem(item);
                 _Request(item);
-                _WaitFor(() => Cache.CurrentCacheMemoryUsage != 0);
+                ApexRemotingTests.WaitFor(() => Cache.CurrentCacheMemoryUsage != 0, 5);
 
                 item.InvalidateData();
                 Assert.Equal(CacheItemState.Unloaded, item.State);
@@ -166,7 +159,7 @@ namespace Program.Tests
                 // The next request loads the data again.
                 _Request(item);
                 Assert.Equal(2, item.Loads);
-                _WaitFor(() => Cache.CurrentCacheMemoryUsage != 0);
+                ApexRemotingTests.WaitFor(() => Cache.CurrentCacheMemoryUsage != 0, 5);
 
                 Assert.Same(item, Cache.RemoveCacheItem(item.CacheKey));
                 Assert.Equal(CacheItemState.Closed, item.State);

@@ -56,7 +56,7 @@ namespace Program.Tests
             }
         }
 
-        private sealed class DeviceConfig : IAcquisitionDeviceConfig
+        internal sealed class DeviceConfig : IAcquisitionDeviceConfig
         {
             public ImageTag[] Tags = new ImageTag[0];
             public IEnumerable<ImageTag> GetImageTags() { return Tags; }

@@ -9,7 +9,10 @@ namespace Program.Tests
 {
     public class DataPersistenceTests
     {
-        private static byte[] Write(ISerializableObject item, int version)
+        /// <summary>
+        /// The item serialized into a "Root" section of the given version, as the program saves it.
+        /// </summary>
+        internal static byte[] Write(ISerializableObject item, int version)
         {
             var writer = new BinaryDataWriter();
             writer.CreateMemoryWriter();
@@ -21,7 +24,10 @@ namespace Program.Tests
             return stream.ToArray();
         }
 
-        private static ISectionReader Read(byte[] bytes)
+        /// <summary>
+        /// A reader of the "Root" section of the bytes written by Write.
+        /// </summary>
+        internal static ISectionReader Read(byte[] bytes)
         {
             IComponentError error;
             return BinaryDataReader.CreateBinaryReader(new MemoryStream(bytes), out error, true).GetSectionReader("Root");

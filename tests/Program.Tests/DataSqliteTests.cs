@@ -5,24 +5,54 @@ using System.Data.Common;
 using System.IO;
 using BelleRo.Data.Sqlite;
 using BelleRo.Globals;
+using BelleRo.Measurement;
 using Xunit;
 
 namespace Program.Tests
 {
     public class DataSqliteTests : IDisposable
     {
+        private static readonly object s_nativeSqliteLock = new object();
+        private static bool s_nativeSqliteReady;
+
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "DataSqliteTests-" + Guid.NewGuid().ToString("N"));
 
         public DataSqliteTests()
         {
-            // The build lays the native SQLite.Interop.dll beside System.Data.SQLite.dll; the test
-            // runner may shadow-copy the dll elsewhere, so the native library goes along.
-            var dllFolder = Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location);
-            var nativeCopy = Path.Combine(dllFolder, "SQLite.Interop.dll");
-            if (dllFolder != AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) && !File.Exists(nativeCopy))
+            EnsureNativeSqlite();
+        }
+
+        /// <summary>
+        /// The build lays the native SQLite.Interop.dll beside System.Data.SQLite.dll; the test
+        /// runner may shadow-copy the dll elsewhere, so the native library goes along. Done once,
+        /// whichever test class asks first.
+        /// </summary>
+        internal static void EnsureNativeSqlite()
+        {
+            lock (s_nativeSqliteLock)
             {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLite.Interop.dll"), nativeCopy);
+                if (s_nativeSqliteReady)
+                {
+                    return;
+                }
+
+                var dllFolder = Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location);
+                var nativeCopy = Path.Combine(dllFolder, "SQLite.Interop.dll");
+                if (dllFolder != AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) && !File.Exists(nativeCopy))
+                {
+                    File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLite.Interop.dll"), nativeCopy);
+                }
+
+                s_nativeSqliteReady = true;
             }
+        }
+
+        /// <summary>
+        /// The program hands the database module its MEF container, which holds the SQLite facade.
+        /// </summary>
+        internal static void InitializeDatabaseModule()
+        {
+            DatabaseModule.Initialize(_SqliteContainer());
         }
 
         public void Dispose()
@@ -33,11 +63,15 @@ namespace Program.Tests
             }
         }
 
+        private static CompositionContainer _SqliteContainer()
+        {
+            return new CompositionContainer(new AssemblyCatalog(typeof(SqliteFacade).Assembly));
+        }
+
         // The program takes the facade from its MEF container, as DatabaseModule does.
         private static IDatabaseFacade _ImportFacade()
         {
-            var container = new CompositionContainer(new AssemblyCatalog(typeof(SqliteFacade).Assembly));
-            return container.GetExportedValue<IDatabaseFacade>();
+            return _SqliteContainer().GetExportedValue<IDatabaseFacade>();
         }
 
         private static DataTable _MeasurementTable()

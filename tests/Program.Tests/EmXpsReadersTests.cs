@@ -1,9 +1,5 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
-using GALRARIX.CommonComponents.PlateUtility;
-using GALRARIX.DeviceInterface;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
@@ -19,57 +15,18 @@ namespace Program.Tests
     /// so they are not loaded here.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class EmXpsReadersTests : IDisposable
+    public class EmXpsReadersTests : BuiltInPlatesTestBase
     {
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
-        public EmXpsReadersTests()
-        {
-            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "EmXpsReadersTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
-        private static string Reply(Communication port, string command)
-        {
-            var response = (SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }, 1));
-            Assert.Equal(CommunicationResult.SendCompleted, response.CommandResult);
-            return response.ResponseString;
-        }
-
-        private static List<RowColumnBase> PlateWells(int rows, int columns)
-        {
-            var wells = new List<RowColumnBase>();
-            for (int row = 0; row < rows; row++)
-                for (int column = 0; column < columns; column++)
-                    wells.Add(new RowColumn(row, column));
-            return wells;
-        }
-
-        // a kinetic read of two columns, three time points 10 s apart, in the read type given
-        private static List<PlateEndpointParser> KineticRead(Communication port, string readType)
-        {
-            foreach (var command in new[] { "!CLEAR DATA", "!READTYPE " + readType, "!XPOS 14.38 9 12", "!YPOS 11.24 9 8", "!STRIP 1 2", "!WAVELENGTH 405", "!MODE KINETIC 10 3", "!READ", "!QUEUE", "!QUEUE" })
-            {
-                Reply(port, command);
-            }
-
-            var wells = PlateWells(8, 2);
-            return Enumerable.Range(0, 3).Select(i => new PlateEndpointParser(Reply(port, "!TRANSFER"), wells, 0, 0, 0)).ToList();
-        }
-
         [Fact]
         public void M2KineticReadRisesTowardFourInAbsorbanceAndFourHundredOtherwise()
         {
             // A * (1 - e^(-b t)) with b = 0.104 in the first well and 0.052 in the next column
-            var absorbance = KineticRead(new SimulatedM2ComPort(), "ABSPLA");
+            var absorbance = SerialReplies.KineticRead(new SimulatedM2ComPort(), "ABSPLA");
             Assert.Equal(new[] { 0, Math.Round(4 * (1 - Math.Exp(-0.104)), 5), Math.Round(4 * (1 - Math.Exp(-0.208)), 5) }, absorbance.Select(point => point.ParsedData[0][0][0].Value));
             Assert.Equal(Math.Round(4 * (1 - Math.Exp(-0.104)), 5), absorbance[2].ParsedData[0][0][1].Value);
 
             // fluorescence on the Gemini ports, which take the M2's generators
-            var fluorescence = KineticRead(new SimulatedGeminiEmComPort(), "FLU");
+            var fluorescence = SerialReplies.KineticRead(new SimulatedGeminiEmComPort(), "FLU");
             Assert.Equal(Math.Round(400 * (1 - Math.Exp(-0.208)), 5), fluorescence[2].ParsedData[0][0][0].Value);
         }
 

@@ -1,6 +1,4 @@
-using System;
 using System.Linq;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
@@ -15,19 +13,8 @@ namespace Program.Tests
     /// The model and its view-models need WPF and the device at run time, so they are not loaded here.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class EmaxPlusReaderTests : IDisposable
+    public class EmaxPlusReaderTests : BuiltInPlatesTestBase
     {
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
-        public EmaxPlusReaderTests()
-        {
-            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "EmaxPlusReaderTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
         [Fact]
         public void NewSettingsReadAbsorbanceAtTheFirstDefaultFilter()
         {

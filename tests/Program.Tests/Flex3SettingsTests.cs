@@ -1,4 +1,3 @@
-using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using GALRARIX.CommonComponents.PlateUtility;
@@ -18,27 +17,12 @@ namespace Program.Tests
     /// are not loaded here.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class Flex3SettingsTests : IDisposable
+    public class Flex3SettingsTests : BuiltInPlatesTestBase
     {
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
-        public Flex3SettingsTests()
-        {
-            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "Flex3SettingsTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
         // rows A.. of columns 1 and 2
         private static ReadAreaSettings ReadArea(int rows)
         {
-            var rowCols = new Collection<RowColumnBase>();
-            for (var row = 0; row < rows; row++)
-                for (var col = 0; col < 2; col++)
-                    rowCols.Add(new RowColumn(row, col));
-            return new ReadAreaSettings { SelectedRowColumns = rowCols };
+            return new ReadAreaSettings { SelectedRowColumns = new Collection<RowColumnBase>(SerialReplies.Wells(0, 0, rows - 1, 1)) };
         }
 
         [Fact]

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPSMPDatabaseBasedPlugin;
 using GALRARIX.GxPSMPDatabaseBasedPlugin.WebClientResponse;
@@ -32,13 +30,13 @@ namespace Program.Tests
             Directory.Delete(mFolder, true);
         }
 
-        private sealed class Credentials : ILogOnCredentials
+        internal sealed class Credentials : ILogOnCredentials
         {
             public string UserId { get; set; }
             public string Password { get; set; }
         }
 
-        private sealed class LogOnHandler : ILogOnRequestHandler
+        internal sealed class LogOnHandler : ILogOnRequestHandler
         {
             public ISessionSummary Session;
             public readonly List<LogOnRequestHandlerErrorType> Errors = new List<LogOnRequestHandlerErrorType>();
@@ -50,12 +48,14 @@ namespace Program.Tests
 
         /// <summary>
         /// Answers as the web service would: always online, with the permission names and audit
-        /// entries the test gives it.
+        /// entries the test gives it, and keeps the audit entries written to it.
         /// </summary>
-        private sealed class ScriptedWebClient : IDatabaseWebClient
+        internal sealed class ScriptedWebClient : IDatabaseWebClient
         {
             public string[] PermissionNames = new string[0];
             public List<AuditEntryListResponse> AuditEntries = new List<AuditEntryListResponse>();
+            public readonly List<string[]> WrittenAuditEntries = new List<string[]>();
+            public readonly List<string> BulkAuditEntries = new List<string>();
             public long SentPermissions = -1;
 
             public event EventHandler<NetworkEventArgs> OnNetworkChangeEventHandler;
@@ -75,8 +75,15 @@ namespace Program.Tests
             public int GetLockTimeout() { return 5; }
             public string GetAdminContact() { return "admin"; }
             public void SetSessionProperties(Guid projectGuid, Guid roleGuid, long permissions) { SentPermissions = permissions; }
-            public void WriteAuditEntry(string eventType, string eventMessage, string comment, string commentedEntryId, string itemGuid) { }
-            public int WriteBulkAuditEntry(IEnumerable<string> audits, string itemGuid) { return audits.Count(); }
+            public void WriteAuditEntry(string eventType, string eventMessage, string comment, string commentedEntryId, string itemGuid)
+            {
+                WrittenAuditEntries.Add(new[] { eventType, eventMessage, itemGuid });
+            }
+            public int WriteBulkAuditEntry(IEnumerable<string> audits, string itemGuid)
+            {
+                BulkAuditEntries.AddRange(audits.Select(audit => itemGuid + ":" + audit));
+                return audits.Count();
+            }
             public List<AuditEntryListResponse> GetListOfAuditEntries(string documentGuid) { return AuditEntries; }
             public GxPVerifyLogin VerifySign(string username, string password) { return new GxPVerifyLogin(true, null); }
             public GxPVerifyLogin VerifyUnsign(string username, string password) { return new GxPVerifyLogin(true, null); }
@@ -88,10 +95,14 @@ namespace Program.Tests
             get { return Path.Combine(mFolder, "Configuration", "GxPConfiguration.xml"); }
         }
 
-        private IGxPInterface LoggedOnPlugin(ScriptedWebClient client, LogOnHandler handler, params string[] permissionNames)
+        /// <summary>
+        /// The plug-in over the scripted client, configured from the given file, where "anna" is
+        /// logged on into a project with the given server permissions.
+        /// </summary>
+        internal static IGxPInterface LoggedOnPlugin(string configPath, ScriptedWebClient client, LogOnHandler handler, params string[] permissionNames)
         {
             client.PermissionNames = permissionNames;
-            var plugin = GxPSMPDatabaseBasedPlugin.NewInstance(client, new ConfigurationFileManager(ConfigPath));
+            var plugin = GxPSMPDatabaseBasedPlugin.NewInstance(client, new ConfigurationFileManager(configPath));
             plugin.LogOnUser(new Credentials { UserId = "anna", Password = "pw" }, "localhost", handler);
             plugin.SetProjectSelection(new GxPProject { ProjectId = Guid.NewGuid(), ProjectName = "Assays" }, handler);
             return plugin;
@@ -133,10 +144,7 @@ namespace Program.Tests
         [Fact]
         public void ClosedServicePortGivesTheConnectionErrorPath()
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
+            var port = AutomationServerClientTests.FreePort();
             Directory.CreateDirectory(Path.GetDirectoryName(ConfigPath));
             File.WriteAllText(ConfigPath,
                 "<Configurations><Configuration><IPAddressWebService IP=\"127.0.0.1\"/><WebPortNumber Port=\"" + port + "\"/>" +
@@ -155,7 +163,7 @@ namespace Program.Tests
         public void ProjectSelectionMapsServerPermissionsOntoTheSession()
         {
             var handler = new LogOnHandler();
-            var plugin = LoggedOnPlugin(new ScriptedWebClient(), handler, "Smp_SaveDataFiles", "Smp_SaveProtocolFilesPermission", "Doc_OpenInWork");
+            var plugin = LoggedOnPlugin(ConfigPath, new ScriptedWebClient(), handler, "Smp_SaveDataFiles", "Smp_SaveProtocolFilesPermission", "Doc_OpenInWork");
             var sessionId = handler.Session.GetSessionId();
 
             Assert.Empty(handler.Errors);
@@ -174,9 +182,9 @@ namespace Program.Tests
         public void PermissionRulesRejectUnknownNamesAndEndWithLogOff()
         {
             var refused = new LogOnHandler();
-            var refusedPlugin = LoggedOnPlugin(new ScriptedWebClient(), refused, "Smp_SaveDataFiles", "Smp_Unheard");
+            var refusedPlugin = LoggedOnPlugin(ConfigPath, new ScriptedWebClient(), refused, "Smp_SaveDataFiles", "Smp_Unheard");
             var limited = new LogOnHandler();
-            var limitedPlugin = LoggedOnPlugin(new ScriptedWebClient(), limited, "Smp_SaveDataFiles");
+            var limitedPlugin = LoggedOnPlugin(ConfigPath, new ScriptedWebClient(), limited, "Smp_SaveDataFiles");
             var sessionId = limited.Session.GetSessionId();
             var noAddress = new LogOnHandler();
 

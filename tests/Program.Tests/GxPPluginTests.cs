@@ -7,8 +7,6 @@ using System.Reflection;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPModelInterface;
 using GALRARIX.GxPSMPDatabaseBasedPlugin;
-using GALRARIX.GxPSMPDatabaseBasedPlugin.WebClientResponse;
-using GALRARIX.GxPSMPDatabaseBasedPlugin.WebClientReturn;
 using GALRARIX.SoftMaxProGxP;
 using GALRARIX.SoftMaxProGxP.Audit;
 using GALRARIX.SoftMaxProGxPInterface;
@@ -36,63 +34,6 @@ namespace Program.Tests
             Directory.Delete(mFolder, true);
         }
 
-        private sealed class Credentials : ILogOnCredentials
-        {
-            public string UserId { get; set; }
-            public string Password { get; set; }
-        }
-
-        private sealed class LogOnHandler : ILogOnRequestHandler
-        {
-            public ISessionSummary Session;
-            public void UserLogOn(IGxPInterface iGxPInterface, bool auditAction, bool showInTaskbar) { }
-            public void Error(string message, LogOnRequestHandlerErrorType error = LogOnRequestHandlerErrorType.GeneralError) { }
-            public void Success(ISessionSummary sessionSummary) { Session = sessionSummary; }
-            public void OfflineUserTimeoutMessageBox() { }
-        }
-
-        /// <summary>
-        /// Answers as the web service would, with the permission names the test gives it, and
-        /// keeps the audit entries written to it.
-        /// </summary>
-        private sealed class RecordingWebClient : IDatabaseWebClient
-        {
-            public string[] PermissionNames = new string[0];
-            public readonly List<string[]> AuditEntries = new List<string[]>();
-            public readonly List<string> BulkAuditEntries = new List<string>();
-
-            public event EventHandler<NetworkEventArgs> OnNetworkChangeEventHandler;
-            public GxPLogin Login(string username, string userPassword, string softwareVersion, string computerName, int timeShiftLocal)
-            {
-                return new GxPLogin("Full " + username, "admin", Guid.NewGuid(), "token", false, false, username);
-            }
-            public void Logout() { }
-            public void ChangePassword(string oldpassword, string newpassword) { }
-            public GxPVerifyLogin VerifyLogin(string username, string password) { return new GxPVerifyLogin(true, null); }
-            public List<IGxPProject> GetProjectsForUser() { return new List<IGxPProject>(); }
-            public GxPRole GetRolesForUserAndProject(Guid projectId)
-            {
-                return new GxPRole { RoleGuid = Guid.NewGuid(), Permissions = PermissionNames.Select(n => new GxPPermissions(Guid.NewGuid().ToString(), n, n, n + " text")).ToList() };
-            }
-            public List<Tuple<Guid, string, string>> GetUserNames() { return new List<Tuple<Guid, string, string>>(); }
-            public int GetLockTimeout() { return 5; }
-            public string GetAdminContact() { return "admin"; }
-            public void SetSessionProperties(Guid projectGuid, Guid roleGuid, long permissions) { }
-            public void WriteAuditEntry(string eventType, string eventMessage, string comment, string commentedEntryId, string itemGuid)
-            {
-                AuditEntries.Add(new[] { eventType, eventMessage, itemGuid });
-            }
-            public int WriteBulkAuditEntry(IEnumerable<string> audits, string itemGuid)
-            {
-                BulkAuditEntries.AddRange(audits.Select(audit => itemGuid + ":" + audit));
-                return audits.Count();
-            }
-            public List<AuditEntryListResponse> GetListOfAuditEntries(string documentGuid) { return new List<AuditEntryListResponse>(); }
-            public GxPVerifyLogin VerifySign(string username, string password) { return new GxPVerifyLogin(true, null); }
-            public GxPVerifyLogin VerifyUnsign(string username, string password) { return new GxPVerifyLogin(true, null); }
-            public ConnectionState IsWebServiceOnline(bool reThrow) { return ConnectionState.Online; }
-        }
-
         private sealed class AppAudit : ISoftMaxProAudit
         {
             public string DateTime { get; set; }
@@ -102,23 +43,24 @@ namespace Program.Tests
             public string UserNameLabel { get; set; }
         }
 
-        private IGxPInterface BackEnd(RecordingWebClient client)
+        private string ConfigPath
         {
-            return GxPSMPDatabaseBasedPlugin.NewInstance(client, new ConfigurationFileManager(Path.Combine(mFolder, "Configuration", "GxPConfiguration.xml")));
+            get { return Path.Combine(mFolder, "Configuration", "GxPConfiguration.xml"); }
+        }
+
+        private IGxPInterface BackEnd(GxPDatabasePluginTests.ScriptedWebClient client)
+        {
+            return GxPSMPDatabaseBasedPlugin.NewInstance(client, new ConfigurationFileManager(ConfigPath));
         }
 
         /// <summary>
         /// The plug-in over a back end where "anna" is logged on into a project with the given
         /// server permissions, her session being the plug-in's session.
         /// </summary>
-        private SoftMaxProGxP LoggedOnPlugin(RecordingWebClient client, params string[] permissionNames)
+        private SoftMaxProGxP LoggedOnPlugin(GxPDatabasePluginTests.ScriptedWebClient client, params string[] permissionNames)
         {
-            client.PermissionNames = permissionNames;
-            var backEnd = BackEnd(client);
-            var handler = new LogOnHandler();
-            backEnd.LogOnUser(new Credentials { UserId = "anna", Password = "pw" }, "localhost", handler);
-            backEnd.SetProjectSelection(new GxPProject { ProjectId = Guid.NewGuid(), ProjectName = "Assays" }, handler);
-            var plugin = new SoftMaxProGxP(backEnd);
+            var handler = new GxPDatabasePluginTests.LogOnHandler();
+            var plugin = new SoftMaxProGxP(GxPDatabasePluginTests.LoggedOnPlugin(ConfigPath, client, handler, permissionNames));
             plugin.SetSessionId(handler.Session.GetSessionId());
             return plugin;
         }
@@ -126,7 +68,7 @@ namespace Program.Tests
         [Fact]
         public void ApplicationPermissionsMapOntoTheSessionsServerPermissions()
         {
-            var plugin = LoggedOnPlugin(new RecordingWebClient(), "Smp_ESignaturePermission", "Doc_OpenInWork");
+            var plugin = LoggedOnPlugin(new GxPDatabasePluginTests.ScriptedWebClient(), "Smp_ESignaturePermission", "Doc_OpenInWork");
 
             Assert.True(plugin.HasUserPermission(SMPAdminPermissions.ESignaturePermission));
             Assert.True(plugin.HasUserPermission(SMPAdminPermissions.DocOpenInWork));
@@ -140,7 +82,7 @@ namespace Program.Tests
         [Fact]
         public void PermissionsWithoutGxPCounterpartAreRefusedAndUnknownOnesGranted()
         {
-            var plugin = LoggedOnPlugin(new RecordingWebClient(), "Smp_ESignaturePermission");
+            var plugin = LoggedOnPlugin(new GxPDatabasePluginTests.ScriptedWebClient(), "Smp_ESignaturePermission");
 
             Assert.False(plugin.HasUserPermission(SMPAdminPermissions.RemoteControlPermission));
             Assert.True(plugin.HasUserPermission((SMPAdminPermissions)(1L << 60)));
@@ -153,7 +95,7 @@ namespace Program.Tests
         [Fact]
         public void StatementsReachTheBackEndAndComeBackAsCopies()
         {
-            var plugin = LoggedOnPlugin(new RecordingWebClient());
+            var plugin = LoggedOnPlugin(new GxPDatabasePluginTests.ScriptedWebClient());
             var signer = Guid.NewGuid();
             var statement = new SoftMaxProStatement(new Statement { StatementTitle = "Review", Content = "checked", Note = "ok", IsSigned = true, SignatureUserId = "anna", SignatureUserGuid = signer });
 
@@ -171,20 +113,20 @@ namespace Program.Tests
         [Fact]
         public void AuditEntriesAreWrittenForTheDocumentWithTheirMessages()
         {
-            var client = new RecordingWebClient();
+            var client = new GxPDatabasePluginTests.ScriptedWebClient();
             var plugin = LoggedOnPlugin(client);
 
             Assert.True(plugin.AddAuditTrail("SignStatement", new[] { "Review" }, "doc-1"));
             Assert.Equal(2, plugin.ImportAuditTrail("ImportedAuditTrail", new List<string[]> { new[] { "a" }, new[] { "b" } }, "doc-2"));
 
-            Assert.Equal(new[] { "SignStatement", "SignStatement", "doc-1" }, client.AuditEntries.Single());
+            Assert.Equal(new[] { "SignStatement", "SignStatement", "doc-1" }, client.WrittenAuditEntries.Single());
             Assert.Equal(new[] { "doc-2:ImportedAuditTrail", "doc-2:ImportedAuditTrail" }, client.BulkAuditEntries);
         }
 
         [Fact]
         public void ApplicationAuditPointsBecomeBackEndAuditPointsPerKey()
         {
-            var plugin = LoggedOnPlugin(new RecordingWebClient());
+            var plugin = LoggedOnPlugin(new GxPDatabasePluginTests.ScriptedWebClient());
             var audit = new AppAudit { DateTime = "2024-01-02 03:04:05", UserId = "anna", UserNameLabel = "User", UserName = "Anna", Note = "read" };
 
             var points = plugin.CreateGxPAuditPoint(new Dictionary<string, IEnumerable<ISoftMaxProAudit>> { { "doc-1", new[] { audit } }, { "doc-2", new ISoftMaxProAudit[0] } });
@@ -197,7 +139,7 @@ namespace Program.Tests
         [Fact]
         public void AuditTrailIsPreparedForPersistingByTheFileExtension()
         {
-            var backEnd = BackEnd(new RecordingWebClient());
+            var backEnd = BackEnd(new GxPDatabasePluginTests.ScriptedWebClient());
             var audits = new ISoftMaxProAudit[] { new AppAudit { Note = "first" }, new AppAudit { Note = "second" } };
             var factory = AuditTrailPreparerFactory.Instance();
 

@@ -47,13 +47,6 @@ namespace Program.Tests
     [Collection("PluginManagerFactory")]
     public class ImageAcquisitionDeviceTests : IClassFixture<SimulatorPluginFixture>
     {
-        private sealed class DeviceConfig : IAcquisitionDeviceConfig
-        {
-            public ImageTag[] Tags = new ImageTag[0];
-            public IEnumerable<ImageTag> GetImageTags() { return Tags; }
-            public IAcquisitionSettings GetSettings() { return null; }
-        }
-
         private readonly SimulatorPluginFixture _fixture;
 
         public ImageAcquisitionDeviceTests(SimulatorPluginFixture fixture)
@@ -81,7 +74,7 @@ namespace Program.Tests
             device.DeviceErrorEvent += handler;
             try
             {
-                Assert.True(device.StartListeningMode(new DeviceConfig { Tags = tags }));
+                Assert.True(device.StartListeningMode(new CameraDeviceTests.DeviceConfig { Tags = tags }));
                 if (stopAtOnce)
                 {
                     device.EndListeningMode();
@@ -113,7 +106,7 @@ namespace Program.Tests
             var device = Device();
 
             Assert.Throws<ArgumentNullException>(() => device.StartListeningMode(null));
-            Assert.Throws<ArgumentException>(() => device.StartListeningMode(new DeviceConfig()));
+            Assert.Throws<ArgumentException>(() => device.StartListeningMode(new CameraDeviceTests.DeviceConfig()));
         }
 
         [Fact]

@@ -150,7 +150,7 @@ namespace Program.Tests
             return pixels;
         }
 
-        private static string _EmptyTransformsFolder()
+        internal static string _EmptyTransformsFolder()
         {
             var folder = Path.Combine(Path.GetTempPath(), "transforms_" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

@@ -1,12 +1,9 @@
 using System;
-using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using BelleRo.ImageAnalysis.Core;
 using BelleRo.ImageAnalysis.Transforms;
-using BelleRo.Utilities.BaseTypes;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Parameters;
 using BelleRo.Utilities.Transforms;
@@ -21,62 +18,15 @@ namespace Program.Tests
     [Collection(nameof(ImageAnalysisCoreTests))]
     public class ImageAnalysisTransformsTests : IDisposable
     {
-        /// <summary>
-        /// Named images of one plane.
-        /// </summary>
-        private class PlaneSource : IDataSource
-        {
-            private readonly Dictionary<string, Pixels> _planes = new Dictionary<string, Pixels>();
-            private readonly PlaneMetadata _metadata = new PlaneMetadata(new Dictionary<string, object>());
-
-            public PlaneSource WithImage(string name, Pixels pixels) { _planes[name] = pixels; return this; }
-
-            public bool GetSourcePixelsData(string name, out Pixels pixels, out PlaneMetadata metadata)
-            {
-                metadata = _metadata;
-                return _planes.TryGetValue(name, out pixels);
-            }
-            public bool GetSourceDatasetPixelsData(string name, SinglePlaneLocation absoluteLocation, out Pixels pixels, out PlaneMetadata metadata) { return GetSourcePixelsData(name, out pixels, out metadata); }
-            public SinglePlaneLocation GetSourcePixelsLocation(string name) { return new SinglePlaneLocation(0, 0, 0, 0); }
-            public bool GetSourcePixelsDataByIndex(int index, out Pixels pixels, out PlaneMetadata metadata) { return GetSourcePixelsData(_planes.Keys.ElementAt(index), out pixels, out metadata); }
-            public int SourcePixelsCount { get { return _planes.Count; } }
-            public bool GetSourceSegmentationData(string name, out PlaneSegmentation segmentation, out PlaneMetadata metadata)
-            {
-                segmentation = null;
-                metadata = null;
-                return false;
-            }
-            public bool ColumnNameExist(string columnName) { return false; }
-            public void AddMeasurementColumnName(string columnName) { }
-            public void AddClassificationColumnName(string columnName) { }
-            public IDataSource CreateCroppedDataSource(int areaX, int areaY, int areaWidth, int areaHeight) { throw new NotSupportedException(); }
-            public TransformParameters InputParameters { get { return null; } }
-        }
-
         public ImageAnalysisTransformsTests()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "transforms_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ImageAnalysisRunner.Initialize(folder, null);
+            ImageAnalysisRunner.Initialize(ImageAnalysisCoreTests._EmptyTransformsFolder(), null);
             TransformCatalog.Catalog.Initialize(new CompositionContainer(new AssemblyCatalog(typeof(SimpleThresholdTransform).Assembly)), null);
         }
 
         public void Dispose()
         {
             ImageAnalysisRunner.Shutdown();
-        }
-
-        /// <summary>
-        /// A one-row image of the given values.
-        /// </summary>
-        private static Pixels16 _Row(params int[] values)
-        {
-            var pixels = new Pixels16(values.Length, 1);
-            for (int x = 0; x < values.Length; x++)
-            {
-                pixels.SetPixelValue(x, 0, (ushort)values[x]);
-            }
-            return pixels;
         }
 
         /// <summary>

@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
-using System.Net.Sockets;
-using System.Runtime.ExceptionServices;
 using System.Threading;
 using GALRARIX.AutomationClient;
 using GALRARIX.AutomationInterface;
@@ -111,31 +108,6 @@ namespace Program.Tests
 
         private static readonly string BinFolder = Path.GetDirectoryName(new Uri(typeof(ImageProcessingClientServerTests).Assembly.CodeBase).LocalPath);
 
-        private static int FreePort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
-        }
-
-        // Mono's WCF leaves a finished TransactionScope on the calling thread: each WCF test runs
-        // on a thread of its own.
-        private static void OnOwnThread(Action test)
-        {
-            Exception failure = null;
-            var thread = new Thread(() =>
-            {
-                try { test(); }
-                catch (Exception e) { failure = e; }
-            });
-            thread.Start();
-            thread.Join();
-            if (failure != null)
-                ExceptionDispatchInfo.Capture(failure).Throw();
-        }
-
         // The plug-in framework finds the server by its category, as the imaging program does.
         private static ImageProcessingServer LoadServer()
         {
@@ -160,10 +132,10 @@ namespace Program.Tests
         {
             var engine = new Engine();
             var server = LoadServer();
-            OnOwnThread(() => Assert.True(server.StartAutomationServer("127.0.0.1", FreePort(), engine)));
+            AutomationServerClientTests.OnOwnThread(() => Assert.True(server.StartAutomationServer("127.0.0.1", AutomationServerClientTests.FreePort(), engine)));
             try
             {
-                var system = new ImageProcessingClient(new InProcessAccessor(server)).ConnectToInstrument("127.0.0.1", FreePort());
+                var system = new ImageProcessingClient(new InProcessAccessor(server)).ConnectToInstrument("127.0.0.1", AutomationServerClientTests.FreePort());
                 Assert.NotNull(system);
 
                 Assert.Equal(ImagingCommandState.Accepted, system.Initialize());
@@ -203,10 +175,10 @@ namespace Program.Tests
         [Fact]
         public void ARefusedConnectionIsThrownAsAnImagingException()
         {
-            OnOwnThread(() =>
+            AutomationServerClientTests.OnOwnThread(() =>
             {
                 var connection = ImagingServiceActivator.GetImagingDevice();
-                Assert.ThrowsAny<ImagingExceptionBase>(() => connection.ConnectToInstrument("127.0.0.1", FreePort()));
+                Assert.ThrowsAny<ImagingExceptionBase>(() => connection.ConnectToInstrument("127.0.0.1", AutomationServerClientTests.FreePort()));
             });
         }
 
@@ -217,7 +189,7 @@ namespace Program.Tests
             Assert.Equal(-1, server.DoCommand(new ImageClientCommand(ImageProcessingCommandType.Initialize)));
 
             var engine = new Engine { StatusResult = RejectionCode.InstrumentNotReady };
-            OnOwnThread(() => Assert.True(server.StartAutomationServer("127.0.0.1", FreePort(), engine)));
+            AutomationServerClientTests.OnOwnThread(() => Assert.True(server.StartAutomationServer("127.0.0.1", AutomationServerClientTests.FreePort(), engine)));
             try
             {
                 Assert.Equal(-1, server.DoCommand(new AutomationCommand()));
@@ -240,37 +212,34 @@ namespace Program.Tests
         [Fact]
         public void EngineErrorsReachClientsAsFormattedText()
         {
-            string folder = Path.Combine(Path.GetTempPath(), "ImageProcessingServerTests_" + Guid.NewGuid().ToString("N"));
-            string oldFolder = ErrorRegistrations.ErrorFileFolder;
-            Directory.CreateDirectory(folder);
-            ErrorRegistrations.ErrorFileFolder = folder;
-            var server = new ImageProcessingServer();
-            var engine = new Engine();
-            try
+            using (var errorFolder = new LicensingHASPWrapperTests.TemporaryErrorFolder("ImageProcessingServerTests_"))
             {
-                typeof(ImageProcessingServer).Assembly.RegisterAssemblyErrors(true);
-                ErrorManager.RegisterErrorsInFolder(folder, "*.errxml");
-                OnOwnThread(() => Assert.True(server.StartAutomationServer("127.0.0.1", FreePort(), engine)));
+                var server = new ImageProcessingServer();
+                var engine = new Engine();
+                try
+                {
+                    typeof(ImageProcessingServer).Assembly.RegisterAssemblyErrors(true);
+                    ErrorManager.RegisterErrorsInFolder(errorFolder.Folder, "*.errxml");
+                    AutomationServerClientTests.OnOwnThread(() => Assert.True(server.StartAutomationServer("127.0.0.1", AutomationServerClientTests.FreePort(), engine)));
 
-                var texts = new List<string>();
-                var arrived = new AutoResetEvent(false);
-                server.EventError += args => { lock (texts) texts.Add(args.Error.ErrorMsg); arrived.Set(); };
+                    var texts = new List<string>();
+                    var arrived = new AutoResetEvent(false);
+                    server.EventError += args => { lock (texts) texts.Add(args.Error.ErrorMsg); arrived.Set(); };
 
-                // A registered error fills its text with the arguments; an error of an unknown
-                // component gets the generic text.
-                engine.RaiseError(new ComponentError(GALRARIX.ImageProcessingServer.AssemblyErrorCodes.CommunicationErrorDesc, new object[] { "cable unplugged" }));
-                Assert.True(arrived.WaitOne(10000));
-                engine.RaiseError(new ComponentError(CameraErrors.Overheated));
-                Assert.True(arrived.WaitOne(10000));
+                    // A registered error fills its text with the arguments; an error of an unknown
+                    // component gets the generic text.
+                    engine.RaiseError(new ComponentError(GALRARIX.ImageProcessingServer.AssemblyErrorCodes.CommunicationErrorDesc, new object[] { "cable unplugged" }));
+                    Assert.True(arrived.WaitOne(10000));
+                    engine.RaiseError(new ComponentError(CameraErrors.Overheated));
+                    Assert.True(arrived.WaitOne(10000));
 
-                Assert.Equal("Communication error occurred. Description: cable unplugged (ImageProcessingServer -3)", texts[0]);
-                Assert.Equal("Unhandled error. (TestCamera 5)", texts[1]);
-            }
-            finally
-            {
-                server.Shutdown();
-                ErrorRegistrations.ErrorFileFolder = oldFolder;
-                Directory.Delete(folder, true);
+                    Assert.Equal("Communication error occurred. Description: cable unplugged (ImageProcessingServer -3)", texts[0]);
+                    Assert.Equal("Unhandled error. (TestCamera 5)", texts[1]);
+                }
+                finally
+                {
+                    server.Shutdown();
+                }
             }
         }
     }

@@ -10,24 +10,44 @@ namespace Program.Tests
 {
     public class LicensingHASPWrapperTests : IDisposable
     {
-        private readonly string _folder = Path.Combine(Path.GetTempPath(), "LicensingHASPWrapperTests_" + Guid.NewGuid().ToString("N"));
-        private readonly string _oldErrorFolder;
+        // The farm writes the error file of its enums into the error folder on first use.
+        private readonly TemporaryErrorFolder _errorFolder = new TemporaryErrorFolder("LicensingHASPWrapperTests_");
         private ILicensingWithErrorHandling _licensing;
 
         public LicensingHASPWrapperTests()
         {
-            // The farm writes the error file of its enums into the error folder on first use.
-            Directory.CreateDirectory(_folder);
-            _oldErrorFolder = ErrorRegistrations.ErrorFileFolder;
-            ErrorRegistrations.ErrorFileFolder = _folder;
             _licensing = LicensingFarm.GetLicensing();
         }
 
         public void Dispose()
         {
             LicensingFarm.Release(ref _licensing);
-            ErrorRegistrations.ErrorFileFolder = _oldErrorFolder;
-            Directory.Delete(_folder, true);
+            _errorFolder.Dispose();
+        }
+
+        /// <summary>
+        /// A new temporary folder made the error folder, where error files are written; disposing
+        /// it gives back the error folder there was before and deletes the temporary one.
+        /// </summary>
+        internal sealed class TemporaryErrorFolder : IDisposable
+        {
+            private readonly string _oldErrorFolder;
+
+            public TemporaryErrorFolder(string prefix)
+            {
+                Folder = Path.Combine(Path.GetTempPath(), prefix + Guid.NewGuid().ToString("N"));
+                Directory.CreateDirectory(Folder);
+                _oldErrorFolder = ErrorRegistrations.ErrorFileFolder;
+                ErrorRegistrations.ErrorFileFolder = Folder;
+            }
+
+            public string Folder { get; private set; }
+
+            public void Dispose()
+            {
+                ErrorRegistrations.ErrorFileFolder = _oldErrorFolder;
+                Directory.Delete(Folder, true);
+            }
         }
 
         private static ComponentException Refused(Action action, LicenseError expected)

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Xml.Linq;
 using Aladdin.HASP;
 using GALRARIX.Licensing;
@@ -49,19 +48,10 @@ namespace Program.Tests
             {
                 ActivationHistoryFileLocation = HistoryFile,
                 ActivationServerUrl = "127.0.0.1",
-                ActivationServerPort = ClosedPort(),
+                ActivationServerPort = AutomationServerClientTests.FreePort(),
                 StatusPollerFrequencyMs = 0
             };
             return new HaspLicensing(metadata);
-        }
-
-        private static int ClosedPort()
-        {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
-            listener.Start();
-            int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-            listener.Stop();
-            return port;
         }
 
         private static XElement License(string type, string timeStart = null, string totalTime = null)
@@ -305,7 +295,7 @@ namespace Program.Tests
         [Fact]
         public void AnUnreachableActivationServerIsReportedAsALicensingError()
         {
-            var communication = new ActivationCommunication(new HaspWebActivationRequestFactory("127.0.0.1", ClosedPort()));
+            var communication = new ActivationCommunication(new HaspWebActivationRequestFactory("127.0.0.1", AutomationServerClientTests.FreePort()));
 
             var error = Assert.Throws<LicensingException>(() => communication.SendActivationRequest("<soap:Envelope/>"));
 

@@ -1,11 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
-using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.DeviceInterface;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.ReaderSettings5XConverter;
@@ -21,40 +18,12 @@ namespace Program.Tests
     /// time-resolved pane need WPF at run time, so they are not loaded here.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class M5ReadersTests : IDisposable
+    public class M5ReadersTests : BuiltInPlatesTestBase
     {
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
-        public M5ReadersTests()
-        {
-            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "M5ReadersTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
-        private static string Reply(Communication port, string command)
-        {
-            var response = (SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }, 1));
-            Assert.Equal(CommunicationResult.SendCompleted, response.CommandResult);
-            return response.ResponseString;
-        }
-
-        // a kinetic read of two columns, three time points 10 s apart, in the read type given;
-        // gives the value of the well in row 0, column 1 at each point
+        // the value of the well in row 0, column 1 at each point of the kinetic read
         private static double[] KineticRead(Communication port, string readType)
         {
-            foreach (var command in new[] { "!CLEAR DATA", "!READTYPE " + readType, "!XPOS 14.38 9 12", "!YPOS 11.24 9 8", "!STRIP 1 2", "!WAVELENGTH 405", "!MODE KINETIC 10 3", "!READ", "!QUEUE", "!QUEUE" })
-            {
-                Reply(port, command);
-            }
-
-            var wells = new List<RowColumnBase>();
-            for (int row = 0; row < 8; row++)
-                for (int column = 0; column < 2; column++)
-                    wells.Add(new RowColumn(row, column));
-            return Enumerable.Range(0, 3).Select(i => new PlateEndpointParser(Reply(port, "!TRANSFER"), wells, 0, 0, 0).ParsedData[0][0][1].Value).ToArray();
+            return SerialReplies.KineticRead(port, readType).Select(point => point.ParsedData[0][0][1].Value).ToArray();
         }
 
         [Fact]

@@ -1,12 +1,10 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition.Hosting;
 using System.Data;
 using System.IO;
 using System.Linq;
 using System.Windows;
 using BelleRo.CacheManager;
-using BelleRo.Data.Sqlite;
 using BelleRo.Measurement;
 using BelleRo.Utilities;
 using Pellalin.Analysis.Logic;
@@ -109,13 +107,8 @@ namespace Program.Tests
         {
             // As in MeasurementTests: the SQLite facade from the module's MEF container, with the
             // native SQLite.Interop.dll beside a shadow-copied System.Data.SQLite.dll.
-            var dllFolder = Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location);
-            var nativeCopy = Path.Combine(dllFolder, "SQLite.Interop.dll");
-            if (dllFolder != AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) && !File.Exists(nativeCopy))
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLite.Interop.dll"), nativeCopy);
-            }
-            DatabaseModule.Initialize(new CompositionContainer(new AssemblyCatalog(typeof(SqliteFacade).Assembly)));
+            DataSqliteTests.EnsureNativeSqlite();
+            DataSqliteTests.InitializeDatabaseModule();
             Cache.Initialize();
             var folder = Path.Combine(Path.GetTempPath(), "nxlogic-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(folder);

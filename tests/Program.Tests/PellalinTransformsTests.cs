@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel.Composition.Hosting;
-using System.IO;
 using System.Linq;
 using BelleRo.ImageAnalysis.Core;
 using Pellalin.Transforms;
@@ -29,9 +28,7 @@ namespace Program.Tests
         [Fact]
         public void TheCatalogHoldsTheFiveTransformsUnderTheirIds()
         {
-            var folder = Path.Combine(Path.GetTempPath(), "pellalin_transforms_" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(folder);
-            ImageAnalysisRunner.Initialize(folder, null);
+            ImageAnalysisRunner.Initialize(ImageAnalysisCoreTests._EmptyTransformsFolder(), null);
             try
             {
                 var assembly = typeof(UniqueMiniMaxTransformIds).Assembly;

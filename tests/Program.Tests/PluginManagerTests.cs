@@ -22,6 +22,19 @@ namespace Program.Tests
             get { return mAppFolder + "\\Plugins"; }
         }
 
+        /// <summary>
+        /// The program's output folder, 063_SoftMaxProApp\bin\&lt;configuration&gt;, found from the
+        /// tests' own tests\Program.Tests\bin\&lt;configuration&gt;.
+        /// </summary>
+        internal static string ProgramFolder
+        {
+            get
+            {
+                var testOutput = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+                return Path.Combine(testOutput.Parent.Parent.Parent.Parent.FullName, "063_SoftMaxProApp", "bin", testOutput.Name);
+            }
+        }
+
         public void Dispose()
         {
             if (Directory.Exists(PluginsFolder))
@@ -39,8 +52,7 @@ namespace Program.Tests
         public void LoadsTheNoGxPPluginFromTheProgramsPluginsFolderAndReturnsItAsSelected()
         {
             // The program's build (063) lays out Plugins\GxPDefault beside SoftMaxProApp.exe.
-            var testOutput = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
-            var programFolder = Path.Combine(testOutput.Parent.Parent.Parent.Parent.FullName, "063_SoftMaxProApp", "bin", testOutput.Name);
+            var programFolder = ProgramFolder;
 
             Assert.True(PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder));
 

@@ -9,23 +9,14 @@ namespace Program.Tests
     /// </summary>
     public class PrintingTests
     {
-        [Fact]
-        public void NthIndexOf_FindsTheNthOccurrence()
+        [Theory]
+        [InlineData("a\nb\nc", "\n", 2, 3)]  // the nth occurrence
+        [InlineData("a\nb\nc", "\n", 3, -1)] // fewer occurrences give -1
+        [InlineData("abc", ".", 1, -1)]      // the match is taken literally
+        [InlineData("a.b.c", ".", 2, 3)]
+        public void NthIndexOf_FindsTheNthLiteralOccurrenceOrMinusOne(string text, string match, int n, int expected)
         {
-            Assert.Equal(3, "a\nb\nc".NthIndexOf("\n", 2));
-        }
-
-        [Fact]
-        public void NthIndexOf_FewerOccurrencesGiveMinusOne()
-        {
-            Assert.Equal(-1, "a\nb\nc".NthIndexOf("\n", 3));
-        }
-
-        [Fact]
-        public void NthIndexOf_TakesTheMatchLiterally()
-        {
-            Assert.Equal(-1, "abc".NthIndexOf(".", 1));
-            Assert.Equal(3, "a.b.c".NthIndexOf(".", 2));
+            Assert.Equal(expected, text.NthIndexOf(match, n));
         }
 
         [Fact]

@@ -3,7 +3,6 @@ using System.IO;
 using System.Linq;
 using GALRARIX.DeviceInterface;
 using SoftMaxPro.Constants;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
@@ -18,36 +17,27 @@ namespace Program.Tests
     /// that lists them (its descriptors call the models' static names) load here.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class ReaderAbsTests : IDisposable
+    public class ReaderAbsTests : BuiltInPlatesTestBase
     {
         private readonly string mDataFolder = SMPConstants.GetSmpApplicationDataFolder();
 
         private readonly bool mDataFolderCreated;
 
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
         public ReaderAbsTests()
         {
-            PlateLibrarySerializer.CustomFileName = Path.Combine(Path.GetTempPath(), "ReaderAbsTests-" + Guid.NewGuid() + ".plt");
             // The simulators look for a serial-number file in the program data folder. The
             // installer creates that folder; creating it sets Windows ACLs, which Mono does not support.
             mDataFolderCreated = !Directory.Exists(mDataFolder);
             Directory.CreateDirectory(mDataFolder);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            PlateLibrarySerializer.CustomFileName = null;
+            base.Dispose();
             if (mDataFolderCreated)
             {
                 Directory.Delete(mDataFolder);
             }
-        }
-
-        private static string Reply(Communication port, string command, int terminators)
-        {
-            var response = (SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }, terminators));
-            Assert.Equal(CommunicationResult.Success, response.CommandResult);
-            return response.ResponseString;
         }
 
         [Fact]
@@ -56,14 +46,14 @@ namespace Program.Tests
             var abs = new SimulatedAbsComPort();
             var absPlus = new SimulatedAbsPlusComPort();
 
-            Assert.EndsWith("serial number = Abs00001\r\n>", Reply(abs, "!NVRAM sernum", 2));
-            Assert.EndsWith("serial number = AbsPlus00001\r\n>", Reply(absPlus, "!NVRAM SERNUM", 2));
+            Assert.EndsWith("serial number = Abs00001\r\n>", SerialReplies.Reply(abs, "!NVRAM sernum", 2, CommunicationResult.Success));
+            Assert.EndsWith("serial number = AbsPlus00001\r\n>", SerialReplies.Reply(absPlus, "!NVRAM SERNUM", 2, CommunicationResult.Success));
             // another NVRAM parameter only gets OK
-            Assert.DoesNotContain("serial number", Reply(abs, "!NVRAM lamp", 1));
+            Assert.DoesNotContain("serial number", SerialReplies.Reply(abs, "!NVRAM lamp", 1, CommunicationResult.Success));
 
             // the option reply, from the 190 and Plus384 simulators beneath, names the ABS models
-            Assert.Equal("Abs", Reply(abs, "!OPTION", 2).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
-            Assert.Equal("AbsPlus", Reply(absPlus, "!OPTION", 2).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
+            Assert.Equal("Abs", SerialReplies.Reply(abs, "!OPTION", 2, CommunicationResult.Success).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
+            Assert.Equal("AbsPlus", SerialReplies.Reply(absPlus, "!OPTION", 2, CommunicationResult.Success).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
         }
 
         [Fact]

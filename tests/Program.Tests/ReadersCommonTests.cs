@@ -1,13 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using DocumentModelInterface;
 using GALRARIX.Utilities;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.ReaderSettings5XConverter;
@@ -20,18 +18,8 @@ namespace Program.Tests
     // these tests share the plate library tests' collection. A file that does not exist gives the
     // built-in plates.
     [Collection("PlateLibraryTests")]
-    public class ReadersCommonTests : IDisposable
+    public class ReadersCommonTests : BuiltInPlatesTestBase
     {
-        public ReadersCommonTests()
-        {
-            PlateLibrarySerializer.CustomFileName = Path.Combine(Path.GetTempPath(), "ReadersCommonTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
         /// <summary>
         /// The smallest concrete Maxline settings: an absorbance plate reader for endpoint,
         /// kinetic and spectrum reads.

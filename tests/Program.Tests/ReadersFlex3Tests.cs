@@ -3,9 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.DeviceInterface;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
-using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
 using SoftMaxPro.ReadersFlex3;
 using SoftMaxPro.ReadersFlex3.MaxlineUI;
@@ -22,29 +20,11 @@ namespace Program.Tests
     /// by the part's own NUnit tests (090).
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class ReadersFlex3Tests : IDisposable
+    public class ReadersFlex3Tests : BuiltInPlatesTestBase
     {
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
-        public ReadersFlex3Tests()
-        {
-            PlateLibrarySerializer.CustomFileName = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ReadersFlex3Tests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
         private sealed class AirGapReader : IReaderWithAirGap
         {
             public int AirGap { get; set; }
-        }
-
-        private static string Reply(Communication port, string command)
-        {
-            var response = (SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }, 1));
-            Assert.Equal(CommunicationResult.Success, response.CommandResult);
-            return response.ResponseString;
         }
 
         // a fluorescence endpoint read of rows A..D of columns 3 and 4
@@ -52,11 +32,7 @@ namespace Program.Tests
         {
             var settings = new Flex3Settings { ReadMode = ReadMode.Fluorescence, ReadType = ReadType.Endpoint };
             settings.Plate = new PlateDescriptor(96);
-            var rowCols = new Collection<RowColumnBase>();
-            for (var row = 0; row < 4; row++)
-                for (var col = 2; col < 4; col++)
-                    rowCols.Add(new RowColumn(row, col));
-            settings.ReadAreaSettings = new ReadAreaSettings { SelectedRowColumns = rowCols };
+            settings.ReadAreaSettings = new ReadAreaSettings { SelectedRowColumns = new Collection<RowColumnBase>(SerialReplies.Wells(0, 2, 3, 3)) };
             return settings;
         }
 
@@ -70,7 +46,7 @@ namespace Program.Tests
             FluidicStatus fluid;
             var wavelength = 0;
 
-            Assert.True(Flex3ModelParsers.ParseFlex3StatusResponse(Reply(port, "!STATUS"), out drawer, out reader, ref wavelength, out plate, out fluid));
+            Assert.True(Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success), out drawer, out reader, ref wavelength, out plate, out fluid));
             Assert.Equal(MaxlineReaderStatus.Idle, reader);
             Assert.Equal(PlateStatus.Present, plate);
             Assert.Equal(FluidicStatus.Idle, fluid);
@@ -86,21 +62,21 @@ namespace Program.Tests
             FluidicStatus fluid;
             var wavelength = 0;
 
-            Reply(port, "!MODE NONE");
-            Flex3ModelParsers.ParseFlex3StatusResponse(Reply(port, "!STATUS"), out drawer, out reader, ref wavelength, out plate, out fluid);
+            SerialReplies.Reply(port, "!MODE NONE", expected: CommunicationResult.Success);
+            Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success), out drawer, out reader, ref wavelength, out plate, out fluid);
             Assert.Equal(FluidicStatus.Busy, fluid);
 
             // ten pipetting replies in all
             for (var i = 0; i < 9; i++)
-                Reply(port, "!STATUS");
-            Flex3ModelParsers.ParseFlex3StatusResponse(Reply(port, "!STATUS"), out drawer, out reader, ref wavelength, out plate, out fluid);
+                SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success);
+            Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success), out drawer, out reader, ref wavelength, out plate, out fluid);
             Assert.Equal(FluidicStatus.Idle, fluid);
         }
 
         [Fact]
         public void SimulatedHeadCountIsEightChannels()
         {
-            Assert.Equal(8, Flex3ModelParsers.ParseHeadCountResponse(Reply(new SimulatedFlex3ComPort(), "!HEADCOUNT")));
+            Assert.Equal(8, Flex3ModelParsers.ParseHeadCountResponse(SerialReplies.Reply(new SimulatedFlex3ComPort(), "!HEADCOUNT", expected: CommunicationResult.Success)));
         }
 
         [Fact]

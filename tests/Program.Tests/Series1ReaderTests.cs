@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.DeviceInterface;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Readers;
 using SoftMaxPro.Readers.SettingsModel;
@@ -19,19 +18,8 @@ namespace Program.Tests
     /// run time and are not loaded here.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class Series1ReaderTests : IDisposable
+    public class Series1ReaderTests : BuiltInPlatesTestBase
     {
-        // The settings load the plate library; a file that does not exist gives the built-in plates.
-        public Series1ReaderTests()
-        {
-            PlateLibrarySerializer.CustomFileName = Path.Combine(Path.GetTempPath(), "Series1ReaderTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
         private static Series1SerialCommandResponse Send(Communication port, string command, int expectedDataLength = 0)
         {
             return (Series1SerialCommandResponse)port.SendCommand(new Series1ReaderCommand { CommandString = command, ExpectedDataLength = expectedDataLength });
@@ -44,15 +32,6 @@ namespace Program.Tests
             return string.Join("\t", Enumerable.Range(0, (response.ResponseBytes.Length - 4) / 2).Select(i => BitConverter.ToInt16(response.ResponseBytes, 4 + i * 2)));
         }
 
-        private static List<RowColumnBase> Wells(int firstRow, int firstColumn, int lastRow, int lastColumn)
-        {
-            var wells = new List<RowColumnBase>();
-            for (int row = firstRow; row <= lastRow; row++)
-                for (int column = firstColumn; column <= lastColumn; column++)
-                    wells.Add(new RowColumn(row, column));
-            return wells;
-        }
-
         [Fact]
         public void EndpointReadOnTheSimulatorParsesIntoWellValues()
         {
@@ -60,7 +39,7 @@ namespace Program.Tests
 
             Assert.Equal(CommunicationResult.Success, response.CommandResult);
             Assert.Equal(new byte[] { (byte)'R', (byte)'D', (byte)'P', 0 }, response.ResponseBytes.Take(4));
-            var parser = new Series1PlateEndpointParser(Values(response), Wells(0, 0, 7, 11), 5.0);
+            var parser = new Series1PlateEndpointParser(Values(response), SerialReplies.Wells(0, 0, 7, 11), 5.0);
 
             // each well reads its one-based number divided by 100
             var plate = Assert.Single(parser.ParsedData);

@@ -1,8 +1,3 @@
-using System;
-using System.IO;
-using GALRARIX.CommonComponents.ErrorHandling;
-using GALRARIX.CommonComponents.ReaderWriter;
-using SoftMaxPro.PlateLibrary;
 using SoftMaxPro.ReadersSpecLSettings;
 using SoftMaxPro.ReadersSpecLSettings.Interface;
 using Xunit;
@@ -14,18 +9,8 @@ namespace Program.Tests
     /// interval estimate and the settings export.
     /// </summary>
     [Collection("PlateLibraryTests")]
-    public class SpecLSettingsTests : IDisposable
+    public class SpecLSettingsTests : BuiltInPlatesTestBase
     {
-        public SpecLSettingsTests()
-        {
-            PlateLibrarySerializer.CustomFileName = Path.Combine(Path.GetTempPath(), "SpecLSettingsTests-" + Guid.NewGuid() + ".plt");
-        }
-
-        public void Dispose()
-        {
-            PlateLibrarySerializer.CustomFileName = null;
-        }
-
         private static SpectraMaxLSettings KineticSettings(double integrateTime)
         {
             var settings = new SpectraMaxLSettings { ReadTypeSpecL = ReadTypeSpecL.Kinetic };
@@ -49,16 +34,7 @@ namespace Program.Tests
         [Fact]
         public void SettingsWrittenThroughTheSectionWriterReadBackTheSame()
         {
-            var writer = new BinaryDataWriter();
-            writer.CreateMemoryWriter();
-            var stream = (MemoryStream)writer.GetWriter().GetStream();
-            ISectionWriter sectionWriter = writer.GetSectionWriter(new SectionObject("Root") { Version = 1 });
-            KineticSettings(2.5).Serialize(sectionWriter);
-            sectionWriter.Done();
-            writer.Done();
-
-            IComponentError error;
-            var reader = BinaryDataReader.CreateBinaryReader(new MemoryStream(stream.ToArray()), out error, true).GetSectionReader("Root");
+            var reader = DataPersistenceTests.Read(DataPersistenceTests.Write(KineticSettings(2.5), 1));
             var read = new SpectraMaxLSettings();
             Assert.True(read.Deserialize(reader));
 

@@ -63,11 +63,7 @@ namespace Program.Tests
         [Fact]
         public void RemoteServerSplitsMessagesOnEndOfTextAndAnswersTheClient()
         {
-            int port;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
+            var port = AutomationServerClientTests.FreePort();
 
             var received = new List<string>();
             var twoMessages = new ManualResetEventSlim();
