@@ -83,7 +83,7 @@ namespace Pellalin.Analysis.Logic
                 serializer._dataDirectoryNames.Add(dataset.DataDirectory);
                 serializer._thumbnailDirectoryNames.Add(dataset.ThumbnailDirectory);
                 serializer._datasetNames.Add(dataset.Name);
-                serializer._datasetInfoFileNames.Add(((BelleRo.ExperimentManager.Dataset)dataset).FileName);
+                serializer._datasetInfoFileNames.Add(dataset.FileName);
             }
 
             // serialize the masks
@@ -125,7 +125,7 @@ namespace Pellalin.Analysis.Logic
                 serializer._dataDirectoryNames.Add(dataset.DataDirectory);
                 serializer._thumbnailDirectoryNames.Add(dataset.ThumbnailDirectory);
                 serializer._datasetNames.Add(dataset.Name);
-                serializer._datasetInfoFileNames.Add(((BelleRo.ExperimentManager.Dataset)dataset).FileName);
+                serializer._datasetInfoFileNames.Add(dataset.FileName);
             }
 
             // set user-defined values and write the input file

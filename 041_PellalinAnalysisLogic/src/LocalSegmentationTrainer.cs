@@ -319,7 +319,7 @@ namespace Pellalin.Analysis.Logic
                 var planeMetadata = new List<PlaneMetadata>();
                 var planeLocations = new List<SinglePlaneLocation>();
 
-                var channels = ((BelleRo.ExperimentManager.Dataset)curDataset).Channels;
+                var channels = curDataset.Channels;
                 // The segmentation channel index is reset per dataset and ends as the last channel
                 // whose wavelength matches, or 0 when none matches; later code reads it as shared
                 // by all inputs, so every dataset is expected to have the same channel order.

@@ -162,7 +162,7 @@ namespace Pellalin.Analysis.Logic
         {
             xmlWriter.WriteStartElement("dataset");
             xmlWriter.WriteAttributeString("id", dataset.Name);
-            xmlWriter.WriteAttributeString("infofile", ((Dataset)dataset).FileName);
+            xmlWriter.WriteAttributeString("infofile", dataset.FileName);
             xmlWriter.WriteEndElement();
         }
 

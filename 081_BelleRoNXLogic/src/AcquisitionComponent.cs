@@ -669,11 +669,11 @@ namespace BelleRo.NX.Logic {
             if (!_errorSavingImagesOccurred && _acquisitionDatasets.TryGetValue(e.AcquisitionId, out dataset)) {
                 // The first plane of a time step opens the step. Later planes of the same step go
                 // into the step already in progress.
-                if (!((Dataset)dataset).InProgressTimeStep.HasValue) {
-                    ((Dataset)dataset).StartAddTimeStep(e.PlaneLocation.TimeStep);
+                if (!dataset.InProgressTimeStep.HasValue) {
+                    dataset.StartAddTimeStep(e.PlaneLocation.TimeStep);
                 }
                 try {
-                    ((Dataset)dataset).AddPlaneInTimeStep(e.PlaneLocation, e.SourceFileName, e.ThumbnailFileName);
+                    dataset.AddPlaneInTimeStep(e.PlaneLocation, e.SourceFileName, e.ThumbnailFileName);
                 }
                 catch (FileWriteException exception) {
                     ExceptionReporter.Reporter.HandleException(exception, ExceptionStatus.Expected);
@@ -687,7 +687,7 @@ namespace BelleRo.NX.Logic {
                 // The step is closed only when the producer marks it complete. A step left open
                 // here is rolled back if the run is later cancelled.
                 if (e.TimeStepCompleted) {
-                    ((Dataset)dataset).EndAddTimeStep(e.IsForDisplay);
+                    dataset.EndAddTimeStep(e.IsForDisplay);
                 }
             }
             e.Release();
@@ -702,11 +702,11 @@ namespace BelleRo.NX.Logic {
                 IDataset dataset;
                 if (_acquisitionDatasets.TryGetValue(e.AcquisitionId, out dataset)) {
                     ExperimentBase experiment = ApplicationLogic.ExperimentComponent.ActiveExperiment;
-                    int? timeStep = ((Dataset)dataset).InProgressTimeStep;
+                    int? timeStep = dataset.InProgressTimeStep;
                     // On cancel, a partly written time step is rolled back so that the dataset
                     // holds only complete steps.
                     if (e.WasCanceled && timeStep.HasValue) {
-                        ((Dataset)dataset).RollbackTimeStep();
+                        dataset.RollbackTimeStep();
                         s_log.DebugFormat("Acquisition {0} was canceled during time step {1}", e.AcquisitionId, timeStep);
                     }
 
@@ -721,7 +721,7 @@ namespace BelleRo.NX.Logic {
                         if (!experiment.Datasets.Contains(dataset)) {
                             experiment.AddDataset(dataset);
                         }
-                        _SaveProtocolToDatasetDirectory((INamedItem)dataset, experiment);
+                        _SaveProtocolToDatasetDirectory(dataset, experiment);
                         DatasetAcquiredEventArgs args = new DatasetAcquiredEventArgs(e.AcquisitionId, dataset);
                         Action<DatasetAcquiredEventArgs> raiseDatasetAcquired = _RaiseDatasetAcquiredEvent;
                         // Dataset-acquired subscribers are called synchronously on the application

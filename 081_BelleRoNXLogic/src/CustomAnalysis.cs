@@ -381,7 +381,7 @@ namespace BelleRo.NX.Logic
 		[SuppressMessage("Microsoft.Naming", "CA1702:CompoundWordsShouldBeCasedCorrectly", MessageId = "Dataset")]
 		public void SetDatasetLabelProvider(Func<INamedItem, string> labelProvider)
 		{
-			RepresentativeThumbnailCollection.DatasetLabelProvider = dataset => labelProvider((INamedItem)dataset);
+			RepresentativeThumbnailCollection.DatasetLabelProvider = labelProvider;
 		}
 
 		public CommandParameter Refresh { get; private set; }
@@ -1066,10 +1066,10 @@ namespace BelleRo.NX.Logic
                     // Use the channel corresponding to inputPlaneIndex for required channel wavelength.
                     // If the dataset doesn't have a channel for this index, use the last channel in the dataset.
                     var requiredInputChannelIndex = Math.Min(inputPlaneIndex,
-                        ((IThumbnailSource)_templateDataset).Channels.Count - 1);
+                        _templateDataset.Channels.Count - 1);
 
                     // Fetch channel corresponding to requiredInputChannelIndex from collection data is acquired on.
-                    var acquiredChannel = ((IThumbnailSource)_templateDataset).Channels[requiredInputChannelIndex];
+                    var acquiredChannel = _templateDataset.Channels[requiredInputChannelIndex];
 
                     // Construct plane matching z/t/s value to the current Sources parameters.
                     var plane = _templateDataset.GetPlaneByLocation(zStep, timeStep, 

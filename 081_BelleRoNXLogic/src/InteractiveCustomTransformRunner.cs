@@ -95,7 +95,7 @@ namespace BelleRo.NX.Logic
             var imageNamesMap = new Dictionary<string, int>();
             // Later channels with the same name overwrite earlier ones, so each name maps to the
             // last channel index that carries it.
-            foreach (var channel in ((IThumbnailSource)_analysisExperiment.SourceDataset).Channels)
+            foreach (var channel in _analysisExperiment.SourceDataset.Channels)
             {
                 imageNamesMap[channel.Value.Name] = channel.Key;
             }
@@ -536,7 +536,7 @@ namespace BelleRo.NX.Logic
                 // 0.
                 if (imageParameter.GetExtendedData("RestrictToModuleInputs") != null)
                 {
-                    foreach (var location in ((IThumbnailSource)_analysisExperiment.SourceDataset).Channels
+                    foreach (var location in _analysisExperiment.SourceDataset.Channels
                         .Where(channel => channel.Value.Name == imageParameter.GetValue())
                         .Select(channel => new SinglePlaneLocation(_templateLocation.ZStep, _templateLocation.TimeStep, channel.Key, _templateLocation.StageStep)))
                     {

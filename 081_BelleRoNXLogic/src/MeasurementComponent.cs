@@ -715,7 +715,7 @@ public class MeasurementComponent : ParameterSuite
 			this._cancelAllMeasurements = false;
 			}
 		// now that the parameters are good, we need to get each channel name to a channel number
-		var channelNumbers = sourceChannels.Cast<ValueParameter<string>>().Where(nameParameter => nameParameter.UiIsAvailable).Select(nameParameter => this._ChannelNameToNumber((IThumbnailSource)dataset, nameParameter.GetValue())).ToList();
+		var channelNumbers = sourceChannels.Cast<ValueParameter<string>>().Where(nameParameter => nameParameter.UiIsAvailable).Select(nameParameter => this._ChannelNameToNumber(dataset, nameParameter.GetValue())).ToList();
 		var transformProperties = transformFunction.Properties;
 		
 			// if we use AreAllChannelsUsed = true (which means all of them)
@@ -739,7 +739,7 @@ public class MeasurementComponent : ParameterSuite
 				transformProperties.AllowAdditionalPlanes.SetValue(true);
 				// add any channel numbers that are not already in the channelNumbers list;
 				// if all channel numbers are already in the list, nothing changes
-				foreach (var channel in ((IThumbnailSource)dataset).Channels.Where(channel => !channelNumbers.Contains(channel.Key)))
+				foreach (var channel in dataset.Channels.Where(channel => !channelNumbers.Contains(channel.Key)))
 					{
 					// Channels not already picked are appended after the chosen ones, so the
 					// chosen channels keep the first positions. Position 0 matters because
@@ -924,7 +924,7 @@ public class MeasurementComponent : ParameterSuite
 				for (var index = 0; index < sourceNames.Count; ++index)
 					{
 					var datasetChannelName = parameters.InputImageNames[index].GetValue();
-					var channelNumber = ((IThumbnailSource)_dataset).Channels.Cast<KeyValuePair<int, Channel>>()
+					var channelNumber = _dataset.Channels.Cast<KeyValuePair<int, Channel>>()
 						.Where(item => item.Value.Name == datasetChannelName)
 						.Select(item => item.Key)
 						.FirstOrDefault();

@@ -735,7 +735,7 @@ namespace BelleRo.NX.Logic
                     // The new stage step index equals the current count, so with 3 existing steps
                     // the planes go into step 3 and file names read "SingleImage_t0003_c{n}.tif".
                     int stageStep = targetDataset.NumberOfStageSteps;
-                    ((Dataset)targetDataset).StartAddStageStep(stageStep);
+                    targetDataset.StartAddStageStep(stageStep);
 
                     IList<SingleImageSingleChannelData> channelsToSave = seriesData.GetAcquiredChannelData();
 
@@ -755,7 +755,7 @@ namespace BelleRo.NX.Logic
                         // Copy the last acquired image corresponding to the current channel to the desired location.
                         this._DuplicatePixelsFile(channelData.FileName, filePath);
 
-                        ((Dataset)targetDataset).AddPlaneInStageStep(location, filePath, null);
+                        targetDataset.AddPlaneInStageStep(location, filePath, null);
                         // A zero width marks a dataset created empty; the first saved series
                         // defines its size and depth, so later saves with the same size can reuse
                         // it.
@@ -770,14 +770,14 @@ namespace BelleRo.NX.Logic
 
                     // The saved state is changed only after the stage step commits, so a failed
                     // save leaves the series available to save again.
-                    ((Dataset)targetDataset).EndAddStageStep(raiseDatasetChangedEvent: true);
+                    targetDataset.EndAddStageStep(commitImmediately: true);
                     seriesData.SavingStateAccess.SetIsModifiable(false);
                     }
                 catch (Exception exception)
                     {
                     // Any failure, including file copy errors, rolls back the partly built stage
                     // step before being reported and rethrown to _SaveImages.
-                    ((Dataset)targetDataset).RollbackStageStep();
+                    targetDataset.RollbackStageStep();
 
                     ExceptionReporter.Reporter.HandleException(exception, ExceptionStatus.SaveCurrentExperimentFilePath);
 
@@ -831,7 +831,7 @@ namespace BelleRo.NX.Logic
                 requiresNewExperimentSave = true;
                 }
             else if (null == TargetDataset ||
-                     !_ChannelsMatch(((IThumbnailSource)TargetDataset).Channels, displaySeries.Channels) ||
+                     !_ChannelsMatch(TargetDataset.Channels, displaySeries.Channels) ||
                      _targetWidth != displaySeries.Width ||
                      _targetHeight != displaySeries.Height ||
                      _targetBitDepth != displaySeries.BitDepth ||

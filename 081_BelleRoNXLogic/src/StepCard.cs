@@ -615,7 +615,7 @@ namespace BelleRo.NX.Logic
                         // Clamps to the last channel when the recorded channel index is beyond the
                         // dataset. For example, index 3 on a 2-channel dataset reads channel 1. A
                         // dataset with zero channels gives -1.
-                        int channelIndex = ((IThumbnailSource)dataset).Channels.Count > sourceInfo.ChannelIndex ? sourceInfo.ChannelIndex : ((IThumbnailSource)dataset).Channels.Count - 1;
+                        int channelIndex = dataset.Channels.Count > sourceInfo.ChannelIndex ? sourceInfo.ChannelIndex : dataset.Channels.Count - 1;
                         IPlane requestedPlane = dataset.GetPlaneByLocation(0, 0, channelIndex, 0);
                         neededDataMonitor.AddDataRequest(name, new Channel(channel, name), requestedPlane);
                     }

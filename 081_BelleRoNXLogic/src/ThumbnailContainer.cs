@@ -47,7 +47,7 @@ namespace BelleRo.NX.Logic
             Dataset = source;
             Location = location;
             ToolTipText = toolTipText;
-            Thumbnail = ((BelleRo.ExperimentManager.Dataset)source).GetThumbnail(location);
+            Thumbnail = source.GetThumbnail(location);
             Thumbnail.RequestData(_HandleDataReady, hint);
             DisplayName = displayName;
             IsSelected = ValueParameter<bool>.Create(null, "IsSelected", string.Empty, string.Empty, false);
@@ -110,7 +110,7 @@ namespace BelleRo.NX.Logic
         {
             // The thumbnail is fetched again rather than reused, so a dataset that now returns a
             // different thumbnail object for this location is picked up.
-            Thumbnail = ((BelleRo.ExperimentManager.Dataset)Dataset).GetThumbnail(Location);
+            Thumbnail = Dataset.GetThumbnail(Location);
             var thumbnail = Thumbnail as BelleRo.ExperimentManager.Thumbnail;
             if (thumbnail != null)
             {

@@ -153,7 +153,7 @@ namespace BelleRo.ExperimentManager
 
             // Channel names already mapped to another dataset keep that mapping, so a source
             // channel does not take over a name that a step already owns.
-            _UpdateDatasetAndChannelMapping(dataset as IThumbnailSource);
+            _UpdateDatasetAndChannelMapping(dataset);
 
             return dataset;
         }
@@ -211,7 +211,7 @@ namespace BelleRo.ExperimentManager
             }
 
             // CreateNewDataset Will throw exception if a dataset with same name already exists
-            var dataset = (Dataset)CreateNewDataset(datasetName, channelList, 1, 1, addToExperiment, false);
+            var dataset = CreateNewDataset(datasetName, channelList, 1, 1, addToExperiment, false);
 
             for (var index = 0; index < pixelsList.Count; index++)
             {
@@ -313,7 +313,7 @@ namespace BelleRo.ExperimentManager
                 throw new ExperimentManagerFailureException("Pixels list count should match with channel list count");
             }
 
-            var dataset = (Dataset)StepDatasets[stepNumber];
+            var dataset = StepDatasets[stepNumber];
 
             if (dataset == null)
             {
@@ -379,7 +379,7 @@ namespace BelleRo.ExperimentManager
                 throw new ExperimentManagerFailureException("Pixels list count should match with channel list count");
             }
 
-            var dataset = (Dataset)StepDatasets[stepNumber];
+            var dataset = StepDatasets[stepNumber];
 
             if (dataset == null)
             {
@@ -406,7 +406,7 @@ namespace BelleRo.ExperimentManager
 
             // Channel names may change on reset, so the mapping is refreshed; names already held
             // by another dataset are left unchanged.
-            _UpdateDatasetAndChannelMapping(dataset as IThumbnailSource);
+            _UpdateDatasetAndChannelMapping(dataset);
         }
 
         /// <summary>
@@ -766,7 +766,7 @@ namespace BelleRo.ExperimentManager
             AddDataset(_StepNumberToDatasetIndex(stepNumber), dataset);
             // Mapping is updated only after the dataset is in the list, so a failed AddDataset
             // leaves no stale names behind.
-            _UpdateDatasetAndChannelMapping(dataset as IThumbnailSource);
+            _UpdateDatasetAndChannelMapping(dataset);
         }
 
         #endregion public methods

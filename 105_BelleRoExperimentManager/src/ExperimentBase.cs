@@ -632,7 +632,7 @@ namespace BelleRo.ExperimentManager
         foreach (IDataset dataset in clonedDatasets)
         {
           _RemoveDatasetFromDatasetList(dataset);
-          ((IDisposable)dataset).Dispose();
+          dataset.Dispose();
         }
       }
     }
@@ -988,7 +988,7 @@ namespace BelleRo.ExperimentManager
       var thumbnailDirectory = dataset.ThumbnailDirectory;
       var dataDirectory = dataset.DataDirectory;
       _DeleteDataset(dataset);
-      ((IDisposable)dataset).Dispose();
+      dataset.Dispose();
       Exception exception = null;
       try
       {                

@@ -512,7 +512,7 @@ namespace Pellalin.NX.ViewModels
 
 			// Appends sentinels per channel so the first loaded plane sets both minimum and
 			// maximum. Calling SetWell again appends further entries after the existing ones.
-			for (Int32 i = 0; i < ((WellDataset)well).Channels.Count; i++)
+			for (Int32 i = 0; i < well.Channels.Count; i++)
 			{
 				MinimumPixelValueList.Add(Int32.MaxValue);
 				MaximumPixelValueList.Add(Int32.MinValue);
@@ -543,7 +543,7 @@ namespace Pellalin.NX.ViewModels
 			// steps accumulate per channel.
 			for (int timeStep = 0; timeStep < well.NumberOfStageSteps; timeStep++)
 			{
-				for (int channelStep = 0; channelStep < ((WellDataset)well).Channels.Count; ++channelStep)
+				for (int channelStep = 0; channelStep < well.Channels.Count; ++channelStep)
 				{
 					_SetPlaneColorMode(_ConfigurationImageColor, channelStep);
 					IPlane plane = well.GetPlaneByLocation(0, 0, channelStep, timeStep);

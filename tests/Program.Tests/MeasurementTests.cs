@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Composition.Hosting;
 using System.Data;
 using System.IO;
 using System.Linq;
-using System.Threading;
-using BelleRo.Data.Sqlite;
 using BelleRo.Globals;
 using BelleRo.Measurement;
 using BelleRo.Utilities;
@@ -22,17 +19,8 @@ namespace Program.Tests
 
         public MeasurementTests()
         {
-            // As in DataSqliteTests: the native SQLite.Interop.dll goes along with a shadow-copied
-            // System.Data.SQLite.dll.
-            var dllFolder = Path.GetDirectoryName(typeof(System.Data.SQLite.SQLiteConnection).Assembly.Location);
-            var nativeCopy = Path.Combine(dllFolder, "SQLite.Interop.dll");
-            if (dllFolder != AppDomain.CurrentDomain.BaseDirectory.TrimEnd(Path.DirectorySeparatorChar) && !File.Exists(nativeCopy))
-            {
-                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SQLite.Interop.dll"), nativeCopy);
-            }
-
-            // The program hands the module its MEF container, which holds the SQLite facade.
-            DatabaseModule.Initialize(new CompositionContainer(new AssemblyCatalog(typeof(SqliteFacade).Assembly)));
+            DataSqliteTests.EnsureNativeSqlite();
+            DataSqliteTests.InitializeDatabaseModule();
         }
 
         public void Dispose()
@@ -46,51 +34,23 @@ namespace Program.Tests
 
         // A dataset of one z, time and stage step and two channels whose planes hand back their
         // metadata at once.
-        private class TestDataset : IDataset
+        // One z, time and stage step and two channels, stored in the given database.
+        private static IDataset _Dataset(string databasePath)
         {
-            public TestDataset(string databasePath)
+            var dataset = new Fake<IDataset>()
+                .Answer("get_DatabasePath", databasePath)
+                .Answer("get_NumberOfZSteps", 1)
+                .Answer("get_NumberOfTimeSteps", 1)
+                .Answer("get_NumberOfChannelSteps", 2)
+                .Answer("get_NumberOfStageSteps", 1)
+                .Answer("get_NumberOfPlanesInDataset", 2)
+                .Answer("GetPlaneByLocation", args => new TestPlane((SinglePlaneLocation)args[0]));
+            dataset.Answer("SetMeasurementManager", args =>
             {
-                DatabasePath = databasePath;
-            }
-
-            public event EventHandler<DatasetPlanesChangedEventArgs> PlaneCollectionChanged;
-
-            public string Name { get { return "test"; } }
-            public string DataDirectory { get { return Path.GetDirectoryName(DatabasePath); } }
-            public string ThumbnailDirectory { get { return DataDirectory; } }
-            public string DatabasePath { get; private set; }
-            public int NumberOfZSteps { get { return 1; } }
-            public int NumberOfTimeSteps { get { return 1; } }
-            public int NumberOfChannelSteps { get { return 2; } }
-            public int NumberOfStageSteps { get { return 1; } }
-            public int NumberOfPlanesInDataset { get { return 2; } }
-            public double? ReferenceTime { get { return null; } }
-            public IMeasurementManager MeasurementManager { get; private set; }
-
-            public void SetMeasurementManager(IMeasurementManager newManager)
-            {
-                MeasurementManager = newManager;
-            }
-
-            public bool HasPlane(SinglePlaneLocation location)
-            {
-                return true;
-            }
-
-            public IPlane GetPlaneByLocation(SinglePlaneLocation location)
-            {
-                return new TestPlane(location);
-            }
-
-            public IPlane GetPlaneByLocationNoThrow(SinglePlaneLocation location)
-            {
-                return new TestPlane(location);
-            }
-
-            public IPlane GetPlaneByLocation(int zStep, int timeStep, int channelStep, int stageStep)
-            {
-                return new TestPlane(new SinglePlaneLocation(zStep, timeStep, channelStep, stageStep));
-            }
+                dataset.Answer("get_MeasurementManager", args[0]);
+                return null;
+            });
+            return dataset.Object;
         }
 
         private class TestPlane : IPlane
@@ -121,10 +81,7 @@ namespace Program.Tests
 
         private static void _WaitFor(Func<bool> condition)
         {
-            for (int i = 0; i < 200 && !condition(); i++)
-            {
-                Thread.Sleep(25);
-            }
+            ApexRemotingTests.WaitFor(condition, 5);
             Assert.True(condition());
         }
 
@@ -132,7 +89,7 @@ namespace Program.Tests
         // channel 0 in a new measurement set.
         private DatasetMeasurementManager _OpenWithOneMeasurementSet(out int measurementSetId)
         {
-            var dataset = new TestDataset(Path.Combine(_folder, "measurements.db"));
+            var dataset = _Dataset(Path.Combine(_folder, "measurements.db"));
             var manager = (DatasetMeasurementManager)DatasetMeasurementManager.CreateAndLinkManager(dataset, null, true);
             Assert.Same(manager, dataset.MeasurementManager);
             _WaitFor(() => manager.DatasetMetadataAvailable && DatasetMeasurementManager.IsIdle);

@@ -78,7 +78,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinControls
                 {
                     // Every pass of this loop enables the same channel, so the result is the same
                     // as the single call after it.
-                    for (int iChannelIndex = 0; iChannelIndex < ((IThumbnailSource)imageDataset).Channels.Count; iChannelIndex++)
+                    for (int iChannelIndex = 0; iChannelIndex < imageDataset.Channels.Count; iChannelIndex++)
                     {
                         viewModel.MaxWellViewModel.SetChannelIsDisplayedByIndex(channelIndexToDisplay, true);
                     }

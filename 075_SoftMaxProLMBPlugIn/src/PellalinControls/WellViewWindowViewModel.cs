@@ -104,9 +104,9 @@ namespace SoftMaxPro.LMBPlugIn.PellalinControls
 
         private void ProcessDatasetChannels(IEnumerable<double> channelValue)
         {
-            for (int i = 0; i < ((IThumbnailSource)_dataset).Channels.Count; ++i)
+            for (int i = 0; i < _dataset.Channels.Count; ++i)
             {
-                var channel = ((IThumbnailSource)_dataset).Channels[i];
+                var channel = _dataset.Channels[i];
                 if (channelValue.Any(it => it == channel.Wavelength))
                 {
                     _multiWellDisplayModel.WellImageDisplay.SetChannelIsDisplayedByIndex(i, true);

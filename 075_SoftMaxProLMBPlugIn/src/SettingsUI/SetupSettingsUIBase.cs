@@ -239,7 +239,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
             // selected channel's wavelength is passed.
             if (SettingsViewModel.IsLeftImageOverlaySelected())
             {
-                double[] iWaveLengths = ((IThumbnailSource)SettingsViewModel.MaxImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
+                double[] iWaveLengths = (SettingsViewModel.MaxImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MaxImageDataSet, parentWindow,
                                                         iWaveLengths);
             }
@@ -248,7 +248,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MaxImageDataSet, parentWindow,
                                                         new System.Collections.Generic.List<double> (1)
                                                         {
-                                                            ((IThumbnailSource)SettingsViewModel.MaxImageDataSet).Channels[
+                                                            SettingsViewModel.MaxImageDataSet.Channels[
                                                                 SettingsViewModel.SelectedLeftImageChannel].Wavelength
                                                         });
             }
@@ -260,7 +260,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
 
             if (SettingsViewModel.IsRightImageOverlaySelected())
             {
-                double[] iWaveLengths = ((IThumbnailSource)SettingsViewModel.MinImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
+                double[] iWaveLengths = (SettingsViewModel.MinImageDataSet).Channels.Select(it => it.Value.Wavelength).ToArray();
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MinImageDataSet, parentWindow, iWaveLengths);
             }
             else
@@ -268,7 +268,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
                 PellalinUIControlsHelper.ShowViewWellDialog(SettingsViewModel.MinImageDataSet, parentWindow,
                                                         new System.Collections.Generic.List<double> (1)
                                                         {
-                                                            ((IThumbnailSource)SettingsViewModel.MinImageDataSet).Channels[
+                                                            SettingsViewModel.MinImageDataSet.Channels[
                                                                 SettingsViewModel.SelectedRightImageChannel].Wavelength
                                                         });
             }
