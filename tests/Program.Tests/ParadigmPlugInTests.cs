@@ -1,4 +1,8 @@
 using System;
+using System.Collections;
+using System.IO;
+using System.Linq;
+using System.Resources;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using Xunit;
@@ -65,6 +69,31 @@ namespace Program.Tests
         {
             Assert.Equal(0, FilterUtil.GetSlideIdFromFilterString("485"));
             Assert.Equal(0.0, FilterUtil.GetWLFromFilterString("485.5 SL 1"));
+        }
+
+        /// <summary>
+        /// FilterMax's start window names the plate orientation pictures in this plug-in as
+        /// "/SoftMaxPro.ParadigmPlugIn;component/Resources/PlateOrientation" + its radio button's
+        /// name less "chk" + ".bmp"; this plug-in's own start window (src/UserInterface) names the
+        /// same pictures as "../Resources/...". Both paths are in the assembly's .g.resources as
+        /// bitmaps.
+        /// </summary>
+        [Fact]
+        public void PlateOrientationPicturesAreInTheResourcesUnderBothPaths()
+        {
+            var assembly = typeof(MultiModeReader).Assembly;
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream(assembly.GetName().Name + ".g.resources")))
+            {
+                var entries = reader.Cast<DictionaryEntry>().ToDictionary(entry => (string)entry.Key, entry => (Stream)entry.Value);
+                foreach (var name in new[] { "chkLandscape", "chkPortrait", "chkOppositeLandscape", "chkOppositePortrait" })
+                {
+                    foreach (var folder in new[] { "resources/", "src/resources/" })
+                    {
+                        var picture = entries[folder + ("PlateOrientation" + name.Remove(0, 3) + ".bmp").ToLowerInvariant()];
+                        Assert.Equal(new[] { (int)'B', (int)'M' }, new[] { picture.ReadByte(), picture.ReadByte() });
+                    }
+                }
+            }
         }
     }
 }
