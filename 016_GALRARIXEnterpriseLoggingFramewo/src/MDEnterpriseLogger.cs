@@ -23,10 +23,10 @@ namespace GALRARIX.EnterpriseLoggingFramework
     {
         private static string s_logName;
         /// <summary>
-        /// Built once, on first use of the type; it is null whenever the configuration file has a
-        /// logging section.
+        /// Built once, by the first logger after its log name is set; it is null whenever the
+        /// configuration file has a logging section.
         /// </summary>
-        private static readonly LogWriter s_writer = GetLogWriterWhenNoConfig();
+        private static LogWriter s_writer;
 
         public MDEnterpriseLogger(string logFolder)
         {
@@ -35,6 +35,7 @@ namespace GALRARIX.EnterpriseLoggingFramework
             LoggerAppEnvironment.EnableProgramDataEnvironment();
             SetLogName(logFolder);
             CreateFoldersForLogs();
+            s_writer = GetLogWriterWhenNoConfig();
         }
 
         private static void CreateFoldersForLogs()
@@ -73,7 +74,8 @@ namespace GALRARIX.EnterpriseLoggingFramework
         }
 
         /// <summary>
-        /// Builds a writer by hand that sends "TestTrace" entries to a rolling file.
+        /// Builds a writer by hand that sends "TestTrace" entries and those of the logger's levels
+        /// to a rolling file.
         /// </summary>
         private static LogWriter GetLogWriterWhenNoConfig()
         {
@@ -88,7 +90,7 @@ namespace GALRARIX.EnterpriseLoggingFramework
 
             string logFileName = GetLogFileName();
             var loggerTextFormatter = new TextFormatter(
-                "[{timestamp(local)}] [{eventid}] Message: {message}");
+                "[{timestamp(local)}] [{eventid}] [{category}] Message: {message}");
 
             // The file rolls once it reaches 2000 KB, with no time-based rolling; an existing roll
             // file is overwritten.
@@ -101,11 +103,16 @@ namespace GALRARIX.EnterpriseLoggingFramework
                                                   SourceLevels.All);
             myCategorySource1.Listeners.Add(rollingTrace);
 
-            // Unmatched entries and errors go to an empty "Dummy" source, so only TestTrace and
-            // the all-events source write to the file.
+            // All events and unmatched entries go to an empty "Dummy" source, so the file gets the
+            // entries of the categories below and the writer's own errors.
             var notProcessedTraceSource = new LogSource("Dummy");
             var traceSources = new Dictionary<string, LogSource>();
             traceSources.Add("TestTrace", myCategorySource1);
+            // The levels the logger writes under are categories of the same source.
+            foreach (string category in new[] { "Info", "Debug", "Warning", "Error", "Fatal" })
+            {
+                traceSources.Add(category, myCategorySource1);
+            }
 
             var logWriter = new LogWriterImpl(new ILogFilter[] { }, traceSources, notProcessedTraceSource,
                                               notProcessedTraceSource, myCategorySource1,
@@ -113,8 +120,14 @@ namespace GALRARIX.EnterpriseLoggingFramework
             return logWriter;
         }
 
-        private static void WriteIntoLog(string logMessage, string category)
+        private static void WriteIntoLog(string logMessage, string category, Exception exception = null)
         {
+            // The exception, when there is one, follows the message on the next line.
+            if (exception != null)
+            {
+                logMessage += Environment.NewLine + exception;
+            }
+
             var entry = new LogEntry { Message = logMessage, Severity = TraceEventType.Information };
             entry.Categories.Clear();
             entry.Categories.Add(category);
@@ -145,19 +158,16 @@ namespace GALRARIX.EnterpriseLoggingFramework
             WriteIntoLog(logMessage, Category);
         }
 
-        /// <summary>
-        /// The exception is not written; only the message is logged.
-        /// </summary>
         public void Debug(string logMessage, Exception exception)
         {
             const string Category = "Debug";
-            WriteIntoLog(logMessage, Category);
+            WriteIntoLog(logMessage, Category, exception);
         }
 
         public void Error(string logMessage, Exception exception)
         {
             const string Category = "Error";
-            WriteIntoLog(logMessage, Category);
+            WriteIntoLog(logMessage, Category, exception);
         }
 
         public void Error(string logMessage)
@@ -169,7 +179,7 @@ namespace GALRARIX.EnterpriseLoggingFramework
         public void Fatal(string logMessage, Exception exception)
         {
             const string Category = "Fatal";
-            WriteIntoLog(logMessage, Category);
+            WriteIntoLog(logMessage, Category, exception);
         }
 
         public void Fatal(string logMessage)

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using GALRARIX.CommonComponents;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.EnterpriseLoggingFramework;
 using Xunit;
@@ -10,27 +9,27 @@ namespace Program.Tests
     public class EnterpriseLoggingTests
     {
         [Fact]
-        public void GetLoggerWritesFormattedEntriesToTheRollingFile()
+        public void EnterpriseLoggerWritesEachLevelAndTheExceptionToTheFileItIsGiven()
         {
-            // The application's ProgramData folder exists, as the installer leaves it (making it
-            // here would also set its Windows access rules, which Mono does not support).
-            string programData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData),
-                                              ApplicationHelper.GetCompanyName(), ApplicationHelper.GetApplicationName(true));
-            Directory.CreateDirectory(programData);
-            string logFile = Path.Combine(Path.GetTempPath(), "rollingtrace_ut.log");
-            ISoftwareLog log = new SoftwareLoggerFactory().GetLogger(logFile);
-            string marker = Guid.NewGuid().ToString("N");
+            // The program's start hands its data folder's rollingtrace_ut.log to the factory.
+            string logFile = Path.Combine(Path.GetTempPath(), "rollingtrace_ut." + Guid.NewGuid().ToString("N") + ".log");
+            ISoftwareLog log = SoftwareLoggerFactory.GetEnterpriseLogger(logFile);
 
-            log.Error("failed " + marker);
+            log.Info("started");
+            log.Debug("polling");
+            log.Warning("low disk");
+            log.Error("reader lost", new InvalidOperationException("port closed"));
+            log.Fatal("stopping");
 
-            // With no logging configuration the logger writes to rollingtrace_ut.log in the
-            // application's ProgramData folder.
-            string written = Path.Combine(programData, "rollingtrace_ut.log");
-            string text = File.ReadAllText(written);
-            int at = text.IndexOf("Message: failed " + marker, StringComparison.Ordinal);
-            Assert.True(at >= 0, text);
-            Assert.Contains("Category: Error", text.Substring(at));
-            Assert.Same(log, SoftwareLoggerFactory.GetEnterpriseLogger(logFile));
+            string text = File.ReadAllText(logFile);
+            File.Delete(logFile);
+            Assert.Contains("[Info] Message: started", text);
+            Assert.Contains("[Debug] Message: polling", text);
+            Assert.Contains("[Warning] Message: low disk", text);
+            Assert.Contains("[Error] Message: reader lost" + Environment.NewLine + "System.InvalidOperationException: port closed", text);
+            Assert.Contains("[Fatal] Message: stopping", text);
+            Assert.DoesNotContain("not found in the configuration", text);
+            Assert.Same(log, new SoftwareLoggerFactory().GetLogger(logFile));
         }
 
         [Fact]

@@ -69,6 +69,9 @@ namespace Program.Tests
             var text = File.ReadAllText(configFile);
             Assert.Contains("<level value=\"ERROR\" />", text);
             Assert.Contains("value=\"2048KB\"", text);
+            var logger = StatusOutputManager.GetLoggerByName("StatusOutputTests");
+            logger.Info("below the threshold");
+            logger.Error("at the threshold");
 
             StatusOutputManager.SetThreshold(99);
             Assert.Equal((int)LogLevel.Debug, StatusOutputManager.Threshold);
@@ -84,6 +87,9 @@ namespace Program.Tests
             Assert.Null(reported);
 
             StatusOutputManager.Shutdown();
+            var firstText = File.ReadAllText(firstLog);
+            Assert.Contains("ERROR StatusOutputTests - at the threshold", firstText);
+            Assert.DoesNotContain("below the threshold", firstText);
             Directory.Delete(folder, true);
         }
     }
