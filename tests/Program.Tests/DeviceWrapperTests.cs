@@ -204,7 +204,7 @@ namespace Program.Tests
 
             Assert.Equal("Cannot call vinput device that has not been loaded.", error.Message);
             Assert.False(wrapper.IsOpen);
-            GC.SuppressFinalize(wrapper);
+            wrapper.Dispose();
         }
     }
 }

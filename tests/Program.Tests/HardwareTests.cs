@@ -1,17 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
+using System.IO;
 using System.Threading;
 using BelleRo.DeviceWrapper;
+using BelleRo.Globals;
 using BelleRo.Hardware;
 using Xunit;
 
 namespace Program.Tests
 {
     /// <summary>
-    /// The managed scaffolding of the hardware layer: the device command queue, the single-thread
-    /// synchronizer that device calls go through, and typed peripheral parameters. Every device
-    /// here is a pair of delegates; no driver is reached.
+    /// The hardware layer: the hardware manager started over the driver layer of a machine with no
+    /// microscope attached, the device command queue it starts, the single-thread synchronizer that
+    /// device calls go through, and typed peripheral parameters, whose devices here are pairs of
+    /// delegates.
     /// </summary>
     public class HardwareTests
     {
@@ -21,16 +23,6 @@ namespace Program.Tests
                 (parameterId, value) => log.Add(name + ":" + (int)parameterId + "=" + value), null, id);
         }
 
-        /// <summary>
-        /// HardwareManager.Initialize ends in the native camera callback, which is not here; the queue
-        /// gets the empty loaded-device list that Initialize would have made before it starts the queue.
-        /// </summary>
-        private static void GiveHardwareManagerNoLoadedDevices()
-        {
-            typeof(HardwareManager).GetField("s_loadedDevices", BindingFlags.NonPublic | BindingFlags.Static)
-                .SetValue(null, new List<IDevice>());
-        }
-
         [Fact]
         public void DeviceQueue_RunsPushedOperationsInOrderOnlyOnceResumed()
         {
@@ -38,15 +30,16 @@ namespace Program.Tests
             var parameter = IntParameter("Gain", log, DeviceParameterId.LaserPulseCount);
             var callbacks = new List<DeviceQueueCallbackArgs>();
 
-            GiveHardwareManagerNoLoadedDevices();
-            DeviceQueueManager.Initialize();
+            // The hardware manager starts the queue, as the program does.
+            HardwareManager.Initialize();
             try
             {
                 DeviceQueueManager.DeviceQueueCallbackForTestUsage = args => { lock (callbacks) { callbacks.Add(args); } };
+                DeviceQueueManager.SuspendDeviceQueue();
                 int setId = DeviceQueueManager.PushSetParameter(parameter, "12");
                 int eventId = DeviceQueueManager.PushRaiseUserEvent("done");
 
-                // The queue starts suspended: nothing runs until it is resumed.
+                // A suspended queue runs nothing until it is resumed.
                 Assert.False(DeviceQueueManager.WaitForQueueIdle(300));
                 Assert.Empty(log);
 
@@ -68,7 +61,7 @@ namespace Program.Tests
             }
             finally
             {
-                DeviceQueueManager.Shutdown();
+                HardwareManager.Shutdown();
             }
         }
 
@@ -77,15 +70,45 @@ namespace Program.Tests
         {
             Assert.Throws<InvalidOperationException>(() => DeviceQueueManager.Shutdown());
 
-            GiveHardwareManagerNoLoadedDevices();
-            DeviceQueueManager.Initialize();
+            HardwareManager.Initialize();
             try
             {
                 Assert.Throws<InvalidOperationException>(() => DeviceQueueManager.Initialize());
             }
             finally
             {
-                DeviceQueueManager.Shutdown();
+                HardwareManager.Shutdown();
+            }
+        }
+
+        [Fact]
+        public void HardwareManager_OverTheDriverLayerOfAMachineWithNoMicroscopeFindsNoDevice()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "HardwareTests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            HardwareManager.Initialize();
+            try
+            {
+                HardwareManager.MasterHardwareProfilePath = Path.Combine(folder, "masterhwprofile.xml");
+                HardwareManager.UserHardwareProfilePath = Path.Combine(folder, "hwprofile.xml");
+                File.WriteAllText(HardwareManager.MasterHardwareProfilePath, "<MasterInstanceList />");
+                File.WriteAllText(HardwareManager.UserHardwareProfilePath, "<HardwareProfile />");
+
+                HardwareManager.OpenHardwareProfile();
+
+                Assert.True(HardwareManager.IsHardwareProfileOpen);
+                Assert.Empty(HardwareManager.InstalledDevices);
+                Assert.Empty(HardwareManager.InstalledCameras);
+                Assert.Equal(HardwareManager.NoActiveCamera, HardwareManager.ActiveCameraName);
+                var noDevice = Assert.Throws<HardwareFailureException>(() => HardwareManager.LoadDevice(DeviceCategory.Continuous, "Stage"));
+                Assert.Equal("The requested device [Stage] of type [Continuous] does not exist.", noDevice.Message);
+                var noCamera = Assert.Throws<HardwareFailureException>(() => HardwareManager.SetActiveCameraByName("Camera", 0));
+                Assert.Equal("Cannot make an unavailable camera active.", noCamera.Message);
+            }
+            finally
+            {
+                HardwareManager.Shutdown();
+                Directory.Delete(folder, true);
             }
         }
 
