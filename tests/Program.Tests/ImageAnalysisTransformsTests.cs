@@ -37,9 +37,9 @@ namespace Program.Tests
             return ParameterSerialization.ExportParameterToStream(parameters).Element("TypeParameter").Element("parameterItem").ToString();
         }
 
-        // The masks (PlaneSegmentation) carry WPF colours and the automatic threshold is native
-        // code: neither runs under Mono, so the transforms are tested up to the point where they
-        // would build a mask.
+        // The masks (PlaneSegmentation) carry WPF colours, which do not load under Mono, so the
+        // transforms are tested up to the point where they would build a mask; the automatic
+        // threshold beneath one is tested in ImageArithmeticTests.
 
         [Fact]
         public void TheCatalogHoldsTheExportedTransformsAndLeavesOutTheUnlicensedAutoFind()
