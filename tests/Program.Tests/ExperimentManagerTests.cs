@@ -2,10 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using BelleRo.CacheManager;
 using BelleRo.ExperimentManager;
+using BelleRo.FileEngine;
 using BelleRo.Utilities;
 using BelleRo.Utilities.BaseTypes;
+using BelleRo.Utilities.Image;
 using Xunit;
 
 namespace Program.Tests
@@ -87,6 +90,75 @@ namespace Program.Tests
                 Assert.Equal(535, loaded.Channels[1].Wavelength);
                 Assert.Equal(2, loaded.NumberOfPlanesInDataset);
                 Assert.Equal("t0s0z0c0.tif", Path.GetFileName(loaded.GetPlaneByLocation(0, 0, 0, 0).GetPlaneFileName(new SinglePlaneLocation(0, 0, 0, 0))));
+            }
+        }
+
+        /// <summary>Requests a plane's data and waits for the cache worker to deliver it.</summary>
+        private static T _Request<T>(Action<Action<IPlane, T, Exception>, object> request)
+        {
+            T delivered = default(T);
+            Exception error = null;
+            using (var done = new ManualResetEventSlim())
+            {
+                request((plane, data, exception) => { delivered = data; error = exception; done.Set(); }, null);
+                Assert.True(done.Wait(5000), "the cache worker delivered nothing");
+            }
+            Assert.Null(error);
+            return delivered;
+        }
+
+        [Fact]
+        public void SixteenBitChannelsWrittenAsTiffPlanesReadBackTheSamePixels()
+        {
+            string savedFolder = AnalysisExperiment.AnalysisSaveFolderPath;
+            AnalysisExperiment.AnalysisSaveFolderPath = _folder;
+            // As at the program's start, the file engine takes its formats from the ImageFormats
+            // folder that the build lays beside it; the test runner may shadow-copy the dll
+            // elsewhere, so the folder goes along.
+            string dllFolder = Path.GetDirectoryName(typeof(ImageIO).Assembly.Location);
+            if (Directory.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ImageFormats")))
+            {
+                Directory.CreateDirectory(Path.Combine(dllFolder, "ImageFormats"));
+            }
+            ImageIO.Initialize();
+            try
+            {
+                var channels = new List<Channel> { new Channel(0, "DAPI", 460), new Channel(1, "FITC", 535) };
+                var written = new List<Pixels>();
+                var metadata = new List<PlaneMetadata>();
+                foreach (Channel channel in channels)
+                {
+                    // An odd width pads each row; values above 255 show the byte order.
+                    var pixels = (Pixels16)Pixels.Factory(5, 3, 16);
+                    for (int y = 0; y < 3; y++)
+                        for (int x = 0; x < 5; x++)
+                            pixels.SetPixelValue(x, y, (ushort)((channel.Step + 1) * 20011 + y * 1009 + x * 257));
+                    written.Add(pixels);
+                    metadata.Add(new PlaneMetadata(new Dictionary<string, object> { { "Wavelength", channel.Wavelength }, { "SiteX", 2 } }));
+                }
+
+                using (var experiment = new AnalysisExperiment())
+                {
+                    IDataset dataset = experiment.CreateSourceDataset("Source", written, metadata, channels);
+                    for (int channel = 0; channel < 2; channel++)
+                    {
+                        IPlane plane = dataset.GetPlaneByLocation(0, 0, channel, 0);
+                        var read = (Pixels16)_Request<Pixels>(plane.RequestPixelData);
+                        Assert.Equal(new[] { 5, 3, 16 }, new[] { read.Width, read.Height, read.BitDepth });
+                        for (int y = 0; y < 3; y++)
+                            for (int x = 0; x < 5; x++)
+                                Assert.Equal(((Pixels16)written[channel]).GetPixelValue(x, y), read.GetPixelValue(x, y));
+
+                        PlaneMetadata readMetadata = _Request<PlaneMetadata>(plane.RequestMetadata);
+                        Assert.Equal<object>(channels[channel].Wavelength, readMetadata.Data["Wavelength"]);
+                        Assert.Equal<object>(2, readMetadata.Data["SiteX"]);
+                    }
+                }
+            }
+            finally
+            {
+                ImageIO.Shutdown();
+                AnalysisExperiment.AnalysisSaveFolderPath = savedFolder;
             }
         }
 

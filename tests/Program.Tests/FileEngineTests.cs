@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Runtime.InteropServices;
 using BelleRo.FileEngine;
 using Xunit;
@@ -75,8 +76,8 @@ namespace Program.Tests
         {
             ImageIO.Initialize(mFormatDir);
             ImageIO.Initialize(mFormatDir);
-            // No part exports a format wrapper, so every required format is reported missing.
-            Assert.Equal("Stack file Format, Meta TIFF File Format, Tiff File Format, ND File Format", ImageIO.LastError);
+            // Only the TIFF format is built, so the other required formats are reported missing.
+            Assert.Equal("Stack file Format, Meta TIFF File Format, ND File Format", ImageIO.LastError);
             ImageIO.Shutdown();
             ImageIO.Shutdown();
             Assert.Throws<FileEngineException>(() => ImageIO.Shutdown());
@@ -90,18 +91,28 @@ namespace Program.Tests
             Assert.Throws<FileEngineException>(() => ImageIO.ReadPlanePixels("a.tif", 0, null, 0, 0));
         }
 
+        /// <summary>The pixel bytes of each row, without the padding at its end.</summary>
+        private static byte[] _Rows(PixelBuffer buffer)
+        {
+            int rowLength = buffer.Width * buffer.BitDepth / 8;
+            var bytes = new byte[rowLength * buffer.Height];
+            for (int y = 0; y < buffer.Height; y++)
+                Marshal.Copy(buffer.PixelData + y * buffer.Stride, bytes, y * rowLength, rowLength);
+            return bytes;
+        }
+
         [Fact]
-        public void WithNoWrappersNoFormatIsFoundOrRead()
+        public void AFileNamedTiffThatIsNoTiffIsNotRead()
         {
             string file = Path.Combine(mFormatDir, "plane.tif");
             File.WriteAllBytes(file, new byte[] { 1, 2, 3 });
             ImageIO.Initialize(mFormatDir);
             try
             {
+                // The name alone gives the TIFF format; a look at the content finds no format.
+                Assert.IsType<TiffWrapper>(ImageIO.GetFormatFromFileSpec(file, false));
                 Assert.Null(ImageIO.GetFormatFromFileSpec(file, true));
-                Assert.Null(ImageIO.GetFormatFromFileSpec(file, false));
-                Assert.Equal("All BelleRo|*.tif;*.nd;*.stk;*.scan;*.seq;*.inf|All Images|*|All Files|*.*", ImageIO.GetFileDialogFilterString());
-                Assert.Equal(0, ImageIO.GetFormatPreference(FormatId.Tiff, ImageFormatPreference.PrefRgbImageLoadMode));
+                Assert.Equal("All BelleRo|*.tif;*.nd;*.stk;*.scan;*.seq;*.inf|Tiff File Format|*.tif;*.tiff|All Images|*.tif;*.tiff|All Files|*.*", ImageIO.GetFileDialogFilterString());
 
                 var unknown = Assert.Throws<FileEngineException>(() => ImageIO.ReadPlanePixels(file, 0, null, 0, 0));
                 Assert.IsType<FileEngineException>(unknown.InnerException);
@@ -109,7 +120,88 @@ namespace Program.Tests
                 Assert.Contains("does not exist", missing.Message);
                 using (var pixels = new PixelBuffer(1, 1, 8, IntPtr.Zero))
                 {
-                    Assert.Throws<FileEngineException>(() => ImageIO.WritePlanePixels(file, pixels, new Dictionary<string, object>()));
+                    Assert.Throws<FileEngineException>(() => ImageIO.WritePlanePixels(Path.ChangeExtension(file, ".xyz"), pixels, new Dictionary<string, object>()));
+                }
+            }
+            finally
+            {
+                ImageIO.Shutdown();
+            }
+        }
+
+        [Fact]
+        public void EightBitPlanesAndTheirPropertiesComeBackThroughTheTiffFormat()
+        {
+            string file = Path.Combine(mFormatDir, "plane.tif");
+            ImageIO.Initialize(mFormatDir);
+            try
+            {
+                using (var pixels = new PixelBuffer(3, 2, 8, IntPtr.Zero))
+                {
+                    // Rows of three pixels are padded to four bytes.
+                    Marshal.Copy(new byte[] { 10, 20, 30, 0, 40, 50, 60, 0 }, 0, pixels.PixelData, 8);
+                    var properties = new Dictionary<string, object> { { "Wavelength", 0.1 + 0.2 }, { "SiteY", 7 }, { "SpatialCalibrationUnitName", "\u00b5m" } };
+                    ImageIO.WritePlanePixels(file, pixels, properties);
+                }
+
+                ImageIO.GetImageSetSize(file, 0, out PlaneTuple size, out string[] channelNames, out string[] stageNames);
+                Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { size.ZIndex, size.ChannelIndex, size.TimeIndex, size.StageIndex });
+                using (PixelBuffer read = ImageIO.ReadPlanePixels(file, 0, null, 0, 0))
+                {
+                    Assert.Equal(new[] { 3, 2, 8 }, new[] { read.Width, read.Height, read.BitDepth });
+                    Assert.Equal(new byte[] { 10, 20, 30, 40, 50, 60 }, _Rows(read));
+                }
+
+                // A plane asked for at twice the size repeats each pixel.
+                using (PixelBuffer doubled = ImageIO.ReadPlanePixels(file, 0, null, 6, 4))
+                {
+                    byte[] row1 = { 10, 10, 20, 20, 30, 30 };
+                    byte[] row2 = { 40, 40, 50, 50, 60, 60 };
+                    Assert.Equal(row1.Concat(row1).Concat(row2).Concat(row2), _Rows(doubled));
+                }
+
+                Dictionary<string, object> metadata = ImageIO.ReadPlaneMetadata(file, 0, new PlaneTuple(), 0, 0);
+                Assert.Equal<object>(0.1 + 0.2, metadata["Wavelength"]);
+                Assert.Equal<object>(7, metadata["SiteY"]);
+                Assert.Equal<object>("\u00b5m", metadata["SpatialCalibrationUnitName"]);
+                Assert.Equal<object>(8, metadata["Depth"]);
+            }
+            finally
+            {
+                ImageIO.Shutdown();
+            }
+        }
+
+        [Fact]
+        public void ColourPlanesLoadAsChannelsOrAsOnePlaneAsTheTiffPreferenceSays()
+        {
+            string file = Path.Combine(mFormatDir, "colour.tif");
+            ImageIO.Initialize(mFormatDir);
+            try
+            {
+                Assert.Equal(2, ImageIO.GetFormatPreference(FormatId.Tiff, ImageFormatPreference.PrefRgbImageLoadMode));
+                using (var pixels = new PixelBuffer(2, 1, 32, IntPtr.Zero))
+                {
+                    // Two BGRA pixels: the file keeps their colours and drops the fourth byte.
+                    Marshal.Copy(new byte[] { 1, 2, 3, 255, 4, 5, 6, 255 }, 0, pixels.PixelData, 8);
+                    ImageIO.WritePlanePixels(file, pixels, new Dictionary<string, object>());
+                }
+
+                ImageIO.GetImageSetSize(file, 0, out PlaneTuple size, out string[] channelNames, out string[] stageNames);
+                Assert.Equal(3, size.ChannelIndex);
+                using (PixelBuffer red = ImageIO.ReadPlanePixels(file, 0, new PlaneTuple { ChannelIndex = 0 }, 0, 0))
+                {
+                    Assert.Equal(8, red.BitDepth);
+                    Assert.Equal(new byte[] { 3, 6 }, _Rows(red));
+                }
+
+                ImageIO.SetFormatPreference(FormatId.Tiff, ImageFormatPreference.PrefRgbImageLoadMode, 1);
+                ImageIO.GetImageSetSize(file, 0, out size, out channelNames, out stageNames);
+                Assert.Equal(1, size.ChannelIndex);
+                using (PixelBuffer colour = ImageIO.ReadPlanePixels(file, 0, null, 0, 0))
+                {
+                    Assert.Equal(24, colour.BitDepth);
+                    Assert.Equal(new byte[] { 1, 2, 3, 4, 5, 6 }, _Rows(colour));
                 }
             }
             finally

@@ -54,21 +54,27 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void GetFormatIdFailsWhenNoWrapperKnowsTheFile()
+        public void GetFormatIdNamesTheWrapperThatKnowsTheFileAndFailsWhenNoneDoes()
         {
             string formatDir = Path.Combine(Path.GetTempPath(), "ImageFileEngineTests-" + Guid.NewGuid());
             Directory.CreateDirectory(formatDir);
-            IntPtr fileSpec = Marshal.StringToHGlobalAnsi(Path.Combine(formatDir, "plane.tif"));
+            IntPtr tiffSpec = Marshal.StringToHGlobalAnsi(Path.Combine(formatDir, "plane.tif"));
+            IntPtr fileSpec = Marshal.StringToHGlobalAnsi(Path.Combine(formatDir, "plane.xyz"));
             ImageIO.Initialize(formatDir);
             try
             {
                 uint formatId = 7;
+                Assert.Equal(0, Module1.GetFormatId(null, (sbyte*)tiffSpec.ToPointer(), false, &formatId));
+                Assert.Equal((uint)FormatId.Tiff, formatId);
+
+                formatId = 7;
                 Assert.Equal(-2147467259, Module1.GetFormatId(null, (sbyte*)fileSpec.ToPointer(), false, &formatId));
                 Assert.Equal(7u, formatId);
             }
             finally
             {
                 ImageIO.Shutdown();
+                Marshal.FreeHGlobal(tiffSpec);
                 Marshal.FreeHGlobal(fileSpec);
                 Directory.Delete(formatDir, true);
             }
