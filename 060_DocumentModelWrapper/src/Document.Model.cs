@@ -15,9 +15,13 @@ namespace DocumentModelWrapper
         private readonly ObservableCollection<DifferentialFunctionDescriptor> mDifferentialFunctionDescriptors = new ObservableCollection<DifferentialFunctionDescriptor>();
 
         /// <summary>
-        /// As with the other named model objects, the name is kept in managed code only.
+        /// The native document's name, by which the document manager deletes it.
         /// </summary>
-        public string Name { get; set; }
+        public unsafe string Name
+        {
+            get { return Module1.GetDocumentName(mModelObject); }
+            set { Module1.SetDocumentName(mModelObject, value); }
+        }
 
         public unsafe ExperimentSection AddExperimentSection()
         {

@@ -16,9 +16,13 @@ namespace DocumentModelWrapper
         }
 
         /// <summary>
-        /// As with the other named model objects, the name is kept in managed code only.
+        /// The native experiment's name, by which the document finds and deletes it.
         /// </summary>
-        public string Name { get; set; }
+        public string Name
+        {
+            get { return Module1.GetExperimentName(mModelObject); }
+            set { Module1.SetExperimentName(mModelObject, value); }
+        }
 
         public SampleModel.CExperimentSection* GetModelObject()
         {
