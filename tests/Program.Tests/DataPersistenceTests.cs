@@ -1,8 +1,14 @@
+using System;
 using System.Collections.ObjectModel;
 using System.IO;
+using System.Linq;
+using DocumentModelWrapper;
 using GALRARIX.CommonComponents.ErrorHandling;
 using GALRARIX.CommonComponents.ReaderWriter;
 using SoftMaxPro.DataPersistence;
+using SoftMaxPro.Import.ReaderSettings;
+using SoftMaxPro.ReaderFramework;
+using SoftMaxPro.ReaderInterface;
 using Xunit;
 
 namespace Program.Tests
@@ -159,6 +165,124 @@ namespace Program.Tests
             Assert.Equal("Notes1", v60002.Name);
             Assert.True(double.IsNaN(v60002.KnownWidth));
             Assert.True(double.IsNaN(v60002.KnownHeight));
+        }
+
+        /// <summary>
+        /// The document's experiment with its note and plate sections, as the view controller's
+        /// serialization model copies them: names, and the plate's raw values and times by time
+        /// point and wavelength, well by well row by row, with the temperature of the first well.
+        /// </summary>
+        private static SerializableDocumentData Save(DocumentModelWrapper.Document document, DocumentModelWrapper.ExperimentSection experiment, NoteSection notes, PlateSection plate, ReaderSettingsBase readerSettings)
+        {
+            var plateData = new SerializableDocumentPlateDataInfo
+            {
+                PlateName = plate.Name,
+                NumberOfRows = plate.GetNumRows(),
+                NumberOfColumns = plate.GetNumCols(),
+                AvailableTimePoints = plate.GetNumKineticSamples(0, 0),
+                NumberOfWavelengths = plate.GetNumSpectralSamples(0, 0),
+            };
+            for (ushort time = 0; time < plateData.AvailableTimePoints; time++)
+            {
+                var timePoint = new SerializableDocumentTimePointDataInfo { TimeIndex = time };
+                for (ushort wavelength = 0; wavelength < plateData.NumberOfWavelengths; wavelength++)
+                {
+                    var data = new SerializableDocumentWavelengthDataInfo { WavelengthIndex = wavelength, Temperature = plate.GetMeasurementRaw(0, 0, time, wavelength).mTemperature };
+                    data.MeasurementValues = new double[plateData.NumberOfRows * plateData.NumberOfColumns];
+                    data.MeasurementTime = new double[data.MeasurementValues.Length];
+                    for (int well = 0; well < data.MeasurementValues.Length; well++)
+                    {
+                        Measurement measurement = plate.GetMeasurementRaw((ushort)(well / plateData.NumberOfColumns), (ushort)(well % plateData.NumberOfColumns), time, wavelength);
+                        data.MeasurementValues[well] = measurement.mValue;
+                        data.MeasurementTime[well] = measurement.mTime;
+                    }
+                    timePoint.WavelengthsData.Add(data);
+                }
+                plateData.TimePointData.Add(timePoint);
+            }
+
+            var experimentData = new SerializableExperimentSectionData { Name = experiment.Name, LastSelectedSectionName = plate.Name };
+            experimentData.SectionList.Add(new SerializableNoteSectionData { Name = notes.Name, NotesContent = new byte[0] });
+            experimentData.SectionList.Add(new SerializablePlateSectionData { Name = plate.Name, HasData = true, CurrentReaderSettings = readerSettings, PlateLegendInfo = new SerializableReadInfoData(), PlateData = plateData });
+            SerializableDocumentData documentData = SmallDocument();
+            documentData.Name = document.Name;
+            documentData.LastSelectedExperimentName = experiment.Name;
+            documentData.ExperimentList.Clear();
+            documentData.ExperimentList.Add(experimentData);
+            return documentData;
+        }
+
+        /// <summary>
+        /// A new document of the manager built from the saved data, as the view controller opens a
+        /// file: the saved sections of the experiment inserted in their order and named, the plate
+        /// configured by its restored reader settings and its values restored time point by time
+        /// point, wavelength by wavelength.
+        /// </summary>
+        private static DocumentModelWrapper.Document Open(DocumentManager manager, SerializableDocumentData saved, out NoteSection notes, out PlateSection plate)
+        {
+            DocumentModelWrapper.Document document = manager.NewDocument();
+            document.Name = saved.Name;
+            SerializableExperimentSectionData experimentData = saved.ExperimentList[0];
+            DocumentModelWrapper.ExperimentSection experiment = document.AddExperimentSection();
+            experiment.Name = experimentData.Name;
+            notes = experiment.InsertNoteSection(0);
+            notes.Name = experimentData.SectionList.OfType<SerializableNoteSectionData>().Single().Name;
+            plate = experiment.InsertPlateSection(1);
+            SerializablePlateSectionData plateSection = experimentData.SectionList.OfType<SerializablePlateSectionData>().Single();
+            plate.Name = plateSection.Name;
+            plateSection.CurrentReaderSettings.Configure(plate);
+            foreach (SerializableDocumentTimePointDataInfo timePoint in plateSection.PlateData.TimePointData)
+            {
+                foreach (SerializableDocumentWavelengthDataInfo wavelength in timePoint.WavelengthsData)
+                    plate.SetMeasurementValuesForAllWells((ushort)timePoint.TimeIndex, (ushort)wavelength.WavelengthIndex, wavelength.MeasurementValues, wavelength.MeasurementTime, wavelength.Temperature);
+            }
+            return document;
+        }
+
+        [Fact]
+        public void DocumentSavedWithItsSectionsOpensIntoANewDocumentWithTheSameNamesAndValues()
+        {
+            // The plate section is saved with its reader settings and opened with the settings
+            // type the readers register; the saved reader model comes from a readers folder.
+            string readersFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "DataPersistenceTests_" + Guid.NewGuid().ToString("N"))).FullName;
+            ReaderManager.ReadersFolder = readersFolder;
+            ReaderManager.AddReaderSettingsFactory(new BasicReaderSettingsFactory<ImportedPlateDataSettings>());
+            byte[] bytes;
+            try
+            {
+                using (var manager = new DocumentManager())
+                {
+                    ReaderSettingsBase readerSettings = ImportedPlateDataSettingsTests.CreateEndpoint();
+                    DocumentModelWrapper.Document document = DocumentModelWrapperTests.NewDocument(manager, readerSettings, out DocumentModelWrapper.ExperimentSection experiment, out NoteSection notes, out PlateSection plate);
+                    plate.SetMeasurement(7, 11, 0, 1, 2.5, double.NaN, 30.0, double.NaN, 25.5f);
+                    bytes = Write(Save(document, experiment, notes, plate, readerSettings), 1);
+                }
+            }
+            finally
+            {
+                Directory.Delete(readersFolder);
+            }
+
+            var saved = new SerializableDocumentData();
+            Assert.True(saved.Deserialize(Read(bytes)));
+            using (var manager = new DocumentManager())
+            {
+                DocumentModelWrapper.Document opened = Open(manager, saved, out NoteSection notes, out PlateSection plate);
+
+                Assert.Equal(1UL, manager.GetNumDocuments());
+                Assert.Equal("Document1", opened.Name);
+                Assert.True(opened.ContainsExperiment("Experiment#1"));
+                Assert.Equal(new[] { "Notes", "Plate1" }, saved.ExperimentList[0].SectionList.Select(section => section.Name));
+                Assert.Equal(new[] { "Notes", "Plate1" }, new[] { notes.Name, plate.Name });
+                Assert.IsType<ImportedPlateDataSettings>(((SerializablePlateSectionData)saved.ExperimentList[0].SectionList[1]).CurrentReaderSettings);
+                Assert.Equal(new[] { 8, 12, 1, 2 }, new int[] { plate.GetNumRows(), plate.GetNumCols(), plate.GetNumKineticSamples(0, 0), plate.GetNumSpectralSamples(0, 0) });
+                Assert.Equal(DocumentModelWrapperTests.WellValues, Enumerable.Range(0, 96).Select(i => plate.GetMeasurement((ushort)(i / 12), (ushort)(i % 12), 0, 0).mValue));
+                Measurement h12 = plate.GetMeasurement(7, 11, 0, 1);
+                Assert.Equal(new[] { 2.5, 30.0 }, new[] { h12.mValue, h12.mTime });
+                Measurement a1 = plate.GetMeasurement(0, 0, 0, 0);
+                Assert.Equal(new[] { 12.5, 25.5 }, new[] { a1.mTime, a1.mTemperature });
+                Assert.True(double.IsNaN(plate.GetMeasurement(0, 0, 0, 1).mValue));
+            }
         }
 
         private static int IndexOf(byte[] data, byte[] pattern)

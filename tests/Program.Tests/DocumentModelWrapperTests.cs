@@ -1,17 +1,213 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
+using DocumentModelInterface;
 using DocumentModelWrapper;
+using GALRARIX.ExceptionLogging;
+using SoftMaxPro.ReaderInterface;
 using Xunit;
 
 namespace Program.Tests
 {
     /// <summary>
-    /// The managed logic of the document model wrapper: summaries, well-read tracking, reading
-    /// native record layouts, and the user-function descriptors. Nothing here needs the native
-    /// engine.
+    /// The document model wrapper: summaries, well-read tracking, reading native record layouts,
+    /// the user-function descriptors, and documents built as the view controller builds them over
+    /// the stand-in of the native engine, which holds what the code gives it and calculates
+    /// nothing.
     /// </summary>
     public class DocumentModelWrapperTests
     {
+        /// <summary>
+        /// A new document as the view controller's Document.GenerateSections makes it: named, with
+        /// one experiment holding a note section and a plate section (a new experiment's
+        /// defaults), the plate configured by its reader settings and its first wavelength filled
+        /// as a saved file's values are restored.
+        /// </summary>
+        internal static Document NewDocument(DocumentManager manager, ReaderSettingsBase readerSettings, out ExperimentSection experiment, out NoteSection notes, out PlateSection plate)
+        {
+            Document document = manager.NewDocument();
+            document.Name = "Document1";
+            experiment = document.AddExperimentSection();
+            experiment.Name = "Experiment#1";
+            notes = experiment.InsertNoteSection(0);
+            notes.Name = "Notes";
+            plate = experiment.InsertPlateSection(1);
+            plate.Name = "Plate1";
+            readerSettings.Configure(plate);
+            plate.SetMeasurementValuesForAllWells(0, 0, WellValues, 12.5, 25.5f);
+            return document;
+        }
+
+        /// <summary>One value per well, row by row: A1 0, A2 0.01 … H12 0.95.</summary>
+        internal static readonly double[] WellValues = Enumerable.Range(0, 96).Select(i => i / 100.0).ToArray();
+
+        [Fact]
+        public void NewDocumentHoldsItsExperimentSectionsNamesAndRawWellValues()
+        {
+            using (var manager = new DocumentManager())
+            {
+                Document document = NewDocument(manager, ImportedPlateDataSettingsTests.CreateEndpoint(), out ExperimentSection experiment, out NoteSection notes, out PlateSection plate);
+                plate.SetMeasurement(7, 11, 0, 1, 2.5, 0.25, 30.0, 31.0, 26.5f);
+                plate.SetNumPointsRead(7, 11, 2);
+
+                Assert.Equal(1UL, manager.GetNumDocuments());
+                Assert.Equal("Document1", document.Name);
+                Assert.True(document.ContainsExperiment("Experiment#1"));
+                Assert.Equal(new[] { "Notes", "Plate1" }, new[] { notes.Name, plate.Name });
+                Assert.Equal(new[] { 8, 12, 1, 2 }, new int[] { plate.GetNumRows(), plate.GetNumCols(), plate.GetNumKineticSamples(3, 4), plate.GetNumSpectralSamples(3, 4) });
+
+                Assert.Equal(WellValues, Enumerable.Range(0, 96).Select(i => plate.GetMeasurement((ushort)(i / 12), (ushort)(i % 12), 0, 0).mValue));
+                Measurement a1 = plate.GetMeasurementRaw(0, 0, 0, 0);
+                Assert.Equal(new[] { 12.5, 25.5 }, new[] { a1.mTime, a1.mTemperature });
+                Measurement h12 = plate.GetMeasurement(7, 11, 0, 1);
+                Assert.Equal(new[] { 2.5, 0.25, 30.0, 31.0, 26.5 }, new[] { h12.mValue, h12.mValueB, h12.mTime, h12.mTimeB, h12.mTemperature });
+                // A value not read yet is NaN, not zero.
+                Assert.True(double.IsNaN(plate.GetMeasurement(0, 0, 0, 1).mValue));
+                Assert.Equal(new[] { 2, 0 }, new[] { plate.GetNumPointsRead(7, 11), plate.GetNumPointsRead(0, 0) });
+
+                // The reader settings' properties: the read type as a number, the read mode as text.
+                Assert.True(plate.GetProperty("!ReadMode", out double readType));
+                Assert.Equal((double)ReadType.Endpoint, readType);
+                Assert.False(plate.GetProperty("!ReadType", out _));
+                // Reductions are the engine's: not calculated.
+                Assert.True(double.IsNaN(plate.GetReducedMeasurementValue(0, 0)));
+                // The wrapper refuses a well outside the plate's dimensions.
+                Assert.Throws<SMPCustomException>(() => plate.SetMeasurement(8, 0, 0, 0, 1.0, 0.0));
+
+                manager.DeleteDocument("Document1");
+                Assert.Equal(0UL, manager.GetNumDocuments());
+            }
+        }
+
+        [Fact]
+        public void GroupSectionHoldsItsColumnsSamplesBlanksAndFormulasByName()
+        {
+            using (var manager = new DocumentManager())
+            {
+                NewDocument(manager, ImportedPlateDataSettingsTests.CreateEndpoint(), out ExperimentSection experiment, out _, out PlateSection plate);
+                GroupSectionFromSamples group = experiment.InsertGroupSectionFromSamples("Standards", 2);
+                var format = new DocumentModelWrapper.NumberFormat(false, true, 3, false, 0);
+                group.AddColumn("Concentration", "!Conc", format);
+                IFormulaColumn values = group.AddColumn("Values", "!WellValues", format);
+                group.Add("Std01", plate, 0, 0);
+                group.Add("Std01", plate, 0, 1);
+                group.Add("Std02", plate, 1, 0);
+                group.AddToBlank(plate, 7, 11);
+
+                // Adding a well under a sample's name adds it to that sample.
+                Assert.Equal(2u, group.GetNumSamples());
+                Assert.True(group.SetNumericalSampleDescriptorValue(1, 0, 12.5));
+                Assert.False(group.SetNumericalSampleDescriptorValue(2, 0, 1.0));
+                Assert.Equal(12.5, ((Sample)group.GetSampleInterface("Std02")).GetNumericalDescriptorValue(0));
+                Assert.True(double.IsNaN(group.GetNumericalSampleDescriptorValue(0, 0)));
+                Assert.Null(group.GetSampleInterface("Std03"));
+                Assert.True(group.HasBlanks());
+                group.ClearBlanks();
+                Assert.False(group.HasBlanks());
+
+                group.RenameColumn("Values", "Raw");
+                group.SetColumnFormula("Raw", "!Lm1");
+                group.DeleteColumn("Concentration");
+                group.DeleteColumn("Values");
+                Assert.Equal(1u, group.GetNumCols());
+                Assert.Equal("!Lm1", values.GetFormula().GetFormula());
+                Assert.Equal(3, values.GetFormula().GetNumberFormat().mNumDecimalPlaces);
+                Assert.Equal(string.Empty, values.GetCellContents(0));
+
+                // A section's formulas are found by name in any case; only the engine evaluates them.
+                NamedFormula mean = plate.AddFormula("MeanValue", "Average(!WellValues)");
+                Assert.True(plate.FindFormula("meanvalue"));
+                plate.FindNamedFormula("MEANVALUE").Update("Max(!WellValues)");
+                Assert.Equal("Max(!WellValues)", mean.GetFormula());
+                Assert.Equal(string.Empty, mean.GetValue());
+                plate.DeleteFormula("MeanValue");
+                Assert.False(plate.FindFormula("MeanValue"));
+                Assert.Null(plate.FindNamedFormula("MeanValue"));
+            }
+        }
+
+        [Fact]
+        public void GraphAndPlotsHoldTheirFitSettingsWhileFitResultsStayUncalculated()
+        {
+            using (var manager = new DocumentManager())
+            {
+                NewDocument(manager, ImportedPlateDataSettingsTests.CreateEndpoint(), out ExperimentSection experiment, out _, out _);
+                GraphSection graph = experiment.AddGraphSection();
+                Plot standards = graph.AddPlot();
+                Plot unknowns = graph.AddPlot();
+                graph.SetFitModel(FitModel.FourP);
+                graph.SetPerformGlobalFit(true);
+                graph.SetPLAReferencePlotIndex(1);
+                graph.SetConfidenceIntervalMethod(ConfidenceIntervalMethod.ProfileF);
+                graph.SetConfidenceIntervalSignificance(0.95);
+                graph.SetParameterFormulaRole(2, ParameterFormulaRole.Fixed);
+                graph.SetParameterInputValueFormula(2, "1.5");
+                unknowns.SetFitModel(FitModel.Linear);
+                unknowns.SetXDataFormula("!Conc");
+                unknowns.SetUseWeighting(true);
+                unknowns.SetCalculateConfidenceInterval(1, true);
+
+                Assert.Equal(2u, graph.GetNumPlots());
+                Assert.Equal(FitModel.FourP, graph.GetFitModel());
+                Assert.True(graph.GetPerformGlobalFit());
+                Assert.Equal(1u, graph.GetPLAReferencePlotIndex());
+                Assert.Equal(ConfidenceIntervalMethod.ProfileF, graph.GetConfidenceIntervalMethod());
+                Assert.Equal(0.95, graph.GetConfidenceIntervalSignificance());
+                Assert.Equal(ParameterFormulaRole.Fixed, graph.GetParameterFormulaRole(2));
+                Assert.Equal(ParameterFormulaRole.None, graph.GetParameterFormulaRole(1));
+                Assert.Equal("1.5", graph.GetParameterInputValueFormula(2));
+                Assert.Equal(FitModel.NoFit, standards.GetFitModel());
+                Assert.Equal(FitModel.Linear, unknowns.GetFitModel());
+                Assert.Equal(new[] { "!Conc", "" }, new[] { unknowns.GetXDataFormula(), unknowns.GetYDataFormula() });
+                Assert.True(unknowns.GetUseWeighting());
+                Assert.False(unknowns.WeightsAreInverseVariances());
+                Assert.True(unknowns.GetCalculateConfidenceInterval(1));
+
+                // The fit is the engine's: no parameters, no points, no statistics.
+                Assert.Empty(unknowns.GetParameterResults());
+                Assert.Empty(unknowns.GetValidDataPoints());
+                Assert.Empty(graph.GetParameterResults());
+                Assert.True(double.IsNaN(unknowns.GetCorrCoeffSqd()));
+                Assert.False(unknowns.FitIsGood());
+
+                graph.DeletePlots();
+                Assert.Equal(0u, graph.GetNumPlots());
+            }
+        }
+
+        [Fact]
+        public void CuvetteSetKeepsItsCuvettesInOrderWithTheirValues()
+        {
+            using (var manager = new DocumentManager())
+            {
+                NewDocument(manager, ImportedPlateDataSettingsTests.CreateEndpoint(), out ExperimentSection experiment, out _, out _);
+                CuvetteSetSection cuvettes = experiment.InsertCuvetteSetSection(2);
+                cuvettes.SetDimensions(2);
+                cuvettes.InitializeNumericalWellData(2, 1);
+                cuvettes.SetMeasurement(0, 0, 0, 0.1, 1.0, 25.0f);
+                cuvettes.SetMeasurement(1, 0, 0, 0.2, 2.0, 26.0f);
+                cuvettes.InitializeNumericalWellRef(1, 1, 1);
+                cuvettes.SetMeasurementRef(1, 0, 0, 0.9, 3.0, 27.0f);
+                // Replacing a value keeps its time and temperature.
+                cuvettes.SetMeasurement(1, 0, 0, 0.25);
+
+                Assert.True(cuvettes.InsertCuvette(0, 7));
+                Assert.False(cuvettes.InsertCuvette(9, 8));
+                Assert.True(cuvettes.RemoveCuvette(1));
+                Assert.False(cuvettes.RemoveCuvette(2));
+                cuvettes.ExtendNumericalWellData(1, 3);
+
+                Assert.Equal(2u, cuvettes.GetNumberOfCuvettes());
+                Measurement moved = cuvettes.GetMeasurement(1, 0, 0);
+                Assert.Equal(new[] { 0.25, 2.0, 26.0 }, new[] { moved.mValue, moved.mTime, moved.mTemperature });
+                Assert.Equal(0.9, cuvettes.GetMeasurementRef(1, 0, 0).mValue);
+                Assert.Equal(new[] { true, false }, new[] { cuvettes.GetHasRefData(1), cuvettes.GetHasRefData(0) });
+                Assert.Equal(new[] { 3, 2 }, new int[] { cuvettes.GetNumberKineticSamples(1), cuvettes.GetNumberKineticSamples(0) });
+                Assert.True(double.IsNaN(cuvettes.GetMeasurement(1, 2, 0).mValue));
+                Assert.True(double.IsNaN(cuvettes.GetMeasurement(0, 0, 0).mValue));
+            }
+        }
+
         [Fact]
         public void SummaryStepsThroughValueTypesAndFormatsWithTheDecimalPlaces()
         {

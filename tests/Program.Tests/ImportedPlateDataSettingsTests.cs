@@ -51,6 +51,15 @@ namespace Program.Tests
                 timePoints.Object));
         }
 
+        /// <summary>An endpoint read of an 8 by 12 plate at 405 and 490 nm.</summary>
+        internal static ImportedPlateDataSettings CreateEndpoint()
+        {
+            return new ImportedPlateDataSettings(CreateImport(
+                new Fake<IReadMetaData>().Answer("IsEndPointData", true),
+                new Fake<IImportPlateData>().Answer("GetNumTimePoints", 1),
+                new[] { 405.0, 490.0 }));
+        }
+
         private static ImportedPlateDataSettings CreateWellScan(int pointsPerWell, XYPair[] pointPositions)
         {
             var plate = new Fake<IImportPlateData>()
