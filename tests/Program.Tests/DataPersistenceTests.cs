@@ -243,7 +243,9 @@ namespace Program.Tests
         public void DocumentSavedWithItsSectionsOpensIntoANewDocumentWithTheSameNamesAndValues()
         {
             // The plate section is saved with its reader settings and opened with the settings
-            // type the readers register; the saved reader model comes from a readers folder.
+            // type the readers register; the saved reader model comes from a readers folder, and
+            // changing the folder saves the last reader to the settings.
+            SoftMaxPro.Utilities.SettingsUtility.SetSettingsPersistence(new ReaderFrameworkTests.MemorySettings());
             string readersFolder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "DataPersistenceTests_" + Guid.NewGuid().ToString("N"))).FullName;
             ReaderManager.ReadersFolder = readersFolder;
             ReaderManager.AddReaderSettingsFactory(new BasicReaderSettingsFactory<ImportedPlateDataSettings>());
@@ -260,6 +262,9 @@ namespace Program.Tests
             }
             finally
             {
+                // Drops the reader manager the save started, as the reader tests expect to start
+                // without one.
+                ReaderManager.ReadersFolder = null;
                 Directory.Delete(readersFolder);
             }
 

@@ -351,7 +351,7 @@ namespace ReaderFrameworkTests
             return (List<KeyValuePair<DeviceCommand, object>>)model.GetType().GetField("Commands").GetValue(model);
         }
 
-        private sealed class MemorySettings : ISettingsPersistence
+        internal sealed class MemorySettings : ISettingsPersistence
         {
             private SerializableSmpConfiguration _configuration;
 
