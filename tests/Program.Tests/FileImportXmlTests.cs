@@ -233,9 +233,9 @@ namespace Program.Tests
             // Without Wavelengths the import schema refuses the section; the Protocol-first export
             // schema lets it through and the parser then reports the part it misses.
             var settings = "<InstrumentSettings ReadType=\"Endpoint\">" + OneWavelength + "</InstrumentSettings>";
-            Assert.Equal("XmlElementMissingError",
+            Assert.Equal("Xml Element PlateSection expected but not found",
                 ImportError(WriteFile(Section(ExportProtocol, settings, "20", "").Replace("<Wavelengths></Wavelengths>", ""))));
-            Assert.Equal("XmlFileParser_XmlSchemaErrorMessage",
+            Assert.StartsWith("The XML format is not valid - ",
                 ImportError(WriteFile(Section("", settings, "20", "").Replace("<Wavelengths></Wavelengths>", ""))));
         }
 
@@ -244,25 +244,25 @@ namespace Program.Tests
         {
             var notExperiment = WriteFile("", "Report");
             var exception = Assert.Throws<ImportException>(() => new SmpXmlImporter().GetParser().ParseFile(notExperiment));
-            Assert.Equal("XmlFileParser_XmlSchemaErrorMessage", exception.Message);
+            Assert.StartsWith("The XML format is not valid - ", exception.Message);
             Assert.Equal(notExperiment, exception.ImportSourceInformation);
 
-            Assert.Equal("UnsupportedReadTypeError", ImportError(WriteFile(Section("",
+            Assert.Equal("Unsupported read type encountered.", ImportError(WriteFile(Section("",
                 "<InstrumentSettings ReadType=\"TimeCourse\">" + OneWavelength + "</InstrumentSettings>", "20", Wavelength(1, "")))));
-            Assert.Equal("UnsupportedReadTypeError", ImportError(WriteFile(Section("",
+            Assert.Equal("Unsupported read type encountered.", ImportError(WriteFile(Section("",
                 "<InstrumentSettings ReadType=\"Spectrum\" ReadMode=\"FluorescencePolarization\">" + OneWavelength + "</InstrumentSettings>", "20", Wavelength(1, "")))));
-            Assert.Equal("WellscanPatternNotSupportedError", ImportError(WriteFile(Section("",
+            Assert.Equal("Only snake and raster paths are supported", ImportError(WriteFile(Section("",
                 "<InstrumentSettings ReadType=\"WellScan\"><WellScanSettings><Density>3</Density><Pattern>Spiral</Pattern></WellScanSettings>" + OneWavelength + "</InstrumentSettings>",
                 "20", Wavelength(1, "")))));
-            Assert.Equal("KineticTimeSettingsTimeFormatError", ImportError(WriteFile(Section("",
+            Assert.Equal("Value in KineticTimeSetting cannot be cast to ts", ImportError(WriteFile(Section("",
                 "<InstrumentSettings ReadType=\"Kinetic\"><KineticSettings><RunTime>1:xx</RunTime><KineticInterval>30</KineticInterval></KineticSettings></InstrumentSettings>",
                 "20", Wavelength(1, "")))));
-            Assert.Equal("KineticTimeSettingsFormatError", ImportError(WriteFile(Section("",
+            Assert.Equal("Kinetic Time Settings data format should match aa:bb:cc, ha:mm:ss", ImportError(WriteFile(Section("",
                 "<InstrumentSettings ReadType=\"Kinetic\"><KineticSettings><RunTime>1:2:3:4</RunTime><KineticInterval>30</KineticInterval></KineticSettings></InstrumentSettings>",
                 "20", Wavelength(1, "")))));
-            Assert.Equal("WavelengthDataMissingError", ImportError(WriteFile(Section("",
+            Assert.Equal("Wavelength didn't have the attribute 'WavelengthIndex' specifying the number of times 'Wavelength' needs to be repeated.", ImportError(WriteFile(Section("",
                 "<InstrumentSettings ReadType=\"Endpoint\" />", "20", Wavelength(1, "")))));
-            Assert.Equal("XmlChildElementValueCannotBeConvertedError", ImportError(WriteFile(Section("",
+            Assert.Equal("Value in element Well and child element RawData cannot be parsed as high", ImportError(WriteFile(Section("",
                 "<InstrumentSettings ReadType=\"Endpoint\">" + OneWavelength + "</InstrumentSettings>", "20", Wavelength(1, Well(1, 1, "<RawData>high</RawData>"))))));
         }
     }

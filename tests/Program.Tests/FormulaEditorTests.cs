@@ -72,8 +72,8 @@ namespace Program.Tests
 
             Assert.Equal("Average(!Lm1)", referable.EvaluatedFormula);
             Assert.True(referable.EvaluatedConsolidated);
-            Assert.Equal("SyntaxValid", editor.ParseMessage);
-            Assert.Equal("SyntaxGoodColor", editor.ParseMessageColor);
+            Assert.Equal("Syntax is valid", editor.ParseMessage);
+            Assert.Equal("Green", editor.ParseMessageColor);
             Assert.False(editor.CheckSyntaxEnabled);
         }
 
@@ -85,8 +85,8 @@ namespace Program.Tests
 
             editor.CheckSyntax("Average(!Lm1))");
 
-            Assert.Equal("BadRParen", editor.ParseMessage);
-            Assert.Equal("SyntaxBadColor", editor.ParseMessageColor);
+            Assert.Equal("expected \")\"", editor.ParseMessage);
+            Assert.Equal("Red", editor.ParseMessageColor);
         }
 
         [Fact]
@@ -99,15 +99,15 @@ namespace Program.Tests
             editor.CheckSyntax("Foo + 1");
 
             Assert.Null(referable.EvaluatedFormula);
-            Assert.Equal("UnknownName", editor.ParseMessage);
-            Assert.Equal("SyntaxBadColor", editor.ParseMessageColor);
+            Assert.Equal("unknown name", editor.ParseMessage);
+            Assert.Equal("Red", editor.ParseMessageColor);
         }
 
         [Fact]
         public void GetErrorMessage_CodeWithoutText_GivesUnknownError()
         {
-            Assert.Equal("UnclosedQuote", FormulaEditorViewModel.GetErrorMessage(EvalErr.kUnfinishedQuote));
-            Assert.Equal("UnknownError", FormulaEditorViewModel.GetErrorMessage(EvalErr.kEmptyThread));
+            Assert.Equal("Syntax error: Unclosed quoted string.", FormulaEditorViewModel.GetErrorMessage(EvalErr.kUnfinishedQuote));
+            Assert.Equal("Unknown Error", FormulaEditorViewModel.GetErrorMessage(EvalErr.kEmptyThread));
         }
 
         [Fact]

@@ -171,7 +171,7 @@ namespace Program.Tests
             Assert.Null(GimliParameter.Generate("s", "text", 0, 10));
 
             var wavelength = (GimliParameterWavelength)GimliParameter.Generate<GimliParameterWavelength>("Excitation1", 485);
-            Assert.Equal("UnitNanometer", wavelength.Units);
+            Assert.Equal("nm", wavelength.Units);
             var ranged = (GimliParameterInt)GimliParameter.Generate("Flashes", 5, 1.6, 10.2, 2.5);
             Assert.Equal(new[] { 2.0, 10.0, 2.0 }, new[] { ranged.Minimum, ranged.Maximum, ranged.Step });
         }
@@ -184,7 +184,7 @@ namespace Program.Tests
 
             flashes.SetToUsed(true);
             Assert.False(flashes.IsValid);
-            Assert.Equal("Flashes: UpperMax (15 > 10)", flashes.ErrorMessage.Single());
+            Assert.Equal("Flashes: Highest Wavelength (15 > 10)", flashes.ErrorMessage.Single());
 
             flashes.Value = 5;
             Assert.True(flashes.IsValid);
@@ -201,7 +201,7 @@ namespace Program.Tests
             var gain = new GimliParameterLegalDouble { Name = "Gain", Value = 2.0, LegalValues = new ArrayList { 1.0, 3.0 } };
             gain.SetToUsed(true);
             Assert.False(gain.IsValid);
-            Assert.Equal("Gain: NotInLegalValues", gain.ErrorMessage.Single());
+            Assert.Equal("Gain: is not in the legal value range", gain.ErrorMessage.Single());
             gain.Value = 3.0;
             Assert.True(gain.IsValid);
 

@@ -116,11 +116,11 @@ namespace Program.Tests
             var client = new GxPDatabasePluginTests.ScriptedWebClient();
             var plugin = LoggedOnPlugin(client);
 
-            Assert.True(plugin.AddAuditTrail("SignStatement", new[] { "Review" }, "doc-1"));
+            Assert.True(plugin.AddAuditTrail("SignStatement", new[] { "Review", "Approved", "anna" }, "doc-1"));
             Assert.Equal(2, plugin.ImportAuditTrail("ImportedAuditTrail", new List<string[]> { new[] { "a" }, new[] { "b" } }, "doc-2"));
 
-            Assert.Equal(new[] { "SignStatement", "SignStatement", "doc-1" }, client.WrittenAuditEntries.Single());
-            Assert.Equal(new[] { "doc-2:ImportedAuditTrail", "doc-2:ImportedAuditTrail" }, client.BulkAuditEntries);
+            Assert.Equal(new[] { "SignStatement", "Review: 'Approved' by 'anna' has been added", "doc-1" }, client.WrittenAuditEntries.Single());
+            Assert.Equal(new[] { "doc-2:Audit Trail Imported", "doc-2:Audit Trail Imported" }, client.BulkAuditEntries);
         }
 
         [Fact]

@@ -197,7 +197,7 @@ namespace Program.Tests
                 var custom = CustomTransform.CreateNewTransform(1);
                 catalog.AddTransform(custom);
                 Assert.Same(custom, catalog.GetTransformByUniqueId(custom.UniqueId));
-                Assert.Equal("DefaultCustomTransformName (1)", catalog.CreateUniqueTransformName("DefaultCustomTransformName"));
+                Assert.Equal("Enhanced Image (1)", catalog.CreateUniqueTransformName("Enhanced Image"));
                 catalog.RemoveTransformByUniqueId(custom.UniqueId);
                 Assert.Equal(2, catalog.Transforms.Count);
 

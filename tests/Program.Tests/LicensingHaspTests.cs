@@ -88,11 +88,11 @@ namespace Program.Tests
 
                 var refused = Assert.Throws<HaspLicensingException>(() => licensing.Login(1));
                 Assert.Equal(HaspStatus.HaspNotFound, refused.Status);
-                Assert.Equal("HaspLicensing_LogonInternal_ErrorFailedToCommunicateWithLicensingManager.  Hasp has returned with error code 7 - HaspNotFound.", refused.Message);
+                Assert.Equal("Installation Error.  Hasp has returned with error code 7 - HaspNotFound.", refused.Message);
 
                 // An id that is not listed is refused before the key is asked.
                 var unlisted = Assert.Throws<LicensingException>(() => licensing.Login(42));
-                Assert.Equal("Login_UnableToLogin_BecauseEntitlementIsNotListedAsValid", unlisted.Message);
+                Assert.Equal("SoftwareEntitlementId: {0} is not in the list of valid entitlement identifications.", unlisted.Message);
 
                 Assert.Equal(new[] { 1, 1, 42 }, failures.Select(f => f.EntitlementId));
                 Assert.Empty(licensing.GetLoggedOnTokens());
@@ -166,12 +166,12 @@ namespace Program.Tests
 
             var sources = reader.GetActivatedKeys(new IEntitlement[] { liveCore, extra }).ToList();
 
-            Assert.Equal(new[] { "KEY-1", "HistoryProvider_GetActivatedKeys_UnidentifiedCategory" }, sources.Select(s => s.GetSourceName()));
+            Assert.Equal(new[] { "KEY-1", "Unidentified Category" }, sources.Select(s => s.GetSourceName()));
             Assert.NotNull(sources[0].GetActivatedDate());
             var recorded = sources[0].GetEntitlements().ToList();
             Assert.Same(liveCore, recorded[0]);
             Assert.True(gxp.Equals(recorded[1]));
-            Assert.Equal("EntitlementNotFoundState_Status_NotFoundOnServer", recorded[1].GetStatus());
+            Assert.Equal("Disconnected Remote Key", recorded[1].GetStatus());
             Assert.True(sources[1].IsUnidentifiedSource);
             Assert.Same(extra, sources[1].GetEntitlements().Single());
 
@@ -205,11 +205,11 @@ namespace Program.Tests
 
             var perpetual = factory.GetLicenseState(License("perpetual"));
             Assert.IsType<PerpetualLicenseType>(perpetual);
-            Assert.Equal("PerpetualLicenseState_Status_Perpetual", perpetual.Status);
+            Assert.Equal("Perpetual", perpetual.Status);
             Assert.False(perpetual.IsInWarning);
 
             var notStarted = Assert.IsType<TimeBasedLicenseType>(factory.GetLicenseState(License("trial", "uninitialized", Days(30))));
-            Assert.Equal("TimeBasedLicenseState_DatesLeftOnLicense__NotStarted", notStarted.Status);
+            Assert.Equal("Not Started", notStarted.Status);
             Assert.Equal(TimeSpan.MaxValue, notStarted.TimeRemaining);
             Assert.False(notStarted.IsInWarning);
 
@@ -227,7 +227,7 @@ namespace Program.Tests
             var tenDaysLeft = (TimeBasedLicenseType)factory.GetLicenseState(License("trial", SecondsSinceEpoch(TimeSpan.FromDays(20)), Days(30)));
             Assert.True(tenDaysLeft.IsInWarning);
             Assert.Equal("TimeBasedLicenseState_DatesLeftOnLicense__DaysRemainingBeforeExpires", tenDaysLeft.WarningMessage);
-            Assert.StartsWith("TimeBasedLicenseState_DatesLeftOnLicense_Expires ", tenDaysLeft.Status);
+            Assert.StartsWith("Expires. ", tenDaysLeft.Status);
             Assert.Equal(TimeSpan.FromDays(30), tenDaysLeft.TrialPeriod);
 
             var twentyFiveDaysLeft = (TimeBasedLicenseType)factory.GetLicenseState(License("trial", SecondsSinceEpoch(TimeSpan.FromDays(5)), Days(30)));
@@ -237,8 +237,8 @@ namespace Program.Tests
             // An expired licence gets a message but no warning flag.
             var expired = (TimeBasedLicenseType)factory.GetLicenseState(License("trial", SecondsSinceEpoch(TimeSpan.FromDays(40)), Days(30)));
             Assert.False(expired.IsInWarning);
-            Assert.Equal("TimeBasedLicenseState_DatesLeftOnLicense_ExpiredDaysAgo", expired.WarningMessage);
-            Assert.StartsWith("TimeBasedLicenseState_DatesLeftOnLicense_Expired ", expired.Status);
+            Assert.Equal("Expired 10 days ago.", expired.WarningMessage);
+            Assert.StartsWith("Expired ", expired.Status);
 
             // A threshold of zero turns the warning off.
             var noWindow = (TimeBasedLicenseType)new LicenseTypeFactory(0).GetLicenseState(License("trial", SecondsSinceEpoch(TimeSpan.FromDays(29)), Days(30)));

@@ -52,7 +52,7 @@ namespace Program.Tests
             var events = Process(ReadType.Endpoint, new RunMethodEventArgs(0, false, 1, 1, 1, 1, 1, 1, 1, 1, false), raw);
 
             var status = Assert.IsAssignableFrom<SoftMaxPro.ReaderInterface.ReadDataTypes.IStatusUpdateData>(Assert.Single(events).AcquiredData);
-            Assert.Equal("ReadingWellXofN", status.Status);
+            Assert.Equal("Reading well 1 of 1..........", status.Status);
         }
 
         [Fact]

@@ -74,7 +74,7 @@ namespace Program.Tests
         {
             var interval = TimePeriodParameter.Create(null, "interval", "Interval", string.Empty, 90000);
 
-            interval.UnitTitle = "TimeUnitMinutes";
+            interval.UnitTitle = "Minutes";
             Assert.Equal(TimePeriodUnit.Minutes, interval.Unit);
             Assert.Equal(1.5, interval.ValueInUnits);
 

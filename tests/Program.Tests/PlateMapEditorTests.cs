@@ -36,7 +36,7 @@ namespace Program.Tests
         public void NameGeneratorNeedsAStringNamePropertyAndComparesNamesExactly()
         {
             var error = Assert.Throws<NameGeneratorException>(() => NameGenerator.GetNextName(new[] { 1, 2 }, "Group"));
-            Assert.Equal("NamePropertyMissing", error.Message);
+            Assert.Equal("The name property is missing.", error.Message);
 
             Assert.True(NameGenerator.IsNameExists("Std01", Names("Std01", "Std02")));
             Assert.False(NameGenerator.IsNameExists("std01", Names("Std01", "Std02")));
