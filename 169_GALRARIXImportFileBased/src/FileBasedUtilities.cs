@@ -30,13 +30,13 @@ namespace GALRARIX.Import.FileBased
     internal static string GetFilterDisplayText(this IFileImportExtension fileImportExtension)
     {
       // Each entry yields a display part and a pattern part, e.g. "Text (*.txt)| *.txt"; the
-      // pattern keeps a leading space.
+      // pattern keeps a leading space. An extension given with its dot (".txt") gives the same.
       return
         string.Format(
           CultureInfo.InvariantCulture,
           "{0} (*.{1})| *.{1}",
           fileImportExtension.GetFileDescription(),
-          fileImportExtension.GetFileExtension());
+          fileImportExtension.GetFileExtension().TrimStart('.'));
     }
 
     internal static IFileImportExtension GetFileImportExtension(

@@ -153,5 +153,29 @@ namespace DeviceDetectionTests
             Assert.Empty(deviceManager.SupportedModelNames());
             Assert.Empty(deviceManager.ValtaRelionNames);
         }
+
+        [Fact]
+        public void TheProgramsEmaxPlusPluginOffersItsModelUnderTheNamesOfItsStringTable()
+        {
+            // the EmaxPlus plug-in as the program lays it out, alone in a Readers folder: its
+            // factory names the model from its string table when the plug-in is loaded
+            var folder = Path.Combine(Path.GetTempPath(), "DeviceDetectionTests_" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(folder, "Readers"));
+            try
+            {
+                File.Copy(Path.Combine(PluginManagerTests.ProgramFolder, "Readers", "SoftMaxPro.ReadersEmaxPlus.dll"), Path.Combine(folder, "Readers", "SoftMaxPro.ReadersEmaxPlus.dll"));
+
+                var deviceManager = new DeviceManager(PluginBasedDeviceModelManagerFactory.Build(new DevicePluginDirectory(folder)));
+
+                var model = Assert.Single(deviceManager.SupportedDisplayNameModelNameMap());
+                Assert.Equal(SoftMaxPro.ReadersEmaxPlus.EMaxPlusModel.GetModelName(), model.GetName());
+                Assert.Equal(SoftMaxPro.ReadersEmaxPlus.EMaxPlusModel.GetDisplayName(), model.GetDisplayName());
+                Assert.NotEqual("EmaxPlus", model.GetName());
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+        }
     }
 }

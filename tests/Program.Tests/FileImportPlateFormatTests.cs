@@ -16,7 +16,14 @@ namespace Program.Tests
     {
         private class NoUserInteractivity : IImportUserInteractivity
         {
-            public FileSelection GetFileSelection(string initialDirectory, string filterString) { return null; }
+            public string Filter { get; private set; }
+
+            public FileSelection GetFileSelection(string initialDirectory, string filterString)
+            {
+                Filter = filterString;
+                return null;
+            }
+
             public void Notify(string text) { }
         }
 
@@ -132,6 +139,29 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ImportersInTheProgramsImportFolderOfferTheirFilePatternsInTheDialog()
+        {
+            // the import plug-ins as the program lays them out and catalogs them
+            var folder = Path.Combine(PluginManagerTests.ProgramFolder, "Plugins", "Import");
+            using (var container = new CompositionContainer(new DirectoryCatalog(folder, "GALRARIX*Import*.dll")))
+            {
+                var user = new NoUserInteractivity();
+                container.ComposeExportedValue<IImportUserInteractivity>(user);
+                container.ComposeExportedValue<IImportConfig>(new NoConfig());
+                var filters = new List<string>();
+                foreach (var source in container.GetExportedValues<IImportDataSource>().OrderBy(source => source.GetFeatureId()))
+                {
+                    // the dialog is cancelled, so nothing is imported
+                    Assert.Null(source.CreateNewImportOperation().Import(null));
+                    filters.Add(user.Filter);
+                }
+
+                // the plate-format table gives its extension with the dot, the XML one without
+                Assert.Equal(new[] { "Import PlateFormat text files (.txt).  (*.txt)| *.txt", "XML Format (*.xml)| *.xml" }, filters);
+            }
+        }
+
+        [Fact]
         public void KineticFileWithTimeLabelsTakesEachTimePointsStamp()
         {
             // The 1.3 layout: FALSE, points, run time and interval come before the wavelengths, and
@@ -212,16 +242,16 @@ namespace Program.Tests
             var tooShort = Path.Combine(_folder, "short.txt");
             File.WriteAllText(tooShort, "##BLOCKS= 1\r\nPlate:");
 
-            Assert.Equal("ImportTextContainsUnsupportedExportFormats", ImportError(tooShort));
-            Assert.Equal("MissingStartOrEndOfBlock", ImportError(WriteFile(endpoint, Block(1), blockStart: false)));
-            Assert.Equal("MissingStartOrEndOfBlock", ImportError(WriteFile(endpoint, Block(1), blockEnd: false)));
-            Assert.Equal("ImportTextNotPlateFormat", ImportError(WriteFile(Header23("Endpoint", "Raw", "96\t1\t12\t1\t8", "1", "405", exportFormat: "TimeFormat"), Block(1))));
-            Assert.Equal("ImportTextOnlyContainsReduced", ImportError(WriteFile(Header23("Endpoint", "Reduced", "96\t1\t12\t1\t8", "1", "405"), Block(1))));
-            Assert.Equal("ImportTextContainsUnsupportedReadTypes", ImportError(WriteFile(Header23("TimeCourse", "Raw", "96\t1\t12\t1\t8", "1", "405"), Block(1))));
-            Assert.Equal("ReadAreaInHeaderIsIncorrectForPlateDimensions", ImportError(WriteFile(Header23("Endpoint", "Raw", "96\t1\t12\t2\t8", "1", "405"), Block(1))));
-            Assert.Equal("ImportTextContainsPlateHeaderInformationError", ImportError(WriteFile(Header23("Endpoint", "Raw", "97\t1\t12\t1\t8", "1", "405"), Block(1))));
-            Assert.Equal("MoreDataPointsThanKineticSettings", ImportError(WriteFile(endpoint, Block(1).Concat(Block(2)))));
-            Assert.Equal("ImportTextContainsTimePointDataError", ImportError(WriteFile(endpoint, Block(1).Select(line => string.Join("\t", line.Split('\t').Take(6))))));
+            Assert.Equal("The TFT file identified in the format header as the Export Format field contains a format value that is not supported.", ImportError(tooShort));
+            Assert.Equal("Missing start or end of data block.", ImportError(WriteFile(endpoint, Block(1), blockStart: false)));
+            Assert.Equal("Missing start or end of data block.", ImportError(WriteFile(endpoint, Block(1), blockEnd: false)));
+            Assert.Equal("File doesnt contain native TFT plate data.", ImportError(WriteFile(Header23("Endpoint", "Raw", "96\t1\t12\t1\t8", "1", "405", exportFormat: "TimeFormat"), Block(1))));
+            Assert.Equal("The text contains only reduced data.", ImportError(WriteFile(Header23("Endpoint", "Reduced", "96\t1\t12\t1\t8", "1", "405"), Block(1))));
+            Assert.Equal("The TFT file identified in the format header as the Read Type field contains a read type value that is not supported.", ImportError(WriteFile(Header23("TimeCourse", "Raw", "96\t1\t12\t1\t8", "1", "405"), Block(1))));
+            Assert.Equal("Read area cannot be defined exceeding plate row and columns.", ImportError(WriteFile(Header23("Endpoint", "Raw", "96\t1\t12\t2\t8", "1", "405"), Block(1))));
+            Assert.Equal("The format header in the TFT file contains errors. Unable to load the data.", ImportError(WriteFile(Header23("Endpoint", "Raw", "97\t1\t12\t1\t8", "1", "405"), Block(1))));
+            Assert.Equal("The plate data block contains more measurement values than there are read points in the read cycles from the kinetic data block.", ImportError(WriteFile(endpoint, Block(1).Concat(Block(2)))));
+            Assert.Equal("The timepoint data in the TFT file contains errors. Unable to load the data.", ImportError(WriteFile(endpoint, Block(1).Select(line => string.Join("\t", line.Split('\t').Take(6))))));
         }
     }
 }

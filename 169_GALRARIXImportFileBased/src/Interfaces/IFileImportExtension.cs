@@ -7,7 +7,7 @@ namespace GALRARIX.Import.FileBased.Interfaces
   public interface IFileImportExtension
   {
     /// <summary>
-    /// Gets the file extension without the leading dot, e.g. "txt".
+    /// Gets the file extension, with or without the leading dot, e.g. ".txt" or "xml".
     /// </summary>
     string GetFileExtension();
 
