@@ -260,7 +260,7 @@ namespace SoftMaxProApp
                     {
                         if (PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).GuestLogonSupport)
                         {
-                            PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).GetGuiAccessor("MD.SoftMaxProGxP.ViewModel.LogOnViewModel").ExecuteCommand("GuestLogOn");
+                            PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).GetGuiAccessor("GALRARIX.SoftMaxProGxP.ViewModel.LogOnViewModel").ExecuteCommand("GuestLogOn");
                             this.mIsUserLoggedIn = true;
                         }
                     }));

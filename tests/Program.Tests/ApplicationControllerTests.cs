@@ -1,8 +1,12 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Reflection.Emit;
 using GALRARIX.CommonComponents.Logging;
 using GALRARIX.Licensing;
+using GALRARIX.PluginManager;
 using SoftMaxPro.ApplicationController.Licensing;
 using SoftMaxPro.ApplicationController.Licensing.Access;
 using SoftMaxPro.ApplicationController.Licensing.CoreLicense;
@@ -275,6 +279,36 @@ namespace Program.Tests
             Start(new Licensing(Id(EnumSoftMaxProLicensedFeature.Core7X)));
 
             Assert.Equal(new[] { "GxPPluginNotLoaded", "OnCoreFeatureMissing", "ExitApplication" }, _callback.Calls);
+        }
+
+        /// <summary>
+        /// The plug-in manager lists the plug-ins of Plugins beside the entry assembly, so the
+        /// program's folder gets an empty entry executable for the run (SoftMaxProApp.exe's WPF start
+        /// does not run here). The database-based plug-in (073) holds WPF types that Mono cannot
+        /// load, so only the default one (164) is listed here.
+        /// </summary>
+        [Fact]
+        public void TheGxPPluginsOfTheProgramsPluginsFolderAreOfferedUnderTheirKeys()
+        {
+            var entry = Path.Combine(PluginManagerTests.ProgramFolder, "ApplicationControllerTests.Entry.exe");
+            var builder = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("ApplicationControllerTests.Entry"), AssemblyBuilderAccess.Save, PluginManagerTests.ProgramFolder);
+            var type = builder.DefineDynamicModule("ApplicationControllerTests.Entry", Path.GetFileName(entry)).DefineType("Entry", TypeAttributes.Public | TypeAttributes.Abstract | TypeAttributes.Sealed);
+            var main = type.DefineMethod("Main", MethodAttributes.Public | MethodAttributes.Static, typeof(void), Type.EmptyTypes);
+            main.GetILGenerator().Emit(OpCodes.Ret);
+            type.CreateType();
+            builder.SetEntryPoint(main);
+            builder.Save(Path.GetFileName(entry));
+            try
+            {
+                var plugins = ProgramDomain.Run<Dictionary<string, string>>(AppDomain.CurrentDomain.BaseDirectory, null, entry,
+                    argument => new PluginManagerGxpPluginAccess().GetAvailableGxPPlugins(), null);
+
+                Assert.Equal("PluginName", plugins[SoftMaxPlugin.GxPDefault.ToString()]);
+            }
+            finally
+            {
+                File.Delete(entry);
+            }
         }
 
         [Fact]

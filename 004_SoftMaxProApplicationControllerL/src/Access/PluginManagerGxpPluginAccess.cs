@@ -23,14 +23,14 @@ namespace SoftMaxPro.ApplicationController.Licensing.Access
                     // either class drops it from this result.
                     var instanceType = softMaxProGxP.GetType().ToString();
 
-                    if (instanceType == "MD.SoftMaxProGxP.SoftMaxProGxP")
+                    if (instanceType == "GALRARIX.SoftMaxProGxP.SoftMaxProGxP")
                     {
                         key = SoftMaxPlugin.GxPDatabaseBased.ToString();
                         // Loading the database-based plugin's details also sets the application
                         // subtitle as a side effect.
                         ApplicationSettingsHelper.ApplicationSubtitle = softMaxProGxP.ApplicationSubTitle; 
                     }
-                    if (instanceType == "MD.SoftMaxProNoGxP.SoftMaxProNoGxP")
+                    if (instanceType == "GALRARIX.SoftMaxProNoGxP.SoftMaxProNoGxP")
                     {
                         key = SoftMaxPlugin.GxPDefault.ToString();
                     }
