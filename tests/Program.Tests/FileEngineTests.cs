@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using BelleRo.FileEngine;
 using Xunit;
@@ -80,6 +81,29 @@ namespace Program.Tests
             ImageIO.Shutdown();
             ImageIO.Shutdown();
             Assert.Throws<FileEngineException>(() => ImageIO.Shutdown());
+        }
+
+        [Fact]
+        public void InitializeFindsTheFormatFolderWhereverTheProgramLaysTheEngineOut()
+        {
+            var files = Directory.GetFiles(PluginManagerTests.ProgramFolder, "BelleRo.FileEngine.dll", SearchOption.AllDirectories);
+            Assert.NotEmpty(files);
+            foreach (var file in files)
+            {
+                // Each laid-out copy, loaded by its path, looks for its formats beside itself; a
+                // started engine lists them in the file dialog filter.
+                var imageIO = Assembly.LoadFile(file).GetType("BelleRo.FileEngine.ImageIO");
+                Assert.Equal(file, imageIO.Assembly.Location);
+                imageIO.GetMethod("Initialize", Type.EmptyTypes).Invoke(null, null);
+                try
+                {
+                    Assert.EndsWith("|All Files|*.*", (string)imageIO.GetMethod("GetFileDialogFilterString").Invoke(null, null));
+                }
+                finally
+                {
+                    imageIO.GetMethod("Shutdown").Invoke(null, null);
+                }
+            }
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GALRARIX.FileImport.Xml;
 using GALRARIX.Import.Interfaces;
 using GALRARIX.Import.Interfaces.Utility;
@@ -125,6 +126,25 @@ namespace Program.Tests
                 Assert.Equal(0.25, plate.GetWellData(0, 0, 0, 0, 1).GetRawValue());
                 Assert.Equal(25.5, plate.GetWellData(0, 0, 0, 0, 1).GetTemperature());
                 Assert.False(plate.GetDataContainsNaNAndErrors());
+            }
+        }
+
+        [Fact]
+        public void ImportSourceLaidOutInThePluginsImportFolderRefusesAFileThatFailsItsSchemas()
+        {
+            // The copy in Plugins\Import beside the program, composed as the program's import
+            // options are; its fallback schema is the one laid out beside it there.
+            var file = Path.Combine(PluginManagerTests.ProgramFolder, "Plugins", "Import", "GALRARIX.FileImport.Xml.dll");
+            var assembly = Assembly.LoadFile(file);
+            Assert.Equal(file, assembly.Location);
+            using (var container = new CompositionContainer(new AssemblyCatalog(assembly)))
+            {
+                container.ComposeExportedValue<IImportUserInteractivity>(new NoUserInteractivity());
+                container.ComposeExportedValue<IImportConfig>(new NoConfig());
+                var source = container.GetExportedValues<IImportDataSource>().Single();
+
+                var refusal = Assert.Throws<ImportException>(() => source.CreateNewImportOperation().Import(new[] { WriteFile("", "Report") }));
+                Assert.Equal("XmlFileParser_XmlSchemaErrorMessage", refusal.Message);
             }
         }
 
