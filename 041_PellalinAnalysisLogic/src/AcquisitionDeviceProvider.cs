@@ -53,7 +53,7 @@ namespace Pellalin.Analysis.Logic
                 {
                     var pluginFolder = Path.Combine(projectFolder, pluginToLoad);
                     //Loading only the acquisition plugin from folder.
-                    var plugin = PluginManagerFactory.OfType<IImageAcquisitionInterface>().LoadPlugins(_deviceConfig.AcquisitionDevice.DeviceName, pluginFolder);
+                    var plugin = PluginManagerFactory.OfType<IImageAcquisitionInterface>().LoadPlugins(_deviceConfig.AcquisitionDevice.DeviceName, pluginFolder, "*.dll");
                     //Creating the instances of acquisition plugins loaded from the folder.
                     var pluginInstance = plugin.Select(i => i.CreatePluginInstance());
                     //Selecting the first acquisition plugin.

@@ -5,11 +5,13 @@ using BelleRo.Utilities;
 using BelleRo.Utilities.Parameters;
 using Pellalin.Analysis.Logic;
 using Pellalin.Analysis.Logic.AnalysisSettings;
+using SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData;
 using Xunit;
 
 namespace Program.Tests
 {
     // The imaging analysis logic that runs without an instrument: its device configuration file,
+    // the acquisition device it loads from the program's layout,
     // the naming of the site images it saves per well and the settings summary of an analysis.
     // The summary statistics are not run: their code loads the classification step, which holds
     // WPF colours.
@@ -45,6 +47,24 @@ namespace Program.Tests
             PellalinDeviceConfig reloaded = null;
             DeviceConfigSerializer.Load(file, ref reloaded);
             Assert.Equal("RemoteImaging", reloaded.ImagingDevice.DeviceName);
+        }
+
+        [Fact]
+        public void AcquisitionDevice_IsTheSimulatorLoadedFromTheProgramsReadersPluginsFolder()
+        {
+            // The tray host's start with its plug-in folder given (-AcquisitionPlugin), in a domain
+            // of its own, so the simulator is loaded from that folder and not from where another
+            // test loaded it.
+            var device = ProgramDomain.Run<string>(Path.Combine(PluginManagerTests.ProgramFolder, "Readers"), null, null, folder =>
+            {
+                Directory.CreateDirectory(Path.Combine(folder, "MiniMax"));
+                SmmDirectoryFinder.InitializeWithApplicationDataFolder(folder);
+                AcquisitionDeviceProvider.PluginToBeUsed = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Plugins", "ImageAcquisitionSimulatorPlugIn");
+                var acquisitionDevice = new AcquisitionDeviceProvider().GetAcquisitionDevice();
+                return acquisitionDevice.GetType().FullName + " " + Path.GetDirectoryName(acquisitionDevice.GetType().Assembly.Location);
+            }, _folder);
+
+            Assert.Equal("GALRARIX.ImageAcquisitionDevice.ImageAcquisitionDevice " + Path.Combine(PluginManagerTests.ProgramFolder, "Readers", "Plugins", "ImageAcquisitionSimulatorPlugIn"), device);
         }
 
         [Fact]
