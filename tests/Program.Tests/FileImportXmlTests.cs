@@ -144,7 +144,7 @@ namespace Program.Tests
                 var source = container.GetExportedValues<IImportDataSource>().Single();
 
                 var refusal = Assert.Throws<ImportException>(() => source.CreateNewImportOperation().Import(new[] { WriteFile("", "Report") }));
-                Assert.Equal("XmlFileParser_XmlSchemaErrorMessage", refusal.Message);
+                Assert.StartsWith("The XML format is not valid - ", refusal.Message);
             }
         }
 
