@@ -290,17 +290,7 @@ namespace BelleRo.FileEngine
                         Buffer.BlockCopy(scanline, 0, row, 0, row.Length);
                         if (samplesPerPixel >= 3)
                         {
-                            for (int x = 0; x < width; x++)
-                            {
-                                int red = x * bytesPerPixel;
-                                int blue = red + (2 * bytesPerSample);
-                                for (int b = 0; b < bytesPerSample; b++)
-                                {
-                                    byte swap = row[red + b];
-                                    row[red + b] = row[blue + b];
-                                    row[blue + b] = swap;
-                                }
-                            }
+                            _SwapFirstAndThirdColour(row, width, bytesPerPixel, bytesPerSample);
                         }
                     }
 
@@ -369,17 +359,7 @@ namespace BelleRo.FileEngine
                     if (samplesPerPixel == 3)
                     {
                         // The buffer holds BGR pixels; TIFF stores RGB.
-                        for (int x = 0; x < pixelData.Width; x++)
-                        {
-                            int blue = x * bytesPerPixel;
-                            int red = blue + (2 * bytesPerSample);
-                            for (int b = 0; b < bytesPerSample; b++)
-                            {
-                                byte swap = row[blue + b];
-                                row[blue + b] = row[red + b];
-                                row[red + b] = swap;
-                            }
-                        }
+                        _SwapFirstAndThirdColour(row, pixelData.Width, bytesPerPixel, bytesPerSample);
                     }
 
                     if (!tiff.WriteScanline(row, y))
@@ -425,6 +405,25 @@ namespace BelleRo.FileEngine
         private bool _IsRgbAsChannels(int samplesPerPixel)
         {
             return samplesPerPixel > 1 && GetFormatPreference(ImageFormatPreference.PrefRgbImageLoadMode) == RgbLoadModeSeparateChannels;
+        }
+
+        /// <summary>
+        /// Turns each pixel of a row from RGB to BGR or back: its first and third colour samples
+        /// change places.
+        /// </summary>
+        private static void _SwapFirstAndThirdColour(byte[] row, int width, int bytesPerPixel, int bytesPerSample)
+        {
+            for (int x = 0; x < width; x++)
+            {
+                int first = x * bytesPerPixel;
+                int third = first + (2 * bytesPerSample);
+                for (int b = 0; b < bytesPerSample; b++)
+                {
+                    byte swap = row[first + b];
+                    row[first + b] = row[third + b];
+                    row[third + b] = swap;
+                }
+            }
         }
 
         private Tiff _OpenPage(PlaneTuple planeSpec)
