@@ -51,19 +51,21 @@ namespace Program.Tests
         [Fact]
         public void LoadsTheNoGxPPluginFromTheProgramsPluginsFolderAndReturnsItAsSelected()
         {
-            // The program's build (063) lays out Plugins\GxPDefault beside SoftMaxProApp.exe.
-            var programFolder = ProgramFolder;
+            // The program's build (063) lays out Plugins\GxPDefault beside SoftMaxProApp.exe. Its
+            // plug-ins are loaded in a domain of their own, as Mono binds an assembly's references
+            // once for the whole process and a later domain would not find them again.
+            var selected = ProgramDomain.Run<string>(AppDomain.CurrentDomain.BaseDirectory, null, null, programFolder =>
+            {
+                var loaded = PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder);
+                var plugin = PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin);
 
-            Assert.True(PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder));
+                // A later load for the same name keeps the first selection, whatever folder it names.
+                var reloaded = PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder + "Missing");
+                var kept = ReferenceEquals(plugin, PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin));
+                return string.Join("|", loaded, plugin.GetType(), plugin.StartupLogOn(), plugin.PluginName, reloaded, kept);
+            }, ProgramFolder);
 
-            var plugin = PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin);
-            Assert.Equal(PluginNames.GxPDefault, plugin.GetType().ToString());
-            Assert.True(plugin.StartupLogOn());
-            Assert.Equal("PluginName", plugin.PluginName);
-
-            // A later load for the same name keeps the first selection, whatever folder it names.
-            Assert.True(PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder + "Missing"));
-            Assert.Same(plugin, PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin));
+            Assert.Equal(string.Join("|", true, PluginNames.GxPDefault, true, "PluginName", true, true), selected);
         }
 
         [Fact]
