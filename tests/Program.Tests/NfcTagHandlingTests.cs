@@ -171,7 +171,8 @@ namespace Program.Tests
             Assert.True(read.Wait(5000));
             terminal.Stop();
 
-            Assert.False(terminal.IsNfcPollingRunning);
+            // The worker clears its running flag just after it lets Stop return.
+            Assert.True(SpinWait.SpinUntil(() => !terminal.IsNfcPollingRunning, 5000));
         }
 
         [Fact]
