@@ -194,23 +194,7 @@ namespace BelleRo.Utilities.Image.Arithmetic
         internal static bool Convert24BitPixelsTo32BitPixels(char* source24, int width, int height, int sourceStride,
             char* destination32, int destinationStride)
         {
-            if (!_IsValidBuffer(source24, width, height, sourceStride, 3) ||
-                !_IsValidBuffer(destination32, width, height, destinationStride, 4))
-                return false;
-
-            for (var y = 0; y < height; ++y)
-            {
-                var source = (byte*)source24 + y * sourceStride;
-                var destination = (byte*)destination32 + y * destinationStride;
-                for (var x = 0; x < width; ++x, source += 3, destination += 4)
-                {
-                    destination[0] = source[0];
-                    destination[1] = source[1];
-                    destination[2] = source[2];
-                    destination[3] = 255;
-                }
-            }
-            return true;
+            return _CopyBgr(source24, 3, width, height, sourceStride, destination32, 4, destinationStride);
         }
 
         /// <summary>
@@ -219,19 +203,30 @@ namespace BelleRo.Utilities.Image.Arithmetic
         internal static bool Convert32BitPixelsTo24BitPixels(char* source32, int width, int height, int sourceStride,
             char* destination24, int destinationStride)
         {
-            if (!_IsValidBuffer(source32, width, height, sourceStride, 4) ||
-                !_IsValidBuffer(destination24, width, height, destinationStride, 3))
+            return _CopyBgr(source32, 4, width, height, sourceStride, destination24, 3, destinationStride);
+        }
+
+        /// <summary>
+        /// Copies B, G and R between 24- and 32-bit pixels; a 32-bit destination pixel is made opaque.
+        /// </summary>
+        private static bool _CopyBgr(char* sourcePixels, int sourceBytesPerPixel, int width, int height, int sourceStride,
+            char* destinationPixels, int destinationBytesPerPixel, int destinationStride)
+        {
+            if (!_IsValidBuffer(sourcePixels, width, height, sourceStride, sourceBytesPerPixel) ||
+                !_IsValidBuffer(destinationPixels, width, height, destinationStride, destinationBytesPerPixel))
                 return false;
 
             for (var y = 0; y < height; ++y)
             {
-                var source = (byte*)source32 + y * sourceStride;
-                var destination = (byte*)destination24 + y * destinationStride;
-                for (var x = 0; x < width; ++x, source += 4, destination += 3)
+                var source = (byte*)sourcePixels + y * sourceStride;
+                var destination = (byte*)destinationPixels + y * destinationStride;
+                for (var x = 0; x < width; ++x, source += sourceBytesPerPixel, destination += destinationBytesPerPixel)
                 {
                     destination[0] = source[0];
                     destination[1] = source[1];
                     destination[2] = source[2];
+                    if (destinationBytesPerPixel == 4)
+                        destination[3] = 255;
                 }
             }
             return true;
