@@ -1,5 +1,11 @@
 using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.IO;
+using System.Linq;
+using BelleRo.ImageAnalysis.Core;
+using BelleRo.Measurement;
+using BelleRo.Utilities.Deployment;
 using Pellalin.Analysis.Logic;
 using Xunit;
 
@@ -9,8 +15,9 @@ namespace Program.Tests
     // file, trains, and writes the output file only on success; the caller takes a missing output
     // file as failure. The input is written by hand with only its persistent values: the dataset
     // and mask name lists are read through code that loads WPF, and no image format is loaded
-    // here, so no dataset reaches the machine-learning library. The program's start and its
-    // report of a fault are WPF and do not run here.
+    // here, so no dataset reaches the machine-learning library. And the container its start
+    // composes from its configuration in the program's Readers\Imaging folder. The program's start
+    // and its report of a fault are WPF and do not run here.
     public class SegmentationTrainingTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "segtraining-" + Guid.NewGuid().ToString("N"));
@@ -23,6 +30,29 @@ namespace Program.Tests
         public void Dispose()
         {
             Directory.Delete(_folder, true);
+        }
+
+        [Fact]
+        public void TheContainerOfTheTrainersConfigurationOffersItsTransformAndTheDatabase()
+        {
+            // Composed as AppMain._Initialize does it, in the trainer's folder with its
+            // configuration file. Mono cannot load the types of Pellalin.Transforms that hold WPF
+            // colours, so the container is given the exported types of the composed assemblies.
+            var imaging = Path.Combine(PluginManagerTests.ProgramFolder, "Readers", "Imaging");
+            var composed = ProgramDomain.Run<string[]>(imaging, Path.Combine(imaging, "SoftMaxPro.MiniMax.SegmentationTrainingApp.exe.config"), null, argument =>
+            {
+                var catalogs = ((AggregateCatalog)Composition.ConfigureContainerUsingAppConfig().Catalog).Catalogs.Cast<AssemblyCatalog>().ToList();
+                var loadable = new CompositionContainer(new TypeCatalog(
+                    catalogs.SelectMany(catalog => catalog.Assembly.GetTypes()).Where(type => type.IsDefined(typeof(ExportAttribute), false))));
+                TransformCatalog.Catalog.Initialize(loadable, null);
+                DatabaseModule.Initialize(loadable);
+
+                return catalogs.Select(catalog => Path.GetFileName(catalog.Assembly.Location))
+                    .Concat(new[] { TransformCatalog.Catalog.GetTransformByUniqueId("MachineLearning.TLConfluency").GetType().Name, DatabaseModule.Facade.GetType().Name })
+                    .ToArray();
+            }, null);
+
+            Assert.Equal(new[] { "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "TLConfluenceTransform", "SqliteFacade" }, composed);
         }
 
         [Fact]
