@@ -174,7 +174,7 @@ namespace Program.Tests
                 handler.Session.GetAdminPermissions());
             Assert.True(plugin.HasUserPermission(GxPAdminPermission.OpenInWorkDocumentPermission, sessionId));
             Assert.False(plugin.HasUserPermission(GxPAdminPermission.ESignaturePermission, sessionId));
-            Assert.Equal(new[] { "DataFileExtension", "ProtocolFileExtension" }, plugin.GetFilterEntriesForSave(sessionId).Keys);
+            Assert.Equal(new[] { "sdax", "sprx" }, plugin.GetFilterEntriesForSave(sessionId).Keys);
             Assert.Equal(8, plugin.GetFilterEntriesForOpen("7.1").Count);
         }
 
@@ -195,7 +195,7 @@ namespace Program.Tests
             Assert.Equal(LogOnRequestHandlerErrorType.LogOn, Assert.Single(refused.Errors));
             Assert.Equal(Guid.Empty.ToString(), refusedPlugin.ActiveSessionId);
             Assert.Equal(LogOnRequestHandlerErrorType.LogOn, Assert.Single(noAddress.Errors));
-            Assert.Equal(new[] { "DataFileExtension" }, saveFilters);
+            Assert.Equal(new[] { "sdax" }, saveFilters);
             Assert.True(logOff);
             Assert.False(limitedPlugin.HasUserPermission(GxPAdminPermission.SaveProtocolAndDataFilesPermission, sessionId));
             Assert.Equal("LogOffUserPermission", limitedPlugin.GetSessionSummary(sessionId).GetPermissions());

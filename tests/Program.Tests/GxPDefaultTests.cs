@@ -1,13 +1,17 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GALRARIX.GxPDefault;
 using GALRARIX.GxPInterface;
 using GALRARIX.GxPModelInterface;
+using GALRARIX.PluginManager;
 using GALRARIX.PluginsFrameworkManager;
 using GALRARIX.SoftMaxProGxPInterface;
 using GALRARIX.SoftMaxProNoGxP;
+using SoftMaxPro.Constants;
+using SoftMaxPro.ViewController;
 using Xunit;
 
 namespace Program.Tests
@@ -67,13 +71,39 @@ namespace Program.Tests
             Assert.True(plugin.HasUserPermission(SMPAdminPermissions.ESignaturePermission));
             Assert.Same(User.NOT_LOGGED_IN, plugin.GetLoggedInUser("any"));
             Assert.Equal("PluginName", plugin.PluginName);
-            Assert.Equal("ProtocolFileExtension", plugin.GetProtocolFileExtension());
-            Assert.Equal("DataFileExtension", plugin.GetProtocolAndDataFileExtension());
-            Assert.Equal(new[] { "DataFileExtension", "ProtocolFileExtension", "LegacyDataFileExtension", "LegacyProtocolFileExtension" },
-                plugin.GetFilterEntriesForOpen("7.1").Keys);
-            Assert.Equal("LegacyDataFileExtensionDescription", plugin.GetFilterEntriesForOpen("7.1")["LegacyDataFileExtension"]);
-            Assert.Equal(new[] { "DataFileExtension", "ProtocolFileExtension" }, plugin.GetFilterEntriesForSave().Keys);
+            Assert.Equal("spr", plugin.GetProtocolFileExtension());
+            Assert.Equal("sda", plugin.GetProtocolAndDataFileExtension());
+            Assert.Equal(new[] { "sda", "spr", "pda", "ppr" }, plugin.GetFilterEntriesForOpen("7.1").Keys);
+            Assert.Equal("LegacyDataFileExtensionDescription", plugin.GetFilterEntriesForOpen("7.1")["pda"]);
+            Assert.Equal(new[] { "sda", "spr" }, plugin.GetFilterEntriesForSave().Keys);
             Assert.IsType<SoftMaxProNoGxP>(((SoftMaxProNoGxP)plugin).NewInstance());
+        }
+
+        /// <summary>
+        /// As the program runs: the plug-in manager loads the default plug-in from the program's
+        /// Plugins folder, and the view controller's document code recognises each extension the
+        /// plug-in hands the open and save dialogs as a document type that it writes under that
+        /// same extension; its default protocols go in a folder under the program's data folder.
+        /// </summary>
+        [Fact]
+        public void TheDialogsExtensionsAreTheDocumentTypesOfTheViewController()
+        {
+            var result = ProgramDomain.Run<string>(AppDomain.CurrentDomain.BaseDirectory, null, null, programFolder =>
+            {
+                PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder);
+                var plugin = PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin);
+                Func<string, string> documentExtension = extension => DocumentController.GetExtensionForFileType(DocumentController.GetSMPFiletype("Assay." + extension));
+                return string.Join("|", plugin.GetFilterEntriesForOpen(SMPConstants.GetVersionStringWithPoints).Keys.Select(documentExtension))
+                    + "/" + string.Join("|", plugin.GetFilterEntriesForSave().Keys.Select(documentExtension));
+            }, PluginManagerTests.ProgramFolder).Split('/');
+            // The controller's constructor reads the program's settings through Windows access
+            // control, which Mono lacks, so its folder is formed here by the same format call.
+            var dataFolder = SMPConstants.GetSmpApplicationDataFolder();
+            var protocolFolder = string.Format(CultureInfo.CurrentCulture, SoftMaxPro.ViewController.Properties.Resources.DefaultProtocolLocation, dataFolder);
+
+            Assert.Equal("sda|spr|pda|ppr", result[0]);
+            Assert.Equal("sda|spr", result[1]);
+            Assert.StartsWith(dataFolder + "\\", protocolFolder);
         }
 
         [Fact]

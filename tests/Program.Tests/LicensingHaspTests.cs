@@ -226,7 +226,7 @@ namespace Program.Tests
 
             var tenDaysLeft = (TimeBasedLicenseType)factory.GetLicenseState(License("trial", SecondsSinceEpoch(TimeSpan.FromDays(20)), Days(30)));
             Assert.True(tenDaysLeft.IsInWarning);
-            Assert.Equal("TimeBasedLicenseState_DatesLeftOnLicense__DaysRemainingBeforeExpires", tenDaysLeft.WarningMessage);
+            Assert.Equal("9 days [~23 hours] remaining", tenDaysLeft.WarningMessage);
             Assert.StartsWith("Expires. ", tenDaysLeft.Status);
             Assert.Equal(TimeSpan.FromDays(30), tenDaysLeft.TrialPeriod);
 
