@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Nordanix.ResourceReader;
 
@@ -18,6 +19,22 @@ namespace Program.Tests
             string baseDir = Path.Combine(Path.GetTempPath(), name);
             Directory.CreateDirectory(Path.Combine(baseDir, "Templates"));
             DirectoryLookup.VersionSubFolder = baseDir;
+        }
+
+        /// <summary>
+        /// Points the all-users folder at a temporary one of the given name and lays the
+        /// instrument skins of the build out in its skins folder, as .ci/run and the installer do.
+        /// The code spells that folder "skins" and "Skins" (one folder on Windows); the second is
+        /// where the cartridge definitions are looked for, and the build has none.
+        /// </summary>
+        internal static void UseTemporaryWithSkins(string name)
+        {
+            UseTemporary(name);
+            string skins = DirectoryLookup.GetAllUsersBaseDir + "skins";
+            Directory.CreateDirectory(skins);
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "skins"), "*.instrskin"))
+                File.Copy(file, Path.Combine(skins, Path.GetFileName(file)), true);
+            Directory.CreateDirectory(DirectoryLookup.GetSkinsDir);
         }
     }
 }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Apex.Device;
 using Apex.Extensibility.Interfaces;
 using GALRARIX.CommonComponents.PluginFramework;
 using SoftMaxPro.FilterMaxPlugIn;
@@ -39,6 +40,20 @@ namespace Program.Tests
             Assert.Equal("FilterMax F3", FiltermaxDetector.GetModelName(FilterMaxVersion.F3));
             Assert.Equal("DTX 880", FiltermaxDetector.GetModelName(FilterMaxVersion.DTX880));
             Assert.Equal("FilterMax F5", FiltermaxDetector.GetModelName(FilterMaxVersion.None));
+        }
+
+        [Fact]
+        public void OfflineReaderFromItsSkinSendsTheAbsorbanceFilterAsOneWavelength()
+        {
+            ApexAllUsersFolder.UseTemporaryWithSkins("FilterMaxTests");
+
+            Fluoro reader = FiltermaxDetector.GetReaderObject(string.Empty, FilterMaxVersion.F5);
+            IDetectMethod method = reader.GetDetectMethod(MeasureTech.Absorbance);
+            method.Parameters[0].Value = "450";
+
+            Assert.Equal("FilterMax F5", reader.Name);
+            Assert.Equal(MeasureTech.Absorbance, method.MeasTech);
+            Assert.Equal("1 450", Fluoro.GetFilterParams(method, reader));
         }
 
         [Fact]

@@ -83,6 +83,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void OfflineReader_IsMadeFromTheParadigmSkin()
+        {
+            ApexAllUsersFolder.UseTemporaryWithSkins("MultiModeReadTests");
+            var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[0]);
+
+            FluoroNG reader = ParadigmDetector.GenerateInstrumentDetector(server.Object).GetObjectOnPort(MultiModeResources.Offline, 0);
+
+            Assert.Equal("SpectraMax Paradigm", reader.Name);
+            Assert.Equal(InstrumentFamily.Paradigm, reader.Config.InstrumentIdentity.Family);
+        }
+
+        [Fact]
         public void AbsorbanceEndpoint_SetsExcitationWavelength()
         {
             var method = new TestAbsMethod();

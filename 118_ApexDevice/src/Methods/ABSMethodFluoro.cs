@@ -285,7 +285,7 @@ namespace Apex.Device.Methods
         /// </summary>
         public override MeasureTech MeasTech
         {
-            get { return MeasureTech.Fluorescence; }
+            get { return MeasureTech.Absorbance; }
         }
 
 
