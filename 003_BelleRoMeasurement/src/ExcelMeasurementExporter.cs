@@ -55,7 +55,7 @@ namespace BelleRo.Measurement
             ExcelExporterEnabled = StateAccessParameter.Create(
                 null,
                 ExcelExporterEnabledID,
-                Facets.PersistState);
+                Facets.ReadWriteSerialize);
         }
 
         #endregion // constructor

@@ -27,7 +27,7 @@ namespace BelleRo.Measurement
                     UserStrings.FileExportParameterPathDisplayName,
                     UserStrings.FileExportParameterPathDescription,
                     string.Empty,
-                    PathType.FilePath);
+                    PathType.FileSave);
             // The path, file type and worksheet title are persisted, so the last choices are
             // restored.
             Path.SetIsPersistent(true);

@@ -46,7 +46,7 @@ namespace BelleRo.Measurement
         {
             // One job runner is used for each exporter, so only one export runs at a time.
             _runExportToFile = ThreadManager.CreateJobRunner("ExportToFile");
-            FileExporterEnabled = StateAccessParameter.Create(null, FileExporterEnabledID, Facets.Configuration);
+            FileExporterEnabled = StateAccessParameter.Create(null, FileExporterEnabledID, Facets.ReadWriteSerialize);
         }
 
         #endregion Constructor

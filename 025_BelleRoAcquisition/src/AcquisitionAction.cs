@@ -28,50 +28,50 @@ namespace BelleRo.Acquisition
         public AcquisitionAction() : base(Guid.NewGuid().ToString())
         {
             _HardwareSettingName = ValueParameter<string>.Create(this, "HardwareSettingID", string.Empty, string.Empty,
-                                                                 Facets.Designer | Facets.DeviceWrapper, string.Empty,
+                                                                 Facets.ReadWriteSerialize | Facets.DeviceRelated, string.Empty,
                                                                  null, null);
             InitialTimeStep = ValueParameter<int>.Create(this, "InitialTimeStep",
                                                          UserStrings.AcquisitionActionInitialTimeStepDisplayName,
                                                          UserStrings.AcquisitionActionInitialTimeStepDescription,
-                                                         Facets.Designer | Facets.DeviceWrapper,
+                                                         Facets.ReadWriteSerialize | Facets.DeviceRelated,
                                                          -1, new FixedLimitInt(0, int.MaxValue),
                                                          _HandleActionSettingsChange);
             TimeInterval = ValueParameter<int>.Create(this, "TimeInterval",
                                                       UserStrings.AcquisitionActionTimeIntervalDisplayName,
                                                       UserStrings.AcquisitionActionTimeIntervalDescription,
-                                                      Facets.Designer | Facets.DeviceWrapper,
+                                                      Facets.ReadWriteSerialize | Facets.DeviceRelated,
                                                       1, new FixedLimitInt(1, int.MaxValue),
                                                       _HandleActionSettingsChange);
             ChannelStep = ValueParameter<int>.Create(this, "ChannelStep", UserStrings.AcquisitionActionChannelStepDisplayName,
                                                      UserStrings.AcquisitionActionChannelStepDescription,
-                                                     Facets.Designer | Facets.DeviceWrapper , -1,
+                                                     Facets.ReadWriteSerialize | Facets.DeviceRelated , -1,
                                                      new FixedLimitInt(0, int.MaxValue), _HandleActionSettingsChange);
             StageStep = ValueParameter<int>.Create(this, "StageStep", UserStrings.AcquisitionActionStageStepDisplayName,
                                                    UserStrings.AcquisitionActionStageStepDescription,
-                                                   Facets.Designer | Facets.DeviceWrapper, -1,
+                                                   Facets.ReadWriteSerialize | Facets.DeviceRelated, -1,
                                                    new FixedLimitInt(0, int.MaxValue), _HandleActionSettingsChange);
             ZStep = ValueParameter<int>.Create(this, "ZStep", UserStrings.AcquisitionActionZStepDisplayName,
                                                UserStrings.AcquisitionActionZStepDescription,
-                                               Facets.Designer | Facets.DeviceWrapper, -1,
+                                               Facets.ReadWriteSerialize | Facets.DeviceRelated, -1,
                                                new FixedLimitInt(0, int.MaxValue), _HandleActionSettingsChange);
             ActionType = FixedEnumParameter<AcquisitionActionType>.Create(this, "AcquisitionActionType",
                                                                           UserStrings.AcquisitonActionTypeDisplayName,
                                                                           UserStrings.AcquisitonActionTypeDescription,
-                                                                          Facets.Designer | Facets.DeviceWrapper,
+                                                                          Facets.ReadWriteSerialize | Facets.DeviceRelated,
                                                                           (int)AcquisitionActionType.Hardware, null);
             TriggerType = FixedEnumParameter<AcquisitionTriggerType>.Create(this, "AcquisitionTriggerType",
                                                                             UserStrings.
                                                                                 AcquisitionActionTriggerTypeDisplayName,
                                                                             UserStrings.
                                                                                 AcquisitionActionTriggerTypeDescription,
-                                                                            Facets.Designer | Facets.DeviceWrapper,
+                                                                            Facets.ReadWriteSerialize | Facets.DeviceRelated,
                                                                             (int)AcquisitionTriggerType.Time, null);
 
             TimeFrequency = FixedEnumParameter<AcquisitionActionTimeFrequency>.Create(this,
                                                                                       "AcquisitionActionTimeFrequency",
                                                                                       UserStrings.AcquisitionActionTimeFrequencyDisplayName,
                                                                                       UserStrings.AcquisitionActionTimeFrequencyDescription,
-                                                                                      Facets.Designer | Facets.DeviceWrapper,
+                                                                                      Facets.ReadWriteSerialize | Facets.DeviceRelated,
                                                                                       (int) AcquisitionActionTimeFrequency.Once,
                                                                                       _HandleActionSettingsChange);
           
@@ -79,20 +79,20 @@ namespace BelleRo.Acquisition
                 FixedEnumParameter<AcquisitionActionTriggerStep>.Create(this, "AcquisitionTriggerStep",
                                                                         UserStrings.AcquisitionActionTriggerStepDisplayName,
                                                                         UserStrings.AcquisitionActionTriggerStepDescription,
-                                                                        Facets.Designer | Facets.DeviceWrapper,
+                                                                        Facets.ReadWriteSerialize | Facets.DeviceRelated,
                                                                         (int) AcquisitionActionTriggerStep.OnCapture,
                                                                         _HandleActionSettingsChange);
             IsTimeConditionUsed = ValueParameter<bool>.Create(this, "IsTimeConditionUsed",
                                                               UserStrings.AcquisitionActionIsTimeConditionUsedDisplayName,
                                                               UserStrings.
                                                                   AcquisitionActionIsTimeConditionUsedDescription,
-                                                              Facets.Designer | Facets.DeviceWrapper, false, null,
+                                                              Facets.ReadWriteSerialize | Facets.DeviceRelated, false, null,
                                                               _HandleActionSettingsChange);
 
             IsZConditionUsed = ValueParameter<bool>.Create(this, "IsZConditionUsed",
                                                            UserStrings.AcquisitionActionIsZConditionUsedDisplayName,
                                                            UserStrings.AcquisitionActionIsZConditionUsedDescription,
-                                                           Facets.Designer | Facets.DeviceWrapper, false,null,
+                                                           Facets.ReadWriteSerialize | Facets.DeviceRelated, false,null,
                                                            _HandleActionSettingsChange);
 
             IsChannelConditionUsed = ValueParameter<bool>.Create(this, "IsChannelConditionUsed",
@@ -100,14 +100,14 @@ namespace BelleRo.Acquisition
                                                                      AcquisitionActionIsChannelConditionUsedDisplayName,
                                                                  UserStrings.
                                                                      AcquisitionActionIsChannelConditionUsedDescription,
-                                                                 Facets.Designer | Facets.DeviceWrapper, false,
+                                                                 Facets.ReadWriteSerialize | Facets.DeviceRelated, false,
                                                                  null, _HandleActionSettingsChange);
 
             IsStageConditionUsed = ValueParameter<bool>.Create(this, "IsStageConditionUsed",
                                                                UserStrings.AcquisitionActionIsStageConditionUsedDisplayName,
                                                                UserStrings.
                                                                    AcquisitionActionIsStageConditionUsedDescription,
-                                                               Facets.Designer | Facets.DeviceWrapper, false,
+                                                               Facets.ReadWriteSerialize | Facets.DeviceRelated, false,
                                                                null, _HandleActionSettingsChange);
             _StepsEnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID);
             _StepsEnableStateAccess.AddDependencyOn(ActionType,_SetStepsEnableStateAccess);
@@ -152,9 +152,9 @@ namespace BelleRo.Acquisition
             // bring the initial state into line by hand. The order matters: enable access first,
             // then the condition flags set from TriggerType, then step modifiability, which reads
             // those flags.
-            _SetStepsEnableStateAccess(Facets.Designer);
-            _HandleTriggerTypeChanged(Facets.Designer);
-            _ConditionUsedChanged(Facets.Designer);
+            _SetStepsEnableStateAccess(Facets.ReadWriteSerialize);
+            _HandleTriggerTypeChanged(Facets.ReadWriteSerialize);
+            _ConditionUsedChanged(Facets.ReadWriteSerialize);
         }
 
         #endregion Constructors
@@ -304,7 +304,7 @@ namespace BelleRo.Acquisition
                     _hardwareSetting = value;
                     // Setting a hardware setting can unlock or lock the step parameters, so the
                     // enable state is worked out again before observers are told about the change.
-                    _SetStepsEnableStateAccess(Facets.Designer);
+                    _SetStepsEnableStateAccess(Facets.ReadWriteSerialize);
                     RaisePropertyChangedEvent("HardwareSetting");
                 }
             }
@@ -337,7 +337,7 @@ namespace BelleRo.Acquisition
         {
             // Only designer-facet changes rewrite the condition flags. Other facets leave the
             // user's flags as they are.
-            if (facet == Facets.Designer)
+            if (facet == Facets.ReadWriteSerialize)
             {
                 // Any trigger type other than Time, Channel or None leaves the flags unchanged,
                 // but the cache is still cleared.
@@ -378,8 +378,8 @@ namespace BelleRo.Acquisition
         {
             // PreModifiableCheck is handled as well, so editability is settled before a
             // modifiability query is answered.
-            if ((facets == Facets.Designer ) ||
-                (facets == Facets.PreModifiableCheck))
+            if ((facets == Facets.ReadWriteSerialize ) ||
+                (facets == Facets.Value))
             {
                 // Each step value is editable only while its own condition flag is set.
                 InitialTimeStep.SetIsModifiable(IsTimeConditionUsed.GetValue());
@@ -435,8 +435,8 @@ namespace BelleRo.Acquisition
             // state and step editability are worked out again. Because of the guard in its switch,
             // _HandleTriggerTypeChanged is not called here, so the copied condition flags are
             // kept.
-            _SetStepsEnableStateAccess(Facets.Designer);
-            _ConditionUsedChanged(Facets.Designer);
+            _SetStepsEnableStateAccess(Facets.ReadWriteSerialize);
+            _ConditionUsedChanged(Facets.ReadWriteSerialize);
         }
 
         /// <summary>
@@ -587,8 +587,8 @@ namespace BelleRo.Acquisition
             // Loaded values may not have triggered the dependency handlers, so enable state and
             // editability are worked out again. The loaded condition flags are not overwritten
             // from TriggerType.
-            _SetStepsEnableStateAccess(Facets.Designer);
-            _ConditionUsedChanged(Facets.Designer);
+            _SetStepsEnableStateAccess(Facets.ReadWriteSerialize);
+            _ConditionUsedChanged(Facets.ReadWriteSerialize);
         }
 
         #endregion

@@ -149,7 +149,7 @@ namespace BelleRo.Acquisition
 		private AcquisitionClientAction(int deviceID, string id,
 			string displayName, string description) :
 				base(null, id, displayName, description, ActionCallback, 
-				Facets.AllFacets)
+				Facets.All)
 		{
 			_deviceFunction = HardwareManager.LookupDeviceFunction(deviceID, id);
 			if (_deviceFunction != null)
@@ -159,7 +159,7 @@ namespace BelleRo.Acquisition
 		}
 
 		public AcquisitionClientAction() :
-			base(null, "Bad", string.Empty, string.Empty, ActionCallback, Facets.AllFacets)
+			base(null, "Bad", string.Empty, string.Empty, ActionCallback, Facets.All)
 		{
 			throw new NotSupportedException(
 				"Empty constructor not supported in AcquisitionClientAction");
@@ -286,7 +286,7 @@ namespace BelleRo.Acquisition
 		public bool IsForInternalUseOnly { get; private set; }
 
 		protected AcquisitionClientParameter(int deviceID, string id, string displayName, string description) :
-			base(null, id, displayName, description, Facets.AllFacets)
+			base(null, id, displayName, description, Facets.All)
 		{
 			_device = HardwareManager.LookupDevice(deviceID);
 			_deviceParameter = HardwareManager.LookupDeviceParameter(deviceID, id);

@@ -1072,7 +1072,7 @@ namespace BelleRo.Acquisition
             // reads it, so nothing may select an illumination setting before this line runs.
             AreActiveShuttersOpen = ValueParameter<bool>.Create(null,
                 "AreActiveShuttersOpen", UserStrings.IlluminationAreActiveShuttersOpenName,
-                UserStrings.IlluminationAreActiveShuttersOpenDescription, Facets.InitializeDefaults, false, null, null);
+                UserStrings.IlluminationAreActiveShuttersOpenDescription, Facets.DefaultFlags, false, null, null);
 
             IlluminationSetting.ShutterOpenStateChanged += _HandleShutterStateChanged;
             AreActiveShuttersOpen.PropertyChanged += _HandleAreActiveShuttersOpenChanged;
@@ -1715,7 +1715,7 @@ namespace BelleRo.Acquisition
                 var cameraParameters = GetCameraParameterCollection();
                 var cameraParameter = cameraParameters[CameraDeviceParameterInfo.GetCameraParameterName(e.CameraParameter)];
                 cameraParameter.ForceRaisePropertyChanged(Facets.Modifiable);
-                cameraParameter.ForceRaisePropertyChanged(Facets.Readonly);
+                cameraParameter.ForceRaisePropertyChanged(Facets.Modifiable);
             }
         }
 

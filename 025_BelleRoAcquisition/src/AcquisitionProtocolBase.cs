@@ -116,7 +116,7 @@ namespace BelleRo.Acquisition
 
 			SetFocusStabilizerRunner(focusStabilizerRunner);
 
-			SecondsUntilNextAcquisition = ValueParameter<double>.Create(this, "SecondsUntilNextAcquisition", UserStrings.SecondsUntilNextAcquisitionDisplayName, UserStrings.SecondsUntilNextAcquisitionDescription, ParameterFacet.IsValuePeeked | ParameterFacet.IsHardware, 0.0);
+			SecondsUntilNextAcquisition = ValueParameter<double>.Create(this, "SecondsUntilNextAcquisition", UserStrings.SecondsUntilNextAcquisitionDisplayName, UserStrings.SecondsUntilNextAcquisitionDescription, ParameterFacet.Visible | ParameterFacet.DeviceRelated, 0.0);
 
 			TimeSeries = new TimeSeries(this);
 			AddParameter(TimeSeries);
@@ -134,7 +134,7 @@ namespace BelleRo.Acquisition
 			// If we don't do this, the collection doesn't get sorted at all.
 			StageSeries.StagePositions.GetDefaultCollectionView();
 
-			IsDisplayUpdateDisabled = ValueParameter<bool>.Create(this, "IsUpdateDisplayEnabled", UserStrings.AcquisitionIsDisplayUpdateDisabledName, UserStrings.AcquisitionIsDisplayUpdateDisabledDescription, ParameterFacet.IsValuePeeked | ParameterFacet.IsValuePersisted, defaultValue: false);
+			IsDisplayUpdateDisabled = ValueParameter<bool>.Create(this, "IsUpdateDisplayEnabled", UserStrings.AcquisitionIsDisplayUpdateDisabledName, UserStrings.AcquisitionIsDisplayUpdateDisabledDescription, ParameterFacet.Visible | ParameterFacet.Persistent, defaultValue: false);
 
 			var values =
 				new[]
@@ -146,7 +146,7 @@ namespace BelleRo.Acquisition
 				ParameterFacet.None, defaultValue: (int) FrapMode.Timelapse, setValueAction: null, valueLabels: values);
 			FrapAcquisitionMode.ValuePropertyChanged += _HandleFrapModeChanged;
 
-			FrapPulseTimePoint = ValueParameter<int>.Create(this, FrapPulseTimePointId, UserStrings.FrapPulseTimePointDisplayName, UserStrings.FrapPulseTimePointDescription, ParameterFacet.IsValuePersisted | ParameterFacet.IsValuePeeked, defaultValue:0, limiter:new FixedLimitInt(0, Int32.MaxValue));
+			FrapPulseTimePoint = ValueParameter<int>.Create(this, FrapPulseTimePointId, UserStrings.FrapPulseTimePointDisplayName, UserStrings.FrapPulseTimePointDescription, ParameterFacet.Persistent | ParameterFacet.Visible, defaultValue:0, limiter:new FixedLimitInt(0, Int32.MaxValue));
 
 			_DoUpdateAcquisitionSequence();
 
@@ -169,8 +169,8 @@ namespace BelleRo.Acquisition
 			ChannelSeries.ZEnabledStateAccess.AddModifiableDependencyOn(ZSeries.EnableStateAccess);
 			ChannelSeries.ZConnectedStateAccess.AddModifiableDependencyOn(sys.ZSeriesZMotor.ClientConnectedStateAccess);
 			_ConnectStageSeriesToSetting();
-			_HandleFocusStabilizerAccessChanged(ParameterFacet.StateAccess);
-			_HandleFocusStabilizerSettingStateAccessChanged(ParameterFacet.Availability);
+			_HandleFocusStabilizerAccessChanged(ParameterFacet.Modifiable);
+			_HandleFocusStabilizerSettingStateAccessChanged(ParameterFacet.Available);
 		}
 
 		public AcquisitionActionRunner AcquisitionActionRunner { get; private set; }
@@ -310,7 +310,7 @@ namespace BelleRo.Acquisition
 		/// </summary>
 		private void _HandleFocusStabilizerSettingStateAccessChanged(Facets facets)
 		{
-			if (facets == ParameterFacet.Availability)
+			if (facets == ParameterFacet.Available)
 			{
 				FocusStabilizerSetting setting = ProtocolFocusStabilizerSetting.FocusStabilizerSetting;
 
@@ -331,7 +331,7 @@ namespace BelleRo.Acquisition
 		/// </summary>
 		private void _HandleFocusStabilizerAccessChanged(Facets facets)
 		{
-			if (facets == ParameterFacet.StateAccess || facets == ParameterFacet.Availability)
+			if (facets == ParameterFacet.Modifiable || facets == ParameterFacet.Available)
 			{
 				FocusStabilizerSetting setting = ProtocolFocusStabilizerSetting.FocusStabilizerSetting;
 				ValueParameter<bool> isAutofocusUsed = ProtocolFocusStabilizerSetting.IsAutofocusUsed;
@@ -1095,7 +1095,7 @@ namespace BelleRo.Acquisition
 				metadata,
 				delegate(DeviceQueueCallbackArgs a)
 				{
-					if (a.Message == DeviceQueueMessage.Finish)
+					if (a.Message == DeviceQueueMessage.EndTransfer)
 					{
 						_saveImagesManager.QueueSaveIncomingImage(a);
 					}
@@ -1676,7 +1676,7 @@ namespace BelleRo.Acquisition
 				ChannelSeries.ZConnectedStateAccess.AddModifiableDependencyOn(AcquisitionManager.Manager.ZSeriesZMotor.ClientConnectedStateAccess);
 				StageSeries.FocusStabilizerStateAccess.AddDependencyOn(ProtocolFocusStabilizerSetting.IsAutofocusUsed, _HandleFocusStabilizerAccessChanged);
 				StageSeries.MemorizedPositionStateAccess.AddModifiableDependencyOn(ProtocolFocusStabilizerSetting.FocusStabilizerSetting.MemorizedPosition);
-				_HandleFocusStabilizerAccessChanged(ParameterFacet.StateAccess);
+				_HandleFocusStabilizerAccessChanged(ParameterFacet.Modifiable);
 			}
 			finally
 			{

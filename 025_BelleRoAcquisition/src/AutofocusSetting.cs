@@ -19,7 +19,7 @@ namespace BelleRo.Acquisition
             IsOnlyBestFocusImageDisplayedID,
             UserStrings.IsOnlyBestFocusImageDisplayedDisplayName,
             UserStrings.IsOnlyBestFocusImageDisplayedDescription,
-            (Facets.ManualSetup | Facets.Persistent),
+            (Facets.DefaultFlags | Facets.Persistent),
             true);
 
             // The lower limit of double.Epsilon keeps StepSize positive, so the division in the
@@ -29,7 +29,7 @@ namespace BelleRo.Acquisition
             AutofocusStepSizeID,
             UserStrings.AutofocusStepSizeDisplayName,
             UserStrings.AutofocusStepSizeDescription,
-            (Facets.ManualSetup | Facets.Persistent),
+            (Facets.DefaultFlags | Facets.Persistent),
             1,
             new FixedLimitDouble(double.Epsilon, double.MaxValue));
 
@@ -40,7 +40,7 @@ namespace BelleRo.Acquisition
             AutofocusRangeID,
             UserStrings.AutofocusRangeDisplayName,
             UserStrings.AutofocusRangeDescription,
-            (Facets.ManualSetup | Facets.Persistent),
+            (Facets.DefaultFlags | Facets.Persistent),
             1,
             new FixedLimitDouble(0, double.MaxValue));
 
@@ -51,7 +51,7 @@ namespace BelleRo.Acquisition
             AutofocusAccuracyID,
             UserStrings.AutofocusAccuracyDisplayName,
             UserStrings.AutofocusAccuracyDescription,
-            (Facets.ManualSetup | Facets.Persistent),
+            (Facets.DefaultFlags | Facets.Persistent),
             1,
             new FixedLimitDouble(double.Epsilon, double.MaxValue));
 
@@ -61,7 +61,7 @@ namespace BelleRo.Acquisition
                 AutofocusAlgorithmID,
                 UserStrings.AutofocusAlgorithmDisplayName,
                 UserStrings.AutofocusAlgorithmDescription,
-                (Facets.ManualSetup | Facets.Persistent),
+                (Facets.DefaultFlags | Facets.Persistent),
                 0);
         }
 

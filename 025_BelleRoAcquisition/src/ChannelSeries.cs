@@ -459,9 +459,9 @@ namespace BelleRo.Acquisition
 
             ChannelSettingsCollection = SelectableCollectionParameter<ChannelSettings>.Create(this, _ChannelSettingsCollectionID, UserStrings.ChannelSettingsDisplayName, UserStrings.ChannelSettingsDescription);
             ChannelSettingsCollection.IsSelectionPersisted = false;
-            ZEnabledStateAccess = StateAccessParameter.Create(this, _ZEnabledStateAccessID, Facets.CommandGroup);
-            ZConnectedStateAccess = StateAccessParameter.Create(this, _ZConnectedStateAccessID, Facets.CommandGroup);
-            SnapStateAccess = StateAccessParameter.Create(this, _SnapStateAccessID, Facets.CommandGroup);
+            ZEnabledStateAccess = StateAccessParameter.Create(this, _ZEnabledStateAccessID, Facets.DefaultFlags);
+            ZConnectedStateAccess = StateAccessParameter.Create(this, _ZConnectedStateAccessID, Facets.DefaultFlags);
+            SnapStateAccess = StateAccessParameter.Create(this, _SnapStateAccessID, Facets.DefaultFlags);
             ZEnabledStateAccess.AddModifiableDependencyOn(ZConnectedStateAccess);
             _protocolQueue = protocolQueue;
 

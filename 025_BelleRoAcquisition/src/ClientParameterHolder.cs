@@ -42,7 +42,7 @@ namespace BelleRo.Acquisition
 		/// <param name="displayName">Display name for this parameter</param>
 		/// <param name="description">Description of this parameter</param>
 		private ClientParameterHolder(ParameterSuite container, string id, string displayName, string description)
-			: base(container, id, displayName, description, Facets.Availability | Facets.Validity | Facets.Alert, default(T), null, null)
+			: base(container, id, displayName, description, Facets.Available | Facets.Validity | Facets.Alert, default(T), null, null)
 		{
 			// Starts disconnected. The connected-state access parameter is a modifiable
 			// dependency, so this holder reports itself as not modifiable until a connection sets
@@ -186,7 +186,7 @@ namespace BelleRo.Acquisition
 		private void _DeferredNotifications()
 		{
 			RaisePropertyChanged(Facets.Value);
-			RaisePropertyChanged(Facets.Availability);
+			RaisePropertyChanged(Facets.Available);
 			RaisePropertyChanged(Facets.Validity);
 			RaisePropertyChanged(Facets.Alert);
 		}

@@ -243,7 +243,7 @@ namespace BelleRo.Acquisition
                 parameter.Name,
                 parameter.DisplayName,
                 parameter.Description,
-                (Facets.ManualSetup | Facets.Persistent),
+                (Facets.DefaultFlags | Facets.Persistent),
                 ((IEnumParameter) parameter).EnumNames,
                 (int) parameter.GetValueAsObject(),
                 null);
@@ -256,7 +256,7 @@ namespace BelleRo.Acquisition
                 parameter.Name,
                 parameter.DisplayName,
                 parameter.Description,
-                (Facets.ManualSetup | Facets.Persistent),
+                (Facets.DefaultFlags | Facets.Persistent),
                 (T) parameter.GetValueAsObject());
         }
 

@@ -364,7 +364,7 @@ namespace BelleRo.Acquisition
         {
             // Reacts only to a change that is exactly the modifiable facet; combined facet changes
             // are ignored.
-            if (facets == Facets.IsModifiable &&
+            if (facets == Facets.Modifiable &&
                 this.FocusStabilizerStateAccess.GetIsAvailable() &&
                 this.IsHardwareEnabled.GetIsAvailable())
             {

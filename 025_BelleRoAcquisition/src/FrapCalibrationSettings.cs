@@ -90,7 +90,7 @@ namespace BelleRo.Acquisition
                 MagnificationSettingID,
                 UserStrings.FrapCalibrationMagnificationDisplayName,
                 UserStrings.FrapCalibrationMagnificationDescription,
-                Facets.AllFacets,
+                Facets.All,
                 "< None >");
 
             this.ImageIlluminationSettingName =
@@ -99,7 +99,7 @@ namespace BelleRo.Acquisition
                     ImageIlluminationSettingID,
                     UserStrings.FrapCalibrationImageIlluminationDisplayName,
                     UserStrings.FrapCalibrationImageIlluminationDescription,
-                    Facets.AllFacets,
+                    Facets.All,
                     "< None >");
 
             // Default 100, limited to 0..10000.
@@ -108,7 +108,7 @@ namespace BelleRo.Acquisition
                 ExposureID,
                 UserStrings.FrapCalibrationExposureDisplayName,
                 UserStrings.FrapCalibrationExposureDescription,
-                Facets.AllFacets,
+                Facets.All,
                 100,
                 new FixedLimitDouble(0, 10000));
 
@@ -119,7 +119,7 @@ namespace BelleRo.Acquisition
                 PulseSpanID,
                 UserStrings.FrapCalibrationPulseSpanDisplayName,
                 UserStrings.FrapCalibrationPulseSpanDescription,
-                Facets.AllFacets,
+                Facets.All,
                 50,
                 new FixedLimitInt(0, 100));
 
@@ -128,7 +128,7 @@ namespace BelleRo.Acquisition
                 ShowAllImagesID,
                 UserStrings.FrapCalibrationShowImagesDisplayName,
                 UserStrings.FrapCalibrationShowImagesDescription,
-                Facets.AllFacets,
+                Facets.All,
                 false);
 
             // The nested pulse settings are added as a child so they are saved and loaded with

@@ -16,28 +16,28 @@ namespace BelleRo.Acquisition
         {
             MagnificationSettingName = ValueParameter<string>.Create(
                 this, MagnificationSettingNameId, string.Empty, string.Empty,
-                Facets.PreserveOnSave | Facets.PreserveOnUiChange, string.Empty, null, null );
+                Facets.Persistent | Facets.PreserveOnUiChange, string.Empty, null, null );
 
             X1DeviceUnits = ValueParameter<double>.Create(
                 this, X1DeviceUnitsId, string.Empty, string.Empty,
-                Facets.PreserveOnSave | Facets.PreserveOnUiChange, 0, null, null );
+                Facets.Persistent | Facets.PreserveOnUiChange, 0, null, null );
             Y1DeviceUnits = ValueParameter<double>.Create(
                 this, Y1DeviceUnitsId, string.Empty, string.Empty,
-                Facets.PreserveOnSave | Facets.PreserveOnUiChange, 0, null, null );
+                Facets.Persistent | Facets.PreserveOnUiChange, 0, null, null );
 
             X2DeviceUnits = ValueParameter<double>.Create(
                 this, X2DeviceUnitsId, string.Empty, string.Empty,
-                Facets.PreserveOnSave | Facets.PreserveOnUiChange, 0, null, null );
+                Facets.Persistent | Facets.PreserveOnUiChange, 0, null, null );
             Y2DeviceUnits = ValueParameter<double>.Create(
                 this, Y2DeviceUnitsId, string.Empty, string.Empty,
-                Facets.PreserveOnSave | Facets.PreserveOnUiChange, 0, null, null );
+                Facets.Persistent | Facets.PreserveOnUiChange, 0, null, null );
 
             Offset1DeviceUnits = ValueParameter<double>.Create(
                 this, Offset1DeviceUnitsId, string.Empty, string.Empty,
-                Facets.PreserveOnSave | Facets.PreserveOnUiChange, 0, null, null );
+                Facets.Persistent | Facets.PreserveOnUiChange, 0, null, null );
             Offset2DeviceUnits = ValueParameter<double>.Create(
                 this, Offset2DeviceUnitsId, string.Empty, string.Empty,
-                Facets.PreserveOnSave | Facets.PreserveOnUiChange, 0, null, null );
+                Facets.Persistent | Facets.PreserveOnUiChange, 0, null, null );
         }
 
         private const string MagnificationSettingNameId = "MagnificationSettingName";

@@ -67,7 +67,7 @@ namespace BelleRo.Acquisition
                 NumberOfPulsesID,
                 UserStrings.FrapSettingNumberOfPulseDisplayName,
                 UserStrings.FrapSettingNumberOfPulseDescription,
-                Facets.AllFacets,
+                Facets.All,
                 10,
                 new FixedLimitInt(1, int.MaxValue));
 
@@ -76,7 +76,7 @@ namespace BelleRo.Acquisition
                 MicroPointAttenuationID,
                 UserStrings.FrapSettingAttenuationDisplayName,
                 UserStrings.FrapSettingAttenuationDescription,
-                Facets.AllFacets,
+                Facets.All,
                 10.0,
                 new FixedLimitDouble(0.0, double.MaxValue));
 
@@ -86,7 +86,7 @@ namespace BelleRo.Acquisition
                 MosaicExposureID,
                 UserStrings.FrapSettingMosaicExposureDisplayName,
                 UserStrings.FrapSettingMosaicExposureDescription,
-                Facets.AllFacets,
+                Facets.All,
                 10.0);
 
             // Empty display name and description; shown only when the device has
@@ -96,7 +96,7 @@ namespace BelleRo.Acquisition
                 MosaicExternalTriggerID,
                 string.Empty,
                 string.Empty,
-                Facets.AllFacets,
+                Facets.All,
                 0);
 
 

@@ -374,8 +374,8 @@ namespace BelleRo.Acquisition
         {
             // Both child parameters are registered with this suite through the owner argument and
             // start with series permitted.
-            _numberOfSteps = new StepCount(this, UserStrings.ProtocolSeriesNumberOfStepDisplayName, UserStrings.ProtocolSeriesNumberOfStepsDescription, Facets.Default) { IsSeriesPermitted = true };
-            _isSeriesUsed = new IsUsed(this, UserStrings.ProtocolSeriesIsUsedDisplayName, UserStrings.ProtocolSeriesIsUsedDescription, Facets.Default) { IsSeriesPermitted = true };
+            _numberOfSteps = new StepCount(this, UserStrings.ProtocolSeriesNumberOfStepDisplayName, UserStrings.ProtocolSeriesNumberOfStepsDescription, Facets.DefaultFlags) { IsSeriesPermitted = true };
+            _isSeriesUsed = new IsUsed(this, UserStrings.ProtocolSeriesIsUsedDisplayName, UserStrings.ProtocolSeriesIsUsedDescription, Facets.DefaultFlags) { IsSeriesPermitted = true };
         }
 
         /// <summary>

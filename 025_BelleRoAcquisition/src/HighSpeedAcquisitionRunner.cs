@@ -230,7 +230,7 @@ namespace BelleRo.Acquisition
 
                 // Push the protocol exposure to the camera once right after connecting, because
                 // the dependency handlers run only on later changes.
-                _HandleExposureChanged(Facets.Values);
+                _HandleExposureChanged(Facets.Value);
             }
             else
             {
@@ -274,7 +274,7 @@ namespace BelleRo.Acquisition
 
         private void _HandleExposureChanged(Facets facets)
         {
-            if (facets == Facets.Values)
+            if (facets == Facets.Value)
             {
                 if ((HighSpeedSettings != null) && (_clientExposure != null))
                 {
@@ -300,7 +300,7 @@ namespace BelleRo.Acquisition
 
         private void _HandleClienExposureChanged(Facets facets)
         {
-            if (facets == Facets.Values)
+            if (facets == Facets.Value)
             {
                 if (_clientExposure != null && HighSpeedSettings != null)
                 {
@@ -661,7 +661,7 @@ namespace BelleRo.Acquisition
                 DeviceQueueCallbackMethod transferCallback = args =>
                 {
                     DeviceQueueMessage message = args.Message;
-                    if (message == DeviceQueueMessage.StreamTransferDone)
+                    if (message == DeviceQueueMessage.StreamImageReady)
                     {
                         _saveImagesManager.QueueSaveIncomingImage(args);
                         _numberOfFramesTransferred++;

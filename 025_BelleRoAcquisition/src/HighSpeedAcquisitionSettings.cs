@@ -115,7 +115,7 @@ namespace BelleRo.Acquisition
 				InitialIlluminationSettingID,
 				string.Empty,
 				UserStrings.HighSpeedInitialIlluminationDescription,
-				Facets.IsSaved | Facets.IsModifiable | Facets.IsVisible | Facets.IsLogged,
+				Facets.Persistent | Facets.Modifiable | Facets.Visible | Facets.IsLogged,
 				"< None >");
 
 			// Added the OpenActiveShutters parameter to the UI
@@ -125,8 +125,8 @@ namespace BelleRo.Acquisition
 																			UserStrings
 																				.HighSpeedIlluminationAreActiveShuttersOpenDescription
 																				,
-																			Facets.IsModifiable |
-																			Facets.IsVisible,
+																			Facets.Modifiable |
+																			Facets.Visible,
 																			false);
 
 			// The ShutterClickCommand is used by the laser view model to toggle the shutter
@@ -149,7 +149,7 @@ namespace BelleRo.Acquisition
 				"NumberOfTimePoints",
 				UserStrings.HighSpeedAcquisitionNumberOfTimePiontsDisplayName,
 				UserStrings.NumberOfTimePointsDescription,
-				Facets.IsSaved | Facets.IsModifiable | Facets.IsVisible | Facets.IsLogged,
+				Facets.Persistent | Facets.Modifiable | Facets.Visible | Facets.IsLogged,
 				1
 				, new FixedLimitInt(1, int.MaxValue));
 
@@ -159,7 +159,7 @@ namespace BelleRo.Acquisition
 				"Exposure",
 				UserStrings.HighSpeedAcquisitionExposureDisplayName,
 				UserStrings.ExposureParameterDescription,
-				Facets.IsSaved | Facets.IsModifiable | Facets.IsVisible | Facets.IsLogged,
+				Facets.Persistent | Facets.Modifiable | Facets.Visible | Facets.IsLogged,
 				10.0,
 				new FixedLimitDouble(0, double.MaxValue));
 
@@ -174,7 +174,7 @@ namespace BelleRo.Acquisition
 				"Duration",
 				UserStrings.DurationDisplayName,
 				UserStrings.DurationDescription,
-				Facets.IsSaved | Facets.IsModifiable | Facets.IsVisible,
+				Facets.Persistent | Facets.Modifiable | Facets.Visible,
 				0.0,
 				durationLimit,
 				null);
@@ -184,7 +184,7 @@ namespace BelleRo.Acquisition
 
 			AcquireStateAccess = StateAccessParameter.Create(this,
 				"AcquireStateAccessID",
-				Facets.IsSaved
+				Facets.Persistent
 			);
 
 			// The default is RAMOnly. SaveWhileAcquire is only kept when UpdateImageSavingMode
@@ -194,7 +194,7 @@ namespace BelleRo.Acquisition
 					"ImageSavingMode",
 					UserStrings.HighSpeedAcquisitionImageSavingModeDisplayName,
 					UserStrings.HighSpeedAcquisitionImageSavingModeDescription,
-					Facets.IsSaved | Facets.IsModifiable | Facets.IsVisible | Facets.IsLogged,
+					Facets.Persistent | Facets.Modifiable | Facets.Visible | Facets.IsLogged,
 					(int)HighSpeedAcquisitionImageSavingMode.StreamToRAM,
 					null,
 					new Collection<string>

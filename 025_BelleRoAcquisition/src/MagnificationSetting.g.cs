@@ -177,8 +177,8 @@ namespace BelleRo.Acquisition
                   /* description           */ UserStrings.MagnificationSettingShouldDisplayManualMessageDescription,
                   /* defaultValue          */ defaultValue: false);
               
-              _UpdateEffectiveRefractiveIndex(Facets.DisplayNameChanged);
-              _UpdateEffectiveNumericalAperture(Facets.DisplayNameChanged);
+              _UpdateEffectiveRefractiveIndex(Facets.Value);
+              _UpdateEffectiveNumericalAperture(Facets.Value);
           }
   
           public MagnificationSetting() :
@@ -479,7 +479,7 @@ namespace BelleRo.Acquisition
 
           void _UpdateEffectiveRefractiveIndex(BelleRo.Utilities.Parameters.Facets facets)
           {
-              if (facets == Facets.DisplayNameChanged)
+              if (facets == Facets.Value)
               {
                   if (this.IsInManualMode.GetValue())
                   {
@@ -531,7 +531,7 @@ namespace BelleRo.Acquisition
 
           void _UpdateEffectiveNumericalAperture(BelleRo.Utilities.Parameters.Facets facets)
           {
-              if (facets == Facets.DisplayNameChanged)
+              if (facets == Facets.Value)
               {
                   if (this.IsInManualMode.GetValue())
                   {

@@ -44,14 +44,14 @@ namespace BelleRo.Acquisition
                 _DeviceNameID,
                 UserStrings.MouseControlSettingItemDeviceNameDisplayName,
                 UserStrings.MouseControlSettingItemDeviceNameDescription,
-                Facets.LocallyAvailable | Facets.Storable, deviceName,
+                Facets.Read | Facets.Persistent, deviceName,
                 null, null);
 
             SpinUnit = ValueParameter<double>.Create(this,
                 _SpinUnitID,
                 UserStrings.MouseControlSettingItemSpinUnitDisplayName,
                 UserStrings.MouseControlSettingItemSpinUnitDescription,
-                Facets.LocallyAvailable | Facets.Storable | Facets.Modifiable,
+                Facets.Read | Facets.Persistent | Facets.Modifiable,
                 1.0,
                 null, null);
         }

@@ -16,7 +16,7 @@ namespace BelleRo.Acquisition
             IsMouseWheelLocked = ValueParameter<bool>.Create(
                 this, _IsMouseWheelControlOnID,
                 UserStrings.IsMouseWheelControlOnDisplayName, UserStrings.IsMouseWheelControlOnDescription, 
-                Facets.Storable | Facets.Modifiable,
+                Facets.Persistent | Facets.Modifiable,
                 false,
                 null,
                 _MouseWheelLockStatusChanged);

@@ -102,7 +102,7 @@ namespace BelleRo.Acquisition
         /// <param name="displayName">The name to use for display purposes.</param>
         /// <param name="description">The description purposes.</param>
         /// <param name="facets">Which facets to have in the parameter.</param>
-        public IsUsed(ParameterSuite parameterSuite, string displayName, string description, Facets facets = Facets.Default) :
+        public IsUsed(ParameterSuite parameterSuite, string displayName, string description, Facets facets = Facets.DefaultFlags) :
                         base(parameterSuite, IsSeriesUsedID, displayName, description, facets, false, null, null)
         {
         }

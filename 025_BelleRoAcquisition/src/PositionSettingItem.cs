@@ -22,7 +22,7 @@ namespace BelleRo.Acquisition
       {
          SerializeMoves = ValueParameter<Boolean>.Create(this, _SerializeMovesId, UserStrings.SerializeMovesDisplayName,
                                                          UserStrings.SerializeMovesDescription,
-                                                         Facets.Invisible | Facets.IsAvailable | Facets.IsDefault, false);
+                                                         Facets.Invisible | Facets.Available | Facets.ModifiableInternally, false);
       }
 
       public static PositionSettingItem Create(String deviceName)

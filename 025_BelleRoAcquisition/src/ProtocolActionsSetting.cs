@@ -69,7 +69,7 @@ namespace BelleRo.Acquisition
 
       private void _HandleIsActionUsedChanged(Facets facets)
       {
-         if (facets == Facets.Value || facets == Facets.IsAvailable)
+         if (facets == Facets.Value || facets == Facets.Available)
          {
             // Both conditions must hold: an available but unchecked IsActionUsed still leaves the
             // action editors read-only.

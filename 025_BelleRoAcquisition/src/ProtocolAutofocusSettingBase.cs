@@ -26,15 +26,15 @@ namespace BelleRo.Acquisition
          AutofocusRate      = ValueParameter<Int32>.Create(this, AutofocusRateID,
                                                            UserStrings.AutofocusRateDisplayName,
                                                            UserStrings.AutofocusRateDescription,
-                                                           Facets.IsAvailable | Facets.IsDefault, 1);
+                                                           Facets.Available | Facets.ModifiableInternally, 1);
          AutofocusFrequency = FixedEnumParameter<AutofocusFrequency>.Create(this, AutofocusFrequencyID,
                                                                             UserStrings.AutofocusFrequencyDisplayName,
                                                                             UserStrings.AutofocusFrequencyDescription,
-                                                                            Facets.Invisible | Facets.IsAvailable | Facets.IsDefault, 0);
+                                                                            Facets.Invisible | Facets.Available | Facets.ModifiableInternally, 0);
          IsAutofocusUsed    = ValueParameter<Boolean>.Create(this, IsAutofocusUsedID,
                                                              UserStrings.IsAutofocusUsedDisplayName,
                                                              UserStrings.IsAutofocusUsedDescription,
-                                                             Facets.Invisible | Facets.IsAvailable | Facets.IsDefault, false);
+                                                             Facets.Invisible | Facets.Available | Facets.ModifiableInternally, false);
 
          // The rate is editable only while the frequency is Nplanes, and it is re-evaluated
          // whenever the frequency changes.
@@ -62,7 +62,7 @@ namespace BelleRo.Acquisition
       {
          // Only availability changes reach the gate here; the checked value of IsAutofocusUsed
          // does not toggle EnableStateAccess.
-         if (facets == Facets.IsAvailable)
+         if (facets == Facets.Available)
          {
             EnableStateAccess.SetIsModifiable(IsAutofocusUsed.GetIsAvailable());
          }

@@ -37,14 +37,14 @@ namespace BelleRo.Acquisition
 
             // Run the availability handler once now so IsAutofocusUsed starts out matching the
             // stabilizer, since the dependency only fires on later changes.
-            _HandleFocusStabilizerStateAccessChanged(Facets.InstantAutofocusStateAccess);
+            _HandleFocusStabilizerStateAccessChanged(Facets.Available);
 		}
 
 		private void _HandleFocusStabilizerStateAccessChanged(Facets facets)
 		{
 			// Only the InstantAutofocusStateAccess facet changes availability; other facets are
 			// ignored.
-			if(facets == Facets.InstantAutofocusStateAccess)
+			if(facets == Facets.Available)
 			{
 				IsAutofocusUsed.SetIsAvailable(FocusStabilizerSetting.FocusStabilizerStateAccess.GetIsAvailable());
 			}
@@ -78,7 +78,7 @@ namespace BelleRo.Acquisition
 
             // Availability is not stored in the XML, so after loading it is recomputed from the
             // current stabilizer state.
-            _HandleFocusStabilizerStateAccessChanged(Facets.InstantAutofocusStateAccess);
+            _HandleFocusStabilizerStateAccessChanged(Facets.Available);
 		}
 		#endregion
 	}

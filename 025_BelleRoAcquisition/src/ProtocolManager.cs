@@ -96,7 +96,7 @@ namespace BelleRo.Acquisition
                 "AcquisitionMode",
                 UserStrings.AcquisitionModeDisplayName,
                 UserStrings.AcquisitionModeDescription,
-                Facets.IsAvailable | Facets.IsVisible | Facets.IsValid | Facets.Value,
+                Facets.Available | Facets.Visible | Facets.Validity | Facets.Value,
                 0,
                 null);
             AcquisitionMode.ValuePropertyChanged += _OnAcquisitionModeValueChanged;
@@ -453,7 +453,7 @@ namespace BelleRo.Acquisition
         /// <param name="facets">we only care about the "isModifiable" facet</param>
         private void _HandleStatusChangeDependencyForMode(Facets facets)
         {
-            if (facets == Facets.IsModifiable)
+            if (facets == Facets.Modifiable)
             {
                 AcquisitionManager manager = AcquisitionManager.Manager;
                 AcquisitionMode.SetIsModifiable(manager.AcquisitionStatusMonitor.IsAcquireAvailable);

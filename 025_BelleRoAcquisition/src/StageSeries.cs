@@ -71,7 +71,7 @@ namespace BelleRo.Acquisition
         throw new ArgumentNullException("protocol");
       }
 
-      TravelOffset = ValueParameter<double>.Create(this, TravelOffsetID, UserStrings.TravelOffsetDisplayName, UserStrings.TravelOffsetDescription, Facets.Normal, 0.0, null);
+      TravelOffset = ValueParameter<double>.Create(this, TravelOffsetID, UserStrings.TravelOffsetDisplayName, UserStrings.TravelOffsetDescription, Facets.DefaultFlags, 0.0, null);
 
       IsSeriesUsed.SetIsPersistent(true);
       StagePositions = SelectableCollectionParameter<StagePosition>.Create(this, StagePositionCollectionID, UserStrings.StagePositionsDisplayName, UserStrings.StagePositionsDescription);
@@ -92,14 +92,14 @@ namespace BelleRo.Acquisition
 
       _acquisitionProtocol = protocol;
 
-      _EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.ShowResultId);
-      _ZMotorStateAccess = StateAccessParameter.Create(this, ZMotorStateAccessID, Facets.ShowResultId);
-      _Z2MotorStateAccess = StateAccessParameter.Create(this, Z2MotorStateAccessID, Facets.ShowResultId);
-      _TravelOffsetStateAccess = StateAccessParameter.Create(this, TravelOffsetStateAccessID, Facets.ShowResultId);
-      AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.ShowResultId);
-      SnapStateAccess = StateAccessParameter.Create(this, SnapStateAccessID, Facets.ShowResultId);
-      FocusStabilizerStateAccess = StateAccessParameter.Create(null, FocusStabilizerStateAccessID, Facets.ShowResultId);
-      MemorizedPositionStateAccess = StateAccessParameter.Create(null, FocusStabilizerMemorizedPositionStateAccessID, Facets.ShowResultId);
+      _EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.DefaultFlags);
+      _ZMotorStateAccess = StateAccessParameter.Create(this, ZMotorStateAccessID, Facets.DefaultFlags);
+      _Z2MotorStateAccess = StateAccessParameter.Create(this, Z2MotorStateAccessID, Facets.DefaultFlags);
+      _TravelOffsetStateAccess = StateAccessParameter.Create(this, TravelOffsetStateAccessID, Facets.DefaultFlags);
+      AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.DefaultFlags);
+      SnapStateAccess = StateAccessParameter.Create(this, SnapStateAccessID, Facets.DefaultFlags);
+      FocusStabilizerStateAccess = StateAccessParameter.Create(null, FocusStabilizerStateAccessID, Facets.DefaultFlags);
+      MemorizedPositionStateAccess = StateAccessParameter.Create(null, FocusStabilizerMemorizedPositionStateAccessID, Facets.DefaultFlags);
       // The memorized-position option is modifiable only while the focus stabilizer option is.
       MemorizedPositionStateAccess.AddModifiableDependencyOn(FocusStabilizerStateAccess);
 
@@ -156,7 +156,7 @@ namespace BelleRo.Acquisition
 
       // Initializes the enable state once from the current IsSeriesUsed value, since the
       // dependency only reacts to later changes.
-      _HandleIsSeriesUsedChanged((Facets)ParameterFacetId.CurrentValueChanged);
+      _HandleIsSeriesUsedChanged((Facets)ParameterFacetId.Value);
     }
 
     private void _HandleSetPositionFocusRunnerJobCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -457,7 +457,7 @@ namespace BelleRo.Acquisition
 
     private void _HandleIsSeriesUsedChanged(Facets facets)
     {
-      if (facets == (Facets)ParameterFacetId.CurrentValueChanged || facets == (Facets)ParameterFacetId.IsAvailableChanged)
+      if (facets == (Facets)ParameterFacetId.Value || facets == (Facets)ParameterFacetId.Available)
       {
         // Position editing is enabled only while the series is both available and in use.
         _EnableStateAccess.SetIsModifiable(IsSeriesUsed.GetIsAvailable() && IsSeriesUsed.GetValue());
@@ -855,7 +855,7 @@ namespace BelleRo.Acquisition
       // Availability and the enable state are recomputed because loading may change IsSeriesUsed
       // while the X/Y motor connections stay as they are.
       _UpdateStageSeriesAvailable();
-      _HandleIsSeriesUsedChanged((Facets)ParameterFacetId.CurrentValueChanged);
+      _HandleIsSeriesUsedChanged((Facets)ParameterFacetId.Value);
       foreach (var stagePosition in StagePositions)
       {
         _AddStagePositionDependencies(stagePosition);

@@ -62,7 +62,7 @@ namespace BelleRo.Acquisition
         private const string _zSeriesID = "ZSeriesID";
         private const string _originsID = "OriginsID";
 
-        private const Facets _parameterFacets = Facets.StorageEnabled | Facets.DeviceRelated | Facets.Modifiable;
+        private const Facets _parameterFacets = Facets.Persistent | Facets.DeviceRelated | Facets.Modifiable;
 
         public void RebuildAndRestoreOriginsForLoadedDevices()
         {
@@ -177,28 +177,28 @@ namespace BelleRo.Acquisition
                 _xSelectedDeviceNameID,
                 UserStrings.XSelectedDeviceNameDisplayName,
                 UserStrings.XSelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
             this._PersistenceYMotorName = ValueParameter<string>.Create(
                 this,
                 _ySelectedDeviceNameID,
                 UserStrings.YSelectedDeviceNameDisplayName,
                 UserStrings.YSelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
             this._PersistenceZ1MotorName = ValueParameter<string>.Create(
                 this,
                 _z1SelectedDeviceNameID,
                 UserStrings.Z1SelectedDeviceNameDisplayName,
                 UserStrings.Z1SelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
             this._PersistenceZ2MotorName = ValueParameter<string>.Create(
                 this,
                 _z2SelectedDeviceNameID,
                 UserStrings.Z2SelectedDeviceNameDisplayName,
                 UserStrings.Z2SelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
 
             // These lists have no parent suite, so they are not stored themselves. The persistence
@@ -236,7 +236,7 @@ namespace BelleRo.Acquisition
                 "tempXSelectedDeviceNameID",
                 UserStrings.XSelectedDeviceNameDisplayName,
                 UserStrings.XSelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
 
             this._TempValueOfYMotorCollectionSelectedParameter = ValueParameter<string>.Create(
@@ -244,7 +244,7 @@ namespace BelleRo.Acquisition
                 "tempYSelectedDeviceNameID",
                 UserStrings.YSelectedDeviceNameDisplayName,
                 UserStrings.YSelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
 
             this._TempValueOfZ1MotorCollectionSelectedParameter = ValueParameter<string>.Create(
@@ -252,7 +252,7 @@ namespace BelleRo.Acquisition
                 "tempZ1SelectedDeviceNameID",
                 UserStrings.Z1SelectedDeviceNameDisplayName,
                 UserStrings.Z1SelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
 
             this._TempValueOfZ2MotorCollectionSelectedParameter = ValueParameter<string>.Create(
@@ -260,7 +260,7 @@ namespace BelleRo.Acquisition
                 "tempZ2SelectedDeviceNameID",
                 UserStrings.Z2SelectedDeviceNameDisplayName,
                 UserStrings.Z2SelectedDeviceNameDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated,
+                Facets.Persistent | Facets.DeviceRelated,
                 string.Empty);
 
             this.AutofocusZMotorSelector = FixedEnumParameter<ZMotorSelector>.Create(
@@ -268,7 +268,7 @@ namespace BelleRo.Acquisition
                 _autofocusID,
                 UserStrings.AutofocusZMotorSelectorDisplayName,
                 UserStrings.AutofocusZMotorSelectorDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated | Facets.Modifiable,
+                Facets.Persistent | Facets.DeviceRelated | Facets.Modifiable,
                 0);
 
             this.ZSeriesZMotorSelector = FixedEnumParameter<ZMotorSelector>.Create(
@@ -276,7 +276,7 @@ namespace BelleRo.Acquisition
                 _zSeriesID,
                 UserStrings.ZSeriesDisplayName,
                 UserStrings.ZSeriesDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated | Facets.Modifiable,
+                Facets.Persistent | Facets.DeviceRelated | Facets.Modifiable,
                 0);
 
             this.TravelOffsetZMotorSelector = FixedEnumParameter<ZMotorSelector>.Create(
@@ -284,7 +284,7 @@ namespace BelleRo.Acquisition
                 _travelOffsetID,
                 UserStrings.TravelOffsetDisplayName,
                 UserStrings.TravelOffsetDescription,
-                Facets.StorageEnabled | Facets.DeviceRelated | Facets.Modifiable,
+                Facets.Persistent | Facets.DeviceRelated | Facets.Modifiable,
                 0);
 
             this._Origins = CollectionParameter<ContinuousDeviceOrigin>.Create(
@@ -340,7 +340,7 @@ namespace BelleRo.Acquisition
                                                                deviceName,
                                                                "tempDisplayName",
                                                                "tempDescription",
-                                                               Facets.StorageEnabled | Facets.DeviceRelated, null);
+                                                               Facets.Persistent | Facets.DeviceRelated, null);
             motorToBeAdded.SetValue(deviceName);
             XMotorCollection.Add(motorToBeAdded);
         }
@@ -351,7 +351,7 @@ namespace BelleRo.Acquisition
                                                                deviceName,
                                                                "tempDisplayName",
                                                                "tempDescription",
-                                                               Facets.StorageEnabled | Facets.DeviceRelated, null);
+                                                               Facets.Persistent | Facets.DeviceRelated, null);
             motorToBeAdded.SetValue(deviceName);
             YMotorCollection.Add(motorToBeAdded);
         }
@@ -363,7 +363,7 @@ namespace BelleRo.Acquisition
                 deviceName,
                 deviceName,
                 "tempDescription",
-                Facets.StorageEnabled | Facets.DeviceRelated, null);
+                Facets.Persistent | Facets.DeviceRelated, null);
 
             motorToBeAdded.SetValue(deviceName);
             Z1MotorCollection.Add(motorToBeAdded);
@@ -380,7 +380,7 @@ namespace BelleRo.Acquisition
                                                                     nameOfZ2Parametrt,
                                                                     "tempName",
                                                                     "tempDescription",
-                                                                    Facets.StorageEnabled | Facets.DeviceRelated,
+                                                                    Facets.Persistent | Facets.DeviceRelated,
                                                                     "< None >");
             Z2MotorCollection.Add(noneDeviceParameter);
         }
@@ -918,7 +918,7 @@ namespace BelleRo.Acquisition
                         _originId,
                         _originId,
                         _originId,
-                        Facets.StorageEnabled | Facets.Modifiable | Facets.DeviceRelated,
+                        Facets.Persistent | Facets.Modifiable | Facets.DeviceRelated,
                         _defaultOrigin);
             }
         }

@@ -105,7 +105,7 @@ namespace BelleRo.Acquisition
         {
             // This dependency callback also fires for availability and modifiability changes; only
             // a real value change of a segment's point count alters the total.
-            if (facets == Facets.ValueChanged)
+            if (facets == Facets.Value)
             {
                 this._ForceUpdateNumberOfSteps();
             }
@@ -274,8 +274,8 @@ namespace BelleRo.Acquisition
                 UserStrings.AcquisitionAddTimeSegment,
                 UserStrings.AcquisitionAddTimeSegmentDescription,
                 this._AddSegment,
-                Facets.UiIsModifiable |
-                Facets.UiIsAvailable | Facets.UiIsVisible);
+                Facets.Modifiable |
+                Facets.Available | Facets.Visible);
 
             // create AddSegmentAtEnd parameter
             AddSegmentAtEnd = CommandParameter.Create(
@@ -284,8 +284,8 @@ namespace BelleRo.Acquisition
                 UserStrings.AcquisitionAddTimeSegmentAtEnd,
                 UserStrings.AcquisitionAddTimeSegmentAtEndDescription,
                 this._AddSegmentAtEnd,
-                Facets.UiIsModifiable |
-                Facets.UiIsAvailable | Facets.UiIsVisible);
+                Facets.Modifiable |
+                Facets.Available | Facets.Visible);
 
             // create RemoveSegment parameter
             RemoveSegment = CommandParameter.Create(
@@ -294,13 +294,13 @@ namespace BelleRo.Acquisition
                 UserStrings.AcquisitionRemoveTimeSegment,
                 UserStrings.AcquisitionRemoveTimeSegmentDescription,
                 this._RemoveSegment,
-                Facets.UiIsModifiable |
-                Facets.UiIsAvailable | Facets.UiIsVisible);
+                Facets.Modifiable |
+                Facets.Available | Facets.Visible);
 
             // create state access parameters
-            _EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.ReadOnlyProperties);
-            AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.ReadOnlyProperties);
-            SnapStateAccess = StateAccessParameter.Create(this, SnapStateAccessID, Facets.ReadOnlyProperties);
+            _EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.Read);
+            AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.Read);
+            SnapStateAccess = StateAccessParameter.Create(this, SnapStateAccessID, Facets.Read);
 
             // Enabling follows IsSeriesUsed through _HandleIsSeriesUsedChanged, which requires the
             // series to be both available and switched on.
@@ -341,7 +341,7 @@ namespace BelleRo.Acquisition
         {
             // add dependencies between IsSeriesUsed and _EnableStateAccess. 
             // should be assigned to direct modifiable 
-            if (facets == Facets.ValueChanged || facets == Facets.UiIsModifiable)
+            if (facets == Facets.Value || facets == Facets.Modifiable)
             {
                 // Both availability and value are required, so a series that is switched on but
                 // unavailable still locks its segments.

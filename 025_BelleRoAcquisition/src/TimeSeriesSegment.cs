@@ -64,7 +64,7 @@ namespace BelleRo.Acquisition
             : base(Guid.NewGuid().ToString())
         {
             // create state access
-            EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.ReadOnlyProperties);
+            EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.Read);
 
             // create interval
             Interval = TimePeriodParameter.Create(
@@ -72,7 +72,7 @@ namespace BelleRo.Acquisition
                 IntervalID,
                 UserStrings.IntervalDisplayName,
                 UserStrings.IntervalDescription,
-                Facets.UiIsModifiable | Facets.UiIsAvailable | Facets.UiIsVisible | Facets.IsPersistent,
+                Facets.Modifiable | Facets.Available | Facets.Visible | Facets.Persistent,
                 (double) 0,
                 new FixedLimitDouble(0, Double.MaxValue),
                 null);
@@ -83,7 +83,7 @@ namespace BelleRo.Acquisition
                 DurationID,
                 UserStrings.DurationDisplayName,
                 UserStrings.DurationDescription,
-                Facets.UiIsModifiable | Facets.UiIsAvailable | Facets.UiIsVisible | Facets.IsPersistent,
+                Facets.Modifiable | Facets.Available | Facets.Visible | Facets.Persistent,
                 (double) 0,
                 new FixedLimitDouble(0, Double.MaxValue),
                 null);
@@ -94,7 +94,7 @@ namespace BelleRo.Acquisition
                 NumberOfTimePointsID,
                 UserStrings.NumberOfTimePointsDisplayName,
                 UserStrings.NumberOfTimePointsDescription,
-                Facets.UiIsModifiable | Facets.UiIsAvailable | Facets.UiIsVisible | Facets.IsPersistent,
+                Facets.Modifiable | Facets.Available | Facets.Visible | Facets.Persistent,
                 1,
                 new FixedLimitInt(1, int.MaxValue));
 
@@ -142,7 +142,7 @@ namespace BelleRo.Acquisition
             // The tiny offset guards against floating-point error: a duration of 1000 and an
             // interval of 100 give 10, plus 1, which is 11 points, even if the division comes out
             // slightly below 10.
-            if (this.Interval.GetValue() > 0d && facets == Facets.ValueChanged)
+            if (this.Interval.GetValue() > 0d && facets == Facets.Value)
             {
                 // Calculate the number of time points
                 this.NumberOfTimePoints.Value =
@@ -157,7 +157,7 @@ namespace BelleRo.Acquisition
         /// <param name="facets">reasons that cause the call of this method</param>
         private void _RecalculateDuration(Facets facets)
         {
-            if (facets == Facets.ValueChanged)
+            if (facets == Facets.Value)
             {
                 this._UpdateDurationModifiable();
 

@@ -28,13 +28,13 @@ namespace BelleRo.Acquisition
 			// and load.
 			this.IsSeriesUsed.SetIsPersistent(true);
 
-			this.ZNestedWithinChannel = ValueParameter<bool>.Create(this, ZNestedWithinChannelID, UserStrings.ZNestedWithinChannelDisplayName, UserStrings.ZNestedWithinChannelDescription, Facets.NoAccessorFacets, false, null, null);
+			this.ZNestedWithinChannel = ValueParameter<bool>.Create(this, ZNestedWithinChannelID, UserStrings.ZNestedWithinChannelDisplayName, UserStrings.ZNestedWithinChannelDescription, Facets.DefaultFlags, false, null, null);
 			// StepSize must stay at least 0.001 microns, which keeps the divisions by step size in
 			// the range and step-count calculations away from zero.
-			this.StepSize = ValueParameter<double>.Create(this, ZStepSizeID, UserStrings.ZStepSizeDisplayName, UserStrings.ZStepSizeDescription, Facets.NoAccessorFacets, 1, new FixedLimitDouble(0.001, double.MaxValue), null);
-			this.Range = ValueParameter<double>.Create(this, ZRangeID, UserStrings.ZRangeDisplayName, UserStrings.ZRangeDescription, Facets.NoAccessorFacets, 1, new FixedLimitDouble(0, double.MaxValue), null);
+			this.StepSize = ValueParameter<double>.Create(this, ZStepSizeID, UserStrings.ZStepSizeDisplayName, UserStrings.ZStepSizeDescription, Facets.DefaultFlags, 1, new FixedLimitDouble(0.001, double.MaxValue), null);
+			this.Range = ValueParameter<double>.Create(this, ZRangeID, UserStrings.ZRangeDisplayName, UserStrings.ZRangeDescription, Facets.DefaultFlags, 1, new FixedLimitDouble(0, double.MaxValue), null);
 			this.EnableStateAccess = BelleRo.Utilities.Parameters.StateAccessParameter.Create(this, EnableStateAccessID, default(Facets));
-			this.AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.SerializeFacet);
+			this.AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.ReadWriteSerialize);
 
 			_acquisitionProtocol = protocol;
 
@@ -135,7 +135,7 @@ namespace BelleRo.Acquisition
 
 		private void _HandleIsSeriesUsedChanged(Facets facets)
 		{
-			if ((facets == Facets.Value) || (facets == Facets.Active))
+			if ((facets == Facets.Value) || (facets == Facets.Available))
 			{
 				this._UpdateEnableStateAccessModifiableState();
 				this._UpdateParameterDependencies(false);

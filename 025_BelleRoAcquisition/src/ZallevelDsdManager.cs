@@ -145,7 +145,7 @@ namespace BelleRo.Acquisition
         /// </summary>
         private void _HandleStatusChangeDependencyForCanCalibrateNow(Facets facets)
         {
-            if (facets == Facets.State)
+            if (facets == Facets.Value)
             {
                 this._UpdateCanCalibrateNowStateAccess();
             }
@@ -299,7 +299,7 @@ namespace BelleRo.Acquisition
         private static bool _SynchronousCalibrateAlignment()
         {
             bool success = true;
-            DeviceQueueManager.PushCameraCalibrateAlignment((DeviceQueueCallbackArgs args) => { if (args.Message == DeviceQueueMessage.Failure) { success = false; } });
+            DeviceQueueManager.PushCameraCalibrateAlignment((DeviceQueueCallbackArgs args) => { if (args.Message == DeviceQueueMessage.Error) { success = false; } });
             DeviceQueueManager.WaitForQueueIdle(0x2bf20);
             return success;
         }
@@ -771,7 +771,7 @@ namespace BelleRo.Acquisition
 
         private void _HandleStatusChangeDependencyForCanRunBackgroundCorrectionNow(Facets facets)
         {
-            if (facets == Facets.State)
+            if (facets == Facets.Value)
             {
                 this._UpdateCanRunBackgroundCorrectionNowStateAccess();
             }

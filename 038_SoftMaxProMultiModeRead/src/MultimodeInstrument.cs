@@ -263,9 +263,9 @@ namespace SoftMaxPro.MultiModeRead
 			var techToUse = _settings.CurrentMeasureTech;
 			// The cartridge layer overrides the chosen fluorescence technique: the lower layer
 			// uses time-resolved and the upper layer plain fluorescence.
-			if (_CurrentCartridge.Level == CartridgeLevel.LowerLayer && techToUse == MeasureTech.Fluorescence)
+			if (_CurrentCartridge.Level == CartridgeLevel.Bottom && techToUse == MeasureTech.Fluorescence)
 				techToUse = MeasureTech.TimeResolvedFluorescence;
-			else if (_CurrentCartridge.Level == CartridgeLevel.UpperLayer && techToUse == MeasureTech.TimeResolvedFluorescence)
+			else if (_CurrentCartridge.Level == CartridgeLevel.Top && techToUse == MeasureTech.TimeResolvedFluorescence)
 				techToUse = MeasureTech.Fluorescence;
 
 			var selectedTechniqueProvider = GetMethodProvider(_CurrentCartridge, techToUse);
@@ -311,12 +311,12 @@ namespace SoftMaxPro.MultiModeRead
 			if (!_settings.IsSensitivityDefined)
 				return;
 			
-			if (_settings.IsReadFromBottom && cartridgeInInstrument.Level == CartridgeLevel.UpperLayer && !cartridgeInInstrument.IsBuiltIn)
+			if (_settings.IsReadFromBottom && cartridgeInInstrument.Level == CartridgeLevel.Top && !cartridgeInInstrument.IsBuiltIn)
 			{
 				errorMessage = string.Format(MultiModeResources.CartridgeInTopButBottomSelected, _CartridgeName);
 				throw new InvalidCartridgeException(errorMessage);
 			}
-			if (!_settings.IsReadFromBottom && cartridgeInInstrument.Level == CartridgeLevel.LowerLayer)
+			if (!_settings.IsReadFromBottom && cartridgeInInstrument.Level == CartridgeLevel.Bottom)
 			{
 				errorMessage = string.Format(MultiModeResources.CartridgeInBottomButTopSelected, _CartridgeName);
 				throw new InvalidCartridgeException(errorMessage);

@@ -1906,13 +1906,13 @@ namespace SoftMaxPro.ViewController
         {
             switch (SMPWellControlType)
             {
-                case WellTypes.EndpointWell:
+                case WellTypes.TextWell:
                     if (IsReadingCuvetteRef)
                     {
                         PushEndpointDataToViewModels(GetMainWellViewModels());
                     }
                     break;
-                case WellTypes.KineticWell:
+                case WellTypes.GraphWell:
                     double minYRawData, maxYRawData, minX, maxX;
                     GetYAxisRawDataRange(out minYRawData, out maxYRawData);
                     GetXAxisRange(out minX, out maxX);

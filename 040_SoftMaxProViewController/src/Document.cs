@@ -356,7 +356,7 @@ namespace SoftMaxPro.ViewController
         {
             // Editing read settings needs the GxP permission, an editable state, no signature and
             // no lock at the same time.
-            get => PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.GxPPermissionID_EditSettingsBeforeStartReadPlate) && Extensions.IsEditable(DocumentState) && !IsDocumentSigned && !IsLocked;
+            get => PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.UseInstSettingPermission) && Extensions.IsEditable(DocumentState) && !IsDocumentSigned && !IsLocked;
         }
 
         public IEnumerable<ISectionPublic> AllSections => from section in ExperimentList from sec in section.SectionList select sec;
@@ -1042,7 +1042,7 @@ namespace SoftMaxPro.ViewController
                 stream.Close();
                 stream.Dispose();
 
-                if (result == FileOperationResult.OK)
+                if (result == FileOperationResult.Ok)
                 {
                     if (fileSelection.FileType == SMPFileType.Gxp)
                     {
@@ -1303,7 +1303,7 @@ namespace SoftMaxPro.ViewController
             if (expSectionToCopy != null)
             {
                 newExperimentSection = new ExperimentSection(this, mModelDocument.AddExperimentSection(), expSectionToCopy, DocumentController);
-                newExperimentSection.SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.Single);
+                newExperimentSection.SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.SingleClick);
             }
             else
             {
@@ -1315,7 +1315,7 @@ namespace SoftMaxPro.ViewController
             if (!IsComparisonView && expSectionToCopy != null)
             {
                 if (newExperimentSection.SectionList != null && newExperimentSection.SectionList.Count > 0)
-                    newExperimentSection.SectionList[0].SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.Single);
+                    newExperimentSection.SectionList[0].SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.SingleClick);
             }
 
             // Only a copied experiment carries formulas that need calculating; an empty new
@@ -1538,11 +1538,11 @@ namespace SoftMaxPro.ViewController
         {
             if (SelectedExperiment.LastSelectedSection != null)
             {
-                SelectedExperiment.LastSelectedSection.SelectSection(ClickedOn.None, KeyboardKeyPressed.None, ClickCount.Single);
+                SelectedExperiment.LastSelectedSection.SelectSection(ClickedOn.None, KeyboardKeyPressed.None, ClickCount.SingleClick);
             }
             else
             {
-                SelectedExperiment.SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.Single);
+                SelectedExperiment.SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.SingleClick);
             }
         }
 
@@ -1825,7 +1825,7 @@ namespace SoftMaxPro.ViewController
 
             switch (keyPressed)
             {
-                case KeyboardKeyPressed.Control:
+                case KeyboardKeyPressed.Ctrl:
                     // Ctrl-click deselects an experiment only when more than one is selected, so
                     // the selection never becomes empty this way.
                     if (selectedSection.IsSelected && IsMoreThanOneExperimentSelected)
@@ -2082,7 +2082,7 @@ namespace SoftMaxPro.ViewController
                 PlateSection plateSection = plateSectionItem as PlateSection;
                 plateSection.IsShowWizard = true;
 
-                plateSectionItem.SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.Single);
+                plateSectionItem.SelectSection(ClickedOn.ClearMileanderPasteTimerAndSelectSection, KeyboardKeyPressed.None, ClickCount.SingleClick);
 
                 if (plateSection.PlateOrCuvetteSetUI != null)
                 {

@@ -1298,7 +1298,7 @@ namespace SoftMaxPro.ViewController
             //if not saved and SMP is in GxP, AutoSave Locations is likely not remote and error will hide the prompt, ask for filename via Dialog
             if (IsSmpInGxP() && (
                     fileSelection ==null || 
-                    (fileSelection!=null? fileSelection.FileOperationResult == FileOperationResult.NoPermission:false))
+                    (fileSelection!=null? fileSelection.FileOperationResult == FileOperationResult.InsufficientPrivileges:false))
                 )
             {
                 var saveOption =
@@ -2521,7 +2521,7 @@ namespace SoftMaxPro.ViewController
 
             switch (fileSelection.FileOperationResult)
             {
-                case FileOperationResult.Offline:
+                case FileOperationResult.OfflineError:
                     fileDialogResult = "Offline";
                     break;
                 case FileOperationResult.FileCorrupted:
@@ -2557,7 +2557,7 @@ namespace SoftMaxPro.ViewController
                 case FileOperationResult.LegacyFileInvalidSectionName:
                     fileDialogResult = "OpenLegacyFileErrorBadSectionName";
                     break;
-                case FileOperationResult.NotFound:
+                case FileOperationResult.FileNotFound:
                     fileDialogResult = "FileDoesNotExist";
                     break;
                 case FileOperationResult.InsufficientPermission:
@@ -2575,13 +2575,13 @@ namespace SoftMaxPro.ViewController
                 case FileOperationResult.FileAlteredOrModified:
                     fileDialogResult = "FileAlteredOrModified";
                     break;
-                case FileOperationResult.NoPermission:
+                case FileOperationResult.InsufficientPrivileges:
                     fileDialogResult = "NoPermission";
                     break;
                 case FileOperationResult.LeftUnprocessed:
                 case FileOperationResult.Success:
                 case FileOperationResult.None:
-                case FileOperationResult.Error:
+                case FileOperationResult.GeneralError:
                     break;
             }
             return fileDialogResult;
@@ -2707,7 +2707,7 @@ namespace SoftMaxPro.ViewController
                     bool gxpPluginAvailable =
                         PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasGxPMenu;
                     bool userHasLockPermission =
-                        PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.ReadInstrumentLocked);
+                        PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.SmpUnlockLockInstrument);
 
                     newDocument.IsLocked = false;
                     string documentState = gxpPluginAvailable
@@ -2759,7 +2759,7 @@ namespace SoftMaxPro.ViewController
                                 ApplicationSettingsHelper.GetSmpApplicationName(), newDocument, fileSelection.ResolvedFileName));
 
                         //do not leak another user/entity's signatures, UI allows the user to remove specific entities
-                        if (GetGxpPlugin().HasUserPermission(SMPAdminPermissions.ReadInstrumentLocked))
+                        if (GetGxpPlugin().HasUserPermission(SMPAdminPermissions.SmpUnlockLockInstrument))
                             newDocument.RemoveSignedStatements();
                         else
                             newDocument.RemoveSignatures();
@@ -2840,7 +2840,7 @@ namespace SoftMaxPro.ViewController
             newDocument = null;
 
             if (!File.Exists(fileSelection.FileName))
-                return FileOperationResult.NotFound;
+                return FileOperationResult.FileNotFound;
 
             FileConverter converter = new FileConverter();
             using (ReaderFramework.IReaderPlugin tempReader = ReaderManager.Instance.GetNewOfflineReaderObject(readerName))
@@ -2901,7 +2901,7 @@ namespace SoftMaxPro.ViewController
         {
             newDocument = null;
             if (!File.Exists(fileSelection.FileName))
-                return FileOperationResult.NotFound;
+                return FileOperationResult.FileNotFound;
 
             FileOperationResult result = FileOperationResult.None;
 
@@ -3235,7 +3235,7 @@ namespace SoftMaxPro.ViewController
                     if (!document.IsLocked && document.IsSaved)
                     {
                         FileOperationResult unlockResult = OpenSavePersistence.AutoSelect.UnlockDocument(document.DataFileName);
-                        if (unlockResult == FileOperationResult.Error)
+                        if (unlockResult == FileOperationResult.GeneralError)
                         {
                             // Show message box for displaying user has no permission
                                 var errorText = String.Format(
@@ -3583,7 +3583,7 @@ namespace SoftMaxPro.ViewController
                 }
                 else if (selectedSectionFound)
                 {
-                    eachSection.SelectSection(ClickedOn.Keyboard, KeyboardKeyPressed.None, ClickCount.Single);
+                    eachSection.SelectSection(ClickedOn.Keyboard, KeyboardKeyPressed.None, ClickCount.SingleClick);
                     return;
                 }
             }
@@ -3606,7 +3606,7 @@ namespace SoftMaxPro.ViewController
                     }
                     else if (selectedSectionFound)
                     {
-                        eachSection.SelectSection(ClickedOn.Keyboard, KeyboardKeyPressed.None, ClickCount.Single);
+                        eachSection.SelectSection(ClickedOn.Keyboard, KeyboardKeyPressed.None, ClickCount.SingleClick);
                         break;
                     }
                 }
@@ -3762,83 +3762,83 @@ namespace SoftMaxPro.ViewController
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.OpenAutoRecoveryFiles))
                 userToBeUsed.AddPermission(FileFolderPermissions.AutoRecoveryFilePermission);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.CreateDeleteProtocols))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.DeleteProtocolPermission);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.CreateSpfFromScratch))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.HighFolderPermission);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ModifyProtocolAndData))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveDataFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.ReadPermissionsOnHighFolder);
 
             // This one permission grants two file rights: Save As to the high folder and read on
             // the low folder.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.CreateSPRNewFileFromExistingSPR))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
             {
                 userToBeUsed.AddPermission(FileFolderPermissions.SaveasHighFolder);
                 userToBeUsed.AddPermission(FileFolderPermissions.ReadPermissionsOnLowFolder);
             }
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ConvertNonGxPFileToGxP))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.DocImportLegacy))
                 userToBeUsed.AddPermission(FileFolderPermissions.SaveNonGxPFileAsGxPFile);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.EnableDisableProtocol))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.DescriptionEditOnTemplates);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ToggleInstrumentLocked))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SmpUnlockLockInstrument))
                 userToBeUsed.AddPermission(FileFolderPermissions.LockUnlockProtocol);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ReadInstrumentUnlocked))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ReadPlatePermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.RunProtocol);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ReadInstrumentLocked))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SmpUnlockLockInstrument))
                 userToBeUsed.AddPermission(FileFolderPermissions.RunLockedAndForceLockProtocols);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.CreateSPFfromSPRWhenUnlocked))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.SaveAsHighfolderForNonGxP);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.CreateSPRFromUnlockedSPR))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.SaveAsLowfolderForNonGxP);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.UnlockDocuments))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.DocUnlockDocument))
                 userToBeUsed.AddPermission(FileFolderPermissions.LockIndicatorLogic);
 
             // only enables/disables tabs at bell - not prevent AddStatement on the menu
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.AddStatements))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ModifyEStatements))
                 userToBeUsed.AddPermission(FileFolderPermissions.StatementDisableUnlocked);
 
             // only enables/disables Editing non complaint protocol header and footer text (bell tab)
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.AllowsEditingOfAppendedNotes))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.EditNotesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.LeftHighDataProtocolFooterAndHeaderEditing);
 
             // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.AddAppendedNotes))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.EditNotesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.AddAppendedNotes);
 
             // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.DeleteStatements))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ModifyEStatements))
                 userToBeUsed.AddPermission(FileFolderPermissions.Statementuthorship);
 
             // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SignStatements))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ESignaturePermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.MultipleSignatures);
 
             // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SignDocuments))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ESignaturePermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.StatementDisableLocked);
 
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.RemoveSignatures))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.RemoveESignaturePermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.FullAccess);
 
             // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SignAppendedNotes))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ESignaturePermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.AppendedNoteSignatures);
 
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.IgnoreChecksum))
                 userToBeUsed.AddPermission(FileFolderPermissions.IncompatibleVersionsReadWrite);
 
             // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.EditAuditTrailPrintTemplate))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.EditPrintOptionsPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.AuditTrailPrintly);
 
             // ibid.
@@ -3846,7 +3846,7 @@ namespace SoftMaxPro.ViewController
                 userToBeUsed.AddPermission(FileFolderPermissions.EditAppAuxiliaryLocations);
 
             // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.CreateSPFfromSPRWhenLocked))
+            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.LockProtectedAccess);
 
             return userToBeUsed;

@@ -2501,7 +2501,7 @@ namespace SoftMaxPro.ViewController
 
             switch (keyPressed)
             {
-                case KeyboardKeyPressed.CTLKey:
+                case KeyboardKeyPressed.Ctrl:
                     {
                         // Ctrl-clicking a section that is already both selected and part of the
                         // multiple selection moves the focus to another section in the multiple
@@ -2584,7 +2584,7 @@ namespace SoftMaxPro.ViewController
                         break;
                     }
 
-                case KeyboardKeyPressed.ShiftKey:
+                case KeyboardKeyPressed.Shift:
                     {
                         int indexOfSelectedSection = mSectionList.IndexOf(selectedSection);
                         int startIndex;

@@ -195,7 +195,7 @@ namespace SoftMaxPro.ViewController
             {
                 // The marker symbol is used only when the graph type is None. Any other graph type
                 // shows a line image.
-                return ImageFactory.GetImage(_selectedGraphType == DocumentModelWrapper.GraphType.None ? this.Trace.SymbolName : GALRARIX.SoftMaxPro.CommonWpfLibrary.ChartSymbol.Line, System.Drawing.Color.FromArgb(PlotColor.A, PlotColor.R, PlotColor.G, PlotColor.B), this.Trace.SymbolsSize, this.Trace.SymbolsSize);
+                return ImageFactory.GetImage(_selectedGraphType == DocumentModelWrapper.GraphType.None ? this.Trace.SymbolName : GALRARIX.SoftMaxPro.CommonWpfLibrary.ChartSymbol.HorizontalLine, System.Drawing.Color.FromArgb(PlotColor.A, PlotColor.R, PlotColor.G, PlotColor.B), this.Trace.SymbolsSize, this.Trace.SymbolsSize);
             }
         }
 

@@ -21,9 +21,9 @@ namespace SoftMaxPro.ViewController
         /// Each permission is queried on every read and is never cached, so changes to the
         /// logged-in user apply at once.
         /// </summary>
-        public bool CanModifyGroupLayout => _gxp.HasUserPermission(SMPAdminPermissions.MODIFY_GROUP_LAYOUT);
-        public bool CanChangeGroupTableAndTemplate => _gxp.HasUserPermission(SMPAdminPermissions.CHANGE_PLATE_TABLE_OR_TEMPLATE);
-        public bool CanModifyGroupProperties => _gxp.HasUserPermission(SMPAdminPermissions.MODIFY_GROUP_WELL_CALCULATIONS);
+        public bool CanModifyGroupLayout => _gxp.HasUserPermission(SMPAdminPermissions.ModifyGroupLayoutPermission);
+        public bool CanChangeGroupTableAndTemplate => _gxp.HasUserPermission(SMPAdminPermissions.ChangeGroupTableANdTmplatePermission);
+        public bool CanModifyGroupProperties => _gxp.HasUserPermission(SMPAdminPermissions.ModifyGroupPropertiesPermission);
         public bool HasGxPMenu => _gxp.HasGxPMenu;
         public string CurrentUser
         {

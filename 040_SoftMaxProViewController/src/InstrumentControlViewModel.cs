@@ -120,7 +120,7 @@ namespace SoftMaxPro.ViewController
             {
                 if(DocumentController.GetGxpPlugin().HasGxPMenu)
                 {
-                    if (!DocumentController.GetGxpPlugin().HasUserPermission(GALRARIX.SoftMaxProGxPInterface.SMPAdminPermissions.HasAccessToReaderConfig))
+                    if (!DocumentController.GetGxpPlugin().HasUserPermission(GALRARIX.SoftMaxProGxPInterface.SMPAdminPermissions.UseInstSettingPermission))
                     {
                         return null;
                     }

@@ -266,7 +266,7 @@ namespace SoftMaxPro.ViewController
                 // Keeps the stored file type only for documents in the BackupTested_Saved_Dirty
                 // state; all others are reset to Auto.
                 if (document.DocumentState != DocumentStatus.BackupTested_Saved_Dirty)
-                    fileSelection.FileType = Enums.SMPFileType.Auto;
+                    fileSelection.FileType = Enums.SMPFileType.Auto_Save;
             }
 
             return fileSelection;

@@ -11,17 +11,17 @@ namespace SoftMaxPro.ViewController
     {
         public static bool HasPermissionToBeDeleted(NoteSection section)
         {
-            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.DeleteNotes);
+            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.EditNotesPermission);
         }
 
         public static bool HasPermissionToBeDeleted(GraphSection section)
         {
-            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.DeleteGraphs);
+            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.ChangeReductionPermission);
         }
 
         public static bool HasPermissionToBeDeleted(GroupSection section)
         {
-            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.DeleteGroups);
+            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.ModifyGroupLayoutPermission);
         }
 
         /// <summary>
@@ -29,7 +29,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         public static bool HasPermissionToBeDeleted(PlateOrCuvetteSetSection section)
         {
-            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.DeletePlateSets);
+            return GetLoadedPlugin<ISoftMaxProGxP>(GxPPlugin).HasUserPermission(SMPAdminPermissions.DeletePlateDataPermission);
         }
 
         /// <summary>

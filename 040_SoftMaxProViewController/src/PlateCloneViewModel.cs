@@ -606,7 +606,7 @@ namespace SoftMaxPro.ViewController
 
         public override void SelectSection()
         {
-            mParentPlateSectionViewModel.SelectSection(ClickedOn.Null, KeyboardKeyPressed.None, ClickCount.Null);//bug #: 17439 and #: 17446
+            mParentPlateSectionViewModel.SelectSection(ClickedOn.None, KeyboardKeyPressed.None, ClickCount.None);//bug #: 17439 and #: 17446
         }
 
         public override void SelectSection(ClickedOn clickedOn, KeyboardKeyPressed keyPressed, ClickCount clickCount)
@@ -1602,7 +1602,7 @@ namespace SoftMaxPro.ViewController
                                 }
                             } 
                             break;
-                        case WellTypes.PointsWell:
+                        case WellTypes.ColorRampWell:
                             {
                                 WellPointsVM pointsWell = wellVM as WellPointsVM;
                                 if (pointsWell != null)

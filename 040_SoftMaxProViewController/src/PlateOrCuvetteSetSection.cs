@@ -438,18 +438,18 @@ namespace SoftMaxPro.ViewController
 
                 switch (wellType)
                 {
-                    case WellTypes.EndPoint:
+                    case WellTypes.TextWell:
                         TextWellVM textWell = wellVM as TextWellVM;
                         textWell.LabelData = string.Empty;
                         break;
 
-                    case WellTypes.Graph:
+                    case WellTypes.GraphWell:
                         GraphWellVM graphWell = wellVM as GraphWellVM;
                         InitializeGraphWell(wellName, graphWell, true);
                         graphWell.LabelData = string.Empty;
                         break;
 
-                    case WellTypes.WellScan:
+                    case WellTypes.ColorRampWell:
                         WellPointsVM wellPointsVM = wellVM as WellPointsVM;
                         wellPointsVM.ClearData();
 
@@ -1578,15 +1578,15 @@ namespace SoftMaxPro.ViewController
                 switch (InstrumentSettingsWellType)
                 {
                     case SMPWellType.EndpointWell:
-                        return WellTypes.EndPoint;
+                        return WellTypes.TextWell;
                     case SMPWellType.WellScanWell:
-                        return WellTypes.WellScan;
+                        return WellTypes.ColorRampWell;
                     case SMPWellType.KineticWell:
-                        return WellTypes.Graph;
+                        return WellTypes.GraphWell;
                     case SMPWellType.Membrane:
                         return WellTypes.Membrane;
                     default:
-                        return WellTypes.EndPoint;
+                        return WellTypes.TextWell;
                 }
             }
         }
@@ -1617,15 +1617,15 @@ namespace SoftMaxPro.ViewController
                 switch (CurrentDisplayOptions.ReducedDataOptions.SelectedDisplayMode)
                 {
                     case ReducedDisplayMode.Number:
-                        return WellTypes.EndPoint;
+                        return WellTypes.TextWell;
                     // Plot only possible for kinetic, appended and well scan data (not endpoint)
                     case ReducedDisplayMode.Plot:
-                        return WellTypes.Graph;
+                        return WellTypes.GraphWell;
                     case ReducedDisplayMode.Grayscale:
                     case ReducedDisplayMode.ColorMap:
-                        return WellTypes.WellScan;
+                        return WellTypes.ColorRampWell;
                     default: //This should never happen
-                        return WellTypes.EndPoint;
+                        return WellTypes.TextWell;
                 }
             }
         }
@@ -1762,7 +1762,7 @@ namespace SoftMaxPro.ViewController
             }
             else if (CurrentDisplayOptions.IsReducedDataSelected)
             {
-                if (CurrentDisplayOptions.ReducedDataOptions.SelectedDisplayMode == ReducedDisplayMode.Number && ReducedDataWellType == WellTypes.EndPoint)
+                if (CurrentDisplayOptions.ReducedDataOptions.SelectedDisplayMode == ReducedDisplayMode.Number && ReducedDataWellType == WellTypes.TextWell)
                 {
                     (wellControlViewModel as TextWellVM).FontWeight = FontWeights.Bold;
                 }
@@ -3129,7 +3129,7 @@ namespace SoftMaxPro.ViewController
                 PushReducedNumberToViewModels(GetZoomedWellViewModels(), false);
             }
 
-            if (RawDataWellType == WellTypes.Graph)
+            if (RawDataWellType == WellTypes.GraphWell)
             {
                 PushReducedPlotToViewModels(GetZoomedWellViewModels());
             }

@@ -14,7 +14,7 @@ namespace SoftMaxPro.ViewController
         private static FileOperationResult GetReasonForException(Exception ex, FileSelection fileSelection)
         {
             if (!File.Exists(fileSelection.FileName))
-                return FileOperationResult.NotFound;
+                return FileOperationResult.FileNotFound;
             if (ex is UnauthorizedAccessException)
                 return FileOperationResult.InsufficientPermission;
             if (ex is IOException && !(ex is EndOfStreamException))

@@ -192,7 +192,7 @@ namespace SoftMaxPro.ViewController
 
                     WriteToFile(textFileString.ToString(), fileNameAndPath, appendToFile);
                     break;
-                case SMPFileType.Template:
+                case SMPFileType.TemplateFile:
                     // does nothing as this is only used to create a template file.
                     break;
             }
@@ -799,7 +799,7 @@ namespace SoftMaxPro.ViewController
 
                     var success = deserializedDocument.Deserialize(serializationManager);
                 if (!success)
-                    return FileOperationResult.Corrupt;
+                    return FileOperationResult.FileCorrupted;
                 // Check file type 
 
                 var deserializedDocumentType = (SMPFileType)Enum.Parse(typeof(SMPFileType), deserializedDocument.FileType);

@@ -441,8 +441,8 @@ namespace SoftMaxPro.ViewController
                 // Export is allowed with the save-data-file permission or with a
                 // logged-in-without-privileges session. It also needs at least one section in the
                 // selected experiment.
-                if (!this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilePermission)
-                    && !this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.LoggedInWithoutPrivileges))
+                if (!this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission)
+                    && !this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.None))
                 {
                     return false;
                 }
@@ -739,7 +739,7 @@ namespace SoftMaxPro.ViewController
                     {
                         // Deleting note items also needs graph-properties permission and at least
                         // one selected note item.
-                        return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.GraphPropertiesPermission) && summaryBase.NotesEditorViewModel.IsAnyNoteSectionItemSelected;
+                        return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ChangeReductionPermission) && summaryBase.NotesEditorViewModel.IsAnyNoteSectionItemSelected;
                     }
                 }
 
@@ -843,7 +843,7 @@ namespace SoftMaxPro.ViewController
 
                     if (this.DisableSummaryOnSectionCollapse())
                     {
-                        bool hasPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.GraphPropertiesPermission);
+                        bool hasPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ChangeReductionPermission);
                         // The clipboard collection may be null or empty. Either case disables
                         // paste.
                         return hasPermission && this.ObjectClipboard.MovableFormulaViewModelCollection != null
@@ -1122,7 +1122,7 @@ namespace SoftMaxPro.ViewController
                     }
                     else
                     {
-                        return summaryBase.IsSelected && summaryBase.IsExpanded && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.GraphPropertiesPermission);
+                        return summaryBase.IsSelected && summaryBase.IsExpanded && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ChangeReductionPermission);
                     }
                 }
                 else
@@ -1222,7 +1222,7 @@ namespace SoftMaxPro.ViewController
             if (!IsUserHasDefaultPermission)
                 return false;
 
-            return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.GraphPropertiesPermission);
+            return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ChangeReductionPermission);
         }
 
         /// <summary>
@@ -1262,7 +1262,7 @@ namespace SoftMaxPro.ViewController
                 if (plateOrCuvetteSection == null)
                     return false;
 
-                bool hasEmptyPlateOrCuvetteReadingPermission = this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EmptyPlateReadingPermission);
+                bool hasEmptyPlateOrCuvetteReadingPermission = this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
                 // Changing settings on a set that already holds data requires the empty-plate
                 // reading permission. The data would be overwritten by a new read.
                 if (plateOrCuvetteSection.HasData && !hasEmptyPlateOrCuvetteReadingPermission)
@@ -1288,7 +1288,7 @@ namespace SoftMaxPro.ViewController
                 {
                     var plateOrCuvetteSection = this.SelectedDocument.SelectedExperiment.SingleSelectedSection as PlateOrCuvetteSetSection;
                     if (plateOrCuvetteSection != null)
-                        return plateOrCuvetteSection.IsMaskEnabled() && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.MaskWellsPermission)
+                        return plateOrCuvetteSection.IsMaskEnabled() && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ChangeWellMaskPermission)
                             && !plateOrCuvetteSection.IsSelectedSectionLocked;
                     return false;
                 }
@@ -1373,11 +1373,11 @@ namespace SoftMaxPro.ViewController
             // Settings need default permission and reader-settings permission. They also need an
             // unlocked set that is not being read. If the set has data, the empty-plate reading
             // permission is needed too.
-            if (!IsUserHasDefaultPermission || !SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReaderSettingsPermission))
+            if (!IsUserHasDefaultPermission || !SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.UseInstSettingPermission))
                 return false;
             if (plateOrCuvetteSection == null || plateOrCuvetteSection.IsSelectedSectionLocked || plateOrCuvetteSection.IsReading)
                 return false;
-            bool hasEmptyPlateOrCuvetteReadingPermission = this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EmptyPlateReadingPermission);
+            bool hasEmptyPlateOrCuvetteReadingPermission = this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
             if (plateOrCuvetteSection?.HasData == true && !hasEmptyPlateOrCuvetteReadingPermission)
                 return false;
             return true;
@@ -1541,7 +1541,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                if (!IsUserHasDefaultPermission || !this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReaderSettingsPermission))
+                if (!IsUserHasDefaultPermission || !this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.UseInstSettingPermission))
                 {
                     return false;
                 }
@@ -1631,7 +1631,7 @@ namespace SoftMaxPro.ViewController
                 if (!IsUserHasDefaultPermission)
                     return false;
                 bool enable = this.IsSelectedPlateOrCuvetteSectionHasUI &&
-                    !this.IsSelectedSectionLocked && this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.GraphPropertiesPermission);
+                    !this.IsSelectedSectionLocked && this.SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ChangeReductionPermission);
 
                 if (!enable)
                     return false;
@@ -2165,7 +2165,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                return IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EditLayoutPermission);
+                return IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ModifyGroupLayoutPermission);
             }
         }
 
@@ -2174,7 +2174,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         private bool UserHasPermissionToDeleteGroupSection
         {
-            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.NewGroupInsertionPermission); }
+            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ModifyGroupLayoutPermission); }
         }
 
         /// <summary>
@@ -2182,15 +2182,15 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         private bool UserHasPermissionToDeleteNoteSection
         {
-            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.NotesTextPermission); }
+            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EditNotesPermission); }
         }
 
         public bool UserHasPermissionToReadEmptyPlateOrCuvette
         {
             get
             {
-                bool canReadPlateOrCuvette = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.PlateReadingPermission);
-                bool canEmptyPlateOrCuvetteReading = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EmptyPlateReadingPermission);
+                bool canReadPlateOrCuvette = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
+                bool canEmptyPlateOrCuvetteReading = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
 
                 return canReadPlateOrCuvette || canEmptyPlateOrCuvetteReading;
             }
@@ -2200,7 +2200,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                bool canReadPlateOrCuvette = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.PlateReadingPermission);
+                bool canReadPlateOrCuvette = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
                 return canReadPlateOrCuvette;
             }
         }
@@ -2210,7 +2210,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         public bool UserHasPermissionToEditGroupSection
         {
-            get { return IsUserHasDefaultPermission && !IsSelectedSectionLocked && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.GroupPropertiesPermission); }
+            get { return IsUserHasDefaultPermission && !IsSelectedSectionLocked && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ModifyGroupPropertiesPermission); }
         }
 
         /// <summary>
@@ -2222,11 +2222,11 @@ namespace SoftMaxPro.ViewController
             {
                 // By De Morgan's law, this is true when the user has at least one of the five save
                 // permissions: data file, PDF, PS, XPS or Excel.
-                return !((!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilePermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilePdfPermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilePsPermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFileXPSXPermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFileExcelDataPermission)));
+                return !((!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
+                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
+                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
+                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
+                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission)));
             }
         }
 
@@ -2234,7 +2234,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilePermission);
+                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission);
             }
         }
 
@@ -2244,14 +2244,14 @@ namespace SoftMaxPro.ViewController
             get
             {
                 bool hasPermission = false;
-                hasPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveAsDataFilePermission);
+                hasPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission);
                 if (SelectedDocument == null) hasPermission = false;
 
                 // For a signed document, Save As follows the plain save-data-file permission
                 // instead of the Save As permission.
                 if (this.SelectedDocument != null)
                     if (this.SelectedDocument.IsDocumentSigned)
-                        hasPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilePermission);
+                        hasPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission);
 
                 // The non-short-circuit & evaluates both sides. Save As is disabled while reading
                 // a plate that has external data.
@@ -2269,12 +2269,12 @@ namespace SoftMaxPro.ViewController
 
         public bool IsAutoExportButtonEnabled
         {
-            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.AutosaveExportResultsPermission); }
+            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ChangeAutoExportPermission); }
         }
 
         public bool IsAutoSaveButtonEnabled
         {
-            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.AutoSaveDataFilePermission); }
+            get { return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission); }
         }
 
         public bool HasUserPermissionToOverwritePlateCuvetteData
@@ -2287,7 +2287,7 @@ namespace SoftMaxPro.ViewController
 
                 // A signed document never allows overwriting. Otherwise, overwriting requires the
                 // empty-plate reading permission.
-                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EmptyPlateReadingPermission);
+                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
             }
         }
 
@@ -2298,14 +2298,14 @@ namespace SoftMaxPro.ViewController
                 if (!IsUserHasDefaultPermission)
                     return false;
 
-                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.NotesTextPermission);
+                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EditNotesPermission);
             }
         }
 
         /// <summary>
         /// Determines whether the Add Experiment button is enabled or not.
         /// </summary>
-        public bool IsAddExperimentButtonEnabled => IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReaderSettingsPermission);
+        public bool IsAddExperimentButtonEnabled => IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.UseInstSettingPermission);
 
         /// <summary>
         /// Determines whether the Add Note button is enabled or not.
@@ -2315,12 +2315,12 @@ namespace SoftMaxPro.ViewController
         /// <summary>
         /// Determines whether the Add Plate button is enabled or not.
         /// </summary>
-        public bool IsAddPlateButtonEnabled => IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReaderSettingsPermission);
+        public bool IsAddPlateButtonEnabled => IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.UseInstSettingPermission);
 
         /// <summary>
         /// Determines whether the Add CuvetteSet button is enabled or not.
         /// </summary>
-        public bool IsAddCuvetteSetButtonEnabled => IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReaderSettingsPermission);
+        public bool IsAddCuvetteSetButtonEnabled => IsUserHasDefaultPermission && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.UseInstSettingPermission);
 
         /// <summary>
         /// Every read calls CalculateUserPermissions, which also refreshes
@@ -2392,7 +2392,7 @@ namespace SoftMaxPro.ViewController
             // With neither, it is always false, whatever permissions the plugin reports.
             if (this.mIsUserLoggedIn || this.mIsGuestPermissionEnabled)
             {
-                this.mIsUserHasDefaultPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.NoPrivileges);
+                this.mIsUserHasDefaultPermission = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.None);
             }
             else
                 this.mIsUserHasDefaultPermission = false;
@@ -2447,7 +2447,7 @@ namespace SoftMaxPro.ViewController
         }
 
         public bool IsTeamplatePasteWithNewGroupsEnabled
-        { get { return IsTemplatePasteEnabled && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.NewGroupInsertionPermission); } }
+        { get { return IsTemplatePasteEnabled && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ModifyGroupLayoutPermission); } }
 
         public bool IsTemplateImportEnabled
         {
@@ -2530,7 +2530,7 @@ namespace SoftMaxPro.ViewController
                     && (this.SelectedDocument == null || !this.SelectedDocument.DocumentState.IsEditable() || this.SelectedDocument.IsLocked))
                     return false;
 
-                return (this.IsUserHasDefaultPermission||mIsGuestPermissionEnabled) && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.LockPrintOutPermission);
+                return (this.IsUserHasDefaultPermission||mIsGuestPermissionEnabled) && SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.EditPrintOptionsPermission);
             }
         }
 
@@ -2543,7 +2543,7 @@ namespace SoftMaxPro.ViewController
             {
                 if (!IsUserHasDefaultPermission) return false;
                 
-                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.LockSectionUnlockSectionWithReceiptPermission);
+                return SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.LockSectionsPermission);
             }
         }
 
@@ -2660,7 +2660,7 @@ namespace SoftMaxPro.ViewController
                     {
                         // Duplicating a whole experiment is gated on the save-data-file
                         // permission. Section types not listed below stay false.
-                        canDuplicate = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilePermission);
+                        canDuplicate = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission);
                     }
                     else
                     {
@@ -2677,12 +2677,12 @@ namespace SoftMaxPro.ViewController
                         }
                         else if (selectedExperiment.SingleSelectedSection is PlateSection)
                         {
-                            canDuplicate = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReaderSettingsPermission);
+                            canDuplicate = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.UseInstSettingPermission);
 ;
                         }
                         else if (selectedExperiment.SingleSelectedSection is CuvetteSetSection)
                         {
-                            canDuplicate = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReaderSettingsPermission);
+                            canDuplicate = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.UseInstSettingPermission);
                         }
                         else if (selectedExperiment.SingleSelectedSection is NoteSection)
                         {

@@ -139,7 +139,7 @@ namespace Pellalin.Analysis.Logic
             WellRois = CollectionParameter<SiteRoi>.Create( this, "WellRois", string.Empty, string.Empty );
             // This runs after OutputParameters is built because the handler indexes it by ID. It
             // applies the default assay's output flag and size-filter setting.
-            _HandleSelectedAssayChanged( Facets.Reset );
+            _HandleSelectedAssayChanged( Facets.Value );
 
             Name = ValueParameter<string>.Create( null, "AnalysisName", "Pellalin Analysis", "Pellalin Analysis", string.Empty );
 

@@ -123,14 +123,14 @@ namespace Pellalin.Analysis.Logic
 			//Constructor the limiters, so that each selection limits the options of the other selections.
 			var classSelectionLimit1 = new ClassificationLabelLimiter(null);
 			ClassificationLabel1 = ValueParameter<string>.Create(this, _ClassificationLabel1Id, string.Empty, UserStrings.ClassificationTypeADescription,
-				Facets.StringList | Facets.AllowArbitraryText, UserStrings.ClassificationTypeAGroupName,
+				Facets.DefaultFlags | Facets.AllowArbitraryText, UserStrings.ClassificationTypeAGroupName,
 				classSelectionLimit1);
 
 			// Label 2 is limited by label 1 at construction, but label 1 can only learn of label 2
 			// afterwards, hence the later SetSiblingParameter call.
 			var classSelectionLimit2 = new ClassificationLabelLimiter(ClassificationLabel1);
 			ClassificationLabel2 = ValueParameter<string>.Create(this, _ClassificationLabel2Id, string.Empty, UserStrings.ClassificationTypeBDescription,
-				Facets.StringList | Facets.AllowArbitraryText, UserStrings.ClassificationTypeBGroupName,
+				Facets.DefaultFlags | Facets.AllowArbitraryText, UserStrings.ClassificationTypeBGroupName,
 				classSelectionLimit2);
 
 			classSelectionLimit1.SetSiblingParameter(ClassificationLabel2);

@@ -24,9 +24,9 @@ namespace Pellalin.Transforms
         public CellSegmentationTrainingSettingSuite()
         {
             // A value of -1 marks each cell setting as not yet set.
-            this.CellPropagationRegulationFactor = NoUiValueParameter<int>.Create(this, _CellPropagationRegulationFactorId, Facets.Operator, -1);
-            this.CellPropagationThreshold = NoUiValueParameter<int>.Create(this, _CellPropagationThresholdId, Facets.Operator, -1);
-            this.CellSeedAreaInPixels = NoUiValueParameter<int>.Create(this, _CellSeedAreaInPixelsId, Facets.Operator, -1);
+            this.CellPropagationRegulationFactor = NoUiValueParameter<int>.Create(this, _CellPropagationRegulationFactorId, Facets.DefaultFlags, -1);
+            this.CellPropagationThreshold = NoUiValueParameter<int>.Create(this, _CellPropagationThresholdId, Facets.DefaultFlags, -1);
+            this.CellSeedAreaInPixels = NoUiValueParameter<int>.Create(this, _CellSeedAreaInPixelsId, Facets.DefaultFlags, -1);
         }
 
         internal override void SetSegmentationParameters(SegmentationTrainingParameters parameters)

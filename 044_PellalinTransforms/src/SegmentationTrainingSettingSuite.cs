@@ -32,8 +32,8 @@ namespace Pellalin.Transforms
             this.SuiteMajorVersion = 1;
             // Until SetSegmentationParameters runs, the model is empty and the wavelength and grow
             // distance are zero.
-            this.SegmentationModel = NoUiValueParameter<string>.Create(this, _TrainingModelID, Facets.Operator, string.Empty);
-            this.SegmentationWavelength = NoUiValueParameter<double>.Create(this, _SegmentationWavelengthID, Facets.Operator, 0);
+            this.SegmentationModel = NoUiValueParameter<string>.Create(this, _TrainingModelID, Facets.DefaultFlags, string.Empty);
+            this.SegmentationWavelength = NoUiValueParameter<double>.Create(this, _SegmentationWavelengthID, Facets.DefaultFlags, 0);
             // Unlike the other two, this parameter is created without the Operator facet.
             this.ObjectGrowDistance = NoUiValueParameter<int>.Create(this, _GrowDistanceParameterId, 0);
         }

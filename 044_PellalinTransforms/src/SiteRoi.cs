@@ -14,7 +14,7 @@ namespace Pellalin.Transforms
     {
         [System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Naming", "CA1704:IdentifiersShouldBeSpelledCorrectly")]
         // ReSharper disable InconsistentNaming
-        private const Facets Properties = Facets.DefaultFacets | Facets.UserModificationAllowed;
+        private const Facets Properties = Facets.DefaultFlags | Facets.Modifiable;
         // ReSharper restore InconsistentNaming
 
         public SiteRoi()

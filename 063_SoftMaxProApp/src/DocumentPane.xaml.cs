@@ -230,7 +230,7 @@ namespace SoftMaxProApp
         private void ShowComparisonView(ISection sectionToShow)
         {
             mMainView.SetUIObjectsOfAllShownSectionToViewControllerObjects();
-            mMainView.ShowSection(sectionToShow, ClickCount.Single, ClickedOn.UNDEFINED);
+            mMainView.ShowSection(sectionToShow, ClickCount.SingleClick, ClickedOn.None);
         }
 
         /// <summary>

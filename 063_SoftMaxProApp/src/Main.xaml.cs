@@ -75,7 +75,7 @@ namespace SoftMaxProApp
         // The audit entry is written only after SaveData returns, so an export that throws leaves
         // no audit record.
         ApplicationController.ApplicationController.DocumentController.AuditLog.Audit(new DocumentGenericAuditMessage("ExportDocument", fileName,
-            fileType == SMPFileType.ProtocolDocument ? Properties.Resources.ExportTypeProtocolDocument : Properties.Resources.ExportTypeDataDocument,
+            fileType == SMPFileType.Protocol ? Properties.Resources.ExportTypeProtocolDocument : Properties.Resources.ExportTypeDataDocument,
             ApplicationController.ApplicationController.DocumentController.SelectedDocument.GetSaveDocumentFileInfo(false).ResolvedFileName, exportResult,
             ApplicationController.ApplicationController.DocumentController.SelectedDocument));
       }
@@ -89,12 +89,12 @@ namespace SoftMaxProApp
 
     private void CommandBinding_ExportDataCommand(object sender, ExecutedRoutedEventArgs e)
     {
-      ExportDocument("Data Files (*.sdax) | *.sdax", SMPFileType.DataDocument);
+      ExportDocument("Data Files (*.sdax) | *.sdax", SMPFileType.Data);
     }
 
     private void CommandBinding_ExportProtocolCommand(object sender, ExecutedRoutedEventArgs e)
     {
-      ExportDocument("Protocol Files (*.sprx) | *.sprx", SMPFileType.ProtocolDocument);
+      ExportDocument("Protocol Files (*.sprx) | *.sprx", SMPFileType.Protocol);
     }
     #endregion
 
@@ -263,24 +263,24 @@ namespace SoftMaxProApp
       // restart.
       return File.Exists(GetDefaultProtocolLoadFile(fileName)) &&
              ApplicationController.ApplicationController.DocumentController.CommandController.IsUserHasDefaultPermission &&
-             ApplicationController.ApplicationController.DocumentController.CommandController.HasUserPermission(SMPAdminPermissions.AutomationServer);
+             ApplicationController.ApplicationController.DocumentController.CommandController.HasUserPermission(SMPAdminPermissions.RemoteControlPermission);
     }
 
     private void CommandBindingCanExecuteLoadAbs(object sender, CanExecuteRoutedEventArgs e)
     {
       // With no GxP menu the button depends only on the protocol file and permissions. With a GxP
       // menu the user also needs the GxP menu permission and GxP must be online.
-      e.CanExecute = (!mGxPPlugin.HasGxPMenu || (mGxPPlugin.HasGxPMenu && mGxPPlugin.HasUserPermission(SMPAdminPermissions.GxPMenu) && GxPIsOnline())) && CommandLoadPredefinedFiles("ABS.spr");
+      e.CanExecute = (!mGxPPlugin.HasGxPMenu || (mGxPPlugin.HasGxPMenu && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ReadPlatePermission) && GxPIsOnline())) && CommandLoadPredefinedFiles("ABS.spr");
     }
 
     private void CommandBindingCanExecuteLoadFl(object sender, CanExecuteRoutedEventArgs e)
     {
-      e.CanExecute = (!mGxPPlugin.HasGxPMenu || (mGxPPlugin.HasGxPMenu && mGxPPlugin.HasUserPermission(SMPAdminPermissions.GxPMenu) && GxPIsOnline())) && CommandLoadPredefinedFiles("FL.spr");
+      e.CanExecute = (!mGxPPlugin.HasGxPMenu || (mGxPPlugin.HasGxPMenu && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ReadPlatePermission) && GxPIsOnline())) && CommandLoadPredefinedFiles("FL.spr");
     }
 
     private void CommandBindingCanExecuteLoadLum(object sender, CanExecuteRoutedEventArgs e)
     {
-      e.CanExecute = (!mGxPPlugin.HasGxPMenu || (mGxPPlugin.HasGxPMenu && mGxPPlugin.HasUserPermission(SMPAdminPermissions.GxPMenu) && GxPIsOnline())) && CommandLoadPredefinedFiles("LUM.spr");
+      e.CanExecute = (!mGxPPlugin.HasGxPMenu || (mGxPPlugin.HasGxPMenu && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ReadPlatePermission) && GxPIsOnline())) && CommandLoadPredefinedFiles("LUM.spr");
     }
 
     private void CommandBindingCanExecuteOpenTifImage(object sender, CanExecuteRoutedEventArgs e)

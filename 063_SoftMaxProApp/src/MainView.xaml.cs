@@ -126,7 +126,7 @@ namespace SoftMaxProApp
                         this.UpdateLayout();
                     }
 
-                    this.ShowSection(baseSectionViewModel, ClickCount.Single, point, ClickedOn.MainViewDocument);
+                    this.ShowSection(baseSectionViewModel, ClickCount.SingleClick, point, ClickedOn.MainViewDocument);
                     baseSectionViewModel.SelectSection(
                         ClickedOn.MainViewDocument, KeyboardKeyPressed.None, ClickCount.None);
                 }
@@ -198,7 +198,7 @@ namespace SoftMaxProApp
 
                 // Only a single click places a new section below the lowest one; any other click
                 // count uses top 0.
-                if (clickCount == ClickCount.Single)
+                if (clickCount == ClickCount.SingleClick)
                 {
                     topForNewChild = this.GetTopForNewChild();
                 }
@@ -221,7 +221,7 @@ namespace SoftMaxProApp
             // reuses an open UI when one exists.
             ShowSectionInfo sectionInfo = new ShowSectionInfo { Section = section };
 
-            if (ClickCount.Single == clickCount)
+            if (ClickCount.SingleClick == clickCount)
             {
                 this.MouseClickPoint = topForNewChild;
 
@@ -270,12 +270,12 @@ namespace SoftMaxProApp
 
             if (sectionInfo.SectionUI != null)
             {
-                if (clickCount == ClickCount.Single
+                if (clickCount == ClickCount.SingleClick
                     || clickedOn == ClickedOn.ExperimentDocumentMemberList)
                 {
                     // A single click inside the main view does not scroll, since the user is
                     // already looking at that place.
-                    if (!(clickedOn == ClickedOn.MainViewDocument && clickCount == ClickCount.Single))
+                    if (!(clickedOn == ClickedOn.MainViewDocument && clickCount == ClickCount.SingleClick))
                     {
                         sectionInfo.SectionUI.BringIntoView();
                     }

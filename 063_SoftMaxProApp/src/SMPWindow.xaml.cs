@@ -231,8 +231,8 @@ namespace SoftMaxProApp
             //SMPAPP-3503 GxP - We need to disable the New toolbar button if GxP services are offline
             //GxP - if GxP services are offline a data file cannot be opened + need to check user has New Object permission
             e.CanExecute = !mGxPPlugin.HasGxPMenu ||
-                            (GxPIsOnline() && mGxPPlugin.HasUserPermission(SMPAdminPermissions.NewObject) &&
-                             mGxPPlugin.HasUserPermission(SMPAdminPermissions.Open));
+                            (GxPIsOnline() && mGxPPlugin.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission) &&
+                             mGxPPlugin.HasUserPermission(SMPAdminPermissions.DocOpenInWork));
         }
 
         /// <summary>
@@ -408,7 +408,7 @@ namespace SoftMaxProApp
         private void AdvancePrint_CanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsPrintSelectedEnabled &&
-                mGxPPlugin.HasUserPermission(SMPAdminPermissions.AdvancedPrint);
+                mGxPPlugin.HasUserPermission(SMPAdminPermissions.EditPrintOptionsPermission);
         }
 
         private void CommandBinding_AdvancePrintExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -533,7 +533,7 @@ namespace SoftMaxProApp
             // Requires a selected document, because the executed handler reads its settings
             // without a null check.
             e.CanExecute = ApplicationController.ApplicationController.DocumentController.SelectedDocument != null &&
-                mGxPPlugin.HasUserPermission(SMPAdminPermissions.AdvancedPrint);
+                mGxPPlugin.HasUserPermission(SMPAdminPermissions.EditPrintOptionsPermission);
         }
 
         private void CommandBinding_OpenExecuted(object sender, ExecutedRoutedEventArgs e)
@@ -586,7 +586,7 @@ namespace SoftMaxProApp
             // Legacy import exists only in GxP mode and needs the OpenLegacyFiles permission and
             // online GxP services.
             e.CanExecute = mGxPPlugin.HasGxPMenu
-                && mGxPPlugin.HasUserPermission(SMPAdminPermissions.OpenLegacyFiles)
+                && mGxPPlugin.HasUserPermission(SMPAdminPermissions.DocImportLegacy)
                 && ApplicationController.ApplicationController.DocumentController.CanPerformGxPServiceAction(false);
             //if GxP services are offline a data file cannot be opened
         }
@@ -707,7 +707,7 @@ namespace SoftMaxProApp
             // Both GxP export commands use the ExportDataFiles permission; they differ only in the
             // required document type.
             e.CanExecute = mGxPPlugin.HasGxPMenu 
-                && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ExportDataFiles) 
+                && mGxPPlugin.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission) 
                     && ApplicationController.ApplicationController.DocumentController.SelectedDocument != null 
                         && ApplicationController.ApplicationController.DocumentController.SelectedDocument.DocumentType == DocumentType.Data;
         }
@@ -715,7 +715,7 @@ namespace SoftMaxProApp
         private void CommandBinding_ExportProtocolCommandCanExecute(object sender, CanExecuteRoutedEventArgs e)
         {
             e.CanExecute = mGxPPlugin.HasGxPMenu
-                && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ExportDataFiles)
+                && mGxPPlugin.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission)
                     && ApplicationController.ApplicationController.DocumentController.SelectedDocument != null
                         && ApplicationController.ApplicationController.DocumentController.SelectedDocument.DocumentType == DocumentType.Protocol;
         }
@@ -730,7 +730,7 @@ namespace SoftMaxProApp
             //When attempted to close also seen that there is a open file, hence to resolve this issue using file closing property.
             e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentSaveOrCloseEnabled
                 && ApplicationController.ApplicationController.DocumentController.CommandController.IsAutoExportButtonEnabled
-                    && mGxPPlugin.HasUserPermission(SMPAdminPermissions.AutoExport);
+                    && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ChangeAutoExportPermission);
         }
 
         /// <summary>
@@ -742,7 +742,7 @@ namespace SoftMaxProApp
             //When attempted to close also seen that there is a open file, hence to resolve this issue using file closing property.
             e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsDocumentSaveOrCloseEnabled
                 && ApplicationController.ApplicationController.DocumentController.CommandController.IsAutoSaveButtonEnabled
-                    && mGxPPlugin.HasUserPermission(SMPAdminPermissions.AutoSave)
+                    && mGxPPlugin.HasUserPermission(SMPAdminPermissions.ChangeAutosavePermission)
                         && GxPIsOnline();
         }
 

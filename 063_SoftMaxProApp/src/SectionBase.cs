@@ -502,7 +502,7 @@ namespace SoftMaxProApp
 				expandSection.IsExpanded = !expandSection.IsExpanded;
 				if (!SuppressActivate())
 				{
-					SelectSection(ClickedOn.IsHeader);
+					SelectSection(ClickedOn.HeaderBar);
 				}
 			}
 		}

@@ -68,7 +68,7 @@ namespace SoftMaxProApp
 
         private void CommandBinding_UserLogOff(object sender, ExecutedRoutedEventArgs e)
         {
-            if(ApplicationController.ApplicationController.DocumentController.CloseOpenItems() == FileOperationResult.UserAbortion)
+            if(ApplicationController.ApplicationController.DocumentController.CloseOpenItems() == FileOperationResult.Cancelled)
             {
                 return;
             }
@@ -394,7 +394,7 @@ namespace SoftMaxProApp
                 ApplicationController.ApplicationController.DocumentController.ReadController.IsConnectedReaderReadyForRead() &&
                     !ApplicationController.ApplicationController.DocumentController.ReadController.IsOffline &&
                     ApplicationController.ApplicationController.DocumentController.CommandController.HasUserPermission(
-                        SMPAdminPermissions.CanLockInstrument) &&
+                        SMPAdminPermissions.SmpUnlockLockInstrument) &&
                     ApplicationController.ApplicationController.DocumentController.ReadController.CanGxPLockInstrument;
 
             if (foundPermission)
@@ -581,7 +581,7 @@ namespace SoftMaxProApp
         {
             var sessionId = mGxPPlugin.GetSessionId();
             e.CanExecute = mGxPPlugin.HasGxPMenu &&
-                           mGxPPlugin.HasUserPermission(SMPAdminPermissions.ReleaseAssay) &&
+                           mGxPPlugin.HasUserPermission(SMPAdminPermissions.DocSetReleased) &&
                            (!ApplicationController.ApplicationController.DocumentController.BrowserSelected) &&
                            (ApplicationController.ApplicationController.DocumentController.Documents.Count != 0) &&
                            (ApplicationController.ApplicationController.DocumentController.SelectedDocument != null) &&
@@ -636,7 +636,7 @@ namespace SoftMaxProApp
 
             // If the user aborts closing an open item, the window stays open and the session
             // remains logged in.
-            if (ApplicationController.ApplicationController.DocumentController.CloseOpenItems() == FileOperationResult.UserAbortion)
+            if (ApplicationController.ApplicationController.DocumentController.CloseOpenItems() == FileOperationResult.Cancelled)
             {
                 e.Cancel = true;
                 return;
@@ -681,7 +681,7 @@ namespace SoftMaxProApp
         private void ExitSoftMaxPro_Click(object sender, RoutedEventArgs e)
         {
             SmpLogger.Trace(TraceEventId.UserInteraction, "[SoftMaxPro] Click Exit", string.Empty);
-            if (ApplicationController.ApplicationController.DocumentController.CloseOpenItems() == FileOperationResult.UserAbortion)
+            if (ApplicationController.ApplicationController.DocumentController.CloseOpenItems() == FileOperationResult.Cancelled)
             {
                 e.Handled = true;
                 return;

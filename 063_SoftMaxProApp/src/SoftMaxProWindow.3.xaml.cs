@@ -273,7 +273,7 @@ namespace SoftMaxProApp
         /// <param name="fileAccess">Indicates whether we are opening a file or saving a file.</param>
         public FileSelection GetProtocolFileName(FileAccess fileAccess)
         {
-            return GetProtocolOrDataFileName(fileAccess, SMPFileType.SoftMaxProProtocol);
+            return GetProtocolOrDataFileName(fileAccess, SMPFileType.Protocol);
         }
 
         /// <summary>

@@ -176,7 +176,7 @@ namespace SoftMaxProApp
         public void CheckIfSimulatorIsAllowed()
         {
             // If GxP is enabled, and the simulator is not allowed
-            if (ApplicationController.ApplicationController.DocumentController.GetGxpPlugin().HasGxPMenu && !ApplicationController.ApplicationController.DocumentController.GetGxpPlugin().HasUserPermission(SMPAdminPermissions.AllowSimulator))
+            if (ApplicationController.ApplicationController.DocumentController.GetGxpPlugin().HasGxPMenu && !ApplicationController.ApplicationController.DocumentController.GetGxpPlugin().HasUserPermission(SMPAdminPermissions.CanRunSimulation))
             {
                 // If the offline instrument has been selected, set the current reader to be offline
                 if (ApplicationController.ApplicationController.DocumentController.ReadController.IsSimulated)

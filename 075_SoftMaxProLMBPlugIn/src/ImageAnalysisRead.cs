@@ -37,7 +37,7 @@ namespace SoftMaxPro.LMBPlugIn
     {
       // ReadStarted is reported before the start is attempted, so a failing start is followed by a
       // ReadError status.
-      OnReadStatusChanged(ReadStatus.ReadStarted, null);
+      OnReadStatusChanged(ReadStatus.Started, null);
       return this.StartMethod(null, null, null, readArgsBase);
     }
 
@@ -83,7 +83,7 @@ namespace SoftMaxPro.LMBPlugIn
           }
           this.CleanUp();
 
-          this.OnReadStatusChanged(ReadStatus.ReadError, string.Empty);
+          this.OnReadStatusChanged(ReadStatus.Failed, string.Empty);
           return false;
         }
       }
@@ -93,14 +93,14 @@ namespace SoftMaxPro.LMBPlugIn
         // text.
         CleanUp();
         this.OnReadStatusChanged(
-          ReadStatus.ReadError,
+          ReadStatus.Failed,
           exc.Message.Contains(StringConstants.Const_TimeOut) ? StringConstants.Const_FT_IO_ERROR : this.mReader.FormatErrorText(exc));
         return false;
       }
       catch (System.Exception exc)
       {
         CleanUp();
-        this.OnReadStatusChanged(ReadStatus.ReadError, exc.Message);
+        this.OnReadStatusChanged(ReadStatus.Failed, exc.Message);
         return false;
       }
     }
@@ -120,7 +120,7 @@ namespace SoftMaxPro.LMBPlugIn
 
         this.CleanUp();
         // Stopping reports ReadDone, not an error, even if no controller was running.
-        this.OnReadStatusChanged(ReadStatus.ReadDone, string.Empty);
+        this.OnReadStatusChanged(ReadStatus.Completed, string.Empty);
       }
     }
 
@@ -158,7 +158,7 @@ namespace SoftMaxPro.LMBPlugIn
       lock (this._lockStatus)
       {
         this.CleanUp();
-        this.OnReadStatusChanged(ReadStatus.ReadDone, string.Empty);
+        this.OnReadStatusChanged(ReadStatus.Completed, string.Empty);
       }
     }
 

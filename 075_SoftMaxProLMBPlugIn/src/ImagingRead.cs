@@ -158,21 +158,21 @@ namespace SoftMaxPro.LMBPlugIn
                     {
                         UnhookImagingController();
                         FireEvents();
-                        UpdateStatus(ReadStatus.Invalid, string.Empty);
+                        UpdateStatus(ReadStatus.Failed, string.Empty);
                     }
                 }
                 else
                 {
                     UnhookImagingController();
                     FireEvents();
-                    UpdateStatus(ReadStatus.Invalid, string.Empty);
+                    UpdateStatus(ReadStatus.Failed, string.Empty);
                 }
             }
             catch (Exception err)
             {
                 UnhookImagingController();
                 FireEvents();
-                UpdateStatus(ReadStatus.Invalid, err.Message);
+                UpdateStatus(ReadStatus.Failed, err.Message);
             }
         }
 
@@ -194,7 +194,7 @@ namespace SoftMaxPro.LMBPlugIn
                     if (!ValidateTransmittedLightSettings())
                     {
                         FireEvents();
-                        UpdateStatus(ReadStatus.Invalid, Resources.ErrorWrongSettingsTrasmittedLightNotInstalled);
+                        UpdateStatus(ReadStatus.Failed, Resources.ErrorWrongSettingsTrasmittedLightNotInstalled);
                         return false;
                     }
 
@@ -224,7 +224,7 @@ namespace SoftMaxPro.LMBPlugIn
                 FireEvents();
                 // Device messages containing the timeout text are reported with the IO error
                 // constant instead of the formatted device error.
-                UpdateStatus(ReadStatus.Invalid,
+                UpdateStatus(ReadStatus.Failed,
                              exDev.Message.Contains(StringConstants.Const_TimeOut)
                                  ? StringConstants.Const_FT_IO_ERROR
                                  : mReader.FormatErrorText(exDev));
@@ -234,7 +234,7 @@ namespace SoftMaxPro.LMBPlugIn
             {
                 UnhookImagingController();
                 FireEvents();
-                UpdateStatus(ReadStatus.Invalid, ex.Message);
+                UpdateStatus(ReadStatus.Failed, ex.Message);
                 return false;
             }
         }
@@ -300,7 +300,7 @@ namespace SoftMaxPro.LMBPlugIn
             }
             // The status update runs outside the lock and asynchronously, so handlers cannot
             // deadlock against the error lock.
-            UpdateStatus(ReadStatus.ReadError, ErrorFormatting.GetFirstAndLastErrorDescription(err));
+            UpdateStatus(ReadStatus.Failed, ErrorFormatting.GetFirstAndLastErrorDescription(err));
             return base.SetLastError(err);
         }
 
@@ -409,7 +409,7 @@ namespace SoftMaxPro.LMBPlugIn
             // Completion is reported only after both the imaging and detector events are set and
             // the wait did not time out.
             UnhookImagingController();
-            UpdateStatus(ReadStatus.ReadCompleted, string.Empty);
+            UpdateStatus(ReadStatus.Completed, string.Empty);
         }
 
         public override void OnReadCompleted()

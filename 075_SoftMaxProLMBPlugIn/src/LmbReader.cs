@@ -223,7 +223,7 @@ namespace SoftMaxPro.LMBPlugIn
             var spw = GetMethodProvider(cart, measTech, type);
             // Main-level cartridges are set to position 1; any other level is placed at the bottom
             // mono slot plus 6. This reads BottomMono even when cart is the top mono.
-            spw.Cartridges[0].SetPosition(cart.Level == CartridgeLevel.MAIN ? 1 : Lmb.LmbConfig.BottomMono.Slot + 6);    //PELLALIN Fix only needed for LumiPilot
+            spw.Cartridges[0].SetPosition(cart.Level == CartridgeLevel.Top ? 1 : Lmb.LmbConfig.BottomMono.Slot + 6);    //PELLALIN Fix only needed for LumiPilot
             return CreateMethodFromProvider(spw, type);
         }
 
@@ -285,7 +285,7 @@ namespace SoftMaxPro.LMBPlugIn
             cartridges.AddRange(V2Config.GetAllCartridges(false, instrumentDetection));
 
             foreach (var foundCart in cartridges)
-                if (foundCart.Type == CartridgeType.PELLALINSystem)
+                if (foundCart.Type == CartridgeType.ImagingPellalin)
                 {
                     cartridgeFound = true;
                     break;

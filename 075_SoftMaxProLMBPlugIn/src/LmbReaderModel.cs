@@ -306,8 +306,8 @@ namespace SoftMaxPro.LMBPlugIn
             {
                 // The primary list is added a second time. This only repeats entries and does not
                 // change whether a match is found.
-                cartridgesToSearch = lmb.LmbConfig.GetCartridges(CartridgeLevel.Primary).ToList();
-                cartridgesToSearch.AddRange(lmb.LmbConfig.GetCartridges(CartridgeLevel.Primary).ToList());
+                cartridgesToSearch = lmb.LmbConfig.GetCartridges(CartridgeLevel.Top).ToList();
+                cartridgesToSearch.AddRange(lmb.LmbConfig.GetCartridges(CartridgeLevel.Top).ToList());
             }
 
             foreach (Cartridge cartridge in cartridgesToSearch)

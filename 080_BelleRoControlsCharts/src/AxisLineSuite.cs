@@ -29,7 +29,7 @@ namespace BelleRo.Controls.Charts
         /// <summary>
         /// Properties that are supported by the parameters.
         /// </summary>
-        private const Facets _Properties = Facets.DefaultFacetsWithoutPersisting;
+        private const Facets _Properties = Facets.DefaultFlags;
 
         /// <summary>
         /// Initializes a new instance of the AxisLineSuite class.
@@ -74,7 +74,7 @@ namespace BelleRo.Controls.Charts
                     _XDisplayId,
                     UserStrings.ChartAxisLineDisplaySelectorDisplayName,
                     UserStrings.ChartAxisLineDisplaySelectorDescription,
-                    Facets.DefaultFacetsWithChangesProperty,
+                    Facets.DefaultFlags,
                     1);
             }
             else
@@ -84,7 +84,7 @@ namespace BelleRo.Controls.Charts
                     _YDisplayId,
                     UserStrings.ChartAxisLineDisplaySelectorDisplayName,
                     UserStrings.ChartAxisLineDisplaySelectorDescription,
-                    Facets.DefaultFacetsWithoutPersisting,
+                    Facets.DefaultFlags,
                     1);
             }
 

@@ -113,7 +113,7 @@ namespace BelleRo.Controls.Charts
                 _ShowTitleID,
                 UserStrings.ChartShowTitleDisplayName,
                 UserStrings.ChartShowTitleDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 false);
 
             this.Title = ValueParameter<string>.Create(
@@ -121,7 +121,7 @@ namespace BelleRo.Controls.Charts
                 _TitleID,
                 UserStrings.ChartTitleDisplayName,
                 UserStrings.ChartTitleDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 string.Empty);
 
             this.ShowGridLines = ValueParameter<bool>.Create(
@@ -129,7 +129,7 @@ namespace BelleRo.Controls.Charts
                 _ShowGridLinesID,
                 UserStrings.ChartShowGridLinesDisplayName,
                 UserStrings.ChartShowGridLinesDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 true);
 
             this.ShowLegend = ValueParameter<bool>.Create(
@@ -137,7 +137,7 @@ namespace BelleRo.Controls.Charts
                 _ShowLegendID,
                 UserStrings.ChartShowLegendDisplayName,
                 UserStrings.ChartShowLegendDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 false);
 
             // The background defaults to white and is marked persistent as a whole suite, unlike
@@ -176,7 +176,7 @@ namespace BelleRo.Controls.Charts
             this._EnableStateAccess = StateAccessParameter.Create(
                 this,
                 _EnableStateAccessID,
-                Facets.IsModifiable);
+                Facets.Modifiable);
             // Unlike the label and range suites, this state parameter is created with this suite
             // as owner.
             this._EnableStateAccess.AddDependencyOn(
@@ -195,8 +195,8 @@ namespace BelleRo.Controls.Charts
         private void _HandleShowTitleChanged(Facets facets)
         {
             // Only value or availability changes of ShowTitle affect whether Title is editable.
-            if ((facets == Facets.ValuePropertyChanged) ||
-                (facets == Facets.IsAvailable))
+            if ((facets == Facets.Value) ||
+                (facets == Facets.Available))
             {
                 // Title is editable only when ShowTitle is both available and true.
                 this._EnableStateAccess.SetIsModifiable(

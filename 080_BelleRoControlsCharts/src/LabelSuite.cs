@@ -95,7 +95,7 @@ namespace BelleRo.Controls.Charts
                 _ShowLabelID,
                 UserStrings.ChartShowLabelDisplayName,
                 UserStrings.ChartShowLabelDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 true);
 
             // The default 0 selects the first LabelDisplaySelector entry.
@@ -103,21 +103,21 @@ namespace BelleRo.Controls.Charts
                 .Create(this, _LabelDisplayID,
                 UserStrings.ChartLabelNameToDisplaySelectorDisplayName,
                 UserStrings.ChartLabelNameToDisplaySelectorDescription,
-                Facets.DefaultFacetsWithoutPersisting, 0);
+                Facets.DefaultFlags, 0);
 
             this.CustomText = ValueParameter<string>.Create(
                 this,
                 _LabelTextID,
                 UserStrings.ChartTextDisplayName,
                 UserStrings.ChartTextDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 string.Empty);
 
             // Only enable other parameters if show label is enabled.
             this._EnableStateAccess = StateAccessParameter.Create(
                 null,
                 _EnableStateAccessID,
-                Facets.IsModifiable);
+                Facets.Modifiable);
             // The state parameter is recomputed whenever ShowLabel changes value or availability,
             // and NameToDisplay and CustomText follow it.
             this._EnableStateAccess.AddDependencyOn(
@@ -139,8 +139,8 @@ namespace BelleRo.Controls.Charts
         {
             // Other facet changes on ShowLabel are ignored because they cannot alter whether the
             // label is both available and on.
-            if ((facets == Facets.ValuePropertyChanged) ||
-                (facets == Facets.IsAvailable))
+            if ((facets == Facets.Value) ||
+                (facets == Facets.Available))
             {
                 // Both conditions are required: an unavailable ShowLabel disables the dependent
                 // parameters even if its stored value is true.

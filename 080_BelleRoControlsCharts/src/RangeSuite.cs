@@ -88,7 +88,7 @@ namespace BelleRo.Controls.Charts
                 _AutoScaleID,
                 UserStrings.ChartAutoScaleDisplayName,
                 UserStrings.ChartAutoScaleDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 true);
 
             // The limiters are created before the parameters they reference exist. Each gets a
@@ -104,7 +104,7 @@ namespace BelleRo.Controls.Charts
                 _MinimumID,
                 UserStrings.ChartAxisRangeMinimumDisplayName,
                 UserStrings.ChartAxisRangeMinimumDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 1,
                 minimumLimiter);
 
@@ -113,7 +113,7 @@ namespace BelleRo.Controls.Charts
                 _MaximumID,
                 UserStrings.ChartAxisRangeMaximumDisplayName,
                 UserStrings.ChartAxisRangeMaximumDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 2,
                 maximumLimiter);
 
@@ -128,7 +128,7 @@ namespace BelleRo.Controls.Charts
             this._EnableStateAccess = StateAccessParameter.Create(
                 null,
                 _EnableStateAccessID,
-                Facets.IsModifiable);
+                Facets.Modifiable);
             this._EnableStateAccess.AddDependencyOn(
                 this.AutoScale,
                 this._HandleAutoScaleChanged);
@@ -140,7 +140,7 @@ namespace BelleRo.Controls.Charts
             // The modifiable state is set once at construction, because the dependency only fires
             // on later changes. Without this, Minimum and Maximum would start editable despite
             // auto-scale being on.
-            this._HandleAutoScaleChanged(Facets.ValuePropertyChanged);
+            this._HandleAutoScaleChanged(Facets.Value);
         }
 
         /// <summary>
@@ -150,7 +150,7 @@ namespace BelleRo.Controls.Charts
         {
             // Callers use this after changing AutoScale without raising notifications, such as
             // after a bulk load.
-            this._HandleAutoScaleChanged(Facets.ValuePropertyChanged);
+            this._HandleAutoScaleChanged(Facets.Value);
         }
 
         /// <summary>
@@ -161,8 +161,8 @@ namespace BelleRo.Controls.Charts
         {
             // Only value and availability changes can alter whether manual limits should be
             // editable.
-            if ((facets == Facets.ValuePropertyChanged) ||
-                (facets == Facets.IsAvailable))
+            if ((facets == Facets.Value) ||
+                (facets == Facets.Available))
             {
                 // Manual limits are editable only when auto-scale is available and switched off.
                 this._EnableStateAccess.SetIsModifiable(
@@ -176,7 +176,7 @@ namespace BelleRo.Controls.Charts
 
             // The base load may set AutoScale silently, so the gating is re-derived here, after
             // the base has applied the stored values.
-            this._HandleAutoScaleChanged(Facets.ValuePropertyChanged);
+            this._HandleAutoScaleChanged(Facets.Value);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace BelleRo.Controls.Charts
                 _ShowTickLabelsID,
                 UserStrings.ChartShowTickLabelsDisplayName,
                 UserStrings.ChartShowTickLabelsDescription,
-                Facets.DefaultFacetsWithoutPersisting,
+                Facets.DefaultFlags,
                 true);
         }
     }

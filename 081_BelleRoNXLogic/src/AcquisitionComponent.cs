@@ -1135,7 +1135,7 @@ namespace BelleRo.NX.Logic {
         }
 
         private void _RaiseOperationStateChanged() {
-            GlobalEvents.PublishUI<StoppableOperationStateChanged, OperationStateChangedParameters>(new OperationStateChangedParameters("Acquisition", IsOperationRunning ? OperationState.Running : OperationState.NotRunning));
+            GlobalEvents.PublishUI<StoppableOperationStateChanged, OperationStateChangedParameters>(new OperationStateChangedParameters("Acquisition", IsOperationRunning ? OperationState.Running : OperationState.Idle));
         }
 
         #endregion

@@ -66,25 +66,25 @@ namespace BelleRo.NX.Logic
             DefaultCameraChannels.SetIsPersistent(true);
             DefaultCameraChannels.SetIsVisible(false);
             MasterHardwareProfilePath = PathParameter.CreatePathParameter(this, _MasterHardwareProfilePathParameterName, UserStrings.MasterHardwareProfilePathDisplayName,
-                UserStrings.MasterHardwareProfilePathDescription, Path.Combine(configurationFolder, "masterhwprofile.xml"), PathType.File);
+                UserStrings.MasterHardwareProfilePathDescription, Path.Combine(configurationFolder, "masterhwprofile.xml"), PathType.FileOpen);
             MasterHardwareProfilePath.SetIsPersistent(true);
             MasterHardwareProfilePath.DialogTitle = UserStrings.HardwareProfileChooserDialogTitle;
             MasterHardwareProfilePath.BrowsingFilter = UserStrings.HardwareProfileChooserDialogBrowsingFilter;
             UserHardwareProfilePath = PathParameter.CreatePathParameter(this, _UserHardwareProfilePathParameterName, UserStrings.UserHardwareProfilePathDisplayName,
-                UserStrings.UserHardwareProfilePathDescription, Path.Combine(configurationFolder, "hwprofile.xml"), PathType.File);
+                UserStrings.UserHardwareProfilePathDescription, Path.Combine(configurationFolder, "hwprofile.xml"), PathType.FileOpen);
             UserHardwareProfilePath.SetIsPersistent(true);
             UserHardwareProfilePath.DialogTitle = UserStrings.HardwareProfileChooserDialogTitle;
             UserHardwareProfilePath.BrowsingFilter = UserStrings.HardwareProfileChooserDialogBrowsingFilter;
 
             CameraConfigurationFolderPath = PathParameter.CreatePathParameter(this, _CameraConfigurationFolderPathParameterName, UserStrings.CameraConfigurationFolderPathDisplayName,
-                UserStrings.CameraConfigurationFolderPathDescription, configurationFolder, PathType.ExistingFolder);
+                UserStrings.CameraConfigurationFolderPathDescription, configurationFolder, PathType.Directory);
             CameraConfigurationFolderPath.SetIsPersistent(true);
             CameraConfigurationFolderPath.SetIsVisible(false);
             CameraConfigurationFolderPath.DialogTitle = UserStrings.CameraConfigurationChooserDialogTitle;
             CameraConfigurationFolderPath.BrowsingFilter = UserStrings.CameraConfigurationChooserDialogBrowsingFilter;
 
             ScratchFolderPath = PathParameter.CreatePathParameter(this, _ScratchFolderPathID, UserStrings.ScratchFolderDisplayName, UserStrings.ScratchFolderDescription,
-              Path.GetTempPath(), PathType.ExistingFolder);
+              Path.GetTempPath(), PathType.Directory);
             ScratchFolderPath.SetIsPersistent(true);
             ScratchFolderPath.DialogTitle = UserStrings.ScratchFolderSelectDialogTitle;
             // The scratch folder is checked for write access, while the existence check is

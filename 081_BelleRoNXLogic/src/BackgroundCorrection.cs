@@ -43,7 +43,7 @@ namespace BelleRo.NX.Logic
                                                                    UserStrings.BackgroundFilePathDisplayName,
                                                                    UserStrings.BackgroundFilePathDescription,
                                                                    ApplicationLogic.UniqueInstance.ConfigurationFolder,
-                                                                   PathType.Folder);
+                                                                   PathType.Directory);
             BackgroundFilePath.PropertyChanged += _HandleBackgroundFilePathPropertyChanged;
 
             IsAvailable = ValueParameter<bool>.Create(null, "IsAvailable", string.Empty, string.Empty, false);

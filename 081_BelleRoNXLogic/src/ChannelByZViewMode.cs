@@ -24,33 +24,33 @@ namespace BelleRo.NX.Logic
 			DoesZStepChangeCollection = false;
 			DoesStageStepChangeCollection = true;
 
-			this.AddValueChangeHandler( GridXSize, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( GridXSize, ChangeMode.Value, () =>
 			{
 				GridXSize.SetValue( GridSettings.DisplayedChannelCount.GetValue() );
 			},
 GridSettings.DisplayedChannelCount );
-			this.AddValueChangeHandler( GridYSize, ChangeMode.Push, () =>
+			this.AddValueChangeHandler( GridYSize, ChangeMode.DatasetPlanes, () =>
 			{
 				GridYSize.SetValue( Dataset != null ? Dataset.NumberOfZSteps : 0 );
 			} );
 
-			this.AddValueChangeHandler( WindowXSize, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( WindowXSize, ChangeMode.Value, () =>
 			{
 				WindowXSize.SetValue( GridXSize.GetValue() );
 			},
 GridXSize );
-			this.AddValueChangeHandler( WindowYSize, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( WindowYSize, ChangeMode.Value, () =>
 			{
 				WindowYSize.SetValue( GridSettings != null ? GridSettings.DisplayedRows.GetValue() : 0 );
 			},
 GridSettings.DisplayedRows );
 			WindowXOffset.SetValue( 0 );
-			this.AddValueChangeHandler( WindowYOffset, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( WindowYOffset, ChangeMode.Value, () =>
 			{
 				WindowYOffset.SetValue( FirstZPositionInWindow.GetValue() );
 			},
 FirstZPositionInWindow );
-			this.AddValueChangeHandler( RepresentativeItemGridXPosition, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( RepresentativeItemGridXPosition, ChangeMode.Value,
 				 () =>
 				 {
 					 // Picks the channel just left of centre: 6 channels give column 2, 5 give
@@ -59,7 +59,7 @@ FirstZPositionInWindow );
 				 },
 				 GridSettings.DisplayedChannelCount );
 
-			this.AddValueChangeHandler( RepresentativeItemGridYPosition, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( RepresentativeItemGridYPosition, ChangeMode.Value,
 				 () =>
 				 {
 					 // Midpoint of the visible z rows. With first 3 and last 8 it gives 3 + 5 / 2
@@ -71,7 +71,7 @@ FirstZPositionInWindow );
 				 WindowYSize,
 				 GridYSize );
 
-			this.AddValueChangeHandler( FirstZPositionInWindow, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( FirstZPositionInWindow, ChangeMode.Value,
 				 () =>
 				 {
 					 FirstZPositionInWindow.SetValue( _GetFirstZPositionInWindow() );
@@ -79,7 +79,7 @@ FirstZPositionInWindow );
 				 GridSettings.CurrentZStep,
 				 MaxFirstZPositionInWindow );
 
-			this.AddValueChangeHandler( LastZPositionInWindow, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( LastZPositionInWindow, ChangeMode.Value,
 				 () =>
 				 {
 					 LastZPositionInWindow.SetValue( _GetLastZPositionInWindow() );
@@ -89,29 +89,29 @@ FirstZPositionInWindow );
 				 GridYSize );
 
 			ZColumnScrollUnit.SetValue(1);
-			this.AddValueChangeHandler( ZWindowScrollUnit, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( ZWindowScrollUnit, ChangeMode.Value, () =>
 			{
 				ZWindowScrollUnit.SetValue( WindowYSize.GetValue() );
 			}, WindowYSize );
-			this.AddValueChangeHandler( MaxFirstZPositionInWindow, ChangeMode.AfterPush, () =>
+			this.AddValueChangeHandler( MaxFirstZPositionInWindow, ChangeMode.ValueAndDatasetPlanes, () =>
 			{
 				// Highest first row that still fills the window. With 10 z steps and a window of 4
 				// it is 6, and it never drops below 0 when the window is taller than the stack.
 				MaxFirstZPositionInWindow.SetValue(Dataset != null ? Math.Max( Dataset.NumberOfZSteps - WindowYSize.GetValue(), 0 ) : 0);
 			}, WindowYSize );
 
-			this.AddValueChangeHandler( FirstTimePositionInWindow, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( FirstTimePositionInWindow, ChangeMode.Value, () =>
 			{
                 // There is one time point per view, so the first visible time position is just the
                 // current step, capped at the last time index.
                 FirstTimePositionInWindow.SetValue(GridSettings != null ? Math.Min(LimitedTimeStep, MaxFirstTimePositionInWindow.GetValue()) : 0);
 			}, GridSettings.CurrentTimeStep, MaxFirstTimePositionInWindow );
-			this.AddValueChangeHandler( MaxFirstTimePositionInWindow, ChangeMode.Push, () =>
+			this.AddValueChangeHandler( MaxFirstTimePositionInWindow, ChangeMode.DatasetPlanes, () =>
 			{
 				MaxFirstTimePositionInWindow.SetValue( Dataset != null ? Dataset.NumberOfTimeSteps - 1 : 0 );
 			} );
 
-			this.AddValueChangeHandler( LastTimePositionInWindow, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( LastTimePositionInWindow, ChangeMode.Value, () =>
 			{
 				LastTimePositionInWindow.SetValue( FirstTimePositionInWindow.GetValue() );
 			}, FirstTimePositionInWindow );

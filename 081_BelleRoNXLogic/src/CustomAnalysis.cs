@@ -142,7 +142,7 @@ namespace BelleRo.NX.Logic
 			Refresh.AddDependencyOn(ActiveCardIndex, SetRefreshVisibility);
 
 			MeasurementName = ValueParameter<string>.Create(this, "MeasurementName", string.Empty, UserStrings.CustomMeasurementNameDescription,
-				Facets.Modifiability | Facets.Visibility, CustomTransform.Properties.DisplayName, this);
+				Facets.Modifiable | Facets.Visible, CustomTransform.Properties.DisplayName, this);
 
 			// By default, this parameter is not configured for our environment.  
 			// Only the custom analysis editor, will configure access to this parameter.
@@ -344,7 +344,7 @@ namespace BelleRo.NX.Logic
 			{
 				// ChildRemoved and ChannelRemoved are handled alike: losing the template dataset
 				// disables location editing and clears the reference, so it is not used again.
-				case ExperimentDatasetCollectionChangedEventType.DatasetRemoved:
+				case ExperimentDatasetCollectionChangedEventType.Remove:
 					// Disable when source datatset removed
 					if (e.Dataset == _templateDataset)
 					{
@@ -358,7 +358,7 @@ namespace BelleRo.NX.Logic
 					}
 					break;
 
-				case ExperimentDatasetCollectionChangedEventType.DatasetAdded:
+				case ExperimentDatasetCollectionChangedEventType.Add:
 					// Add when dataset added
 					_EnableSelectImageModifiability(true);
 					break;

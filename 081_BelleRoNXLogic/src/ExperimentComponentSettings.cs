@@ -58,7 +58,7 @@ namespace BelleRo.NX.Logic
                                                   UserStrings.ExperimentLoadPathDisplayName,
                                                   UserStrings.ExperimentLoadPathDescription,
                                                   Experiment.DefaultExperimentFolderPath,
-                                                  PathType.DirectoryPath);
+                                                  PathType.Directory);
             ExperimentLoadDirectoryPath.SetIsPersistent(true);
                 
 
@@ -68,7 +68,7 @@ namespace BelleRo.NX.Logic
                                                   UserStrings.ExperimentSavePathDisplayName,
                                                   UserStrings.ExperimentSavePathDescription,
                                                   Experiment.DefaultExperimentFolderPath,
-                                                  PathType.DirectoryPath);
+                                                  PathType.Directory);
             ExperimentSaveDirectoryPath.SetIsPersistent(true);
             // Only the save folder gets a writable check, since the load and open-image folders
             // are only read from.
@@ -80,7 +80,7 @@ namespace BelleRo.NX.Logic
                                                   UserStrings.ExperimentNamePrefixDisplayName,
                                                   UserStrings.ExperimentNamePrefixDescription,
                                                   Experiment.DefaultExperimentNamePrefix,
-                                                  PathType.FilePath);
+                                                  PathType.FileSave);
             ExperimentNamePrefix.SetIsPersistent(true);
             // The prefix is a name fragment rather than an existing file, so the existence check
             // is skipped and the browse dialog is turned off below.
@@ -91,7 +91,7 @@ namespace BelleRo.NX.Logic
             DatasetLinkDirectoryPath = 
                 PathParameter.CreatePathParameter(null, "deprecatedDataLinkDirectoryPathId",
                                                   string.Empty, string.Empty,
-                                                  string.Empty, PathType.DirectoryPath);
+                                                  string.Empty, PathType.Directory);
             // Any assignment to this deprecated parameter posts the link-folder warning; the value
             // itself is not attached to this suite, so it is neither shown nor persisted here.
             DatasetLinkDirectoryPath.SetValueAction = _DisplayWarningOnSetLinkDirectory;
@@ -102,7 +102,7 @@ namespace BelleRo.NX.Logic
                                                   UserStrings.OpenImageDirectoryPathDisplayName,
                                                   UserStrings.OpenImageDirectoryPathDescription,
                                                   Experiment.DefaultExperimentFolderPath,
-                                                  PathType.DirectoryPath);
+                                                  PathType.Directory);
             OpenImageDirectoryPath.SetIsPersistent(true);
             DatasetNamePrefix = 
                 PathParameter.CreatePathParameter(this,
@@ -110,7 +110,7 @@ namespace BelleRo.NX.Logic
                                                   UserStrings.DatasetNamePrefixDisplayName,
                                                   UserStrings.DatasetNamePrefixDescription,
                                                   Experiment.DefaultDatasetNamePrefix,
-                                                  PathType.FileNamePrefix);
+                                                  PathType.FileSave);
             // Same handling as the experiment prefix: no browse dialog and no existence check,
             // because the value only prefixes generated dataset names.
             DatasetNamePrefix.DialogEnabled = false;

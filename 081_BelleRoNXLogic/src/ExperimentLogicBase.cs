@@ -130,7 +130,7 @@ namespace BelleRo.NX.Logic
 
                 switch (eventType)
                 {
-                    case ExperimentDatasetCollectionChangedEventType.CollectionChanged:
+                    case ExperimentDatasetCollectionChangedEventType.Reset:
                         // We just changed everything (and need to remove images and re-add
                         // everything.
 
@@ -164,7 +164,7 @@ namespace BelleRo.NX.Logic
                         RepresentativeThumbnailCollection.PopulateRepresentativeThumbnails(AvailableDatasetsList, _requestHint);
                         break;
 
-                    case ExperimentDatasetCollectionChangedEventType.DatasetAdded:
+                    case ExperimentDatasetCollectionChangedEventType.Add:
                         if (AvailableDatasetsList.Contains(changedDataset))
                             break;
 
@@ -174,7 +174,7 @@ namespace BelleRo.NX.Logic
 
                         break;
 
-                    case ExperimentDatasetCollectionChangedEventType.DatasetRemoved:
+                    case ExperimentDatasetCollectionChangedEventType.Remove:
                         if (!AvailableDatasetsList.Contains(changedDataset))
                             break;
 
@@ -199,17 +199,17 @@ namespace BelleRo.NX.Logic
             s_log.Debug("_HandleExperimentDatasetCollectionChanged called");
             switch(e.EventType)
             {
-                case ExperimentDatasetCollectionChangedEventType.DatasetAdded:
+                case ExperimentDatasetCollectionChangedEventType.Add:
                     AddDatasetMeasurementManager(e.Dataset);
                     break;
                 
-                case ExperimentDatasetCollectionChangedEventType.CollectionChanged:
+                case ExperimentDatasetCollectionChangedEventType.Reset:
                     var missingMeasurementManagers = from d in ActiveExperiment.Datasets where d.MeasurementManager == null select d;
                     foreach (var d in missingMeasurementManagers)
                         AddDatasetMeasurementManager(d);
                     break;
 
-                case ExperimentDatasetCollectionChangedEventType.DatasetRemoved:
+                case ExperimentDatasetCollectionChangedEventType.Remove:
                     _RemoveDatasetMeasurementManager(e.Dataset);
                     break;
             }

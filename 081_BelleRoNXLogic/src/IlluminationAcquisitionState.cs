@@ -267,9 +267,9 @@ namespace BelleRo.NX.Logic
         /// <param name="illuminationSetting">The illumination setting.</param>
         private void _Initialize(IParameterBase illuminationSetting)
         {
-            this.Label = ValueParameter<string>.Create(this, _LabelID, UserStrings.IlluminationAcquisitionStateLabelDisplayName, UserStrings.IlluminationAcquisitionStateDescription, Facets.TransientParameter | Facets.Experiment, string.Empty);
-            this.IsSelected = ValueParameter<bool>.Create(this, _IsSelectedID, UserStrings.IlluminationAcquisitionStateIsSelectedDisplayName, UserStrings.IlluminationAcquisitionStateIsSelectedDescription, Facets.TransientParameter | Facets.Experiment, false);
-            this.StatusText = ValueParameter<string>.Create(this, _StatusTextID, UserStrings.IlluminationAcquisitionStateStatusTextDisplayName, UserStrings.IlluminationAcquisitionStateStatusTextDescription, Facets.TransientParameter | Facets.Experiment, string.Empty);
+            this.Label = ValueParameter<string>.Create(this, _LabelID, UserStrings.IlluminationAcquisitionStateLabelDisplayName, UserStrings.IlluminationAcquisitionStateDescription, Facets.DefaultFlags | Facets.Experiment, string.Empty);
+            this.IsSelected = ValueParameter<bool>.Create(this, _IsSelectedID, UserStrings.IlluminationAcquisitionStateIsSelectedDisplayName, UserStrings.IlluminationAcquisitionStateIsSelectedDescription, Facets.DefaultFlags | Facets.Experiment, false);
+            this.StatusText = ValueParameter<string>.Create(this, _StatusTextID, UserStrings.IlluminationAcquisitionStateStatusTextDisplayName, UserStrings.IlluminationAcquisitionStateStatusTextDescription, Facets.DefaultFlags | Facets.Experiment, string.Empty);
 
             // The following lines subscribe to the facets changes done on these parameters to refresh the Status text
             this.StatusText.AddDependencyOn(ApplicationLogic.Acquisition.Binning, this._HandleBinningChanged);

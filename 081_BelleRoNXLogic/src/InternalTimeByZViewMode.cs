@@ -75,11 +75,11 @@ namespace BelleRo.NX.Logic
 			DoesTimeStepChangeCollection = false;
 			DoesZStepChangeCollection = false;
 			DoesStageStepChangeCollection = true;
-			this.AddValueChangeHandler( GridXSize, ChangeMode.Push, () =>
+			this.AddValueChangeHandler( GridXSize, ChangeMode.DatasetPlanes, () =>
 			{
 				GridXSize.SetValue( Dataset != null ? Dataset.NumberOfTimeSteps : 0 );
 			} );
-			this.AddValueChangeHandler( GridYSize, ChangeMode.Push, () =>
+			this.AddValueChangeHandler( GridYSize, ChangeMode.DatasetPlanes, () =>
 			{
 				GridYSize.SetValue( Dataset != null ? Dataset.NumberOfZSteps : 0 );
 			} );
@@ -90,12 +90,12 @@ namespace BelleRo.NX.Logic
 				GridSettings.DisplayedColumns.SetIsModifiable( true );
 				GridSettings.DisplayedRows.SetIsModifiable( true );
 
-				this.AddValueChangeHandler( WindowXSize, ChangeMode.Exclusive, () =>
+				this.AddValueChangeHandler( WindowXSize, ChangeMode.Value, () =>
 				{
 					WindowXSize.SetValue( GridSettings != null ? GridSettings.DisplayedColumns.GetValue() : 0 );
 				},
 				GridSettings.DisplayedColumns );
-				this.AddValueChangeHandler( WindowYSize, ChangeMode.Exclusive, () =>
+				this.AddValueChangeHandler( WindowYSize, ChangeMode.Value, () =>
 				 {
 					 WindowYSize.SetValue( GridSettings != null ? GridSettings.DisplayedRows.GetValue() : 0 );
 				 },
@@ -110,17 +110,17 @@ namespace BelleRo.NX.Logic
 				WindowXSize.SetValue( 1 );
 				WindowYSize.SetValue( 1 );
 			}
-            this.AddValueChangeHandler(WindowXOffset, ChangeMode.Exclusive, () =>
+            this.AddValueChangeHandler(WindowXOffset, ChangeMode.Value, () =>
             {
                 WindowXOffset.SetValue(FirstTimePositionInWindow.GetValue());
             },
                  FirstTimePositionInWindow);
-            this.AddValueChangeHandler(WindowYOffset, ChangeMode.Exclusive, () =>
+            this.AddValueChangeHandler(WindowYOffset, ChangeMode.Value, () =>
             {
                 WindowYOffset.SetValue(FirstZPositionInWindow.GetValue());
             },
                  FirstZPositionInWindow);
-			this.AddValueChangeHandler( RepresentativeItemGridXPosition, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( RepresentativeItemGridXPosition, ChangeMode.Value,
 				 () =>
 				 {
 					 int lastTimePositionInWindow = _GetLastTimePositionInWindow();
@@ -134,7 +134,7 @@ namespace BelleRo.NX.Logic
 				 GridXSize,
 				 MaxFirstTimePositionInWindow );
 
-			this.AddValueChangeHandler( RepresentativeItemGridYPosition, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( RepresentativeItemGridYPosition, ChangeMode.Value,
 				 () =>
 				 {
 					 int lastZPositionInWindow = _GetLastZPositionInWindow();
@@ -146,7 +146,7 @@ namespace BelleRo.NX.Logic
 				 GridYSize,
 				 MaxFirstZPositionInWindow );
 
-			this.AddValueChangeHandler( FirstZPositionInWindow, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( FirstZPositionInWindow, ChangeMode.Value,
 				 () =>
 				 {
 					 FirstZPositionInWindow.SetValue( _GetFirstZPositionInWindow() );
@@ -154,7 +154,7 @@ namespace BelleRo.NX.Logic
 				 GridSettings.CurrentZStep,
 				 MaxFirstZPositionInWindow );
 
-			this.AddValueChangeHandler( LastZPositionInWindow, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( LastZPositionInWindow, ChangeMode.Value,
 				 () =>
 				 {
 					 LastZPositionInWindow.SetValue( _GetLastZPositionInWindow() );
@@ -164,11 +164,11 @@ namespace BelleRo.NX.Logic
 				 GridYSize );
 
 			ZColumnScrollUnit.SetValue(1);
-			this.AddValueChangeHandler( ZWindowScrollUnit, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( ZWindowScrollUnit, ChangeMode.Value, () =>
 			{
 				ZWindowScrollUnit.SetValue( WindowYSize.GetValue() );
 			}, WindowYSize );
-			this.AddValueChangeHandler( MaxFirstZPositionInWindow, ChangeMode.AfterPush, () =>
+			this.AddValueChangeHandler( MaxFirstZPositionInWindow, ChangeMode.ValueAndDatasetPlanes, () =>
 			{
 				// Highest first z row that still fills the window. With 10 z steps and a window of
 				// 3 it is 7, and it is 0 when the window is taller than the stack.

@@ -63,14 +63,14 @@ namespace BelleRo.NX.Logic
                 _MaximumMemoryUsageAlgorithmID,
                 UserStrings.MaximumMemoryUsageAlgorithmDisplayName,
                 UserStrings.MaximumMemoryUsageAlgorithmDescription,
-                Facets.All & ~Facets.ValueChanged,
+                Facets.All & ~Facets.Value,
                 (int)_MaximumMemoryUsageAlgorithmDefault);
 
             this.CacheMaximumMemoryUsageLimitMB = ValueParameter<int>.Create(this,
                 _CacheMaximumMemoryUsageLimitMBid,
                 UserStrings.CacheMaximumMemoryUsageLimitTitle,
                 UserStrings.CacheMaximumMemoryUsageLimitDescription,
-                Facets.All & ~Facets.ValueChanged,
+                Facets.All & ~Facets.Value,
                 100,
                 new FixedLimitInt(_MaximumMemoryUsageLimitMBLowerBound, _MaximumMemoryUsageLimitMBUpperBound));
 
@@ -78,7 +78,7 @@ namespace BelleRo.NX.Logic
                 _DisplayMaximumMemoryUsageLimitMBid,
                 UserStrings.DisplayMaximumMemoryUsageLimitTitle,
                 UserStrings.DisplayMaximumMemoryUsageLimitDescription,
-                Facets.All & ~Facets.ValueChanged,
+                Facets.All & ~Facets.Value,
                 100,
                 new FixedLimitInt(_MaximumMemoryUsageLimitMBLowerBound, _MaximumMemoryUsageLimitMBUpperBound));
 
@@ -88,7 +88,7 @@ namespace BelleRo.NX.Logic
                 _PercentOfMemoryAllocatedToCacheID,
                 string.Empty,
                 string.Empty,
-                Facets.All & ~Facets.ValueChanged,
+                Facets.All & ~Facets.Value,
                 _DefaultPercentOfMemoryAllocatedToCache,
                 new FixedLimitInt(0, 100));
 
@@ -96,7 +96,7 @@ namespace BelleRo.NX.Logic
             // both limits. The call that follows applies the default algorithm straight away, so
             // the limits do not stay at their initial 100 MB.
             CacheMaximumMemoryUsageLimitMB.AddDependencyOn(MaximumMemoryUsageAlgorithm, _HandleCacheMaxSizeAlgorithmChanged);
-            _HandleCacheMaxSizeAlgorithmChanged(Facets.ValueChanged);
+            _HandleCacheMaxSizeAlgorithmChanged(Facets.Value);
         }
 
         /// <summary>
@@ -105,14 +105,14 @@ namespace BelleRo.NX.Logic
         /// </summary>
         public void RefreshAlgorithmValues()
         {
-            _HandleCacheMaxSizeAlgorithmChanged(Facets.ValueChanged);
+            _HandleCacheMaxSizeAlgorithmChanged(Facets.Value);
         }
 
         private void _HandleCacheMaxSizeAlgorithmChanged(Facets facet)
         {
             // Only a value change recomputes the limits; other facet notifications from the
             // dependency are ignored.
-            if (facet == Facets.ValueChanged)
+            if (facet == Facets.Value)
             {
                 switch (MaximumMemoryUsageAlgorithm.GetValueAsEnum())
                 {

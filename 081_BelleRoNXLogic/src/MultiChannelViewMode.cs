@@ -23,14 +23,14 @@ namespace BelleRo.NX.Logic
 			DoesZStepChangeCollection = true;
 			DoesStageStepChangeCollection = true;
 
-			this.AddValueChangeHandler( GridXSize, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( GridXSize, ChangeMode.Value, () =>
 			{
 				int displayedRows = GridSettings.DisplayedRows.GetValue();
 				if (displayedRows > 0)
 					GridXSize.SetValue((int)Math.Ceiling((double)GridSettings.DisplayedChannelCount.GetValue() / displayedRows));
 			},
  GridSettings.DisplayedRows, GridSettings.DisplayedChannelCount );
-			this.AddValueChangeHandler( GridYSize, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( GridYSize, ChangeMode.Value, () =>
 			{
                 // There are never more rows than channels. With 2 channels and 4 rows, only 2 rows
                 // are used.
@@ -38,19 +38,19 @@ namespace BelleRo.NX.Logic
 			}, GridSettings.DisplayedRows,
 	GridSettings.DisplayedChannelCount );
 
-			this.AddValueChangeHandler( WindowXSize, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( WindowXSize, ChangeMode.Value, () =>
 			{
 				WindowXSize.SetValue( GridXSize.GetValue() );
 			},
 GridXSize );
-			this.AddValueChangeHandler( WindowYSize, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( WindowYSize, ChangeMode.Value, () =>
 			 {
                  WindowYSize.SetValue(GridSettings != null ? GridSettings.DisplayedRows.GetValue() : 0);
 			}, GridSettings.DisplayedRows );
 			// The whole channel block is always visible, so neither axis scrolls.
 			WindowXOffset.SetValue( 0 );
 			WindowYOffset.SetValue( 0 );
-			this.AddValueChangeHandler( RepresentativeItemGridXPosition, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( RepresentativeItemGridXPosition, ChangeMode.Value,
 				 () =>
 				 {
 					 int index = Math.Max(0, GridSettings.DisplayedChannelCount.GetValue() / 2 - 1);
@@ -69,7 +69,7 @@ GridXSize );
 				 WindowXSize,
 				 GridSettings.DisplayedChannelCount );
 
-			this.AddValueChangeHandler( RepresentativeItemGridYPosition, ChangeMode.Exclusive,
+			this.AddValueChangeHandler( RepresentativeItemGridYPosition, ChangeMode.Value,
 				 () =>
 				 {
 					 int index = Math.Max(0, GridSettings.DisplayedChannelCount.GetValue() / 2 - 1);
@@ -86,16 +86,16 @@ GridXSize );
 
 			ConfigureStandardZHandlers();
 
-			this.AddValueChangeHandler( FirstTimePositionInWindow, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( FirstTimePositionInWindow, ChangeMode.Value, () =>
 			{
                 FirstTimePositionInWindow.SetValue(GridSettings != null ? Math.Min(LimitedTimeStep, MaxFirstTimePositionInWindow.GetValue()) : 0);
 			},  GridSettings.CurrentTimeStep, MaxFirstTimePositionInWindow );
-			this.AddValueChangeHandler( MaxFirstTimePositionInWindow, ChangeMode.Push, () =>
+			this.AddValueChangeHandler( MaxFirstTimePositionInWindow, ChangeMode.DatasetPlanes, () =>
 			{
 				MaxFirstTimePositionInWindow.SetValue( Dataset != null ? Dataset.NumberOfTimeSteps - 1 : 0 );
 			} );
 
-			this.AddValueChangeHandler( LastTimePositionInWindow, ChangeMode.Exclusive, () =>
+			this.AddValueChangeHandler( LastTimePositionInWindow, ChangeMode.Value, () =>
 			{
 				// Only one time point is shown, so the last visible time position is the current
 				// step.

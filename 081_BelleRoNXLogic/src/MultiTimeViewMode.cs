@@ -30,7 +30,7 @@ namespace BelleRo.NX.Logic
             // The 'do after change' handlers are invoked when the dependencies of the parameter change. 
             this.AddValueChangeHandler(
                       this.GridXSize,
-                      ChangeMode.DoAfterChangeOrSourceChange,
+                      ChangeMode.ValueAndDatasetPlanes,
                       () =>
                       {
                           int displayedRows = this.GridSettings.DisplayedRows.GetValue();
@@ -46,7 +46,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                       this.GridYSize,
-                      ChangeMode.DoAfterChangeOrSourceChange,
+                      ChangeMode.ValueAndDatasetPlanes,
                       () =>
                       {
                           // Rows are capped at the time step count, so 2 time steps with 5
@@ -62,13 +62,13 @@ namespace BelleRo.NX.Logic
             // DisplayedRows setting.
             this.AddValueChangeHandler(
                       this.WindowXSize,
-                      ChangeMode.DoAfterChange,
+                      ChangeMode.Value,
                       () => { this.WindowXSize.SetValue(this.GridSettings != null ? this.GridSettings.DisplayedColumns.GetValue() : 0); },
                       this.GridSettings.DisplayedColumns);
 
             this.AddValueChangeHandler(
                       this.WindowYSize,
-                      ChangeMode.DoAfterChange,
+                      ChangeMode.Value,
                       () => { this.WindowYSize.SetValue(this.GridSettings != null ? this.GridSettings.DisplayedRows.GetValue() : 0); },
                       this.GridSettings.DisplayedRows);
 
@@ -78,7 +78,7 @@ namespace BelleRo.NX.Logic
             // DisplayedRows value gives the first column of the window.
             this.AddValueChangeHandler(
                       this.WindowXOffset,
-                      ChangeMode.DoAfterChange,
+                      ChangeMode.Value,
                       () =>
                       {
                           // Integer division converts a time index into its column, e.g. step 7
@@ -95,7 +95,7 @@ namespace BelleRo.NX.Logic
             // plate statistics for the Run chart and results table.
             this.AddValueChangeHandler(
                       this.RepresentativeItemGridXPosition,
-                      ChangeMode.DoAfterChange,
+                      ChangeMode.Value,
                       () =>
                       {
                           // Half the span of visible time indices, measured from the first visible
@@ -112,7 +112,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                       this.RepresentativeItemGridYPosition,
-                      ChangeMode.DoAfterChange,
+                      ChangeMode.Value,
                       () =>
                       {
                           int middleTimePosition = (this._GetLastTimePositionInWindow() - this._GetFirstTimePositionInWindow()) / 2;
@@ -130,7 +130,7 @@ namespace BelleRo.NX.Logic
             // The first time position value is the (zero-based) time step shown in the first cell of the window.
             this.AddValueChangeHandler(
                   this.FirstTimePositionInWindow,
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () =>
                   {
                       // Posted through BeginInvoke so that it runs after the current change pass
@@ -146,7 +146,7 @@ namespace BelleRo.NX.Logic
             // the displayed rows or columns change.
             this.AddValueChangeHandler(
                   this.MaxFirstTimePositionInWindow,
-                  ChangeMode.DoAfterChangeOrSourceChange,
+                  ChangeMode.ValueAndDatasetPlanes,
                   () =>
                   {
                       int gridRows = this.GridSettings.DisplayedRows.GetValue();
@@ -178,7 +178,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.LastTimePositionInWindow,
-                  ChangeMode.DoAfterChangeOrSourceChange,
+                  ChangeMode.ValueAndDatasetPlanes,
                   () =>
                   {
                       // Deferred for the same reason as the first position: the last index depends
@@ -192,7 +192,7 @@ namespace BelleRo.NX.Logic
             
             this.AddValueChangeHandler(
                   this.TimeColumnScrollUnit, 
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () =>
                   {
                       // One column scroll moves by a full column, meaning DisplayedRows time
@@ -203,7 +203,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.TimeWindowScrollUnit,
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () =>
                   {
                       // One window scroll moves by a whole visible page of cells.

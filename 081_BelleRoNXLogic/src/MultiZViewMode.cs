@@ -28,7 +28,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.GridXSize, 
-                  ChangeMode.DoAfterChangeOrSourceChange,
+                  ChangeMode.ValueAndDatasetPlanes,
                   () =>
                   {
                       if (this.GridSettings != null && this.Dataset != null)
@@ -42,7 +42,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.GridYSize, 
-                  ChangeMode.DoAfterChangeOrSourceChange,
+                  ChangeMode.ValueAndDatasetPlanes,
                   () =>
                   {
                       if( this.Dataset != null && this.GridSettings != null)
@@ -62,13 +62,13 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.WindowXSize, 
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () => { this.WindowXSize.SetValue(this.GridSettings != null ? this.GridSettings.DisplayedColumns.GetValue() : 0); },
                   this.GridSettings.DisplayedColumns);
 
             this.AddValueChangeHandler(
                   this.WindowYSize, 
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () => { this.WindowYSize.SetValue(this.GridSettings != null ? this.GridSettings.DisplayedRows.GetValue() : 0); },
                   this.GridSettings.DisplayedRows);
 
@@ -77,7 +77,7 @@ namespace BelleRo.NX.Logic
             
             this.AddValueChangeHandler(
                  this.WindowYOffset,
-                 ChangeMode.DoAfterChange,
+                 ChangeMode.Value,
                  () =>
                  {
                      // Integer division turns a Z index into its row, e.g. Z 9 with 4 columns
@@ -91,7 +91,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                  this.RepresentativeItemGridXPosition,
-                 ChangeMode.DoAfterChange,
+                 ChangeMode.Value,
                  () =>
                  {
                      int middleZ = (this._GetLastZPositionInWindow() - this._GetFirstZPositionInWindow()) / 2;
@@ -105,7 +105,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.RepresentativeItemGridYPosition,
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () =>
                   {
                       int middleTimeStep = (this._GetLastTimePositionInWindow() - this._GetFirstTimePositionInWindow()) / 2;
@@ -120,7 +120,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                  this.FirstZPositionInWindow,
-                 ChangeMode.DoAfterChange,
+                 ChangeMode.Value,
                  () =>
                  {
                      // Deferred with BeginInvoke so that it reads WindowYOffset and WindowXSize
@@ -133,7 +133,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                  this.LastZPositionInWindow,
-                 ChangeMode.DoAfterChangeOrSourceChange,
+                 ChangeMode.ValueAndDatasetPlanes,
                  () =>
                  {
                      Action action = this._UpdateLastZPositionInWindow;
@@ -145,7 +145,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.MaxFirstZPositionInWindow,
-                  ChangeMode.DoAfterChangeOrSourceChange,
+                  ChangeMode.ValueAndDatasetPlanes,
                   () =>
                   {
                       // Unlike the later lines, this reads Dataset and GridSettings before any
@@ -178,7 +178,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.ZColumnScrollUnit,
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () =>
                   {
                       // One scroll step moves by a full row, meaning WindowXSize Z planes.
@@ -188,7 +188,7 @@ namespace BelleRo.NX.Logic
 
             this.AddValueChangeHandler(
                   this.ZWindowScrollUnit,
-                  ChangeMode.DoAfterChange,
+                  ChangeMode.Value,
                   () =>
                   {
                       this.ZWindowScrollUnit.SetValue(this.WindowXSize.GetValue() * this.WindowYSize.GetValue());
@@ -200,7 +200,7 @@ namespace BelleRo.NX.Logic
             // step, capped at the maximum.
             this.AddValueChangeHandler(
                  this.FirstTimePositionInWindow,
-                 ChangeMode.DoAfterChange,
+                 ChangeMode.Value,
                  () => { this.FirstTimePositionInWindow.SetValue(this._GetFirstTimePositionInWindow()); },
                  this.GridSettings.CurrentTimeStep, 
                  this.MaxFirstTimePositionInWindow);
@@ -210,12 +210,12 @@ namespace BelleRo.NX.Logic
             // the MaxFirstTimePosition is calculated.
             this.AddValueChangeHandler(
                 this.MaxFirstTimePositionInWindow,
-                ChangeMode.DoAfterSourceChange, () => { this.MaxFirstTimePositionInWindow.SetValue(this.Dataset != null ? this.Dataset.NumberOfTimeSteps - 1 : 0); });
+                ChangeMode.DatasetPlanes, () => { this.MaxFirstTimePositionInWindow.SetValue(this.Dataset != null ? this.Dataset.NumberOfTimeSteps - 1 : 0); });
 
             // The last time position is always the current, limited time step.
             this.AddValueChangeHandler(
                  this.LastTimePositionInWindow,
-                 ChangeMode.DoAfterChange,
+                 ChangeMode.Value,
                  () => { this.LastTimePositionInWindow.SetValue(this._GetLastTimePositionInWindow()); },
                  this.GridSettings.CurrentTimeStep);
             

@@ -50,7 +50,7 @@ namespace BelleRo.NX.Logic
 
             // Set to not modifiable while a job runs and back when it ends, so a bound control can
             // block a second export.
-            PowerPointExporterEnabled = StateAccessParameter.Create(null, PowerPointExporterEnabledID, Facets.Hidden);
+            PowerPointExporterEnabled = StateAccessParameter.Create(null, PowerPointExporterEnabledID, Facets.Invisible);
         }
 
         public void Initialize(IPowerPointDataExporter dataExporter)

@@ -110,7 +110,7 @@ namespace BelleRo.NX.Logic
                     TimeStepId,
                     UserStrings.SourcesStepTimePointLabel,
                     UserStrings.SourcesStepTimePointDescription,
-                    Facets.DefaultFacets,
+                    Facets.DefaultFlags,
                     timeStep,
                     new FixedLimitInt(0, maxTimeStep));
 
@@ -119,7 +119,7 @@ namespace BelleRo.NX.Logic
                     StageStepId,
                     UserStrings.SourcesStepStagePositionLabel,
                     UserStrings.SourcesStepStagePositionDescription,
-                    Facets.DefaultFacets,
+                    Facets.DefaultFlags,
                     stageStep,
                     new FixedLimitInt(0, maxStageStep));
 
@@ -130,7 +130,7 @@ namespace BelleRo.NX.Logic
                     ZStepId,
                     UserStrings.SourcesStepZStepLabel,
                     UserStrings.SourcesStepZStepDescription,
-                    Facets.DefaultFacets,
+                    Facets.DefaultFlags,
                     zStep,
                     new FixedLimitInt(0, maxZStep));
             }

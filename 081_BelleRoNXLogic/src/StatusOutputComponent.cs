@@ -126,7 +126,7 @@ namespace BelleRo.NX.Logic
         {
             // The default log file sits in the user's temp folder under the status output
             // manager's default file name.
-            StatusLogFileName = PathParameter.CreatePathParameter(this, "StatusLogFilename", UserStrings.LogFileNameDisplayName, UserStrings.LogFileNameDescription, SystemPath.Combine(SystemPath.GetTempPath(), StatusOutputManager.DefaultLogFileName), PathType.File);
+            StatusLogFileName = PathParameter.CreatePathParameter(this, "StatusLogFilename", UserStrings.LogFileNameDisplayName, UserStrings.LogFileNameDescription, SystemPath.Combine(SystemPath.GetTempPath(), StatusOutputManager.DefaultLogFileName), PathType.FileOpen);
             // Only the file name is explicitly marked persistent here; the other parameters rely
             // on DefaultFacets.
             StatusLogFileName.SetIsPersistent(true);
@@ -137,7 +137,7 @@ namespace BelleRo.NX.Logic
                 "MinimumLoggingThresholdLevel",
                 UserStrings.ThresholdDisplayName,
                 UserStrings.ThresholdDescription,
-                Facets.DefaultFacets,
+                Facets.DefaultFlags,
                 _DefaultThreshold,
                 new FixedLimitInt(0, 4));
             // The size is set in megabytes, from 0.01 to 1000, with a default of 10.
@@ -146,7 +146,7 @@ namespace BelleRo.NX.Logic
                 "MaximumFileSizeMB",
                 UserStrings.FileMaximumSizeDisplayName,
                 UserStrings.FileMaximumSizeDescription,
-                Facets.DefaultFacets,
+                Facets.DefaultFlags,
                 _DefaultFileMaximumSizeMB,
                 new FixedLimitDouble(_MinimumFileSizeMB, _MaximumFileSizeMB));
 
@@ -155,7 +155,7 @@ namespace BelleRo.NX.Logic
                 "EnableDebugOutput",
                 UserStrings.EnableDebugOutputDisplayName,
                 UserStrings.EnableDebugOutputDescription,
-                Facets.DefaultFacets,
+                Facets.DefaultFlags,
                 false,
                 null);
         }

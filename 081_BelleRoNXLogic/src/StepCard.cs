@@ -214,7 +214,7 @@ namespace BelleRo.NX.Logic
                     IsInputImageDataStale = true;    
                     CustomAnalysis.PropagateInputChanges(StepNumber.GetValue());
                     CreateOrRefreshStepDataset(false);
-                    CustomAnalysis.SetRefreshVisibility(Facets.AnalysisImageData);        
+                    CustomAnalysis.SetRefreshVisibility(Facets.Value);        
                 }
             }
         }
@@ -759,7 +759,7 @@ namespace BelleRo.NX.Logic
 
                 neededDataMonitor.LoadRequestedData();
 
-                CustomAnalysis.SetRefreshVisibility(Facets.AnalysisImageData);
+                CustomAnalysis.SetRefreshVisibility(Facets.Value);
             }
         }
 

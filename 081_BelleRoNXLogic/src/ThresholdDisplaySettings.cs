@@ -24,7 +24,7 @@ namespace BelleRo.NX.Logic
                 "Transparency",
                 UserStrings.ThresholdTransparencyDisplayName,
                 UserStrings.ThresholdTransparencyDescription,
-                Facets.Mutable | Facets.Operational,
+                Facets.DefaultFlags | Facets.Operational,
                 0,
                 new FixedLimitDouble(0, 100));
 

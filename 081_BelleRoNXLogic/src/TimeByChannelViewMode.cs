@@ -26,25 +26,25 @@ namespace BelleRo.NX.Logic
             DoesZStepChangeCollection     = true;
             DoesStageStepChangeCollection = true;
             // Grid width is the number of time steps, or 0 with no dataset.
-            AddValueChangeHandler( GridXSize, ChangeMode.Status, () => GridXSize.SetValue( ( Dataset == null ) ? 0 : Dataset.NumberOfTimeSteps ) );
+            AddValueChangeHandler( GridXSize, ChangeMode.DatasetPlanes, () => GridXSize.SetValue( ( Dataset == null ) ? 0 : Dataset.NumberOfTimeSteps ) );
 
             AddValueChangeHandler
-            (  GridYSize, ChangeMode.Init, () => GridYSize.SetValue(GridSettings.DisplayedChannelCount.GetValue())
+            (  GridYSize, ChangeMode.Value, () => GridYSize.SetValue(GridSettings.DisplayedChannelCount.GetValue())
             ,  GridSettings.DisplayedChannelCount
             );
 
             AddValueChangeHandler
-            (  WindowXSize, ChangeMode.Init, () => WindowXSize.SetValue( GridSettings.DisplayedColumns.GetValue() )
+            (  WindowXSize, ChangeMode.Value, () => WindowXSize.SetValue( GridSettings.DisplayedColumns.GetValue() )
             ,  GridSettings.DisplayedColumns
             );
 
             AddValueChangeHandler
-            (  WindowYSize, ChangeMode.Init, () => WindowYSize.SetValue(GridYSize.GetValue())
+            (  WindowYSize, ChangeMode.Value, () => WindowYSize.SetValue(GridYSize.GetValue())
             ,  GridYSize
             );
 
             AddValueChangeHandler
-            (  WindowXOffset, ChangeMode.Init, () => WindowXOffset.SetValue(FirstTimePositionInWindow.GetValue())
+            (  WindowXOffset, ChangeMode.Value, () => WindowXOffset.SetValue(FirstTimePositionInWindow.GetValue())
             ,  FirstTimePositionInWindow
             );
 
@@ -53,7 +53,7 @@ namespace BelleRo.NX.Logic
             // Picks the middle column of the visible time window, for example window 3..9 gives 3
             // + 6 / 2 = 6.
             AddValueChangeHandler
-            (  RepresentativeItemGridXPosition, ChangeMode.Init, () => RepresentativeItemGridXPosition.SetValue
+            (  RepresentativeItemGridXPosition, ChangeMode.Value, () => RepresentativeItemGridXPosition.SetValue
                (  _GetFirstTimePositionInWindow() + (_GetLastTimePositionInWindow() - _GetFirstTimePositionInWindow()) / 2
                )
             ,  GridSettings.CurrentTimeStep
@@ -65,7 +65,7 @@ namespace BelleRo.NX.Logic
             // Picks a row just above the middle channel, for example 4 channels gives row 1; 1
             // channel gives max(0, -1) = 0.
             AddValueChangeHandler
-            (  RepresentativeItemGridYPosition, ChangeMode.Init, () => RepresentativeItemGridYPosition.SetValue
+            (  RepresentativeItemGridYPosition, ChangeMode.Value, () => RepresentativeItemGridYPosition.SetValue
                (  System.Math.Max( 0, ( GridSettings.DisplayedChannelCount.GetValue() / 2 ) - 1 )
                )
             ,  GridSettings.DisplayedChannelCount
@@ -73,7 +73,7 @@ namespace BelleRo.NX.Logic
 
             // Clamps the current Z step so it never exceeds the last valid Z index.
             AddValueChangeHandler
-            (  FirstZPositionInWindow, ChangeMode.Init
+            (  FirstZPositionInWindow, ChangeMode.Value
             ,  () => FirstZPositionInWindow.SetValue( ( GridSettings == null ) ? 0 : System.Math.Min( LimitedZStep, MaxFirstZPositionInWindow.GetValue() ) )
             ,  GridSettings.CurrentZStep
             ,  MaxFirstZPositionInWindow
@@ -81,7 +81,7 @@ namespace BelleRo.NX.Logic
 
             // Only one focus plane is shown at a time, so the Z window spans a single step.
             AddValueChangeHandler
-            (  LastZPositionInWindow, ChangeMode.Init, () => LastZPositionInWindow.SetValue(FirstZPositionInWindow.GetValue())
+            (  LastZPositionInWindow, ChangeMode.Value, () => LastZPositionInWindow.SetValue(FirstZPositionInWindow.GetValue())
             ,  FirstZPositionInWindow
             );
 
@@ -89,7 +89,7 @@ namespace BelleRo.NX.Logic
             ZWindowScrollUnit.SetValue( 1 );
             // Last valid Z index; a dataset with zero Z steps gives -1 here.
             AddValueChangeHandler
-            (  MaxFirstZPositionInWindow, ChangeMode.Status
+            (  MaxFirstZPositionInWindow, ChangeMode.DatasetPlanes
             ,  () => MaxFirstZPositionInWindow.SetValue( ( Dataset == null ) ? 0 : Dataset.NumberOfZSteps - 1 )
             );
 

@@ -27,12 +27,7 @@ namespace BelleRo.NX.Logic
             DatasetPlanes,
 
             [SuppressMessage("Microsoft.Naming", "CA1702:CompoundWordsShouldBeCasedCorrectly", MessageId = "Dataset")]
-            ValueAndDatasetPlanes,
-
-            // Other names the view modes use for the same three kinds.
-            Exclusive = Value, Init = Value, DoAfterChange = Value,
-            Push = DatasetPlanes, Status = DatasetPlanes, DoAfterSourceChange = DatasetPlanes,
-            AfterPush = ValueAndDatasetPlanes, DoAfterChangeOrSourceChange = ValueAndDatasetPlanes
+            ValueAndDatasetPlanes
         }
 
         public ValueParameter<int> GridXSize { get; private set; }

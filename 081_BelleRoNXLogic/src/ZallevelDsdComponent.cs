@@ -87,8 +87,8 @@ namespace BelleRo.NX.Logic
             _UpdateCalibrationStateText();
 
             BackgroundCorrectionIlluminationSettingName = 
-                ValueParameter<String>.Create(this, "BackgroundCorrectionIlluminationSettingName", string.Empty, string.Empty, Facets.Persist | Facets.Optional, "< None >");
-            _CalibrationIlluminationSettingName = ValueParameter<String>.Create(this, "CalibrationIlluminationSettingName", string.Empty, string.Empty, Facets.Persist | Facets.Optional, "< None >");
+                ValueParameter<String>.Create(this, "BackgroundCorrectionIlluminationSettingName", string.Empty, string.Empty, Facets.Persistent | Facets.Optional, "< None >");
+            _CalibrationIlluminationSettingName = ValueParameter<String>.Create(this, "CalibrationIlluminationSettingName", string.Empty, string.Empty, Facets.Persistent | Facets.Optional, "< None >");
 
             // Loads the persisted illumination setting names, so it must come after those
             // parameters are created.
@@ -583,8 +583,8 @@ namespace BelleRo.NX.Logic
 
             CalibrationStatus = ValueParameter<CalibrationState>.Create(this, "CalibrationStatus", string.Empty, string.Empty, CalibrationState.Unknown);
             CalibrationStatusText = ValueParameter<string>.Create(this, "CalibrationStatusText", string.Empty, string.Empty, string.Empty);
-            IsInChangeFilterMode = ValueParameter<bool>.Create(this, "IsInChangeFilterMode", string.Empty, string.Empty, Facets.Persist, false);
-            BackgroundCorrectionIlluminationSettingName = ValueParameter<String>.Create(this, "BackgroundCorrectionIlluminationSettingName", string.Empty, string.Empty, Facets.Persist, "< None >");
+            IsInChangeFilterMode = ValueParameter<bool>.Create(this, "IsInChangeFilterMode", string.Empty, string.Empty, Facets.Persistent, false);
+            BackgroundCorrectionIlluminationSettingName = ValueParameter<String>.Create(this, "BackgroundCorrectionIlluminationSettingName", string.Empty, string.Empty, Facets.Persistent, "< None >");
             // A single entry keeps the enum non-empty; its value is never used.
             ZallevelDsdFilterSet = DynamicEnumParameter.Create(null, "ZallevelDsdFilterSet", string.Empty, string.Empty, new List<string> { "placeholder" }, 0);
 

@@ -609,7 +609,7 @@ namespace BelleRo.NX.Logic
             // The default script path is the experiment load directory followed directly by the
             // default file name, with no separator added here.
             string initialValue = ApplicationLogic.ExperimentComponent.Settings.ExperimentLoadDirectoryPath.GetValue() + UserStrings.KeypadRunScriptScriptFileDefaultFileName;
-            ScriptFile = PathParameter.CreatePathParameter(this, KeypadRunScript._ScriptFileId, UserStrings.KeypadRunScriptScriptFileDisplayName, UserStrings.KeypadRunScriptScriptFileDescription, initialValue, PathType.File);
+            ScriptFile = PathParameter.CreatePathParameter(this, KeypadRunScript._ScriptFileId, UserStrings.KeypadRunScriptScriptFileDisplayName, UserStrings.KeypadRunScriptScriptFileDescription, initialValue, PathType.FileOpen);
             ScriptFile.DialogTitle = UserStrings.ScriptFileOpenDialogTitle;
             ScriptFile.BrowsingFilter = UserStrings.ScriptFileFilter;
             // This is persisted so a chosen script path is written out with the binding;

@@ -54,10 +54,10 @@ namespace BelleRo.NX.DataVisualizationControls
             _PreservedRenderSettings = CollectionParameter<ChannelRenderSettings>.Create(this, "PreservedRenderSettings", "Preserved Render Settings", "Preserved Render Settings");
             // Defaults to ManualBasedOnEntireRange. Each change is pushed to the channels through
             // _OnSetScalingMode.
-            SelectedScalingMode = FixedEnumParameter<ScalingMode>.Create(this, "SelectedScalingMode", "Mode", "mode", Facets.EditableInUi, (int) ScalingMode.ManualBasedOnEntireRange, _OnSetScalingMode);
+            SelectedScalingMode = FixedEnumParameter<ScalingMode>.Create(this, "SelectedScalingMode", "Mode", "mode", Facets.DefaultFlags, (int) ScalingMode.ManualBasedOnEntireRange, _OnSetScalingMode);
             SetScalingMode = CommandParameter.Create(this, "SetScalingMode", string.Empty, string.Empty, _SetScalingMode);
 
-            IsInSingleMode = ValueParameter<bool>.Create(this, _ToggleSingleParameterName, UserStrings.SingleModeDisplayName, UserStrings.SingleModeDescription, Facets.EditableInUi, false);
+            IsInSingleMode = ValueParameter<bool>.Create(this, _ToggleSingleParameterName, UserStrings.SingleModeDisplayName, UserStrings.SingleModeDescription, Facets.DefaultFlags, false);
         
             SetToSingleMode = CommandParameter.Create(this, "SetToSingle", "Set to single view", "Set the image grid view mode to single image", _SetToSingleMode);
 
@@ -69,14 +69,14 @@ namespace BelleRo.NX.DataVisualizationControls
             DisplayedChannelCount = ValueParameter<int>.Create(null, "DisplayedChannelCount", string.Empty,
                                                                string.Empty, 0);
             // Rows and columns start at 3 and are limited to at least 1.
-            DisplayedRows = ValueParameter<int>.Create(this, "DisplayedRows", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.EditableInUi, 3, new FixedLimitInt(1, int.MaxValue));
-            DisplayedColumns = ValueParameter<int>.Create(this, "DisplayedColumns", UserStrings.DisplayedColumnsDisplayName, UserStrings.DisplayedColumnsDescription, Facets.EditableInUi, 3, new FixedLimitInt(1, int.MaxValue));
+            DisplayedRows = ValueParameter<int>.Create(this, "DisplayedRows", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.DefaultFlags, 3, new FixedLimitInt(1, int.MaxValue));
+            DisplayedColumns = ValueParameter<int>.Create(this, "DisplayedColumns", UserStrings.DisplayedColumnsDisplayName, UserStrings.DisplayedColumnsDescription, Facets.DefaultFlags, 3, new FixedLimitInt(1, int.MaxValue));
 
             // Time, Z and stage indices are zero-based and limited to non-negative values.
-            CurrentTimeStep = ValueParameter<int>.Create(this, "CurrentTimeStep", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.EditableInUi, 0, new FixedLimitInt(0, int.MaxValue));
-            CurrentZStep = ValueParameter<int>.Create(this, "CurrentZStep", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.EditableInUi, 0, new FixedLimitInt(0, int.MaxValue));
-            CurrentStagePosition = ValueParameter<int>.Create(this, "CurrentStagePosition", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.EditableInUi, 0, new FixedLimitInt(0, int.MaxValue));
-            CurrentViewMode = FixedEnumParameter<DisplayViewMode>.Create(this, "ViewMode", UserStrings.ViewModeDisplayName, UserStrings.ViewModeDescription, Facets.EditableInUi, (int)DisplayViewMode.Blended);
+            CurrentTimeStep = ValueParameter<int>.Create(this, "CurrentTimeStep", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.DefaultFlags, 0, new FixedLimitInt(0, int.MaxValue));
+            CurrentZStep = ValueParameter<int>.Create(this, "CurrentZStep", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.DefaultFlags, 0, new FixedLimitInt(0, int.MaxValue));
+            CurrentStagePosition = ValueParameter<int>.Create(this, "CurrentStagePosition", UserStrings.DisplayedRowsDisplayName, UserStrings.DisplayedRowsDescription, Facets.DefaultFlags, 0, new FixedLimitInt(0, int.MaxValue));
+            CurrentViewMode = FixedEnumParameter<DisplayViewMode>.Create(this, "ViewMode", UserStrings.ViewModeDisplayName, UserStrings.ViewModeDescription, Facets.DefaultFlags, (int)DisplayViewMode.Blended);
             // Whenever the view mode value changes, single mode is switched off (see
             // _SetViewMode).
             IsInSingleMode.AddDependencyOn(CurrentViewMode, _SetViewMode);
@@ -166,7 +166,7 @@ namespace BelleRo.NX.DataVisualizationControls
             // Snapshots the current channel settings before the resize so that the channels that
             // still exist keep their values afterwards. With DisposeMissing, the snapshot shrinks
             // to match the current count.
-            _PreservedRenderSettings.CopyValuesFrom(RenderSettings, DestinationResizeMode.DisposeMissing);
+            _PreservedRenderSettings.CopyValuesFrom(RenderSettings, DestinationResizeMode.ExactSize);
             foreach (
                 ChannelRenderSettings renderSettings in RenderSettings
                 )
@@ -181,7 +181,7 @@ namespace BelleRo.NX.DataVisualizationControls
             // ExpandWhenNeeded copies the preserved values into the resized list. Going from 4 to
             // 2 channels keeps channels 0-1; going from 2 to 4 keeps 0-1, and the new channels 2-3
             // keep whatever Resize gave them.
-            RenderSettings.CopyValuesFrom(_PreservedRenderSettings, DestinationResizeMode.ExpandWhenNeeded);
+            RenderSettings.CopyValuesFrom(_PreservedRenderSettings, DestinationResizeMode.None);
             foreach (
                 ChannelRenderSettings renderSettings in RenderSettings
                 )

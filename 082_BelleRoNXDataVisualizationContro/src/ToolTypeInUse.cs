@@ -76,29 +76,16 @@ namespace BelleRo.NX.DataVisualizationControls
         /// <summary>
         /// Object drawing action of the find segmentation: draws an object and its border, like
         /// CreateObjectAndBorderRegion, but is a value of its own because callers tell it apart
-        /// from DrawObjectNonOverlapping and AutoDrawObject.
+        /// from that one and from CreateAutoRegion.
         /// </summary>
-        Find,
-
-        /// <summary>
-        /// Names the segmentation drawing controls use for the tools above; each has the value of
-        /// the tool it starts. They stay after Find, since a member without a value that followed
-        /// one of them would take that tool's value plus one.
-        /// </summary>
-        ManualDraw = CreateJoinRegion,
-        AutoDrawObject = CreateAutoRegion,
-        ManualNonObjectDraw = CreateCutRegion,
-        Erase = CreateEraseRegion,
-        DrawRoi = CreateRectangleRegion,
-        DrawObjectNonOverlapping = CreateObjectAndBorderRegion,
-        DrawObjectConfluentArea = CreateJoinRegion,
+        Find
     }
 
 
     /// <summary>
     /// Receives the grid item whose loading has finished. Members of RegionAction above take their
     /// numbers from position, so inserting one changes the value of every later member;
-    /// Find is the last positional one, the names after it are aliases.
+    /// Find is last.
     /// </summary>
     public delegate void LoadingCompleted(DVGridItem gridItem);
 

@@ -75,8 +75,8 @@ namespace SoftMaxPro.ReadersiD5
 
             // When both sides use monochromators there are no filter parameters to map, and
             // ReadModeTitle is left unchanged.
-            if (wavelengthSettings.UseEmissionFilter == WavelengthSource.MonoChromator &&
-                wavelengthSettings.UseExcitationFilter == WavelengthSource.MonoChromator)
+            if (wavelengthSettings.UseEmissionFilter == WavelengthSource.Mono &&
+                wavelengthSettings.UseExcitationFilter == WavelengthSource.Mono)
                 return;
 
             string[] excitationWavelengths = { wavelengthSettings.Excitation.ToString(), wavelengthSettings.Excitation2.ToString(), wavelengthSettings.Excitation3.ToString(), wavelengthSettings.Excitation4.ToString() };
@@ -245,7 +245,7 @@ namespace SoftMaxPro.ReadersiD5
             if (advancedWavelengthSelector == null)
                 return;
             if (sensitivitySettings.SupportsPolarizationSelection)
-                advancedWavelengthSelector.PolarizationPriority = sensitivitySettings.IsPolarizationHorizontalFix ? PolarizationFilm.Up : PolarizationFilm.Down;
+                advancedWavelengthSelector.PolarizationPriority = sensitivitySettings.IsPolarizationHorizontalFix ? PolarizationFilm.Horizontal : PolarizationFilm.Vertical;
         }
     }
 }

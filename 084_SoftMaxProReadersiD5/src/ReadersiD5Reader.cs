@@ -127,9 +127,9 @@ namespace SoftMaxPro.ReadersiD5
             bool up = false;
             foreach (var mf in fc.Filters)
             {
-                if (mf.PolFilm == PolarizationFilm.Up && mf.Name == "No Filter")
+                if (mf.PolFilm == PolarizationFilm.Horizontal && mf.Name == "No Filter")
                     up = true;
-                if (mf.PolFilm == PolarizationFilm.Down && mf.Name == "No Filter")
+                if (mf.PolFilm == PolarizationFilm.Vertical && mf.Name == "No Filter")
                     down = true;
             }
 
@@ -139,7 +139,7 @@ namespace SoftMaxPro.ReadersiD5
         {
             int nrOfWavelengthsToCheck = 1;
             string[] wavelengthsToCheck = null;
-            FilterMeasureTech ft = FilterMeasureTech.Fluo;
+            FilterMeasureTech ft = FilterMeasureTech.Fluorescence;
 
             ParadigmTuneLumiWavelengthSettings luminescenceSettings = settings.WavelengthSettings as ParadigmTuneLumiWavelengthSettings;
             if (luminescenceSettings != null)
@@ -148,7 +148,7 @@ namespace SoftMaxPro.ReadersiD5
                 if ((luminescenceSettings.UseEmissionFilter != WavelengthSource.Filter || excitation))
                     return true;
                 
-                ft = FilterMeasureTech.Luminiscence;
+                ft = FilterMeasureTech.Luminescence;
 
                 nrOfWavelengthsToCheck = luminescenceSettings.LuminescenceWavelengths.Count;
                 wavelengthsToCheck = new string[nrOfWavelengthsToCheck];
@@ -184,7 +184,7 @@ namespace SoftMaxPro.ReadersiD5
                 if(settings.ReadMode == ReadMode.FluorescencePolarization)
                     ft = FilterMeasureTech.TRFPolarization;
                 if (settings.ReadMode == ReadMode.Absorbance)
-                    ft = FilterMeasureTech.Absorption;
+                    ft = FilterMeasureTech.Absorbance;
             }
 
             // A null first entry counts as not installed; an empty luminescence wavelength list

@@ -169,7 +169,7 @@ namespace SoftMaxPro.ReadersiD5
 
         protected override int GetReaderVersion()
         {
-            return (int)Apex.Device.LmbVersion.Two;
+            return (int)Apex.Device.LmbVersion.P4;
         }
     }
 
@@ -181,7 +181,7 @@ namespace SoftMaxPro.ReadersiD5
             // Every version, known or not, resolves to the V2 model name.
             switch (lmbVersion)
             {
-                case Apex.Device.LmbVersion.Two:
+                case Apex.Device.LmbVersion.P4:
                 default:
                     return GimliV2ReaderModel.GetModelName();
             }

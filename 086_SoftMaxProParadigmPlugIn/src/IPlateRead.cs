@@ -16,15 +16,10 @@ namespace SoftMaxPro.ParadigmPlugIn
         Completed = 4,
         Initializing = 5,
         // Names the FilterMax plug-in (096) uses.
-        Error = Failed,
-        Busy = Started,
-        Stopped = Stopping,
         Aborted = 6,
         Computing = 7,
         Loading = 8,
-        Reading = 9,
-        // Names the LMB plug-in (075) uses.
-        ReadStarted = Started, ReadDone = Completed, ReadCompleted = Completed, ReadFinishedNormally = Completed, ReadError = Failed, ReadFinishedAbnormally = Failed, Invalid = Failed, StopInProgress = Stopping
+        Reading = 9
     }
 
     /// <summary>

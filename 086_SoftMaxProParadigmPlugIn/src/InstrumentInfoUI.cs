@@ -78,7 +78,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// </summary>
         private void ShowEmissionFilters()
         {
-            MeasFilter defaultFilter = new MeasFilter("", 0, null, FilterMeasureTech.Unknown, FilterType.Emission);
+            MeasFilter defaultFilter = new MeasFilter("", 0, null, FilterMeasureTech.None, FilterType.Emission);
 
             FilterCarrier f = mViewModel.ReaderModel.GetFilterCarrier(false, false);
             mViewModel.EmissionSlideVisible = Visibility.Visible;
@@ -98,7 +98,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// </summary>
         private void ShowExcitationFilters()
         {
-            MeasFilter defaultFilter = new MeasFilter("", 0, null, FilterMeasureTech.Unknown, FilterType.Excitation);
+            MeasFilter defaultFilter = new MeasFilter("", 0, null, FilterMeasureTech.None, FilterType.Excitation);
 
             FilterCarrier f = mViewModel.ReaderModel.GetFilterCarrier(true, true);
             mViewModel.ExcitationSlideVisible = Visibility.Visible;
@@ -130,7 +130,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 
             // The placeholder filters from ShowExcitationFilters and ShowEmissionFilters always
             // take this branch.
-            if (filter.ApplyTo == FilterMeasureTech.Unknown)
+            if (filter.ApplyTo == FilterMeasureTech.None)
             {
                 btn.Content = null;
                 btn.ToolTip = "Filter not installed";
@@ -166,8 +166,8 @@ namespace SoftMaxPro.ParadigmPlugIn
             string result = "";
             if ((filterMeasureTech & FilterMeasureTech.Absorbance) != 0) result += string.Format("{1}{0}", "ABS", result.Length == 0 ? "" : "/");
             if ((filterMeasureTech & FilterMeasureTech.Luminescence) != 0) result += string.Format("{1}{0}", "LUM", result.Length == 0 ? "" : "/");
-            if ((filterMeasureTech & FilterMeasureTech.FluorescencePolarization) != 0) result += string.Format("{1}{0}", "FP", result.Length == 0 ? "" : "/");
-            if ((filterMeasureTech & FilterMeasureTech.TimeResolvedFluorescence) != 0) result += string.Format("{1}{0}", "TRF", result.Length == 0 ? "" : "/");
+            if ((filterMeasureTech & FilterMeasureTech.Polarization) != 0) result += string.Format("{1}{0}", "FP", result.Length == 0 ? "" : "/");
+            if ((filterMeasureTech & FilterMeasureTech.TimeResolved) != 0) result += string.Format("{1}{0}", "TRF", result.Length == 0 ? "" : "/");
             if ((filterMeasureTech & FilterMeasureTech.Fluorescence) != 0) result += string.Format("{1}{0}", "FL", result.Length == 0 ? "" : "/");
             return result.Length == 0 ? "-" : result;
         }

@@ -149,7 +149,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _autoCalculationID,
                     UserStrings.BlobsSegmentationAutoCalculationDisplayName,
                     UserStrings.BlobsSegmentationAutoCalculationDescription,
-                    Facets.Serializable | Facets.Undoable,
+                    Facets.Persistent | Facets.DefaultFlags,
                     true);
 
                 // Zero is allowed as the lower limit, which becomes 0 pixels after conversion.
@@ -158,7 +158,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _minBlobWidthID,
                     UserStrings.FindBlobsMinWidthDisplayName,
                     UserStrings.FindBlobsMinWidthDescription, 
-                    Facets.Serializable | Facets.Undoable, 
+                    Facets.Persistent | Facets.DefaultFlags, 
                     5, 
                     new FixedLimitDouble(0, Double.MaxValue));
 
@@ -168,7 +168,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _maxBlobWidthID, 
                     UserStrings.FindBlobsMaxWidthDisplayName,
                     UserStrings.FindBlobsMaxWidthDescription, 
-                    Facets.Serializable | Facets.Undoable, 
+                    Facets.Persistent | Facets.DefaultFlags, 
                     30, 
                     new FixedLimitDouble(0, Double.MaxValue));
 
@@ -177,7 +177,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _shadingCorrectionID,
                     UserStrings.BlobsSegmentationApplyShadingCorrectionDisplayName,
                     UserStrings.BlobsSegmentationApplyShadingCorrectionDescription,
-                    Facets.Serializable | Facets.Undoable,
+                    Facets.Persistent | Facets.DefaultFlags,
                     true);
 
                 // The handler is also called once directly, so the modifiable states match the

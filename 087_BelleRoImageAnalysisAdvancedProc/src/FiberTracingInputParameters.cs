@@ -111,7 +111,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // construction and again after loading from XML.
             MaximumSpanningGap.AddDependencyOn(IsSpanningGapSpecified, _HandleIsDefaultSpanningGapUsed );
 
-            _HandleIsDefaultSpanningGapUsed(Facets.Created);
+            _HandleIsDefaultSpanningGapUsed(Facets.Value);
 
         }
 
@@ -121,7 +121,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
         /// </summary>
         private void _HandleIsDefaultSpanningGapUsed(Facets facet)
         {
-            if (facet == Facets.Created && IsSpanningGapSpecified != null)
+            if (facet == Facets.Value && IsSpanningGapSpecified != null)
                 MaximumSpanningGap.SetIsModifiable( IsSpanningGapSpecified.GetValue());
         }
 
@@ -135,7 +135,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
         private void _RefreshEnableState()
         {
-            _HandleIsDefaultSpanningGapUsed(Facets.Created);
+            _HandleIsDefaultSpanningGapUsed(Facets.Value);
         }
 
         public FixedEnumParameter<IlluminationType> IlluminationTypeUsed { get; private set;}

@@ -168,12 +168,12 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             {
                 // Minimum width defaults to 5.0 and is limited to zero or more; the User facet is
                 // set on it.
-                this.MinBlobWidth = ValueParameter<double>.Create(this, _minBlobWidthID, UserStrings.FindBlobsMinWidthDisplayName, UserStrings.FindBlobsMinWidthDescription, Facets.User, 5.0, new FixedLimitDouble(0, double.MaxValue));
+                this.MinBlobWidth = ValueParameter<double>.Create(this, _minBlobWidthID, UserStrings.FindBlobsMinWidthDisplayName, UserStrings.FindBlobsMinWidthDescription, Facets.DefaultFlags, 5.0, new FixedLimitDouble(0, double.MaxValue));
                 // Maximum width defaults to 30 with the same lower bound of zero; the order of min
                 // and max is checked only when the transform runs.
-                this.MaxBlobWidth = ValueParameter<double>.Create(this, _maxBlobWidthID, UserStrings.FindBlobsMaxWidthDisplayName, UserStrings.FindBlobsMaxWidthDescription, Facets.User, 30, new FixedLimitDouble(0, double.MaxValue));
+                this.MaxBlobWidth = ValueParameter<double>.Create(this, _maxBlobWidthID, UserStrings.FindBlobsMaxWidthDisplayName, UserStrings.FindBlobsMaxWidthDescription, Facets.DefaultFlags, 30, new FixedLimitDouble(0, double.MaxValue));
                 // Intensity above background defaults to 500 and is limited to zero or more.
-                this.IntensityAboveBackground = ValueParameter<int>.Create(this, _intensityAboveBackgroundID, UserStrings.FindBlobsIntensityAboveBackgroundDisplayName, UserStrings.FindBlobsIntensityAboveBackgroundDescription, Facets.User, 500, new FixedLimitInt(0, int.MaxValue));
+                this.IntensityAboveBackground = ValueParameter<int>.Create(this, _intensityAboveBackgroundID, UserStrings.FindBlobsIntensityAboveBackgroundDisplayName, UserStrings.FindBlobsIntensityAboveBackgroundDescription, Facets.DefaultFlags, 500, new FixedLimitInt(0, int.MaxValue));
             }
         }
 

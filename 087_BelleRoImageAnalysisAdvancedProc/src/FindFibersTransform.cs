@@ -332,7 +332,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _minFiberWidthID,
                     UserStrings.FindFibersMinWidthDisplayName,
                     UserStrings.FindFibersMinWidthDescription,
-                    Facets.Common,
+                    Facets.DefaultFlags,
                     1.0,
                     new FixedLimitDouble(0, double.MaxValue));
 
@@ -341,7 +341,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                    _maxFiberWidthID,
                    UserStrings.FindFibersMaxWidthDisplayName,
                    UserStrings.FindFibersMaxWidthDescription,
-                   Facets.Common,
+                   Facets.DefaultFlags,
                    10.0,
                    new FixedLimitDouble(0, double.MaxValue));
 
@@ -352,7 +352,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                    _intensityAboveBackgroundID,
                    UserStrings.FindFibersIntensityAboveBackgroundDisplayName,
                    UserStrings.FindFibersIntensityAboveBackgroundDescription,
-                   Facets.Common,
+                   Facets.DefaultFlags,
                    100,
                    new FixedLimitInt(0, int.MaxValue));             
             }

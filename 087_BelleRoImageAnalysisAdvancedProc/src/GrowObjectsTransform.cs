@@ -145,7 +145,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _distanceParameterID,
                     UserStrings.GrowObjectsDistanceDisplayName,
                     UserStrings.GrowObjectsDistanceDescription,
-                    Facets.Common,
+                    Facets.DefaultFlags,
                     3,
                     new FixedLimitInt(0, int.MaxValue));
             }

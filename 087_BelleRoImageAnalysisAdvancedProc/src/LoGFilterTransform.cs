@@ -130,7 +130,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _minWidthId,
                     UserStrings.LoGFilterMinWidthDisplayName,
                     UserStrings.FindBlobsMinWidthDescription,
-                    Facets.Serializable | Facets.Undoable,
+                    Facets.Persistent | Facets.DefaultFlags,
                     10,
                     new FixedLimitInt(1, Int32.MaxValue));
 
@@ -141,7 +141,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _maxWidthId,
                     UserStrings.LoGFilterMaxWidthDisplayName,
                     UserStrings.FindBlobsMaxWidthDescription,
-                    Facets.Serializable | Facets.Undoable,
+                    Facets.Persistent | Facets.DefaultFlags,
                     10,
                     new FixedLimitInt(1, Int32.MaxValue));
             }

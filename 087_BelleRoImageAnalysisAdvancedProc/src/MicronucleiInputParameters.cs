@@ -107,7 +107,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
          "micronucleiNucleiMitoticMinimumCoverage",
          UserStrings.MicronucleiNucleiMitoticMinimumCoverageDisplayName,
          UserStrings.MicronucleiNucleiMitoticMinimumCoverageDescription,
-         Facets.Finetune,
+         Facets.DefaultFlags,
          50,
          new FixedLimitInt(0, 100));
       this.NucleiMitoticMinimumCoverage.SetIsPersistent(true);
@@ -191,7 +191,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
           "micronucleiApoptoticCoverageIntensity",
           UserStrings.MicronucleiFeatureMinimumCoverageDisplayName,
           UserStrings.MicronucleiFeatureMinimumCoverageDescription,
-          Facets.Finetune,
+          Facets.DefaultFlags,
           50,
           new FixedLimitInt(0, 100));
       this.ApoptoticMinimumCoverage.SetIsPersistent(true);
@@ -229,7 +229,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
           "micronucleiNecroticCoverageIntensity",
           UserStrings.MicronucleiFeatureMinimumCoverageDisplayName,
           UserStrings.MicronucleiFeatureMinimumCoverageDescription,
-          Facets.Finetune,
+          Facets.DefaultFlags,
           50,
           new FixedLimitInt(0, 100));
       this.NecroticMinimumCoverage.SetIsPersistent(true);
@@ -266,7 +266,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
           "micronucleiProbeACoverageIntensity",
           UserStrings.MicronucleiFeatureMinimumCoverageDisplayName,
           UserStrings.MicronucleiFeatureMinimumCoverageDescription,
-          Facets.Finetune,
+          Facets.DefaultFlags,
           50,
           new FixedLimitInt(0, 100));
       this.ProbeAMinimumCoverage.SetIsPersistent(true);
@@ -302,7 +302,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
           "micronucleiProbeBCoverageIntensity",
           UserStrings.MicronucleiFeatureMinimumCoverageDisplayName,
           UserStrings.MicronucleiFeatureMinimumCoverageDescription,
-          Facets.Finetune,
+          Facets.DefaultFlags,
           50,
           new FixedLimitInt(0, 100));
       this.ProbeBMinimumCoverage.SetIsPersistent(true);

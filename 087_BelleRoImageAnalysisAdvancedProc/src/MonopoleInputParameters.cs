@@ -55,7 +55,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             BipoleCutoff = ValueParameter<double>.Create(this, "monopoleBipoleCutoff",
                 UserStrings.MonopoleMicrotubulesBipoleDisplayName,
                 UserStrings.MonopoleMicrotubulesBipoleDescription,
-                Facets.Default,
+                Facets.DefaultFlags,
                 0.3,
                 new FixedLimitDouble(-1.0, 1.0),
                 null);
@@ -66,7 +66,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             MonopoleCutoff = ValueParameter<double>.Create(this, "monopoleMonopoleCutoff",
                 UserStrings.MonopoleMicrotubulesMonopoleDisplayName,
                 UserStrings.MonopoleMicrotubulesMonopoleDescription,
-                Facets.Default,
+                Facets.DefaultFlags,
                 0.6,
                 new FixedLimitDouble(-1.0, 1.0),
                 null);

@@ -110,7 +110,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// The limit keeps roundness within 0 to 1. The same range is used for spine roundness
 			// and outgrowth detection sensitivity.
 			CellBodyRoundness = ValueParameter<double>.Create(this, "neuriteTracingCellBodiesRoundness", UserStrings.NeuriteTracingCellBodyRoundnessDisplayName, UserStrings.NeuriteTracingCellBodyRoundnessDescription,
-				Facets.Modifiable | Facets.Visible | Facets.Programmable, 0.5d, new FixedLimitDouble(0, 1), null);
+				Facets.Modifiable | Facets.Visible | Facets.Scriptable, 0.5d, new FixedLimitDouble(0, 1), null);
 			CellBodyRoundness.SetIsPersistent(true);
 			CellBodyRoundness.SetExtendedData("InputColumnNameAndId", "Cell Body Roundness");
 
@@ -130,7 +130,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// Sensitivity goes to the native routine unconverted, so it stays a plain 0 to 1
 			// factor rather than a distance.
 			OutgrowthDetectionSensitivity = ValueParameter<double>.Create(this, "neuriteTracingOutgrowthDetectionSensitivity", UserStrings.NeuriteTracingOutgrowthDetectionSensitivityDisplayName,
-				UserStrings.NeuriteTracingOutgrowthDetectionSensitivityDescription, Facets.Modifiable | Facets.Visible | Facets.Programmable, 0.5d, new FixedLimitDouble(0, 1), null);
+				UserStrings.NeuriteTracingOutgrowthDetectionSensitivityDescription, Facets.Modifiable | Facets.Visible | Facets.Scriptable, 0.5d, new FixedLimitDouble(0, 1), null);
 			OutgrowthDetectionSensitivity.SetIsPersistent(true);
 			OutgrowthDetectionSensitivity.SetExtendedData("InputColumnNameAndId", "Outgrowth Detection Sensitivity");
 
@@ -150,7 +150,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// This is a calibrated distance, converted to pixels before the call. The lower limit
 			// of 0 rules out negative gaps; there is no upper limit.
 			MaximumSpanningGap = ValueParameter<double>.Create(this, "neuriteTracingMaximumGap", UserStrings.NeuriteTracingMaximumSpanGapDisplayName,
-				UserStrings.NeuriteTracingMaximumSpanGapDescription, Facets.Modifiable | Facets.Visible | Facets.Programmable, 5.0, new FixedLimitDouble(0, Double.MaxValue), null);
+				UserStrings.NeuriteTracingMaximumSpanGapDescription, Facets.Modifiable | Facets.Visible | Facets.Scriptable, 5.0, new FixedLimitDouble(0, Double.MaxValue), null);
 			MaximumSpanningGap.SetIsPersistent(true);
 			MaximumSpanningGap.SetExtendedData("InputColumnNameAndId", "Custom Process Gap");
 
@@ -165,7 +165,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// This is a calibrated distance. The transform converts it to whole pixels, and the
 			// rings are drawn from that pixel value.
 			ShollRadiusIncrement = ValueParameter<double>.Create(this, "neuriteTracingShollRadiusIncrement", UserStrings.NeuriteTracingShollRadiusIncrementDisplayName,
-				UserStrings.NeuriteTracingShollRadiusIncrementDescription, Facets.Modifiable | Facets.Visible | Facets.Programmable, 10.0, new FixedLimitDouble(0, Double.MaxValue), null);
+				UserStrings.NeuriteTracingShollRadiusIncrementDescription, Facets.Modifiable | Facets.Visible | Facets.Scriptable, 10.0, new FixedLimitDouble(0, Double.MaxValue), null);
 			ShollRadiusIncrement.SetIsPersistent(true);
 			ShollRadiusIncrement.SetExtendedData("InputColumnNameAndId", "Sholl Analysis Radius Increment");
 
@@ -189,12 +189,12 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// This is a distance in calibrated units, converted to pixels like the widths.
 			MaximumSpineGap = ValueParameter<double>.Create(this, "neuriteTracingSpineMaximumDistanceFromDendrite",
 				UserStrings.NeuriteTracingMaxSpineGapDisplayName, UserStrings.NeuriteTracingMaxSpineGapDescription,
-				Facets.Modifiable | Facets.Visible | Facets.Programmable, 5.0, new FixedLimitDouble(0, Double.MaxValue), null);
+				Facets.Modifiable | Facets.Visible | Facets.Scriptable, 5.0, new FixedLimitDouble(0, Double.MaxValue), null);
 			MaximumSpineGap.SetIsPersistent(true);
 			MaximumSpineGap.SetExtendedData("InputColumnNameAndId", "Maximum Spine Gap");
 
 			SpineRoundness = ValueParameter<double>.Create(this, "neuriteTracingSpineRoundness", UserStrings.NeuriteTracingSpineRoundnessDisplayName, UserStrings.NeuriteTracingSpineRoundnessDescription,
-				Facets.Modifiable | Facets.Visible | Facets.Programmable, 0.5d, new FixedLimitDouble(0, 1), null);
+				Facets.Modifiable | Facets.Visible | Facets.Scriptable, 0.5d, new FixedLimitDouble(0, 1), null);
 			SpineRoundness.SetIsPersistent(true);
 			SpineRoundness.SetExtendedData("InputColumnNameAndId", "Spines Roundness");
 			// Only roundness is registered against the spine checkbox. The handler also toggles
@@ -202,9 +202,9 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			SpineRoundness.AddDependencyOn(SpineDetectionFeature.UseFeature, _HandleSpineFeatureUseChanged);
 			// These run once after every parameter exists, so the editable state matches the
 			// defaults. Registering a dependency does not do this on its own.
-			_HandleIsDefaultSpanningGapUsed(Facets.ValueChanged);
-			_HandleIsShollAnalysisUsedChanged(Facets.ValueChanged);
-			_HandleSpineFeatureUseChanged(Facets.ValueChanged);
+			_HandleIsDefaultSpanningGapUsed(Facets.Value);
+			_HandleIsShollAnalysisUsedChanged(Facets.Value);
+			_HandleSpineFeatureUseChanged(Facets.Value);
 		}
 
 		/// <summary>
@@ -213,7 +213,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 		/// </summary>
 		private void _HandleSpineFeatureUseChanged(Facets facet)
 		{
-			if (facet == Facets.ValueChanged)
+			if (facet == Facets.Value)
 			{
 				MaximumSpineGap.SetIsModifiable(SpineDetectionFeature.UseFeature.GetValue());
 				SpineRoundness.SetIsModifiable(SpineDetectionFeature.UseFeature.GetValue());
@@ -225,7 +225,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 		/// </summary>
 		private void _HandleIsShollAnalysisUsedChanged(Facets facet)
 		{
-			if (facet == Facets.ValueChanged && IsShollAnalysisUsed != null)
+			if (facet == Facets.Value && IsShollAnalysisUsed != null)
 			{
 				ShollNumberOfRings.SetIsModifiable(IsShollAnalysisUsed.GetValue());
 				ShollRadiusIncrement.SetIsModifiable(IsShollAnalysisUsed.GetValue());
@@ -237,7 +237,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 		/// </summary>
 		private void _HandleIsDefaultSpanningGapUsed(Facets facet)
 		{
-			if (facet == Facets.ValueChanged && IsSpanningGapSpecified != null)
+			if (facet == Facets.Value && IsSpanningGapSpecified != null)
 			{
 				MaximumSpanningGap.SetIsModifiable(IsSpanningGapSpecified.GetValue());
 			}
@@ -262,9 +262,9 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 		{
 			// Both the handlers here and the decorators' own checkbox state must be refreshed.
 			// Leaving either out leaves controls editable or locked against the loaded values.
-			_HandleIsDefaultSpanningGapUsed(Facets.ValueChanged);
-			_HandleIsShollAnalysisUsedChanged(Facets.ValueChanged);
-			_HandleSpineFeatureUseChanged(Facets.ValueChanged);
+			_HandleIsDefaultSpanningGapUsed(Facets.Value);
+			_HandleIsShollAnalysisUsedChanged(Facets.Value);
+			_HandleSpineFeatureUseChanged(Facets.Value);
 			NuclearStainFeature.RefreshEnableState();
 			SpineDetectionFeature.RefreshEnableState();
 			

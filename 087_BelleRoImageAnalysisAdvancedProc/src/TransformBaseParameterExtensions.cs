@@ -64,7 +64,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing {
         }
 
         private void _HandleUseChange(Facets f) {
-            if (f == Facets.HandleModifiability) {
+            if (f == Facets.Value) {
                 // The stained-area choice is editable only while the feature is switched on; other
                 // facet changes are ignored here.
                 this.StainedArea.SetIsModifiable(this.UseFeature.GetValue());
@@ -75,7 +75,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing {
             base.RefreshEnableState();
             // Reapplies the modifiability rule after the base refresh, so a refresh cannot leave
             // the stained-area choice editable while the feature is off.
-            this._HandleUseChange(Facets.HandleModifiability);
+            this._HandleUseChange(Facets.Value);
         }
 
         public override void GenerateColumnInfoIds(String groupPrefix) {

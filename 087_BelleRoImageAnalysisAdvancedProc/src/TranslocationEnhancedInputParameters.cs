@@ -95,7 +95,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
       var classifyMethodChoices = new List<string>() { UserStrings.TranslocationClassifyMethodOutInMean, UserStrings.TranslocationClassifyMethodOutInMedian, UserStrings.TranslocationClassifyMethodCoefficient };
       // This is created with explicit facets and is never marked persistent, unlike most settings
       // here. It defaults to Coefficient.
-      ProbeClassifyMethod = FixedEnumParameter<ClassifyMethod>.Create(this, "translocationProbeClassifyMethod", UserStrings.TranslocationClassifyDisplayName, UserStrings.TranslocationClassifyDescription, Facets.Read | Facets.Write | Facets.BehaviorAggregate, (int)ClassifyMethod.Coefficient, null, classifyMethodChoices);
+      ProbeClassifyMethod = FixedEnumParameter<ClassifyMethod>.Create(this, "translocationProbeClassifyMethod", UserStrings.TranslocationClassifyDisplayName, UserStrings.TranslocationClassifyDescription, Facets.Read | Facets.Modifiable | Facets.BehaviorAggregate, (int)ClassifyMethod.Coefficient, null, classifyMethodChoices);
       ProbeClassifyMethod.SetExtendedData("InputColumnNameAndId", "Classification Method");
 
       // The labels must follow the ClassifyRelation order: greater, less, greater-or-equal,
@@ -104,7 +104,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
       // Relation and constant have empty display names and descriptions, so they are shown beside
       // the classify method rather than under their own labels. With the defaults, a cell is
       // classified when the coefficient is at least 0.6.
-      ProbeClassifyRelation = FixedEnumParameter<ClassifyRelation>.Create(this, "translocationProbeClassifyRelation", string.Empty, string.Empty, Facets.Read | Facets.Write | Facets.BehaviorAggregate, (int)ClassifyRelation.GreaterThanOrEqual, null, classifyRelationChoices);
+      ProbeClassifyRelation = FixedEnumParameter<ClassifyRelation>.Create(this, "translocationProbeClassifyRelation", string.Empty, string.Empty, Facets.Read | Facets.Modifiable | Facets.BehaviorAggregate, (int)ClassifyRelation.GreaterThanOrEqual, null, classifyRelationChoices);
       ProbeClassifyRelation.SetExtendedData("InputColumnNameAndId", "Comparison Type");
 
       ProbeClassifyConstant = ValueParameter<double>.Create(this, "translocationProbeClassifyConstant", string.Empty, string.Empty, 0.6);

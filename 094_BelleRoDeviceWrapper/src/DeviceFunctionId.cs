@@ -65,26 +65,6 @@ namespace BelleRo.DeviceWrapper
         /// </summary>
         MosaicTransferWhiteMask,
         MosaicTransferLatestMask,
-        MosaicPulseLatestMask,
-
-        // The names 113 (BelleRo.Hardware) uses; aliases of the members above.
-        LaserActivatePulse = LaserPulse,
-        LaserActivatePulseAtXY = LaserPulseAtXY,
-        LaserActivatePulseShapes = LaserPulseShapes,
-        LaserActivatePulseShapesAsyncStart = LaserPulseShapesAsyncStart,
-        LaserActivatePulseShapesAsyncHalt = LaserPulseShapesAsyncHalt,
-        MicropointLaserMoveTo = LaserMoveToXY,
-        LaserSetRestPositionX = LaserSetRestPositionToX,
-        LaserSetRestPositionY = LaserSetRestPositionToY,
-        LaserSetRestPositionXY = LaserSetRestPositionToXY,
-        LaserMoveRestPositionX = LaserMoveToRestPositionX,
-        LaserMoveRestPositionY = LaserMoveToRestPositionY,
-        LaserMoveRestPositionXY = LaserMoveToRestPositionXY,
-        LaserSetPulseOffsetXY = LaserSetPulseOffsetToXY,
-        MicroPointLaserAddShapeVertexPoint = LaserAddShapeVertexPoint,
-        MicroPointLaserDefineShapePoints = LaserDefineShapePoints,
-        MicroPointLaserDefineShapePolygon = LaserDefineShapePolygon,
-        MicroPointLaserDefineShapePolyline = LaserDefineShapePolyline,
-        MicroPointLaserUploadDefinedShapes = LaserUploadDefinedShapes,
+        MosaicPulseLatestMask
     }
 }

@@ -99,20 +99,6 @@ namespace BelleRo.DeviceWrapper
         MicropointMosaicMask = 0x7000390B,
         MicropointMosaicExternalTrigger = 0x1000390C,
 
-        // The names 113 (BelleRo.Hardware) uses; aliases of the members above.
-        LaserSetDeferredPositionToX = LaserSetDeferredX,
-        LaserGetDeferredPositionXMin = LaserGetDeferredXMin,
-        LaserGetDeferredPositionXMax = LaserGetDeferredXMax,
-        LaserSetDeferredPositionToY = LaserSetDeferredY,
-        LaserGetDeferredPositionYMin = LaserGetDeferredYMin,
-        LaserGetDeferredPositionYMax = LaserGetDeferredYMax,
-        LaserGetCanPulseAndAcquireSameTime = LaserGetCanPulseAndAcquireAtSameTime,
-        MicropointLaserGetAttenuation = MicropointLaserAttenuationValue,
-        MicroPointLaserGetMosaicMaskWidth = MicropointMosaicMaskWidth,
-        MicroPointLaserGetMosaicMaskHeight = MicropointMosaicMaskHeight,
-        MicroPointLaserMosaicMask = MicropointMosaicMask,
-        MicroPointLaserEnableExternalTrigger = MicropointMosaicExternalTrigger,
-
         // The names 025 (BelleRo.Acquisition) uses; looked up by name, a run of their own at 0x3A00.
         DSD_CALIB_MODE = 0x10003A00,
         DSD_STANDBY_MODE = 0x10003A01,

@@ -42,27 +42,5 @@ namespace BelleRo.DeviceWrapper
         ZallevelAcquisitionBackgroundCorrectionInvalid,
         ZallevelAcquisitionLightIntensityUnknown,
         ZallevelAcquisitionBackgroundCorrectionWrongSize,
-
-        // The names 113 (BelleRo.Hardware) uses; aliases of the members above.
-        Success = None,
-        UfGeneralFailure = General,
-        UfAllocateMemory = AllocateMemory,
-        UfIncompatibleChannel = IncompatibleChannel,
-        UfTimeOut = Timeout,
-        UfAllocateMemory256MB = AllocateMemory256MB,
-        UfExceedMaxFrameSize = ExceedMaxFrameSize,
-        UfBusy = Busy,
-        UfProcess = Process,
-        UfUserAborted = UserAborted,
-        UfCircbufferFull = CircBufferFull,
-        IllumCalibProgressing = ZallevelCalibrationAlreadyInProgress,
-        IllumCalibImgSizeError = ZallevelCalibrationImageSize,
-        IllumCalibNoImage = ZallevelCalibrationNullImageSource,
-        IllumCalibTransformationNotFound = ZallevelCalibrationTransformationNotFound,
-        IllumCalibUnAvail = ZallevelCalibrationUnavailable,
-        IllumCalibUserAborted = ZallevelCalibrationUserAborted,
-        SnapBkgImgUnAvail = ZallevelAcquisitionBackgroundCorrectionInvalid,
-        SnapLightIntensityUnAvail = ZallevelAcquisitionLightIntensityUnknown,
-        SnapBkgImgSizeError = ZallevelAcquisitionBackgroundCorrectionWrongSize,
     }
 }

@@ -13,16 +13,6 @@ namespace BelleRo.DeviceWrapper
         LogicalType = 4,
         StringType = 5,
         ActionType = 6,
-        OtherType = 7,
-
-        // The names 113 (BelleRo.Hardware) uses; aliases of the type codes above.
-        Boolean = LogicalType,
-        Double = DoubleType,
-        Int = IntegralType,
-        Enum = EnumerationType,
-        Enumeration = EnumerationType,
-        EnumeratedType = EnumerationType,
-        String = StringType,
-        Pointer = OtherType,
+        OtherType = 7
     }
 }

@@ -83,14 +83,14 @@ namespace SoftMaxPro.FilterMaxPlugIn
             // names the undefined slides.
             if (!mReader.AreSelectedSlidesDefined(mSettings, out List<int> undefinedSlideList))
             {
-                OnReadStatusChanged(ReadStatus.Error, mReader.GetSlidesUndefinedMessage(undefinedSlideList));
+                OnReadStatusChanged(ReadStatus.Failed, mReader.GetSlidesUndefinedMessage(undefinedSlideList));
                 return false;
             }
 
             IDetectMethod readMethod = mReader.CreateDetectionMethod(mSettings);
             if (readMethod == null)
             {
-                OnReadStatusChanged(ReadStatus.Error, Resources.FilterMaxRead_Illegalparameters);
+                OnReadStatusChanged(ReadStatus.Failed, Resources.FilterMaxRead_Illegalparameters);
                 return false;
             }
 
@@ -110,7 +110,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             }
             catch (Exception e)
             {
-                OnReadStatusChanged(ReadStatus.Error, Resources.FilterMaxRead_IllegalparametersColon + e.Message);
+                OnReadStatusChanged(ReadStatus.Failed, Resources.FilterMaxRead_IllegalparametersColon + e.Message);
                 ExceptionLogger.LogException(e);
                 return false;
             }
@@ -136,7 +136,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             {
                 if (!ShowOptimizerDialog(layout, labw))
                 {
-                    OnReadStatusChanged(ReadStatus.Error, null);
+                    OnReadStatusChanged(ReadStatus.Failed, null);
                     return false;
                 }
                 // The dialog may change the layout orientation, which is copied back so the plate
@@ -151,7 +151,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             if (!RunAutomix())
                 return false;
 
-            OnReadStatusChanged(ReadStatus.Busy, null);
+            OnReadStatusChanged(ReadStatus.Started, null);
 
             // The set point is captured at start so GetTemperatureSetPoint reports the value in
             // force for this read.
@@ -174,7 +174,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 {
                     if (mReader.IsAutomated || MessageBox.Show(appException.Message + Resources.FilterMaxRead_Inserttheslide, Resources.SoftMax_Pro, MessageBoxButton.OKCancel, MessageBoxImage.Exclamation) == MessageBoxResult.Cancel)
                     {
-                        OnReadStatusChanged(ReadStatus.Error, null);
+                        OnReadStatusChanged(ReadStatus.Failed, null);
                         return false;
                     }
                     continue;
@@ -223,16 +223,16 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 // the device can time out part way through a read,
                 // throwing a generic time out exception
                 if (e.Message.Contains("Time out"))
-                    OnReadStatusChanged(ReadStatus.Error, "FT_IO_ERROR");
+                    OnReadStatusChanged(ReadStatus.Failed, "FT_IO_ERROR");
                 else
-                    OnReadStatusChanged(ReadStatus.Error, mReader.FormatErrorText(e));
+                    OnReadStatusChanged(ReadStatus.Failed, mReader.FormatErrorText(e));
 
                 ExceptionLogger.LogException(e);
                 return false;
             }
             catch (Exception e)
             {
-                OnReadStatusChanged(ReadStatus.Error, e.Message);
+                OnReadStatusChanged(ReadStatus.Failed, e.Message);
                 ExceptionLogger.LogException(e);
                 return false;
             }
@@ -625,7 +625,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             {
                 // Stopped is reported first; the shaker is stopped if running, otherwise the
                 // controller, and with neither a pause is followed by Aborted.
-                OnReadStatusChanged(ReadStatus.Stopped, null);
+                OnReadStatusChanged(ReadStatus.Stopping, null);
 
                 if (mReader.IsShaking())
                 {

@@ -164,7 +164,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             switch (type)
             {
                 case Apex.Device.Cartridges.CartridgeType.Ampli:
-                case Apex.Device.Cartridges.CartridgeType.Alpha:
+                case Apex.Device.Cartridges.CartridgeType.ALPHA:
                     return false;
                     
             }
@@ -768,14 +768,14 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 fVersion = FilterMaxVersion.F3;
 
             bool isAbsorbanceUv = (FilterMax.FluoroConfig.Features & ReaderFeatures.AbsorbanceUV) != 0;
-            bool isAbsorbanceVi = (FilterMax.FluoroConfig.Features & ReaderFeatures.AbsorbanceVIS) != 0;
+            bool isAbsorbanceVi = (FilterMax.FluoroConfig.Features & ReaderFeatures.AbsorbanceVI) != 0;
             bool isAbsorbanceIr = (FilterMax.FluoroConfig.Features & ReaderFeatures.AbsorbanceIR) != 0;
-            bool isFluorescence = (FilterMax.FluoroConfig.Features & ReaderFeatures.Fluorescence) != 0 ||
+            bool isFluorescence = (FilterMax.FluoroConfig.Features & ReaderFeatures.FITop) != 0 ||
                                   (FilterMax.FluoroConfig.Features & ReaderFeatures.Alphascreen) != 0;
 
             bool isLuminescence = (FilterMax.FluoroConfig.Features & ReaderFeatures.Luminescence) != 0;
             bool isPolarization = (FilterMax.FluoroConfig.Features & ReaderFeatures.Polarization) != 0;
-            bool isTimeResolved = (FilterMax.FluoroConfig.Features & ReaderFeatures.TRF) != 0;
+            bool isTimeResolved = (FilterMax.FluoroConfig.Features & ReaderFeatures.TimeResolved) != 0;
             bool isPathCheck = (FilterMax.FluoroConfig.Features & ReaderFeatures.PathCheck) != 0;
 
             foreach (MeasFilter filter in emCarrier.Filters)
@@ -854,7 +854,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     return false;
 
             }
-            else if ((filter.ApplyTo & FilterMeasureTech.TimeResolvedFluorescence) != 0)
+            else if ((filter.ApplyTo & FilterMeasureTech.TimeResolved) != 0)
             {
                 if (!isTimeResolved)
                     return true;

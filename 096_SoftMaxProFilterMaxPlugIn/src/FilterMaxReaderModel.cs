@@ -1095,7 +1095,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             }
             switch (status)
             {
-                case ReadStatus.Error:
+                case ReadStatus.Failed:
                     Status = ReaderStatus.Ready;
                     break;
                 case ReadStatus.Computing:

@@ -114,7 +114,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 			if (installedFilters.Count == 0)
 			{
 				// Same placeholder as for the excitation drawer, but typed as emission.
-				MeasFilter empty = new MeasFilter("", 0, null, FilterMeasureTech.Cal, FilterType.em);
+				MeasFilter empty = new MeasFilter("", 0, null, FilterMeasureTech.None, FilterType.Emission);
 				SetContent(btnBottom1, lblBottomName1, lblBottomSerial1, lblBottomMode1, empty);
 				SetContent(btnBottom2, lblBottomName2, lblBottomSerial2, lblBottomMode2, empty);
 				SetContent(btnBottom3, lblBottomName3, lblBottomSerial3, lblBottomMode3, empty);
@@ -143,7 +143,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 			{
 				// An empty carrier still fills all six rows. A placeholder with ApplyTo Cal makes
 				// SetContent disable each button and mark it not installed.
-				MeasFilter empty = new MeasFilter("", 0, null, FilterMeasureTech.Cal, FilterType.ex);
+				MeasFilter empty = new MeasFilter("", 0, null, FilterMeasureTech.None, FilterType.Excitation);
 				SetContent(btnTop1, lblTopName1, lblTopSerial1, lblTopMode1, empty);
 				SetContent(btnTop2, lblTopName2, lblTopSerial2, lblTopMode2, empty);
 				SetContent(btnTop3, lblTopName3, lblTopSerial3, lblTopMode3, empty);
@@ -181,7 +181,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 			btn.IsEnabled = true;
 
 			// Not Installed
-			if (filter.ApplyTo == FilterMeasureTech.Cal)
+			if (filter.ApplyTo == FilterMeasureTech.None)
 			{
 				btn.Content = null;
 				btn.ToolTip = "Filter not installed";
@@ -219,15 +219,15 @@ namespace SoftMaxPro.FilterMaxPlugIn
 		private string GetMode(FilterMeasureTech filterMeasureTech)
 		{
 			string tmp = "";
-			// FilterMeasureTech.Cal serves as the zero value here, so each test asks whether that
+			// FilterMeasureTech.None serves as the zero value here, so each test asks whether that
 			// technique bit is set. Names join with "/" in a fixed order (ABS, LUM, FP, TRF, FL),
 			// whatever order the flags were combined in. For example, Abs|Fl gives "ABS/FL", and a
 			// value with none of these bits gives "-".
-			if ((filterMeasureTech & FilterMeasureTech.Abs) != FilterMeasureTech.Cal) tmp += string.Format("{1}{0}", "ABS", tmp.Length == 0 ? "" : "/");
-			if ((filterMeasureTech & FilterMeasureTech.Lum) != FilterMeasureTech.Cal) tmp += string.Format("{1}{0}", "LUM", tmp.Length == 0 ? "" : "/");
-			if ((filterMeasureTech & FilterMeasureTech.FP) != FilterMeasureTech.Cal) tmp += string.Format("{1}{0}", "FP", tmp.Length == 0 ? "" : "/");
-			if ((filterMeasureTech & FilterMeasureTech.TRF) != FilterMeasureTech.Cal) tmp += string.Format("{1}{0}", "TRF", tmp.Length == 0 ? "" : "/");
-			if ((filterMeasureTech & FilterMeasureTech.Fl) != FilterMeasureTech.Cal) tmp += string.Format("{1}{0}", "FL", tmp.Length == 0 ? "" : "/");
+			if ((filterMeasureTech & FilterMeasureTech.Absorbance) != FilterMeasureTech.None) tmp += string.Format("{1}{0}", "ABS", tmp.Length == 0 ? "" : "/");
+			if ((filterMeasureTech & FilterMeasureTech.Luminescence) != FilterMeasureTech.None) tmp += string.Format("{1}{0}", "LUM", tmp.Length == 0 ? "" : "/");
+			if ((filterMeasureTech & FilterMeasureTech.Polarization) != FilterMeasureTech.None) tmp += string.Format("{1}{0}", "FP", tmp.Length == 0 ? "" : "/");
+			if ((filterMeasureTech & FilterMeasureTech.TimeResolved) != FilterMeasureTech.None) tmp += string.Format("{1}{0}", "TRF", tmp.Length == 0 ? "" : "/");
+			if ((filterMeasureTech & FilterMeasureTech.Fluorescence) != FilterMeasureTech.None) tmp += string.Format("{1}{0}", "FL", tmp.Length == 0 ? "" : "/");
 
 			return tmp.Length == 0 ? "-" : tmp;
 		}

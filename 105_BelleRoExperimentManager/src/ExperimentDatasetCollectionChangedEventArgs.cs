@@ -4,17 +4,13 @@ using BelleRo.Utilities;
 namespace BelleRo.ExperimentManager
 {
 	/// <summary>
-	/// How the dataset list of an experiment changed. Add, Remove and Reset are other names for
-	/// DatasetAdded, DatasetRemoved and CollectionChanged.
+	/// How the dataset list of an experiment changed.
 	/// </summary>
 	public enum ExperimentDatasetCollectionChangedEventType
 	{
-		DatasetAdded,
-		DatasetRemoved,
-		CollectionChanged,
-		Add = DatasetAdded,
-		Remove = DatasetRemoved,
-		Reset = CollectionChanged
+		Add,
+		Remove,
+		Reset
 	}
 
 	/// <summary>

@@ -429,15 +429,15 @@ namespace GALRARIX.GxPSMPDatabaseBasedPlugin
 
                 switch (authenticationRequestType)
                 {
-                    case AuthenticationRequestType.Authentication:
+                    case AuthenticationRequestType.VerifyLogin:
                         verifyResult = mDatabaseWebClient.VerifyLogin(iLogOnCredentials.UserId, iLogOnCredentials.Password);
                         break;
 
-                    case AuthenticationRequestType.Sign:
+                    case AuthenticationRequestType.VerifySigning:
                         verifyResult = mDatabaseWebClient.VerifySign(iLogOnCredentials.UserId, iLogOnCredentials.Password);
                         break;
 
-                    case AuthenticationRequestType.Unsign:
+                    case AuthenticationRequestType.VerifyUnsigning:
                         verifyResult = mDatabaseWebClient.VerifyUnsign(iLogOnCredentials.UserId, iLogOnCredentials.Password);
                         break;
                 }
@@ -765,7 +765,7 @@ namespace GALRARIX.GxPSMPDatabaseBasedPlugin
 
             // Data files can always be saved. The protocol file type is offered only to sessions
             // that have the save-protocol permission.
-            if (HasUserPermission(GxPAdminPermission.SaveProtocolFilesPermission, sessionId))
+            if (HasUserPermission(GxPAdminPermission.kSaveProtocolP, sessionId))
             {
                 dict.Add(Properties.Resources.ProtocolFileExtension, Properties.Resources.ProtocolFileExtensionDescription);
             }
@@ -1236,59 +1236,59 @@ namespace GALRARIX.GxPSMPDatabaseBasedPlugin
         {
             var permissionMapping = new Dictionary<string, GxPAdminPermission>
             {
-                { "Smp_SaveDataFiles", GxPAdminPermission.SaveProtocolAndDataFilesPermission },
-                { "Smp_ESignaturePermission", GxPAdminPermission.ESignaturePermission },
-                { "Smp_ModifyEStatements", GxPAdminPermission.ModifyEStatementsPermission },
-                { "Smp_ClearAuditPermission", GxPAdminPermission.ClearAuditTrailPermission },
-                { "Smp_ChangeAutosavePermission", GxPAdminPermission.ChangeAutosavePermission },
-                { "Smp_ChangeGroupTableANdTmplatePermission", GxPAdminPermission.ChangeGroupTableAndTemplatePermission },
-                { "Smp_ChangeReductionPermission", GxPAdminPermission.ChangeReductionRulesPermission },
-                { "Smp_UseInstSettingPermission", GxPAdminPermission.ChangeInstrumentSettingsPermission },
-                { "Smp_EditNotesPermission", GxPAdminPermission.EditDocumentNotesPermission },
-                { "Smp_ChangeWellMaskPermission", GxPAdminPermission.ChangeWellMaskingPermission },
-                { "Smp_ReadPlatePermission", GxPAdminPermission.ObtainPlateDataPermission },
-                { "Smp_DeletePlateDataPermission", GxPAdminPermission.DeletePlateDataPermission },
-                { "Smp_RemoveESignaturePermission", GxPAdminPermission.RemoveESignaturePermission },
-                { "Smp_SaveProtocolFilesPermission", GxPAdminPermission.SaveProtocolFilesPermission },
-                { "Smp_ModifyGroupPropertiesPermission", GxPAdminPermission.ModifyGroupPropertiesPermission },
-                { "Smp_ModifyGroupLayoutPermission", GxPAdminPermission.ModifyGroupLayoutPermission },
-                { "Smp_LockSectionsPermission", GxPAdminPermission.LockSectionsPermission },
-                { "Smp_EditFormulaPermission", GxPAdminPermission.EditFormulaPermission },
-                { "Smp_FunctionEditor", GxPAdminPermission.FunctionEditorPermission },
-                { "Doc_AddFolder", GxPAdminPermission.AddDocumentFolderPermission },
-                { "Doc_RenameFolder", GxPAdminPermission.RenameDocumentFolderPermission },
-                { "Doc_MoveFolder", GxPAdminPermission.MoveDocumentFolderPermission },
-                { "Doc_DeleteEmptyFolder", GxPAdminPermission.DeleteEmptyDocumentFolderPermission },
-                { "Doc_HideUnhideFolder", GxPAdminPermission.HideUnhideDocumentFolderPermission },
-                { "Doc_RenameDocument", GxPAdminPermission.RenameDocumentPermission },
-                { "Doc_MoveDocument", GxPAdminPermission.MoveDocumentPermission },
-                { "Doc_DeleteDocument", GxPAdminPermission.DeleteDocumentPermission },
-                { "Doc_UnlockDocument", GxPAdminPermission.UnlockDocumentPermission },
-                { "Smp_CreateComplianceData", GxPAdminPermission.CreateComplianceDataPermission },
-                { "Doc_SetToBeReviewed", GxPAdminPermission.SetToBeReviewedDocumentStatusPermission },
-                { "Doc_SetReviewed", GxPAdminPermission.SetReviewedDocumentStatusPermission },
-                { "Doc_SetToBeApproved", GxPAdminPermission.SetToBeApprovedDocumentStatusPermission },
-                { "Doc_SetApproved", GxPAdminPermission.SetApprovedDocumentStatusPermission },
-                { "Doc_SetCanceled", GxPAdminPermission.SetCanceledDocumentStatusPermission },
-                { "Doc_SetReleased", GxPAdminPermission.SetReleasedDocumentStatusPermission },
-                { "Doc_SetOutdated", GxPAdminPermission.SetOutdatedDocumentStatusPermission },
-                { "Doc_OpenInWork", GxPAdminPermission.OpenInWorkDocumentPermission },
-                { "Doc_OpenInProgress", GxPAdminPermission.OpenInProgressDocumentPermission },
-                { "Doc_OpenToBeReviewed", GxPAdminPermission.OpenToBeReviewedDocumentPermission },
-                { "Doc_OpenReviewed", GxPAdminPermission.OpenReviewedDocumentPermission },
-                { "Doc_OpenToBeApproved", GxPAdminPermission.OpenToBeApprovedDocumentPermission },
-                { "Doc_OpenApproved", GxPAdminPermission.OpenApprovedDocumentPermission },
-                { "Doc_OpenReleased", GxPAdminPermission.OpenReleasedDocumentPermission },
-                { "Doc_OpenOutdated", GxPAdminPermission.OpenOutdatedDocumentPermission },
-                { "Doc_OpenCanceled", GxPAdminPermission.OpenCanceledDocumentPermission },
-                { "Doc_OpenImported", GxPAdminPermission.OpenImportedDocumentPermission },
-                { "Smp_UnlockLockInstrument", GxPAdminPermission.UnlockLockInstrumentPermission },
-                { "Smp_ChangeAutoExportPermission", GxPAdminPermission.ChangeAutoExportPermission },
-                { "Smp_DocImportLegacy", GxPAdminPermission.ImportLegacyDocumentPermission },
-                { "Smp_DocExportLegacy", GxPAdminPermission.ExportLegacyDocumentPermission },
-                { "Smp_RemoveUserESignaturePermission", GxPAdminPermission.RemoveUserESignaturePermission },
-                { "Smp_EditPrintOptionsPermission", GxPAdminPermission.EditPrintOptionsPermission },
-                { "Smp_CanRunSimulation", GxPAdminPermission.RunSimulationPermission }
+                { "Smp_SaveDataFiles", GxPAdminPermission.kOverwritePermission },
+                { "Smp_ESignaturePermission", GxPAdminPermission.kESignaturePermission },
+                { "Smp_ModifyEStatements", GxPAdminPermission.kModifyEStatements },
+                { "Smp_ClearAuditPermission", GxPAdminPermission.kClearAuditPermission },
+                { "Smp_ChangeAutosavePermission", GxPAdminPermission.kChangeAutosavePermission },
+                { "Smp_ChangeGroupTableANdTmplatePermission", GxPAdminPermission.kChangeTableTmplPermission },
+                { "Smp_ChangeReductionPermission", GxPAdminPermission.kChangeReductionPermission },
+                { "Smp_UseInstSettingPermission", GxPAdminPermission.kUseInstSettingPermission },
+                { "Smp_EditNotesPermission", GxPAdminPermission.kEditNotesPermission },
+                { "Smp_ChangeWellMaskPermission", GxPAdminPermission.kChangeWellMaskPermission },
+                { "Smp_ReadPlatePermission", GxPAdminPermission.kReadPlatePermission },
+                { "Smp_DeletePlateDataPermission", GxPAdminPermission.kDeletePlateDataPermission },
+                { "Smp_RemoveESignaturePermission", GxPAdminPermission.kRemoveESignaturePermission },
+                { "Smp_SaveProtocolFilesPermission", GxPAdminPermission.kSaveProtocolP },
+                { "Smp_ModifyGroupPropertiesPermission", GxPAdminPermission.kModifyGroupPropertiesP },
+                { "Smp_ModifyGroupLayoutPermission", GxPAdminPermission.kModifyGroupLayoutP },
+                { "Smp_LockSectionsPermission", GxPAdminPermission.kLockSectionsP },
+                { "Smp_EditFormulaPermission", GxPAdminPermission.kEditFormulaP },
+                { "Smp_FunctionEditor", GxPAdminPermission.kSmpFunctionEditor },
+                { "Doc_AddFolder", GxPAdminPermission.kDocAddFolder },
+                { "Doc_RenameFolder", GxPAdminPermission.kDocRenameFolder },
+                { "Doc_MoveFolder", GxPAdminPermission.kDocMoveFolder },
+                { "Doc_DeleteEmptyFolder", GxPAdminPermission.kDocDeleteEmptyFolder },
+                { "Doc_HideUnhideFolder", GxPAdminPermission.kDocHideUnhideFolder },
+                { "Doc_RenameDocument", GxPAdminPermission.kDocRenameDocument },
+                { "Doc_MoveDocument", GxPAdminPermission.kDocMoveDocument },
+                { "Doc_DeleteDocument", GxPAdminPermission.kDocDeleteDocument },
+                { "Doc_UnlockDocument", GxPAdminPermission.kDocUnlockDocument },
+                { "Smp_CreateComplianceData", GxPAdminPermission.kCreateComplianceData },
+                { "Doc_SetToBeReviewed", GxPAdminPermission.kDocSetToBeReviewed },
+                { "Doc_SetReviewed", GxPAdminPermission.kDocSetReviewed },
+                { "Doc_SetToBeApproved", GxPAdminPermission.kDocSetToBeApproved },
+                { "Doc_SetApproved", GxPAdminPermission.kDocSetApproved },
+                { "Doc_SetCanceled", GxPAdminPermission.kDocSetCanceled },
+                { "Doc_SetReleased", GxPAdminPermission.kDocSetReleased },
+                { "Doc_SetOutdated", GxPAdminPermission.kDocSetOutdated },
+                { "Doc_OpenInWork", GxPAdminPermission.kDocOpenInWork },
+                { "Doc_OpenInProgress", GxPAdminPermission.kDocOpenInProgress },
+                { "Doc_OpenToBeReviewed", GxPAdminPermission.kDocOpenToBeReviewed },
+                { "Doc_OpenReviewed", GxPAdminPermission.kDocOpenReviewed },
+                { "Doc_OpenToBeApproved", GxPAdminPermission.kDocOpenToBeApproved },
+                { "Doc_OpenApproved", GxPAdminPermission.kDocOpenApproved },
+                { "Doc_OpenReleased", GxPAdminPermission.kDocOpenReleased },
+                { "Doc_OpenOutdated", GxPAdminPermission.kDocOpenOutdated },
+                { "Doc_OpenCanceled", GxPAdminPermission.kDocOpenCanceled },
+                { "Doc_OpenImported", GxPAdminPermission.kDocOpenImported },
+                { "Smp_UnlockLockInstrument", GxPAdminPermission.kUnlockLockInstrument },
+                { "Smp_ChangeAutoExportPermission", GxPAdminPermission.kChangeAutoExportPermission },
+                { "Smp_DocImportLegacy", GxPAdminPermission.kDocImportLegacy },
+                { "Smp_DocExportLegacy", GxPAdminPermission.kDocExportLegacy },
+                { "Smp_RemoveUserESignaturePermission", GxPAdminPermission.kRemoveUserSignaturePermission },
+                { "Smp_EditPrintOptionsPermission", GxPAdminPermission.kEditPrintOptionsPermission },
+                { "Smp_CanRunSimulation", GxPAdminPermission.kCanRunSimulation }
             };
 
             // Every permission name sent by the service must have an entry in the table above. One

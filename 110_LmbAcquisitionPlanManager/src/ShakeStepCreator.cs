@@ -206,7 +206,7 @@ namespace LmbAcquisitionPlanManager
                 {                    
                     shakeSettings.IsSelected = true;
                     shakeSettings.Duration = 3;
-                    shakeSettings.SelectedMode = shakeSettings.Modes.Contains(Mode.OneSide) ? Mode.OneSide : Mode.PlateSpecified;
+                    shakeSettings.SelectedMode = shakeSettings.Modes.Contains(Mode.Linear) ? Mode.Linear : Mode.Orbital;
                     shakeSettings.SelectedIntensity = Intensity.Medium;                    
                 }
                 return shakeSettings;

@@ -33,12 +33,7 @@ namespace BelleRo.Hardware
 		StreamEnd,
 		StreamImageReady,
 		EndSetParameter,
-		EndExecuteFunction,
-
-		// The names 025 (BelleRo.Acquisition) uses for the same messages.
-		Finish = EndTransfer,
-		StreamTransferDone = StreamImageReady,
-		Failure = Error,
+		EndExecuteFunction
 	}
 
 	/// <summary>

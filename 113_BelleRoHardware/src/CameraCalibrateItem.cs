@@ -29,9 +29,9 @@ namespace BelleRo.Hardware
         {
             ExtendedError error = _camera.ExecuteOption(VInputOption.OptionZallevelProcessingAlignmentCalibrationStart, 0, 0, 0, 0) != 0 ?
                 _WaitForCalibrateDone() :
-                ExtendedError.UfGeneralFailure;
+                ExtendedError.General;
 
-            if (error != ExtendedError.Success)
+            if (error != ExtendedError.None)
             {
                 ErrorHandlingMessageId messageId = ConvertExtendedErrorToMessageId(error);
                 // An unmapped code becomes a calibration-specific message instead of a generic
@@ -51,7 +51,7 @@ namespace BelleRo.Hardware
         /// </summary>
         private ExtendedError _WaitForCalibrateDone()
         {
-            var error = ExtendedError.Success;
+            var error = ExtendedError.None;
             IProgressStatus progress = null;
             try
             {
@@ -84,10 +84,10 @@ namespace BelleRo.Hardware
                     if (done && !didCancel && _camera.IsOptionAvailable(VInputOption.OptionZallevelProcessingAlignmentCalibrationStop))
                     {
                         _camera.ExecuteOption(VInputOption.OptionZallevelProcessingAlignmentCalibrationStop, 0, 0, 0, 0);
-                        error = ExtendedError.UfUserAborted;
+                        error = ExtendedError.UserAborted;
                         didCancel = true;
                     }
-                    if (_camera.GetParameterAvailability(CameraParameter.ZallevelProcessingCalibrationIsBusy) == ParameterAvailability.NotAvailable)
+                    if (_camera.GetParameterAvailability(CameraParameter.ZallevelProcessingCalibrationIsBusy) == ParameterAvailability.Unavailable)
                     {
                         break;
                     }
@@ -96,7 +96,7 @@ namespace BelleRo.Hardware
                     if ((int)statusValue == 0) break;
                 }
 
-                if (_camera.GetParameterAvailability(CameraParameter.ExtendedError) != ParameterAvailability.NotAvailable)
+                if (_camera.GetParameterAvailability(CameraParameter.ExtendedError) != ParameterAvailability.Unavailable)
                 {
                     double errVal;
                     _camera.GetParameter(CameraParameter.ExtendedError, out errVal);

@@ -495,7 +495,7 @@ namespace BelleRo.Hardware
         {
             _CheckVInputExists();
 
-            if (_wrapper.CamParameterAvailable(parameter) == ParameterAvailability.NotApplicable)
+            if (_wrapper.CamParameterAvailable(parameter) == ParameterAvailability.Unavailable)
             {
                 return;
             }
@@ -535,7 +535,7 @@ namespace BelleRo.Hardware
                 throw new ArgumentNullException("value");
             }
 
-            if (_wrapper.CamParameterAvailable(parameter) == ParameterAvailability.NotApplicable)
+            if (_wrapper.CamParameterAvailable(parameter) == ParameterAvailability.Unavailable)
             {
                 return;
             }
@@ -1509,7 +1509,7 @@ namespace BelleRo.Hardware
             _CheckVInputExists();
             // A parameter that is not writable is not touched, and the requested value is returned
             // unchanged.
-            if (_wrapper.CamParameterAvailable(parameterID) == ParameterAvailability.Writable)
+            if (_wrapper.CamParameterAvailable(parameterID) == ParameterAvailability.ReadWrite)
             {
                 if (value != _wrapper.CamGetParameter(parameterID))
                 {
@@ -1537,7 +1537,7 @@ namespace BelleRo.Hardware
             _CheckVInputExists();
             // When binning is not writable, the requested value is returned as if it had been
             // accepted.
-            if (_GetBinningParameterAvailability() != ParameterAvailability.Writable)
+            if (_GetBinningParameterAvailability() != ParameterAvailability.ReadWrite)
             {
                 s_log.DebugFormat(
                     CultureInfo.CurrentCulture, 
@@ -1578,21 +1578,21 @@ namespace BelleRo.Hardware
             // ones. Binning is preferred when both exist, and HBinning stands for the pair. The
             // out flag tells the caller which one was chosen.
             ParameterAvailability binningParameterAvailability = this.GetParameterAvailability(CameraParameter.Binning);
-            if (binningParameterAvailability != ParameterAvailability.NotApplicable)
+            if (binningParameterAvailability != ParameterAvailability.Unavailable)
             {
                 isBinningParameter = true;
                 return binningParameterAvailability;
             }
 
             binningParameterAvailability = this.GetParameterAvailability(CameraParameter.HBin);
-            if (binningParameterAvailability != ParameterAvailability.NotApplicable)
+            if (binningParameterAvailability != ParameterAvailability.Unavailable)
             {
                 isBinningParameter = false;
                 return binningParameterAvailability;
             }
 
             isBinningParameter = false;
-            return ParameterAvailability.NotApplicable;
+            return ParameterAvailability.Unavailable;
         }
 
         /// <summary>
@@ -1631,7 +1631,7 @@ namespace BelleRo.Hardware
             else
             {
                 ParameterAvailability makePreviewSelection = this._GetBinningParameterAvailability();
-                if (makePreviewSelection == ParameterAvailability.ReadOnly || makePreviewSelection == ParameterAvailability.Writable)
+                if (makePreviewSelection == ParameterAvailability.ReadOnly || makePreviewSelection == ParameterAvailability.ReadWrite)
                 {
                     return _wrapper.CamGetParameter(this._IsBinningParameterBinningInsteadOfHBin() ? CameraParameter.Binning : CameraParameter.HBin);
                 }
@@ -1652,7 +1652,7 @@ namespace BelleRo.Hardware
             {
                 bool isBinningParameter;
                 ParameterAvailability availability = this._GetBinningParameterAvailability(out isBinningParameter);
-                if (availability == ParameterAvailability.Writable)
+                if (availability == ParameterAvailability.ReadWrite)
                 {
                     if (isBinningParameter)
                     {
@@ -1666,7 +1666,7 @@ namespace BelleRo.Hardware
 
                         // Bug #5832 - must set vertical binning if it is available
                         ParameterAvailability vBinningAvailability = this.GetParameterAvailability(CameraParameter.VBin);
-                        if (vBinningAvailability == ParameterAvailability.Writable)
+                        if (vBinningAvailability == ParameterAvailability.ReadWrite)
                         {
                             _wrapper.CamSetParameter(CameraParameter.VBin, value);
                         }
@@ -1677,40 +1677,40 @@ namespace BelleRo.Hardware
 
         private bool _IsBinningAvailable()
         {
-            return _GetBinningParameterAvailability() != ParameterAvailability.NotApplicable;
+            return _GetBinningParameterAvailability() != ParameterAvailability.Unavailable;
         }
 
         private bool _IsLiveBinningModifiable()
         {
             ParameterAvailability liveBinningAvailability = this.GetParameterAvailability(CameraParameter.LiveBinning);
-            return liveBinningAvailability == ParameterAvailability.Writable;
+            return liveBinningAvailability == ParameterAvailability.ReadWrite;
         }
 
         private bool _IsBinningVisible()
         {
             ParameterAvailability binningAvailability = _GetBinningParameterAvailability();
-            return binningAvailability == ParameterAvailability.Writable || binningAvailability == ParameterAvailability.ReadOnly;
+            return binningAvailability == ParameterAvailability.ReadWrite || binningAvailability == ParameterAvailability.ReadOnly;
         }
 
         private bool _IsBinningModifiable()
         {
-            return _GetBinningParameterAvailability() == ParameterAvailability.Writable;
+            return _GetBinningParameterAvailability() == ParameterAvailability.ReadWrite;
         }
 
         private bool _IsExposureAvailable()
         {
-            return GetParameterAvailability(CameraParameter.ExposureTimeInMsec) != ParameterAvailability.NotApplicable;
+            return GetParameterAvailability(CameraParameter.ExposureTimeInMsec) != ParameterAvailability.Unavailable;
         }
 
         private bool _IsExposureVisible()
         {
             ParameterAvailability exposureAvailability = this.GetParameterAvailability(CameraParameter.ExposureTimeInMsec);
-            return exposureAvailability == ParameterAvailability.Writable || exposureAvailability == ParameterAvailability.ReadOnly;
+            return exposureAvailability == ParameterAvailability.ReadWrite || exposureAvailability == ParameterAvailability.ReadOnly;
         }
 
         private bool _IsExposureModifiable()
         {
-            return GetParameterAvailability(CameraParameter.ExposureTimeInMsec) == ParameterAvailability.Writable;
+            return GetParameterAvailability(CameraParameter.ExposureTimeInMsec) == ParameterAvailability.ReadWrite;
         }
 
         private static bool _AlwaysTrue()
@@ -2000,7 +2000,7 @@ namespace BelleRo.Hardware
         /// </summary>
         private bool _IsShowCameraInformationAvailable()
         {
-            return _wrapper.CamParameterAvailable(CameraParameter.CameraInformation) != ParameterAvailability.NotApplicable;
+            return _wrapper.CamParameterAvailable(CameraParameter.CameraInformation) != ParameterAvailability.Unavailable;
         }
 
         private void _ShowCameraInformation(bool obj)
@@ -2023,7 +2023,7 @@ namespace BelleRo.Hardware
         {
             // For enumerated camera parameters, return index values. Enums use zero as not available so
             // need to subtract one when converting to index, zero index indicates first entry is current.
-            if (_wrapper.CamParameterType(cameraParameter) == ParameterType.EnumeratedType)
+            if (_wrapper.CamParameterType(cameraParameter) == ParameterType.EnumerationType)
             {
                 // Enumerated driver values use 0 for "not available", so 1 is subtracted to give
                 // listeners a 0-based index. For example, a driver value of 3 is reported as index
@@ -2069,7 +2069,7 @@ namespace BelleRo.Hardware
             {
                 // Range events are raised only for dependent parameters the camera actually has.
                 foreach (CameraParameter affectedParameter in from affectedParameter in affectedParameters
-                                                              where _wrapper.CamParameterAvailable(affectedParameter) != ParameterAvailability.NotApplicable
+                                                              where _wrapper.CamParameterAvailable(affectedParameter) != ParameterAvailability.Unavailable
                                                               select affectedParameter)
                 {
                     _RaiseCameraParameterRangeChangeEvent(this.Name, affectedParameter);
@@ -2084,7 +2084,7 @@ namespace BelleRo.Hardware
                 foreach (
                     CameraParameter affectedParameter in
                         affectedParameters.Where(
-                            affectedParameter => _wrapper.CamParameterAvailable(affectedParameter) != ParameterAvailability.NotApplicable))
+                            affectedParameter => _wrapper.CamParameterAvailable(affectedParameter) != ParameterAvailability.Unavailable))
                 {
                     // Each dependent parameter is reported with the current driver value,
                     // converted to a 0-based index for enumerated types.

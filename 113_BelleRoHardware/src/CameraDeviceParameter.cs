@@ -144,7 +144,7 @@ namespace BelleRo.Hardware
                 // Enum parameters are zero-based in this layer and one-based on the device, so
                 // index 2 here is sent as 3.
                 ParameterType type = _camera.GetParameterType(_idCameraParameter);
-                if (type == ParameterType.Enum)
+                if (type == ParameterType.EnumerationType)
                 {
                     // Must mirror the decrement in GetValue, or enum values would drift by one on
                     // every round trip.
@@ -175,7 +175,7 @@ namespace BelleRo.Hardware
                 double doubleValue;
                 _camera.GetParameter(_idCameraParameter, out doubleValue);
                 ParameterType type = _camera.GetParameterType(_idCameraParameter);
-                if (type == ParameterType.Enum)
+                if (type == ParameterType.EnumerationType)
                 {
                     // Undoes the one-based device index: a device reading of 3 becomes index 2.
                     doubleValue--;
@@ -202,7 +202,7 @@ namespace BelleRo.Hardware
                 double doubleValue;
                 _camera.GetParameter(_idCameraParameter, out doubleValue);
                 ParameterType type = _camera.GetParameterType(_idCameraParameter);
-                if (type == ParameterType.Enum)
+                if (type == ParameterType.EnumerationType)
                 {
                     doubleValue--;
                 }
@@ -244,7 +244,7 @@ namespace BelleRo.Hardware
             {
                 isModifiable = true;
             }
-            else if (availabilityType == ParameterAvailability.Write)
+            else if (availabilityType == ParameterAvailability.WriteOnly)
             {
                 // Determine if the Write Only parameter is a state value or an action.
                 int parameterID = (int)_idCameraParameter;
@@ -273,7 +273,7 @@ namespace BelleRo.Hardware
             // Write-only parameters are neither visible nor available, even when GetIsModifiable
             // returns true for them.
             return availabilityType == ParameterAvailability.ReadWrite
-                || availabilityType == ParameterAvailability.Read;
+                || availabilityType == ParameterAvailability.ReadOnly;
         }
 
         /// <summary>
@@ -287,7 +287,7 @@ namespace BelleRo.Hardware
             ParameterAvailability availabilityType = 
                 _camera.GetParameterAvailability(_idCameraParameter);
             return availabilityType == ParameterAvailability.ReadWrite
-                || availabilityType == ParameterAvailability.Read;
+                || availabilityType == ParameterAvailability.ReadOnly;
         }
         #endregion
     }

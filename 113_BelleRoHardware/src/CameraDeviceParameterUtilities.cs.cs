@@ -27,7 +27,7 @@ namespace BelleRo.Hardware
             // created.
             if (!ignoreAvailability)
             {
-                if (camera.GetParameterAvailability(idCameraParameter) == ParameterAvailability.None)
+                if (camera.GetParameterAvailability(idCameraParameter) == ParameterAvailability.Unavailable)
                 {
                     return null;
                 }
@@ -42,22 +42,22 @@ namespace BelleRo.Hardware
             bool isDeveloperOnly = CameraDeviceParameterInfo.IsCameraParameterForInternalUseOnly(idCameraParameter);
             switch (type)
             {
-                case ParameterType.Double:
+                case ParameterType.DoubleType:
                     cameraParam = new CameraDeviceParameter<double>(camera, idCameraParameter, limit, isDeveloperOnly);
                     break;
-                case ParameterType.Int:
+                case ParameterType.IntegralType:
                     cameraParam = new CameraDeviceParameter<int>(camera, idCameraParameter, limit, isDeveloperOnly);
                     break;
-                case ParameterType.Enumeration:
+                case ParameterType.EnumerationType:
                     cameraParam = new CameraDeviceEnumParameter(camera, idCameraParameter, limit, isDeveloperOnly);
                     break;
-                case ParameterType.String:
+                case ParameterType.StringType:
                     cameraParam = new CameraDeviceParameter<string>(camera, idCameraParameter, limit, isDeveloperOnly);
                     break;
-                case ParameterType.Boolean:
+                case ParameterType.LogicalType:
                     cameraParam = new CameraDeviceParameter<bool>(camera, idCameraParameter, limit, isDeveloperOnly);
                     break;
-                case ParameterType.Pointer:
+                case ParameterType.OtherType:
                     //At this time, we don't support writing a pointer
                     cameraParam = new CameraDeviceParameter<DeviceIntPtr>(camera, idCameraParameter, limit, true);
                     break;
@@ -82,10 +82,10 @@ namespace BelleRo.Hardware
         {
             switch (parameterType)
             {
-                case ParameterType.Int:
-                case ParameterType.Double:
+                case ParameterType.IntegralType:
+                case ParameterType.DoubleType:
                     return new CameraDeviceParameterLimit(camera, cameraParameterId);
-                case ParameterType.Enumeration:
+                case ParameterType.EnumerationType:
                     return new CameraDeviceParameterEnumerationLimit(camera, cameraParameterId);
                 default:
                     return null;

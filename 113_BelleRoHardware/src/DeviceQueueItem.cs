@@ -47,58 +47,58 @@ namespace BelleRo.Hardware
             ErrorHandlingMessageId messageId;
             switch (error)
             {
-                case ExtendedError.UfAllocateMemory:
+                case ExtendedError.AllocateMemory:
                     messageId = ErrorHandlingMessageId.CameraAllocateMemory;
                     break;
-                case ExtendedError.UfIncompatibleChannel:
+                case ExtendedError.IncompatibleChannel:
                     messageId = ErrorHandlingMessageId.CameraIncompatibleChannel;
                     break;
-                case ExtendedError.UfTimeOut:
+                case ExtendedError.Timeout:
                     messageId = ErrorHandlingMessageId.CameraTimeout;
                     break;
-                case ExtendedError.UfAllocateMemory256MB:
+                case ExtendedError.AllocateMemory256MB:
                     messageId = ErrorHandlingMessageId.CameraAllocateMemory256MB;
                     break;
-                case ExtendedError.UfExceedMaxFrameSize:
+                case ExtendedError.ExceedMaxFrameSize:
                     messageId = ErrorHandlingMessageId.CameraExceedMaxFrameSize;
                     break;
-                case ExtendedError.UfBusy:
+                case ExtendedError.Busy:
                     messageId = ErrorHandlingMessageId.CameraBusy;
                     break;
-                case ExtendedError.UfProcess:
+                case ExtendedError.Process:
                     messageId = ErrorHandlingMessageId.CameraProcess;
                     break;
-                case ExtendedError.UfUserAborted:
+                case ExtendedError.UserAborted:
                     messageId = ErrorHandlingMessageId.CameraUserAborted;
                     break;
-                case ExtendedError.UfCircbufferFull:
+                case ExtendedError.CircBufferFull:
                     messageId = ErrorHandlingMessageId.CameraCircBufferFull;
                     break;
-                case ExtendedError.SnapBkgImgUnAvail:
+                case ExtendedError.ZallevelAcquisitionBackgroundCorrectionInvalid:
                     messageId = ErrorHandlingMessageId.SnapBackgroundImageUnavailable;
                     break;
-                case ExtendedError.SnapLightIntensityUnAvail:
+                case ExtendedError.ZallevelAcquisitionLightIntensityUnknown:
                     messageId = ErrorHandlingMessageId.SnapLightIntensityUnavailable;
                     break;
-                case ExtendedError.SnapBkgImgSizeError:
+                case ExtendedError.ZallevelAcquisitionBackgroundCorrectionWrongSize:
                     messageId = ErrorHandlingMessageId.SnapBackgroundImageSizeError;
                     break;
-                case ExtendedError.IllumCalibProgressing:
+                case ExtendedError.ZallevelCalibrationAlreadyInProgress:
                     messageId = ErrorHandlingMessageId.CalibrationInProgress;
                     break;
-                case ExtendedError.IllumCalibImgSizeError:
+                case ExtendedError.ZallevelCalibrationImageSize:
                     messageId = ErrorHandlingMessageId.CalibrationImageSizeError;
                     break;
-                case ExtendedError.IllumCalibNoImage:
+                case ExtendedError.ZallevelCalibrationNullImageSource:
                     messageId = ErrorHandlingMessageId.CalibrationNoImage;
                     break;
-                case ExtendedError.IllumCalibTransformationNotFound:
+                case ExtendedError.ZallevelCalibrationTransformationNotFound:
                     messageId = ErrorHandlingMessageId.CalibrationTransformationNotFound;
                     break;
-                case ExtendedError.IllumCalibUnAvail:
+                case ExtendedError.ZallevelCalibrationUnavailable:
                     messageId = ErrorHandlingMessageId.CalibrationUnavailable;
                     break;
-                case ExtendedError.IllumCalibUserAborted:
+                case ExtendedError.ZallevelCalibrationUserAborted:
                     messageId = ErrorHandlingMessageId.CalibrationHaltedByUser;
                     break;
                 default:
@@ -218,7 +218,7 @@ namespace BelleRo.Hardware
                     try
                     {
                         ParameterAvailability availability = camera.GetParameterAvailability(CameraParameter.ExposureTimeInMsec);
-                        if(availability != ParameterAvailability.NotAvailable && availability != ParameterAvailability.UnsupportedByDriver)
+                        if(availability != ParameterAvailability.Unavailable && availability != ParameterAvailability.UnsupportedByDriver)
                             camera.GetParameter(CameraParameter.ExposureTimeInMsec, out exposureTime);
                     }
                     catch (NotImplementedException e)

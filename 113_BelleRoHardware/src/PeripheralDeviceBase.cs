@@ -270,57 +270,57 @@ namespace BelleRo.Hardware
                 ///////////////////////////////////////////////////
                 // Laser general parameters
                 
-                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserSetDeferredPositionToX ))
+                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserSetDeferredX ))
                 {
                     // A setter with a null getter makes the entry write-only. The deferred
                     // position is sent to the device and never read back through this entry.
                     Parameters.Add(new PeripheralDeviceParameter<double>("LaserSetDeferredX",
                          UserStrings.LaserSetDeferredXDisplayName,
                          UserStrings.LaserSetDeferredXDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                         DeviceParameterId.LaserSetDeferredPositionToX));
+                         DeviceParameterId.LaserSetDeferredX));
                 }
 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredPositionXMin))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredXMin))
                 {
                     // A null setter with a getter makes the entry read-only. The min and max
                     // entries expose only values the device reports.
                     Parameters.Add(new PeripheralDeviceParameter<double>("LaserGetDeferredXMin",
                          UserStrings.LaserGetDeferredXMinDisplayName,
                          UserStrings.LaserGetDeferredXMinDescription, null, new Func<DeviceParameterId, double>(GetDoubleParameter),
-                         DeviceParameterId.LaserGetDeferredPositionXMin));
+                         DeviceParameterId.LaserGetDeferredXMin));
                 }
 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredPositionXMax))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredXMax))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<double>("LaserGetDeferredXMax",
                          UserStrings.LaserGetDeferredXMaxDisplayName,
                          UserStrings.LaserGetDeferredXMaxDescription, null, new Func<DeviceParameterId, double>(GetDoubleParameter),
-                         DeviceParameterId.LaserGetDeferredPositionXMax));
+                         DeviceParameterId.LaserGetDeferredXMax));
                 }
 
 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserSetDeferredPositionToY))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserSetDeferredY))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<double>("LaserSetDeferredY",
                          UserStrings.LaserSetDeferredYDisplayName,
                          UserStrings.LaserSetDeferredYDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                         DeviceParameterId.LaserSetDeferredPositionToY));
+                         DeviceParameterId.LaserSetDeferredY));
                 }
 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredPositionYMin))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredYMin))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<double>("LaserGetDeferredYMin",
                          UserStrings.LaserGetDeferredYMinDisplayName,
                          UserStrings.LaserGetDeferredYMinDescription, null, new Func<DeviceParameterId, double>(GetDoubleParameter),
-                         DeviceParameterId.LaserGetDeferredPositionYMin));
+                         DeviceParameterId.LaserGetDeferredYMin));
                 }
 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredPositionYMax))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetDeferredYMax))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<double>("LaserGetDeferredYMax",
                          UserStrings.LaserGetDeferredYMaxDisplayName,
                          UserStrings.LaserGetDeferredYMaxDescription, null, new Func<DeviceParameterId, double>(GetDoubleParameter),
-                         DeviceParameterId.LaserGetDeferredPositionYMax));
+                         DeviceParameterId.LaserGetDeferredYMax));
                 }
 
                 if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetRestPositionXMin))
@@ -406,12 +406,12 @@ namespace BelleRo.Hardware
 
                 ///////////////////////////////////////////////////
                 //BelleRo.Hardware.Laser properties
-                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetCanPulseAndAcquireSameTime))
+                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetCanPulseAndAcquireAtSameTime))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<bool>("LaserGetCanPulseAndAcquireAtSameTime",
                          UserStrings.LaserGetCanPulseAndAcquireAtSameTimeDisplayName,
                          UserStrings.LaserGetCanPulseAndAcquireAtSameTimeDescription, null, new Func<DeviceParameterId, bool>(GetBoolParameter),
-                         DeviceParameterId.LaserGetCanPulseAndAcquireSameTime));
+                         DeviceParameterId.LaserGetCanPulseAndAcquireAtSameTime));
                 }
 
                 if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.LaserGetPulseInProgress))
@@ -442,96 +442,96 @@ namespace BelleRo.Hardware
                 ///////////////////////////////////////////////////
                 // Laser Functions
                 //BelleRo.Hardware.Laser methods
-                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserActivatePulse))
+                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserPulse))
                 {
                     // A function entry wraps CallFunction, so invoking it checks availability
                     // again on the device thread before calling.
                     Parameters.Add(new PeripheralDeviceFunction("LaserPulse",
                          UserStrings.LaserPulseDisplayName,
                          UserStrings.LaserPulseDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.LaserActivatePulse));
+                         DeviceFunctionId.LaserPulse));
                 
                 }
 
-                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserActivatePulseAtXY))
+                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserPulseAtXY))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserPulseAtXY",
                          UserStrings.LaserPulseAtXYDisplayName,
                          UserStrings.LaserPulseAtXYDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.LaserActivatePulseAtXY));
+                         DeviceFunctionId.LaserPulseAtXY));
                 }
 
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserActivatePulseShapes))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserPulseShapes))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserPulseShapes",
                          UserStrings.LaserPulseShapesDisplayName,
                          UserStrings.LaserPulseShapesDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.LaserActivatePulseShapes));
+                         DeviceFunctionId.LaserPulseShapes));
                 }
 
-                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserActivatePulseShapesAsyncStart))
+                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserPulseShapesAsyncStart))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserPulseShapesAsyncStart",
                          UserStrings.LaserPulseShapesAsyncStartDisplayName,
                          UserStrings.LaserPulseShapesAsyncStartDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.LaserActivatePulseShapesAsyncStart));
+                         DeviceFunctionId.LaserPulseShapesAsyncStart));
                 }
 
-                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserActivatePulseShapesAsyncHalt))
+                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserPulseShapesAsyncHalt))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserPulseShapesAsyncHalt",
                          UserStrings.LaserPulseShapesAsyncHaltDisplayName,
                          UserStrings.LaserPulseShapesAsyncHaltDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.LaserActivatePulseShapesAsyncHalt));
+                         DeviceFunctionId.LaserPulseShapesAsyncHalt));
                 }
                 
                 //BelleRo.Hardware.MicropointLaser SYLEDOR device whose wrapper is a unique class
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.MicropointLaserMoveTo))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserMoveToXY))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserMoveToXY",
                          UserStrings.LaserMoveToXYDisplayName,
                          UserStrings.LaserMoveToXYDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.MicropointLaserMoveTo));
+                         DeviceFunctionId.LaserMoveToXY));
                 }
 
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.MicroPointLaserAddShapeVertexPoint))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserAddShapeVertexPoint))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserAddShapeVertexPoint",
                          UserStrings.LaserAddShapeVertexPointDisplayName,
                          UserStrings.LaserAddShapeVertexPointDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.MicroPointLaserAddShapeVertexPoint));
+                         DeviceFunctionId.LaserAddShapeVertexPoint));
                 }
 
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.MicroPointLaserDefineShapePoints))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserDefineShapePoints))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserDefineShapePoints",
                          UserStrings.LaserDefineShapePointsDisplayName,
                          UserStrings.LaserDefineShapePointsDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.MicroPointLaserDefineShapePoints));
+                         DeviceFunctionId.LaserDefineShapePoints));
                 }
 
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.MicroPointLaserDefineShapePolygon))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserDefineShapePolygon))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserDefineShapePolygon",
                          UserStrings.LaserDefineShapePolygonDisplayName,
                          UserStrings.LaserDefineShapePolygonDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.MicroPointLaserDefineShapePolygon));
+                         DeviceFunctionId.LaserDefineShapePolygon));
                 }
 
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.MicroPointLaserDefineShapePolyline))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserDefineShapePolyline))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserDefineShapePolyline",
                          UserStrings.LaserDefineShapePolylineDisplayName,
                          UserStrings.LaserDefineShapePolylineDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.MicroPointLaserDefineShapePolyline));
+                         DeviceFunctionId.LaserDefineShapePolyline));
                 }
 
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.MicroPointLaserUploadDefinedShapes))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserUploadDefinedShapes))
                 {
                     Parameters.Add(new PeripheralDeviceFunction("LaserUploadDefinedShapes",
                          UserStrings.LaserUploadDefinedShapesDisplayName,
                          UserStrings.LaserUploadDefinedShapesDescription, new Action<DeviceFunctionId>(CallFunction),
-                         DeviceFunctionId.MicroPointLaserUploadDefinedShapes));
+                         DeviceFunctionId.LaserUploadDefinedShapes));
                 }
 
 
@@ -541,7 +541,7 @@ namespace BelleRo.Hardware
                 // we can't know about the order of the "change parameter" functions, so we store them in the base 
                 // device to which any device can add parameter/function pairs to associate the two
                 //
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetRestPositionX))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetRestPositionToX))
                 {
                     // Each rest-position entry pairs a value parameter with an activation
                     // function. The value is stored through the parameter id, and the function
@@ -549,102 +549,102 @@ namespace BelleRo.Hardware
                     PeripheralDeviceParameter<double> laserRestX = new PeripheralDeviceParameter<double>("LaserSetRestPositionX",
                          UserStrings.LaserSetRestPositionToXDisplayName,
                          UserStrings.LaserSetRestPositionToXDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToX);
-                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionX, CallFunction);
+                            DeviceParameterId.LaserSetDeferredX);
+                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionToX, CallFunction);
                     Parameters.Add(laserRestX);
                 }
-                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetRestPositionY))
+                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetRestPositionToY))
                 {
                     PeripheralDeviceParameter<double> laserRestY = new PeripheralDeviceParameter<double>("LaserSetRestPositionY",
                          UserStrings.LaserSetRestPositionToYDisplayName,
                          UserStrings.LaserSetRestPositionToYDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToY);
-                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionY, CallFunction);
+                            DeviceParameterId.LaserSetDeferredY);
+                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionToY, CallFunction);
                     Parameters.Add(laserRestY);
                 }
-                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetRestPositionXY))
+                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetRestPositionToXY))
                 {
                     PeripheralDeviceParameter<double> laserRestX = new PeripheralDeviceParameter<double>("LaserSetRestPositionX",
                          UserStrings.LaserSetRestPositionToXDisplayName,
                          UserStrings.LaserSetRestPositionToXDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToX);
+                            DeviceParameterId.LaserSetDeferredX);
                     PeripheralDeviceParameter<double> laserRestY = new PeripheralDeviceParameter<double>("LaserSetRestPositionY",
                          UserStrings.LaserSetRestPositionToYDisplayName,
                          UserStrings.LaserSetRestPositionToYDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToY);
+                            DeviceParameterId.LaserSetDeferredY);
 
                     // In the XY case both entries share one activation function and each links to
                     // the other, so setting either one can trigger the combined call with both
                     // values.
-                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionXY, CallFunction);
+                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionToXY, CallFunction);
                     laserRestX.SetLinkedParameter(laserRestY);
                     Parameters.Add(laserRestX);
 
-                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionXY, CallFunction);
+                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserSetRestPositionToXY, CallFunction);
                     laserRestY.SetLinkedParameter(laserRestX);
                     Parameters.Add(laserRestY);
                 }
 
                 // This is a separate chain from the set-rest chain above, so a device can expose
                 // both a set entry and a move entry. Again X, then Y, then XY.
-                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserMoveRestPositionX))
+                if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserMoveToRestPositionX))
                 {
                     PeripheralDeviceParameter<double> laserRestX = new PeripheralDeviceParameter<double>("LaserMoveRestPositionX",
                          UserStrings.LaserMoveToRestPositionXDisplayName,
                          UserStrings.LaserMoveToRestPositionXDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToX);
+                            DeviceParameterId.LaserSetDeferredX);
                     
-                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserMoveRestPositionX, CallFunction);
+                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserMoveToRestPositionX, CallFunction);
                     Parameters.Add(laserRestX);
                 }
-                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserMoveRestPositionY))
+                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserMoveToRestPositionY))
                 {
                     PeripheralDeviceParameter<double> laserRestY = new PeripheralDeviceParameter<double>("LaserMoveRestPositionY",
                          UserStrings.LaserMoveToRestPositionYDisplayName,
                          UserStrings.LaserMoveToRestPositionYDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToY);
+                            DeviceParameterId.LaserSetDeferredY);
                     
-                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserMoveRestPositionY, CallFunction);
+                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserMoveToRestPositionY, CallFunction);
                     Parameters.Add(laserRestY);
                 }
-                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserMoveRestPositionXY))
+                else if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserMoveToRestPositionXY))
                 {
                     PeripheralDeviceParameter<double> laserRestX = new PeripheralDeviceParameter<double>("LaserMoveRestPositionX",
                          UserStrings.LaserMoveToRestPositionXDisplayName,
                          UserStrings.LaserMoveToRestPositionXDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToX);
+                            DeviceParameterId.LaserSetDeferredX);
                     PeripheralDeviceParameter<double> laserRestY = new PeripheralDeviceParameter<double>("LaserMoveRestPositionY",
                          UserStrings.LaserMoveToRestPositionYDisplayName,
                          UserStrings.LaserMoveToRestPositionYDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToY);
+                            DeviceParameterId.LaserSetDeferredY);
 
-                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserMoveRestPositionXY, CallFunction);
+                    laserRestX.SetActivationFunction(DeviceFunctionId.LaserMoveToRestPositionXY, CallFunction);
                     laserRestX.SetLinkedParameter(laserRestY);
                     Parameters.Add(laserRestX);
 
-                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserMoveRestPositionXY, CallFunction);
+                    laserRestY.SetActivationFunction(DeviceFunctionId.LaserMoveToRestPositionXY, CallFunction);
                     laserRestY.SetLinkedParameter(laserRestX);
                     Parameters.Add(laserRestY);
                 }
 
                 // The pulse offset has only a combined XY form, so both entries are always added
                 // together and linked to each other.
-                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetPulseOffsetXY))
+                if ( SyledorComponent.IsFunctionAvailable(DeviceFunctionId.LaserSetPulseOffsetToXY))
                 {
                     PeripheralDeviceParameter<double> laserOffsetX = new PeripheralDeviceParameter<double>("LaserSetPulseOffsetX",
                          UserStrings.LaserSetPulseOffsetXDisplayName,
                          UserStrings.LaserSetPulseOFfsetXDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToX);
+                            DeviceParameterId.LaserSetDeferredX);
                     PeripheralDeviceParameter<double> laserOffsetY = new PeripheralDeviceParameter<double>("LaserSetPulseOffsetY",
                          UserStrings.LaserSetPulseOffsetYDisplayName,
                          UserStrings.LaserSetPulseOFfsetYDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                            DeviceParameterId.LaserSetDeferredPositionToY);
+                            DeviceParameterId.LaserSetDeferredY);
                     
-                    laserOffsetX.SetActivationFunction(DeviceFunctionId.LaserSetPulseOffsetXY, CallFunction);
+                    laserOffsetX.SetActivationFunction(DeviceFunctionId.LaserSetPulseOffsetToXY, CallFunction);
                     laserOffsetX.SetLinkedParameter(laserOffsetY);
                     Parameters.Add(laserOffsetX);
                     
-                    laserOffsetY.SetActivationFunction(DeviceFunctionId.LaserSetPulseOffsetXY, CallFunction);
+                    laserOffsetY.SetActivationFunction(DeviceFunctionId.LaserSetPulseOffsetToXY, CallFunction);
                     laserOffsetY.SetLinkedParameter(laserOffsetX);
                     Parameters.Add(laserOffsetY);
                 }
@@ -653,12 +653,12 @@ namespace BelleRo.Hardware
                 /////////////////////////////////////////////////////////
                 // Configure the MicropointLaser
                 // 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.MicropointLaserGetAttenuation))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.MicropointLaserAttenuationValue))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<double>("MicropointLaserAttenuationValue",
                          UserStrings.MicropointLaserSetAttenuationDisplayName,
                          UserStrings.MicropointLaserSetAttenuationDescription, new Action<DeviceParameterId, double>(SetDoubleParameter), null,
-                         DeviceParameterId.MicropointLaserGetAttenuation));
+                         DeviceParameterId.MicropointLaserAttenuationValue));
                 }
 
                 if (SyledorComponent.IsFunctionAvailable(DeviceFunctionId.MicropointLaserAdjustAttenuation))
@@ -671,38 +671,38 @@ namespace BelleRo.Hardware
 
                 ///////////////////////////////////////////////////
                 // MicropointLaser Parameters
-                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.MicroPointLaserGetMosaicMaskWidth))
+                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.MicropointMosaicMaskWidth))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<int>("MicropointMosaicMaskWidth",
                          UserStrings.GetMosaicMaskWidthDisplayName,
                          UserStrings.GetMosaicMaskWidthDescription, null, new Func<DeviceParameterId, int>(GetIntParameter),
-                         DeviceParameterId.MicroPointLaserGetMosaicMaskWidth));
+                         DeviceParameterId.MicropointMosaicMaskWidth));
                 }
 
-                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.MicroPointLaserGetMosaicMaskHeight))
+                if ( SyledorComponent.IsParameterAvailable(DeviceParameterId.MicropointMosaicMaskHeight))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<int>("MicropointMosaicMaskHeight",
                          UserStrings.GetMosaicMaskHeightDisplayName,
                          UserStrings.GetMosaicMaskHeightDescription, null, new Func<DeviceParameterId, int>(GetIntParameter),
-                         DeviceParameterId.MicroPointLaserGetMosaicMaskHeight));
+                         DeviceParameterId.MicropointMosaicMaskHeight));
                 }
 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.MicroPointLaserMosaicMask))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.MicropointMosaicMask))
                 {
                     // The mask is routed to _SetMosaicMask rather than through a typed setter,
                     // because it goes through SetMaskParameter.
                     Parameters.Add(new PeripheralDeviceParameter<Utilities.Image.Pixels8>("MicropointMosaicMask",
                          UserStrings.MosaicMaskDisplayName,
                          UserStrings.MosaicMaskDescription, new Action<DeviceParameterId, Utilities.Image.Pixels8>(_SetMosaicMask), null,
-                         DeviceParameterId.MicroPointLaserMosaicMask));
+                         DeviceParameterId.MicropointMosaicMask));
                 }
 
-                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.MicroPointLaserEnableExternalTrigger))
+                if (SyledorComponent.IsParameterAvailable(DeviceParameterId.MicropointMosaicExternalTrigger))
                 {
                     Parameters.Add(new PeripheralDeviceParameter<int>("MicropointMosaicExternalTrigger",
                          UserStrings.MosaicExternalTriggerDisplayName,
                          UserStrings.MosaicExternalTriggerDescription, new Action<DeviceParameterId, int>(SetIntParameter), new Func<DeviceParameterId, int>(GetIntParameter) ,
-                         DeviceParameterId.MicroPointLaserEnableExternalTrigger));
+                         DeviceParameterId.MicropointMosaicExternalTrigger));
                 }
 
                 ///////////////////////////////////////////////////

@@ -32,9 +32,6 @@ namespace Apex.Device
         // Names the Paradigm plug-in (086) uses.
         MultimodeHighSensitivityPMT = 0x100000,
         // Names the FilterMax plug-in (096) uses.
-        AbsorbanceVIS = AbsorbanceVI,
-        Fluorescence = FITop,
-        TRF = TimeResolved,
         Alphascreen = 0x200000,
         // Names the LMB plug-in (075) uses.
         LMB = 0x400000,
@@ -45,8 +42,7 @@ namespace Apex.Device
         autoPmtSensitivityFlag = 0x4000000,
         SpeedReadPlateCams = 0x8000000,
         LmbLumiFeatures = 0x10000000,
-        RebelGimliFeatures = 0x20000000,
-        CommonFeatures = LMB
+        RebelGimliFeatures = 0x20000000
     }
     public enum FluoroTransports
     {

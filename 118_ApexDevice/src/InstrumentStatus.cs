@@ -18,7 +18,6 @@ namespace Apex.Device
       /// </summary>
       CartridgesLocked,
        // Names the Paradigm plug-in (086) uses.
-       CartridgeLocked = CartridgesLocked,
        UnInitialized = 4
    }
 }

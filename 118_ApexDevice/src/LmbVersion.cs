@@ -12,8 +12,6 @@ namespace Apex.Device
       // Names the LMB plug-in (075) uses.
       HSFeatureSetLmb = 4,
       NanoFeatureSetLmb = 5,
-      VersatileFeatureSetLmb = 6,
-      // Names the Gimli (131) and iD5 (084) plug-ins use: the reader versions they report.
-      Lmb1 = 1, Lmb2 = 2, Lmb3 = 3, Two = Lmb2
+      VersatileFeatureSetLmb = 6
    }
 }

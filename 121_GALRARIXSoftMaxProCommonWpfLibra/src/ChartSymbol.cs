@@ -15,11 +15,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// <summary>
         /// SymbolCount is the number of symbols, not a symbol; values 0 to 9 are the drawable ones.
         /// </summary>
-        SymbolCount = 10,
-        // Names the view controller (040) uses.
-        Dot = FullCircle,
-        // Names the view controller (040) uses.
-        Line = HorizontalLine
+        SymbolCount = 10
     }
 
     public enum ChartSymbolSize

@@ -18,12 +18,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// The dialog gives its own buttons; the minimize and maximize boxes are removed.
         /// </summary>
         UseCustom,
-        // Names the Paradigm plug-in (086) uses.
-        DisableExitButton = NoButtons,
-        // Name the FilterMax plug-in (096) uses.
-        HideAllCustomizing = NoButtons,
-        // Name the Flex3 calibration dialog (143) uses.
-        PreventSizeChanges = CloseButtonOnly,
         // Names the desktop program (063) uses.
         IgnoreClose = UseCustom + 1,
         RemoveIcon

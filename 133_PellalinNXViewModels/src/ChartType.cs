@@ -6,9 +6,6 @@ namespace Pellalin.NX.ViewModels
     public enum ChartType
     {
         ScatterChart,
-        HistogramChart,
-
-        // The name the display configuration uses for the scatter chart.
-        ScatterPlot = ScatterChart
+        HistogramChart
     }
 }

@@ -123,7 +123,7 @@ namespace Pellalin.NX.ViewModels
                                                                                       _ClassifyModeId,
                                                                                       string.Empty,
                                                                                       UserStrings.ClassificationModeDescription,
-                                                                                      Facets.ReadWrite,
+                                                                                      Facets.DefaultFlags,
                                                                                       (int)MiniMaxClassificationMode.SkipClassify,
                                                                                       _HandleClassificationModeChanged);
 
@@ -131,7 +131,7 @@ namespace Pellalin.NX.ViewModels
                                                                                         _ClassifyTypeId,
                                                                                         string.Empty,
                                                                                         string.Empty,
-                                                                                        Facets.ReadWrite,
+                                                                                        Facets.DefaultFlags,
                                                                                         (int)ObjectSelectionCategory.NonCentered,
                                                                                         _HandleClassificationTypeChanged);
             // Each label limiter is tied to the other label parameter; the first is created
@@ -140,7 +140,7 @@ namespace Pellalin.NX.ViewModels
             var limiter1 = new ClassificationLabelLimiter(null);
             ClassificationLabel1 = ValueParameter<string>.Create(this, _ClassificationLabel1Id, string.Empty,
                                                                 _classificationStep.ClassificationLabel1.Description,
-                                                                Facets.ReadWrite,
+                                                                Facets.DefaultFlags,
                                                                 _classificationStep.ClassificationLabel1.GetValue(),
                                                                 limiter1);
 
@@ -149,7 +149,7 @@ namespace Pellalin.NX.ViewModels
             var limiter2 = new ClassificationLabelLimiter(ClassificationLabel1);
             ClassificationLabel2 = ValueParameter<string>.Create(this, _ClassificationLabel2Id, string.Empty,
                                                                  _classificationStep.ClassificationLabel2.Description,
-                                                                 Facets.ReadWrite,
+                                                                 Facets.DefaultFlags,
                                                                  _classificationStep.ClassificationLabel2.GetValue(),
                                                                  limiter2);
             limiter1.SetSiblingParameter(ClassificationLabel2);

@@ -113,7 +113,7 @@ namespace Pellalin.NX.ViewModels
 
             // This runs before DrawingMode exists, so it must not touch the parameters; it only
             // sets the action and raises the availability notice.
-            SetObjectDrawingAction(RegionAction.ManualDraw);
+            SetObjectDrawingAction(RegionAction.CreateJoinRegion);
             _isInAutoRegionMode = false;
             DrawingPenDescription = drawingPenDescription;
             ImageDataDisplay = imageDataDisplay;
@@ -121,14 +121,14 @@ namespace Pellalin.NX.ViewModels
             DrawingMode = FixedEnumParameter<MiniMaxDrawingMode>.Create(this, _DrawingModeId,
                 UserStrings.DrawingModeDisplayName,
                 UserStrings.DrawingModeDescription,
-                Facets.ToolbarParameter,
+                Facets.DefaultFlags,
                 (int)MiniMaxDrawingMode.None,
                 _HandleDrawingModeChanged);
 
             DrawingPenSize = FixedEnumParameter<PenSize>.Create(this, _DrawingPenSizeId,
                 UserStrings.DrawingPenSizeDisplayName,
                 UserStrings.DrawingPenSizeDescription,
-                Facets.ToolbarParameter, (int)PenSize.OnePixel,
+                Facets.DefaultFlags, (int)PenSize.OnePixel,
                 _HandleDrawingPenSizeChanged);
 
             // This subscription is removed in Close; without that call the display keeps this view
@@ -166,14 +166,14 @@ namespace Pellalin.NX.ViewModels
         private void _UpdateDrawingMode(RegionAction regionAction)
         {
             // Check if we are trying to change to 'AutoDrawObject'. If yes, we need to start 'AutoDrawObject'.
-            if (regionAction == RegionAction.AutoDrawObject && _isInAutoRegionMode == false)
+            if (regionAction == RegionAction.CreateAutoRegion && _isInAutoRegionMode == false)
             {
                 _isInAutoRegionMode = true;
                 ImageDataDisplay.StartCreateAutoRegion();
             }
             // Check if we are in 'AutoDrawObject' mode and the requested (new) region action is NOT 'AutoDrawObject'.
             // If yes, stop the 'AutoDrawObject' region action.
-            if (_isInAutoRegionMode && regionAction != RegionAction.AutoDrawObject)
+            if (_isInAutoRegionMode && regionAction != RegionAction.CreateAutoRegion)
             {
                 _isInAutoRegionMode = false;
                 ImageDataDisplay.EndCreateAutoRegion();
@@ -212,13 +212,13 @@ namespace Pellalin.NX.ViewModels
                     _UpdateDrawingMode(_objectDrawingAction);
                     break;
                 case MiniMaxDrawingMode.AutoDrawObject:
-                    _UpdateDrawingMode(RegionAction.AutoDrawObject);
+                    _UpdateDrawingMode(RegionAction.CreateAutoRegion);
                     break;
                 case MiniMaxDrawingMode.NonObject: // draw non objects and cursors are outside of regions
-                    _UpdateDrawingMode(RegionAction.ManualNonObjectDraw);
+                    _UpdateDrawingMode(RegionAction.CreateCutRegion);
                     break;
                 case MiniMaxDrawingMode.Erase:
-                    _UpdateDrawingMode(RegionAction.Erase);
+                    _UpdateDrawingMode(RegionAction.CreateEraseRegion);
                     break;
             }
         }

@@ -76,8 +76,8 @@ namespace Pellalin.NX.ViewModels
         {
             IntensityScaleBar = new IntensityScaleController(this);
 
-            ShowRegions = ValueParameter<bool>.Create(this, _ShowRegionsId, showRegionsName, showRegionsDescription, Facets.Everything, true, null, _OnShowRegionsChanged);
-            ShowObjectOverlay = ValueParameter<bool>.Create(this, _ShowObjectOverlayId, showObjectOverlayName, showObjectOverlayDescription, Facets.Everything, true, null, _OnShowObjectOverlayChanged);
+            ShowRegions = ValueParameter<bool>.Create(this, _ShowRegionsId, showRegionsName, showRegionsDescription, Facets.All, true, null, _OnShowRegionsChanged);
+            ShowObjectOverlay = ValueParameter<bool>.Create(this, _ShowObjectOverlayId, showObjectOverlayName, showObjectOverlayDescription, Facets.All, true, null, _OnShowObjectOverlayChanged);
 
             ObjectOverlay = new OverlayDisplayLayer(ShowObjectOverlay);
             RegionDrawing = new OverlayDisplayLayer(ShowRegions);

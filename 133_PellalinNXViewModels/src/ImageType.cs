@@ -10,11 +10,7 @@ namespace Pellalin.NX.ViewModels
         Red,
         Green,
         Blue,
-        White,
-
-        // The names the configuration and the brush converter use for the monochrome palette.
-        Grayscale = Monochrome,
-        Gray = Monochrome
+        White
     }
     /// <summary>
     /// Picks which of the two well images an event refers to.
@@ -22,11 +18,6 @@ namespace Pellalin.NX.ViewModels
     public enum ImageType
     {
         PositiveWellImage,
-        NegativeWellImage,
-
-        // The names the controls and the plug-in use for the same two images.
-        Positive = PositiveWellImage,
-        PositiveImage = PositiveWellImage,
-        NegativeImage = NegativeWellImage
+        NegativeWellImage
     }
 }

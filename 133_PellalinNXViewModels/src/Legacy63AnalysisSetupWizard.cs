@@ -576,8 +576,8 @@ namespace Pellalin.NX.ViewModels
 			PositiveImageDisplay = new WellImageDisplayViewModel(_positiveQuery);
 			NegativeImageDisplay = new WellImageDisplayViewModel(_negativeQuery);
 			
-			_imageLoadedStateAccess = StateAccessParameter.Create(this, "ImageDataLoaded", Facets.CollectionsAreModifiable);
-			_analysisRunningStateAccess = StateAccessParameter.Create(this, "IsAnalysisRunning", Facets.All ^ Facets.QueryIsModifiable);
+			_imageLoadedStateAccess = StateAccessParameter.Create(this, "ImageDataLoaded", Facets.DefaultFlags);
+			_analysisRunningStateAccess = StateAccessParameter.Create(this, "IsAnalysisRunning", Facets.All ^ Facets.Modifiable);
 
 			Analyze = CommandParameter.Create(this, "Analyze", UserStrings.AnalysisSetup_AnalyzeDisplayName, 
 				UserStrings.AnalysisSetup_AnalyzeDescription, _Analyze);

@@ -32,46 +32,46 @@ namespace Pellalin.NX.ViewModels
         {
             // Empty display names mark settings that are stored, not labelled for the user.
             this.DisplaySettingsConfiguration = BelleRo.Utilities.Parameters.ValueParameter<string>.Create(this,
-                _DisplaySettingsConfigurationId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, string.Empty);
+                _DisplaySettingsConfigurationId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, string.Empty);
             this.WindowLayout = BelleRo.Utilities.Parameters.ValueParameter<string>.Create(this,
-                _WindowLayoutId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, string.Empty);
+                _WindowLayoutId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, string.Empty);
             this.DisplayOverlays = BelleRo.Utilities.Parameters.ValueParameter<bool>.Create(this,
                 DisplayOverlaysId, UserStrings.MultiWell_DisplayOverlaysDisplayName, UserStrings.MultiWell_DisplayOverlaysDescription,
-                BelleRo.Utilities.Parameters.Facets.ExposeToUI, true);
+                BelleRo.Utilities.Parameters.Facets.DefaultFlags, true);
             this.DisplayImages = BelleRo.Utilities.Parameters.ValueParameter<bool>.Create(this,
                 _DisplayImagesId, UserStrings.MultiWell_DisplayImagesDisplayName, UserStrings.MultiWell_DisplayImagesDescription,
-                BelleRo.Utilities.Parameters.Facets.ExposeToUI, true);
+                BelleRo.Utilities.Parameters.Facets.DefaultFlags, true);
             this.DisplayTables = BelleRo.Utilities.Parameters.ValueParameter<bool>.Create(this,
                 _DisplayTablesId, UserStrings.MultiWell_DisplayTablesDisplayName, UserStrings.MultiWell_DisplayTablesDescription,
-                BelleRo.Utilities.Parameters.Facets.ExposeToUI, true);
+                BelleRo.Utilities.Parameters.Facets.DefaultFlags, true);
             this.DisplayCharts = BelleRo.Utilities.Parameters.ValueParameter<bool>.Create(this,
                 _DisplayChartsId, UserStrings.MultiWell_DisplayChartsDisplayName, UserStrings.MultiWell_DisplayChartsDescription,
-                BelleRo.Utilities.Parameters.Facets.ExposeToUI, true);
+                BelleRo.Utilities.Parameters.Facets.DefaultFlags, true);
             this.ImageColor = BelleRo.Utilities.Parameters.FixedEnumParameter<ImagePalette>.Create(this,
-                ImageColorId, UserStrings.MultiWell_ImageColorDisplayName, UserStrings.MultiWell_ImageColorDescription, BelleRo.Utilities.Parameters.Facets.ExposeToUI, (int)ImagePalette.Grayscale);
+                ImageColorId, UserStrings.MultiWell_ImageColorDisplayName, UserStrings.MultiWell_ImageColorDescription, BelleRo.Utilities.Parameters.Facets.DefaultFlags, (int)ImagePalette.Monochrome);
             this.AutoScaleAction = BelleRo.Utilities.Parameters.Windows.CommandParameter.Create(this,
                 AutoScaleActionId, UserStrings.MultiWell_AutoScaleAllDisplayName, UserStrings.MultiWell_AutoScaleAllDescription,
                 _AutoScale);
             this.LabelsColumnWidth = BelleRo.Utilities.Parameters.ValueParameter<double>.Create(this,
-                _LabelsColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 1);
+                _LabelsColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 1);
             this.ImagesColumnWidth = BelleRo.Utilities.Parameters.ValueParameter<double>.Create(this,
-                _ImagesColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 1);
+                _ImagesColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 1);
             this.TablesColumnWidth = BelleRo.Utilities.Parameters.ValueParameter<double>.Create(this,
-                _TablesColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 1);
+                _TablesColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 1);
             this.ChartsColumnWidth = BelleRo.Utilities.Parameters.ValueParameter<double>.Create(this,
-                _ChartsColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 1);
+                _ChartsColumnWidthId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 1);
             // These are the default display order: labels 0, images 1, tables 2, charts 3.
             this.LabelsColumnIndex = BelleRo.Utilities.Parameters.ValueParameter<int>.Create(this,
-                                                           _LabelsColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 0);
+                                                           _LabelsColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 0);
             this.ImagesColumnIndex = BelleRo.Utilities.Parameters.ValueParameter<int>.Create(this,
-                                                           _ImagesColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 1);
+                                                           _ImagesColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 1);
             this.TablesColumnIndex = BelleRo.Utilities.Parameters.ValueParameter<int>.Create(this,
-                                                           _TablesColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 2);
+                                                           _TablesColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 2);
             this.ChartsColumnIndex = BelleRo.Utilities.Parameters.ValueParameter<int>.Create(this,
-                                                           _ChartsColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.ExposeToUI, 3);
+                                                           _ChartsColumnIndexId, string.Empty, string.Empty, BelleRo.Utilities.Parameters.Facets.DefaultFlags, 3);
             this.ChartType = BelleRo.Utilities.Parameters.FixedEnumParameter<ChartType>.Create(
                                                 this, ChartTypeId, string.Empty, string.Empty,
-                                                BelleRo.Utilities.Parameters.Facets.ExposeToUI, (int)Pellalin.NX.ViewModels.ChartType.ScatterPlot);
+                                                BelleRo.Utilities.Parameters.Facets.DefaultFlags, (int)Pellalin.NX.ViewModels.ChartType.ScatterChart);
 
             // The chart settings are added as a nested suite so that they are saved and loaded
             // with this configuration.

@@ -307,7 +307,7 @@ namespace Pellalin.NX.ViewModels
          ImagePairDisplay.ImageDisplayLayers.PropertyChanged += this._HandleImageDisplayLayersPropertyChanged;
 
          DrawingControls = new DrawingControlsViewModel(ImagePairDisplay, IsSplittingEnabled ? UserStrings.DrawingMode_DiscreteObjectPenDescription : UserStrings.DrawingMode_ConfluentAreaPenDescription);
-         DrawingControls.SetObjectDrawingAction(IsSplittingEnabled ? RegionAction.DrawObjectNonOverlapping : RegionAction.DrawObjectConfluentArea);
+         DrawingControls.SetObjectDrawingAction(IsSplittingEnabled ? RegionAction.CreateObjectAndBorderRegion : RegionAction.CreateJoinRegion);
 
          SegmentationStep.ObjectGrowDistance.ValuePropertyChanged += this._HandleObjectGrowDistanceChanged;
 

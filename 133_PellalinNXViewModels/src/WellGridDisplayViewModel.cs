@@ -680,7 +680,7 @@ namespace Pellalin.NX.ViewModels
 
         public void StartRoiDrawing()
         {
-            RegionManager.StartRegionAction(RegionAction.DrawRoi);
+            RegionManager.StartRegionAction(RegionAction.CreateRectangleRegion);
         }
 
         public void StartRoiSelection()

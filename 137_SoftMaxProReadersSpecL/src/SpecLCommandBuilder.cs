@@ -224,14 +224,14 @@ namespace SoftMaxPro.ReadersSpecL
 			_mReadsPerAction = new int[MaxNumberOfActions];
 			_mReadsBeforeAction = new int[MaxNumberOfActions];
 
-			if (Settings.ReadModeSpecL == ReadModeSpecL.Lum)
+			if (Settings.ReadModeSpecL == ReadModeSpecL.Luminescence)
 			{
 				if (Settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic)
 				{
 					return GetLumiKineticReadCommands();
 				}
 
-				if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+				if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
 				{
 					return GetLumiFastKineticReadCommands();
 				}
@@ -521,7 +521,7 @@ namespace SoftMaxPro.ReadersSpecL
 		/// <returns>the list of commands </returns>
 		public Collection<ReaderCommand> GetAllActionCommands()
 		{
-			if (Settings.ReadModeSpecL != ReadModeSpecL.Lum)
+			if (Settings.ReadModeSpecL != ReadModeSpecL.Luminescence)
 			{
 				return GetAllActionCommandsLumiDualWave();
 			}
@@ -562,7 +562,7 @@ namespace SoftMaxPro.ReadersSpecL
 					AddCommandToList(commands, GetActionCommand(actionSequenceNumber, SpecLActionType.Done, 0));
 					break;
 
-				case ReadTypeSpecL.Spectrum:
+				case ReadTypeSpecL.DualRead:
 					if (PInjectMapIsValid && Settings.DoPreInject)
 					{
 						AddCommandToList(commands, GetActionCommand(actionSequenceNumber++, SpecLActionType.InjRead, 1));
@@ -619,7 +619,7 @@ namespace SoftMaxPro.ReadersSpecL
 					AddCommandToList(commands, GetActionCommand(actionSequenceNumber, SpecLActionType.Done, 0));
 					throw new InvalidDataException("Code execution error: we should not be here");
 
-				case ReadTypeSpecL.FastKinetics:
+				case ReadTypeSpecL.FastKinetic:
 					if (Settings.DoPreInject)
 					{
 						if (Settings.BaselinePReads > 0)
@@ -693,7 +693,7 @@ namespace SoftMaxPro.ReadersSpecL
 					AddCommandToList(commands, GetActionCommand(actionSequenceNumber, SpecLActionType.Done, 0));
 					break;
 
-				case ReadTypeSpecL.Spectrum:
+				case ReadTypeSpecL.DualRead:
 					if (PInjectMapIsValid && Settings.DoPreInject)
 					{
 						AddCommandToList(commands, GetActionCommand(actionSequenceNumber++, SpecLActionType.InjP, 1));
@@ -741,7 +741,7 @@ namespace SoftMaxPro.ReadersSpecL
 					AddCommandToList(commands, GetActionCommand(actionSequenceNumber, SpecLActionType.Done, 0));
 					break;
 
-				case ReadTypeSpecL.FastKinetics:
+				case ReadTypeSpecL.FastKinetic:
 					if (Settings.DoPreInject && Settings.BaselinePReads > 0)
 					{
 						AddCommandToList(commands, GetActionCommand(actionSequenceNumber++, SpecLActionType.DualWaveBaseline, 1));
@@ -826,7 +826,7 @@ namespace SoftMaxPro.ReadersSpecL
 
 			double readTime;
 			var timeSettings = Settings.TimeBasedSettings as SpectraMaxLTimeBasedSettings;
-			if (Settings.ReadTypeSpecL == ReadTypeSpecL.Spectrum && configNo == 1)
+			if (Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && configNo == 1)
 			{
 				readTime = timeSettings.PreMeasurementTimeInSeconds;
 			}
@@ -844,7 +844,7 @@ namespace SoftMaxPro.ReadersSpecL
 			#region add InjectionDelay (msec), readInterval, shakebefroeRead
 			var injectionSettings = Settings.InjectionSettings;
 			double injectionDelay = 0;
-			if (Settings.ReadTypeSpecL == ReadTypeSpecL.Spectrum && actionSeq == 1)
+			if (Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && actionSeq == 1)
 			{
 				if (Settings.DoPreInject)
 				{
@@ -974,7 +974,7 @@ namespace SoftMaxPro.ReadersSpecL
 					{
 						numReads = Settings.BaselineMReads;
 					}
-					else if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+					else if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
 					{
 						numReads = 1;
 					}
@@ -982,7 +982,7 @@ namespace SoftMaxPro.ReadersSpecL
 			}
 			else
 			{
-				if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics && configNo == 2 && Settings.DoMeasureInject)
+				if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic && configNo == 2 && Settings.DoMeasureInject)
 				{
 					// READ_INJ in fast kinetics also covers the M baseline reads, minus the one
 					// taken by the injection. For example, 10 reads with 3 baseline reads gives
@@ -1002,7 +1002,7 @@ namespace SoftMaxPro.ReadersSpecL
 
 			double readTime;
 			var timeSettings = Settings.TimeBasedSettings as SpectraMaxLTimeBasedSettings;
-			if (Settings.ReadTypeSpecL == ReadTypeSpecL.Spectrum && configNo == 1)
+			if (Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && configNo == 1)
 			{
 				readTime = timeSettings.PreMeasurementTimeInSeconds;
 			}
@@ -1019,7 +1019,7 @@ namespace SoftMaxPro.ReadersSpecL
 			var injectionSettings = Settings.InjectionSettings;
 			double injectionDelay = 0;
 
-			if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics && actionType == SpecLActionType.ReadInj)
+			if (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic && actionType == SpecLActionType.ReadInj)
 			{
 				if (Settings.DoMeasureInject)
 				{
@@ -1030,7 +1030,7 @@ namespace SoftMaxPro.ReadersSpecL
 			}
 			else
 			{
-				if (Settings.ReadTypeSpecL == ReadTypeSpecL.Spectrum && actionSeq == 1)
+				if (Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && actionSeq == 1)
 				{
 					if (Settings.DoPreInject)
 					{
@@ -1058,7 +1058,7 @@ namespace SoftMaxPro.ReadersSpecL
 			var injDelay = 1000 * (int)injectionDelay;
 
 			int injectionVolume;
-			if (Settings.ReadTypeSpecL == ReadTypeSpecL.Spectrum && actionSeq == 1)
+			if (Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && actionSeq == 1)
 			{
 				injectionVolume = injectionSettings.PInjectorSettings.InjectorVolume;
 			}
@@ -1179,7 +1179,7 @@ namespace SoftMaxPro.ReadersSpecL
 		{
 			var actionString = Settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic ? "READ" : "DUAL_WAVE";
 			var numReads = Settings.CalculateSpecLNumberOfReads(true);
-			if ((Settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic) || (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics))
+			if ((Settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic) || (Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic))
 			{
 				if (actionType == SpecLActionType.DualWaveBaseline || actionType == SpecLActionType.ReadBaseline)
 				{
@@ -1208,10 +1208,10 @@ namespace SoftMaxPro.ReadersSpecL
 			{
 				case ReadTypeSpecL.Endpoint:
 				case ReadTypeSpecL.Kinetic:
-				case ReadTypeSpecL.FastKinetics:
+				case ReadTypeSpecL.FastKinetic:
 					readTime = timeSettings.MainMeasurementTimeInSeconds;
 					break;
-				case ReadTypeSpecL.Spectrum:
+				case ReadTypeSpecL.DualRead:
 					// In a spectrum read, config 1 uses the pre-measurement time and config 2 the
 					// main time.
 					readTime = configNo == 1 ? timeSettings.PreMeasurementTimeInSeconds : timeSettings.MainMeasurementTimeInSeconds;
@@ -1356,7 +1356,7 @@ namespace SoftMaxPro.ReadersSpecL
 				detectorNames = string.Format(" {0}", HardwareInfo.GetPmtName(pmtIndex).ToUpper());
 				// A luminescence read on two heads names the next PMT as well, so both detectors
 				// are listed for the injector.
-				if (Settings.ReadModeSpecL == ReadModeSpecL.Lum && readHead == 2)
+				if (Settings.ReadModeSpecL == ReadModeSpecL.Luminescence && readHead == 2)
 				{
 					detectorNames += " " + HardwareInfo.GetPmtName(pmtIndex + 1).ToUpper();
 				}
@@ -1568,7 +1568,7 @@ namespace SoftMaxPro.ReadersSpecL
 			{
 				sensLevelString = "LOW";
 			}
-			else if (Settings.SensitivitySettings.PmtMode == PmtModes.Auto)
+			else if (Settings.SensitivitySettings.PmtMode == PmtModes.Automatic)
 			{
 				sensLevelString = "AUTO"; //NOTE that this mode is not given from the reader GUI; we are using 'platinum mode' as the default mode
 			}
@@ -2237,18 +2237,18 @@ namespace SoftMaxPro.ReadersSpecL
 		{
 			char[] terminateChar = { '>' };
 			mReaderCommands = new Dictionary<ReaderCommandEnum, ReaderCommand>();
-			mReaderCommands.Add(ReaderCommandEnum.CALIBRATE, new ReaderCommand("!CALIBRATE", 10000, terminateChar));
-			mReaderCommands.Add(ReaderCommandEnum.CANCEL, new ReaderCommand("!CANCEL", 10000, terminateChar));
-			mReaderCommands.Add(ReaderCommandEnum.CLEAR, new ReaderCommand("!CLEAR", 10000, terminateChar));
-			mReaderCommands.Add(ReaderCommandEnum.CLOSE, new ReaderCommand("!CLOSE", 10000, terminateChar));
-			mReaderCommands.Add(ReaderCommandEnum.EMWAVELENGTH, new ReaderCommand("!EMWAVELENGTH", 10000, terminateChar));
-			mReaderCommands.Add(ReaderCommandEnum.EXWAVELENGTH, new ReaderCommand("!EXWAVELENGTH", 10000, terminateChar));
-			mReaderCommands.Add(ReaderCommandEnum.OPEN, new ReaderCommand("!OPEN", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.Calibration, new ReaderCommand("!CALIBRATE", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.Cancel, new ReaderCommand("!CANCEL", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.Clear, new ReaderCommand("!CLEAR", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.Close, new ReaderCommand("!CLOSE", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.EmissionWavelength, new ReaderCommand("!EMWAVELENGTH", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.ExcitationWavelength, new ReaderCommand("!EXWAVELENGTH", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.Open, new ReaderCommand("!OPEN", 10000, terminateChar));
 			// QUEUE and USER_NUMBER are built with an extra argument of 2, unlike the other
 			// entries.
-			mReaderCommands.Add(ReaderCommandEnum.QUEUE, new ReaderCommand("!QUEUE", 5000, terminateChar, 2));
-			mReaderCommands.Add(ReaderCommandEnum.SHAKE, new ReaderCommand("!SHAKE", 10000, terminateChar));
-			mReaderCommands.Add(ReaderCommandEnum.USER_NUMBER, new ReaderCommand("!USER_NUMBER", 10000, terminateChar, 2));
+			mReaderCommands.Add(ReaderCommandEnum.Queue, new ReaderCommand("!QUEUE", 5000, terminateChar, 2));
+			mReaderCommands.Add(ReaderCommandEnum.Shake, new ReaderCommand("!SHAKE", 10000, terminateChar));
+			mReaderCommands.Add(ReaderCommandEnum.UserNumber, new ReaderCommand("!USER_NUMBER", 10000, terminateChar, 2));
 		}
 
 		/// <summary>

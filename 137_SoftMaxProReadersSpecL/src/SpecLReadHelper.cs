@@ -124,7 +124,7 @@ namespace SoftMaxPro.ReadersSpecL
             // A dual-RLU read on exactly two PMTs that start at the "LUMIE" position, where the
             // next position is installed and the LUMIE position has both injector kinds, needs
             // only the LUMIE injectors. In that case the per-PMT check below is skipped.
-            if (settings.ReadModeSpecL == ReadModeSpecL.DualRLU && numPrimaryPmts == 2 && lowestPmtIndex == indexOfLumi && hardwareInfo.HasPmt(indexOfLumi + 1) && hardwareInfo.HasPInjector(indexOfLumi) && hardwareInfo.HasMInjector(indexOfLumi))
+            if (settings.ReadModeSpecL == ReadModeSpecL.FL && numPrimaryPmts == 2 && lowestPmtIndex == indexOfLumi && hardwareInfo.HasPmt(indexOfLumi + 1) && hardwareInfo.HasPInjector(indexOfLumi) && hardwareInfo.HasMInjector(indexOfLumi))
             {
                 specialLumi = true;
                 // These two checks can never clear the flag, because the condition above already
@@ -189,7 +189,7 @@ namespace SoftMaxPro.ReadersSpecL
         /// </summary>
         public static bool CheckPmtSettingsCompatible(SpectraMaxLSettings settings, SpecLHardwareInfo hardwareInfo, out string message)
         {
-            if (settings.ReadModeSpecL == ReadModeSpecL.DualRLU)
+            if (settings.ReadModeSpecL == ReadModeSpecL.FL)
             {
                 // special rule here:  can only have dual wavelength if using a PMT with filter
                 if ((hardwareInfo.NumberOfInstalledPmts == 1) || !hardwareInfo.HasFilter())
@@ -239,7 +239,7 @@ namespace SoftMaxPro.ReadersSpecL
             // the two filters being present works the same as before, O.K.
 
             bool result = false;
-            if ((settings.ReadModeSpecL == ReadModeSpecL.NormalRLU) && !hardwareInfo.IsPreVersion10702)
+            if ((settings.ReadModeSpecL == ReadModeSpecL.Absorbance) && !hardwareInfo.IsPreVersion10702)
             {
                 int pmtIndex;
                 int numberOfPmts = GetPrimaryPmt(settings, hardwareInfo, out pmtIndex);
@@ -266,7 +266,7 @@ namespace SoftMaxPro.ReadersSpecL
             numFilters = 1;
             // Two PMTs are needed to interpolate between wavelengths, so any other count passes
             // with a single filter.
-            if (settings.ReadModeSpecL == ReadModeSpecL.NormalRLU || numPmts != 2)
+            if (settings.ReadModeSpecL == ReadModeSpecL.Absorbance || numPmts != 2)
             {
                 // normal RLU is not affected and no in-between wavelengths is allowed for more than 2 PMTs.
                 return true;

@@ -284,7 +284,7 @@ namespace SoftMaxPro.ReadersSpecL
 				GetDefaultHardwareInfo();
 				return true;
 			}
-			return WaitForIdle(queryInterval, timeOut) == WaitResult.WasIdle && GetHardwareInfo(comPort);
+			return WaitForIdle(queryInterval, timeOut) == WaitResult.IsIdle && GetHardwareInfo(comPort);
 		}
 
 		/// <summary>
@@ -950,7 +950,7 @@ namespace SoftMaxPro.ReadersSpecL
 			while (timeOut > 0)
 			{
 				if (GetSpecLInstrumentStatus() != CommunicationResult.Ok)
-					return WaitResult.Exiting;
+					return WaitResult.Disposed;
 				if (IsReaderAtIdle())
 					break;
 
@@ -958,11 +958,11 @@ namespace SoftMaxPro.ReadersSpecL
 				// Waiting on the dispose event instead of sleeping lets disposal end the wait at
 				// once.
 				if (mSyncEvents.DisposeReaderModelEvent.WaitOne(queryInterval, false))
-					return WaitResult.Exiting;
+					return WaitResult.Disposed;
 			}
 			if(!IsReaderAtIdle())
-				return WaitResult.TimedOut;
-			return WaitResult.WasIdle;
+				return WaitResult.NotIdle;
+			return WaitResult.IsIdle;
 		}
 
 		private bool IsReaderAtIdle()
@@ -2157,7 +2157,7 @@ namespace SoftMaxPro.ReadersSpecL
 					return true;
 
 				CloseDrawer();
-				if (WaitForIdle(_calibrationQueryInterval, 30000) != WaitResult.WasIdle)
+				if (WaitForIdle(_calibrationQueryInterval, 30000) != WaitResult.IsIdle)
 					return false;
 			}
 			return true;
@@ -2338,7 +2338,7 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!SendCommandsToReaderAndExecute(commands, "WashInjector"))
 				return false;
 			Thread.Sleep(1000);
-			return WaitForIdle(_injectorOperationsQueryInterval, 600000) == WaitResult.WasIdle;
+			return WaitForIdle(_injectorOperationsQueryInterval, 600000) == WaitResult.IsIdle;
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse PrimeInjector(bool[] pInjectors, bool[] mInjectors, int numberOfInjections, int injSpeed)
@@ -2378,14 +2378,14 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!SendCommandsToReaderAndExecute(commands, "PrimeInjector"))
 				return false;
 			Thread.Sleep(1000);
-			return WaitForIdle(_injectorOperationsQueryInterval, 600000) == WaitResult.WasIdle;
+			return WaitForIdle(_injectorOperationsQueryInterval, 600000) == WaitResult.IsIdle;
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse ReverseInjector(bool[] pInjectors, bool[] mInjectors, int numberOfInjections)
 		{
 			SoftMaxPro.ReaderInterface.CommandResponse cmdResponse = new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Failed };
 			CloseDrawer();
-			if (WaitForIdle(_injectorOperationsQueryInterval, 30000) != WaitResult.WasIdle)
+			if (WaitForIdle(_injectorOperationsQueryInterval, 30000) != WaitResult.IsIdle)
 				return cmdResponse;
 			InjectorOperationRunning = true;
 			if (!SendReverseInjectorCommands(SpecLConfigType.InjM, mInjectors, numberOfInjections))
@@ -2406,7 +2406,7 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!SendCommandsToReaderAndExecute(commands, "PrimeInjector"))
 				return false;
 			Thread.Sleep(1000);
-			return WaitForIdle(_injectorOperationsQueryInterval, 600000) == WaitResult.WasIdle;
+			return WaitForIdle(_injectorOperationsQueryInterval, 600000) == WaitResult.IsIdle;
 		}
 
 		/// <summary>
@@ -2418,7 +2418,7 @@ namespace SoftMaxPro.ReadersSpecL
 			if (commands == null || commands.Count == 0)
 				return false;
 			SendCommandsToReader(commands);
-			if (WaitForIdle(1000, 30000) == WaitResult.WasIdle)
+			if (WaitForIdle(1000, 30000) == WaitResult.IsIdle)
 			{
 				// send execute
 				var executeCommand = SpecLCommandBuilder.GetExecuteCommand();
@@ -2535,7 +2535,7 @@ namespace SoftMaxPro.ReadersSpecL
 				OpenDrawer(false);
 			else if (!shakeWithOpenDrawer && _specLStatusItems.DrawerStatus == DrawerOrientation.Operational)
 				CloseDrawer();
-			if (WaitForIdle(1000, 30000) != WaitResult.WasIdle)
+			if (WaitForIdle(1000, 30000) != WaitResult.IsIdle)
 				return cmdResponse;
 
 			//send clear command
@@ -2547,11 +2547,11 @@ namespace SoftMaxPro.ReadersSpecL
 			if (shakeWithOpenDrawer)
 			{
 				// send clamp command
-				var clampCommand = CommandBuilder.GetReaderCommand(ReaderCommandEnum.OpenDrawer);
+				var clampCommand = CommandBuilder.GetReaderCommand(ReaderCommandEnum.Open);
 				clampCommand.CommandString += " CLAMP";
 				clearAllCommands = new Collection<ReaderCommand> {clampCommand};
 				SendCommandsToReader(clearAllCommands);
-				if (WaitForIdle(1000, 30000) != WaitResult.WasIdle)
+				if (WaitForIdle(1000, 30000) != WaitResult.IsIdle)
 					return cmdResponse;
 			}
 
@@ -2597,12 +2597,12 @@ namespace SoftMaxPro.ReadersSpecL
 			_shakeDoneCallback = null;
 			if (_mShakeWithOpenDrawer)
 			{
-				if (WaitForIdle(1000, 30000) != WaitResult.WasIdle)
+				if (WaitForIdle(1000, 30000) != WaitResult.IsIdle)
 					return;
 				OpenDrawer(false);
 			}
 
-			if (WaitForIdle(1000, 30000) == WaitResult.WasIdle)
+			if (WaitForIdle(1000, 30000) == WaitResult.IsIdle)
 				Status = ReaderStatus.Ok;
 		}
 
@@ -2683,23 +2683,23 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Exiting)
 				return;
 
-			WaitResult waitResult = WaitResult.WasIdle;
+			WaitResult waitResult = WaitResult.IsIdle;
 			if (waitOnCancel && mOpenDrawerDelayInMS > 0)
 			{
                 waitResult = WaitForIdle(500, 5000);
                 if (!IsSimulated)
                     System.Threading.Thread.Sleep(mOpenDrawerDelayInMS);
 			}
-			if (waitResult != WaitResult.WasIdle)
+			if (waitResult != WaitResult.IsIdle)
 				return;
-			SendCommandToReader(CommandBuilder.GetReaderCommand(ReaderCommandEnum.OpenDrawer));
+			SendCommandToReader(CommandBuilder.GetReaderCommand(ReaderCommandEnum.Open));
 		}
 
 		public void CloseDrawer()
 		{
 			if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Exiting)
 				return;
-			SendCommandToReader(CommandBuilder.GetReaderCommand(ReaderCommandEnum.CloseDrawer));
+			SendCommandToReader(CommandBuilder.GetReaderCommand(ReaderCommandEnum.Close));
 		}
 
 		/// <summary>
@@ -2896,7 +2896,7 @@ namespace SoftMaxPro.ReadersSpecL
 					OnReadCompleted(null);
 					return;
 				}
-				if (WaitForIdle(1000, 30000) == WaitResult.WasIdle)
+				if (WaitForIdle(1000, 30000) == WaitResult.IsIdle)
 				{
 					// send execute
 					var executeCommand = SpecLCommandBuilder.GetExecuteCommand();

@@ -630,7 +630,7 @@ namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
                         speclReadModes.Add(readMode);
                         break;
 
-                    case ReadModeSpecL.DualLuminescence:
+                    case ReadModeSpecL.FL:
                         readMode.Name = Properties.Resources.Lumi2W;
                         readMode.UnselectedImage = GetBitMap($"{_mSpecLUriLocation};component/Resources/Software-dual-wave-lum_2s.png");
                         readMode.Image = GetBitMap($"{_mSpecLUriLocation};component/Resources/Software-dual-wave-lum_2s.png");

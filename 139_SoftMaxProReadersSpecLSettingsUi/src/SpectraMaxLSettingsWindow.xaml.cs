@@ -494,13 +494,13 @@ namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
         {
             // For example, Monochromator with Kinetic gives "LumiKinetic" and the key
             // "HelpTopicId_Settings_LumiKinetic". Any other read mode yields the "Lumi2W" prefix.
-            string readModeString = mEditReaderSettings.ReadModeSpecL == ReadModeSpecL.Monochromator ? "Lumi" : "Lumi2W";
+            string readModeString = mEditReaderSettings.ReadModeSpecL == ReadModeSpecL.Luminescence ? "Lumi" : "Lumi2W";
             switch (mEditReaderSettings.ReadTypeSpecL)
             {
                 case ReadTypeSpecL.Endpoint:
                     readModeString += "Endpoint";
                     break;
-                case ReadTypeSpecL.EndpointDual:
+                case ReadTypeSpecL.DualRead:
                     readModeString += "DualRead";
                     break;
                 case ReadTypeSpecL.Kinetic:

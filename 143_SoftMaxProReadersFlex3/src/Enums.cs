@@ -119,10 +119,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// A fatal error occurs during purge or prime when there are undispensed reagents in syringes.
         /// Such errors need to be reported to Service Department.
         /// </summary>
-        FatalUndispensed,
-        // Names the Flex3 status parser uses.
-        Error = Fatal,
-        EmptyReagentReservoir = FatalUndispensed
+        FatalUndispensed
     }
 
     /// <summary>

@@ -63,9 +63,9 @@ namespace SoftMaxPro.ReadersFlex3
             mReaderCommands[ReaderCommandEnum.WellScanMode].CommandTimeout = 500;
 
             // Auto gain and Calibrate also need long times
-            mReaderCommands[ReaderCommandEnum.AutoGain].CommandTimeout = 10000;
-            mReaderCommands[ReaderCommandEnum.ExecuteCalibrate].CommandTimeout = 10000;
-            mReaderCommands[ReaderCommandEnum.ExecuteAutoGain].CommandTimeout = 10000;
+            mReaderCommands[ReaderCommandEnum.AutoPmt].CommandTimeout = 10000;
+            mReaderCommands[ReaderCommandEnum.Calibration].CommandTimeout = 10000;
+            mReaderCommands[ReaderCommandEnum.AutoPmt].CommandTimeout = 10000;
         }
 
         /// <summary>Get the M5 start read commands</summary>
@@ -782,7 +782,7 @@ namespace SoftMaxPro.ReadersFlex3
             // The strip command gets the one-based assay column followed by the acknowledge flag
             // 1, e.g. starting column 0, relative column 3 gives " 4 1".
             var acknowledgeStrip = string.Format(" {0} 1", readAreaSettings.StartingWell.ColumnIndex + relativeColumn + 1);
-            var stripCmd = mReaderCommands[ReaderCommandEnum.ACKStrip].Clone() as ReaderCommand;
+            var stripCmd = mReaderCommands[ReaderCommandEnum.Strip].Clone() as ReaderCommand;
             stripCmd.CommandString += acknowledgeStrip;
             return stripCmd;
         }
@@ -831,7 +831,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             var shakeLogicCommands = new Collection<ReaderCommand>();
             shakeLogicCommands.Add(once);
-            var kinetic = mReaderCommands[ReaderCommandEnum.Kinetic].Clone() as ReaderCommand;
+            var kinetic = mReaderCommands[ReaderCommandEnum.Shake].Clone() as ReaderCommand;
             // Values are appended in the order pause, measure, move, between-read pause, move
             // time; move time is always 0 here.
             kinetic.CommandString += " " + pauseForFlex + " " + measureTime + " " + pauseWhileMoving + " " + pauseWhileMeasure + " " + moveTime;
@@ -850,14 +850,14 @@ namespace SoftMaxPro.ReadersFlex3
             // both send OFF only when the interval is Off, and ONCE otherwise.
             if (settings.ReadMode == ReadMode.Fluorescence)
             {
-                calibrateCommand = mReaderCommands[ReaderCommandEnum.Calibrate].Clone() as ReaderCommand;
+                calibrateCommand = mReaderCommands[ReaderCommandEnum.Calibration].Clone() as ReaderCommand;
                 calibrateCommand.CommandString += settings.CalibrateInterval == CalibrationIntervalType.Off
                                           ? " OFF"
                                           : " ONCE";
             }
             else
             {
-                calibrateCommand = mReaderCommands[ReaderCommandEnum.Autocalibrate].Clone() as ReaderCommand;
+                calibrateCommand = mReaderCommands[ReaderCommandEnum.Calibration].Clone() as ReaderCommand;
                 calibrateCommand.CommandString += settings.CalibrateInterval == CalibrationIntervalType.Off
                                               ? " OFF"
                                               : " ONCE";
@@ -882,7 +882,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// <returns>Returns the tag commands.</returns>
         private ReaderCommand GetTagCommand(bool isOn)
         {
-            var murfyCommand = mReaderCommands[ReaderCommandEnum.TagNumber].Clone() as ReaderCommand;
+            var murfyCommand = mReaderCommands[ReaderCommandEnum.Tag].Clone() as ReaderCommand;
             murfyCommand.CommandString += isOn ? " ON" : " OFF";
             return murfyCommand;
         }

@@ -240,7 +240,7 @@ namespace SoftMaxPro.ReadersFlex3
 
                         // Send a command to the reader notifying it we're switching baudrates, and then
                         // change the actual comm port's baudrate.
-                        ReaderCommand comPortSettingCmd = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.ComPortSetting).Clone() as ReaderCommand;
+                        ReaderCommand comPortSettingCmd = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.Baud).Clone() as ReaderCommand;
                         comPortSettingCmd.CommandString += string.Format(" {0}", newBaudRate);
                         // The reply to the rate change is expected to end after one terminating
                         // character instead of the usual count.
@@ -884,7 +884,7 @@ namespace SoftMaxPro.ReadersFlex3
             if (Monitor.TryEnter(mReaderLock, constDefaultPollingInterval))
             {
                 var commandList = new List<ReaderCommand>();
-                var openDrawerCmd = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.ActionSamplerUp);
+                var openDrawerCmd = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.Open);
                 commandList.Add(openDrawerCmd);
 
                 SendCommandsToReader(commandList);
@@ -904,7 +904,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.WaitForIdle] Start waiting", string.Empty);
 
-            var result = WaitResult.Timeout;
+            var result = WaitResult.NotIdle;
 
             // With a 500 ms interval and a 5000 ms timeout, idle is checked up to 10 times. The
             // status is taken from the last poll, not queried here.
@@ -914,12 +914,12 @@ namespace SoftMaxPro.ReadersFlex3
                 // Disposal cancels the wait at once.
                 if (mSyncEvents.DisposeReaderModelEvent.WaitOne(queryInterval))
                 {
-                    return WaitResult.Canceled;
+                    return WaitResult.Disposed;
                 }
 
                 if (_maxlineReadStatus == MaxlineReaderStatus.Idle)
                 {
-                    result = WaitResult.GotIdle;
+                    result = WaitResult.IsIdle;
                     break;
                 }
             }
@@ -1360,7 +1360,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             var returnFromWaitEvent = WaitForIdle(ConstFlexReadPollingInterval, (int)_maxTimeToWaitForSendingReadCommands);
 
-            if (returnFromWaitEvent == WaitResult.Canceled || returnFromWaitEvent == WaitResult.Error)
+            if (returnFromWaitEvent == WaitResult.Disposed || returnFromWaitEvent == WaitResult.Error)
             {
                 HandleSendCommandsFailure("[Flex3Model.Polling] WaitForIdleBetweenNextSendCommands, Wait failed");
                 return false;

@@ -137,7 +137,7 @@ namespace SoftMaxPro.ReadersFlex3
                 case "FATA":
                     // A fatal state that mentions UNDISPENSED is reported as an empty reservoir;
                     // any other fatal text is a general error.
-                    fluidStatus = statusString.IndexOf("UNDISPENSED", StringComparison.CurrentCultureIgnoreCase) <= -1 ? FluidicStatus.Error : FluidicStatus.EmptyReagentReservoir;
+                    fluidStatus = statusString.IndexOf("UNDISPENSED", StringComparison.CurrentCultureIgnoreCase) <= -1 ? FluidicStatus.Fatal : FluidicStatus.FatalUndispensed;
                     break;
                 default:
                     fluidStatus = FluidicStatus.Idle;

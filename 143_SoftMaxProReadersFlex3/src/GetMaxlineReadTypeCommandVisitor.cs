@@ -43,7 +43,7 @@ namespace SoftMaxPro.ReadersFlex3
          _settings = settings;
          // The template is cloned so that appending read-type text changes only this visitor's
          // copy and not the shared command table; a missing key throws KeyNotFoundException.
-         _readerCommand = _commands[ReaderCommandEnum.GetMaxlineReadType].Clone() as ReaderCommand;
+         _readerCommand = _commands[ReaderCommandEnum.ReadType].Clone() as ReaderCommand;
          }
 
       #endregion Constructors

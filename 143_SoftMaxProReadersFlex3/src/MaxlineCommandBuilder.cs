@@ -68,7 +68,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         public ReaderCommand GetProbeCommand()
         {
-            return GetReaderCommand(ReaderCommandEnum.Probe);
+            return GetReaderCommand(ReaderCommandEnum.Blank);
         }
 
         public ReaderCommand GetQueueCommand()
@@ -83,7 +83,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         public ReaderCommand GetTemperatureCommand()
         {
-            return GetReaderCommand(ReaderCommandEnum.Temperature);
+            return GetReaderCommand(ReaderCommandEnum.Temp);
         }
 
         /// <summary>
@@ -182,7 +182,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             if (type != ReadType.Spectrum)
             {
-                ReaderCommand cmd = mReaderCommands[ReaderCommandEnum.EmWavelength].Clone() as ReaderCommand;
+                ReaderCommand cmd = mReaderCommands[ReaderCommandEnum.EmissionWavelength].Clone() as ReaderCommand;
                 var ws = Settings.WavelengthSettings as MaxlineLuminescenceWavelengthSettings;
                 for (int wlIndex = 0; wlIndex < ws.NumberOfSpectralSamples; wlIndex++)
                 {
@@ -371,7 +371,7 @@ namespace SoftMaxPro.ReadersFlex3
             switch (settings.ReadMode)
             {
                 case ReadMode.TimeBased:
-                    var cmd = mReaderCommands[ReaderCommandEnum.Calibrate].Clone() as ReaderCommand;
+                    var cmd = mReaderCommands[ReaderCommandEnum.Calibration].Clone() as ReaderCommand;
                     string value = string.Empty;
                     // For Spectrum, an enabled speed read turns calibration OFF even when
                     // calibration was requested. IsSpeedReadSupported is not checked here.
@@ -413,7 +413,7 @@ namespace SoftMaxPro.ReadersFlex3
                 case ReadMode.Monochromator:
                 case ReadMode.Flashes:
                 case ReadMode.AlphaTRED:
-                    var pretraceCmd = mReaderCommands[ReaderCommandEnum.PreTrace].Clone() as ReaderCommand;
+                    var pretraceCmd = mReaderCommands[ReaderCommandEnum.PmtCalibration].Clone() as ReaderCommand;
                     string pretraceState;
                     if (settings.CalibrateInterval == CalibrationIntervalType.AutoCalibration)
                     {
@@ -637,7 +637,7 @@ namespace SoftMaxPro.ReadersFlex3
                 case ReadMode.WellScan:
                 case ReadMode.Monochromator:
                 case ReadMode.AlphaTRED:
-                    ReaderCommand readFromTopCmd = mReaderCommands[ReaderCommandEnum.Top].Clone() as ReaderCommand;
+                    ReaderCommand readFromTopCmd = mReaderCommands[ReaderCommandEnum.ReadFromTop].Clone() as ReaderCommand;
                     // A plate that is not clear-bottom sends TOP OFF, and a clear-bottom plate
                     // sends ON.
                     if (Settings.Plate.Microplate.PlateSpecification.IsClearBottom == false)
@@ -733,7 +733,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         public ReaderCommand GetNvramCommand()
         {
-            return mReaderCommands[ReaderCommandEnum.NvRam].Clone() as ReaderCommand;
+            return mReaderCommands[ReaderCommandEnum.Nvram].Clone() as ReaderCommand;
         }
 
         #region Commands for Plate and Cuvette
@@ -786,7 +786,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             mReaderCommands.Add(ReaderCommandEnum.Options, new ReaderCommand("!OPTION", 5000, TerminatingChar, 2));
 
-            mReaderCommands.Add(ReaderCommandEnum.Probe, new ReaderCommand("!", 500, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.Blank, new ReaderCommand("!", 500, TerminatingChar));
 
             mReaderCommands.Add(ReaderCommandEnum.AutoFilter, new ReaderCommand("!AUTOFILTER", 10000, TerminatingChar));
 
@@ -794,7 +794,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             mReaderCommands.Add(ReaderCommandEnum.Baud, new ReaderCommand("!BAUD", 10000, TerminatingChar));
 
-            mReaderCommands.Add(ReaderCommandEnum.Calibrate, new ReaderCommand("!CALIBRATE", 10000, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.Calibration, new ReaderCommand("!CALIBRATE", 10000, TerminatingChar));
 
             mReaderCommands.Add(ReaderCommandEnum.Cancel, new ReaderCommand("!CANCEL", 10000, TerminatingChar));
 
@@ -806,13 +806,13 @@ namespace SoftMaxPro.ReadersFlex3
 
             mReaderCommands.Add(ReaderCommandEnum.CuvetteCalibration, new ReaderCommand("!REFERENCE 200 1000", 15000, TerminatingChar));
             
-            mReaderCommands.Add(ReaderCommandEnum.EmFilter, new ReaderCommand("!EMFILTER", 10000, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.EmissionFilter, new ReaderCommand("!EMFILTER", 10000, TerminatingChar));
             
-            mReaderCommands.Add(ReaderCommandEnum.EmWavelength, new ReaderCommand("!EMWAVELENGTH", 10000, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.EmissionWavelength, new ReaderCommand("!EMWAVELENGTH", 10000, TerminatingChar));
 
             mReaderCommands.Add(ReaderCommandEnum.Error, new ReaderCommand("!ERROR", 10000, TerminatingChar, 2));
             
-            mReaderCommands.Add(ReaderCommandEnum.ExWavelength, new ReaderCommand("!EXWAVELENGTH", 10000, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.ExcitationWavelength, new ReaderCommand("!EXWAVELENGTH", 10000, TerminatingChar));
 
             mReaderCommands.Add(ReaderCommandEnum.FlashesPerWell, new ReaderCommand("!FPW", 10000, TerminatingChar));
             
@@ -820,7 +820,7 @@ namespace SoftMaxPro.ReadersFlex3
             
             mReaderCommands.Add(ReaderCommandEnum.Mode, new ReaderCommand("!MODE", 10000, TerminatingChar));
             
-            mReaderCommands.Add(ReaderCommandEnum.NvRam, new ReaderCommand("!NVRAM", 10000, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.Nvram, new ReaderCommand("!NVRAM", 10000, TerminatingChar));
 
             mReaderCommands.Add(ReaderCommandEnum.Open, new ReaderCommand("!OPEN", 10000, TerminatingChar));
 
@@ -830,13 +830,13 @@ namespace SoftMaxPro.ReadersFlex3
             
             mReaderCommands.Add(ReaderCommandEnum.Pmt, new ReaderCommand("!PMT", 10000, TerminatingChar));
             
-            mReaderCommands.Add(ReaderCommandEnum.PreTrace, new ReaderCommand("!PMTCAL", 10000, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.PmtCalibration, new ReaderCommand("!PMTCAL", 10000, TerminatingChar));
 
             mReaderCommands.Add(ReaderCommandEnum.Queue, new ReaderCommand("!QUEUE", 5000, TerminatingChar, 2));
             
             mReaderCommands.Add(ReaderCommandEnum.Read, new ReaderCommand("!READ", 10000, TerminatingChar));
             
-            mReaderCommands.Add(ReaderCommandEnum.Top, new ReaderCommand("!TOP", 10000, TerminatingChar));
+            mReaderCommands.Add(ReaderCommandEnum.ReadFromTop, new ReaderCommand("!TOP", 10000, TerminatingChar));
             
             mReaderCommands.Add(ReaderCommandEnum.ReadStage, new ReaderCommand("!READSTAGE", 20000, TerminatingChar, 2));
             mReaderCommands.Add(ReaderCommandEnum.ReadType, new ReaderCommand("!READTYPE", 10000, TerminatingChar, 2));
@@ -855,11 +855,11 @@ namespace SoftMaxPro.ReadersFlex3
 
             mReaderCommands.Add(ReaderCommandEnum.Tag, new ReaderCommand("!TAG", 10000, TerminatingChar));
             
-            mReaderCommands.Add(ReaderCommandEnum.Temperature, new ReaderCommand("!TEMP", 10000, TerminatingChar, 2));
+            mReaderCommands.Add(ReaderCommandEnum.Temp, new ReaderCommand("!TEMP", 10000, TerminatingChar, 2));
 
             mReaderCommands.Add(ReaderCommandEnum.Transfer, new ReaderCommand("!TRANSFER", 38000, TerminatingChar, 2));
 
-            mReaderCommands.Add(ReaderCommandEnum.SetUserNumber, new ReaderCommand("!USER_NUMBER", 10000, TerminatingChar, 2));
+            mReaderCommands.Add(ReaderCommandEnum.UserNumber, new ReaderCommand("!USER_NUMBER", 10000, TerminatingChar, 2));
             
             mReaderCommands.Add(ReaderCommandEnum.XPos, new ReaderCommand("!XPOS", 10000, TerminatingChar));
             
@@ -870,7 +870,7 @@ namespace SoftMaxPro.ReadersFlex3
             // The timeout allows for homing the fibers, as the line's own note says.
             mReaderCommands.Add(ReaderCommandEnum.WellScanMode, new ReaderCommand("!WELLSCANMODE", 12000, TerminatingChar, 2));  // time account for homing fibers
 
-            mReaderCommands.Add(ReaderCommandEnum.PathCheck, new ReaderCommand("!PATHCAL", 10000, TerminatingChar, 2));
+            mReaderCommands.Add(ReaderCommandEnum.PathCheckWaterConstant, new ReaderCommand("!PATHCAL", 10000, TerminatingChar, 2));
         }
 
         /// <summary>
@@ -933,7 +933,7 @@ namespace SoftMaxPro.ReadersFlex3
         private Collection<ReaderCommand> GetCalibrateOffCommand()
         {
             var commands = new Collection<ReaderCommand>();
-            var cmd = mReaderCommands[ReaderCommandEnum.PreTrace].Clone() as ReaderCommand;
+            var cmd = mReaderCommands[ReaderCommandEnum.PmtCalibration].Clone() as ReaderCommand;
             cmd.CommandString += " OFF";
             commands.Add(cmd);
             return commands;
@@ -941,7 +941,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         public ReaderCommand GetUserNumberCommand(int index)
         {
-            ReaderCommand cmd = mReaderCommands[ReaderCommandEnum.SetUserNumber].Clone() as ReaderCommand;
+            ReaderCommand cmd = mReaderCommands[ReaderCommandEnum.UserNumber].Clone() as ReaderCommand;
             cmd.CommandString += " ";
             cmd.CommandString += index.ToString(CultureInfo.InvariantCulture);
             return cmd;
@@ -1000,7 +1000,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// </summary>
         private ReaderCommand GetSpectrumEmissionFilterCommand()
         {
-            var cmd = mReaderCommands[ReaderCommandEnum.EmFilter].Clone() as ReaderCommand;
+            var cmd = mReaderCommands[ReaderCommandEnum.EmissionFilter].Clone() as ReaderCommand;
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
             double cutoffFilterValue;
             if (settings.mExcitationEmissionType == ExcitationEmission.Emission)
@@ -1023,7 +1023,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// </summary>
         private ReaderCommand GetEmissionFilterCommand()
         {
-            var cmd = mReaderCommands[ReaderCommandEnum.EmFilter].Clone() as ReaderCommand;
+            var cmd = mReaderCommands[ReaderCommandEnum.EmissionFilter].Clone() as ReaderCommand;
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceWavelengthSettings;
             var cutoff = new EmissionCutoff(this.Settings.WavelengthSettings.CutoffFilterType);
             for (int wlIndex = 0; wlIndex < settings.NumberOfSpectralSamples; wlIndex++)
@@ -1038,7 +1038,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         private ReaderCommand GetEmissionWavelengthCommand()
         {
-            var cmd = mReaderCommands[ReaderCommandEnum.EmWavelength].Clone() as ReaderCommand;
+            var cmd = mReaderCommands[ReaderCommandEnum.EmissionWavelength].Clone() as ReaderCommand;
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceWavelengthSettings;
             for (int wlIndex = 0; wlIndex < settings.NumberOfSpectralSamples; wlIndex++)
             {
@@ -1051,7 +1051,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         private ReaderCommand GetExcitationWavelengthCommand()
         {
-            var cmd = mReaderCommands[ReaderCommandEnum.ExWavelength].Clone() as ReaderCommand;
+            var cmd = mReaderCommands[ReaderCommandEnum.ExcitationWavelength].Clone() as ReaderCommand;
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceWavelengthSettings;
             for (int wlIndex = 0; wlIndex < settings.NumberOfSpectralSamples; wlIndex++)
             {
@@ -1069,7 +1069,7 @@ namespace SoftMaxPro.ReadersFlex3
         private ReaderCommand GetSpectrumWavelengthCommands()
         {
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
-            var cmd = (settings.mExcitationEmissionType == ExcitationEmission.Excitation ? mReaderCommands[ReaderCommandEnum.EmWavelength].Clone() : mReaderCommands[ReaderCommandEnum.ExWavelength].Clone()) as ReaderCommand;
+            var cmd = (settings.mExcitationEmissionType == ExcitationEmission.Excitation ? mReaderCommands[ReaderCommandEnum.EmissionWavelength].Clone() : mReaderCommands[ReaderCommandEnum.ExcitationWavelength].Clone()) as ReaderCommand;
             double value = settings.mExcitationEmissionType == ExcitationEmission.Emission ? settings.ExcitationValue : settings.EmissionValue;
             cmd.CommandString += string.Format(CultureInfo.InvariantCulture, " {0}", value);
             return cmd;

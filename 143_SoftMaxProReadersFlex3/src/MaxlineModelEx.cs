@@ -1021,7 +1021,7 @@ namespace SoftMaxPro.ReadersFlex3
         protected override WaitResult WaitForIdle(int queryInterval, int timeout)
         {
             SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.WaitForIdle]", string.Empty);
-            WaitResult result = WaitResult.TimeOut;
+            WaitResult result = WaitResult.NotIdle;
             // The number of status polls is timeout / queryInterval. For example, 5000 / 500 gives
             // 10 polls. A timeout smaller than the interval gives zero polls and returns TimeOut
             // at once.
@@ -1031,7 +1031,7 @@ namespace SoftMaxPro.ReadersFlex3
                 // Wait for the first command to finish, or timeout.
                 if (mSyncEvents.DisposeReaderModelEvent.WaitOne(queryInterval, false))
                 {
-                    return WaitResult.Canceled;
+                    return WaitResult.Disposed;
                 }
 
                 // if no check idle command was sent, although the command timeout, the instrument is in invalid state
@@ -1048,7 +1048,7 @@ namespace SoftMaxPro.ReadersFlex3
                 MaxlineModelParsers.ParseMaxlineStatusResponse(commandResponse.ResponseString, out mDrawerStatus, out reportedInstrumentStatus, ref mCalibratingWavelength);
                 if (MapToReaderStatus(reportedInstrumentStatus) == ReaderStatus.Idle)
                 {
-                    result = WaitResult.Success;
+                    result = WaitResult.IsIdle;
                     break;
                 }
             }
@@ -1249,7 +1249,7 @@ namespace SoftMaxPro.ReadersFlex3
                 }
 
                 WaitResult waitResult = WaitForIdle(500, 5000);
-                if (waitResult == WaitResult.Canceled)
+                if (waitResult == WaitResult.Disposed)
                 {
                     break;
                 }
@@ -1566,7 +1566,7 @@ namespace SoftMaxPro.ReadersFlex3
                                 if (mSettings.ReadType == ReadType.WellScan)
                                 {
                                     WaitResult waitResult = WaitForIdle(500, 10000);
-                                    if (waitResult == WaitResult.Canceled || waitResult == WaitResult.Error)
+                                    if (waitResult == WaitResult.Disposed || waitResult == WaitResult.Error)
                                     {
                                         if (mStatus != ReaderStatus.Invalid)
                                         {
@@ -1900,7 +1900,7 @@ namespace SoftMaxPro.ReadersFlex3
             bool success = true;
             // 1) build command to get water data (treated like a read, with a single data set being returned,
             //    and it's all done in the firmware so no special handling needed)
-            ReaderCommand command = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.GetWaterConstant);
+            ReaderCommand command = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.PathCheckWaterConstant);
             lock (mReaderLock)
             {
                 // 2) execute command
@@ -1953,7 +1953,7 @@ namespace SoftMaxPro.ReadersFlex3
             if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Invalid)
                 return;
 
-            var waitResult = WaitResult.Success;
+            var waitResult = WaitResult.IsIdle;
             // Before opening, it waits up to 5 s for the instrument to go idle and then for the
             // drawer delay. If the instrument never goes idle, the drawer is not opened. In
             // simulation the delay is 0 and this wait is skipped.
@@ -1962,14 +1962,14 @@ namespace SoftMaxPro.ReadersFlex3
                 waitResult = WaitForIdle(500, 5000); // dont open drawer while measureing BT39996
                 System.Threading.Thread.Sleep(mOpenDrawerDelayInMS);
             }
-            if (waitResult != WaitResult.Success)
+            if (waitResult != WaitResult.IsIdle)
             {
                 return;
             }
 
            
             List<ReaderCommand> commandList = new List<ReaderCommand>();
-            ReaderCommand command = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.DrawerOpen);
+            ReaderCommand command = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.Open);
             commandList.Add(command);
 
             SendCommandsToReader(commandList);
@@ -1983,7 +1983,7 @@ namespace SoftMaxPro.ReadersFlex3
                 return;
 
             List<ReaderCommand> commandList = new List<ReaderCommand>();
-            ReaderCommand command = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.DrawerClose);
+            ReaderCommand command = MaxlineCommandBuilder.GetReaderCommand(ReaderCommandEnum.Close);
             commandList.Add(command);
 
             SendCommandsToReader(commandList);

@@ -27,7 +27,7 @@ namespace SoftMaxPro.Readers
 		private Thread mInstrumentPollingThread;
 		protected Thread mProcessDataThread;
 
-		protected internal enum WaitResult { IsIdle, NotIdle, Disposed, Error, WasIdle = IsIdle, TimedOut = NotIdle, Exiting = Disposed, Success = IsIdle, GotIdle = IsIdle, Timeout = NotIdle, TimeOut = NotIdle, Canceled = Disposed }
+		protected internal enum WaitResult { IsIdle, NotIdle, Disposed, Error }
 
 		protected SyncEvents mSyncEvents = new SyncEvents();
 		protected readonly Queue<ReadQueueData> mReceivedDataQueue = new Queue<ReadQueueData>();

@@ -6,7 +6,6 @@ namespace BelleRo.Utilities
 	public enum OperationState
 	{
 		Idle,
-		Running,
-		NotRunning = Idle
+		Running
 	}
 }

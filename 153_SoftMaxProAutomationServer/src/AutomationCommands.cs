@@ -1590,7 +1590,7 @@ namespace SoftMaxPro.AutomationServer
                 if (documentController.SelectedDocument != null)
                 {
                     if ((documentController.SelectedDocument.SelectedExperiment.SingleSelectedSection is GroupSection && !HasUserPermission(SMPAdminPermissions.ModifyGroupPropertiesPermission.ToString()))
-                     || (!HasUserPermission(SMPAdminPermissions.ModifyProtocolAndData.ToString())))
+                     || (!HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission.ToString())))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1760,9 +1760,9 @@ namespace SoftMaxPro.AutomationServer
                     mCommandObject.Resume(cTimeout);
                     return;
                 }
-                if (!HasUserPermission(SMPAdminPermissions.EmptyPlateReadingPermission.ToString()))
+                if (!HasUserPermission(SMPAdminPermissions.ReadPlatePermission.ToString()))
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.PlateReadingPermission.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.ReadPlatePermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1815,7 +1815,7 @@ namespace SoftMaxPro.AutomationServer
                 var plateSection = dataSection as PlateSection;
                 if (plateSection != null && plateSection.HasData)
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.PlateReadingPermission.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.ReadPlatePermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -1827,7 +1827,7 @@ namespace SoftMaxPro.AutomationServer
                 var cuvetteSection = dataSection as CuvetteSetSection;
                 if (cuvetteSection != null && cuvetteSection.SelectedCuvetteSetHasData())
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.PlateReadingPermission.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.ReadPlatePermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -4338,7 +4338,7 @@ namespace SoftMaxPro.AutomationServer
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNotLoggedIn;
                         return false;
                     }
-                    if (!HasUserPermission(SMPAdminPermissions.SignStatements.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.ESignaturePermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
@@ -4427,7 +4427,7 @@ namespace SoftMaxPro.AutomationServer
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNotLoggedIn;
                         return false;
                     }
-                    if (!HasUserPermission(SMPAdminPermissions.RemoveSignatures.ToString()))
+                    if (!HasUserPermission(SMPAdminPermissions.RemoveESignaturePermission.ToString()))
                     {
                         mCommandSuccessful = false;
                         mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;

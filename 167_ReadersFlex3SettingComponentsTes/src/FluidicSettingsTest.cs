@@ -916,8 +916,8 @@ namespace ReadersFlex3SettingComponentsTest
             // to null.
             switch (converter.Convert(fileName, model))
             {
-                case LegacyDataFileConverter.ConvertResult.NoError:
-                case LegacyDataFileConverter.ConvertResult.ConversionWarnings:
+                case LegacyDataFileConverter.ConvertResult.Success:
+                case LegacyDataFileConverter.ConvertResult.SuccessWithWarning:
                 {
                     SerializableDocumentData docData = converter.GetSerializableDocumentData();
                     Assert.That(docData, Is.Not.Null);

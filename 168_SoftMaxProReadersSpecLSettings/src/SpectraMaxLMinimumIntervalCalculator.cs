@@ -93,7 +93,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             {
                 estimatedTime = estimatedTime * 2;
             }
-            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
             {
                 var settingsFastKinetics = (SpectraMaxLFastKineticSettings)settings.TimeBasedSettings;
                 // The +1 covers the extra read taken before the repeated reads per well.
@@ -108,7 +108,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             }
             estimatedTime += FirmwareOverhead; //Overhead.
 
-            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics || settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic)
+            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic || settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic)
             {
                 var injection = settings.InjectionSettings;
                 var pSettings = injection.PInjectorSettings;
@@ -132,13 +132,13 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     var injTime = speed > 0 ? vol / speed : 0.0;
                     // In fast kinetics the measure-injector delay is left out, and each baseline
                     // read costs an extra 0.02 s.
-                    var injectionDelay = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics ? 0.0 : mSettings.InjectionDelay;
-                    var addReadTime = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics ? 0.02 : 0.0; // Add read time for fast kinetic baseline measurement
+                    var injectionDelay = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic ? 0.0 : mSettings.InjectionDelay;
+                    var addReadTime = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic ? 0.02 : 0.0; // Add read time for fast kinetic baseline measurement
                     injectionOverhead += numberMInjWells * (injTime + injectionDelay);
                     injectionOverhead += numberMInjWells * (t + addReadTime) * mSettings.NumberBaselineReads;
                 }
 
-                if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+                if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
                 {
                     // Only fast kinetics adds the injection time into the interval. Kinetic mode
                     // reports it through KineticOverhead instead.
@@ -200,7 +200,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 
         private bool IsLumi2WFastKinetic()
         {
-            return Settings.ReadModeSpecL == ReadModeSpecL.FL && Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics;
+            return Settings.ReadModeSpecL == ReadModeSpecL.FL && Settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic;
         }
 
         private static int GetSelectedNumberOfPmts(SpectraMaxLSettings settings)
@@ -273,7 +273,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             // s.
             var estimatedTime = numberReadWells * (t + NotMoveTime);
             estimatedTime *= readOverheadFactor;
-            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
             {
                 var settingsFastKinetics = (SpectraMaxLFastKineticSettings)settings.TimeBasedSettings;
                 estimatedTime *= (settingsFastKinetics.NumberOfReadsPerWell + 1);
@@ -287,7 +287,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             estimatedTime += FirmwareOverhead; //Overhead.
 
             var readOush = readOverheadFactor;
-            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics || settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic)
+            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic || settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic)
             {
                 var injection = settings.InjectionSettings;
                 var pSettings = injection.PInjectorSettings;
@@ -308,13 +308,13 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     var vol = mSettings.InjectorVolume;
                     var speed = mSettings.InjectionSpeed;
                     var injTime = speed > 0 ? vol / speed : 0.0;
-                    var injectionDelay = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics ? 0.0 : mSettings.InjectionDelay;
-                    var addReadTime = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics ? 0.02 : 0.0; // Add read time for fast kinetic baseline measurement
+                    var injectionDelay = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic ? 0.0 : mSettings.InjectionDelay;
+                    var addReadTime = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic ? 0.02 : 0.0; // Add read time for fast kinetic baseline measurement
                     injectionOverhead += numberMInjWells * (injTime + injectionDelay);
                     injectionOverhead += readOush * numberMInjWells * (t + addReadTime) * mSettings.NumberBaselineReads;
                 }
 
-                if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+                if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
                 {
                     estimatedTime += injectionOverhead; //Injection is dealt with diferently in fast kinetic mode.
                 }
@@ -341,7 +341,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             var plateWells = GetNoOfWellsToRead(settings, out numberReadWells, out numberPInjWells, out numberMInjWells, out bothPmtReads);
 
             double estimatedTime, readOush;
-            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
             {
                 estimatedTime = numberReadWells * t;
                 estimatedTime *= 2;
@@ -373,7 +373,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             estimatedTime += FirmwareOverhead; //Overhead.
 
             readOush = 2.5;
-            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics || settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic)
+            if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic || settings.ReadTypeSpecL == ReadTypeSpecL.Kinetic)
             {
                 var injection = settings.InjectionSettings;
                 var pSettings = injection.PInjectorSettings;
@@ -393,13 +393,13 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     var vol = mSettings.InjectorVolume;
                     var speed = mSettings.InjectionSpeed;
                     var injTime = speed > 0 ? vol / speed : 0.0;
-                    var injectionDelay = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics ? 0.0 : mSettings.InjectionDelay;
-                    var addReadTime = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics ? 0.02 : 0.0; // Add read time for fast kinetic baseline measurement
+                    var injectionDelay = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic ? 0.0 : mSettings.InjectionDelay;
+                    var addReadTime = settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic ? 0.02 : 0.0; // Add read time for fast kinetic baseline measurement
                     injectionOverhead += numberMInjWells * (injTime + injectionDelay);
                     injectionOverhead += readOush * numberMInjWells * (t + addReadTime) * mSettings.NumberBaselineReads;
                 }
 
-                if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetics)
+                if (settings.ReadTypeSpecL == ReadTypeSpecL.FastKinetic)
                 {
                     estimatedTime += injectionOverhead; //Injection is dealt with diferently in fast kinetic mode.
                 }

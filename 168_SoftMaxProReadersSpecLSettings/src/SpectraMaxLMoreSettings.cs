@@ -134,7 +134,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
         private void InitializeSettings()
         {
             IsApertureAvailable = false;
-            Aperture = ApertureType.Normal;
+            Aperture = ApertureType.Standard;
             DarkAdaptOn = false;
             DarkAdaptDelayInMinutes = 1;
             IsBarcodeAvailable = true;

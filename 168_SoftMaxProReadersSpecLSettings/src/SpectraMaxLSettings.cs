@@ -507,7 +507,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 
                     mTimeBasedSettings = newSettings;
                     break;
-                case ReadTypeSpecL.DualWavelengthEndpoint:
+                case ReadTypeSpecL.DualRead:
                     var dualSettings = new SpectraMaxLDualReadSettings();
                     if (oldTimeBasedSettings != null)
                     {
@@ -656,7 +656,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             switch (specLReadType)
             {
                 case ReadTypeSpecL.Endpoint:
-                case ReadTypeSpecL.DualWavelengthEndpoint:
+                case ReadTypeSpecL.DualRead:
                     return ReadType.Endpoint;
                 case ReadTypeSpecL.Kinetic:
                 case ReadTypeSpecL.FastKinetic:
@@ -691,9 +691,9 @@ namespace SoftMaxPro.ReadersSpecLSettings
         public int GetNumberOfExpectedReadValues()
         {
             // DualRead mode appears to product 2 data sets, but it actually has 1 data set with 2 numbers each. Fogbugz 263301
-            var numberOfDataSets = ReadTypeSpecL == ReadTypeSpecL.DualWavelengthEndpoint ? 2 : 1;
+            var numberOfDataSets = ReadTypeSpecL == ReadTypeSpecL.DualRead ? 2 : 1;
             // Dual wavelength. Luminescence with 1W will produce two data sets from each read.
-            numberOfDataSets *= ReadModeSpecL == ReadModeSpecL.Dual_Wavelength ? 2 : 1;
+            numberOfDataSets *= ReadModeSpecL == ReadModeSpecL.FL ? 2 : 1;
             // A read area with no selection list counts as zero wells, so the result is 0.
             var wellsPerRead = ReadAreaSettings.SelectedRowColumns?.Count ?? 0;
 
@@ -743,7 +743,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
         {
             var readSettings = new ParameterSuite("ReadSettingsParameterID");
 
-            if (ReadModeSpecL == ReadModeSpecL.Dual_Wavelength)
+            if (ReadModeSpecL == ReadModeSpecL.FL)
             {
                 var readModeParameterSuite = new ParameterSuite("ReadModeParameterID");
                 readModeParameterSuite.DisplayName = Resources.DualWavelength;
@@ -806,7 +806,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             mReaderDictionary.AddItem("IsFastKinetic", IsFastKineticReadType);
         }
 
-        public bool IsDualReadType { get { return ReadTypeSpecL == ReadTypeSpecL.DualWavelengthEndpoint; } }
+        public bool IsDualReadType { get { return ReadTypeSpecL == ReadTypeSpecL.DualRead; } }
 
         public bool IsFastKineticReadType { get { return ReadTypeSpecL == ReadTypeSpecL.FastKinetic; } }
 
@@ -821,7 +821,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             {
                 case ReadTypeSpecL.Endpoint:
                     return "Endpoint";
-                case ReadTypeSpecL.DualWavelengthEndpoint:
+                case ReadTypeSpecL.DualRead:
                     return "Dual Read";
                 case ReadTypeSpecL.Kinetic:
                     return "Kinetic";
@@ -1084,7 +1084,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     plateOrCuvetteDataAccess.SetDataTimed(false);
                     plateOrCuvetteDataAccess.SetProperty("!PlateType", "Endpoint");
                     break;
-                case ReadTypeSpecL.DualWavelengthEndpoint:
+                case ReadTypeSpecL.DualRead:
                     plateOrCuvetteDataAccess.InitializeNumericalWellData((ushort)NumberOfTimeSamples, (ushort)NumberOfSpectralSamples);
                     plateOrCuvetteDataAccess.SetDataTimed(false);
                     plateOrCuvetteDataAccess.SetDataIsDualRead(true);
@@ -1301,7 +1301,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             
             // Dual wavelength mode on a reader with more than one PMT needs at least two PMTs
             // selected. Zero or one selected makes the setup incompatible.
-            if (IsPmtSelectionAvailable && ReadModeSpecL == ReadModeSpecL.Dual_Wavelength)
+            if (IsPmtSelectionAvailable && ReadModeSpecL == ReadModeSpecL.FL)
             {
                 if (specLSettings.PmtSelectionsSettings.GetNumberOfPmtsSelected() <= 1)
                 {
@@ -1539,7 +1539,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             // Dual wavelength is offered only when there is more than one PMT and 2W is available.
             if (SpecLNumberOfPmts > 1 && SpecL2WAvailable)
             {
-                readModesSpecL.Add(ReadModeSpecL.Dual_Wavelength);
+                readModesSpecL.Add(ReadModeSpecL.FL);
             }
             return readModesSpecL;
         }
@@ -1549,7 +1549,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             var readModesSpecL = new Collection<ReadTypeSpecL>()
                                  {
                                      ReadTypeSpecL.Endpoint,
-                                     ReadTypeSpecL.DualWavelengthEndpoint,
+                                     ReadTypeSpecL.DualRead,
                                      ReadTypeSpecL.Kinetic,
                                      ReadTypeSpecL.FastKinetic
                                  };

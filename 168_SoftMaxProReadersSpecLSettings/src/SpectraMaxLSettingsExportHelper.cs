@@ -60,7 +60,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             AppendFieldAndTabToStringBuilder(tabDelimStringBuilder, GetNumberOfWavelengthsField(settings));
 
             // Wavelength One and Two.
-            string wavelengths = (settings.ReadModeSpecL == ReadModeSpecL.Monochromatic)
+            string wavelengths = (settings.ReadModeSpecL == ReadModeSpecL.Luminescence)
                                      ? "0" : "0 0";
             // The wavelength values are placeholders: one zero for Monochromatic and two
             // space-separated zeros otherwise, matching the count written just above.
@@ -150,7 +150,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             switch (settings.ReadTypeSpecL)
             {
                 case ReadTypeSpecL.Endpoint:
-                case ReadTypeSpecL.SpectralScan:
+                case ReadTypeSpecL.DualRead:
                     strKinetic = "1";               // 1 in case of single read and spectral scan.
                     break;
 
@@ -162,7 +162,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
                             CultureInfo.CurrentCulture);
                     break;
 
-                case ReadTypeSpecL.FastKinetics:
+                case ReadTypeSpecL.FastKinetic:
                     strKinetic =
                         ((ReaderSettingsBaseAbstract)settings).NumberOfTimeSamples.ToString(
                             CultureInfo.CurrentCulture);
@@ -191,10 +191,10 @@ namespace SoftMaxPro.ReadersSpecLSettings
                 case ReadTypeSpecL.Endpoint:
                     // Do nothing.
                     break;
-                case ReadTypeSpecL.SpectralScan:
+                case ReadTypeSpecL.DualRead:
                     // Do nothing.
                     break;
-                case ReadTypeSpecL.FastKinetics:
+                case ReadTypeSpecL.FastKinetic:
                     // Do nothing.
                     break;
             }
@@ -222,10 +222,10 @@ namespace SoftMaxPro.ReadersSpecLSettings
                 case ReadTypeSpecL.Endpoint:
                     // Do nothing.
                     break;
-                case ReadTypeSpecL.SpectralScan:
+                case ReadTypeSpecL.DualRead:
                     // Do nothing.
                     break;
-                case ReadTypeSpecL.FastKinetics:
+                case ReadTypeSpecL.FastKinetic:
                     // Do nothing.
                     break;
             }
@@ -247,7 +247,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             // these can disagree for other modes.
             switch (settings.ReadModeSpecL)
             {
-                case ReadModeSpecL.Monochromatic:
+                case ReadModeSpecL.Luminescence:
                     strNumWaveLengths = "1";
                     break;
 
@@ -507,7 +507,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 
             // In User mode the custom correction block is written; in every other PMT mode only
             // the target calibration wavelength is written.
-            if (settings.PmtMode == PmtModes.User)
+            if (settings.PmtMode == PmtModes.Manual)
             {
                 XElement customCorretion = new XElement("CustomCorrection");
                 customCorretion.Add(new XElement("UseCustomCalibration",
@@ -571,7 +571,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
         /// <returns></returns>
         private static XElement GetWavelengthSettingsXElement(SpectraMaxLSettings settings)
         {
-            int nume = settings.ReadModeSpecL == ReadModeSpecL.Monochromatic ? 1 : 2;
+            int nume = settings.ReadModeSpecL == ReadModeSpecL.Luminescence ? 1 : 2;
 
             XElement wavelengthSettings = new XElement("WavelengthSettings");
             wavelengthSettings.Add(new XAttribute("NumberOfWavelengths", nume));
@@ -604,7 +604,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             switch (settings.ReadTypeSpecL)
             {
                 case ReadTypeSpecL.Endpoint:
-                case ReadTypeSpecL.SpectralScan:
+                case ReadTypeSpecL.DualRead:
                     return null;
                 case ReadTypeSpecL.Kinetic:
                     // The cast throws if TimeBasedSettings is not a SpectraMaxLKineticSettings. A
@@ -630,7 +630,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     kinetic.Add(new XElement("Reads", kineticSettings.NumberOfTimeSamples));
                     return kinetic;
 
-                case ReadTypeSpecL.FastKinetics:
+                case ReadTypeSpecL.FastKinetic:
                     // Unlike the Kinetic branch, a null FastKinetic settings object is not checked
                     // here and would throw when NumberOfTimeSamples is read.
                     var fastKineticSettings = (SpectraMaxLFastKineticSettings)settings.TimeBasedSettings;

@@ -19,7 +19,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
                 case PothosReadType.MWL:
                     return ReadModeSpecL.FL;
                 default:
-                    return ReadModeSpecL.Fluorescence;
+                    return ReadModeSpecL.FL;
             }
         }
 
@@ -34,9 +34,9 @@ namespace SoftMaxPro.ReadersSpecLSettings
                 case ReadType5X.KINETIC:
                     return ReadTypeSpecL.Kinetic;
                 case ReadType5X.FAST_KINETIC:
-                    return ReadTypeSpecL.FastKinetics;
+                    return ReadTypeSpecL.FastKinetic;
                 default:
-                    return ReadTypeSpecL.Spectral;
+                    return ReadTypeSpecL.DualRead;
             }
         }
 
@@ -122,7 +122,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
                 default:
                     // Any voltage type not listed falls back to Auto, and its calibration
                     // wavelength is still converted.
-                    settings.PmtMode = PmtModes.Auto;
+                    settings.PmtMode = PmtModes.Automatic;
                     settings.RluCalWaveIndex = ConvertCalibrationWavelength(settings5X.CalibrateWave);
                     break;
             }
@@ -209,11 +209,11 @@ namespace SoftMaxPro.ReadersSpecLSettings
             switch (aperture)
             {
                 case PothosApertureType.PothosApertureStandard:
-                    return ApertureType.Normal;
+                    return ApertureType.Standard;
                 case PothosApertureType.PothosApertureSensitive:
-                    return ApertureType.Halved;
+                    return ApertureType.High;
                 default:
-                    return ApertureType.Quartered;
+                    return ApertureType.Highest;
             }
         }
 

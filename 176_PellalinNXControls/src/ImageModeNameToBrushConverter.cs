@@ -44,7 +44,7 @@ namespace Pellalin.NX.Controls
             // Palettes without a case keep 0,0,0 and render black-to-black.
             switch (palette)
             {
-                case ImagePalette.Gray:
+                case ImagePalette.Monochrome:
                     // Gray is mid-level 127 on every channel.
                     r = 127;
                     g = 127;

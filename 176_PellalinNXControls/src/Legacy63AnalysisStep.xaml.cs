@@ -94,7 +94,7 @@ namespace Pellalin.NX.Controls
             {
                 // The image type goes as the event source, so a handler reads it from e.Source to
                 // tell which image was clicked.
-                var eventArgs = new RoutedEventArgs(ImageDoubleClick, ImageType.NegativeImage);
+                var eventArgs = new RoutedEventArgs(ImageDoubleClick, ImageType.NegativeWellImage);
                 this.RaiseEvent(eventArgs);
             }
         }
@@ -108,7 +108,7 @@ namespace Pellalin.NX.Controls
         {
             if (!this._autoFindButton.IsChecked ?? true)
             {
-                var eventArgs = new RoutedEventArgs(ImageDoubleClick, ImageType.PositiveImage);
+                var eventArgs = new RoutedEventArgs(ImageDoubleClick, ImageType.PositiveWellImage);
                 this.RaiseEvent(eventArgs);
             }
         }

@@ -11,8 +11,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         SingleClick,
         DoubleClick,
         // Names the view controller (040) uses.
-        None,
-        Single = SingleClick,
-        Null = None
+        None
     }
 }

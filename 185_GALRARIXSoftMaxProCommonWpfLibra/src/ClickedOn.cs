@@ -18,7 +18,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         Keyboard,
         None,
         OnText,
-        Null = None,
         // Names the desktop program (063) uses.
         Body = 100,
         TreeTab,
@@ -28,9 +27,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         ExperimentDocumentMemberList,
         SectionCloseButton,
         CLASSIC_DATA_GRID,
-        ClickedOnSection,
-        IsHeader = HeaderBar,
-        UNDEFINED = None
+        ClickedOnSection
     }
 
 }

@@ -10,11 +10,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel
         /// </summary>
         None, 
         Ctrl,
-        Shift,
-        // Names the view controller (040) uses.
-        Control = Ctrl,
-        CTLKey = Ctrl,
-        ShiftKey = Shift
+        Shift
     }
 
 }

@@ -8,8 +8,6 @@ namespace GALRARIX.GxPInterface
     {
         VerifyLogin = 0,
         VerifySigning,
-        VerifyUnsigning,
-        // The names the database plug-in (107) switches on, for the same three checks.
-        Authentication = VerifyLogin, Sign = VerifySigning, Unsign = VerifyUnsigning
+        VerifyUnsigning
     }
 }

@@ -1,7 +1,7 @@
 namespace GALRARIX.LicensingInterface
 {
     /// <summary>
-    /// Licence state of one feature. Ok is the same state as AcquiredLicense.
+    /// Licence state of one feature.
     /// </summary>
     public enum LicenseState
     {
@@ -9,7 +9,6 @@ namespace GALRARIX.LicensingInterface
         NoLicense,
         AcquiredLicense,
         Expired,
-        Error,
-        Ok = AcquiredLicense
+        Error
     }
 }

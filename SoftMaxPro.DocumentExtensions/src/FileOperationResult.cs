@@ -48,15 +48,7 @@ namespace SoftMaxPro
         PermissionDeniedWhenTryingToWrite,
         ReaderNotLoaded,
         SaveFileDirectoryDoesNotExist,
-        OK = Ok,
-        NotFound = FileNotFound,
-        Error = GeneralError,
-        NoPermission = InsufficientPrivileges,
-        Offline = OfflineError,
-        Corrupt = FileCorrupted,
         // Names the view controller (040) uses.
-        DocumentDoesNotExist = FileNotFound,
-        FailedToWrite = WriteError,
         Empty = 1000,
         FailedToRead,
         Save,
@@ -64,7 +56,6 @@ namespace SoftMaxPro
         SaveNameNotAllowed,
         SaveSuccess,
         // Names the desktop program (063) uses.
-        UserAbortion = Cancelled,
         TamperCheckFailed = SaveSuccess + 1,
         OverInMemoryDataLimit,
         OverMaxTimepointsLimit,

@@ -12,14 +12,8 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Top,
         Bottom,
         // Names the SpecL settings model (168) uses.
-        FastKinetics = FastKinetic,
-        SpectralScan = DualRead,
-        Spectral = SpectralScan,
-        DualWavelengthEndpoint = DualRead,
-        EndpointDual = DualRead,
         Automix = 7,
         // Names the SpecL model (137) uses.
-        Spectrum = SpectralScan,
         EndpointInjection = 8,
         Probe = 9,
         AutomixKinetic = 6
@@ -34,17 +28,9 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Absorbance,
         // Names the SpecL settings model (168) uses.
         FL,
-        Fluorescence = FL,
-        Monochromatic = Luminescence,
-        Monochromator = Luminescence,
         Cuvette = 4,
-        Dual_Wavelength = FL,
-        DualLuminescence = Dual_Wavelength,
         MaxSignal = 3,
         // Names the SpecL model (137) uses.
-        Lum = Luminescence,
-        NormalRLU = Absorbance,
-        DualRLU = Dual_Wavelength,
         Single = 5
     }
 
@@ -58,10 +44,8 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         TimeResolved,
         ExtraSensitive,
         // Names the SpecL settings model (168) uses.
-        Auto,
-        Automatic = Auto,
+        Automatic,
         Manual,
-        User = Manual,
         Fixed,
         Custom,
         // Names the SpecL model (137) uses.
@@ -80,10 +64,6 @@ namespace SoftMaxPro.ReadersSpecLSettings.Interface
         Standard,
         High,
         Highest,
-        // Names the SpecL settings model (168) uses.
-        Normal = Standard,
-        Halved = High,
-        Quartered = Highest,
         // Names the SpecL model (137) uses.
         Small,
         Large

@@ -48,7 +48,7 @@ namespace Program.Tests
 
             Assert.True(detector.IsConnected(out List<string> ports, out List<LmbVersion> versions));
             Assert.Equal(new[] { "COM3" }, ports);
-            Assert.Equal(new[] { LmbVersion.Lmb1 }, versions.ToArray());
+            Assert.Equal(new[] { LmbVersion.P3 }, versions.ToArray());
             Assert.Equal("SpectraMax jx", detector.GetModelName());
             Assert.Equal(1, server.Calls.Count(call => call.Key == "Exit"));
         }

@@ -172,8 +172,8 @@ namespace Program.Tests
             Assert.Equal("Assays", handler.Session.GetProjectName());
             Assert.Equal(new[] { GxPAdminPermission.kOverwritePermission, GxPAdminPermission.kSaveProtocolP, GxPAdminPermission.kDocOpenInWork },
                 handler.Session.GetAdminPermissions());
-            Assert.True(plugin.HasUserPermission(GxPAdminPermission.OpenInWorkDocumentPermission, sessionId));
-            Assert.False(plugin.HasUserPermission(GxPAdminPermission.ESignaturePermission, sessionId));
+            Assert.True(plugin.HasUserPermission(GxPAdminPermission.kDocOpenInWork, sessionId));
+            Assert.False(plugin.HasUserPermission(GxPAdminPermission.kESignaturePermission, sessionId));
             Assert.Equal(new[] { "DataFileExtension", "ProtocolFileExtension" }, plugin.GetFilterEntriesForSave(sessionId).Keys);
             Assert.Equal(8, plugin.GetFilterEntriesForOpen("7.1").Count);
         }
@@ -197,7 +197,7 @@ namespace Program.Tests
             Assert.Equal(LogOnRequestHandlerErrorType.LogOn, Assert.Single(noAddress.Errors));
             Assert.Equal(new[] { "DataFileExtension" }, saveFilters);
             Assert.True(logOff);
-            Assert.False(limitedPlugin.HasUserPermission(GxPAdminPermission.SaveProtocolAndDataFilesPermission, sessionId));
+            Assert.False(limitedPlugin.HasUserPermission(GxPAdminPermission.kOverwritePermission, sessionId));
             Assert.Equal("LogOffUserPermission", limitedPlugin.GetSessionSummary(sessionId).GetPermissions());
         }
 

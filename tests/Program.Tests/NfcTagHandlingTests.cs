@@ -186,7 +186,7 @@ namespace Program.Tests
             Assert.Equal(new[] { "read 1" }, reader.Calls);
 
             // A cleared tag reads as an empty filter, a failed read empties the position too.
-            reader.Tags = a => ("", NfcResponseStatus.RESP_TAG_CLEARED, "04A1");
+            reader.Tags = a => ("", NfcResponseStatus.Pe, "04A1");
             Assert.True(mngr.ReadFilterTag(SlideAntenna.AntennaB, 2));
             Assert.Equal(0, mngr.GetFilter()[1].FilterId);
             reader.Tags = a => (FilterTag(0x42), NfcResponseStatus.Ok, "04A1");
@@ -251,10 +251,10 @@ namespace Program.Tests
             var crossed = GimliAntennaSlideMapperEmEx.Generate();
 
             Assert.Equal(SlideAntenna.AntennaB, straight.MapReqSlideToSlide(InstrumentRequestSlide.B));
-            Assert.Equal(NfcAntenna.AntennaB, straight.MapSlideToAntenna(SlideAntenna.AntennaB));
+            Assert.Equal(NfcAntenna.C, straight.MapSlideToAntenna(SlideAntenna.AntennaB));
             Assert.Equal(SlideAntenna.AntennaA, crossed.MapReqSlideToSlide(InstrumentRequestSlide.B));
-            Assert.Equal(NfcAntenna.AntennaB, crossed.MapSlideToAntenna(SlideAntenna.AntennaA));
-            Assert.Equal(SlideAntenna.AntennaNone, crossed.MapAntennaToSlide(NfcAntenna.AntennaNone));
+            Assert.Equal(NfcAntenna.C, crossed.MapSlideToAntenna(SlideAntenna.AntennaA));
+            Assert.Equal(SlideAntenna.AntennaNone, crossed.MapAntennaToSlide(NfcAntenna.A));
         }
 
         [Fact]

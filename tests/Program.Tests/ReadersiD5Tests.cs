@@ -41,7 +41,7 @@ namespace Program.Tests
 
             Assert.True(detector.IsConnected(out List<string> ports, out List<LmbVersion> versions));
             Assert.Equal(new[] { "COM6" }, ports);
-            Assert.Equal(new[] { LmbVersion.Two }, versions.ToArray());
+            Assert.Equal(new[] { LmbVersion.P4 }, versions.ToArray());
             Assert.Equal("SpectraMax iD5", detector.GetModelName());
         }
     }

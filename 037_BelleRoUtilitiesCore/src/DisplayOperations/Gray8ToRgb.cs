@@ -40,7 +40,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
       this.Wavelength.SetIsPersistent(true);
 
       // Custom colour is packed as 0xRRGGBB; the default 0xFF00FF gives R=255, G=0, B=255.
-      this.CustomColor = ValueParameter<int>.Create(this, "CustomColor", UserStrings.ColorModeCustomText, UserStrings.ColorModeCustomDescription, Facets.Metadata | Facets.Saveable, 0xFF00FF, null, null);
+      this.CustomColor = ValueParameter<int>.Create(this, "CustomColor", UserStrings.ColorModeCustomText, UserStrings.ColorModeCustomDescription, Facets.DefaultFlags | Facets.Persistent, 0xFF00FF, null, null);
       this.CustomColor.SetIsPersistent(true);
 
       this.RepresentativeColor = ValueParameter<int>.Create(this, "RepresentativeColor", string.Empty, string.Empty, int.MaxValue);

@@ -254,7 +254,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
             // set just below.
             SelectedScalingFunction = FixedEnumParameter<ScalingFunction>.Create(
                 this, "SelectedScalingMode", string.Empty,
-                string.Empty, Facets.DisplaySettingsFacet, 0, _OnSetScalingFunction);
+                string.Empty, Facets.ReadWriteSerialize, 0, _OnSetScalingFunction);
 
             // Set directly because creating the parameter is not shown to call
             // _OnSetScalingFunction with the initial value.
@@ -265,18 +265,18 @@ namespace BelleRo.Utilities.Core.DisplayOperations
 
             IsDisplayed = ValueParameter<bool>.Create(
                 this, "IsDisplayed", string.Empty, string.Empty,
-                Facets.DisplaySettingsFacet, true);
+                Facets.ReadWriteSerialize, true);
 
             ThreeDSettings = new ThreeDChannelSetting();
             AddParameter(ThreeDSettings);
 
             ChannelName = ValueParameter<string>.Create(
                 this, "ChannelName", string.Empty, UserStrings.ChannelNameDescription,
-                Facets.DisplaySettingsFacet, "Channel 1");
+                Facets.ReadWriteSerialize, "Channel 1");
 
             IsResult = ValueParameter<bool>.Create(
                 this, "IsResult", string.Empty, string.Empty,
-                Facets.SaveFacet, false);
+                Facets.Persistent, false);
 
             IsCameraBitDepthUsedForHistogramRange = false;
 
@@ -286,7 +286,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
 
         private void _HandleColorModeChanged(Facets facets)
         {
-            if (facets == Facets.AppearanceFacet)
+            if (facets == Facets.Value)
             {
                 RaisePropertyChangedEvent(_ColorFunctionId);
             }

@@ -17,7 +17,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
     {
       this._saturationMarkerProcessor = processor;
 
-      this.ShowSaturationMarkers = ValueParameter<bool>.Create(this, "ShowSaturationMarkers", UserStrings.OverlayShowSaturationMarkersName, UserStrings.OverlayShowSaturationMarkersDescription, Facets.DefaultParameter, false, null, _OnSetShowSaturationMarkers);
+      this.ShowSaturationMarkers = ValueParameter<bool>.Create(this, "ShowSaturationMarkers", UserStrings.OverlayShowSaturationMarkersName, UserStrings.OverlayShowSaturationMarkersDescription, Facets.DefaultFlags, false, null, _OnSetShowSaturationMarkers);
     }
 
     private void _OnSetShowSaturationMarkers(ValueParameter<bool> obj)

@@ -17,8 +17,8 @@ namespace BelleRo.Utilities.Core.DisplayOperations
     {
       // Defaults clip 0.05% of pixels at each end, so a few outliers cannot stretch the display
       // range.
-      this.LowPixelPercent = ValueParameter<double>.Create(this, "LowPixelPercent", UserStrings.ScalePercentLowDisplayName, UserStrings.ScalePercentLowDescription, Facets.Metadata | Facets.Saveable, 0.05, new FixedLimitDouble(0, 100), null);
-      this.HighPixelPercent = ValueParameter<double>.Create(this, "HighPixelPercent", UserStrings.ScalePercentHighDisplayName, UserStrings.ScalePercentHighDescription, Facets.Metadata | Facets.Saveable, 99.95, new FixedLimitDouble(0, 100), null);
+      this.LowPixelPercent = ValueParameter<double>.Create(this, "LowPixelPercent", UserStrings.ScalePercentLowDisplayName, UserStrings.ScalePercentLowDescription, Facets.DefaultFlags | Facets.Persistent, 0.05, new FixedLimitDouble(0, 100), null);
+      this.HighPixelPercent = ValueParameter<double>.Create(this, "HighPixelPercent", UserStrings.ScalePercentHighDisplayName, UserStrings.ScalePercentHighDescription, Facets.DefaultFlags | Facets.Persistent, 99.95, new FixedLimitDouble(0, 100), null);
 
       // Placeholders until the first render; each render overwrites both from the histogram.
       this.MinimumPixelValue = 0;

@@ -67,11 +67,11 @@ namespace SoftMaxPro.ViewController.OptionsModel
         {
             if(IsXmlFormat5Selected)
             {
-                return SMPFileType.XmlFile5;
+                return SMPFileType.XmlFormat5;
             }
             if(IsXmlFormatSelected)
             {
-                return SMPFileType.XmlFile;
+                return SMPFileType.Xml;
             }
             return IsPlateFormatSelected ? SMPFileType.PlateFile : SMPFileType.TimeFile;
         }

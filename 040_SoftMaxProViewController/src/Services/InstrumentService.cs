@@ -128,7 +128,7 @@ namespace SoftMaxPro.ViewController.Services
                 && _documentController.CommandController.HasUserPermission(userPermission);
         }
 
-        public bool CanEditExtensition => _documentController.CommandController.HasUserPermission(SMPAdminPermissions.AllowEditOfFormulaFieldsAndAdjustValuesToWithinToleranceParameters);
+        public bool CanEditExtensition => _documentController.CommandController.HasUserPermission(SMPAdminPermissions.EditFormulaPermission);
 
         /// <summary>
         /// Only the first call is wrapped, so any exception inside this expression yields false and

@@ -362,7 +362,7 @@ namespace SoftMaxPro.ViewController.Utilities
                 try
                 {
                     var saveResult = document.Save(fileSelectionTo, true);
-                    fileSelectionTo.FileOperationResult = saveResult ? FileOperationResult.SaveSuccess : FileOperationResult.FailedToWrite;
+                    fileSelectionTo.FileOperationResult = saveResult ? FileOperationResult.SaveSuccess : FileOperationResult.WriteError;
                     // The file is listed as imported as soon as Save returns, even when Save
                     // reports false. In that case it also lands in the not-imported list below.
                     importedList.Add(file + "\tto " + fileSelectionTo.ResolvedFileName);
@@ -370,7 +370,7 @@ namespace SoftMaxPro.ViewController.Utilities
                 catch (Exception)
                 {
                     error = Resources.CannotReadSourceFile;
-                    fileSelectionTo.FileOperationResult = FileOperationResult.FailedToWrite;
+                    fileSelectionTo.FileOperationResult = FileOperationResult.WriteError;
                 }
                 finally
                 {
@@ -432,7 +432,7 @@ namespace SoftMaxPro.ViewController.Utilities
                 if (fileSelectionTo.FileOperationResult == FileOperationResult.SaveErrorDocumentAlreadyExists)
                     error = Resources.ImportLegacyDocumentAlreadyExists;
 
-                if (fileSelectionTo.FileOperationResult == FileOperationResult.DocumentDoesNotExist)
+                if (fileSelectionTo.FileOperationResult == FileOperationResult.FileNotFound)
                     error = Resources.ImportLegacyDocumentDoesNotExists;
 
                 if (fileSelectionTo.FileOperationResult == FileOperationResult.SaveNameNotAllowed)

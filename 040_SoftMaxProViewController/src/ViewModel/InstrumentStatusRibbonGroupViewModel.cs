@@ -64,7 +64,7 @@ namespace SoftMaxPro.ViewController.ViewModel
 			{
 				// In GxP mode, a simulated reader is forced offline when the user lacks the right
 				// to change reader mode. The configuration change then refreshes dependent views.
-				if (DocumentController.ReadController.IsSimulated && !DocumentController.GetGxpPlugin().HasUserPermission(SMPAdminPermissions.ChangeReaderMode))
+				if (DocumentController.ReadController.IsSimulated && !DocumentController.GetGxpPlugin().HasUserPermission(SMPAdminPermissions.UseInstSettingPermission))
 				{
 					DocumentController.ReadController.SetCurrentReaderToOffline();
 					DocumentController.ReadController.SetReaderConfigurationChange();

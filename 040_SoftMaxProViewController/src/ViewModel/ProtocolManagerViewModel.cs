@@ -351,7 +351,7 @@ namespace SoftMaxPro.ViewController.ViewModel
             // and a document must be selected.
             if (!DocumentController.CommandController.IsUserHasDefaultPermission)
                 return false;
-            return DocumentController.SelectedDocument != null && PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.PERM_Default);
+            return DocumentController.SelectedDocument != null && PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.None);
         }
         #endregion Public Properties
 

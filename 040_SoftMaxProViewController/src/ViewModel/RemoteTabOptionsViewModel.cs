@@ -26,7 +26,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                 // Asked again on every get. This throws if the GxP plugin is not loaded.
                 return (PluginManager.GetLoadedPlugin<ISoftMaxProGxP>
                     (
-                        PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.SMPAdminPermission_Remote));
+                        PluginManager.GxPPlugin).HasUserPermission(SMPAdminPermissions.RemoteControlPermission));
             }
         }
 

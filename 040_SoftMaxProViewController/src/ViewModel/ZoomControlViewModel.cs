@@ -838,13 +838,13 @@ namespace SoftMaxPro.ViewController.ViewModel
                 WellControlViewModel wellControlCopy;
                 switch (mPlateOrCuvetteSetSection.RawDataWellType)
                 {
-                    case WellTypes.TextWells:
+                    case WellTypes.TextWell:
                         wellControlCopy = new TextWellVM(wellControl);
                         break;
-                    case WellTypes.Traces:
+                    case WellTypes.GraphWell:
                         wellControlCopy = new GraphWellVM(wellControl);
                         break;
-                    case WellTypes.ColorWells:
+                    case WellTypes.ColorRampWell:
                         wellControlCopy = new WellPointsVM(wellControl);
                         break;
                     default:
@@ -880,7 +880,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                             SolidColorBrush colorBrush = XamlResourceHelper.GetBrushColor(trace.ColorString);
 
                             ZoomGraphLegendUCViewModel.AddToLambdaItems(
-                                ImageFactory.GetImage(ChartSymbol.Dot, System.Drawing.Color.FromArgb(colorBrush.Color.A, colorBrush.Color.R, colorBrush.Color.G, colorBrush.Color.B), 7, 7, 1),
+                                ImageFactory.GetImage(ChartSymbol.FullCircle, System.Drawing.Color.FromArgb(colorBrush.Color.A, colorBrush.Color.R, colorBrush.Color.G, colorBrush.Color.B), 7, 7, 1),
                                 ViewController.Properties.Resources.WavelengthLabel + (i).ToString(CultureInfo.CurrentCulture) + sandpString
                                 );
 
@@ -892,7 +892,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                                     trace = graphWell.Traces.ElementAt(index);
                                     colorBrush = XamlResourceHelper.GetBrushColor(trace.ColorString);
                                     ZoomGraphLegendUCViewModel.AddToLambdaItems(
-                                        ImageFactory.GetImage(ChartSymbol.Dot, System.Drawing.Color.FromArgb(colorBrush.Color.A, colorBrush.Color.R, colorBrush.Color.G, colorBrush.Color.B), 7, 7, 1),
+                                        ImageFactory.GetImage(ChartSymbol.FullCircle, System.Drawing.Color.FromArgb(colorBrush.Color.A, colorBrush.Color.R, colorBrush.Color.G, colorBrush.Color.B), 7, 7, 1),
                                         ViewController.Properties.Resources.WavelengthLabel + (i).ToString(CultureInfo.CurrentCulture) + preString
                                         );
                                 }

@@ -49,7 +49,7 @@ namespace SoftMaxProApp.Ribbon
                 // editable.
                 enableGxPFuncionEditor =
                         ApplicationController.DocumentController.GetGxpPlugin().HasUserPermission(
-                        GALRARIX.SoftMaxProGxPInterface.SMPAdminPermissions.FunctionEditor) &&
+                        GALRARIX.SoftMaxProGxPInterface.SMPAdminPermissions.SmpFunctionEditor) &&
                         ApplicationController.DocumentController.CommandController.SignCount == 0 &&
                         ApplicationController.DocumentController.SelectedDocument != null &&
                         ApplicationController.DocumentController.SelectedDocument.DocumentState.IsEditable();

@@ -54,7 +54,7 @@ namespace SoftMaxProApp.Ribbon
             //not logged in
             e.CanExecute = !gxpPlugin.HasGxPMenu ||
                            //gxp logged in
-                           (gxpPlugin.HasGxPMenu && gxpPlugin.HasUserPermission(SMPAdminPermissions.GxP_CustomProtocolManagement_Save)
+                           (gxpPlugin.HasGxPMenu && gxpPlugin.HasUserPermission(SMPAdminPermissions.SaveProtocolFilesPermission)
                            && ApplicationController.DocumentController.GxPConnectionState.IsOnline())
                            || ApplicationController.DocumentController.CommandController.IsGuestPermissionEnabled;
         }

@@ -80,7 +80,7 @@ namespace SoftMaxProApp.Ribbon
                 if (fileSelection != null)
                 {
                     ApplicationController.DocumentController.SMPSerializer.ExportData(simpleSectionDataList,
-                        SMPFileType.SharedProtocol, fileSelection.FolderName, fileSelection.FileName, ExportOption.Raw, false, null, false);
+                        SMPFileType.ShareFormat, fileSelection.FolderName, fileSelection.FileName, ExportOption.Raw, false, null, false);
                 }
             }
             else
@@ -116,7 +116,7 @@ namespace SoftMaxProApp.Ribbon
         {
             // The filter reads, for example, "Shared Protocol files (*.ext)| *.ext"; an empty or
             // cancelled file name yields null and nothing is exported.
-            string extension = DocumentController.GetExtensionForFileType(SMPFileType.SharedProtocol);
+            string extension = DocumentController.GetExtensionForFileType(SMPFileType.ShareFormat);
             FileSelection fileSelection = null;
             
             string saveFileName = SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.Filebased.GetFilename(null, string.Empty,
@@ -158,7 +158,7 @@ namespace SoftMaxProApp.Ribbon
             // online connection; guest permission always allows it, because && binds before ||.
             e.CanExecute = !ApplicationController.DocumentController.GetGxpPlugin().HasGxPMenu ||
                            ApplicationController.DocumentController.GetGxpPlugin().HasGxPMenu &&
-                           ApplicationController.DocumentController.GetGxpPlugin().HasUserPermission(SMPAdminPermissions.ProtocolManagementAccess) &&
+                           ApplicationController.DocumentController.GetGxpPlugin().HasUserPermission(SMPAdminPermissions.SaveProtocolFilesPermission) &&
                            EnumExtension.IsOnline(ApplicationController.DocumentController.GxPConnectionState) ||
                            ApplicationController.DocumentController.CommandController.IsGuestPermissionEnabled;
         }

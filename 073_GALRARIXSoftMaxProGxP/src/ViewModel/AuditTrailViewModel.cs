@@ -201,7 +201,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
         {
             // Printing can be toggled only with a non-empty session, on an unlocked document, by a
             // user holding the statement-printing permission.
-            return (mSessionId != Guid.Empty.ToString() && !mGxPPlugin.IsDocumentLocked && mGxPPlugin.HasUserPermission(GxPAdminPermission.EditPrintOptionsPermission, mSessionId));
+            return (mSessionId != Guid.Empty.ToString() && !mGxPPlugin.IsDocumentLocked && mGxPPlugin.HasUserPermission(GxPAdminPermission.kEditPrintOptionsPermission, mSessionId));
         }
     }
 }

@@ -310,7 +310,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             // below, since both read it.
             UpdateStatementsViewModelCollection();
 
-            AddEditPermission = HasUserPermission(GxPAdminPermission.ModifyEStatementsPermission) && !pluginGxP.IsDocumentLocked;
+            AddEditPermission = HasUserPermission(GxPAdminPermission.kModifyEStatements) && !pluginGxP.IsDocumentLocked;
             // One signed statement is enough to mark the whole document as signed.
             foreach (var statement in Statements)
             {
@@ -507,7 +507,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             bool canSign = false;
             if (StatementIndex != AllStatements && SelectedStatement != null)
             {
-                canSign = !(mStatementManager.IsStatementLocked) && !SelectedStatement.IsSigned && HasUserPermission(GxPAdminPermission.ESignaturePermission) && !mGxPPlugin.IsOfflineDatabaseConnected;
+                canSign = !(mStatementManager.IsStatementLocked) && !SelectedStatement.IsSigned && HasUserPermission(GxPAdminPermission.kESignaturePermission) && !mGxPPlugin.IsOfflineDatabaseConnected;
             }
             // A user may sign only one statement per document; once any signature of theirs
             // exists, Sign stays disabled.
@@ -547,7 +547,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
                     // && binds tighter than ||: RemoveSignatures alone is enough;
                     // RemoveUsersOwnSignature also needs the selected row to be the user's own
                     // signed statement.
-                    return HasUserPermission(GxPAdminPermission.RemoveESignaturePermission) || HasUserPermission(GxPAdminPermission.RemoveUserESignaturePermission) && SelectedStatementIndex == mStatementManager.GetUserSignedStatement(mGxPPlugin.GetSessionSummary(SessionId).GetUserId(), mGxPPlugin.GetSessionSummary(SessionId).GetUserGuid());
+                    return HasUserPermission(GxPAdminPermission.kRemoveESignaturePermission) || HasUserPermission(GxPAdminPermission.kRemoveUserSignaturePermission) && SelectedStatementIndex == mStatementManager.GetUserSignedStatement(mGxPPlugin.GetSessionSummary(SessionId).GetUserId(), mGxPPlugin.GetSessionSummary(SessionId).GetUserGuid());
                 }
             }
             return false;
@@ -564,7 +564,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
 
         private bool OnCanRemoveUserSign()
         {
-            return !(mStatementManager.IsStatementLocked) && mStatements.Count > 0 && mStatementManager.IsDocumentSigned && HasUserPermission(GxPAdminPermission.RemoveUserESignaturePermission) && !mGxPPlugin.IsOfflineDatabaseConnected && mStatementManager.HasUserSignedAnyStatement(mGxPPlugin.GetSessionSummary(SessionId).GetUserId(), mGxPPlugin.GetSessionSummary(SessionId).GetUserGuid());
+            return !(mStatementManager.IsStatementLocked) && mStatements.Count > 0 && mStatementManager.IsDocumentSigned && HasUserPermission(GxPAdminPermission.kRemoveUserSignaturePermission) && !mGxPPlugin.IsOfflineDatabaseConnected && mStatementManager.HasUserSignedAnyStatement(mGxPPlugin.GetSessionSummary(SessionId).GetUserId(), mGxPPlugin.GetSessionSummary(SessionId).GetUserGuid());
         }
 
         private void OnPrintLock()
@@ -576,7 +576,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
         private bool OnCanPrintLock()
         {
             // A session id equal to the empty Guid string never gets print-lock rights.
-            return !(SessionId == Guid.Empty.ToString()) && AddEditPermission && mGxPPlugin.HasUserPermission(GxPAdminPermission.EditPrintOptionsPermission, SessionId);
+            return !(SessionId == Guid.Empty.ToString()) && AddEditPermission && mGxPPlugin.HasUserPermission(GxPAdminPermission.kEditPrintOptionsPermission, SessionId);
         }
 
         private void OnStatementLock()
@@ -594,7 +594,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             OnPropertyChanged("IsStatementToBePrinted");
             // Unlike the constructor, the document lock is not checked here, only the statement
             // lock. The result is pushed to both editors so they stay in sync.
-            AddEditPermission = HasUserPermission(GxPAdminPermission.ModifyEStatementsPermission) && !mStatementManager.IsStatementLocked;
+            AddEditPermission = HasUserPermission(GxPAdminPermission.kModifyEStatements) && !mStatementManager.IsStatementLocked;
             if (AddFirstStatement != null)
             {
                 AddFirstStatement.AddEditPermission = AddEditPermission;
@@ -613,7 +613,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             {
                 return false;
             }
-            return !mStatementManager.IsDocumentSigned && HasUserPermission(GxPAdminPermission.LockSectionsPermission);
+            return !mStatementManager.IsDocumentSigned && HasUserPermission(GxPAdminPermission.kLockSectionsP);
         }
 
         private void OnClose()

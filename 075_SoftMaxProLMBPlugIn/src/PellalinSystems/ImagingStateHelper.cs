@@ -27,19 +27,19 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                 case ImagingState.Ready:
                     return defaultState;
                 case ImagingState.Aborting:
-                    return ReadStatus.StopInProgress;
+                    return ReadStatus.Stopping;
                 // An aborted run counts as finished normally, not as an error.
                 case ImagingState.Aborted:
-                    return ReadStatus.ReadFinishedNormally;
+                    return ReadStatus.Completed;
                 case ImagingState.FinishedWithError:
-                    return ReadStatus.ReadFinishedAbnormally;
+                    return ReadStatus.Failed;
                 case ImagingState.BadArgument:
-                    return ReadStatus.ReadFinishedAbnormally;
+                    return ReadStatus.Failed;
                 case ImagingState.UnexpectedError:
-                    return ReadStatus.ReadFinishedAbnormally;
+                    return ReadStatus.Failed;
                 // Initializing is reported as StopInProgress.
                 case ImagingState.Initializing:
-                    return ReadStatus.StopInProgress;
+                    return ReadStatus.Stopping;
                 default:
                     return defaultState;
             }

@@ -216,7 +216,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             {
                 switch (status)
                 {
-                    case ReadStatus.ReadFinishedAbnormally:
+                    case ReadStatus.Failed:
                         _stopping.Set();
                         // An abnormal finish caused by our own Stop counts as success, so the
                         // chain ends as a normal cancel rather than an error.
@@ -229,13 +229,13 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                         var error = new ComponentError(AcquisitionErrors.PrescreenError, new object[] { message });
                         SetLastError(error);
                         break;
-                    case ReadStatus.ReadFinishedNormally:
+                    case ReadStatus.Completed:
                         _isStopping = false;
                         _stopping.Set();
                         UnhookEvents();
                         if (OperationDone != null) OperationDone.BeginInvoke(OperationState.s_OperationSuccess, null, null);
                         break;
-                    case ReadStatus.StopInProgress:
+                    case ReadStatus.Stopping:
                         break;
                     default:
                         break;

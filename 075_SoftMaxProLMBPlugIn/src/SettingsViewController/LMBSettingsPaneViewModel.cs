@@ -934,8 +934,8 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             switch ( cartridge.CartridgeType )
             {
-                case CartridgeType.Imaged:
-                case CartridgeType.PellalinImaged:
+                case CartridgeType.ImageEm:
+                case CartridgeType.ImagingPellalin:
                 case CartridgeType.ImagedOnTop:
                 case CartridgeType.PellalinOnTop:
                     return true;

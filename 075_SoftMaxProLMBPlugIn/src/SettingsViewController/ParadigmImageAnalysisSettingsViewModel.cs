@@ -199,8 +199,8 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             // The positive image is paired with MaxImageName and the negative image with
             // MinImageName.
-            var dataset = imageType == ImageType.Positive ? PositiveWellDataset : NegativeWellDataset;
-            var imageNames = new List<string> { imageType == ImageType.Positive ? _imageSettings.MaxImageName : _imageSettings.MinImageName };
+            var dataset = imageType == ImageType.PositiveWellImage ? PositiveWellDataset : NegativeWellDataset;
+            var imageNames = new List<string> { imageType == ImageType.PositiveWellImage ? _imageSettings.MaxImageName : _imageSettings.MinImageName };
             return new WellZoomWindowViewModel(new List<WellDataset> { dataset }, imageNames, config);
         }
 

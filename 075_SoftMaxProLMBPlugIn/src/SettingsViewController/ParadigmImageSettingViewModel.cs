@@ -202,8 +202,8 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             // Failure is reported only when both wells fail or return no result. If one well
             // succeeds, the run continues and the failed well's exposure still takes part in the
             // comparison below.
-            if (((exposureResultMin == null) || (exposureResultMin.SuccessCode != ExposureErrors.Success)) && 
-                ((exposureResultMax == null) || (exposureResultMax.SuccessCode != ExposureErrors.Success)))
+            if (((exposureResultMin == null) || (exposureResultMin.SuccessCode != ExposureErrors.Valid)) && 
+                ((exposureResultMax == null) || (exposureResultMax.SuccessCode != ExposureErrors.Valid)))
             {
                 AutoExposureFailureNotificationDispatch(exposureResultMin, exposureResultMax);
                 return;

@@ -68,13 +68,13 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
             // Forces the stored source onto one the cartridge actually offers; the property
             // setters are used so filter selections are snapped to valid entries and min/max
             // limits are recalculated.
-            if (!ExcitationMonoSupported && mWlSettings.UseExcitationFilter == WavelengthSource.Monochromator)
+            if (!ExcitationMonoSupported && mWlSettings.UseExcitationFilter == WavelengthSource.Mono)
                UseExcitationFilter = true;
 
             if (!ExcitationFilterSupported && mWlSettings.UseExcitationFilter == WavelengthSource.Filter)
                UseExcitationFilter = false;
 
-            if (!EmissionMonoSupported && mWlSettings.UseEmissionFilter == WavelengthSource.Monochromator)
+            if (!EmissionMonoSupported && mWlSettings.UseEmissionFilter == WavelengthSource.Mono)
                UseEmissionFilter = true;
 
             if (!EmissionFilterSupported && mWlSettings.UseEmissionFilter == WavelengthSource.Filter)
@@ -239,7 +239,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
          {
             // Dereferences mSelector without a null check; valid only when the method supplied a
             // selector.
-            return mSelector.SupportedEmissionSources.Contains(WavelengthSource.Monochromator);
+            return mSelector.SupportedEmissionSources.Contains(WavelengthSource.Mono);
          }
       }
 
@@ -247,7 +247,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
       {
          get
          {
-            return mSelector.SupportedExcitationSources.Contains(WavelengthSource.Monochromator);
+            return mSelector.SupportedExcitationSources.Contains(WavelengthSource.Mono);
          }
       }
 
@@ -291,7 +291,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
                SelectedEmFilter4 = CheckIfFilterIsSelected(SelectedEmFilter4, EmFilters);
             }
 
-            WavelengthSource emissionSource = value == true ? WavelengthSource.Filter : WavelengthSource.Monochromator;
+            WavelengthSource emissionSource = value == true ? WavelengthSource.Filter : WavelengthSource.Mono;
 
             // A failure to apply the source is only traced; mWlSettings may already hold the new
             // source while the selector does not, and the UI notification and limit refresh still
@@ -356,7 +356,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
 
             // Unlike the emission setter, no property-changed notification for UseExcitationFilter
             // is raised here.
-            WavelengthSource excitationSource = value == true ? WavelengthSource.Filter : WavelengthSource.Monochromator;
+            WavelengthSource excitationSource = value == true ? WavelengthSource.Filter : WavelengthSource.Mono;
 
             try
             {

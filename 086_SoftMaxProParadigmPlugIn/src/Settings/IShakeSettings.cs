@@ -17,9 +17,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
     {
         Linear = 0,        
         Orbital = 1,
-        DoubleOrbital = 2,
-        // Names the LMB acquisition-plan manager (110) uses.
-        OneSide = Linear, PlateSpecified = Orbital
+        DoubleOrbital = 2
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 		{
 			Title = ReadersCommonResourceHelper.GetString("Settings");
 			// The title bar close button is disabled so the dialog ends only through OK or Cancel.
-			ModifyWindow(SystemMenuMode.DisableExitButton);
+			ModifyWindow(SystemMenuMode.NoButtons);
 			// Application.Current can be null when hosted outside a WPF application; the window
 			// then has no owner and CenterOwner has nothing to center on.
 			if (Application.Current != null)

@@ -63,7 +63,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                         // supports it, so the settings and the selector can disagree.
                         FilterSelected = mTuneWlSettings.UseEmissionFilter == WavelengthSource.Filter;
                         var setting =
-                            mFilterSelected? WavelengthSource.Filter : WavelengthSource.Monochromator;
+                            mFilterSelected? WavelengthSource.Filter : WavelengthSource.Mono;
                         if (mSelector.SupportedEmissionSources.Contains(setting))
                         {
                             mSelector.ChangeEmissionSource(setting);
@@ -105,7 +105,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                 set
                 {
                     mFilterSelected = value;
-                    var source = value ? WavelengthSource.Filter : WavelengthSource.Monochromator;
+                    var source = value ? WavelengthSource.Filter : WavelengthSource.Mono;
                     // The setting is written even when the selector does not support the source.
                     mTuneWlSettings.UseEmissionFilter = source;
                     if (mSelector != null && mSelector.SupportedEmissionSources.Contains(source))

@@ -235,7 +235,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
 
 		public Visibility TransportLockVisibility => ReaderModel.CanLockPlateTransport() ? Visibility.Visible : Visibility.Hidden;
 		public bool IsTranportUnLocked => mInstrumentStatus != Apex.Device.InstrumentStatus.TransportLocked;
-		public bool IsCartridgeTranportLocked => mInstrumentStatus == Apex.Device.InstrumentStatus.CartridgeLocked;
+		public bool IsCartridgeTranportLocked => mInstrumentStatus == Apex.Device.InstrumentStatus.CartridgesLocked;
 		public bool IsCartridgeTranportUnLocked => !IsCartridgeTranportLocked;
 
 		public void LockInstrument()

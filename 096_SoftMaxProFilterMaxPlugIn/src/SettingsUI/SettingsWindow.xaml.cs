@@ -50,7 +50,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
             : this()
         {
             Title = ReadersCommonResourceHelper.GetString("Settings");
-            ModifyWindow(SystemMenuMode.HideAllCustomizing);
+            ModifyWindow(SystemMenuMode.NoButtons);
             if (Application.Current != null)
             {
                 Owner = Application.Current.MainWindow;

@@ -25,17 +25,6 @@ namespace GALRARIX.PlateControl.ViewModel
         CircularWell,
         Membrane,
         Tips,
-        // Names the view controller (040) uses.
-        EndPoint = TextWell,
-        Graph = GraphWell,
-        WellScan = ColorRampWell,
-        EndpointWell = TextWell,
-        KineticWell = GraphWell,
-        PointsWell = ColorRampWell,
-        // Names the view controller (040) uses.
-        TextWells = TextWell,
-        Traces = GraphWell,
-        ColorWells = ColorRampWell,
         // Names the LMB plug-in (075) uses.
         Image = 7,
         Manual = 8

@@ -10,14 +10,10 @@ namespace Apex.Device.Cartridges
    {
       Top = 1,
       Bottom = 2,
-      UpperLayer = Top,
-      LowerLayer = Bottom,
        // Names the Paradigm plug-in (086) uses.
        Both = 3,
        LuminecentA = 4,
-       Solid = 8,
-       // Names the LMB plug-in (075) uses.
-       MAIN = Top, Primary = Top
+       Solid = 8
    }
 
    /// <summary>
@@ -61,10 +57,8 @@ namespace Apex.Device.Cartridges
        Puffer = 106,
        TA = 107,
        // Names the FilterMax plug-in (096) uses.
-       Alpha = ALPHA,
        Ampli = 108,
        // Names the LMB plug-in (075) uses.
-       Imaged = ImageEm, PellalinImaged = ImagingPellalin, PELLALINSystem = ImagingPellalin,
        ImagedOnTop = 109,
        PellalinOnTop = 110,
        Manual_Pipette = 111

@@ -19,14 +19,8 @@ namespace Apex.Device.Filters
       Polarization = 4,
       TimeResolved = 8,
       Luminescence = 16,
-       // Names the Paradigm plug-in (086) uses.
-       FluorescencePolarization = Polarization,
-       TimeResolvedFluorescence = TimeResolved,
-       Unknown = None,
-       // Names the FilterMax plug-in (096) uses. Cal is the value of no technique.
-       Cal = None, Abs = Absorbance, Fl = Fluorescence, FP = Polarization, TRF = TimeResolved, Lum = Luminescence,
        // Names the iD5 plug-in (084) uses; TRFPolarization matches filters for either technique.
-       Fluo = Fluorescence, Luminiscence = Luminescence, Absorption = Absorbance, TRFPolarization = Polarization | TimeResolved
+       TRFPolarization = Polarization | TimeResolved
    }
 
 }

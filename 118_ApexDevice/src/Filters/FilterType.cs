@@ -10,10 +10,7 @@ namespace Apex.Device.Filters
    public enum FilterType
    {
       Emission = 0,
-      Excitation = 1,
-      // Names the FilterMax plug-in (096) uses.
-      em = Emission,
-      ex = Excitation
+      Excitation = 1
    }
 
 }

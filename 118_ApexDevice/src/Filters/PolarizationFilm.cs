@@ -10,9 +10,7 @@ namespace Apex.Device.Filters
       /// </summary>
       None = 0,
       Horizontal = 1,
-      Vertical = 2,
-      // Names the iD5 plug-in (084) uses: up is the horizontal film.
-      Up = Horizontal, Down = Vertical
+      Vertical = 2
    }
 
 }

@@ -91,10 +91,7 @@ namespace Apex.Device.Methods
       Filter,
       None,
        // Names the Paradigm plug-in (086) uses.
-       External = 4,
-       Monochromator = Mono,
-       // Name the iD5 plug-in (084) uses.
-       MonoChromator = Mono
+       External = 4
    }
 
 }

@@ -1,8 +1,7 @@
 namespace LegacyDataFileConverter
 {
     /// <summary>
-    /// Outcome of FileConverter.Convert. NoError and ConversionWarnings are the older names of
-    /// Success and SuccessWithWarning.
+    /// Outcome of FileConverter.Convert.
     /// </summary>
     public enum ConvertResult
     {
@@ -17,8 +16,6 @@ namespace LegacyDataFileConverter
         OldVersion,
         FromUnsupportedInstrument,
         CuvetteSectionsNotSupported,
-        InvalidSectionName,
-        NoError = Success,
-        ConversionWarnings = SuccessWithWarning
+        InvalidSectionName
     }
 }

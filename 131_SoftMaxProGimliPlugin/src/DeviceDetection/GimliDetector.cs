@@ -57,15 +57,15 @@ namespace SoftMaxPro.GimliPlugIn.DeviceDetection
         {
             switch ((LmbVersion)version)
             {
-                case LmbVersion.Lmb3:
+                case LmbVersion.P5:
                     return FluoroFeatures.SpeedReadPlateCams;
-                case LmbVersion.Lmb2:
+                case LmbVersion.P4:
                     return FluoroFeatures.RebelGimliFeatures;
-                case LmbVersion.Lmb1:
+                case LmbVersion.P3:
                     return FluoroFeatures.autoPmtSensitivityFlag | FluoroFeatures.LmbLumiFeatures;
                 default:
                     // Versions not listed get only the common feature set.
-                    return FluoroFeatures.CommonFeatures;
+                    return FluoroFeatures.LMB;
             }
         }
 

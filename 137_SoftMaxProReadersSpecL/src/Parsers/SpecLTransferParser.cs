@@ -164,7 +164,7 @@ namespace SoftMaxPro.ReadersSpecL.Parsers
                 switch (Settings.ReadTypeSpecL)
                 {
                     case ReadTypeSpecL.Kinetic:
-                    case ReadTypeSpecL.Spectrum:
+                    case ReadTypeSpecL.DualRead:
                         dataset.TimePointIndex = CalculatePothosKineticIndex(dataset.ActionNumber, dataset.ReadNumber);
                         break;
                     case ReadTypeSpecL.Endpoint:

@@ -22,7 +22,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
         public MaxlineInstrumentCalibrationDialog(MaxlineInstrumentCalibrationViewModel viewModel)
         {
             InitializeComponent();
-            this.ModifyWindow(SystemMenuMode.PreventSizeChanges);
+            this.ModifyWindow(SystemMenuMode.CloseButtonOnly);
             mViewModel = viewModel;
 
             readerCalibration = mViewModel.GetReaderCalibrationUI() as UIElement;

@@ -13,7 +13,7 @@ namespace SoftMaxPro.ViewController.AuditTrail.Messages
     {
         private readonly string _fileName;
         private readonly List<IAuditObjectIdentifier> _documentKeys;
-        SMPFileType _docType = SMPFileType.DataFile;
+        SMPFileType _docType = SMPFileType.Data;
 
         /// <summary>
         /// Initializes a new instance of the DocumentSavedAuditMessage class.
@@ -49,7 +49,7 @@ namespace SoftMaxPro.ViewController.AuditTrail.Messages
             
             // Only a protocol file is labelled as a protocol document; every other file type is
             // labelled as a data document.
-            return new[] { _fileName, _docType == SMPFileType.ProtocolFile ? Prop.Resources.ProtocolDocument : Prop.Resources.DataDocument };
+            return new[] { _fileName, _docType == SMPFileType.Protocol ? Prop.Resources.ProtocolDocument : Prop.Resources.DataDocument };
         }
 
         /// <summary>

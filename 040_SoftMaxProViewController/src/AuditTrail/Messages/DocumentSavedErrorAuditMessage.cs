@@ -10,7 +10,7 @@ namespace SoftMaxPro.ViewController.AuditTrail.Messages
     internal class DocumentSavedErrorAuditMessage : AuditMessageBase
     {
         private readonly string _fileName;
-        private SMPFileType _docType = SMPFileType.DataFile;
+        private SMPFileType _docType = SMPFileType.Data;
         private string mError;
 
         public DocumentSavedErrorAuditMessage(string fileName, SMPFileType docType, IAuditObjectIdentifier section, string error)

@@ -83,10 +83,6 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure
 
         [DisplayString("Failed to find acceptable exposure for either min or max wells. \r\nTry different well(s) and/or adjust focus.")]
         MinAndMaxAutoExposeFailed = 1315,
-        // Names the exposure calculator and the image settings view use for the same outcomes.
-        Success = Valid,
-        ErrorNeedLessThanMinExposure = ExceedsExposureMin,
-        ErrorNeedMoreThanMaxExposure = ExceedsExposureMax
     }
 
     /// <summary>

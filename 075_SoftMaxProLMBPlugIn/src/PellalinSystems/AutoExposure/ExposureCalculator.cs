@@ -199,7 +199,7 @@ using System;
                         // If an attempt at a shorter exposure was already above the target, the
                         // new longer exposure cannot help. When that attempt sits at the minimum,
                         // less than the minimum is needed.
-                        result = (attempt.Exposure == minExposure) ? ExposureErrors.ErrorNeedLessThanMinExposure : ExposureErrors.RepeatIntensities;
+                        result = (attempt.Exposure == minExposure) ? ExposureErrors.ExceedsExposureMin : ExposureErrors.RepeatIntensities;
                         LoggerHelper.Error(string.Format(CultureInfo.InvariantCulture,
                                                               "AutoExposure: Error: {0}, attempt.Exposure = {1}, newExposure = {2}, minExposure = {3}, maxExposure = {4}, targetIntensity = {5}",
                                                               result, attempt.Exposure, newExposure, minExposure, maxExposure, targetIntensity), true);
@@ -209,7 +209,7 @@ using System;
                 {
                     // Check to see if the new exposure would make an attempt at a higher exposure with a lower RankIntensity 
                     // than target and the new exposure is not the same (as is required for repeating).
-                    result = (attempt.Exposure == maxExposure) ? ExposureErrors.ErrorNeedMoreThanMaxExposure : ExposureErrors.RepeatIntensities;
+                    result = (attempt.Exposure == maxExposure) ? ExposureErrors.ExceedsExposureMax : ExposureErrors.RepeatIntensities;
                     LoggerHelper.Error(string.Format(CultureInfo.InvariantCulture,
                                                               "AutoExposure: Error: {0}, attempt.Exposure = {1}, newExposure = {2}, minExposure = {3}, maxExposure = {4}, targetIntensity = {5}",
                                                               result, attempt.Exposure, newExposure, minExposure, maxExposure, targetIntensity), true);

@@ -95,7 +95,7 @@ namespace BelleRo.Licensing.Strategies.Hasp
                 log.Debug(string.Format(CultureInfo.InvariantCulture, "Checking state of license feature {0}", testFeature));
                 state = _hasp.GetLicenseState(testFeature);
                 _LogLicenseFeatureState(state, testFeature);
-                if (state == LicICS.LicenseState.Ok)
+                if (state == LicICS.LicenseState.AcquiredLicense)
                 {
                     licFeature = testFeature;
                     break;
@@ -113,7 +113,7 @@ namespace BelleRo.Licensing.Strategies.Hasp
                 // throws.
                 default:
                     throw new LicensingException("Activation problem");
-                case LicICS.LicenseState.Ok:
+                case LicICS.LicenseState.AcquiredLicense:
                     break;
             }
             // Always a feature from the list; the initial value of 0 is never returned, because
@@ -187,7 +187,7 @@ namespace BelleRo.Licensing.Strategies.Hasp
                 // License feature is active. The license database contains an
                 // entry for this feature and the hardware key (dongle) or
                 // permission token has been activated for it.
-                case LicICS.LicenseState.Ok:
+                case LicICS.LicenseState.AcquiredLicense:
                     message = "License feature {0} is now active";
                     break;
 

@@ -408,13 +408,13 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
             string strTag = MStrTagManip.ReadTagData(antenna, out status, out errorInfo);
             switch (status)
             {
-                case NfcResponseStatus.RESP_OK:
+                case NfcResponseStatus.Ok:
                     tagData = MFilterStrTagConverter.FromString(strTag);
                     returnValue = true;
                     break;
                 // A cleared tag counts as a successful read of an empty filter, so that position
                 // is overwritten with defaults rather than left unchanged.
-                case NfcResponseStatus.RESP_TAG_CLEARED:
+                case NfcResponseStatus.Pe:
                     tagData = new FilterTagData();
                     returnValue = true;
                     break;
@@ -440,13 +440,13 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
             strTag = MStrTagManip.ReadTagData(antenna, out status, out errorInfo);
             switch (status)
             {
-                case NfcResponseStatus.RESP_OK:
+                case NfcResponseStatus.Ok:
                     ret = true;
                     break;
-                case NfcResponseStatus.RESP_ERROR:
-                case NfcResponseStatus.RESP_NO_TAG:
-                case NfcResponseStatus.RESP_TOO_LESS_TIME:
-                case NfcResponseStatus.RESP_TAG_CLEARED:
+                case NfcResponseStatus.Ip:
+                case NfcResponseStatus.Nt:
+                case NfcResponseStatus.Bu:
+                case NfcResponseStatus.Pe:
                     break;
                 // A status outside the known set throws instead of being treated as a failed read.
                 default:
@@ -470,19 +470,19 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
             string strTag = MStrTagManip.ReadTagData(antenna, out status, out errorInfo);
             switch (status)
             {
-                case NfcResponseStatus.RESP_OK:
+                case NfcResponseStatus.Ok:
                     tagData = MSliderStrTagConverter.FromString(strTag);
                     ret = true;
                     break;
                 // A cleared slide tag reads as an empty slide and still counts as success, so the
                 // integrity check then runs against an empty filter list.
-                case NfcResponseStatus.RESP_TAG_CLEARED:
+                case NfcResponseStatus.Pe:
                     tagData = new SliderTagData();
                     ret = true;
                     break;
-                case NfcResponseStatus.RESP_ERROR:
-                case NfcResponseStatus.RESP_NO_TAG:
-                case NfcResponseStatus.RESP_TOO_LESS_TIME:
+                case NfcResponseStatus.Ip:
+                case NfcResponseStatus.Nt:
+                case NfcResponseStatus.Bu:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -520,10 +520,10 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
             // Writing is attempted only after a successful erase; either step failing returns
             // false.
             MStrTagManip.EraseTagData(antenna, out status);
-            if (NfcResponseStatus.RESP_OK == status)
+            if (NfcResponseStatus.Ok == status)
             {
                 MStrTagManip.WriteTagData(antenna, strTag, out status);
-                if (NfcResponseStatus.RESP_OK != status)
+                if (NfcResponseStatus.Ok != status)
                     retValue = false;
             }
             else

@@ -29,17 +29,17 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
         /// </summary>
         protected override NfcAntenna MapAntennaFromNfcSlide(SlideAntenna slide)
         {
-            NfcAntenna antenna = NfcAntenna.SLIDE_2;
+            NfcAntenna antenna = NfcAntenna.C;
             switch (slide)
             {
                 case SlideAntenna.INVALID:
-                    antenna = NfcAntenna.SLIDE_3;
+                    antenna = NfcAntenna.A;
                     break;
                 case SlideAntenna.SLIDE_1:
-                    antenna = NfcAntenna.SLIDE_1;
+                    antenna = NfcAntenna.B;
                     break;
                 case SlideAntenna.SLIDE_2:
-                    antenna = NfcAntenna.SLIDE_2;
+                    antenna = NfcAntenna.C;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("slide", slide, null);

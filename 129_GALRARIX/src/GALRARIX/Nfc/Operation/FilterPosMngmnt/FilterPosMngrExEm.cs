@@ -73,7 +73,7 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
         protected override NfcAntenna MapAntennaFromNfcSlide(SlideAntenna slide)
         {
             // Default result for all accepted inputs.
-            NfcAntenna antenna = NfcAntenna.SLIDE_2;
+            NfcAntenna antenna = NfcAntenna.C;
             switch (slide)
             {
                 case SlideAntenna.INVALID:

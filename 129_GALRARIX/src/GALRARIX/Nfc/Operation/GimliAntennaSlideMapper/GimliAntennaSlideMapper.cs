@@ -32,18 +32,18 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
 
         public override NfcAntenna MapSlideToAntenna(SlideAntenna slide)
         {
-            var returnValue = NfcAntenna.AntennaNone;
+            var returnValue = NfcAntenna.A;
             
             switch (slide)
             {
                 case SlideAntenna.AntennaNone:
-                    returnValue = NfcAntenna.AntennaNone;
+                    returnValue = NfcAntenna.A;
                     break;
                 case SlideAntenna.AntennaA:
-                    returnValue = NfcAntenna.AntennaA;
+                    returnValue = NfcAntenna.B;
                     break;
                 case SlideAntenna.AntennaB:
-                    returnValue = NfcAntenna.AntennaB;
+                    returnValue = NfcAntenna.C;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(slide), slide, null);
@@ -57,13 +57,13 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             
             switch (antenna)
             {
-                case NfcAntenna.AntennaNone:
+                case NfcAntenna.A:
                     returnValue = SlideAntenna.AntennaNone;
                     break;
-                case NfcAntenna.AntennaA:
+                case NfcAntenna.B:
                     returnValue = SlideAntenna.AntennaA;
                     break;
-                case NfcAntenna.AntennaB:
+                case NfcAntenna.C:
                     returnValue = SlideAntenna.AntennaB;
                     break;
                 default:
@@ -118,13 +118,13 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             switch (slide)
             {
                 case SlideAntenna.AntennaB:
-                    returnValue = NfcAntenna.AntennaA;
+                    returnValue = NfcAntenna.B;
                     break;
                 case SlideAntenna.AntennaA:
-                    returnValue = NfcAntenna.AntennaB;    
+                    returnValue = NfcAntenna.C;    
                     break;
                 case SlideAntenna.AntennaNone:
-                    returnValue = NfcAntenna.AntennaNone;
+                    returnValue = NfcAntenna.A;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(slide), slide, null);
@@ -139,13 +139,13 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             
             switch (antenna)
             {
-                case NfcAntenna.AntennaNone:
+                case NfcAntenna.A:
                     returnValue = SlideAntenna.AntennaNone;
                     break;
-                case NfcAntenna.AntennaA:
+                case NfcAntenna.B:
                     returnValue = SlideAntenna.AntennaB;    
                     break;
-                case NfcAntenna.AntennaB:
+                case NfcAntenna.C:
                     returnValue = SlideAntenna.AntennaA;
                     break;
                 default:

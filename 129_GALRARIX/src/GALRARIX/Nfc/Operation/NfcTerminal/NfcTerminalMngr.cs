@@ -110,7 +110,7 @@ namespace GALRARIX.Nfc.Operation.NfcTerminal
             bool foundNewTag = false;
             
             string uid =
-                MStrTagManip.ReadTagData(NfcAntenna.AntennaNone, out var status, out var fullStrTag);
+                MStrTagManip.ReadTagData(NfcAntenna.A, out var status, out var fullStrTag);
 
             // An empty read clears mOldTag, so the same tag placed again is reported as new.
             if (string.IsNullOrWhiteSpace(fullStrTag))
@@ -133,21 +133,21 @@ namespace GALRARIX.Nfc.Operation.NfcTerminal
             // mOldTag as it was, and an unknown status throws on the worker thread.
             switch (status)
             {
-                case NfcResponseStatus.NfcTagStatusOk:
+                case NfcResponseStatus.Ok:
                     TagData tag = StrTagDataConverterFactory.ConvertStrTagData(uid, fullStrTag);
                     
                     foundNewTag = ActOnTagType(tag, fullStrTag);
                     break;
-                case NfcResponseStatus.NfcTagStatusWrongFormat:
+                case NfcResponseStatus.Ip:
 
                     break;
-                case NfcResponseStatus.NfcTagStatusNoTag:
+                case NfcResponseStatus.Nt:
 
                     break;
-                case NfcResponseStatus.NfcTagStatusNotReadable:
+                case NfcResponseStatus.Pe:
 
                     break;
-                case NfcResponseStatus.NfcTagStatusReadingError:
+                case NfcResponseStatus.Bu:
 
                     break;
                 
