@@ -12,8 +12,6 @@ namespace Hw.Communication.MiniMax
         Bottom = 1,
         Top = 2,
         Adaptive = 3,
-        // Names the LMB plug-in (075) uses. The protocol's well-bottom search is the adaptive mode.
-        Search = Adaptive
     }
 
     /// <summary>

@@ -15,8 +15,6 @@ namespace GALRARIX.ImagingSystemInterface
         InvalidParameters,
         TimeOut,
         FailedUnknown,
-        // Names the LMB plug-in (075) uses.
-        CommandAccepted = Accepted, Success = Done
     }
     
     public interface IImagingSystem

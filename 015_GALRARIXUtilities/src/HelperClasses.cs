@@ -49,8 +49,6 @@ namespace GALRARIX.Utilities
 		/// Available memory is at levels that can cause problems instrument or data transfers.
 		/// </summary>
 		Low,
-		// Name the view controller (040) uses.
-		WarningLevel = Low
 	}
 
 	/// <summary>

@@ -14,10 +14,6 @@ namespace BelleRo.StatusOutput
         Warn,
         Error,
         Fatal,
-
-        // The names 025 (BelleRo.Acquisition) uses.
-        Detail = Debug,
-        Performance = Debug,
     }
 
     #endregion

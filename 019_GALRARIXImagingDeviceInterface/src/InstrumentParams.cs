@@ -27,7 +27,6 @@ namespace GALRARIX.ImagingDeviceInterface
     [EnumMember]
     ExperimentInProgress,
     // Names the LMB plug-in (075) uses.
-    NotReady = Offline, Ready = Idle, Aborting = Stopping, FinishedWithError = Error,
     [EnumMember]
     Aborted = 9,
     [EnumMember]

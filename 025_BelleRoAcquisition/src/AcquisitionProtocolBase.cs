@@ -683,7 +683,7 @@ namespace BelleRo.Acquisition
 				ProtocolQueue.PushCameraSettingsToHardwareQueue();
 				_protocolTimeStepStopwatch.Reset();
 				_protocolTimeStepStopwatch.Start();
-				s_log.LogAtLevel(LogLevel.Performance, "Timing: Acquisition start time {0}", DateTime.Now);
+				s_log.LogAtLevel(LogLevel.Debug, "Timing: Acquisition start time {0}", DateTime.Now);
 				_locationReadyForSnap.CopyValuesFrom(ProtocolQueue.PlaneLocation);
 
 				// MoveToNextPosition returns true once the sequence is exhausted, so this loop
@@ -699,7 +699,7 @@ namespace BelleRo.Acquisition
 					}
 					if (_IfPushToHardwareQueueActionOccurAtPlaneLocation(ProtocolQueue.PlaneLocation))
 					{
-						s_log.LogAtLevel(LogLevel.Performance, "Timing: Snapping plane - {0}, moving devices to - {1}", _locationReadyForSnap, ProtocolQueue.PlaneLocation);
+						s_log.LogAtLevel(LogLevel.Debug, "Timing: Snapping plane - {0}, moving devices to - {1}", _locationReadyForSnap, ProtocolQueue.PlaneLocation);
 						_RunAutoActionSynchronous();
 						// A plane may need hardware set up only for autofocus or auto-expose
 						// without being snapped; then its peripherals are pushed and it becomes
@@ -1111,7 +1111,7 @@ namespace BelleRo.Acquisition
 		private void _ProtocolSnap()
 
 		{
-			s_log.LogAtLevel(LogLevel.Performance, "Timing: {0}: ProtocolSnap called ", _protocolId);
+			s_log.LogAtLevel(LogLevel.Debug, "Timing: {0}: ProtocolSnap called ", _protocolId);
 			try
 			{
 				ProtocolActionsSetting.PerformActions(_locationReadyForSnap, AcquisitionActionTriggerStep.OnProtocolOneStepBegin);
@@ -1173,7 +1173,7 @@ namespace BelleRo.Acquisition
 
 				if (needToWaitForProtocolStep && !doesPauseOccurNow)
 				{
-					s_log.LogAtLevel(LogLevel.Performance, "Timing: Protocol: need to wait: time for next Snap: {0}", DateTime.Now + wait);
+					s_log.LogAtLevel(LogLevel.Debug, "Timing: Protocol: need to wait: time for next Snap: {0}", DateTime.Now + wait);
 				}
 
 				// The transfer-done wait is pushed at most once per snap; an end-of-loop action
@@ -1196,7 +1196,7 @@ namespace BelleRo.Acquisition
 					}
 					else
 					{
-						s_log.LogAtLevel(LogLevel.Performance, "Timing: Waiting for time to expire for next point [wait is {0}]", (wait - _protocolTimeStepStopwatch.Elapsed));
+						s_log.LogAtLevel(LogLevel.Debug, "Timing: Waiting for time to expire for next point [wait is {0}]", (wait - _protocolTimeStepStopwatch.Elapsed));
 					}
 					try
 					{
@@ -1231,7 +1231,7 @@ namespace BelleRo.Acquisition
 						_UpdateSecondsUntilNextAcquisition(0.0);
 					}
 					_protocolJob.ReportAlive();
-					s_log.LogAtLevel(LogLevel.Performance, "Timing: Waiting done");
+					s_log.LogAtLevel(LogLevel.Debug, "Timing: Waiting done");
 
 					// WARNING: that this is two "copies" of the same thing for a reason: it applies the actions sequentially performed by the command
 					// queue and by the hardware queue.   If you need time to have elapsed before issuing a hardware queue command, do so well prior
@@ -1243,7 +1243,7 @@ namespace BelleRo.Acquisition
 					ProtocolQueue.PushPeripheralItemsToHardwareQueue(ProtocolActionsSetting, AcquisitionRunningState);
 
 					ProtocolQueue.PushCameraSettingsToHardwareQueue(); // not snapping every plane, but something is done when the time is right.
-					s_log.LogAtLevel(LogLevel.Performance, "Timing: Protocol waiting push to hardware queue");
+					s_log.LogAtLevel(LogLevel.Debug, "Timing: Protocol waiting push to hardware queue");
 
 					_protocolTimeStepStopwatch.Reset();
 					_protocolTimeStepStopwatch.Start();
@@ -1568,8 +1568,8 @@ namespace BelleRo.Acquisition
 			if (currentTimeStep != _locationReadyForSnap.TimeStep)
 			{
 				result = TimeSeries.GetIntervalBetweenTwoSteps(currentTimeStep, _locationReadyForSnap.TimeStep);
-				s_log.LogAtLevel(LogLevel.Performance, "Timing: Protocol: Snap: Time change, ready plane: {0}, next plane: {1}", _locationReadyForSnap, currentTimeStep);
-				s_log.LogAtLevel(LogLevel.Performance, "Timing: Protocol: Snap: Time change, lastTime: {0},  interval: {1}", DateTime.Now - _protocolTimeStepStopwatch.Elapsed, result);
+				s_log.LogAtLevel(LogLevel.Debug, "Timing: Protocol: Snap: Time change, ready plane: {0}, next plane: {1}", _locationReadyForSnap, currentTimeStep);
+				s_log.LogAtLevel(LogLevel.Debug, "Timing: Protocol: Snap: Time change, lastTime: {0},  interval: {1}", DateTime.Now - _protocolTimeStepStopwatch.Elapsed, result);
 			}
 			return result;
 		}

@@ -145,10 +145,6 @@ namespace BelleRo.Acquisition
 		/// Acquisition is a failure.
 		/// </summary>
 		Failure,
-
-		// The names the background correction runners set.
-		Completed = Success,
-		Error = Failure,
 	}
 
 	/// <summary>

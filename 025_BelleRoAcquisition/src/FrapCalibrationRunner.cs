@@ -111,7 +111,7 @@ namespace BelleRo.Acquisition
 				previousPixels = imageFromPreviousPulse;
 			}
 			PixelOperations.PerformArithmeticOperation(targetPixels, previousPixels, 0d,
-													   subtractedImage, ImageArithmeticOperationType.Subtract, false);
+													   subtractedImage, ImageArithmeticOperationType.SubtractImage, false);
 		}
 
 		private void _HandleCalibrateJobStarted(Object sender, DoWorkEventArgs e)
@@ -284,7 +284,7 @@ namespace BelleRo.Acquisition
 				// so each difference holds only the newest spot.
 				_previousImage = image;
 				PixelOperations.PerformArithmeticOperation(aggregatePixels, subtractedImage, 0d,
-														   aggregatePixels, ImageArithmeticOperationType.Max, false);
+														   aggregatePixels, ImageArithmeticOperationType.MaxImage, false);
 				if (_CheckForCancel())
 				{
 					break;

@@ -609,7 +609,7 @@ namespace BelleRo.Acquisition
                     ProgressOperationState state = ProgressStatusService.ProgressContinue(progressItem,
                         framesActuallyAcquired, NumberOfImagesToBeAcquired);
                     previousFrameReported = framesActuallyAcquired;
-                    if (state == ProgressOperationState.Cancelled)
+                    if (state == ProgressOperationState.Canceled)
                     {
                         _acquisitionStatusMonitor.RequestCancel();
                     }
@@ -708,7 +708,7 @@ namespace BelleRo.Acquisition
                     ProgressOperationState state = ProgressStatusService.ProgressContinue(progressItem,
                         numberOfFramesAcquired, NumberOfImagesToBeAcquired);
                     previousFrameReported = numberOfFramesAcquired;
-                    if (state == ProgressOperationState.Cancelled)
+                    if (state == ProgressOperationState.Canceled)
                     {
                         _acquisitionStatusMonitor.RequestCancel();
                         break;
@@ -760,7 +760,7 @@ namespace BelleRo.Acquisition
                                                                                 _numberOfFramesTransferred, NumberOfImagesToBeAcquired);
                                                lastFrameTransferred = _numberOfFramesTransferred;
                                                timeoutLimit = DateTime.Now.AddMilliseconds(_frameTransferTimeoutInMs);
-                                               if (state == ProgressOperationState.Cancelled)
+                                               if (state == ProgressOperationState.Canceled)
                                                {
                                                    _acquisitionStatusMonitor.RequestCancel();
                                                }

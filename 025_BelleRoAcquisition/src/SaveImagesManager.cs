@@ -277,7 +277,7 @@ namespace BelleRo.Acquisition
             {
                 throw new ArgumentNullException("deviceQueueCallbackArgs");
             }
-            s_log.LogAtLevel(LogLevel.Detail, "Timing: DeviceQueueEvent: EndTransfer");
+            s_log.LogAtLevel(LogLevel.Debug, "Timing: DeviceQueueEvent: EndTransfer");
             var newData = (AcquisitionData)deviceQueueCallbackArgs.Data; 
             // Hold on to data until needed for saving
             newData.Hold();

@@ -902,7 +902,7 @@ namespace BelleRo.Acquisition
                             try
                             {
                                 this._RaiseCallback(setting2, BackgroundCorrectionAcquisitionState.Acquiring);
-                                if (ProgressStatusService.ProgressContinue(progress, step, @operator) == ProgressOperationState.User_Cancelled)
+                                if (ProgressStatusService.ProgressContinue(progress, step, @operator) == ProgressOperationState.Canceled)
                                 {
                                     break;
                                 }
@@ -910,7 +910,7 @@ namespace BelleRo.Acquisition
                                 // positions apply; then the background illumination (unless it is
                                 // null or the "< None >" entry) replaces it for the dark frame.
                                 _SelectIlluminationSetting(setting2);
-                                if (ProgressStatusService.ProgressContinue(progress, step, @operator) == ProgressOperationState.User_Cancelled)
+                                if (ProgressStatusService.ProgressContinue(progress, step, @operator) == ProgressOperationState.Canceled)
                                 {
                                     break;
                                 }
@@ -918,7 +918,7 @@ namespace BelleRo.Acquisition
                                 {
                                     _SelectIlluminationSetting(this._backgroundIlluminationSetting);
                                 }
-                                if (ProgressStatusService.ProgressContinue(progress, step, @operator) == ProgressOperationState.User_Cancelled)
+                                if (ProgressStatusService.ProgressContinue(progress, step, @operator) == ProgressOperationState.Canceled)
                                 {
                                     break;
                                 }
@@ -930,9 +930,9 @@ namespace BelleRo.Acquisition
                             {
                                 // A cancel or exception inside the try still reports Error for
                                 // this setting, so listeners never stay in Acquiring.
-                                this._RaiseCallback(setting2, flag ? BackgroundCorrectionAcquisitionState.Completed : BackgroundCorrectionAcquisitionState.Error);
+                                this._RaiseCallback(setting2, flag ? BackgroundCorrectionAcquisitionState.Success : BackgroundCorrectionAcquisitionState.Failure);
                             }
-                            if (ProgressStatusService.ProgressContinue(progress, ++step, @operator) == ProgressOperationState.User_Cancelled)
+                            if (ProgressStatusService.ProgressContinue(progress, ++step, @operator) == ProgressOperationState.Canceled)
                             {
                                 break;
                             }

@@ -78,7 +78,5 @@ namespace BelleRo.Globals
         Snap,
         AllChannels,
         Panorama,
-        HighSpeed = HighSpeedAcquisition,
-        SingleImage = SingleImageAcquisition,
     }
 }

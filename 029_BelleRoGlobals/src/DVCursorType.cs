@@ -10,8 +10,5 @@ namespace BelleRo.Globals
         Dragging,
         // The crosshair shown while a region is drawn.
         RegionCrossHairs,
-
-        // The name 133 (Pellalin.NX.ViewModels) uses for the standard cursor.
-        Default = Standard,
     }
 }

@@ -238,8 +238,5 @@ namespace BelleRo.Globals
         Region,
         // The overlay drawn over a live image.
         Graphical,
-
-        // The name 082 (BelleRo.NX.DataVisualizationControls) uses.
-        Image = PixelData,
     }
 }

@@ -12,8 +12,5 @@ namespace BelleRo.Globals
         Info,
         Warning,
         Error,
-
-        // The background job runner's name for an informational message.
-        LowInformationalMessage = Info
     }
 }

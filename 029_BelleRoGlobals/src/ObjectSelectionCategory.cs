@@ -12,8 +12,5 @@ namespace BelleRo.Globals
         Excluded,
         NonCentered,
         StrictlyCentered,
-
-        // The name 133 (Pellalin.NX.ViewModels) uses for objects with no category.
-        Unclassified = None,
     }
 }

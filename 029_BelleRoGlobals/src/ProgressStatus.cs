@@ -17,8 +17,6 @@ namespace BelleRo.Globals
         PauseRequested = 4,
         CancelRequested = 5,
         Canceled = 6,
-        Cancelled = Canceled,
-        User_Cancelled = Canceled,
     }
 
     /// <summary>
@@ -31,7 +29,6 @@ namespace BelleRo.Globals
         None = 0,
         EnablePause = 1,
         EnableCancel = 2,
-        AllowCancel = EnableCancel,
         // Percentage shows the step as a percentage of the maximum; ShowElapsedTime adds the time
         // since the start; StageNotAutoCompleted keeps a stage running when its step reaches the
         // maximum, until ProgressComplete.

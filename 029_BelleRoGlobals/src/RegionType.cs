@@ -17,14 +17,5 @@ namespace BelleRo.Globals
         EraseRegion,
         JoinType2Region,
         ObjectAndBorderRegion,
-
-        // The names 082 (BelleRo.NX.DataVisualizationControls) uses.
-        FreehandLine = Freehand,
-        AutoRegion = AutoFind,
-        Join = JoinRegion,
-        Cut = CutRegion,
-        Erase = EraseRegion,
-        JoinType2 = JoinType2Region,
-        ObjectAndBorder = ObjectAndBorderRegion,
     }
 }

@@ -21,7 +21,6 @@ namespace Apex.Remoting
         /// </summary>
         CommService,
         SelfManaged,
-        ClientSideSelfManaged = SelfManaged
     }
 
     /// <summary>
@@ -46,14 +45,6 @@ namespace Apex.Remoting
         Online = 1,
         Busy,
         FWUpdate,
-        Operational = Online, Active = Online, NotInitialized = Offline, READY = Online, Ready = Online, Idle = Online, Disconnected = Offline,
-        // Names the Paradigm plug-in (086) uses.
-        Available = Online,
-        Connected = Online,
-        Free = Online,
-        Updating = FWUpdate,
-        // Name the FilterMax plug-in (096) uses.
-        Locked = Online
     };
 
     /// <summary>
@@ -98,16 +89,9 @@ namespace Apex.Remoting
         Module,
         // No firmware part: a boot loader or whole-package file (038).
         None = 3,
-        Pic = PIC,
         // Names the Paradigm plug-in (086) uses.
-        App = Instrument,
         Custom = 6,
         F_0 = 7,
-        ModuleFirmware = Module,
-        // Names the FilterMax plug-in (096) uses.
-        Default = Instrument,
-        MAIN = Instrument,
-        Processor = PIC
     };
 
     /// <summary>

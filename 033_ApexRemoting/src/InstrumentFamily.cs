@@ -23,7 +23,7 @@ namespace Apex.Remoting
         EMaxPlus,
         FluoroskanAscent,
         PlateReader,
-        Unknown = 0, Scorpio = Scorpion,
+        Unknown = 0,
 	    // Names the Paradigm plug-in (086) uses.
 	    POLARStar = 18,
 	    POLARStar2 = 19,

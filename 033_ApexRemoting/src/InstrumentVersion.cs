@@ -16,8 +16,5 @@ namespace Apex.Remoting
 		Evolution,
 		Reader,
 		Sapphire,
-		Version1 = V1, Version2 = V2,
-		// Names the Gimli (131) and iD5 (084) detectors use; read back as LmbVersion 1 and 2.
-		Gimli = V1, IdVersion2 = V2
 	}
 }

@@ -31,20 +31,8 @@ namespace SoftMaxPro.Readers
         SensitivitySettings = 17,
         TuneWavelengthSettingsTab = 18,
         WellScan = 19,
-        // Names the FilterMax plug-in (096) uses.
-        AbsorbanceWavelength = Wavelength,
-        FilterMaxWavelengthTab = Wavelength,
-        OtherSettings = MoreSettings,
-        MaxlinePmtTab = PmtOptics,
-        PlateDescriptors = PlateType,
-        PlugInProtocolSpecificTab_1 = Automix,
-        PlugInProtocolSpecificTab_5 = WellScanSetting,
-        // Names the LMB plug-in (075) uses.
-        ReadAreaTab = ReadArea, Sensitivity = PmtOptics, WavelengthSetup = Wavelength,
-        // Names the LMB acquisition-plan manager (110) uses.
-        Wavelengths = Wavelength, IntegrationTime = PmtOptics, Shake = Automix, Speed = SpeedRead,
         // Names the iD5 plug-in (084) uses.
-        WavelengthSettings = Wavelength, FluorescencePolarization = 20
+        FluorescencePolarization = 20
     }
 
     /// <summary>
@@ -73,11 +61,6 @@ namespace SoftMaxPro.Readers
         // Names the Paradigm plug-in (086) uses.
         HelpImage = 16,
         HelpLabel = 17,
-        // Names the FilterMax plug-in (096) uses. Help text and link take the header and content texts.
-        Help = HeaderText,
-        HelpButtonUrl = ContentText,
-        // Names the LMB plug-in (075) uses. The help text and summary take the header and content texts.
-        SecondaryResourceKeyPostfix = HeaderText, SummaryResourceKeyPostfix = ContentText
     }
 
     /// <summary>

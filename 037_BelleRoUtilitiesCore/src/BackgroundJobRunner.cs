@@ -331,7 +331,7 @@ namespace BelleRo.Utilities.Core
                         "Could not cancel job {0}, forcefully aborting job.",
                         DisplayName));
                     s_notificationHelper.Post(
-                        2000, NotificationSeverity.LowInformationalMessage, DisplayName);
+                        2000, NotificationSeverity.Info, DisplayName);
                     ForceAbortJob();
                     abortWasCalled = true;
                     // Gives the aborted thread 250 ms to unwind and post its completion. IsBusy

@@ -60,7 +60,7 @@ namespace BelleRo.Utilities.Core
                         {
                             // Eberlein mode counts only the first step of a run and each sign
                             // reversal; a monotonic ramp 10, 20, 30, 40 adds 20 once, not twice.
-                            if (method == AutofocusAlgorithm.Eberlein)
+                            if (method == AutofocusAlgorithm.DirectionalAverageAlgorithm)
                             {
                                 if (!startedNonZero)
                                 {

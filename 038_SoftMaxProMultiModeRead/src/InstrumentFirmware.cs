@@ -411,7 +411,7 @@ namespace SoftMaxPro.MultiModeRead
 				SmpLogger.Trace(TraceEventId.Update, "[Instrument] User canceled upgrade", updateString);
 				_Reader.Disconnect();
 
-				return ReaderStatus.ERROR;
+				return ReaderStatus.CommunicationError;
 			}
 			try
 			{
@@ -429,7 +429,7 @@ namespace SoftMaxPro.MultiModeRead
 				ExceptionLogger.LogException(ex);
 				MessageBox.Show(ex.Message, "Error");
 				_Reader.Disconnect();
-				return ReaderStatus.ERROR;
+				return ReaderStatus.CommunicationError;
 			}
 
 			if (needEeprom)
@@ -462,7 +462,7 @@ namespace SoftMaxPro.MultiModeRead
 		{
 			SmpLogger.Trace(TraceEventId.ConnectionStatus, "[Instrument] Paradigm needs new PIC.",
 							String.Format("Current: {0}, new: {1}", Config.PICVersion, _minPIC));
-			StartUpdate(FWTypes.Pic, _filePIC, c_timerDefault + ExtraSecondsForInitialization * 1000, true);
+			StartUpdate(FWTypes.PIC, _filePIC, c_timerDefault + ExtraSecondsForInitialization * 1000, true);
 		}
 
 
@@ -495,8 +495,8 @@ namespace SoftMaxPro.MultiModeRead
 		/// <param name="fileName">the undated file to load flash with</param>
 		private void StartUpdate(FWTypes fwType, string fileName, int timeout, bool runUpdate)
 		{
-			if (_Reader.CommDevice.State != DeviceStates.Disconnected &&
-			    _Reader.CommDevice.State != DeviceStates.Ready)
+			if (_Reader.CommDevice.State != DeviceStates.Offline &&
+			    _Reader.CommDevice.State != DeviceStates.Online)
 			{
 				return;
 			}

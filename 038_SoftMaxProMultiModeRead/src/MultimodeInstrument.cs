@@ -69,7 +69,7 @@ namespace SoftMaxPro.MultiModeRead
 				Trace.WriteLine("ParadigmReader::Initialize().");
 				if (this._Reader == null)
 				this._multiReader = this._instrumentDetector.GetObjectOnPort(communicationName, version);
-				if (_Reader != null && _Reader.CommDevice != null && _Reader.CommDevice.State == DeviceStates.Disconnected)
+				if (_Reader != null && _Reader.CommDevice != null && _Reader.CommDevice.State == DeviceStates.Offline)
 				{
 					_Reader.Connect();
 					return this.CheckUpdateFW_PIC();
@@ -95,11 +95,11 @@ namespace SoftMaxPro.MultiModeRead
 						if (!TryToUnlockInstrument())
 							return CheckUpdateFW_PIC();
 						else
-						    return ReaderStatus.ERROR;
+						    return ReaderStatus.CommunicationError;
 					}
 				}
 			}
-			return ReaderStatus.ERROR;
+			return ReaderStatus.CommunicationError;
 		}
 
 		private bool TryToUnlockInstrument()
@@ -263,10 +263,10 @@ namespace SoftMaxPro.MultiModeRead
 			var techToUse = _settings.CurrentMeasureTech;
 			// The cartridge layer overrides the chosen fluorescence technique: the lower layer
 			// uses time-resolved and the upper layer plain fluorescence.
-			if (_CurrentCartridge.Level == CartridgeLevel.LowerLayer && techToUse == MeasureTech.Fluorescence)
+			if (_CurrentCartridge.Level == CartridgeLevel.LowerLayer && techToUse == MeasureTech.FluorescenceIntensityTop)
 				techToUse = MeasureTech.TimeResolvedFluorescence;
 			else if (_CurrentCartridge.Level == CartridgeLevel.UpperLayer && techToUse == MeasureTech.TimeResolvedFluorescence)
-				techToUse = MeasureTech.Fluorescence;
+				techToUse = MeasureTech.FluorescenceIntensityTop;
 
 			var selectedTechniqueProvider = GetMethodProvider(_CurrentCartridge, techToUse);
 			if(selectedTechniqueProvider != null)
@@ -335,7 +335,7 @@ namespace SoftMaxPro.MultiModeRead
 		private ReaderStatus CheckUpdateFW_PIC()
 		{
 			if (!_Reader.Connected)
-				return ReaderStatus.ERROR;
+				return ReaderStatus.CommunicationError;
 
 			if (IsAutomated)
 				return ReaderStatus.FINISHED;

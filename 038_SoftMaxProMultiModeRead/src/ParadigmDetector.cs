@@ -83,7 +83,7 @@ namespace SoftMaxPro.MultiModeRead
                     // string is lowercase.
                     var name = commDevice.Alias.ToLower();
                     Trace.WriteLine(string.Format("Instrument {0} on {2} with Serial#: {3} is {1}", name, commDevice.State, commDevice.Port, commDevice.SerialNr));
-                    if (name.Contains(InstrumentRecognitionString) && commDevice.State == DeviceStates.Idle)
+                    if (name.Contains(InstrumentRecognitionString) && commDevice.State == DeviceStates.Online)
                     {
                         // Dictionary.Add throws on a duplicate port, and the catch below then ends
                         // the whole scan.
@@ -141,7 +141,7 @@ namespace SoftMaxPro.MultiModeRead
                 // above.
                 foreach (var device in _commServer.Devices)
                 {
-                    if (device.Alias.ToLower().Contains(InstrumentRecognitionString) && device.State == DeviceStates.Idle && device.Port == communicationPort)
+                    if (device.Alias.ToLower().Contains(InstrumentRecognitionString) && device.State == DeviceStates.Online && device.Port == communicationPort)
                     {
                         _reader = CreateOnlineReader();
                         _reader.CommDevice = device;

@@ -19,14 +19,5 @@ namespace BelleRo.Utilities.Image.Arithmetic
         /// Has no managed implementation: PerformArithmeticOperation returns false for it.
         /// </summary>
         ConditionalAssign,
-
-        Addition = AddImage,
-        Subtract = SubtractImage,
-        Divide = DivideImage,
-        Multiply = MultiplyImage,
-        MulByConstant = MultiplyConstant,
-        Maximum = MaxImage,
-        Max = MaxImage,
-        Minimum = MinImage
     }
 }

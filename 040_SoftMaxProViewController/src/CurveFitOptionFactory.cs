@@ -56,8 +56,8 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         private static readonly DocumentModelWrapper.FitModel[] IncompatableGlobalFitModels = new[]
             {
-                DocumentModelWrapper.FitModel.FourPL,
-                DocumentModelWrapper.FitModel.FivePL,
+                DocumentModelWrapper.FitModel.FourP,
+                DocumentModelWrapper.FitModel.FiveP,
             };
 
         private string CategoryAllName { get; set; }
@@ -84,7 +84,7 @@ namespace SoftMaxPro.ViewController
         public CurveFitOptionComboItem GetMultipleCurveFitOption()
         {
             return new CurveFitOptionComboItem(
-                DocumentModelWrapper.FitModel.None,
+                DocumentModelWrapper.FitModel.NoFit,
                 Resources.CurveFitOptionComboItem_Multiple,
                 "All",
                 MultipleCurveFitId

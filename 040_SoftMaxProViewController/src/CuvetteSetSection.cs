@@ -207,7 +207,7 @@ namespace SoftMaxPro.ViewController
                 var response = _userInterface.NotifyOrConfirm(new NotificationParameters(Resources.SoftMaxPro,
                                              string.Format(Resources.ReplacePasteDataDialogQuestion, _cuvetteSetSection.Name),
                                              ConfirmationOption.OkCancel));
-                return response == ConfirmResponse.Ok;
+                return response == ConfirmResponse.Confirmed;
             }
 
             private void SetSettingsFromCopiedData(bool settingsChanged, ReaderSettingsBase copiedDataSettings)
@@ -1230,7 +1230,7 @@ namespace SoftMaxPro.ViewController
                 return true;
             }
 
-            if (response.Value == ConfirmResponse.Ok)
+            if (response.Value == ConfirmResponse.Confirmed)
             {
                 // Only a confirmed overwrite is audited. A cancel returns false and writes no
                 // audit entry.
@@ -2289,7 +2289,7 @@ namespace SoftMaxPro.ViewController
                 ConfirmationSequence.YesNo,
                 ConfirmationOption.OkCancel));
 
-            if (confirmationResponse == ConfirmResponse.Ok)
+            if (confirmationResponse == ConfirmResponse.Confirmed)
             {
                 if (isAppendRead)
                 {
@@ -2407,7 +2407,7 @@ namespace SoftMaxPro.ViewController
                 ConfirmationSequence.YesNo,
                 ConfirmationOption.OkCancel));
 
-            return confirmationResponse == ConfirmResponse.Ok;
+            return confirmationResponse == ConfirmResponse.Confirmed;
         }
 
         private void InitiateTheActualRefRead()

@@ -196,7 +196,7 @@ namespace SoftMaxPro.ViewController
 
             // Spectrum reads loop time outside wavelength and store temperatures per wavelength,
             // so they need their own fill routine.
-            if (cuvetteSetSection.GetReaderDataSectionConfiguration().CurrentReaderSettings.ReadType == ReadType.ABSORBANCE_SPECTRUM)
+            if (cuvetteSetSection.GetReaderDataSectionConfiguration().CurrentReaderSettings.ReadType == ReadType.Spectrum)
             {
                 FillClipboardWithSpectrumCuvetteData(cuvetteSetSection);
             }
@@ -821,7 +821,7 @@ namespace SoftMaxPro.ViewController
             ReaderSettingsBase readSettings = cuvetteSetSection.GetReaderDataSectionConfiguration().CurrentReaderSettings;
             isRefRead = cuvetteSetSection.CuvetteSetHasRef;
 
-            if (readSettings.ReadType == ReadType.ABSORBANCE_SPECTRUM)
+            if (readSettings.ReadType == ReadType.Spectrum)
             {
                 wavelengths = cuvetteSetSection.GetReaderDataSectionConfiguration().CurrentReaderSettings.NumberOfSpectralSamples;
                 timePoints = cuvetteSetSection.GetReaderDataSectionConfiguration().GetNumSpectralSamples();
@@ -992,7 +992,7 @@ namespace SoftMaxPro.ViewController
             public string MakeGraphWellsClipboardStrings()
             {
                 // Uses the read type saved at copy time, not the target's current settings.
-                return CopyReaderSettings.ReadType == ReadType.ABSORBANCE_SPECTRUM ? MakeSpectrumClipboardStrings() : MakeKineticClipboardStrings();
+                return CopyReaderSettings.ReadType == ReadType.Spectrum ? MakeSpectrumClipboardStrings() : MakeKineticClipboardStrings();
             }
 
             /// <summary>

@@ -1461,7 +1461,7 @@ namespace SoftMaxPro.ViewController
             if (!DocumentController.CommandController.IsSectionDeleteMenuEnabled)
                 return;
 
-            SoftMaxPro.Services.Notification.ConfirmResponse response = ConfirmResponse.Cancel;
+            SoftMaxPro.Services.Notification.ConfirmResponse response = ConfirmResponse.Canceled;
             bool deleteSingleSectionOrExperiment = false;
             string singleSectionOrExperimenttName = String.Empty;
 
@@ -1510,7 +1510,7 @@ namespace SoftMaxPro.ViewController
                     new NotificationParameters(caption, question, ConfirmationSequence.CancelFirst, ConfirmationOption.YesNo)
                     );
             }
-            if (response == ConfirmResponse.Yes)
+            if (response == ConfirmResponse.Confirmed)
             {
                 DeleteActiveSectionsConfirmed();
             }
@@ -2263,7 +2263,7 @@ namespace SoftMaxPro.ViewController
                         AuditLog.Audit(new PlateSectionAutoSaveOccuredAuditMessage(this, new AutoSaveAuditMessageFileParameter(fileExtension, currentDocumentStorageInfo.FileName)));
 
 
-                    NotificationParameters daParamerter = new NotificationParameters(ConfirmationOption.OK, ResourceHelper.GetString("AutoExportMessage") + currentDocumentStorageInfo.ResolvedFileName);
+                    NotificationParameters daParamerter = new NotificationParameters(ConfirmationOption.Ok, ResourceHelper.GetString("AutoExportMessage") + currentDocumentStorageInfo.ResolvedFileName);
                     daParamerter.MessageKey = "AutoExportTitle";
                     DocumentController.User.NotifyOrConfirm(daParamerter);
                 }

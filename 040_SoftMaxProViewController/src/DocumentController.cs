@@ -497,7 +497,7 @@ namespace SoftMaxPro.ViewController
             if (User != null)
             {
                 NotificationParameters messageToUser =
-                     new NotificationParameters(ConfirmationOption.OK)
+                     new NotificationParameters(ConfirmationOption.Ok)
                      {
                          MessageKey = messageKey
                      };
@@ -756,7 +756,7 @@ namespace SoftMaxPro.ViewController
         {
             MemoryState memoryState = e.MemoryState;
 
-            if (e.MemoryLevelIsChanged && memoryState == MemoryState.WarningLevel)
+            if (e.MemoryLevelIsChanged && memoryState == MemoryState.Low)
             {
                 PopupOutOfMemoryWarning();
             }
@@ -769,7 +769,7 @@ namespace SoftMaxPro.ViewController
         {
             // The warning is raised only when memory first drops to the warning level, not on
             // every sample.
-            var confirmOption = new NotificationParameters(ConfirmationOption.OK, Resources.ShortOnMemoryWarning);
+            var confirmOption = new NotificationParameters(ConfirmationOption.Ok, Resources.ShortOnMemoryWarning);
             User.NotifyOrConfirm(confirmOption);
         }
 
@@ -1308,7 +1308,7 @@ namespace SoftMaxPro.ViewController
                 ConfirmResponse userResponse = User.NotifyOrConfirm(saveOption);
                 // Declining the GxP save prompt returns false, which callers take as "do not
                 // proceed".
-                if (userResponse != ConfirmResponse.Yes)
+                if (userResponse != ConfirmResponse.Confirmed)
                     return false;
 
                 fileSelection = newDocument.GetSaveDocumentFileInfo(false);
@@ -1944,7 +1944,7 @@ namespace SoftMaxPro.ViewController
                 {
                     User.NotifyOrConfirm(
                         new NotificationParameters(Resources.DocumentController_VerifyStorage_Data_File_Error_Caption,
-                            Resources.DocumentController_VerifyStorage_UnsavedDocument_Message, ConfirmationOption.OK));
+                            Resources.DocumentController_VerifyStorage_UnsavedDocument_Message, ConfirmationOption.Ok));
                     return false;
                 }
 
@@ -1983,7 +1983,7 @@ namespace SoftMaxPro.ViewController
                 { MessageKey = "SaveFileMessagePromptForImagingCartridge" };
 
             ConfirmResponse userResponse = User.NotifyOrConfirm(savePromptOption);
-            if (userResponse == ConfirmResponse.Yes)
+            if (userResponse == ConfirmResponse.Confirmed)
                 return SaveDocument(sectionToRead.ParentDocument, false);
             return false;
         }
@@ -2109,7 +2109,7 @@ namespace SoftMaxPro.ViewController
 
             if(document.IsLegacyFile())
             {
-                var confirmationMessage = new NotificationParameters(ConfirmationOption.OK)
+                var confirmationMessage = new NotificationParameters(ConfirmationOption.Ok)
                 {
                     MessageText = Resources.AboutToSaveLegacyFile
                 };
@@ -2123,7 +2123,7 @@ namespace SoftMaxPro.ViewController
                     MessageText = Resources.SavingExternalDataCouldTakeLongTime
                 };
                 var userResponse = User.NotifyOrConfirm(confirmationMessage);
-                if(userResponse != ConfirmResponse.Yes)
+                if(userResponse != ConfirmResponse.Confirmed)
                 {
                     return false;
                 }
@@ -2181,7 +2181,7 @@ namespace SoftMaxPro.ViewController
                                 };
                         ConfirmResponse result = User.NotifyOrConfirm(confirmationMessage);
 
-                        if (result != ConfirmResponse.Yes)
+                        if (result != ConfirmResponse.Confirmed)
                             return false;
                     }
                 }
@@ -2189,7 +2189,7 @@ namespace SoftMaxPro.ViewController
                 {
                     //Overwriting the existing data file (to clean up) - but GxP prohibited to
                     var confirmationMessage =
-                            new NotificationParameters(ConfirmationOption.OK)
+                            new NotificationParameters(ConfirmationOption.Ok)
                             {
                                 MessageText = Resources.CannotOverWriteToExistingFile
                             };
@@ -2204,7 +2204,7 @@ namespace SoftMaxPro.ViewController
                 // document's own file.
                 if (SelectedDocument.IsUntitled || fileNameDiffersFromCurrentDocumentName)
                 {
-                    NotificationParameters saveAlreadyOpenConfirmation = new NotificationParameters(ConfirmationOption.OK)
+                    NotificationParameters saveAlreadyOpenConfirmation = new NotificationParameters(ConfirmationOption.Ok)
                     {
                         MessageKey = "SaveFileWithSameNameAsAlreadyOpenedFileName"
                     };
@@ -2228,7 +2228,7 @@ namespace SoftMaxPro.ViewController
                     if (ex is IOException || ex is UnauthorizedAccessException)
                     {
                         NotificationParameters confirmationMessage =
-                            new NotificationParameters(ConfirmationOption.OK)
+                            new NotificationParameters(ConfirmationOption.Ok)
                             {
                                 MessageText = Resources.FailedToCleanUpBeforeOverwrite
                             };
@@ -2298,7 +2298,7 @@ namespace SoftMaxPro.ViewController
                    {
                        MessageText = string.Format(Resources.DirectoryIsAboutToBeDeletedPrompt, fileDataFolder, Environment.NewLine)
                    };
-                if (User.NotifyOrConfirm(confirmationMessage) != ConfirmResponse.Yes)
+                if (User.NotifyOrConfirm(confirmationMessage) != ConfirmResponse.Confirmed)
                     return false;
 
                 Directory.Delete(fileDataFolder, true);
@@ -2636,7 +2636,7 @@ namespace SoftMaxPro.ViewController
                     User.NotifyOrConfirm(
                         new NotificationParameters(ConfirmationOption.YesNo)
                         {MessageKey = "OpenLockedDocumentProtected"}) ==
-                    ConfirmResponse.Cancel;
+                    ConfirmResponse.Canceled;
 
                 if (abort)
                     return FileOperationResult.None;
@@ -3086,7 +3086,7 @@ namespace SoftMaxPro.ViewController
                 if (User != null)
                 {
                     NotificationParameters confirmCloseOnReadMessage =
-                        new NotificationParameters(ConfirmationOption.OK)
+                        new NotificationParameters(ConfirmationOption.Ok)
                         { MessageKey = "CloseOnReadMessage" };
 
                     User.NotifyOrConfirm(confirmCloseOnReadMessage);
@@ -3123,7 +3123,7 @@ namespace SoftMaxPro.ViewController
                 {
                     ConfirmResponse closeWithoutSaving = User.NotifyOrConfirm(
                         new NotificationParameters(noSaveCaption, noSaveMessageText, ConfirmationOption.YesNo, MessageBoxImage.Error));
-                    closeWithoutSavingChoice = closeWithoutSaving == ConfirmResponse.Yes
+                    closeWithoutSavingChoice = closeWithoutSaving == ConfirmResponse.Confirmed
                                                    ? MessageBoxResult.OK
                                                    : MessageBoxResult.Cancel;
                 }
@@ -3244,7 +3244,7 @@ namespace SoftMaxPro.ViewController
                                 {
                                     var confirmation = 
                                     User.NotifyOrConfirm(
-                                        new NotificationParameters(ConfirmationOption.OK, errorText));
+                                        new NotificationParameters(ConfirmationOption.Ok, errorText));
                                 }
                                 else
                                 {
@@ -3357,7 +3357,7 @@ namespace SoftMaxPro.ViewController
         /// <param name="document">The document in so question if it needs saving.</param>
         private bool PromptAndSaveDocument(Document document)
         {
-            ConfirmResponse result = ConfirmResponse.No;
+            ConfirmResponse result = ConfirmResponse.NotConfirmed;
             // With no User the answer stays No, which closes without saving and writes a discard
             // entry.
             if (User != null)
@@ -3375,7 +3375,7 @@ namespace SoftMaxPro.ViewController
 
             switch (result)
             {
-                case ConfirmResponse.Yes:
+                case ConfirmResponse.Confirmed:
                     // With data-file save permission a plain save is made; without it Save As is
                     // forced, so the user has to pick a location they may write to.
                     if (CommandController.IsUserHasPermissionToSaveDataFile)
@@ -3384,9 +3384,9 @@ namespace SoftMaxPro.ViewController
                     }
 
                     return SaveDocument(document, true);
-                case ConfirmResponse.Cancel:
+                case ConfirmResponse.Canceled:
                     return false;
-                case ConfirmResponse.No:
+                case ConfirmResponse.NotConfirmed:
                     // A No answer writes the discard to the audit trail and still allows the
                     // close.
                     AuditLog.Audit(new DocumentDiscardChangesAuditMessage(document));
@@ -3866,7 +3866,7 @@ namespace SoftMaxPro.ViewController
                 return true;
 
             if(showErrorMessage)
-                User.NotifyOrConfirm(new NotificationParameters(Resources.Error, Resources.SmpGxPIsOffline, ConfirmationOption.OK));
+                User.NotifyOrConfirm(new NotificationParameters(Resources.Error, Resources.SmpGxPIsOffline, ConfirmationOption.Ok));
 
             return false;
         }

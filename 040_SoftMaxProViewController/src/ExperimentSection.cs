@@ -1265,7 +1265,7 @@ namespace SoftMaxPro.ViewController
             }
             else
             {
-                section.SelectedGraphType = GraphType.XY;
+                section.SelectedGraphType = GraphType.ScatterPlot;
             }
 
             GraphSectionEditVM graphSectionEditVM = new GraphSectionEditVM(section, true);
@@ -1683,7 +1683,7 @@ namespace SoftMaxPro.ViewController
                     // The confirmation starts on No, and any answer other than Yes cancels the
                     // import without an audit entry.
                     ConfirmResponse confirmResponse = this.DocumentController.User.NotifyOrConfirm(notificationParam);
-                    if (confirmResponse == ConfirmResponse.Yes)
+                    if (confirmResponse == ConfirmResponse.Confirmed)
                         this.AuditLog.Audit(new ExistingDataReplaceConfirmedAuditMessage(this.AuditObjectIdentifier, plate));
                     else
                         return null;
@@ -1719,7 +1719,7 @@ namespace SoftMaxPro.ViewController
         public void DisplayImportMessageAndLogAuditTrail(string message)
         {
             string caption = Properties.Resources.SoftMaxProImportCaption;
-            NotificationParameters notificationParam = new NotificationParameters(caption, message, SoftMaxPro.Services.Notification.ConfirmationOption.OKOnly, MessageBoxImage.Asterisk);
+            NotificationParameters notificationParam = new NotificationParameters(caption, message, SoftMaxPro.Services.Notification.ConfirmationOption.Ok, MessageBoxImage.Asterisk);
                     
             this.DocumentController.User.NotifyOrConfirm(notificationParam);
 

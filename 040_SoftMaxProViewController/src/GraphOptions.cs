@@ -168,7 +168,7 @@ namespace SoftMaxPro.ViewController
             AxisLabelDetails = mLabelStyleFactory.GetDefaultAxisLabelDetails();
             GraphTitleFontType = new FontViewModel();
             GraphAxisFontType = new FontViewModel();
-            SelectedGraphType = GraphType.XYScatter;
+            SelectedGraphType = GraphType.ScatterPlot;
         }
 
         // Copy constructor using the default factories.
@@ -551,7 +551,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                return SelectedGraphType == GraphType.Barchart
+                return SelectedGraphType == GraphType.BarGraph
                     ? Visibility.Visible
                     : Visibility.Collapsed;
             }
@@ -561,7 +561,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                return SelectedGraphType == GraphType.XYScatter
+                return SelectedGraphType == GraphType.ScatterPlot
                     ? Visibility.Visible
                     : Visibility.Collapsed;
             }
@@ -571,7 +571,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                return SelectedGraphType == GraphType.Barchart;
+                return SelectedGraphType == GraphType.BarGraph;
             }
         }
 

@@ -117,8 +117,8 @@ namespace SoftMaxPro.ViewController
                 }
                 else
                 {
-                    mGraphsection.SelectedGraphType = DocumentModelWrapper.GraphType.Line;
-                    return DocumentModelWrapper.GraphType.Line;
+                    mGraphsection.SelectedGraphType = DocumentModelWrapper.GraphType.ScatterPlot;
+                    return DocumentModelWrapper.GraphType.ScatterPlot;
                 }
             }
         }

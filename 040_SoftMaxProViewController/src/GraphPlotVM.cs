@@ -161,7 +161,7 @@ namespace SoftMaxPro.ViewController
 
                 // The model's formula function name is pushed only for custom fits. The parameters
                 // are still rebuilt for any model.
-                if (_curveFitId != null && FitModel == DocumentModelWrapper.FitModel.CUSTOM)
+                if (_curveFitId != null && FitModel == DocumentModelWrapper.FitModel.FormulaFunction)
                     mPlot.SetFormulaFunctionName(_curveFitId);
 
                 UpdateCurveFitParameters();
@@ -1159,7 +1159,7 @@ namespace SoftMaxPro.ViewController
         {
             // Parameter settings are kept only for custom fits that have an id. The outer key is
             // the custom curve fit id and the inner key is the parameter name.
-            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.CUSTOM)
+            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.FormulaFunction)
             {
                 if (mParameterSettingsDictionary == null)
                     mParameterSettingsDictionary = new Dictionary<string, Dictionary<string, ParameterSettings>>();
@@ -1193,7 +1193,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         public void UpdateCurveFitParametersFromSettings()
         {
-            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.CUSTOM && mParameterSettingsDictionary != null)
+            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.FormulaFunction && mParameterSettingsDictionary != null)
             {
                 Dictionary<string, ParameterSettings> parameterSettings;
 
@@ -1219,7 +1219,7 @@ namespace SoftMaxPro.ViewController
         /// </summary>
         private void UpdateParameterSettingsDictionary()
         {
-            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.CUSTOM && mParameterSettingsDictionary != null)
+            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.FormulaFunction && mParameterSettingsDictionary != null)
             {
                 Dictionary<string, ParameterSettings> parameterSettings;
 
@@ -1257,7 +1257,7 @@ namespace SoftMaxPro.ViewController
             var cFitParamCount = mPlot.GetNumberOfParameters();
 
             Dictionary<string, ParameterSettings> parameterSettings = null;
-            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.CUSTOM && mParameterSettingsDictionary != null)
+            if (CurveFitId != null && FitModel == DocumentModelWrapper.FitModel.FormulaFunction && mParameterSettingsDictionary != null)
                 mParameterSettingsDictionary.TryGetValue(this.CurveFitId, out parameterSettings);
 
             for (uint i = 0; i < cFitParamCount; i++)
@@ -1318,7 +1318,7 @@ namespace SoftMaxPro.ViewController
                     mPlot.ClearFormulaFunction();
                 }
 
-                if(FitModel == DocumentModelWrapper.FitModel.CUSTOM)
+                if(FitModel == DocumentModelWrapper.FitModel.FormulaFunction)
                 {
                     UpdateCurveFitParameters();
                     UpdateParameterSettingsDictionary();
@@ -1357,7 +1357,7 @@ namespace SoftMaxPro.ViewController
         public static bool EqualFits(GraphPlotVM plot1, GraphPlotVM plot2)
         {
             if (plot1.FitModel == plot2.FitModel)
-                return plot1.FitModel != DocumentModelWrapper.FitModel.CUSTOM || String.Equals(plot1.CurveFitId, plot2.CurveFitId, StringComparison.OrdinalIgnoreCase);
+                return plot1.FitModel != DocumentModelWrapper.FitModel.FormulaFunction || String.Equals(plot1.CurveFitId, plot2.CurveFitId, StringComparison.OrdinalIgnoreCase);
 
             return false;
         }

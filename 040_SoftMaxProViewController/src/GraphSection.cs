@@ -95,7 +95,7 @@ namespace SoftMaxPro.ViewController
         /// <summary>
         /// Stores selected graph type.
         /// </summary>
-        private GraphType mSelectedGraphType = GraphType.Line;
+        private GraphType mSelectedGraphType = GraphType.ScatterPlot;
 
         #endregion
 
@@ -234,7 +234,7 @@ namespace SoftMaxPro.ViewController
                         user.NotifyOrConfirm(new NotificationParameters()
                         {
                             Caption = Resources.GraphSection_X_AxisResetNotificationDialog_CaptionText,
-                            ConfirmationOptions = ConfirmationOption.OK,
+                            ConfirmationOptions = ConfirmationOption.Ok,
                             MessageText = Resources.GraphSection_X_AxisResetNotificationDialog_Message,
 
                         });
@@ -415,7 +415,7 @@ namespace SoftMaxPro.ViewController
 
                 // Scatter graphs hide the curve fit settings (IsCurveFitSettingsVisible is true
                 // only for Line) and force a linear autoscaled X axis.
-                if (mSelectedGraphType == GraphType.Scatter)
+                if (mSelectedGraphType == GraphType.ScatterPlot)
                 {
                     GraphOptions.AutoscaleXAxis = true;
                     GraphOptions.XAxisScaleProperty = AxisScale.Linear;
@@ -559,7 +559,7 @@ namespace SoftMaxPro.ViewController
             {
 
                 if (IsDisposed)
-                    return FitOptionFactory.GetOption(FitModel.None);
+                    return FitOptionFactory.GetOption(FitModel.NoFit);
 
                 if (mModelGraphSection.GetPerformGlobalFit())
                 {
@@ -615,7 +615,7 @@ namespace SoftMaxPro.ViewController
                 }
             }
 
-            return FitOptionFactory.GetOption(FitModel.None);
+            return FitOptionFactory.GetOption(FitModel.NoFit);
         }
 
         /// <summary>
@@ -773,12 +773,12 @@ namespace SoftMaxPro.ViewController
         {
             switch (fitModel)
             {
-                case FitModel.None:
+                case FitModel.NoFit:
                 case FitModel.Linear:
                 case FitModel.Polynomial:
-                case FitModel.Spline:
+                case FitModel.CubicSpline:
                 case FitModel.Weighted:
-                case FitModel.Custom:
+                case FitModel.FormulaFunction:
                     isXLinear = true;
                     isYLinear = true;
                     break;
@@ -786,9 +786,9 @@ namespace SoftMaxPro.ViewController
                 case FitModel.Log:
                 case FitModel.Logistic:
                 case FitModel.Probit:
-                case FitModel.Logit:
+                case FitModel.LogLogit:
                 case FitModel.Rodbard:
-                case FitModel.Gauss:
+                case FitModel.Gaussian:
                 case FitModel.Weibull:
                     isXLinear = false;
                     isYLinear = true;
@@ -1759,7 +1759,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                return SelectedGraphType == GraphType.Line;
+                return SelectedGraphType == GraphType.ScatterPlot;
             }
         }
 
@@ -1976,7 +1976,7 @@ namespace SoftMaxPro.ViewController
                 // and the rendered image stays in _bitmapGraphImage.
                 if (!Clipboard.TrySetClipboard(clipboardObject, false))
                 {
-                    _userInterface.NotifyOrConfirm(new NotificationParameters(Resources.SoftMaxPro, Resources.ClipboardCopyFailed, ConfirmationOption.OK, MessageBoxImage.Warning));
+                    _userInterface.NotifyOrConfirm(new NotificationParameters(Resources.SoftMaxPro, Resources.ClipboardCopyFailed, ConfirmationOption.Ok, MessageBoxImage.Warning));
                 }
             }
 

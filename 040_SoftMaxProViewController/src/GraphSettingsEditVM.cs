@@ -239,13 +239,13 @@ using System.Collections;
 				var result = new Collection<CurveFitConfidenceIntervalMethodComboItem>
 				{
 					new CurveFitConfidenceIntervalMethodComboItem { IntervalMethod = DocumentModelWrapper.ConfidenceIntervalMethod.Asymptotic },
-					new CurveFitConfidenceIntervalMethodComboItem { IntervalMethod = DocumentModelWrapper.ConfidenceIntervalMethod.ProfilePFungible }
+					new CurveFitConfidenceIntervalMethodComboItem { IntervalMethod = DocumentModelWrapper.ConfidenceIntervalMethod.ProfileF }
 				};
 
 				// Profile chi-squared is offered only when every plot is weighted with inverse
 				// variances.
 				if (IncludeProfileChiSqd())
-					result.Add(new CurveFitConfidenceIntervalMethodComboItem { IntervalMethod = DocumentModelWrapper.ConfidenceIntervalMethod.ProfileChiSquared });
+					result.Add(new CurveFitConfidenceIntervalMethodComboItem { IntervalMethod = DocumentModelWrapper.ConfidenceIntervalMethod.ProfileChiSqd });
 
 				result.Add(new CurveFitConfidenceIntervalMethodComboItem { IntervalMethod = DocumentModelWrapper.ConfidenceIntervalMethod.None });
 

@@ -61,7 +61,7 @@ namespace SoftMaxPro.ViewController
             IReaderModel readerModel = reader.ReaderModel;
 
             // Am offline...need to make this current to get an initi, request.
-            if (readerModel.Status == ReaderStatus.OFF_LINE)
+            if (readerModel.Status == ReaderStatus.Offline)
             {
                 // An offline reader is made current first so the initialize request below has a
                 // reader to act on.
@@ -70,7 +70,7 @@ namespace SoftMaxPro.ViewController
 
             // Only a real, non-simulated reader that is idle or in error is released before
             // detection and reinitialized afterwards.
-            var reinitilize = (readerModel.Status == ReaderStatus.IDLE || readerModel.Status == ReaderStatus.ERROR) && !readerModel.IsSimulated;
+            var reinitilize = (readerModel.Status == ReaderStatus.Idle || readerModel.Status == ReaderStatus.CommunicationError) && !readerModel.IsSimulated;
 
             string reservedMessage = string.Empty;
             if (reinitilize)

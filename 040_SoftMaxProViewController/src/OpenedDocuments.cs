@@ -206,7 +206,7 @@ namespace SoftMaxPro.ViewController
                 // This only warns; the save still goes on to the code below.
                 if (!string.IsNullOrEmpty(document.DataFileName) && !File.Exists(document.DataFileName) && !OpenSaveDialogHelper.DataPersistence.IsDatabaseSelected)
                 {
-                    var notification = new NotificationParameters(ConfirmationOption.OK);
+                    var notification = new NotificationParameters(ConfirmationOption.Ok);
                     notification.MessageKey = "PathDoesNotExistToSaveFile";
                     DocumentController.User.NotifyOrConfirm(notification);
                 }

@@ -668,7 +668,7 @@ namespace SoftMaxPro.ViewController
                    new NotificationParameters(string.Format(CultureInfo.InvariantCulture,
                        Resources.PlateDataDeleteConfirm, Name), ConfirmationOption.YesNo));
 
-                var deleteResult = resultOfDeletePrompt == ConfirmResponse.Yes;
+                var deleteResult = resultOfDeletePrompt == ConfirmResponse.Confirmed;
                 // The replacement is audited only when the user agrees to it; a refusal leaves the
                 // data in place and writes no audit entry.
                 if (deleteResult)
@@ -923,22 +923,22 @@ namespace SoftMaxPro.ViewController
 
         public override bool Is3DGraphEnabled()
         {
-            return HasReducedData && CurrentReaderSettings.ReadType != ReadType.PathLength;
+            return HasReducedData && CurrentReaderSettings.ReadType != ReadType.Pathlength;
         }
 
         public override bool IsOpenTifImageEnabled()
         {
-            return CurrentReaderSettings.ReadType != ReadType.PathLength && HasData;
+            return CurrentReaderSettings.ReadType != ReadType.Pathlength && HasData;
         }
 
         public override bool IsTemplateEnabled()
         {
-            return CurrentReaderSettings.ReadType != ReadType.PathLength;//Pathlength unknown are not supported
+            return CurrentReaderSettings.ReadType != ReadType.Pathlength;//Pathlength unknown are not supported
         }
 
         public override bool IsMaskEnabled()
         {
-            if (CurrentReaderSettings.ReadType == ReadType.PathLength)
+            if (CurrentReaderSettings.ReadType == ReadType.Pathlength)
                 return false;
             return MainPlateControlViewModel.SelectedWells.Any() && HasData;
         }

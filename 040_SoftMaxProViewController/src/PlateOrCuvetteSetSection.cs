@@ -1186,7 +1186,7 @@ namespace SoftMaxPro.ViewController
         {
             if (CurrentReaderSettings is SoftMaxPro.Import.ReaderSettings.ImportedPlateDataSettings)
             {
-                DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.OK, Resources.ImportedSettingsNotCompatibleMessage));
+                DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.Ok, Resources.ImportedSettingsNotCompatibleMessage));
             }
             mReaderSettingsUIWrapper = DocumentController.Reader.GetReaderSettingsPane(CurrentReaderSettings, GetPlateInfo());
             return mReaderSettingsUIWrapper == null ? null : mReaderSettingsUIWrapper.GetSettingsWindow();
@@ -1201,7 +1201,7 @@ namespace SoftMaxPro.ViewController
             if (IsReading)
             {
                 SmpLogger.Trace(TraceEventId.PlateSectionViewController, "[Plate/Cuvette] ReaderSettings cannot be updated - plate is being read.", string.Empty);
-                NotificationParameters notificationParameters = new NotificationParameters(ConfirmationOption.OK);
+                NotificationParameters notificationParameters = new NotificationParameters(ConfirmationOption.Ok);
                 notificationParameters.MessageKey = "UpdateSettingsOnReadMessage";
                 DocumentController.User.NotifyOrConfirm(notificationParameters);
                 return;
@@ -1785,7 +1785,7 @@ namespace SoftMaxPro.ViewController
 
             if ((CurrentReaderSettings.ReadType == ReadType.Kinetic || CurrentReaderSettings.ReadType == ReadType.Spectrum) && isReducedDataSelected)
             {
-                if (ReductionSettings.WavelengthCombination.Equals(ReductionOptions.CustomFormula.ToString()))
+                if (ReductionSettings.WavelengthCombination.Equals(ReductionOptions.Custom.ToString()))
                     measurementLabels[0] = CheckStringLengthElseConcatinateEllipsis(ReductionSettings.CustomWavelengthCombinationFormula);
                 else
                     measurementLabels[0] = CheckStringLengthElseConcatinateEllipsis(ReductionSettings.WavelengthCombination);
@@ -2251,7 +2251,7 @@ namespace SoftMaxPro.ViewController
         {
             string message = ResourceHelper.GetString("IncompatibleReaderSettings");
             string caption = ResourceHelper.GetString("SoftMaxPro");
-            DocumentController.User.NotifyOrConfirm(new NotificationParameters(caption, message, ConfirmationSequence.OkOnly, ConfirmationOption.OK, MessageBoxImage.Asterisk));
+            DocumentController.User.NotifyOrConfirm(new NotificationParameters(caption, message, ConfirmationSequence.OkOnly, ConfirmationOption.Ok, MessageBoxImage.Asterisk));
         }
 
         public bool HasSampleOf(Group group)
@@ -3063,16 +3063,16 @@ namespace SoftMaxPro.ViewController
             // other option removes any existing indicator.
             switch (ReductionSettings.ReductionOption)
             {
-                case ReductionOptions.Vmax:
+                case ReductionOptions.VmaxMilliUnitsPerMin:
                 case ReductionOptions.Vmax40:
                 case ReductionOptions.Vmax_n_Points:
                     PlotVMaxTrace(graphWellVM, indicatorTrace);
                     break;
                 case ReductionOptions.Time24:
-                case ReductionOptions.TimeMax:
+                case ReductionOptions.TimeAtMaximum:
                 case ReductionOptions.Time_nPeak:
                 case ReductionOptions.Time_nPeakl40:
-                case ReductionOptions.CustomFormula:
+                case ReductionOptions.Custom:
                     string reducedData = GetReducedNumber(graphWellVM.RowNumber, graphWellVM.ColumnNumber);
                     PlotIndicatorTrace(reducedData, indicatorTrace, graphWellVM);
                     break;
@@ -3715,7 +3715,7 @@ namespace SoftMaxPro.ViewController
                     InvalidateGroupBlanks(); //will be update after the lock section with UpdateInvalidatedGroups(); in order not to enter lock twice.
 
                 // Any baseline correction marks the time interval as not constant in the model.
-                if (newReductionSettings.BaselineOption != BaselineOptions.CorrectionSettingsOff)
+                if (newReductionSettings.BaselineOption != BaselineOptions.NotApplicable)
                     ModelPlateOrCuvetteSetSection.SetTimeIntervalIsConstant(false);
             }
             // Recalculation is skipped only while this same section is the one being read. During
@@ -3848,7 +3848,7 @@ namespace SoftMaxPro.ViewController
             {
                 if (DocumentController.User != null)
                 {
-                    DocumentController.User.NotifyOrConfirm(new NotificationParameters(Properties.Resources.DataLostDuringRead, ConfirmationOption.OK));
+                    DocumentController.User.NotifyOrConfirm(new NotificationParameters(Properties.Resources.DataLostDuringRead, ConfirmationOption.Ok));
                 }
             }
             // Kinetic reads can stop early. EraseUnreadData clears the time points that were never

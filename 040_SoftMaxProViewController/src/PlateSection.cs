@@ -1046,7 +1046,7 @@ namespace SoftMaxPro.ViewController
                 string dialogQuestion = string.Format(CultureInfo.CurrentCulture, Resources.DeletePlateCloneDialogQuestion, cloneName);
 
                 ConfirmResponse response = this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(dialogTitle, dialogQuestion, ConfirmationSequence.No, ConfirmationOption.YesNo));
-                if (response == ConfirmResponse.Yes)
+                if (response == ConfirmResponse.Confirmed)
                 {
                     AuditLog.Audit(new PlateSectionCloneDeleteConfirmedAuditMessage(this.AuditObjectIdentifier, this, removingClone.Name));
                     this.RemovePlateClone(removingClone);
@@ -1176,7 +1176,7 @@ namespace SoftMaxPro.ViewController
             var caption = Resources.SoftMaxPro;
 
             var response = this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(caption, message, ConfirmationSequence.Yes, ConfirmationOption.YesNo));
-            if (response == ConfirmResponse.Yes)
+            if (response == ConfirmResponse.Confirmed)
             {
                 if (isAppendRead)
                 {
@@ -1251,7 +1251,7 @@ namespace SoftMaxPro.ViewController
                 ConfirmResponse result = this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.YesNo, Resources.PlateNameNotValidForDataOperationsMessage));
 
                 // cancelled
-                if (result != ConfirmResponse.Yes)
+                if (result != ConfirmResponse.Confirmed)
                 {
                     return false;
                 }
@@ -1268,7 +1268,7 @@ namespace SoftMaxPro.ViewController
                 ConfirmResponse result = this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.YesNo, Resources.ExperimentNameNotValidForDataOperationsMessage));
 
                 // cancelled
-                if (result != ConfirmResponse.Yes)
+                if (result != ConfirmResponse.Confirmed)
                 {
                     return false;
                 }
@@ -3455,7 +3455,7 @@ namespace SoftMaxPro.ViewController
 
                 var result = this._userInterface.NotifyOrConfirm(new NotificationParameters(caption, message, ConfirmationOption.YesNo));
 
-                return (result == ConfirmResponse.Yes);
+                return (result == ConfirmResponse.Confirmed);
             }
 
             private void SetClipboard(string text)

@@ -534,7 +534,7 @@ namespace SoftMaxPro.ViewController
                 }
 
                 int readingCuvetteIndex = 0;
-                if (mReadingPlate.CurrentReaderSettings.SettingsType == SettingsType.CuvetteReadSettings)
+                if (mReadingPlate.CurrentReaderSettings.SettingsType == SettingsType.Cuvette)
                     readingCuvetteIndex = (mReadingPlate as CuvetteSetSection).ReadingCuvetteIndex;
 
                 // The plugin may replace the settings with a different settings type; the section
@@ -582,7 +582,7 @@ namespace SoftMaxPro.ViewController
                 mReadingPlate = cuvetteSetToRead;
                 // A reference read needs an idle reader and cuvette settings; anything else throws
                 // and clears mReadingPlate.
-                if (Reader.Status != ReaderStatus.ReaderStopped || mReadingPlate.CurrentReaderSettings.SettingsType == SettingsType.AssayPlateReadSettings)
+                if (Reader.Status != ReaderStatus.ReaderStopped || mReadingPlate.CurrentReaderSettings.SettingsType == SettingsType.Plate)
                 {
                     mReadingPlate = null;
                     throw new InvalidOperationException();
@@ -822,7 +822,7 @@ namespace SoftMaxPro.ViewController
             if (DocumentController.User != null)
             {
                 string message = e.Message as string;
-                NotificationParameters smpNotification = new NotificationParameters(ConfirmationOption.OKCancel);
+                NotificationParameters smpNotification = new NotificationParameters(ConfirmationOption.OkCancel);
                 smpNotification.MessageText = message;
                 // Throwing here tells the raising plugin that the user did not confirm; it
                 // propagates into the plugin's call.
@@ -1126,7 +1126,7 @@ namespace SoftMaxPro.ViewController
             // Auto-advance to the next section happens only for assay plate reads that ended on
             // their own; a manual stop, automation mode or a failed or disconnected reader ends
             // the chain.
-            if (sectionThatWasReading.CurrentReaderSettings.SettingsType == SettingsType.AssayPlateReadSettings &&
+            if (sectionThatWasReading.CurrentReaderSettings.SettingsType == SettingsType.Plate &&
                     !IsReadManuallyStopped && !IsInAutomationMode )
             {
                 // This return also skips the drawer eject and the SendReadStopped call below, so
@@ -1272,7 +1272,7 @@ namespace SoftMaxPro.ViewController
         public void NvramUpdate()
         {
             Dictionary<string, string> formulas = NvramParameterGenerator.GetFormulaValues(DocumentController);
-            Reader.ExecuteCommand(DeviceCommand.NVRAM, formulas);
+            Reader.ExecuteCommand(DeviceCommand.GetNvramList, formulas);
         }
 
         public String[] GetFormulas()
@@ -1288,7 +1288,7 @@ namespace SoftMaxPro.ViewController
 
         public bool CanReadCuvettes()
         {
-            CommandResponse response = Reader.ExecuteCommand(DeviceCommand.CanReadCuvettes, null);
+            CommandResponse response = Reader.ExecuteCommand(DeviceCommand.CanReadCuvette, null);
             return (bool)response.Response;
         }
 

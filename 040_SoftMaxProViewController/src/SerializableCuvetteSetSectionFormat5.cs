@@ -95,7 +95,7 @@ namespace SoftMaxPro.ViewController
                     }
                     // EndPoint reads produce no second entry in rawAndTimeData, so reading index 1
                     // must stay behind this check.
-                    if (mData.CurrentReaderSettings.ReadType != ReadType.EndPoint)
+                    if (mData.CurrentReaderSettings.ReadType != ReadType.Endpoint)
                     {
                         string xmlElementName = GetXmlElementName();
                         wellDataToXml.Add(new XElement(xmlElementName, rawAndTimeData[1]));
@@ -171,7 +171,7 @@ namespace SoftMaxPro.ViewController
             }
             rawAndTimeData.Add(rawDataMeasurementValues.ToString());
 
-            if ((serializeData.CurrentReaderSettings.ReadType != ReadType.EndPoint))
+            if ((serializeData.CurrentReaderSettings.ReadType != ReadType.Endpoint))
             {
                 // EndPoint data Do not have time Values in the xml
                 rawAndTimeData.Add(rawDataWaveLengths.ToString());
@@ -255,7 +255,7 @@ namespace SoftMaxPro.ViewController
                 {
                     // Any presentation logic other than Absorbance is written as "Transmittance".
                     instrumentSettings.Add(new XElement("absDataType", selectedPlateCloneData.ReductionSettings.PresentationLogic
-                            == DocumentModelWrapper.DataPresentationLogics.Absorbance ? "Absorbance" : "Transmittance"));
+                            == DocumentModelWrapper.DataPresentationLogics.OpticalDensity ? "Absorbance" : "Transmittance"));
                 }
             }
 

@@ -78,7 +78,7 @@ namespace SoftMaxPro.ViewController
 
                         AddRawData(wellDataToXml, rawAndTimeData);
                     }
-                    if (Data.CurrentReaderSettings.ReadType != ReadType.EndPoint)
+                    if (Data.CurrentReaderSettings.ReadType != ReadType.Endpoint)
                     {
                         string xmlElementName = GetXmlElementName();
                         // Index 1 exists only for non EndPoint reads, which is why this line sits

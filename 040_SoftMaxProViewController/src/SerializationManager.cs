@@ -121,7 +121,7 @@ namespace SoftMaxPro.ViewController
                         var errorMessage = "Error exporting data to Xml-V5: " + ex.Message;
 
                         System.Diagnostics.Trace.WriteLine(errorMessage);
-                        DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.OK, errorMessage));
+                        DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.Ok, errorMessage));
                         DocumentController.AuditLog.Audit(new AutoExportErrorAuditMessage(DocumentController.SelectedDocument, dataFileName, errorMessage));
                     }
                     break;
@@ -156,7 +156,7 @@ namespace SoftMaxPro.ViewController
                         var errorMessage = "Error exporting data to Xml: " + ex.Message;
 
                         System.Diagnostics.Trace.WriteLine(errorMessage);
-                        DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.OK, errorMessage));
+                        DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.Ok, errorMessage));
                         DocumentController.AuditLog.Audit(new AutoExportErrorAuditMessage(DocumentController.SelectedDocument, dataFileName, errorMessage));
                     }
                     break;
@@ -864,7 +864,7 @@ namespace SoftMaxPro.ViewController
         {
             if (!string.IsNullOrEmpty(mFileIOErrorMessage))
             {
-                var parameters = new NotificationParameters("Export Document Data",mFileIOErrorMessage, ConfirmationOption.OK);
+                var parameters = new NotificationParameters("Export Document Data",mFileIOErrorMessage, ConfirmationOption.Ok);
                 DocumentController.User.NotifyOrConfirm(parameters);
             }
             mFileIOErrorMessage = string.Empty;

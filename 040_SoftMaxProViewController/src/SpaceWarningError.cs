@@ -31,7 +31,7 @@ namespace SoftMaxPro.ViewController
                 Properties.Resources.ErrorNotEnoughSpaceToPerformExperiment, spaceNeededGB);
             // The error offers only OK, so the result is ignored and the caller cannot continue
             // from here.
-            var notification = new NotificationParameters(message, ConfirmationOption.OK, MessageBoxImage.Stop);
+            var notification = new NotificationParameters(message, ConfirmationOption.Ok, MessageBoxImage.Stop);
             _user.NotifyOrConfirm(notification);
         }
 
@@ -39,11 +39,11 @@ namespace SoftMaxPro.ViewController
         {
             var message = string.Format(
                 string.Format(CultureInfo.CurrentCulture, Properties.Resources.WarningNotEnoughSpaceToPerformExperiment, spaceNeededGB));
-            var notification = new NotificationParameters(message, ConfirmationOption.OKCancel, MessageBoxImage.Stop);
+            var notification = new NotificationParameters(message, ConfirmationOption.OkCancel, MessageBoxImage.Stop);
             var result = _user.NotifyOrConfirm(notification);
             // Only an explicit OK counts as going ahead. Cancel or any other response returns
             // false.
-            return result == ConfirmResponse.OK;
+            return result == ConfirmResponse.Confirmed;
         }
 
         public bool DoFailedVerification(int spaceNeededGB)
@@ -51,9 +51,9 @@ namespace SoftMaxPro.ViewController
             var message = string.Format(CultureInfo.CurrentCulture,
                 Properties.Resources.WarningCannotDetectFreeSpace, spaceNeededGB);
             // When free space cannot be measured, the user decides. OK returns true.
-            var notification = new NotificationParameters(message, ConfirmationOption.OKCancel, MessageBoxImage.Question);
+            var notification = new NotificationParameters(message, ConfirmationOption.OkCancel, MessageBoxImage.Question);
             var result = _user.NotifyOrConfirm(notification);
-            return result == ConfirmResponse.OK;
+            return result == ConfirmResponse.Confirmed;
         }
     }
 }

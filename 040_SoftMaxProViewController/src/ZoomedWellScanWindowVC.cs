@@ -264,7 +264,7 @@ namespace SoftMaxPro.ViewController
             // Shows the custom formula when the combination's text equals CUSTOM; otherwise the
             // combination itself.
             WavelengthCombination = mControllerPlateSection.ReductionSettings.WavelengthCombination
-            .Equals(ReductionOptions.CUSTOM.ToString()) ? mControllerPlateSection.ReductionSettings.CustomWavelengthCombinationFormula
+            .Equals(ReductionOptions.Custom.ToString()) ? mControllerPlateSection.ReductionSettings.CustomWavelengthCombinationFormula
             : mControllerPlateSection.ReductionSettings.WavelengthCombination;
         }
 
@@ -272,7 +272,7 @@ namespace SoftMaxPro.ViewController
         {
             // This compares the option value with CUSTOM directly, while the wavelength check
             // compares strings.
-            WellScanReductionOption = mControllerPlateSection.ReductionSettings.ReductionOption.Equals(ReductionOptions.CUSTOM)
+            WellScanReductionOption = mControllerPlateSection.ReductionSettings.ReductionOption.Equals(ReductionOptions.Custom)
                     ? mControllerPlateSection.ReductionSettings.CustomReductionFormula
                     : mControllerPlateSection.ReductionSettings.ReductionOption.ToString();
         }

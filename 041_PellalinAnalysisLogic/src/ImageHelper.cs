@@ -76,7 +76,7 @@ namespace Pellalin.Analysis.Logic
             var output = new Pixels16(result.Width, result.Height);
             // The divided result is a ratio near 1, so it is scaled by 4095 into 16 bit output; a
             // ratio of 0.5 becomes about 2048.
-            PixelOperations.PerformArithmeticOperation(result, null, 4095d, output, ImageArithmeticOperationType.Multiply, false);
+            PixelOperations.PerformArithmeticOperation(result, null, 4095d, output, ImageArithmeticOperationType.MultiplyImage, false);
             return output;
         }
 

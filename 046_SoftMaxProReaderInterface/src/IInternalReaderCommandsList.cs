@@ -18,12 +18,6 @@ namespace SoftMaxPro.ReaderInterface
         CommandButton,
         // Names the SpecL model (137) uses.
         Tertiary,
-        // Name the FilterMax plug-in (096) uses.
-        Drawer = Instrument,
-        // Names the Flex3 model (143) uses.
-        ToolBarItemsLeft = Instrument,
-        DrawerBar = Instrument,
-        Tools = Diagnostics,
         // Names the LMB plug-in (075) uses.
         Action = 7,
         Advanced = 8
@@ -42,12 +36,6 @@ namespace SoftMaxPro.ReaderInterface
         None,
         // Names the SpecL model (137) uses.
         Custom,
-        // Names the FilterMax plug-in (096) uses.
-        SmallButton = Small,
-        LargeButton = Large,
-        // Names the Flex3 model (143) uses.
-        MediumSquare = OneByOneSquare,
-        Default = Large
     }
 
     /// <summary>

@@ -25,30 +25,13 @@ namespace SoftMaxPro.ReaderInterface
         Kinetic = 16,
         Spectrum = 17,
         WLScan = 18,
-        WavelengthScan = WLScan,
         Automix = 19,
-        // Names the Flex3 model (143) uses.
-        TimeBased = Absorbance,
-        WellScan = Fluorescence,
-        Monochromator = Luminescence,
-        Flashes = FluorescencePolarization,
-        // Name the Flex3 settings (009) use for polarization; their tests (167) call it FluorescencePolarization.
-        FRET = FluorescencePolarization,
-        AlphaTRED = TimeResolvedFluorescence,
-        TimeResolved = TimeResolvedFluorescence,
         Cuvette = 30,
         // Names the LMB plug-in (075) uses.
-        FluorescenceIntensity = Fluorescence, TRF = TimeResolvedFluorescence, ImageReadMode = Imaging, kMultimodeImaging = Imaging, ImageAnalysisMode = ImageAnalysis, kMultimodeSegmentation = ImageAnalysis,
         Sequential = 31,
         Simultaneous = 32,
         EndpointReadMode = 33,
         TimeResolvedFluorescenceSpectrum = 34,
-        // Name the Flex3 sample app (124) uses.
-        Abs = Absorbance,
-        // Name the LMB acquisition-plan manager (110) uses.
-        EndpointFluor = Fluorescence,
-        // Names the Gimli (131) and iD5 (084) plug-ins use.
-        Photometric = Absorbance, Polarization = FluorescencePolarization, SpectrumScan = Spectrum
     }
 
     /// <summary>
@@ -72,25 +55,12 @@ namespace SoftMaxPro.ReaderInterface
         ImageAutofocus,
         Pathlength,
         TimeResolvedSpectrum,
-        // Names the view controller (040) uses.
-        PathLength = Pathlength,
-        EndPoint = Endpoint,
-        ABSORBANCE_SPECTRUM = Spectrum,
-        // Name the multimode device wrapper (099) uses.
-        Spectra = Spectrum,
         // Names the Paradigm plug-in (086) uses.
         CinechroSingleWavelength = 17,
         EndPointWellScan = 18,
         Luminescence = 19,
-        Membrane = MembraneScan,
-        MembraneRead = MembraneScan,
         SinglePointOrKinetic = 20,
         // Names the view controller (040) uses.
-        KineticRead = Kinetic,
-        SpectrumRead = Spectrum,
-        Spectral = Spectrum,
-        Well = WellScan,
-        ReadTypeNotApplicable = Plate,
         AbsoluteQuantitation = 1000,
         Bottom,
         BottomWellScan,
@@ -102,25 +72,15 @@ namespace SoftMaxPro.ReaderInterface
         // Names the view controller (040) uses.
         Ratiometric,
         // Names the FilterMax plug-in (096) uses.
-        TopRead = Top,
-        BottomRead = Bottom,
-        CenterScan = WellScan,
-        Kinetics = Kinetic,
         CuvetteRead = 1100,
-        // Names the Flex3 model (143) uses.
-        Time = Kinetic,
-        ScanWellArea = WellScan,
-        SpectrumTimeResolved = TimeResolvedSpectrum,
         // Names the LMB plug-in (075) uses.
         Fluorescence = 1101,
         Bandwith = 1102,
         Ascending = 1103,
         Manual = 1104,
         // Names the LMB acquisition-plan manager (110) uses.
-        NONE = Plate, WELL_SCAN = WellScan, SPECTRUM = Spectrum, MEMBRANE = MembraneScan,
         INJECTOR = 1105,
         // Names the Gimli (131) and iD5 (084) plug-ins use.
-        WavelengthScan = Spectrum, SpectrumScan = Spectrum,
         BRET = 1106
     }
 
@@ -131,25 +91,13 @@ namespace SoftMaxPro.ReaderInterface
     {
         Plate,
         Cuvette,
-        PlateSettings = Plate,
-        CuvetteSettings = Cuvette,
-        // Names the view controller (040) uses.
-        AssayPlateReadSettings = Plate,
-        CuvetteReadSettings = Cuvette,
-        // A single plate read (099).
-        Single = Plate,
         // Names the Paradigm plug-in (086) uses.
         Absorbance = 8,
         Endpoint = 9,
         Measurement = 10,
         Read = 11,
-        // Names the Paradigm plug-in (086) uses.
-        Standard = Plate,
         // Names the EmaxPlus model (183) uses.
         Extended = 12,
-        EmaxPlus = Extended,
-        // Names the FilterMax plug-in (096) uses.
-        Normal = Plate,
         // Names the Flex3 model (143) uses.
         FluidicSettings = 13,
         // Names the LMB plug-in (075) uses.
@@ -165,22 +113,6 @@ namespace SoftMaxPro.ReaderInterface
         NotAvailable,
         Pass,
         Fail,
-        Unknown = NotAvailable,
-        // Names the Paradigm plug-in (086) uses.
-        ChecksumMismatch = Fail,
-        NoChecksum = NotAvailable,
-        SUCCESS = Pass,
-        // Names the SpecL model (137) uses.
-        Irrelevant_SpectraMax = NotAvailable,
-        // Names the FilterMax plug-in (096) uses.
-        Success = Pass,
-        // Names the Flex3 model (143) uses.
-        Ok = Pass,
-        Valid = Pass,
-        Invalid = Fail,
-        ParseError = NotAvailable,
-        // Names the LMB plug-in (075) uses.
-        None = NotAvailable
     }
 
     /// <summary>
@@ -191,15 +123,6 @@ namespace SoftMaxPro.ReaderInterface
         Success,
         Failed,
         Error,
-        // Names the Paradigm plug-in (086) uses.
-        Failure = Failed,
-        // Names the SpecL model (137) uses.
-        OkCommandExecuted = Success,
-        // Names the FilterMax plug-in (096) uses.
-        OK = Success,
-        DeviceError = Error,
-        // Names the Flex3 model (143) uses.
-        Ok = Success,
         // Names the LMB plug-in (075) uses.
         NotSupported = 3,
         // Name the Gimli plug-in (131) uses.
@@ -241,14 +164,9 @@ namespace SoftMaxPro.ReaderInterface
         SetSimulationMode,
         SetIsInAutomationMode,
         SendCommand,
-        Read = StartRead,
-        ReadRef = StartRefRead,
-        Shake = StartShake,
         // Names the view controller (040) uses.
         GetFormulas = SendCommand + 1,
         LogEventInformation,
-        CanReadCuvettes = CanReadCuvette,
-        NVRAM = GetNvramList,
         // Names the Paradigm plug-in (086) uses.
         Initialize = 26,
         InstrumentConfigUI = 27,
@@ -270,26 +188,13 @@ namespace SoftMaxPro.ReaderInterface
         OpenCloseDrawer,
         GetCanReadCuvette,
         // Names the FilterMax plug-in (096) uses.
-        ForceOnLine = GoOffline,
-        GetInternalCommandsList = GetCommandsList,
-        SetAutomationMode = SetIsInAutomationMode,
         DisableTempControl = 60,
         Abort = 61,
-        // Names the Flex3 model (143) uses.
-        RawCommand = SendCommand,
-        DrawerShake = StartShake,
-        DrawerOpenClose = OpenOrCloseDrawer,
-        TemperatureControl = SetTemperature,
-        DrawerOpen = OpenDrawer,
-        DrawerClose = CloseDrawer,
         // Names the LMB plug-in (075) uses.
         ShutDown = 62,
         // Names the Flex3 sample app (124) uses.
-        Start = StartRead,
-        Stop = StopRead,
         SendCustom = 70,
         // Names the Gimli plug-in (131) uses.
-        OpenLoadDrawer = OpenOrCloseDrawer,
         UpdateSettings = 71
     }
 }

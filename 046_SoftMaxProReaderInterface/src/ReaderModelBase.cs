@@ -57,7 +57,6 @@ namespace SoftMaxPro.ReaderInterface
         PlateCalibrate = 34,
         Measuring = 35,
         Moving = 36,
-        OffLine = Offline,
         CalTableOff = 38,
         Disconnected = 39,
         // Names the view controller (040) uses.
@@ -66,9 +65,6 @@ namespace SoftMaxPro.ReaderInterface
         Stopping = 42,
         Failed = 43,
         UserPaused = 44,
-        IDLE = Idle,
-        ERROR = CommunicationError,
-        OFF_LINE = OffLine,
         // Connection and firmware check done (038).
         FINISHED = 46,
         // Names the Paradigm plug-in (086) uses.
@@ -76,9 +72,7 @@ namespace SoftMaxPro.ReaderInterface
         NotBusy = 51,
         Success = 52,
         // Names the view controller (040) uses.
-        OFFLINE = Offline,
         Ready = 1000,
-        READER_STATUS_READY = Ready,
         InternalReadingState,
         NotLoggedIn,
         REMOTELYOFFLINE,
@@ -92,33 +86,17 @@ namespace SoftMaxPro.ReaderInterface
         ComponentsNotDetected = 55,
         Ok = 56,
         ExitCommTaskToOkIdle = 57,
-        ErrorFatal = Failed,
         Waiting = 59,
         ExecutingMeasurement = 60,
-        // Names the FilterMax plug-in (096) uses.
-        OK = Ok,
-        Failure = Failed,
-        InTransition = Busy,
         // Names the Flex3 model (143) uses.
-        Endpoint = Connected,
-        Endpoint_AirCal = Cancelling,
-        Invalid = Timeout,
-        Fatal = Error,
-        ValidationCheck = Debug,
-        ReaderReadyToRun = Idle,
-        ReaderDisconnected = Disconnected,
-        StartMeasurements = Measuring,
         ReadInitializing = 2001,
         PlateDrawerInitializing = 2002,
-        // Names the desktop program (063) uses.
-        StatusIdle = Idle,
         // Names the LMB plug-in (075) uses.
         Simulation = 2003,
         Online = 2004,
         BarcodeReading = 2005,
         AfscPaused = 2006,
         // Names the Gimli plug-in (131) uses.
-        Available = Idle,
         Disabled = 2101
     }
 
@@ -139,13 +117,9 @@ namespace SoftMaxPro.ReaderInterface
         Closed = 4,
         Open = 5,
         // Names the Paradigm plug-in (086) uses.
-        Opened = Open,
         Unknown = 6,
         // Name the EmaxPlus model (183) uses.
         None = 7,
-        // Names the FilterMax plug-in (096) uses.
-        ExcitationDrawerClosed = Closed,
-        ExcitationDrawerOpen = Open
     }
 
     /// <summary>

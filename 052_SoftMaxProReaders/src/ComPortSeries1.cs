@@ -190,7 +190,7 @@ protected override SerialCommandResponse CreateDataReceivedResponse()
 {
 var response = new Series1SerialCommandResponse
 {
-CommandResult = CommunicationResult.Success,
+CommandResult = CommunicationResult.Ok,
 ResponseString = string.Empty,
 ResponseBytes = GetResponseBytes(),
 IsCommandEchoSuccessful = mLastCommandEchoed
@@ -217,7 +217,7 @@ protected override SerialCommandResponse CreateLastSendResponse()
 var response =
 new Series1SerialCommandResponse
 {
-CommandResult = mLastSendOK ? CommunicationResult.Success : CommunicationResult.NotOk,
+CommandResult = mLastSendOK ? CommunicationResult.Ok : CommunicationResult.NotOk,
 ResponseString = string.Empty,
 ResponseBytes = GetResponseBytes(),
 IsCommandEchoSuccessful = mLastCommandEchoed

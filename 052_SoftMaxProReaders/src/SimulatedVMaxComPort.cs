@@ -104,7 +104,7 @@ namespace SoftMaxPro.Readers
                         // This changes the shared dictionary instance, not a copy. The Success
                         // result therefore stays on the "\r" reply for every later "\r" command,
                         // whatever its expected length.
-                        comResponse.CommandResult = CommunicationResult.Success;
+                        comResponse.CommandResult = CommunicationResult.Ok;
                     }
 
                     return comResponse;
@@ -116,7 +116,7 @@ namespace SoftMaxPro.Readers
 
             response = new Series1SerialCommandResponse
             {
-                CommandResult = CommunicationResult.Success
+                CommandResult = CommunicationResult.Ok
             };
             // RDP and RNE return endpoint data and always restart at data set 0. STK and RDR start
             // a kinetic run at set 0. NXK and RNR move to the next kinetic set.
@@ -165,12 +165,12 @@ namespace SoftMaxPro.Readers
             else if (cmdString.StartsWith("SWV", StringComparison.OrdinalIgnoreCase))
             {
                 response.ResponseString = string.Empty;
-                response.CommandResult = CommunicationResult.Success;
+                response.CommandResult = CommunicationResult.Ok;
             }
             else if (cmdString.StartsWith("DWV", StringComparison.OrdinalIgnoreCase))
             {
                 response.ResponseString = string.Empty;
-                response.CommandResult = CommunicationResult.Success;
+                response.CommandResult = CommunicationResult.Ok;
             }
             else
             {
@@ -288,7 +288,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(
@@ -296,7 +296,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(
@@ -304,7 +304,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(
@@ -312,7 +312,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(
@@ -320,7 +320,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(
@@ -328,7 +328,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(
@@ -384,7 +384,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(
@@ -414,7 +414,7 @@ namespace SoftMaxPro.Readers
                 new Series1SerialCommandResponse
                 {
                     ResponseString = "",
-                    CommandResult = CommunicationResult.Success
+                    CommandResult = CommunicationResult.Ok
                 });
 
             mCannedResponses.Add(

@@ -218,7 +218,7 @@ namespace SoftMaxPro.Readers
                         {
                             // The shake command result tells the two models apart: success means
                             // Vmax and anything else Emax.
-                            string model = communicationResponse.CommandResult == CommunicationResult.Success? Series1Resources.Vmax : Series1Resources.Emax;
+                            string model = communicationResponse.CommandResult == CommunicationResult.Ok? Series1Resources.Vmax : Series1Resources.Emax;
                             // The model is reported only if the buffer can be left clear
                             // afterwards.
                             return (IsInstrumentBufferClear(communication) || ClearInstrumentBufferCommand(communication, 5)) ? model : null;
@@ -245,7 +245,7 @@ namespace SoftMaxPro.Readers
             clearInstrumentBufferCommand.ExpectedDataLength = 1;
             Series1SerialCommandResponse clearInstrumentBufferResponse = communication.SendCommand(clearInstrumentBufferCommand) as Series1SerialCommandResponse;
             if (clearInstrumentBufferResponse != null && 
-                clearInstrumentBufferResponse.CommandResult == CommunicationResult.Success &&
+                clearInstrumentBufferResponse.CommandResult == CommunicationResult.Ok &&
                 (clearInstrumentBufferResponse.ResponseBytes.Length == 1 && clearInstrumentBufferResponse.ResponseBytes[0] == '\r'))
             {
                 return true;
@@ -438,7 +438,7 @@ namespace SoftMaxPro.Readers
                     SerialCommandResponse response = this.ComPortSendCommandEx(cmd);
                     // Each command is retried up to maxRetries more times; a command that still
                     // fails stops the rest of the list.
-                    while (response.CommandResult != CommunicationResult.Success && retry < maxRetries)
+                    while (response.CommandResult != CommunicationResult.Ok && retry < maxRetries)
                     {
                         retry++;
                         response = this.ComPortSendCommandEx(cmd);
@@ -451,7 +451,7 @@ namespace SoftMaxPro.Readers
                     }
                     // A result that is neither success nor timeout or failure, such as a protocol
                     // change, sets the error status.
-                    if (response.CommandResult != CommunicationResult.Success)
+                    if (response.CommandResult != CommunicationResult.Ok)
                     {
                         success = false;
                         Status = ReaderStatus.Error;
@@ -619,7 +619,7 @@ namespace SoftMaxPro.Readers
                 }
                 else
                 {
-                    commandResponse += response.CommandResult == CommunicationResult.Success ? Series1Resources.Ok : Series1Resources.Fail;
+                    commandResponse += response.CommandResult == CommunicationResult.Ok ? Series1Resources.Ok : Series1Resources.Fail;
                 }
             }
 
@@ -1206,7 +1206,7 @@ namespace SoftMaxPro.Readers
 
             // A single endpoint read or a one-sample kinetic run fires once; otherwise the timer
             // repeats every kinetic interval, starting immediately.
-            int period = (mSettings.ReadType == ReadType.EndPoint || mExpectedNumberOfDataSets == 1) ? System.Threading.Timeout.Infinite : mKineticReadTimeInterval;
+            int period = (mSettings.ReadType == ReadType.Endpoint || mExpectedNumberOfDataSets == 1) ? System.Threading.Timeout.Infinite : mKineticReadTimeInterval;
             mSendReadCommandsTimer.Change(0, period);
         }
 
@@ -1343,7 +1343,7 @@ namespace SoftMaxPro.Readers
             Collection<SerialCommandBase> commands = new Collection<SerialCommandBase>();
             // The first data set of a kinetic run, and every endpoint read, uses the start
             // command; later ones use the next-read command.
-            if (mSettings.ReadType == ReadType.EndPoint || mDataSetIndex == 0)
+            if (mSettings.ReadType == ReadType.Endpoint || mDataSetIndex == 0)
             {
                 Series1ReaderCommand readCommand = this.GetReadFirstCommand() as Series1ReaderCommand;
                 readCommand.ExpectedDataLength = mDataLength;
@@ -1377,7 +1377,7 @@ namespace SoftMaxPro.Readers
         private SerialCommandBase GetReadFirstCommand()
         {
             var settings = mSettings as MaxlineSettings;
-            if (mSettings.ReadType == ReadType.EndPoint)
+            if (mSettings.ReadType == ReadType.Endpoint)
             {
                 return this.GetSeries1ReaderCommand(settings.MoreSettings.Calibrate ?
                                                         Series1ReaderCommandEnum.CalibrateReadPlateEject :

@@ -387,17 +387,6 @@ namespace SoftMaxPro.Logger {
         // Names the FilterMax plug-in (096) uses.
         InstrumentError,
         InstrumentInitialize,
-        // Names the Flex3 model (143) uses.
-        Flex3Model = Readers,
-        MaxlineModel = Readers,
-        ReaderModel = Readers,
-        ValidationCheck = Readers,
-        Plugin = ReaderPlugin,
-        PluginDataReceived = ReadData,
-        Timeout = ReadTimings,
-        Communication = ComPortDiscovery,
-        StopRead = ReaderStopRead,
-        ProcessData = ReaderDataProcessing,
         // Names the desktop program (063) uses.
         UserInteraction = 5000,
         PlateEditor,

@@ -38,7 +38,7 @@ namespace SoftMaxPro.Readers
             var args = commandString.Split(' ');
             // "!NVRAM" with no argument makes args[1] throw. Only arguments starting with "sernum"
             // return the serial number, and all others return OK.
-            return args[1].StartsWith(@"sernum", StringComparison.OrdinalIgnoreCase) ? SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Success, GetSerialNumberResponse()) : SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Success, OkCommandResponse);
+            return args[1].StartsWith(@"sernum", StringComparison.OrdinalIgnoreCase) ? SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Ok, GetSerialNumberResponse()) : SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Ok, OkCommandResponse);
         }
 
         private string GetSerialNumberResponse()

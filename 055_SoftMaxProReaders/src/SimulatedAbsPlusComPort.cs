@@ -40,7 +40,7 @@ namespace SoftMaxPro.Readers
             var args = commandString.Split(' ');
             // The command needs a second space-separated token, otherwise args[1] throws. Any
             // NVRAM query other than "sernum" just gets the OK response.
-            return args[1].StartsWith(@"sernum", StringComparison.OrdinalIgnoreCase) ? SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Success, GetSerialNumberResponse()) : SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Success, OkCommandResponse);
+            return args[1].StartsWith(@"sernum", StringComparison.OrdinalIgnoreCase) ? SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Ok, GetSerialNumberResponse()) : SimulatedMaxlineComPort.GetCommandResponse(CommunicationResult.Ok, OkCommandResponse);
         }
 
         private string GetSerialNumberResponse()

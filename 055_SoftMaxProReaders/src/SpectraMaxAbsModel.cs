@@ -84,13 +84,13 @@ namespace SoftMaxPro.Readers
             var readerCommand = GetReaderCommand(ReaderCommandEnum.Blank);
             // A port that does not answer the version query successfully is not treated as this
             // reader, and detection returns null.
-            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse versionResponse) || versionResponse.CommandResult != CommunicationResult.Success)
+            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse versionResponse) || versionResponse.CommandResult != CommunicationResult.Ok)
             {
                 return null;
             }
 
             readerCommand = GetReaderCommand(ReaderCommandEnum.Options);
-            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse optionResponse) || optionResponse.CommandResult != CommunicationResult.Success)
+            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse optionResponse) || optionResponse.CommandResult != CommunicationResult.Ok)
             {
                 return null;
             }

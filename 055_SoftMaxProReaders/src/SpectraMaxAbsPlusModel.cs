@@ -74,13 +74,13 @@ namespace SoftMaxPro.Readers
             // Verify we have a basically working reader on this port. Get some info for later use.
             // If we can't talk to it, then it isn't ours to worry about.
             var readerCommand = GetReaderCommand(ReaderCommandEnum.Blank);
-            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse versionResponse) || versionResponse.CommandResult != CommunicationResult.Success)
+            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse versionResponse) || versionResponse.CommandResult != CommunicationResult.Ok)
             {
                 return null;
             }
 
             readerCommand = GetReaderCommand(ReaderCommandEnum.Options);
-            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse optionResponse) || optionResponse.CommandResult != CommunicationResult.Success)
+            if (!(communication.SendCommand(readerCommand) is SerialCommandResponse optionResponse) || optionResponse.CommandResult != CommunicationResult.Ok)
             {
                 return null;
             }

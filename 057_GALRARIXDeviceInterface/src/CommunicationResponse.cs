@@ -38,25 +38,10 @@ namespace GALRARIX.DeviceInterface
         NotConnected,
         PortInUse,
         NotOk,
-
-        /// <summary>
-        /// Names the serial readers use for Ok: the command was sent and its whole reply received
-        /// </summary>
-        Success = Ok,
-        SendCompleted = Ok,
-        ReceivedExpectedData = Ok,
         // Names the SpecL model (137) uses.
-        NoError = Ok,
-        CmdTimedOut = Timeout,
         InvalidResponce = 8,
         PortNotOpen = 9,
         CommReturnedError = 10,
-        // Names the Flex3 model (143) uses.
-        None = Ok,
-        Fail = NotOk,
-        Disconnected = NotConnected,
-        NotExists = NotConnected,
-        InUse = PortInUse
     }
 
 

@@ -38,14 +38,6 @@ using System;
   public enum GraphType {
     ScatterPlot = 0,
     BarGraph = 1,
-    // Names the view controller (040) uses; a line graph is a scatter plot drawn with lines.
-    XY = ScatterPlot,
-    XYScatter = ScatterPlot,
-    Scatter = ScatterPlot,
-    Line = ScatterPlot,
-    Barchart = BarGraph,
-    // Names the view controller (040) uses.
-    Plot = ScatterPlot,
     // Names the view controller (040) uses.
     None = 1000
   }
@@ -100,14 +92,6 @@ using System;
     RHPlusLinear ,
     FormulaFunction,
     // Names the view controller (040) uses. The models from 100 on have no native counterpart; the native model never reports them.
-    None = NoFit,
-    FourPL = FourP,
-    FivePL = FiveP,
-    Gauss = Gaussian,
-    Spline = CubicSpline,
-    Logit = LogLogit,
-    CUSTOM = FormulaFunction,
-    Custom = FormulaFunction,
     Polynomial = 100,
     PolyN,
     BiPhasicExponential,
@@ -141,9 +125,6 @@ using System;
     ProfileChiSqd,
     ProfileT,
     // Names the view controller (040) uses.
-    ProfileChiSquared = ProfileChiSqd,
-    ProfilePFungible = ProfileF,
-    // Names the view controller (040) uses.
     None = 1000
   };
 
@@ -153,10 +134,6 @@ using System;
   public enum GroupBlankModes {
     PostReduction = 0,
     Raw,
-    // The names the data reduction dialog uses.
-    AfterReduction = PostReduction,
-    BeforeReduction = Raw,
-    RawValues = Raw,
     // Names the view controller (040) uses.
     Blank = 1000,
     // Names the view controller (040) uses.
@@ -178,11 +155,6 @@ using System;
     // lag time/end time baseline.
     MinimumMaximum,
     LagTimeEndTimeOption,
-    // The names the data reduction dialog uses.
-    None = NotApplicable,
-    Percent = Percentage,
-    // Name the view controller (040) uses.
-    CorrectionSettingsOff = NotApplicable
   }
 
   /// <summary>
@@ -194,13 +166,6 @@ using System;
     Transmittance,
     Polarization,
     Anisotropy,
-    // The data reduction dialog's name for untransformed values.
-    Raw = UnDefined,
-    // Name the view controller (040) uses.
-    Absorbance = OpticalDensity,
-    // Names the view controller (040) uses.
-    AbsorbanceLogic = OpticalDensity,
-    TransmittanceLogic = Transmittance,
     // Names the view controller (040) uses.
     ConvertToAbsorbance = 1000
   }

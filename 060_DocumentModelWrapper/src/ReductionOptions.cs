@@ -73,38 +73,6 @@ namespace DocumentModelWrapper
         Custom = 17,
         Average = 18,
 
-        /// <summary>
-        /// The names the data reduction dialog uses for the options above.
-        /// </summary>
-        None = Undefined,
-        Vmax = VmaxMilliUnitsPerMin,
-        Rate = VmaxMilliUnitsPerMin,
-        VmaxMilliUPerMin = VmaxMilliUnitsPerMin,
-        VmaxThermoRamping = VmaxUnitsPerSec,
-        Rate2Point = VmaxUnitsPerSec,
-        VmaxUPerSec = VmaxUnitsPerSec,
-        VmaxCoolingRamping = TimeToVmax,
-        Rate3Point = TimeToVmax,
-        Onset = OnsetTime,
-        TimeAtMin = TimeAtMinimum,
-        TimeToMin = TimeAtMinimum,
-        TimeAtMax = TimeAtMaximum,
-        TimeAtHalf = TimeAtHalfMaximum,
-        TimeToMax = TimeAtHalfMaximum,
-        PeakMax = MaxMin,
-        IndexOfMaxSlope = Slope,
-        PeakIntegral = AreaUnderCurve,
-        Max = Maximum,
-        Min = Minimum,
-        LambdaMax = LambdaAtMaximum,
-        VmaxSpectrumUsingPeakAmplitude = LambdaAtMaximum,
-        LambdaMin = LambdaAtMinimum,
-        VmaxSpectrumUsingPeakAverage = LambdaAtMinimum,
-        CustomKinetic = Custom,
-        // Names the view controller (040) uses.
-        CUSTOM = Custom,
-        CustomFormula = Custom,
-        TimeMax = TimeAtMaximum,
         // Names the view controller (040) uses.
         OffScale = 1000,
         VMaxLine,

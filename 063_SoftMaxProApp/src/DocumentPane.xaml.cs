@@ -1051,7 +1051,7 @@ namespace SoftMaxProApp
                     {
                         MessageText = messageText,
                         Caption = Properties.Resources.SoftMaxPro,
-                        ConfirmationOptions = ConfirmationOption.OKOnly
+                        ConfirmationOptions = ConfirmationOption.Ok
                     };
                     ApplicationController.DocumentController.User.NotifyOrConfirm(notificationParameters);
                     SmpLogger.Error(messageText + "\n" + ex);

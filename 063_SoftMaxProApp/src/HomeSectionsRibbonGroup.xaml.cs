@@ -153,7 +153,7 @@ namespace SoftMaxProApp
                         // Any answer other than Ok aborts the delete before anything is saved or
                         // removed.
                         if (ApplicationController.ApplicationController.DocumentController.User.NotifyOrConfirm(
-                                            new NotificationParameters(Properties.Resources.SoftMaxPro, Properties.Resources.SaveDocumentBeforePerfromingOperation, ConfirmationOption.OkCancel)) != ConfirmResponse.Ok)
+                                            new NotificationParameters(Properties.Resources.SoftMaxPro, Properties.Resources.SaveDocumentBeforePerfromingOperation, ConfirmationOption.OkCancel)) != ConfirmResponse.Confirmed)
                         {
                             ApplicationController.ApplicationController.DocumentController.User.SetWaitVisual(SmpWaitOption.Normal);
                             return;

@@ -465,7 +465,7 @@ namespace SoftMaxProApp
             {
                 this.NotifyOrConfirm(new NotificationParameters(ResourceHelper.GetString("SoftMaxPro"),
                                                                 Properties.Resources.SaveDocumentPriorSetState,
-                                                                ConfirmationOption.OK));
+                                                                ConfirmationOption.Ok));
                 return;
             }
 

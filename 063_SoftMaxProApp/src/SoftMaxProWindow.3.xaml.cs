@@ -751,15 +751,15 @@ namespace SoftMaxProApp
             // box, maps to Cancel.
             if (result == MessageBoxResult.OK || result == MessageBoxResult.Yes)
             {
-                rc = ConfirmResponse.Yes;
+                rc = ConfirmResponse.Confirmed;
             }
             else if (result == MessageBoxResult.No)
             {
-                rc = ConfirmResponse.No;
+                rc = ConfirmResponse.NotConfirmed;
             }
             else
             {
-                rc = ConfirmResponse.Cancel;
+                rc = ConfirmResponse.Canceled;
             }
 
             LoggerFactory.Logger.Debug("[NotifyOrConfirm] Rsp:" + rc);

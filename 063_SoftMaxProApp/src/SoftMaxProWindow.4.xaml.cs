@@ -49,7 +49,7 @@ namespace SoftMaxProApp
 					string message = Properties.Resources.SaveDocumentBeforePerfromingOperation;
 					ConfirmResponse confirmResponse = NotifyOrConfirm(new NotificationParameters(caption, message, ConfirmationOption.YesNo));
 					// Any answer other than Yes abandons the rename before anything is changed.
-					if (confirmResponse != ConfirmResponse.Yes)
+					if (confirmResponse != ConfirmResponse.Confirmed)
 
 						return;
 				}

@@ -631,7 +631,7 @@ namespace SoftMaxProApp
             {
                 var message = string.Format(CultureInfo.CurrentCulture, ResourceHelper.GetString("SaveDataFileBeforePrintMessage"));
                 var messageTitle = ResourceHelper.GetString("SoftMaxPro");
-                ApplicationController.ApplicationController.DocumentController.User.NotifyOrConfirm(new NotificationParameters(messageTitle, message, ConfirmationOption.OK));
+                ApplicationController.ApplicationController.DocumentController.User.NotifyOrConfirm(new NotificationParameters(messageTitle, message, ConfirmationOption.Ok));
                 return;
             }
 

@@ -198,7 +198,7 @@ namespace SoftMaxPro.LMBPlugIn
         #region override methods
         public override ReadMode ReadModeFromMethod(MeasureTech measureTech)
         {
-            return ((MeasureTech.PellalinImaging == measureTech) ? ReadMode : base.ReadModeFromMethod(measureTech));
+            return ((MeasureTech.WhiteLightImaging == measureTech) ? ReadMode : base.ReadModeFromMethod(measureTech));
         }
 
         public override ReaderSettingsBase ExtractValuesFromExistingReaderSettings(ReaderSettingsBase settingsToClone)
@@ -350,7 +350,7 @@ namespace SoftMaxPro.LMBPlugIn
             MeasureTech vertexTechnique = SelectedMethod;
 
             // Imaging ignores the given settings and always uses imaging more-settings.
-            if (vertexTechnique == MeasureTech.PellalinImaging)
+            if (vertexTechnique == MeasureTech.WhiteLightImaging)
             {
                 mMoreSettings = GetImagingMoreSettings();
                 return;
@@ -536,10 +536,10 @@ namespace SoftMaxPro.LMBPlugIn
             {
                 switch (ReadMode)
                 {
-                    case ReadMode.ImageReadMode:
+                    case ReadMode.Imaging:
                         return Resources.ImagingReadMode;
 
-                    case ReadMode.ImageAnalysisMode:
+                    case ReadMode.ImageAnalysis:
                         return Resources.ImagingReanalysisMode;
                 }
                 return base.MethodDisplayText;
@@ -645,7 +645,7 @@ namespace SoftMaxPro.LMBPlugIn
             MeasureTech vertexTechnique = SelectedMethod;
             switch (vertexTechnique)
             {
-                case MeasureTech.PellalinImaging:
+                case MeasureTech.WhiteLightImaging:
                     ParadigmImagingWavelengthSettings vertexWavelengthSettings;
 
                     // Existing imaging wavelengths are copied only on an exact type match, so
@@ -703,10 +703,10 @@ namespace SoftMaxPro.LMBPlugIn
             }
             switch (SelectedMethod)
             {
-                case MeasureTech.Fluor:
-                case MeasureTech.Lumi:
+                case MeasureTech.FluorescenceIntensityTop:
+                case MeasureTech.Luminescence:
                 case MeasureTech.Dual:
-                case MeasureTech.FP:
+                case MeasureTech.FluorescencePolarization:
                 case MeasureTech.PellalinFixedDual:
                 case MeasureTech.PellalinFP:
                 case MeasureTech.PellalinKinetic:
@@ -1190,7 +1190,7 @@ namespace SoftMaxPro.LMBPlugIn
 
         public override bool IsOfflineReadCapable()
         {
-            return ReadMode == ReadMode.ImageAnalysisMode;
+            return ReadMode == ReadMode.ImageAnalysis;
         }
 
         /// <summary>
@@ -1267,7 +1267,7 @@ namespace SoftMaxPro.LMBPlugIn
         /// </summary>
         public override bool IsPlateUsedForRead()
         {
-            if (ReadMode == ReadMode.ImageAnalysisMode)
+            if (ReadMode == ReadMode.ImageAnalysis)
             {
                 return false;
             }
@@ -1355,13 +1355,13 @@ namespace SoftMaxPro.LMBPlugIn
             if (lmbSettings != null && lmbSettings.IsPmtGainSelectable && lmbSettings.IsAutoPMTSupported)
             {
                 SensitivitySettings.PmtGainSetting = PmtSettingType.BestGain;
-                DetectMethod.PmtGain.GainType = PmtGainType.AutoPmtGain;
+                DetectMethod.PmtGain.GainType = PmtGainType.Auto;
             }
         }
 
         public virtual bool IsImageAnalysisMode()
         {
-            return ReadMode == ReadMode.ImageAnalysisMode;
+            return ReadMode == ReadMode.ImageAnalysis;
         }
 
         /// <summary>

@@ -252,25 +252,25 @@ namespace SoftMaxPro.LMBPlugIn
                     break;
 
                 case PmtSettingType.High:                // high sensitivity
-                    method.PmtGain.GainType = PmtGainType.HighSensitivityMode;
+                    method.PmtGain.GainType = PmtGainType.High;
                     break;
 
                 case PmtSettingType.Normal:
-                    method.PmtGain.GainType = PmtGainType.NormalSensitivityMode;
+                    method.PmtGain.GainType = PmtGainType.Medium;
                     break;
 
                 case PmtSettingType.Manual:                // manual sensitivity
-                    method.PmtGain.GainType = PmtGainType.ManualGain;
+                    method.PmtGain.GainType = PmtGainType.Manual;
                     // Voltage is used only in manual mode; other modes choose gain by type alone.
                     method.PmtGain.ManualGainValue.Value = pmtSettings.PmtVoltage;
                     break;
 
                 case PmtSettingType.AutoSensitivity:
-                    method.PmtGain.GainType = PmtGainType.AutoSensitivityMode;
+                    method.PmtGain.GainType = PmtGainType.Auto;
                     break;
 
                 case PmtSettingType.Optimize:
-                    method.PmtGain.GainType = PmtGainType.PmtOptimization;
+                    method.PmtGain.GainType = PmtGainType.SearchOptimumGain;
                     break;
             }
         }

@@ -257,7 +257,7 @@ namespace SoftMaxPro.LMBPlugIn
 
             // Mono cartridges support bottom reading only for fluorescence intensity and
             // absorbance.
-            if (readMode == ReadMode.FluorescenceIntensity || readMode == ReadMode.Absorbance)
+            if (readMode == ReadMode.Fluorescence || readMode == ReadMode.Absorbance)
                 return true;
 
             return false;
@@ -405,7 +405,7 @@ namespace SoftMaxPro.LMBPlugIn
                     continue;
 
                 var allTypes = IterateEnum(spw.AllTypes);
-                MeasureTypes newMeasTyps = MeasureTypes.Unknown;
+                MeasureTypes newMeasTyps = MeasureTypes.None;
 
                 foreach (MeasureTypes mt in allTypes)
                 {
@@ -415,17 +415,17 @@ namespace SoftMaxPro.LMBPlugIn
 
                     // Because cartridges may only implelement a part of the functionality given in IDetectMethod you must not catch exceptions, just check for supporting possibility
                     if (spw.CanInjectOnly)
-                        newMeasTyps |= MeasureTypes.Injector;
+                        newMeasTyps |= MeasureTypes.InjectOnly;
                     if (spw.CanKinetic)
                         newMeasTyps |= MeasureTypes.Kinetic;
                     if (spw.CanScan)
-                        newMeasTyps |= MeasureTypes.Scan;
+                        newMeasTyps |= MeasureTypes.AreaScan;
                     if (spw.CanWavelengthScan)
-                        newMeasTyps |= MeasureTypes.WavelenghtScan;
+                        newMeasTyps |= MeasureTypes.WavelengthScan;
                 }
 
                 // A provider whose capabilities combine to nothing gets no entry at all.
-                if (newMeasTyps != MeasureTypes.Unknown)
+                if (newMeasTyps != MeasureTypes.None)
                     provider.MainCartridge.MeasType.Add(newMeasTyps);
             }
 

@@ -99,7 +99,7 @@ namespace SoftMaxPro.LMBPlugIn
                 CultureInfo.InvariantCulture, 
                 "{0}_{1}", 
                 settingsTabResourceKeyPrefix, 
-                Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.SecondaryResourceKeyPostfix]))))
+                Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.HeaderText]))))
             {
                 // Trace.Write and the WriteLine below together produce one trace line naming both
                 // the missing key and the replacement.
@@ -136,12 +136,12 @@ namespace SoftMaxPro.LMBPlugIn
                     CultureInfo.InvariantCulture, 
                     "{0}_{1}", 
                     settingsTabResourceKeyPrefix,
-                    Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.SecondaryResourceKeyPostfix])),
+                    Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.HeaderText])),
                 HelpInformationResourceHelperGetString(string.Format(
                     CultureInfo.InvariantCulture,
                     "{0}_{1}",
                     settingsTabResourceKeyPrefix,
-                    Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.SummaryResourceKeyPostfix])),
+                    Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.ContentText])),
                 string.Empty);
 
             // A failure while looking up the help topic is logged and the suite is returned
@@ -152,7 +152,7 @@ namespace SoftMaxPro.LMBPlugIn
                     CultureInfo.InvariantCulture,
                     "{0}_{1}",
                     settingsTabResourceKeyPrefix,
-                    Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.SecondaryResourceKeyPostfix]));
+                    Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.HeaderText]));
 
                 // The help parameter is added only when a topic ID was found; with none, the
                 // caller gets an empty suite.

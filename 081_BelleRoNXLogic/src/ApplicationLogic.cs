@@ -767,7 +767,7 @@ namespace BelleRo.NX.Logic
             MultidimensionalTabAccessState.SetIsModifiable(isMultidimensional);
 
             // determine whether to show/hide high speed acquisition setup/acquisition tab
-            bool isHighSpeed = IsHighSpeedAcquisitionAvailable && acquisitionModeCulture.GetValueAsEnum() == AcquisitionModeType.HighSpeed;
+            bool isHighSpeed = IsHighSpeedAcquisitionAvailable && acquisitionModeCulture.GetValueAsEnum() == AcquisitionModeType.HighSpeedAcquisition;
             HighSpeedTabStateAccess.SetIsVisible(isHighSpeed);
             HighSpeedTabStateAccess.SetIsModifiable(isHighSpeed);
 

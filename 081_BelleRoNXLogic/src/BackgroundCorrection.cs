@@ -207,10 +207,10 @@ namespace BelleRo.NX.Logic
                 case BackgroundCorrectionAcquisitionState.Acquiring:
                     state = AcquisitionState.Acquiring;
                     break;
-                case BackgroundCorrectionAcquisitionState.Completed:
+                case BackgroundCorrectionAcquisitionState.Success:
                     state = AcquisitionState.Completed;
                     break;
-                case BackgroundCorrectionAcquisitionState.Error:
+                case BackgroundCorrectionAcquisitionState.Failure:
                     state = AcquisitionState.Completed;
                     break;
                 default:
@@ -312,7 +312,7 @@ namespace BelleRo.NX.Logic
                     {
                         // The file is saved only on Finished, never on Aborted, so an earlier
                         // background stays in place when a run is cancelled.
-                        if (state == BackgroundCorrectionAcquisitionState.Completed)
+                        if (state == BackgroundCorrectionAcquisitionState.Success)
                         {
                             string fullName = _GenerateBackgroundFilePath(illuminationSetting.Name.GetValue());
                             _SaveBackground(fullName);

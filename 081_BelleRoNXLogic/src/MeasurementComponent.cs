@@ -802,7 +802,7 @@ public class MeasurementComponent : ParameterSuite
 			* (endPlane.StageStep - startPlane.StageStep + 1);
 		int planeIndex = 0;
 		IProgressStatus progress = ProgressStatusService.ProgressBegin(_notificationHelper.FacilityId,
-			_MeasurePlanesProgressId, ProgressStatusOptions.AllowCancel);
+			_MeasurePlanesProgressId, ProgressStatusOptions.EnableCancel);
 		ProgressStatusService.ProgressContinue(progress, 0, planeCount);
 		try
 			{

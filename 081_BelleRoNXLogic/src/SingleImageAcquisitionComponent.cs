@@ -1207,7 +1207,7 @@ namespace BelleRo.NX.Logic
             {
             switch (e.Mode)
                 {
-                case AcquisitionModeType.SingleImage:
+                case AcquisitionModeType.SingleImageAcquisition:
                     // A new single image acquisition may only start after the previous one has
                     // completed and cleared _activeAcquisitionData.
                     if (this._activeAcquisitionData != null)

@@ -35,7 +35,7 @@ namespace BelleRo.NX.DataVisualizationControls
             {
                 switch ((gray8ToRgb.PlaneColorMode).EnumValue)
                 {
-                    case ColorMode.PseudocolorMode:
+                    case ColorMode.ByColor:
                         var pseudocolorImage = Application.Current.TryFindResource("PseudocolorImage") as Image;
                         if (pseudocolorImage == null)
                         {
@@ -45,7 +45,7 @@ namespace BelleRo.NX.DataVisualizationControls
                         }
                         return new ImageBrush(pseudocolorImage.Source);
 
-                    case ColorMode.Wavelength:
+                    case ColorMode.ByWavelength:
                         ColorMap.WavelengthToRgb(gray8ToRgb.Wavelength.GetValue(), out var redCoefficient, out var greenCoefficient, out var blueCoefficient);
                         // Coefficients are scaled to 0..255 and truncated by the cast; values
                         // outside 0..1 would wrap.
@@ -54,7 +54,7 @@ namespace BelleRo.NX.DataVisualizationControls
                         blue = (byte)(blueCoefficient * 255);
                         break;
 
-                    case ColorMode.CustomMode:
+                    case ColorMode.ByColorMap:
                         // CustomColor is packed as 0xRRGGBB; 0x336699 gives red 0x33, green 0x66,
                         // blue 0x99.
                         red = (byte)((gray8ToRgb.CustomColor.GetValue() & 0xFF0000) >> 0x10);
@@ -62,21 +62,21 @@ namespace BelleRo.NX.DataVisualizationControls
                         blue = (byte)((gray8ToRgb.CustomColor.GetValue() & 0xFF));
                         break;
 
-                    case ColorMode.White:
+                    case ColorMode.Grayscale:
                         red = 255;
                         green = 255;
                         blue = 255;
                         break;
 
-                    case ColorMode.RedMode:
+                    case ColorMode.ByColorRed:
                         red = 255;
                         break;
 
-                    case ColorMode.GreenMode:
+                    case ColorMode.ByColorGreen:
                         green = 255;
                         break;
 
-                    case ColorMode.BlueMode:
+                    case ColorMode.ByColorBlue:
                         blue = 255;
                         break;
 

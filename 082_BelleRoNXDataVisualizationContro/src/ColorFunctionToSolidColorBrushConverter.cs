@@ -33,13 +33,13 @@ namespace BelleRo.NX.DataVisualizationControls
             {
                 switch ((gray8ToRgb.PlaneColorMode).EnumValue)
                 {
-                    case ColorMode.PseudocolorMode:
+                    case ColorMode.ByColor:
                         red = 255;
                         green = 255;
                         blue = 0;
                         break;
 
-                    case ColorMode.Wavelength:
+                    case ColorMode.ByWavelength:
                         // A wavelength of zero gets a fixed grey instead of being passed to the
                         // colour map.
                         if (gray8ToRgb.Wavelength.GetValue().Equals(0))
@@ -59,28 +59,28 @@ namespace BelleRo.NX.DataVisualizationControls
                         blue = (byte)(blueCoefficient * 255);
                         break;
 
-                    case ColorMode.CustomMode:
+                    case ColorMode.ByColorMap:
                         // Same 0xRRGGBB unpacking as the gradient converter.
                         red = (byte)((gray8ToRgb.CustomColor.GetValue() & 0xFF0000) >> 0x10);
                         green = (byte)((gray8ToRgb.CustomColor.GetValue() & 0xFF00) >> 0x08);
                         blue = (byte)((gray8ToRgb.CustomColor.GetValue() & 0xFF));
                         break;
 
-                    case ColorMode.White:
+                    case ColorMode.Grayscale:
                         red = 191;
                         green = 191;
                         blue = 191;
                         break;
 
-                    case ColorMode.RedMode:
+                    case ColorMode.ByColorRed:
                         red = 255;
                         break;
 
-                    case ColorMode.GreenMode:
+                    case ColorMode.ByColorGreen:
                         green = 255;
                         break;
 
-                    case ColorMode.BlueMode:
+                    case ColorMode.ByColorBlue:
                         blue = 255;
                         break;
 

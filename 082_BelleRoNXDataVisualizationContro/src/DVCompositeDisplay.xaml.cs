@@ -404,7 +404,7 @@ namespace BelleRo.NX.DataVisualizationControls
 		/// </summary>
 		private ImageDisplayLayer _GetActiveLayer()
 		{
-			var activelayer = ImageDisplayLayer.Image;
+			var activelayer = ImageDisplayLayer.PixelData;
 			if (SegmentationVisibility == Visibility.Visible)
 			{
 				activelayer = ImageDisplayLayer.Segmentation;

@@ -54,7 +54,7 @@ namespace BelleRo.NX.DataVisualizationControls
             _PreservedRenderSettings = CollectionParameter<ChannelRenderSettings>.Create(this, "PreservedRenderSettings", "Preserved Render Settings", "Preserved Render Settings");
             // Defaults to ManualBasedOnEntireRange. Each change is pushed to the channels through
             // _OnSetScalingMode.
-            SelectedScalingMode = FixedEnumParameter<ScalingMode>.Create(this, "SelectedScalingMode", "Mode", "mode", Facets.EditableInUi, (int) ScalingMode.ManualBasedOnEntireRange, _OnSetScalingMode);
+            SelectedScalingMode = FixedEnumParameter<ScalingMode>.Create(this, "SelectedScalingMode", "Mode", "mode", Facets.EditableInUi, (int) ScalingMode.Fixed, _OnSetScalingMode);
             SetScalingMode = CommandParameter.Create(this, "SetScalingMode", string.Empty, string.Empty, _SetScalingMode);
 
             IsInSingleMode = ValueParameter<bool>.Create(this, _ToggleSingleParameterName, UserStrings.SingleModeDisplayName, UserStrings.SingleModeDescription, Facets.EditableInUi, false);
@@ -101,13 +101,13 @@ namespace BelleRo.NX.DataVisualizationControls
             switch (param)
             {
             case "Fixed":
-                SelectedScalingMode.EnumValue = ScalingMode.ManualBasedOnEntireRange;
+                SelectedScalingMode.EnumValue = ScalingMode.Fixed;
                 break;
             case "ByPercent":
-                SelectedScalingMode.EnumValue = ScalingMode.ManualBasedOnPercent;
+                SelectedScalingMode.EnumValue = ScalingMode.ByPercent;
                 break;
             case "ByCamera":
-                SelectedScalingMode.EnumValue = ScalingMode.AutomaticBasedOnDataOfInterest;
+                SelectedScalingMode.EnumValue = ScalingMode.ByCamera;
                 break;
 
             }
@@ -132,7 +132,7 @@ namespace BelleRo.NX.DataVisualizationControls
             foreach (
                 ChannelRenderSettings renderSettings in
                     RenderSettings.Where(
-                        setting => setting.SelectedScalingFunction.EnumValue != ScalingFunction.Mask))
+                        setting => setting.SelectedScalingFunction.EnumValue != ScalingFunction.BinaryMask))
             {
                 renderSettings.SelectedScalingFunction.EnumValue =
                     ChannelRenderSettings.ScalingModeToScalingFunction(scalingMode.EnumValue);
@@ -291,7 +291,7 @@ namespace BelleRo.NX.DataVisualizationControls
             }
             if (channel.IsMask)
             {
-                RenderSettings[channelIndex].SelectedScalingFunction.EnumValue = ScalingFunction.Mask;
+                RenderSettings[channelIndex].SelectedScalingFunction.EnumValue = ScalingFunction.BinaryMask;
             }
         }
 

@@ -197,7 +197,7 @@ namespace BelleRo.NX.DataVisualizationControls
                 if ((this._drawingMode == DrawingMode.Create) && this._isInContinuousCreationMode && (!value))
                 {
                     this._drawingMode = DrawingMode.Select;
-                    if (this._newRegionType == BelleRo.Globals.RegionType.AutoRegion)
+                    if (this._newRegionType == BelleRo.Globals.RegionType.AutoFind)
                     {
                         this._updateCursor = true; // just woke up and need to update cursor
                     }
@@ -510,13 +510,13 @@ namespace BelleRo.NX.DataVisualizationControls
             switch (action)
             {
                 case RegionAction.CreateAutoRegion:
-                    _newRegionType = BelleRo.Globals.RegionType.AutoRegion;
+                    _newRegionType = BelleRo.Globals.RegionType.AutoFind;
                     _drawingMode = DrawingMode.Create;
                     this._isAutoFindForDarkObjects = false;
                     break;
 
                 case RegionAction.CreateAutoRegionForDarkObject:
-                    _newRegionType = BelleRo.Globals.RegionType.AutoRegion;
+                    _newRegionType = BelleRo.Globals.RegionType.AutoFind;
                     _drawingMode = DrawingMode.Create;
                     this._isAutoFindForDarkObjects = true;
                     break;
@@ -527,7 +527,7 @@ namespace BelleRo.NX.DataVisualizationControls
                     break;
 
                 case RegionAction.CreateFreehandRegion:
-                    _newRegionType = BelleRo.Globals.RegionType.FreehandLine;
+                    _newRegionType = BelleRo.Globals.RegionType.Freehand;
                     _drawingMode = DrawingMode.Create;
                     break;
 
@@ -552,28 +552,28 @@ namespace BelleRo.NX.DataVisualizationControls
                     break;
 
                 case RegionAction.CreateJoinRegion:
-                    _newRegionType = BelleRo.Globals.RegionType.Join;
+                    _newRegionType = BelleRo.Globals.RegionType.JoinRegion;
                     _drawingMode = DrawingMode.Create;
                     break;
 
                 case RegionAction.CreateCutRegion:
-                    _newRegionType = BelleRo.Globals.RegionType.Cut;
+                    _newRegionType = BelleRo.Globals.RegionType.CutRegion;
                     _drawingMode = DrawingMode.Create;
                     break;
 
                 case RegionAction.CreateEraseRegion:
-                    _newRegionType = BelleRo.Globals.RegionType.Erase;
+                    _newRegionType = BelleRo.Globals.RegionType.EraseRegion;
                     _drawingMode = DrawingMode.Create;
                     break;
 
                 case RegionAction.CreateJoinType2Region:
-                    _newRegionType = BelleRo.Globals.RegionType.JoinType2;
+                    _newRegionType = BelleRo.Globals.RegionType.JoinType2Region;
                     _drawingMode = DrawingMode.Create;
                     break;
 
                 case RegionAction.CreateObjectAndBorderRegion:
                 case RegionAction.Find:
-                    _newRegionType = BelleRo.Globals.RegionType.ObjectAndBorder;
+                    _newRegionType = BelleRo.Globals.RegionType.ObjectAndBorderRegion;
                     _drawingMode = DrawingMode.Create;
                     break;
 
@@ -799,7 +799,7 @@ namespace BelleRo.NX.DataVisualizationControls
                 switch (_drawingMode)
                 {
                     case DrawingMode.Create:
-                        if (_newRegionType == BelleRo.Globals.RegionType.AutoRegion)
+                        if (_newRegionType == BelleRo.Globals.RegionType.AutoFind)
                         {
                             if (_handleAutoFindRegion != null)
                             {
@@ -827,25 +827,25 @@ namespace BelleRo.NX.DataVisualizationControls
                                 case BelleRo.Globals.RegionType.Rectangle:
                                     _activeRegion = new RectangleRegion(RegionFill.Enabled, _strokeThickness);
                                     break;
-                                case BelleRo.Globals.RegionType.FreehandLine:
+                                case BelleRo.Globals.RegionType.Freehand:
                                     _activeRegion = new FreehandLineRegion(_strokeThickness);
                                     break;
                                 case BelleRo.Globals.RegionType.Multiline:
                                     _activeRegion = new MultilineRegion(_strokeThickness);
                                     break;
-                                case BelleRo.Globals.RegionType.Cut:
+                                case BelleRo.Globals.RegionType.CutRegion:
                                     _activeRegion = this._CreatePixelSetRegion(PenType.Removal);
                                     break;
-                                case BelleRo.Globals.RegionType.Join:
+                                case BelleRo.Globals.RegionType.JoinRegion:
                                     _activeRegion = this._CreatePixelSetRegion(PenType.Drawing);
                                     break;
-                                case BelleRo.Globals.RegionType.JoinType2:
+                                case BelleRo.Globals.RegionType.JoinType2Region:
                                     _activeRegion = this._CreatePixelSetRegion(PenType.Drawing2);
                                     break;
-                                case BelleRo.Globals.RegionType.Erase:
+                                case BelleRo.Globals.RegionType.EraseRegion:
                                     _activeRegion = this._CreatePixelSetRegion(PenType.Erase);
                                     break;
-                                case BelleRo.Globals.RegionType.ObjectAndBorder:
+                                case BelleRo.Globals.RegionType.ObjectAndBorderRegion:
                                     _activeRegion = this._CreatePixelSetRegion(PenType.ObjectAndBorder);
                                     break;
                                 default:

@@ -55,7 +55,7 @@ namespace SoftMaxPro.ReadersiD5
 
             // Polarization reads are flagged as FP here, before the early returns, so the flag is
             // set even when no filter parameters are touched.
-            if (method.MeasTech == MeasureTech.Polarization)
+            if (method.MeasTech == MeasureTech.FluorescencePolarization)
             {
                 settings.IsFP = true;
             }
@@ -235,7 +235,7 @@ namespace SoftMaxPro.ReadersiD5
             base.SetupMethodNonWavelengthParameters(method);
             // Only plain Polarization reads set a polarization priority; other read modes keep the
             // base result.
-            if (mSettings.ReadMode != ReadMode.Polarization)
+            if (mSettings.ReadMode != ReadMode.FluorescencePolarization)
                 return;
             LmbSensitivitySettings sensitivitySettings = ((SoftMaxPro.Readers.SettingsModel.IMaxlineSettings) mSettings).SensitivitySettings as LmbSensitivitySettings;
             if (sensitivitySettings == null)

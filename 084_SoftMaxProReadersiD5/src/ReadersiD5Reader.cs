@@ -177,7 +177,7 @@ namespace SoftMaxPro.ReadersiD5
                     wavelengthsToCheck = new string[] { parWavelengthSettings.Excitation.ToString(), parWavelengthSettings.Excitation2.ToString(), parWavelengthSettings.Excitation3.ToString(), parWavelengthSettings.Excitation4.ToString() };
                 nrOfWavelengthsToCheck = parWavelengthSettings.NrOfWavelengthPairs;
 
-                if (settings.ReadMode == ReadMode.Polarization)
+                if (settings.ReadMode == ReadMode.FluorescencePolarization)
                     ft = FilterMeasureTech.Polarization;
                 // Checks run in order, so the last matching read mode sets ft; for
                 // non-luminescence reads the default is Fluo.

@@ -36,7 +36,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             // Only the spectrum type is forced here; other read types keep the method's current
             // type unless a setup step below changes it to multi-mode.
             if (mSettings.ReadType == ReadType.Spectrum) {
-                method.MeasType = MeasureTypes.Spectrum;
+                method.MeasType = MeasureTypes.WavelengthScan;
             }
             // Techniques not listed leave the method untouched apart from the spectrum type above.
             switch (mSettings.SelectedMethod)
@@ -51,7 +51,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     mSettings.GetReaderDictionary().AddItem("IsFluorescencePolarization", true);
                     break;
                 case MeasureTech.DualLuminescence:
-                case MeasureTech.Fluorescence:
+                case MeasureTech.FluorescenceIntensityTop:
                 case MeasureTech.AlphaScreen:
                 case MeasureTech.Luminescence:
                 case MeasureTech.TimeResolvedFluorescence:
@@ -60,7 +60,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 case MeasureTech.TimeResolved320:
                 case MeasureTech.Chemiluminescence:
                 case MeasureTech.BaseLuminescence:
-                case MeasureTech.FRET:
+                case MeasureTech.FluorescenceRET:
                 case MeasureTech.TimeResolvedFRET:
                 // HTRF is the same value as TimeResolvedFRET, so it needs no case of its own.
                     SetupNonAbsorbanceProtocol(method, labw, layout);
@@ -76,15 +76,15 @@ namespace SoftMaxPro.ParadigmPlugIn
             // below.
             if (mSettings.PathCheckSettings.IsPathCheckSelected && ((ParadigmMoreSettings)mSettings.MoreSettings).ReadOrder == ProcModes.DoubleM)
             {
-                ((ParadigmMoreSettings)mSettings.MoreSettings).ReadOrder = ProcModes.MatrixScanning;
-                layout.MeasurementDirection = ProcModes.MatrixScanning;
+                ((ParadigmMoreSettings)mSettings.MoreSettings).ReadOrder = ProcModes.MatrixScan;
+                layout.MeasurementDirection = ProcModes.MatrixScan;
             }
             // Labware and layout go to the method before any parameter is written, so the
             // wavelength and kinetic values are set against the current plate.
             UpdateMethodWithPlateAndLayout(method, layout, labw);
             switch (mSettings.ReadType)
             {
-                case ReadType.EndPoint:
+                case ReadType.Endpoint:
                     if (mSettings.IsPathCheckUsed)
                         SetupAbsorbancePathCheckProtocol(method);
                     else
@@ -231,7 +231,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 
             switch (mSettings.ReadType)
             {
-                case ReadType.EndPoint:
+                case ReadType.Endpoint:
                     break;
                 case ReadType.Kinetic:
                     SetupKineticProtocol(method, layout, labw);
@@ -242,7 +242,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 case ReadType.WellScan:
                     SetupWellScanProtocol(method);
                     break;
-                case ReadType.MembraneRead:
+                case ReadType.MembraneScan:
                     SetupMembraneScanProtocol(method);
                     break;
             }
@@ -678,7 +678,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     // An excitation-type spectrum holds excitation fixed (start = end) and sweeps
                     // emission over the start-end range; otherwise emission is fixed and
                     // excitation sweeps.
-                    if (wls.mExcitationEmissionType == ExcitationEmission.Excitation)
+                    if (wls.mExcitationEmissionType == ExcitationEmission.ExcitationSweep)
                     {
                         CheckMinMax(wls.ExcitationValue, twl.StartExcitation);
                         twl.EndExcitation.Value = twl.StartExcitation.Value = wls.ExcitationValue;

@@ -505,7 +505,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         private void button2_Click(object sender, RoutedEventArgs e)
         {
             EnDisableDialog(false);
-            mViewModel.StartUpdate(Apex.Remoting.FWTypes.App, "dnl");
+            mViewModel.StartUpdate(Apex.Remoting.FWTypes.Instrument, "dnl");
             EnDisableDialog(true);
         }
 
@@ -576,7 +576,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     Cursor = Cursors.Wait;
                     mViewModel.OpenCloseDrawer(true);
                     // Both drawers are rebuilt, not just the upper one.
-                    if (mViewModel.UpperDrawerStatus == SoftMaxPro.ReaderInterface.DrawerStatus.Opened) AddCartridges();
+                    if (mViewModel.UpperDrawerStatus == SoftMaxPro.ReaderInterface.DrawerStatus.Open) AddCartridges();
                 }
             }
             catch
@@ -602,7 +602,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     EnDisableDialog(false);
                     Cursor = Cursors.Wait;
                     mViewModel.OpenCloseDrawer(false);
-                    if (mViewModel.LowerDrawerStatus == SoftMaxPro.ReaderInterface.DrawerStatus.Opened) AddCartridges();
+                    if (mViewModel.LowerDrawerStatus == SoftMaxPro.ReaderInterface.DrawerStatus.Open) AddCartridges();
                 }
             }
             catch

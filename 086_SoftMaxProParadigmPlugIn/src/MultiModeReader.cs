@@ -195,7 +195,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 					DirectAccess.Load();
 				// Use shake settings and start shaking
 				DirectAccess.Shaker.Type = ShakeTypes.Double;
-				DirectAccess.Shaker.Intensity = ShakeIntensity.Slow;
+				DirectAccess.Shaker.Intensity = ShakeIntensity.Low;
 				// Uses the longest allowed duration so shaking keeps running until StopShaking is
 				// called.
 				DirectAccess.Shaker.Duration = MaximumShakeDurationInSeconds;

@@ -85,7 +85,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             // Luminescence without the background flag, and AlphaLISA, use the Abs/Fp path, which
             // can also read a second BRET value per well. Note that && binds tighter than ||, so
             // AlphaLISA goes there whatever the flag says.
-            if (mCurrentReaderSettings.SelectedMethod == MeasureTech.LUM &&
+            if (mCurrentReaderSettings.SelectedMethod == MeasureTech.Luminescence &&
                     !((mMethodController.Method as IDetectMethod).MeasType.HasFlag(MeasureTypes.Background)) ||
                 mCurrentReaderSettings.SelectedMethod == MeasureTech.ALPHALISA)
             {
@@ -113,7 +113,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                         for (int row = args.StartRow - 1; row < args.EndRow; row++)
                         {
                             // if data not available for this well continue with the next one
-                            if (mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].getStatus(0, numResult) == WellStatus.Empty)
+                            if (mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].getStatus(0, numResult) == WellStatus.Unused)
                                 continue;
                             isCycleDataAvailable = true;
                             // Jagged arrays are built lazily at the plate's full size, so only the
@@ -145,7 +145,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                         readItemInfo = GetItemOfReading(Resources.Cycle, args.StartCycle, (int)(mMethodController.Method as IDetectMethod).Kinetic.NrCycles.Value);
                     if (mMethodController.Method.ProcessMode != ProcModes.Discrete) //for discrete the temperature is a setting. There is no setting for other modes.
                         mTemperature = (float)mMethodController.Data.CycleDataArray[cycle].Temperature;
-                    var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NoChecksum, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, numResult, readItemInfo);
+                    var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, numResult, readItemInfo);
                     var dr = new DataReadyEventArgs(acquiredData);
                     mDataReady.DataReadyEvent(dr);
                 }
@@ -159,7 +159,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 HandleEndpointAbsfpData(mArgs);
                 return;
             }
-            if (mCurrentReaderSettings.SelectedMethod == MeasureTech.LUM && !((mMethodController.Method as IDetectMethod).MeasType.HasFlag(MeasureTypes.Background)))
+            if (mCurrentReaderSettings.SelectedMethod == MeasureTech.Luminescence && !((mMethodController.Method as IDetectMethod).MeasType.HasFlag(MeasureTypes.Background)))
             {
                 HandleEndpointAbsfpData(mArgs);
                 return;
@@ -177,7 +177,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     for (int row = args.StartRow - 1; row < args.EndRow; row++)
                     {
                         // if data not available for this well continue with the next one
-                        if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, i) == WellStatus.Empty)
+                        if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, i) == WellStatus.Unused)
                             continue;
                         isEndpointDataAvailable = true;
                         if (readData[0] == null)
@@ -200,7 +200,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 var readItemInfo = GetItemOfReading(Resources.Reading, args.EventNr, mMethodController.EventCount - 1);
                 // Endpoint temperature always comes from cycle 0, whatever the process mode.
                 mTemperature = (float)(mMethodController.Data.CycleDataArray[0].Temperature);
-                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NoChecksum, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, i, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, i, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }
@@ -220,7 +220,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     for (int row = args.StartRow - 1; row < args.EndRow; row++)
                     {
                         // if data not available for this well continue with the next one
-                        if (mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].getStatus(0, 0) == WellStatus.Empty)
+                        if (mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].getStatus(0, 0) == WellStatus.Unused)
                             continue;
                         isCycleDataAvailable = true;
                         if (readData[0] == null) //1 type of data - Abs
@@ -234,7 +234,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                             ParadigmDataHandlerHelper.FillReadDataBWithProperValue(dataItem, mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].get(0, 0));
                             // For BRET the first value goes into the B fields and the second, if
                             // present, into the primary fields.
-                            if (mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].getStatus(0, 1) != WellStatus.Empty)//2-at BRET - Fp; but the last point for alphalisa is Fp data
+                            if (mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].getStatus(0, 1) != WellStatus.Unused)//2-at BRET - Fp; but the last point for alphalisa is Fp data
                                 ParadigmDataHandlerHelper.FillReadDataWithProperValue(dataItem, mMethodController.Data.CycleDataArray[cycle].WellArray[row, column].get(0, 1));
                             // Unlike the other paths, TimeB is the only time set per well; Time
                             // comes from the initializer.
@@ -259,7 +259,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     readItemInfo = GetItemOfReading(Resources.Cycle, args.StartCycle, (int)(mMethodController.Method as IDetectMethod).Kinetic.NrCycles.Value);
                 if (mMethodController.Method.ProcessMode != ProcModes.Discrete) //for discrete the temperature is a setting. There is no setting for other modes.
                     mTemperature = (float)mMethodController.Data.CycleDataArray[cycle].Temperature;
-                var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NoChecksum, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, 0, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, 0, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }
@@ -318,7 +318,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     for (int row = args.StartRow - 1; row < args.EndRow; row++)
                     {
                         // if data not available for this well continue with the next one
-                        if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, valueIndex) == WellStatus.Empty)
+                        if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, valueIndex) == WellStatus.Unused)
                             continue;
                         isEndpointDataAvailable = true;
                         if (readData[0] == null) //1 type of data - Abs
@@ -332,7 +332,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                             ParadigmDataHandlerHelper.FillReadDataBWithProperValue(dataItem, mMethodController.Data.CycleDataArray[0].WellArray[row, column].get(0, valueIndex));
                             // The BRET secondary value is always read from index 1, even when path
                             // check moves the primary index.
-                            if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, 1) != WellStatus.Empty)//2-at BRET - Fp; but the last point for alphalisa is Fp data
+                            if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, 1) != WellStatus.Unused)//2-at BRET - Fp; but the last point for alphalisa is Fp data
                                 ParadigmDataHandlerHelper.FillReadDataWithProperValue(dataItem, mMethodController.Data.CycleDataArray[0].WellArray[row, column].get(0, 1));
                             dataItem.TimeB = 0;
                         }
@@ -353,7 +353,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 mTemperature = (float)(mMethodController.Data.CycleDataArray[0].Temperature);
                 // The result index sent is the current wavelength plus the iteration, so path
                 // check sets are numbered in a row from mCurrentWavelength.
-                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NoChecksum, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, mCurrentWavelength + index, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, mCurrentWavelength + index, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }
@@ -363,7 +363,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             // For a single-row spectrum, an empty first well ends processing early, without
             // looking at the other wells.
-            if (args.YPoints == 1 && mMethodController.Data.CycleDataArray[0].WellArray[args.StartRow - 1, args.StartColumn - 1].getStatus(0, 0) == WellStatus.Empty)
+            if (args.YPoints == 1 && mMethodController.Data.CycleDataArray[0].WellArray[args.StartRow - 1, args.StartColumn - 1].getStatus(0, 0) == WellStatus.Unused)
                 return;
 
             // The number of spectrum points is taken from well [0,0]'s Columns, so every well is
@@ -379,7 +379,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     for (int row = args.StartRow - 1; row < args.EndRow; row++)
                     {
                         // if data not available for this well continue with the next one
-                        if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, numResult) == WellStatus.Empty)
+                        if (mMethodController.Data.CycleDataArray[0].WellArray[row, column].getStatus(0, numResult) == WellStatus.Unused)
                             continue;
                         isSpectrumDataAvailable = true;
                         if (readData[0] == null)
@@ -404,7 +404,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 mTemperature = (float)(mMethodController.Data.CycleDataArray[0].Temperature);
                 // For spectrum the point index goes in the cycle slot of the event, and the result
                 // index stays 0.
-                var acquiredData = new ReadAcquiredData(readData, numResult, 0, mTemperature, ChecksumResult.NoChecksum, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, 0, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, numResult, 0, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, 0, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }

@@ -487,7 +487,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
 
             // This is a single synthetic data point at index 0 for the host. It is sent before the
             // read starts.
-            var dataObj = new ReadEventData(wavelengths, 0, 0, 0, ChecksumResult.ChecksumMismatch, SettingsType.Measurement, "");
+            var dataObj = new ReadEventData(wavelengths, 0, 0, 0, ChecksumResult.Fail, SettingsType.Measurement, "");
             var args = new DataReadyEventArgs(dataObj);
 
             mDataReady.DataReadyEvent(args);
@@ -552,7 +552,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
 
         private void mMethodController_MethodPending(object sender, MethodPendingEventArgs args)
         {
-            if (args.Reason == MethodPendingReason.Temperature)
+            if (args.Reason == MethodPendingReason.Tempering)
                 OnTemperatureChanged((double)args.Info);
         }
 

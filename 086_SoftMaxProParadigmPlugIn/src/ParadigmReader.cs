@@ -443,10 +443,10 @@ namespace SoftMaxPro.ParadigmPlugIn
             // not changed.
             switch (copy.MeasTech)
             {
-                case MeasureTech.Fluorescence:
+                case MeasureTech.FluorescenceIntensityTop:
                     if (copy.IsWavelengthScan || (copy.MeasType & MeasureTypes.Kinetic) != MeasureTypes.None)
                     {
-                        copy.MeasType = MeasureTypes.EndPnt;
+                        copy.MeasType = MeasureTypes.Monochromatic;
                         // The first parameter is set to "400" when a scan or kinetic fluorescence
                         // read is turned into an endpoint read.
                         copy.Parameters[0].Value = "400";
@@ -456,11 +456,11 @@ namespace SoftMaxPro.ParadigmPlugIn
                     break;
                 case MeasureTech.Luminescence:
                 case MeasureTech.Absorbance:
-                case MeasureTech.FRET:
-                case MeasureTech.HTRF:
+                case MeasureTech.FluorescenceRET:
+                case MeasureTech.TimeResolvedFRET:
                     if (copy.IsWavelengthScan)
                     {
-                        copy.MeasType = MeasureTypes.EndPnt;
+                        copy.MeasType = MeasureTypes.Monochromatic;
                         // Legal values may be held as strings or as integers, so both forms of 1
                         // are tried; if neither is legal, the value is left alone.
                         if (copy.Parameters[0].LegalValues.Contains("1"))
@@ -477,7 +477,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                         // after, since changing MeasType may reset the parameters.
                         double interval = (double)copy.Parameters[0];
                         double duration = (double)copy.Parameters[1];
-                        copy.MeasType = MeasureTypes.EndPnt;
+                        copy.MeasType = MeasureTypes.Monochromatic;
                         copy.Parameters[0].Value = interval;
                         copy.Parameters[1].Value = duration;
                     }
@@ -495,7 +495,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             IDetectMethod copy = GetMethodForOptimization(readerSettings.DetectMethod, readerSettings.SelectedCartridge);
 
             if(copy.IsWavelengthScan) 
-                copy.MeasType = MeasureTypes.EndPnt;
+                copy.MeasType = MeasureTypes.Monochromatic;
 
             bool fromBottom = readerSettings.SensitivitySettings != null && readerSettings.SensitivitySettings.IsReadFromBottom;
             // Bottom reads on an instrument with a lower Z transport are never offered
@@ -608,7 +608,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 }
                 // Connects only while the port is free; otherwise falls through and reports
                 // Disconnected.
-                if (this.Reader != null && this.Reader.CommDevice != null && this.Reader.CommDevice.State == DeviceStates.Free)
+                if (this.Reader != null && this.Reader.CommDevice != null && this.Reader.CommDevice.State == DeviceStates.Online)
                 {
                     this.Reader.Connect();
                     this.Reader.StatusChanged += new InstrumentStatusChangedHandler(ReaderOnStatusChanged);
@@ -654,7 +654,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 
         private void ReaderOnStatusChanged(InstrumentStatusArgs args)
         {
-            if (args.Status == ConnectionStatus.Disconnected)
+            if (args.Status == ConnectionStatus.Closed)
                 OnReaderWentOffline();
         }
 
@@ -740,8 +740,8 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             // Flash luciferase methods that support endpoint are always copied as endpoint.
             destination.MeasType =
-                (source.MeasTech == MeasureTech.LuciferaseFlash && source.AllTypes.HasFlag(MeasureTypes.EndPnt))
-                ? MeasureTypes.EndPnt : source.MeasType;
+                (source.MeasTech == MeasureTech.LuciferaseFlash && source.AllTypes.HasFlag(MeasureTypes.Monochromatic))
+                ? MeasureTypes.Monochromatic : source.MeasType;
             destination.DateCreated = source.DateCreated;
             destination.DateEdited = source.DateEdited;
             destination.UserCreated = source.UserCreated;

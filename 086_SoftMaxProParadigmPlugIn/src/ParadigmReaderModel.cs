@@ -709,7 +709,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 
             switch (command)
             {
-                case DeviceCommand.Read:
+                case DeviceCommand.StartRead:
                     // The temperature timer is stopped for the whole read.
                     // mCurrentRead_ReadStatusChanged restarts it once the status returns to Idle.
                     _tempTime.Stop();
@@ -825,7 +825,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     // If in injector mode, cannot move plates.
                     if (this.Paradigm.IsInInjectmode(true, this.IsAutomated))
                     {
-                        response.Result = CommandResult.Failure;
+                        response.Result = CommandResult.Failed;
                     }
 
                     else
@@ -863,7 +863,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     this.Paradigm.SetEjectionPosition(!this.Paradigm.IsAutomated);
                     break;
 
-                case DeviceCommand.Shake:
+                case DeviceCommand.StartShake:
                     this.Paradigm.SilentShake();
                     break;
                     
@@ -982,7 +982,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 if (this.Paradigm.IsInInjectmode(true, false))
                 {
                     CommandResponse argsFunc = new CommandResponse();
-                    argsFunc.Result = CommandResult.Failure;
+                    argsFunc.Result = CommandResult.Failed;
                     return argsFunc;
                 }
 
@@ -1027,7 +1027,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 // message.
                 if (this.IsInInjectorMode(true))
                 {
-                    return new CommandResponse() { Result = CommandResult.Failure };
+                    return new CommandResponse() { Result = CommandResult.Failed };
                 }
 
                 try
@@ -1137,7 +1137,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 IInteractionService interactionService = InteractionService.Generate();
 
                 interactionService.NotifyUser(ReadersCommon.Properties.Resources.ErrorSwitchingDiagnosticsMode, Resources.Error);
-                return new CommandResponse() { Result = CommandResult.Failure };
+                return new CommandResponse() { Result = CommandResult.Failed };
             }
         }
 
@@ -1918,7 +1918,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     MessageBox.Show(ex.Message, "Error");
                 }
 
-                return new CommandResponse() { Result = CommandResult.Failure, Response = false };
+                return new CommandResponse() { Result = CommandResult.Failed, Response = false };
             }
         }
 
@@ -2101,7 +2101,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     this.Status = ReaderStatus.Idle;
 
                     //// Return failed command response block.
-                    return new CommandResponse() { Result = CommandResult.Failure };
+                    return new CommandResponse() { Result = CommandResult.Failed };
                 }
             }
             catch (DeviceException ex)
@@ -2118,13 +2118,13 @@ namespace SoftMaxPro.ParadigmPlugIn
                     this.Status = ReaderStatus.Idle;
                 }
 
-                return new CommandResponse() { Result = CommandResult.Failure };
+                return new CommandResponse() { Result = CommandResult.Failed };
             }
             catch (Exception ex)
             {
                 ExceptionLogger.LogException(ex);
                 this.Status = ReaderStatus.Idle;
-                return new CommandResponse() { Result = CommandResult.Failure };
+                return new CommandResponse() { Result = CommandResult.Failed };
             }
 
             // This cast requires that the current settings also implement

@@ -454,8 +454,8 @@ namespace SoftMaxPro.ParadigmPlugIn
               if (ReadType == ReadType.Spectrum)
               {
                   // Spectrum is set as the measure type only when the method supports it.
-                  if ((DetectMethod.AllTypes & MeasureTypes.Spectrum) != 0)
-                      DetectMethod.MeasType = MeasureTypes.Spectrum;
+                  if ((DetectMethod.AllTypes & MeasureTypes.WavelengthScan) != 0)
+                      DetectMethod.MeasType = MeasureTypes.WavelengthScan;
                   foreach (var methodParameter in DetectMethod.Parameters)
                   {
                       // Parameters are matched by substring of the lower-case name, and only the
@@ -478,7 +478,7 @@ namespace SoftMaxPro.ParadigmPlugIn
               else
               {
                   // Any spectrum flag is cleared back to plain absorbance for non-spectrum reads.
-                  if ((DetectMethod.MeasType & MeasureTypes.Spectrum) != 0)
+                  if ((DetectMethod.MeasType & MeasureTypes.WavelengthScan) != 0)
                       DetectMethod.MeasType = MeasureTypes.Absorbance;
                   foreach (MethodParameter methodParameter in DetectMethod.Parameters)
                   {
@@ -933,7 +933,7 @@ namespace SoftMaxPro.ParadigmPlugIn
           if (MoreSettings == null)
               return false;
           var paradigmMoreSettings = MoreSettings as ParadigmMoreSettings;
-          return paradigmMoreSettings != null && paradigmMoreSettings.ReadOrder == Apex.Extensibility.Interfaces.ProcModes.KINETIC;
+          return paradigmMoreSettings != null && paradigmMoreSettings.ReadOrder == Apex.Extensibility.Interfaces.ProcModes.Kinetic;
       }
 
       /// <summary>

@@ -16,7 +16,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             switch(readType)
             {
-                case ReadType.Membrane:
+                case ReadType.MembraneScan:
                     // Only membrane reads get data operations; every other read type gets null,
                     // and callers must handle it.
                     return ReaderDataOperations.Generate(MemabranePlateInfoConverterFactory.Generate(), FileSystemFactory.GetFileSystem());

@@ -24,7 +24,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 		{
 			switch(readType)
 			{
-				case ReadType.Membrane:
+				case ReadType.MembraneScan:
 					// A new control is made on every call, and no instance is shared.
 					return new MembraneZoomWellControl();
 				default:

@@ -56,7 +56,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             // The constant is passed along with both images; its effect is decided inside
             // PerformArithmeticOperation.
-            return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, constant, resultPixels, ImageArithmeticOperationType.Addition, false);
+            return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, constant, resultPixels, ImageArithmeticOperationType.AddImage, false);
         }
     }
 }

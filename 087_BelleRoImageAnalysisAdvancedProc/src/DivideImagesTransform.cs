@@ -62,7 +62,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 sourcePixelsB,
                 c,
                 resultPixels,
-                ImageArithmeticOperationType.Divide,
+                ImageArithmeticOperationType.DivideImage,
                 normalize);
         }
     }

@@ -64,7 +64,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             }
 
             // The constant is 0 because a per-pixel maximum of two images uses no constant.
-            return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, 0, resultPixels, ImageArithmeticOperationType.Maximum, false);
+            return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, 0, resultPixels, ImageArithmeticOperationType.MaxImage, false);
         }
 
         #endregion // Overrides

@@ -64,7 +64,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             }
 
             // The constant is 0 because a per-pixel minimum of two images uses no constant.
-            return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, 0, resultPixels, ImageArithmeticOperationType.Minimum, false);
+            return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, 0, resultPixels, ImageArithmeticOperationType.MinImage, false);
         }
 
         #endregion // Functions

@@ -66,7 +66,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // No second image is passed; the result is each pixel of the source times the
             // constant, written as 16-bit.
             return PixelOperations.PerformArithmeticOperation(sourcePixelsA, null, constantValue, resultPixels, 
-                ImageArithmeticOperationType.MulByConstant, false);
+                ImageArithmeticOperationType.MultiplyConstant, false);
         }
 
         #endregion // Functions

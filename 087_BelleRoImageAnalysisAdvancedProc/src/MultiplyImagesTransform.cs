@@ -68,7 +68,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             // The constant and the normalize flag are both passed on together with the two images.
             return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, constantValue, resultPixels, 
-                ImageArithmeticOperationType.Multiply, normalize);
+                ImageArithmeticOperationType.MultiplyImage, normalize);
         }
 
         #endregion // Functions

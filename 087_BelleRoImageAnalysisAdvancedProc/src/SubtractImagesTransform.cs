@@ -67,7 +67,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
             // A is subtracted by B, so swapping the two sources changes the result.
             return PixelOperations.PerformArithmeticOperation(sourcePixelsA, sourcePixelsB, constantValue, resultPixels, 
-                ImageArithmeticOperationType.Subtract, false);
+                ImageArithmeticOperationType.SubtractImage, false);
         }
 
         #endregion // Functions

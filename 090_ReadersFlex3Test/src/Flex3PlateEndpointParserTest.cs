@@ -151,7 +151,7 @@ namespace ReadersFlex3_Test
       int startColumn = 3;
       int endColumn = 6;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.ParseError));
+      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -162,7 +162,7 @@ namespace ReadersFlex3_Test
       int startColumn = 3;
       int endColumn = 6;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.ParseError));
+      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -172,7 +172,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.ParseError));
+      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -184,7 +184,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.ParseError));
+      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -195,7 +195,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.Invalid));
+      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.Fail));
     }
 
     [Test]
@@ -207,7 +207,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.Valid));
+      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.Pass));
     }
   }
 }

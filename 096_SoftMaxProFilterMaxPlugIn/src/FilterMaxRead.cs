@@ -344,7 +344,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     mSettings.GetReaderDictionary().AddItem("IsFluorescencePolarization", true);
                     break;
                 case MeasureTech.Luminescence:
-                case MeasureTech.Fluorescence:
+                case MeasureTech.FluorescenceIntensityTop:
                 case MeasureTech.TimeResolvedFluorescence:
                 case MeasureTech.TimeResolvedFluorescenceFluorescein:
                 case MeasureTech.TimeResolvedFluorescenceTerbium:
@@ -366,7 +366,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
             switch (mSettings.ReadType )
             {
-                case ReadType.EndPoint:
+                case ReadType.Endpoint:
                     SetupAbsorbanceEndPointProtocol(method);
                     break;
                 case ReadType.Kinetic:
@@ -388,7 +388,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
             //if auto reference is selected then do A-R else only A
             if (absorbSettings.IsWavelengthMinusRef)
-                method.MeasType = MeasureTypes.Normal;
+                method.MeasType = MeasureTypes.Monochromatic;
 
             foreach (MethodParameter el in method.Parameters)
             {
@@ -413,7 +413,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
             switch (mSettings.ReadType)
             {
-                case ReadType.EndPoint:
+                case ReadType.Endpoint:
                     break;
                 case ReadType.Kinetic:
                     SetupKineticProtocol(method);
@@ -522,7 +522,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                                                       GenerateSingleWavelengthData("900", new ReadData {Value = wavelength900}),
                                                       GenerateSingleWavelengthData("998", new ReadData {Value = wavelength998})
                                                   };
-            ReadEventData eventData = new ReadEventData (data, 0, 0d, 0, ChecksumResult.Success, SettingsType.Normal, string.Empty);
+            ReadEventData eventData = new ReadEventData (data, 0, 0d, 0, ChecksumResult.Pass, SettingsType.Plate, string.Empty);
             DataReadyEventArgs args = new DataReadyEventArgs(eventData);
             mDataReady.DataReadyEvent(args);
         }
@@ -558,7 +558,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         private void mMethodController_MethodPending(object sender, MethodPendingEventArgs args)
         {
-            if (args.Reason == MethodPendingReason.Temperature)
+            if (args.Reason == MethodPendingReason.Tempering)
                 OnTemperatureChanged((double) args.Info);
         }
 
@@ -657,7 +657,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
         [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
         private bool AreWavelengthsDone()
         {
-            if (mSettings.ReadMode == ReadMode.WavelengthScan)
+            if (mSettings.ReadMode == ReadMode.WLScan)
             {
                 // For a wavelength-scan read that is not a spectrum, each wavelength runs as its
                 // own method: the current controller is released, the index advances, and a fresh

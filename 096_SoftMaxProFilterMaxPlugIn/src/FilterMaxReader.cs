@@ -210,7 +210,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         public bool IsFluorescenceIntensityBottomSupported()
         {
-            return ((FilterMax.GetSupportedTechniques(true) & Apex.Extensibility.Interfaces.MeasureTech.FluorescenceBottom) == Apex.Extensibility.Interfaces.MeasureTech.FluorescenceBottom);
+            return ((FilterMax.GetSupportedTechniques(true) & Apex.Extensibility.Interfaces.MeasureTech.FluorescenceIntensityBottom) == Apex.Extensibility.Interfaces.MeasureTech.FluorescenceIntensityBottom);
         }
     
         public MeasureTech[] GetAllTechniques()
@@ -259,8 +259,8 @@ namespace SoftMaxPro.FilterMaxPlugIn
             var detectMethod = readerSettings.SelectedMethod;
             // The cast assumes every settings object that selects Fluorescence implements
             // IMaxlineSettings.
-            if (detectMethod ==  MeasureTech.Fluorescence && ((IMaxlineSettings)readerSettings).SensitivitySettings.IsReadFromBottom)
-               detectMethod = MeasureTech.FluorescenceBottom;
+            if (detectMethod ==  MeasureTech.FluorescenceIntensityTop && ((IMaxlineSettings)readerSettings).SensitivitySettings.IsReadFromBottom)
+               detectMethod = MeasureTech.FluorescenceIntensityBottom;
             
             return CreateDetectionMethod(detectMethod);
         }
@@ -328,7 +328,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             switch (ooptMethod.MeasTech)
             {
                 case MeasureTech.Trf:
-                case MeasureTech.MsForTrf:
+                case MeasureTech.TimeResolvedFluorescence:
                     // For cuvette use, TRF is returned unchanged. For microplates, it is converted
                     // to Fluorescence when matching filters exist; otherwise the copy is kept.
                     if (!microplate)
@@ -341,10 +341,10 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
                 // Polarization is replaced by Fluorescence, keeping the first two parameter
                 // values, which assumes both methods use the same parameter order.
-                case MeasureTech.Polarization:
+                case MeasureTech.FluorescencePolarization:
                     string emission = ooptMethod.Parameters[0].Value.ToString();
                     string integration = ooptMethod.Parameters[1].Value.ToString();
-                    ooptMethod = FilterMax.GetDetectMethod(MeasureTech.Fluorescence);
+                    ooptMethod = FilterMax.GetDetectMethod(MeasureTech.FluorescenceIntensityTop);
                     ooptMethod.Parameters[0].Value = emission;
                     ooptMethod.Parameters[1].Value = integration;
                     break;
@@ -353,7 +353,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     if (ooptMethod.IsWavelengthScan)
                     {
                         {
-                            ooptMethod.MeasType = MeasureTypes.Normal;
+                            ooptMethod.MeasType = MeasureTypes.Monochromatic;
                             ooptMethod.Parameters[0].Value = "400";
                         }
                     }
@@ -365,10 +365,10 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     // Dual wavelength becomes single: the first wavelength is read before MeasType
                     // changes and written back afterwards, because changing MeasType may reset the
                     // parameters.
-                    if ((ooptMethod.MeasType & MeasureTypes.DualWavelength) == MeasureTypes.DualWavelength)
+                    if ((ooptMethod.MeasType & MeasureTypes.Bichromatic) == MeasureTypes.Bichromatic)
                     {
                         var meas = ooptMethod.Parameters[0].Value.ToString();
-                        ooptMethod.MeasType = MeasureTypes.Normal;
+                        ooptMethod.MeasType = MeasureTypes.Monochromatic;
                         ooptMethod.Parameters[0].Value = meas;
                     }
                     break;
@@ -376,7 +376,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 case MeasureTech.Luminescence:
                     if (ooptMethod.IsWavelengthScan)
                     {
-                        ooptMethod.MeasType = MeasureTypes.Normal;
+                        ooptMethod.MeasType = MeasureTypes.Monochromatic;
                         ooptMethod.Parameters[0].Value = "1";
                     }
                     break;
@@ -402,7 +402,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             string integration = ooptMethod.Parameters[1].Value.ToString();
             var detectMethodOrg = ooptMethod;
 
-            ooptMethod = FilterMax.GetDetectMethod(MeasureTech.Fluorescence);
+            ooptMethod = FilterMax.GetDetectMethod(MeasureTech.FluorescenceIntensityTop);
             if (ooptMethod == null)
             {
                 detectMethod = detectMethodOrg;
@@ -493,9 +493,9 @@ namespace SoftMaxPro.FilterMaxPlugIn
             var methodMicroPlate = GetMethodForOptimization(readerSettings.DetectMethod, true);
             var methodCuvet = GetMethodForOptimization(readerSettings.DetectMethod, false);
             if (methodMicroPlate.IsWavelengthScan)
-                methodMicroPlate.MeasType = MeasureTypes.Normal;
+                methodMicroPlate.MeasType = MeasureTypes.Monochromatic;
             if (methodCuvet.IsWavelengthScan)
-                methodCuvet.MeasType = MeasureTypes.Normal;
+                methodCuvet.MeasType = MeasureTypes.Monochromatic;
 
             return DoesMethodSupportReadHeightOptimization(methodCuvet,
                                                            readerSettings.SensitivitySettings != null &&
@@ -527,13 +527,13 @@ namespace SoftMaxPro.FilterMaxPlugIn
             if (pdmSettings == null)
                 return false;
 
-            if (pdmSettings.SelectedMethod == MeasureTech.Fluorescence &&
+            if (pdmSettings.SelectedMethod == MeasureTech.FluorescenceIntensityTop &&
                 ((IMaxlineSettings)pdmSettings).SensitivitySettings != null &&
                 ((IMaxlineSettings)pdmSettings).SensitivitySettings.IsReadFromBottom)
             {
                  // Bottom-read fluorescence is checked as FluorescenceBottom; the readFromBottom
                  // argument is always true here.
-                 return FilterMax.CanOptimizeReadHeight(MeasureTech.FluorescenceBottom, new List<IDetectMethod> { method }, 
+                 return FilterMax.CanOptimizeReadHeight(MeasureTech.FluorescenceIntensityBottom, new List<IDetectMethod> { method }, 
                                 ((IMaxlineSettings)pdmSettings).SensitivitySettings != null && ((IMaxlineSettings)pdmSettings).SensitivitySettings.IsReadFromBottom);                                                                              
             }
                         
@@ -929,7 +929,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
                 //only continue if the instrument object has been instantiated
                 if (FilterMax != null && FilterMax.CommDevice != null &&
-                    FilterMax.CommDevice.State == DeviceStates.Idle)
+                    FilterMax.CommDevice.State == DeviceStates.Online)
                 {
                     // Connect and the update check run under a lock on this object, so two
                     // Initialize calls cannot connect and update at the same time.
@@ -939,7 +939,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                         ReaderStatus status = CheckUpdateFwPic(communicationName, version);
                         // PathCheck is adjusted only when the update check returned OK, because
                         // after cancel or failure the reader is disconnected.
-                        if (status == ReaderStatus.OK)
+                        if (status == ReaderStatus.Ok)
                             CheckPathcheck(version);
                         return status;
                     }    
@@ -963,7 +963,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             }
 
             // Also reached when the reader could not be created or the port was not Idle.
-            return ReaderStatus.Failure;
+            return ReaderStatus.Failed;
         }
 
         public FilterCarrier GetExcitationFilters()
@@ -1158,7 +1158,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
         {
             // Updates run only when the port is Idle or Locked; in any other state the call
             // silently does nothing.
-            if (FilterMax.CommDevice.State != DeviceStates.Idle && FilterMax.CommDevice.State != DeviceStates.Locked)
+            if (FilterMax.CommDevice.State != DeviceStates.Online && FilterMax.CommDevice.State != DeviceStates.Online)
                 return;
 
             //if file does not exist, return
@@ -1240,16 +1240,16 @@ namespace SoftMaxPro.FilterMaxPlugIn
         {
             // Connect must have succeeded before the versions in Config can be compared.
             if (!FilterMax.Connected)
-                return ReaderStatus.Failure;
+                return ReaderStatus.Failed;
 
             // Automated runs never prompt for or perform updates.
-            if (IsAutomated) return ReaderStatus.OK;
+            if (IsAutomated) return ReaderStatus.Ok;
 
             // Fills the minimum versions and file paths from the updater XML. An empty minimum
             // firmware version means no package applies, and then PIC and EEPROM are not checked
             // either.
             AddVersionInfo();
-            if (string.IsNullOrEmpty(_mMinFw)) return ReaderStatus.OK; // no upgrade file present
+            if (string.IsNullOrEmpty(_mMinFw)) return ReaderStatus.Ok; // no upgrade file present
 
             // CompareFWVersions is expected to return true when the installed version is older
             // than the required one.
@@ -1262,7 +1262,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             if (!needFwUpdate && !needPicUpdate && !needEepromUpdate)
             {
                 Trace.WriteLine("No instrument update needed. Firmware and PIC up to date.");
-                return ReaderStatus.OK; // nothing to do
+                return ReaderStatus.Ok; // nothing to do
             }
             string instrumentNeedsUpdate = "";
             if (needFwUpdate)
@@ -1285,7 +1285,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             {
                 SmpLogger.Trace(TraceEventId.InstrumentError, "[Instrument] User canceled upgrading Firmware or PIC", "");
                 FilterMax.Disconnect();
-                return ReaderStatus.Failure;
+                return ReaderStatus.Failed;
             }
 
 
@@ -1296,7 +1296,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 {
                     SmpLogger.Trace(TraceEventId.InstrumentInitialize, "[Instrument] FilterMax needs new Firmware.",
                                                 string.Format("Current: {0}, new: {1}", Config.FWVersion, _mMinFw));
-                    StartUpdate(FWTypes.Default, _mFileFw, 25000, true);
+                    StartUpdate(FWTypes.Instrument, _mFileFw, 25000, true);
                     // Each update restarts the instrument, so the reader is rebuilt and
                     // reconnected before the next step uses it.
                     GetReaderAfterUpdate(communicationName, version);
@@ -1306,7 +1306,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 {
                     SmpLogger.Trace(TraceEventId.InstrumentInitialize, "[Instrument] FilterMax needs new PIC.",
                                                 string.Format("Current: {0}, new: {1}", Config.PICVersion, _mMinPic));
-                    StartUpdate(FWTypes.Processor, _mFilePic, 20000, true);
+                    StartUpdate(FWTypes.PIC, _mFilePic, 20000, true);
                     // Config.PICVersion used in the trace above still comes from the reader before
                     // the firmware update was rebuilt.
                     GetReaderAfterUpdate(communicationName, version);
@@ -1317,7 +1317,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 ExceptionLogger.LogException(exc);
                 MessageBox.Show(exc.Message, "Error");
                 FilterMax.Disconnect();
-                return ReaderStatus.Failure;
+                return ReaderStatus.Failed;
             }
 
             //update EEPROM Data
@@ -1340,7 +1340,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 }
             }
 
-            return ReaderStatus.OK;
+            return ReaderStatus.Ok;
         }
 
         private bool CheckIfEEPROMUpdateNeeded()

@@ -47,8 +47,8 @@ namespace SoftMaxPro.FilterMaxPlugIn
             _mInternalReaderCommandsList = new InternalReaderCommandsList();
 
         private bool _mIsSimulated;
-        private DrawerStatus _mUpperDrawerStatus = DrawerStatus.ExcitationDrawerClosed;
-        private DrawerStatus _mLowerDrawerStatus = DrawerStatus.ExcitationDrawerClosed;
+        private DrawerStatus _mUpperDrawerStatus = DrawerStatus.Closed;
+        private DrawerStatus _mLowerDrawerStatus = DrawerStatus.Closed;
         private IFilterMaxReader _mFilterMax;
         private IFilterMaxRead _mCurrentRead;
         private ReaderStatus _mStatus = ReaderStatus.Reading;
@@ -69,7 +69,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
 
             // _mAutomated is always false at this point. Automation is switched later through
-            // DeviceCommand.SetAutomationMode.
+            // DeviceCommand.SetIsInAutomationMode.
             _mFilterMax = new FilterMaxReader(_mAutomated);
             CreateInternalCommandsList();
             _tempTime.Tick += TempTimeTick;
@@ -153,8 +153,8 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 // the current status is kept.
                 Status = (_mIsSimulated
                                 ? ReaderStatus.Ready
-                                : (String.IsNullOrEmpty(_mCommunicationPort) || _mCommunicationPort == ReaderStatus.OffLine.ToString()
-                                    ? ReaderStatus.OffLine
+                                : (String.IsNullOrEmpty(_mCommunicationPort) || _mCommunicationPort == ReaderStatus.Offline.ToString()
+                                    ? ReaderStatus.Offline
                                     : Status));
             }
         }
@@ -205,7 +205,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 _mFilterMax.Uninitialize();
 
             UnsubscribeKeyboardEvents();
-            Status = ReaderStatus.OffLine;
+            Status = ReaderStatus.Offline;
             // Returns the last port passed to Initialize, even though the status is now OffLine.
             return _mCommunicationPort;
         }
@@ -267,7 +267,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
               
                 // Going OffLine first means listeners see the transition and all commands are
                 // disabled while the new reader connects.
-                Status = ReaderStatus.OffLine;
+                Status = ReaderStatus.Offline;
                 // A fresh reader is created on every Initialize. The command list is rebuilt
                 // afterwards because the incubator button depends on whether the new reader
                 // reports temperature control.
@@ -382,16 +382,16 @@ namespace SoftMaxPro.FilterMaxPlugIn
         public override CommandResponse ExecuteCommand(DeviceCommand command, object parameters)
         {
             // Without a reader, every command except ForceOnLine is answered with DeviceError.
-            if (command != DeviceCommand.ForceOnLine && _mFilterMax == null)
+            if (command != DeviceCommand.GoOffline && _mFilterMax == null)
             {
                 CommandResponse response = new CommandResponse();
-                response.Result = CommandResult.DeviceError;
+                response.Result = CommandResult.Error;
                 return response;
             }
 
             var oldStatus = Status;
             CommandResponse temp;
-            CommandResponse tReturnValue = new CommandResponse() { Result = CommandResult.OK };
+            CommandResponse tReturnValue = new CommandResponse() { Result = CommandResult.Success };
             switch (command)
             {
                 case DeviceCommand.StartRead:
@@ -403,13 +403,13 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 case DeviceCommand.StopRead:
                     StopRead();   
                     break;
-                case DeviceCommand.ForceOnLine:
+                case DeviceCommand.GoOffline:
                     // Despite its name, this drops a live, non-simulated reader to OffLine. It
                     // then re-initializes it with the Offline resource text as the port name and
                     // reloads the filter sliders.
-                    if (Status != ReaderStatus.OffLine && !IsSimulated)
+                    if (Status != ReaderStatus.Offline && !IsSimulated)
                     {
-                        Status = ReaderStatus.OffLine;
+                        Status = ReaderStatus.Offline;
                         _mFilterMax.Initialize(Properties.Resources.Offline, GetVersion());
                         CreateInternalCommandsList();
                         _mFilterMax.LoadFilterSliders();
@@ -466,7 +466,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                         Status = ReaderStatus.Moving;
                         // Decides the direction from the plate carrier's home position on the
                         // device, not from a cached flag.
-                        if (DrawerStatus == DrawerStatus.ExcitationDrawerOpen)
+                        if (DrawerStatus == DrawerStatus.Open)
                         {
                             _mFilterMax.CloseDrawer();
                         }
@@ -488,7 +488,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     // before the command.
                     _tempTime.Start();
                     break;
-                case DeviceCommand.GetInternalCommandsList:
+                case DeviceCommand.GetCommandsList:
                     tReturnValue.Response = _mInternalReaderCommandsList;
                     break;
                 case DeviceCommand.GetTemperature:
@@ -510,7 +510,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     {
                         temp = new CommandResponse();
                         temp.Response = false;
-                        temp.Result = CommandResult.DeviceError;
+                        temp.Result = CommandResult.Error;
                         return temp;
                     }
                     break;
@@ -518,7 +518,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     // Nothing is sent to the device. The command returns OK with a false response.
                     tReturnValue.Response = false;
                     return tReturnValue;
-                case DeviceCommand.SetAutomationMode:
+                case DeviceCommand.SetIsInAutomationMode:
                     // parameters must be a boxed bool, or the cast throws.
                     _mAutomated = (bool)parameters;
                     _mFilterMax.IsAutomated = (bool)parameters;
@@ -529,7 +529,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     // Abort is never carried out here; it always reports DeviceError.
                     temp = new CommandResponse();
                     temp.Response = false;
-                    temp.Result = CommandResult.DeviceError;
+                    temp.Result = CommandResult.Error;
                     return temp;
             }
 
@@ -585,7 +585,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 _readerIsBusyButDontShowTheStateOnToolbarButtons = false;
                 _tempTime.Start();
             }
-            return new CommandResponse { Result = CommandResult.OK };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         private CommandResponse InstrumentInfo(object parameters)
@@ -597,7 +597,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             {
                 try
                 {
-                    Status = ReaderStatus.InTransition;
+                    Status = ReaderStatus.Busy;
                     if (!IsSimulated)
                     {
                         // Sliders are refreshed before the view model is built so that it sees the
@@ -623,7 +623,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     Status = ReaderStatus.Ready;
                 }
             }
-            return new CommandResponse { Result = CommandResult.OK };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         public CommandResponse OpenOrCloseDrawer(object parameters)
@@ -635,15 +635,15 @@ namespace SoftMaxPro.FilterMaxPlugIn
         {
             // Slider state is tracked only in memory, starts as closed, and flips on each call. It
             // is not read back from the device.
-            if (_mUpperDrawerStatus == DrawerStatus.ExcitationDrawerClosed)
+            if (_mUpperDrawerStatus == DrawerStatus.Closed)
             {
                 _mFilterMax.EjectExcitationFilters();
-                UpperDrawerStatus = DrawerStatus.ExcitationDrawerOpen;
+                UpperDrawerStatus = DrawerStatus.Open;
             }
             else
             {
                 _mFilterMax.LoadExcitationFilters();
-                UpperDrawerStatus = DrawerStatus.ExcitationDrawerClosed;
+                UpperDrawerStatus = DrawerStatus.Closed;
             }
             return new CommandResponse { Response = _mUpperDrawerStatus };
         }
@@ -651,16 +651,16 @@ namespace SoftMaxPro.FilterMaxPlugIn
         public CommandResponse OpenOrCloseEmissionSlider(object parameters)
         {
 
-            if (_mLowerDrawerStatus == DrawerStatus.ExcitationDrawerClosed)
+            if (_mLowerDrawerStatus == DrawerStatus.Closed)
             {
                 _mFilterMax.EjectEmissionFilters();
-                LowerDrawerStatus = DrawerStatus.ExcitationDrawerOpen;
+                LowerDrawerStatus = DrawerStatus.Open;
             }
             else
             {
 
                 _mFilterMax.LoadEmissionFilters();
-                LowerDrawerStatus = DrawerStatus.ExcitationDrawerClosed;
+                LowerDrawerStatus = DrawerStatus.Closed;
             }
             return new CommandResponse { Response = _mLowerDrawerStatus };
         }
@@ -674,7 +674,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
         protected CommandResponse OpenInstrumentSettings(object parameters)
         {
             FilterMax.ShowSettingsDialog();
-            return new CommandResponse { Result = CommandResult.OK };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         protected virtual void CreateInternalCommandsList()
@@ -683,7 +683,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
             const string setInstrumentCommandId = "OpenSettings";
             const string setInstrumentCommandLabel = "Instrument";
-            const ButtonSize setInstrumentSize = ButtonSize.SmallButton;
+            const ButtonSize setInstrumentSize = ButtonSize.Small;
             InternalReaderCommand command;
             // Hidden settings button. The keyboard handlers show it only while Ctrl, Alt and Shift
             // are held, matched through its Shortcut value.
@@ -692,7 +692,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             command.IsVisible = false;
             _mInternalReaderCommandsList.AddInternalCommand(command);
 
-            var separator = new InternalReaderSeparator("Separator1") { CommandPosition = 0, Group = CommandGroup.Drawer };
+            var separator = new InternalReaderSeparator("Separator1") { CommandPosition = 0, Group = CommandGroup.Instrument };
             _mInternalReaderCommandsList.AddInternalCommand(separator);
 
             // The incubator button exists only if temperature control was reported when the list
@@ -701,34 +701,34 @@ namespace SoftMaxPro.FilterMaxPlugIn
             {
                 const string incubator = "Incubator";
                 string incubatorLabel = ReadersCommon.Properties.Resources.Incubator;
-                const ButtonSize incubatorSize = ButtonSize.LargeButton;
+                const ButtonSize incubatorSize = ButtonSize.Large;
 
                 executor = new CommandExecutor
                 {
                     Execute = TemperatureControl,
                 };
                 command = CreateNewReaderCommand(incubator, incubatorLabel, incubatorSize, executor, null, null, (int)DrawerPosition.Left, 90, "/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png", "/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png");
-                command.Group = CommandGroup.Drawer;
+                command.Group = CommandGroup.Instrument;
                 command.ToolTip = new CommandToolTip(ReadersCommon.Properties.Resources.Incubator, ReadersCommon.Properties.Resources.IncubatorToolTipContent);
                 _mInternalReaderCommandsList.AddInternalCommand(command);
             }
 
             const string openCloseCommandId = "InternalDrawer";
             string openClosecommandLabel = Properties.Resources.DrawerOpen;
-            const ButtonSize openCloseSize = ButtonSize.LargeButton;
+            const ButtonSize openCloseSize = ButtonSize.Large;
 
             executor = new CommandExecutor
             {
                 Execute = OpenOrCloseDrawer,
             };
             command = CreateNewReaderCommand(openCloseCommandId, openClosecommandLabel, openCloseSize, executor, null, null, (int)DrawerPosition.Left, 90, "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png", "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png");
-            command.Group = CommandGroup.Drawer;
+            command.Group = CommandGroup.Instrument;
             command.ToolTip = new CommandToolTip(ReadersCommon.Properties.Resources.DrawerOpen, ReadersCommon.Properties.Resources.OpenCloseDrawerToolTipContent);
             _mInternalReaderCommandsList.AddInternalCommand(command);
 
             const string instrumentInfoCommandId = "Info";
             string instrumentInfoCommandLabel = Properties.Resources.InstrumentInfo;
-            const ButtonSize instrumentInfoSize = ButtonSize.SmallButton;
+            const ButtonSize instrumentInfoSize = ButtonSize.Small;
 
             executor = new CommandExecutor
             {
@@ -767,7 +767,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             {
                 case ReaderStatus.Ready:
                 case ReaderStatus.Reading:
-                case ReaderStatus.InTransition:
+                case ReaderStatus.Busy:
                 case ReaderStatus.Moving:
                     return new Uri(@"/SoftMaxPro.FilterMaxPlugIn;component/Resources/FilterMax_on.png", UriKind.RelativeOrAbsolute);
             }
@@ -937,7 +937,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 if(!IsAutomated)
                     MessageBox.Show(e.Message, "Error");
             }
-            return new CommandResponse() { Result = CommandResult.DeviceError };
+            return new CommandResponse() { Result = CommandResult.Error };
         }
 
         public string Cartridge { get; set; }
@@ -983,7 +983,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
         public override DrawerStatus DrawerStatus
         {
             // Always queries the device; the setter ignores assignments.
-            get { return FilterMax.IsPlateCarrierInHomePosition() ? DrawerStatus.ExcitationDrawerClosed : DrawerStatus.ExcitationDrawerOpen;}
+            get { return FilterMax.IsPlateCarrierInHomePosition() ? DrawerStatus.Closed : DrawerStatus.Open;}
             protected set { }
         }
 
@@ -1048,7 +1048,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 if (!_mCurrentRead.StartRead(null))
                 {
                     Status = ReaderStatus.Ready;
-                    return (new CommandResponse { Result = CommandResult.DeviceError });
+                    return (new CommandResponse { Result = CommandResult.Error });
                 }
             }
             catch (Exception e)
@@ -1061,12 +1061,12 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     test.NotifyUser(e.Message, ResourceReader.Resources.Text.GetText("Error"));
                 }
                 Status = ReaderStatus.Ready;
-                return (new CommandResponse { Result = CommandResult.DeviceError });
+                return (new CommandResponse { Result = CommandResult.Error });
             }
             // The read-started event is raised only after a successful start.
             var args = ReadHelper.GetStartReadEventArgs(MCurrentReaderSettings, _mCurrentRead, _mFilterMax);
             OnReaderStarted(args);
-            return(new CommandResponse { Result = CommandResult.OK });
+            return(new CommandResponse { Result = CommandResult.Success });
         }
 
         private void MCurrentReadTemperatureChanged(object sender, TemperatureChangedEventArgs e)
@@ -1088,7 +1088,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 if (message =="FT_IO_ERROR" || message.StartsWith("Device is not controlled"))
                 {
                     message = ResourceReader.Resources.Text.GetText("InstrumentNotFound");
-                    Status = ReaderStatus.OffLine;
+                    Status = ReaderStatus.Offline;
                 }
                 if(!IsAutomated)
                     MessageBox.Show(message, "SoftMax Pro", MessageBoxButton.OK, MessageBoxImage.Hand);
@@ -1109,7 +1109,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     Status = ReaderStatus.Moving;
                     break;
                 case ReadStatus.Reading:
-                    Status = ReaderStatus.InTransition;
+                    Status = ReaderStatus.Busy;
                     break;
                 // Any status not listed counts as completion: Moving, then the completed event,
                 // then Ready.

@@ -90,27 +90,27 @@ namespace SoftMaxPro.FilterMaxPlugIn
             {
                 switch (this.SelectedMethod)
                 {
-                    case MeasureTech.Collimated:
+                    case MeasureTech.Absorbance:
                         this.WavelengthSettings = new Settings.FilterMaxAbsorbanceWavelengthSettings();
                         break;
-                    case MeasureTech.ALPHA:
-                    case MeasureTech.TIER:
-                    case MeasureTech.FRET_FI:
-                    case MeasureTech.ALPHAIMBA:
-                    case MeasureTech.QUENCH:
-                    case MeasureTech.FI:
-                    case MeasureTech.FIBI:
-                    case MeasureTech.FIP:
-                    case MeasureTech.BET:
-                    case MeasureTech.QUENCH_LUM:
-                    case MeasureTech.TRF:
-                    case MeasureTech.ALPHASCREEN:
-                    case MeasureTech.TIER_FI:
+                    case MeasureTech.AlphaScreen:
+                    case MeasureTech.TimeResolvedFluorescenceDual:
+                    case MeasureTech.FluorescenceRET:
+                    case MeasureTech.ALPHALISA:
+                    case MeasureTech.FluorescenceIntensityDual:
+                    case MeasureTech.FluorescenceIntensity:
+                    case MeasureTech.FluorescenceIntensityBottom:
+                    case MeasureTech.FluorescencePolarization:
+                    case MeasureTech.BioLuminescenceRET:
+                    case MeasureTech.LuminescenceDual:
+                    case MeasureTech.TimeResolvedFluorescence:
+                    case MeasureTech.AlphaScreenCounts:
+                    case MeasureTech.TimeResolvedFRET:
                         this.WavelengthSettings = new Settings.FilterMaxWavelengthSettings();
                         ((Settings.FilterMaxWavelengthSettings)this.WavelengthSettings).ReadModeTitle = Text.GetText(this.SelectedMethod.ToString() + "Short");
-                        if (this.DetectMethod == null || this.DetectMethod.MeasTech == MeasureTech.ALPHA
-                            || (this.DetectMethod.MeasTech != MeasureTech.TIER_FI
-                            && this.DetectMethod.MeasTech != MeasureTech.ALPHAIMBA))
+                        if (this.DetectMethod == null || this.DetectMethod.MeasTech == MeasureTech.AlphaScreen
+                            || (this.DetectMethod.MeasTech != MeasureTech.TimeResolvedFRET
+                            && this.DetectMethod.MeasTech != MeasureTech.ALPHALISA))
                             ((Settings.FilterMaxWavelengthSettings)this.WavelengthSettings).Emission2 = -1;
                         break;
                     default:
@@ -119,7 +119,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 }
                 CheckWavelengthsCompatible(WavelengthSettings);
 
-                if (ReadType == ReadType.BottomRead)
+                if (ReadType == ReadType.Bottom)
                 {
                     var absSettings = mWavelengthSettings as ParadigmAbsorbanceWavelengthSettings;
                     if (absSettings != null)
@@ -198,11 +198,11 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         private bool CheckNonAbsorbanceWavelenghtsCompatible(Settings.FilterMaxWavelengthSettings wavelengthSettings)
         {
-            if (this.DetectMethod == null || DetectMethod.MeasTech == MeasureTech.Collimated)
+            if (this.DetectMethod == null || DetectMethod.MeasTech == MeasureTech.Absorbance)
                 return false;
 
-            if (DetectMethod.MeasTech == MeasureTech.ALPHAIMBA ||
-                DetectMethod.MeasTech == MeasureTech.ALPHA)
+            if (DetectMethod.MeasTech == MeasureTech.ALPHALISA ||
+                DetectMethod.MeasTech == MeasureTech.AlphaScreen)
                 wavelengthSettings.ExFilterSlide = 0;
             bool res = true;
             foreach (MethodParameter methodParameter in _mDetectMethod.Parameters)
@@ -252,7 +252,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     }
                 }
             }
-            if (this.SelectedMethod == MeasureTech.FIP)
+            if (this.SelectedMethod == MeasureTech.FluorescencePolarization)
                 wavelengthSettings.IsFP = true;
             return res;
         }
@@ -273,7 +273,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 parameterSuite.AddParameter(this.mPlate.ParameterSummary);
             parameterSuite.AddParameter(this.ReadAreaSettings.ParameterSummary);
 
-            if (this.PathCheckSettings != null && this.ReadType == ReadType.TopRead && ReadMode == ReadMode.Kinetic)
+            if (this.PathCheckSettings != null && this.ReadType == ReadType.Top && ReadMode == ReadMode.Kinetic)
             {
                 if (this.PathCheckSettings.ParameterSummary != null)
                     parameterSuite.AddParameter(this.PathCheckSettings.ParameterSummary);
@@ -325,7 +325,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     else
                     {
                         emWavelengthList.Add(wlSettings.Emission);
-                        if (SelectedMethod == MeasureTech.ALPHAIMBA)
+                        if (SelectedMethod == MeasureTech.ALPHALISA)
                             emWavelengthList.Add(wlSettings.Emission2);
                     }
                 }
@@ -336,22 +336,22 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 {
                     plateOrCuvetteDataAccess.SetProperty("!ExFixedOn", true);
 
-                    if (!((SelectedMethod != MeasureTech.FI) &&
-                         (SelectedMethod != MeasureTech.FIBI) && (SelectedMethod != MeasureTech.QUENCH) &&
-                         (SelectedMethod != MeasureTech.BET) &&
-                         (SelectedMethod != MeasureTech.TIER_FI) && (SelectedMethod != MeasureTech.QUENCH_LUM))
-                        || SelectedMethod == MeasureTech.TRF)
+                    if (!((SelectedMethod != MeasureTech.FluorescenceIntensity) &&
+                         (SelectedMethod != MeasureTech.FluorescenceIntensityBottom) && (SelectedMethod != MeasureTech.FluorescenceIntensityDual) &&
+                         (SelectedMethod != MeasureTech.BioLuminescenceRET) &&
+                         (SelectedMethod != MeasureTech.TimeResolvedFRET) && (SelectedMethod != MeasureTech.LuminescenceDual))
+                        || SelectedMethod == MeasureTech.TimeResolvedFluorescence)
                     {
                         var settings = mWavelengthSettings as Settings.FilterMaxWavelengthSettings;
                         emWavelengthList.Add(settings.Emission);
                         exWavelengthList.Add(settings.Excitation);
-                        if ((SelectedMethod == MeasureTech.QUENCH) || (SelectedMethod == MeasureTech.QUENCH_LUM))
+                        if ((SelectedMethod == MeasureTech.FluorescenceIntensityDual) || (SelectedMethod == MeasureTech.LuminescenceDual))
                         {
                             exWavelengthList.Add(settings.Excitation2 == 0 ? settings.Excitation : settings.Excitation2);
                             emWavelengthList.Add(settings.Emission2);
                         }
                     }
-                    else if (SelectedMethod == MeasureTech.FIP)
+                    else if (SelectedMethod == MeasureTech.FluorescencePolarization)
                     {
                         var settings = mWavelengthSettings as Settings.FilterMaxWavelengthSettings;
                         emWavelengthList.Add(settings.Emission);
@@ -404,7 +404,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
         {
             if (sensSettings == null) return;
 
-            if(this._fMaxVersion == FilterMaxVersion.F5 && (DetectMethod.MeasTech == MeasureTech.FIBI || DetectMethod.MeasTech == MeasureTech.FI))
+            if(this._fMaxVersion == FilterMaxVersion.F5 && (DetectMethod.MeasTech == MeasureTech.FluorescenceIntensityBottom || DetectMethod.MeasTech == MeasureTech.FluorescenceIntensity))
             {
                 sensSettings.IsReadFromBottomSupported = true;
             }
@@ -432,7 +432,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             }
 
             if (!DetectMethod.CanScan
-                && (settings.ReadType == ReadType.CenterScan))
+                && (settings.ReadType == ReadType.WellScan))
             {
                 mConvertErrorOccured = true;
                 mConvertError += Text.GetText("DetectTechNotSupported");
@@ -463,7 +463,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             if (sens != null)
             {
                 this.UpdateSensitivitySettings();
-                this.SensitivitySettings.IsReadFromBottomSupported = this.DetectMethod.MeasTech == MeasureTech.FIBI || this.DetectMethod.MeasTech == MeasureTech.FI;
+                this.SensitivitySettings.IsReadFromBottomSupported = this.DetectMethod.MeasTech == MeasureTech.FluorescenceIntensityBottom || this.DetectMethod.MeasTech == MeasureTech.FluorescenceIntensity;
                  ((ParadigmPMTSettings)SensitivitySettings).ExtractFromOtherSettings(sens);
                 ((ParadigmPMTSettings)SensitivitySettings).SupportsFlyMode = false;
             }
@@ -531,7 +531,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             switch (wellSize)
             {
                 case 1536:
-                    supportedReadTypes.Add(ReadType.TopRead);
+                    supportedReadTypes.Add(ReadType.Top);
                     break;
                 default:
                     supportedReadTypes = this.GetSupportedReadTypes();

@@ -296,7 +296,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 			// The whole window is disabled while StartUpdate runs and re-enabled once it returns.
 			// The file type passed is "dnl" for main firmware and "HEX" for PIC.
 			EnDisableDialog(false);
-			mViewModel.StartUpdate(FWTypes.MAIN, "dnl");
+			mViewModel.StartUpdate(FWTypes.Instrument, "dnl");
 			EnDisableDialog(true);
 		}
 

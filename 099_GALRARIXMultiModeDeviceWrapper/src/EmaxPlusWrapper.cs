@@ -69,7 +69,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
                 throw new ArgumentNullException(@"settings");
             }
             // Every read is set up as a fluorescence measurement.
-            var method = mDirectReader.GetDetectMethod(MeasureTech.FLUOR);
+            var method = mDirectReader.GetDetectMethod(MeasureTech.Absorbance);
             SetReadParameters(method, settings);
             var layout = LayoutUtility.CreateLayout(settings.PlateNumberOfRows, settings.PlateNumberOfColumns,
                                                     settings.GetWellsToRead());
@@ -94,8 +94,8 @@ namespace GALRARIX.MultiModeDeviceWrapper
                 var numberOfLambdas = settings.GetWavelengths().Count;
                 // Two or more wavelengths give a dual-wavelength read; for example, 2 wavelengths
                 // set DualWL and fill parameters 0 and 1.
-                dm.MeasType = numberOfLambdas > 1 ? MeasureTypes.DualWL : MeasureTypes.SingleWL;
-                if (dm.MeasType == MeasureTypes.DualWL)
+                dm.MeasType = numberOfLambdas > 1 ? MeasureTypes.Multichromatic : MeasureTypes.Monochromatic;
+                if (dm.MeasType == MeasureTypes.Multichromatic)
                 {
                     dm.Parameters[(int) DualWlMeasDetectParams.LambdaIndex].Value = numberOfLambdas;
                 }

@@ -63,7 +63,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
                                                       "Instrument {0} on {2} with Serial#: {3} is {1}",
                                                       device.Alias, device.State, device.Port, device.SerialNr));
                         //Filter out those that are NOT connected
-                        if (device.State == DeviceStates.READY && !device.RawAccess)
+                        if (device.State == DeviceStates.Online && !device.RawAccess)
                         {
                             list.Add(new MultiModeReaderIdentity(device));
                         }
@@ -131,7 +131,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
             foreach (var device in mCommServer.Devices)
             {
                 // The alias must equal the reader type exactly, and the device must be ready.
-                if (device.Alias == readerType && device.State == DeviceStates.READY && device.Port == port)
+                if (device.Alias == readerType && device.State == DeviceStates.Online && device.Port == port)
                 {
                     return device;
                 }

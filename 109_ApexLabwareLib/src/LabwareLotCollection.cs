@@ -124,7 +124,7 @@ namespace Apex.LabwareLib
 
 		public TypeUsed IsNameAlreadyUsed(string name, string GUID)
 		{
-			return TypeUsed.NoName;	// returns no
+			return TypeUsed.NotUsed;	// returns no
 		}
 		public string LastUsedItemName
 		{

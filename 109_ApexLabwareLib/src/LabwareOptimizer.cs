@@ -84,7 +84,7 @@ namespace Apex.LabwareLib
 			// A multichromatic method is changed to plain fluorescence, then the filter values
 			// read first are written back. Only ITunableWL methods that also support fluorescence
 			// are changed.
-			if ((_method.MeasType & MeasureTypes.MultiChromatic) == MeasureTypes.MultiChromatic) {
+			if ((_method.MeasType & MeasureTypes.Multichromatic) == MeasureTypes.Multichromatic) {
 				foreach (Apex.Extensibility.Device.MethodParameter method in _method.Parameters) {
 					if (method.Name == "ExcitationFilter" || method.Name == "ExcitationFilter1")
 						iExEmEx = (int)method;
@@ -959,7 +959,7 @@ namespace Apex.LabwareLib
 		{
 			plateView1.Matrix.Rows = _lw.Wells_Y;
 			plateView1.Matrix.Columns = _lw.Wells_X;
-			plateView1.Matrix.WellShape = _lw.WellShape == eWellShape.Rectangular ? Nordanix.Controls.WellShape.Rectangle : Nordanix.Controls.WellShape.Circle;
+			plateView1.Matrix.WellShape = _lw.WellShape == eWellShape.Square ? Nordanix.Controls.WellShape.Rectangle : Nordanix.Controls.WellShape.Ellipse;
 			plateView1.Matrix.HeaderLabelType = _lw.LabelType;
 			if (_notHolePlate) {
 				plateView1.Matrix.Selection[_startRow - 1, _startCol - 1] = true;
@@ -1144,7 +1144,7 @@ namespace Apex.LabwareLib
 				
 				int points = _methodController.Data.CycleDataArray[0].WellArray[0, 0].Columns;
 				eWellShape shape = _lw.WellShape;
-				if (shape == eWellShape.Rectangular)
+				if (shape == eWellShape.Square)
 					CreateRectangleData(points);
 				else
 					CreateRoundData(points);
@@ -1456,7 +1456,7 @@ namespace Apex.LabwareLib
 						for (int i = 0; i < dataArray.ValuesPerWellY; i++) {
 							for (int j = 0; j < dataArray.ValuesPerWellX; j++) {
 								switch (_methodController.Method.MeasTech) {
-									case MeasureTech.Fluorescence_PL:
+									case MeasureTech.FluorescencePolarization:
 										dataArray.CycleDataArray[0].WellArray[row, col].put(i, j, EvteBex.PolrizationTotalIntensity(
 											rdc.CycleDataArray[0].WellArray[row, col].get(i, j),
 											rdc.CycleDataArray[0].WellArray[row, col].get(i, j + rdc.ValuesPerWellY),
@@ -1716,7 +1716,7 @@ namespace Apex.LabwareLib
 			xp -= UnitX_Width;
 			yp += UnitX_Width;
 			
-			if (_lw.WellShape == eWellShape.Rectangular)
+			if (_lw.WellShape == eWellShape.Square)
 				g.DrawRectangle(circlePen, xp - 100, yp - 100, 200, 200);
 			else
 				g.DrawEllipse(circlePen, xp - 100, yp - 100, 200, 200);

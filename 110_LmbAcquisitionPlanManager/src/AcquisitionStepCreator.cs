@@ -174,7 +174,7 @@ namespace LmbAcquisitionPlanManager
 
             var wavelengthSettingsHelp =
                 new ReaderSettingsHelpProvider(
-                    SoftMaxPro.Readers.ReaderSettingsTabType.Wavelengths,
+                    SoftMaxPro.Readers.ReaderSettingsTabType.Wavelength,
                     paradigmSettings);
 
             // Only the first injector (index 0) gets the editable wavelength pane in its summary;
@@ -412,7 +412,7 @@ namespace LmbAcquisitionPlanManager
 
             // Fl is only the starting value; when MeasTech is given but does not parse, TryParse
             // sets readMode to the enum default rather than keeping Fl.
-            var readMode = MeasureTech.Fl;
+            var readMode = MeasureTech.FluorescenceIntensityTop;
             if (!string.IsNullOrEmpty(args.MeasTech))
             {
                 Enum.TryParse(args.MeasTech, out readMode);
@@ -484,7 +484,7 @@ namespace LmbAcquisitionPlanManager
             // null, falls back to EndPoint.
             return Enum.TryParse(readTypeString, true, out readType) 
                 ? readType 
-                : ReadType.EndPoint;
+                : ReadType.Endpoint;
         }
 
         /// <summary>
@@ -669,7 +669,7 @@ namespace LmbAcquisitionPlanManager
         {
             switch (readType)
             {
-                case ReadType.EndPoint:
+                case ReadType.Endpoint:
                     return new BasicStepHelpProvider(Resources.StepHelp_ReadType_EndPoint);
                 case ReadType.Kinetic:
                     return new BasicStepHelpProvider(Resources.StepHelp_ReadType_Kinetic);

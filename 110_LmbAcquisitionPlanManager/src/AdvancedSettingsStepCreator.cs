@@ -83,12 +83,12 @@ namespace LmbAcquisitionPlanManager
 
             // Interlaced reading is offered only for endpoint reads that do not read strips at
             // once, and only if the reader supports it.
-            if (mPaneViewModel.GetReadOrder == ProcModes.ReadStripsAtOnce)
+            if (mPaneViewModel.GetReadOrder == ProcModes.Column)
             {
                 return false;
             }
 
-            if (mPaneViewModel.SelectedReadType != ReadType.EndPoint)
+            if (mPaneViewModel.SelectedReadType != ReadType.Endpoint)
             {
                 return false;
             }

@@ -107,7 +107,7 @@ namespace LmbAcquisitionPlanManager
             // offered for them.
             for (int i = 0; i < cart.MeasTech.Count; i++)
             {
-                if (cart.MeasTech[i] == MeasureTech.LIFETIME) //skip lifetime
+                if (cart.MeasTech[i] == MeasureTech.FluorescenceLifetime) //skip lifetime
                 {
                     continue;
                 }
@@ -121,14 +121,14 @@ namespace LmbAcquisitionPlanManager
 
         /// <summary>
         /// Index i must be valid in MeasTech. MeasType is read at the same index only when it has
-        /// more than i entries; otherwise the cartridge is registered with ReadType.NONE alone.
+        /// more than i entries; otherwise the cartridge is registered with ReadType.Plate alone.
         /// </summary>
         private void AddReadTypeToCartridgeForTechnique(Apex.Device.Cartridges.Cartridge cart, int i)
         {
             MeasureTech cartMeasTech = cart.MeasTech[i];
             // NONE is always the first read type, so every registered cartridge offers at least
             // one choice unless its MeasType at i is None.
-            var readTypes = new List<ReadType>{ ReadType.NONE };
+            var readTypes = new List<ReadType>{ ReadType.Plate };
             if (cart.MeasType != null && cart.MeasType.Count() > i)
             {
                 // A MeasType of None leaves the technique out of the table entirely, which is
@@ -137,23 +137,23 @@ namespace LmbAcquisitionPlanManager
                 {
                     return;
                 }
-                if ((cart.MeasType[i] & MeasureTypes.PointUp) != 0)
+                if ((cart.MeasType[i] & MeasureTypes.InjectOnly) != 0)
                 {
                     readTypes.Add(ReadType.INJECTOR);
                 }
 
-                if ((cart.MeasType[i] & MeasureTypes.PointSurface) != 0)
+                if ((cart.MeasType[i] & MeasureTypes.AreaScan) != 0)
                 {
-                    readTypes.Add(ReadType.WELL_SCAN);
+                    readTypes.Add(ReadType.WellScan);
                 }
 
                 // Row scans always allow a spectrum read. Filter cartridges allow one only when
                 // the technique is not absorbance.
-                if (((cart.MeasType[i] & MeasureTypes.RowScan) != 0)
+                if (((cart.MeasType[i] & MeasureTypes.LinearScan) != 0)
                     || (((cart.MeasType[i] & MeasureTypes.Filter) != 0)
-                           && (cartMeasTech != MeasureTech.ABSORBANCE)))
+                           && (cartMeasTech != MeasureTech.Absorbance)))
                 {
-                    readTypes.Add(ReadType.SPECTRUM);
+                    readTypes.Add(ReadType.Spectrum);
                 }
             }
             mReadModesCartridgesTypes.AddCartridgeWithType(cartMeasTech, FindCartridgeObject(cart.Alias), readTypes);
@@ -387,7 +387,7 @@ namespace LmbAcquisitionPlanManager
 
             // Membrane reads get their own read-area editor; every other read type uses the
             // general one.
-            UserControl readAreSettingsControl = PaneViewModelWrapper.Settings.ReadType == SoftMaxPro.ReaderInterface.ReadType.MEMBRANE ?
+            UserControl readAreSettingsControl = PaneViewModelWrapper.Settings.ReadType == SoftMaxPro.ReaderInterface.ReadType.MembraneScan ?
                 new ParadigmMembraneReadAreaSettingsUI(PaneViewModel) : (UserControl)new ReadAreaSettingsUI(PaneViewModel);
             if (mReadAreaSettings == null)
             {
@@ -778,7 +778,7 @@ namespace LmbAcquisitionPlanManager
             {
 
                 Enum.TryParse(args.ReadType, true, out SoftMaxPro.ReaderInterface.ReadType parsedReadType);
-                var measureTech = MeasureTech.ABSORBANCE;
+                var measureTech = MeasureTech.Absorbance;
                 CartridgeTypeObject cartridge = null;
                 Enum.TryParse(args.MeasTech, out MeasureTech outMeasureTech);
                 CartridgeTypeObject tempCart = (Enum.TryParse(args.ReadType, true, out SoftMaxPro.ReaderInterface.ReadType parsedReadTypeIgnoreCase)) ?

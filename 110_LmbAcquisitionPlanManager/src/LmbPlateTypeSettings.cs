@@ -193,7 +193,7 @@ namespace LmbAcquisitionPlanManager
             mvm.IsEditPlateLengthEnabled = true;
             mvm.IsWellShapeSelectionVisible = true;
             // Well bottom thickness is shown only for endpoint fluorescence reads.
-            mvm.IsWellBottomThicknessVisible = (mPaneViewModel.Settings as ISMPReaderSettings).ReadMode == ReadMode.EndpointFluor;
+            mvm.IsWellBottomThicknessVisible = (mPaneViewModel.Settings as ISMPReaderSettings).ReadMode == ReadMode.Fluorescence;
             mvm.IsWellDepthVisible = true;
             mvm.IsDeleteButtonVisible = true;
             // A missing (near-zero) height defaults to 14.5, and heights are clamped to the 1–25

@@ -164,7 +164,7 @@ namespace LmbAcquisitionPlanManager
             // With no settings, top read is allowed; it is refused only for absorbance and optical
             // density, so an unset DetectMethod also allows it. The readMode argument is not
             // consulted.
-            return Settings == null || (Settings.DetectMethod?.MeasTech != MeasureTech.MEASURE_TECH_ABSORBANCE && Settings.DetectMethod?.MeasTech != MeasureTech.MEASURE_TECH_OPTICAL_DENSITY);
+            return Settings == null || (Settings.DetectMethod?.MeasTech != MeasureTech.Absorbance && Settings.DetectMethod?.MeasTech != MeasureTech.MEASURE_TECH_OPTICAL_DENSITY);
         }
 
         private void ResolveShakeFromSequence(IFluidicSettings sequence)
@@ -240,7 +240,7 @@ namespace LmbAcquisitionPlanManager
                 }
                 var delta = (ParadigmReadModeObject)mode;
                 // Optical density has no read mode of its own; it selects the absorbance mode.
-                if (delta.Method != readMode && !(delta.Method == MeasureTech.MEASURE_TECH_ABSORBANCE && readMode == MeasureTech.MEASURE_TECH_OPTICAL_DENSITY))
+                if (delta.Method != readMode && !(delta.Method == MeasureTech.Absorbance && readMode == MeasureTech.MEASURE_TECH_OPTICAL_DENSITY))
                 {
                     continue;
                 }
@@ -312,7 +312,7 @@ namespace LmbAcquisitionPlanManager
             RestoreTimeBasedSettings();
 
             // Bottom read is written back only for absorbance.
-            if (Settings.SensitivitySettings != null && Settings.SelectedMethod == MeasureTech.MEASURE_TECH_ABSORBANCE)
+            if (Settings.SensitivitySettings != null && Settings.SelectedMethod == MeasureTech.Absorbance)
             {
                 Settings.SensitivitySettings.IsReadFromBottom = mBottomRead;
             }
@@ -410,8 +410,8 @@ namespace LmbAcquisitionPlanManager
                 }
 
                 SelectCartridge(@"MONO");
-                SelectReadMode(MeasureTech.MEASURE_TECH_FLUORESCENCE);
-                SelectReadType(ReadType.NONE);
+                SelectReadMode(MeasureTech.FluorescenceIntensityTop);
+                SelectReadType(ReadType.Plate);
 
                 SetReadOrder(procMode);
             }
@@ -477,8 +477,8 @@ namespace LmbAcquisitionPlanManager
                 if (cart.Alias.Contains(GetInjectorName()))
                 {
                     SelectCartridge(cart.Alias);
-                    SelectReadMode(MeasureTech.MEASURE_TECH_LUMINESCENCE);
-                    SelectReadType(ReadType.NONE);
+                    SelectReadMode(MeasureTech.Luminescence);
+                    SelectReadType(ReadType.Plate);
                     SetReadOrder(readModeToRestore);
 
                     return true;

@@ -80,7 +80,7 @@ namespace LmbAcquisitionPlanManager
             // With the measurement technique set to MEAS_TECH_CLUMINESCENCE, no read step is added
             // for either injector and the method selector is hidden.
             if (SettingsPaneViewModel.Settings.DetectMethod != null &&
-                SettingsPaneViewModel.Settings.DetectMethod.MeasTech == MeasureTech.MEAS_TECH_CLUMINESCENCE)
+                SettingsPaneViewModel.Settings.DetectMethod.MeasTech == MeasureTech.Chemiluminescence)
             {
                 SettingsPaneViewModel.MethodVisible = false;
                 return;
@@ -110,7 +110,7 @@ namespace LmbAcquisitionPlanManager
         private void CheckFlBottomSettings()
         {
             if (SettingsPaneViewModel.Settings.DetectMethod == null ||
-                SettingsPaneViewModel.Settings.DetectMethod.MeasTech != MeasureTech.MEAS_TECH_FLUORESCENCEBOTTOM)
+                SettingsPaneViewModel.Settings.DetectMethod.MeasTech != MeasureTech.FluorescenceIntensityBottom)
                 return;
 
             // Without injectors, up to four wavelength pairs are offered.
@@ -190,7 +190,7 @@ namespace LmbAcquisitionPlanManager
                 return steps;
             }
             // The read order is reset to sequential before any saved values are applied.
-            SettingsPaneViewModel.SetReadOrder(ProcModes.Sequential);
+            SettingsPaneViewModel.SetReadOrder(ProcModes.Row);
             // The sequence is copied to an array only when it is not one already, so it can be
             // walked several times.
             var stepCreateArgses = stepArgs as AcquisitionPlanStepCreateArgs[] ?? stepArgs.ToArray();
@@ -278,7 +278,7 @@ namespace LmbAcquisitionPlanManager
             // A missing or unparsable MeasureTech child falls back to luminescence.
             if (!Enum.TryParse(GetChildStepValueOfCategory(planStepEventArgs.ChildSteps, "Luminescence", "MeasureTech"),
                 out measTech))
-                measTech = MeasureTech.MEAS_TECH_LUMINESCENCE;
+                measTech = MeasureTech.Luminescence;
             planStepEventArgs.MeasTech = measTech.ToString();
         }
 

@@ -46,7 +46,7 @@ namespace LmbAcquisitionPlanManager
         public IAcquisitionPlanStep CreateStep(IParadigmSettings paradigmSettings, bool viewOnly, AcquisitionPlanStepCreateArgs properties = null)
         {
             // Well-by-well read order never gets a path check step.
-            if (PaneViewModel.GetReadOrder == ProcModes.WellByWell)
+            if (PaneViewModel.GetReadOrder == ProcModes.Well)
             {
                 return null;
             }

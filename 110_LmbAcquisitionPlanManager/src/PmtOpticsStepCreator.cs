@@ -116,7 +116,7 @@ namespace LmbAcquisitionPlanManager
 
             var pmtSettingsUi = new IntegrationTimeSettingsUI(new IntegrationTimeSettingsViewModel(settingsPmtAndOptics, PaneViewModel));
 
-            var helpProvider = new ReaderSettingsHelpProvider(ReaderSettingsTabType.IntegrationTime, paradigmSettings);
+            var helpProvider = new ReaderSettingsHelpProvider(ReaderSettingsTabType.PmtOptics, paradigmSettings);
             var planStepSummary = DisplayableSettingsStepSummary.Generate(settingsPmtAndOptics, pmtSettingsUi, PaneViewModel.NotifyPropertyChanged, String.Empty, helpProvider);
 
             mPlanStepSettings = new LmbAcquisitionPlanStepSettings(pmtSettingsUi, planStepSummary, settingsPmtAndOptics, PaneViewModel.NotifyPropertyChanged, true);
@@ -162,7 +162,7 @@ namespace LmbAcquisitionPlanManager
 
         protected override IStepHelpProvider GetHelpProvider()
         {
-            return new ReaderSettingsHelpProvider(SoftMaxPro.Readers.ReaderSettingsTabType.IntegrationTime, mParadigmSettings);
+            return new ReaderSettingsHelpProvider(SoftMaxPro.Readers.ReaderSettingsTabType.PmtOptics, mParadigmSettings);
         }
         /// <summary>
         /// the integration time is reset when the step is deleted

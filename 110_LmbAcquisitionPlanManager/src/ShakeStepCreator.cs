@@ -63,7 +63,7 @@ namespace LmbAcquisitionPlanManager
                 var settingsUi = new ParadigmShakeSettingsUi(new ShakeSettingsViewModel(shakeSettings, mPaneViewModel));
                 var bitmap = IconProvider.GetOtherThanAcqIcon(Resources.Icon_Shake);
                 var stepHelp = mKineticShake ? Resources.StepHelp_KineticShake : null;
-                var helpProvider = new ReaderSettingsHelpProvider(ReaderSettingsTabType.Shake, paradigmSettings, stepHelp);
+                var helpProvider = new ReaderSettingsHelpProvider(ReaderSettingsTabType.Automix, paradigmSettings, stepHelp);
                 IStepSummary stepSummary = DisplayableSettingsStepSummary.Generate(shakeSettings as IDisplayableSetting, settingsUi, mPaneViewModel.NotifyPropertyChanged, string.Empty, helpProvider);
                 mPlanStepSettings = new LmbAcquisitionPlanStepSettings(settingsUi, stepSummary, shakeSettings as IDisplayableSetting, mPaneViewModel.NotifyPropertyChanged, false);
                 // HookEvents subscribes PlanStepSettingsOnDeleted, and the next subscription below

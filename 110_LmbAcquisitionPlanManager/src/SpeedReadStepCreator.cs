@@ -73,7 +73,7 @@ namespace LmbAcquisitionPlanManager
 
     protected override IStepHelpProvider GetHelpProvider()
     {
-      return new ReaderSettingsHelpProvider(ReaderSettingsTabType.Speed, mSettings);
+      return new ReaderSettingsHelpProvider(ReaderSettingsTabType.SpeedRead, mSettings);
     }
 
     protected override void StepSettingsOnDeleted(object sender, StepAddedDeleteEventArgs stepAddedChangedEventArgs)

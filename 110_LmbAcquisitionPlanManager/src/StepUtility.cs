@@ -32,22 +32,22 @@ namespace LmbAcquisitionPlanManager
       internal static readonly Dictionary<MeasureTech, string> ReadModeResourceKeyMapPlugIn = new Dictionary
          <MeasureTech, string>
             {
-                { MeasureTech.Abs, "ABS"              },
-                { MeasureTech.Lum, "LUM"              },
+                { MeasureTech.Absorbance, "ABS"              },
+                { MeasureTech.Luminescence, "LUM"              },
                 { MeasureTech.LumEL, "LUM"            },
                 { MeasureTech.LumPL, "LUM"            },
-                { MeasureTech.LumDual, "LUM-DUAL"     },
-                { MeasureTech.FRET, "FRET"            },
-                { MeasureTech.FL, "FL"                },
+                { MeasureTech.LuminescenceDual, "LUM-DUAL"     },
+                { MeasureTech.FluorescenceRET, "FRET"            },
+                { MeasureTech.FluorescenceIntensityTop, "FL"                },
                 { MeasureTech.FLTop, "FL"             },
-                { MeasureTech.FP, "FP"                },
-                { MeasureTech.FRETTop, "FRET"         },
+                { MeasureTech.FluorescencePolarization, "FP"                },
+                { MeasureTech.FluorescenceIntensityTopFRET, "FRET"         },
                 { MeasureTech.Trf, "TRF"              },
                 { MeasureTech.TRFRET, "TR-FRET"       },
-                { MeasureTech.TRFDUAL, "TRF-DUAL"     },
+                { MeasureTech.TimeResolvedFluorescenceDual, "TRF-DUAL"     },
                 { MeasureTech.AlphaScreen, "ALPHA"    },
-                { MeasureTech.Wllight, "WLIGHT"       },
-                { MeasureTech.Injector, "INJECT"      }
+                { MeasureTech.WhiteLight, "WLIGHT"       },
+                { MeasureTech.Injecting, "INJECT"      }
             };
 
       internal static UserControl CreateUserControlInstance(Type userControlType, object parameter)
@@ -68,10 +68,10 @@ namespace LmbAcquisitionPlanManager
 
           // Missing or unrecognized settings fall back to Perplate; any mode other than the first
           // three is reported as Prespin.
-          if (paradigmMoreSettings == null || paradigmMoreSettings.ReadOrder == ProcModes.Perplate)
-              return ProcModes.Perplate.ToString();
-          if (paradigmMoreSettings.ReadOrder == ProcModes.Perwell)
-              return ProcModes.Perwell.ToString();
+          if (paradigmMoreSettings == null || paradigmMoreSettings.ReadOrder == ProcModes.Plate)
+              return ProcModes.Plate.ToString();
+          if (paradigmMoreSettings.ReadOrder == ProcModes.Well)
+              return ProcModes.Well.ToString();
           if (paradigmMoreSettings.ReadOrder == ProcModes.Postspin)
               return ProcModes.Postspin.ToString();
 
@@ -149,7 +149,7 @@ namespace LmbAcquisitionPlanManager
           }
 
           // An unknown abbreviation falls back to Abs instead of failing.
-          return ReadMode.Abs;
+          return ReadMode.Absorbance;
       }
 
       internal static List<MeasureTech> GetMeasureTechsFromAbbreviation(string abbreviation)

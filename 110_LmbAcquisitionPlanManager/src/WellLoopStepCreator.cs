@@ -55,12 +55,12 @@ namespace LmbAcquisitionPlanManager
             // well mode or the check below drops the step.
             if (!viewOnly)
             {
-                this.mPaneViewModel.SetReadOrder(ProcModes.WellMode);
+                this.mPaneViewModel.SetReadOrder(ProcModes.Well);
             }
 
             // The read order is taken again from the settings passed in, after the set above, so
             // the step appears only when those settings end up in well mode.
-            if (!StepUtility.GetReadOrder(paradigmSettings).Equals(ProcModes.WellMode.ToString()))
+            if (!StepUtility.GetReadOrder(paradigmSettings).Equals(ProcModes.Well.ToString()))
             {
                 return null;
             }
@@ -123,7 +123,7 @@ namespace LmbAcquisitionPlanManager
         private void PlanStepSettingsOnDeleted(object sender, EventArgs e)
         {
             this.mPlanStepSettings.OnDeleted -= this.PlanStepSettingsOnDeleted;
-            this.mPaneViewModel.SetReadOrder(ProcModes.PlateMode);
+            this.mPaneViewModel.SetReadOrder(ProcModes.Plate);
         }
 
         /// <summary>
@@ -153,7 +153,7 @@ namespace LmbAcquisitionPlanManager
 
             // Only a ParadigmMoreSettings with a detection method is checked; any other settings
             // type passes this test.
-            if (wrapper.Settings.MoreSettings is ParadigmMoreSettings && (wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod != null && !((IMethod)(wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod).AllModes.HasFlag(ProcModes.WellMode))
+            if (wrapper.Settings.MoreSettings is ParadigmMoreSettings && (wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod != null && !((IMethod)(wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod).AllModes.HasFlag(ProcModes.Well))
             {
                 return false;
             }

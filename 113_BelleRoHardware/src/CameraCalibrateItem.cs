@@ -58,7 +58,7 @@ namespace BelleRo.Hardware
                 // The progress bar runs from 0 to 100 and allows cancel.
                 progress = ProgressStatusService.ProgressBegin(DeviceQueueManager.FacilityId,
                                                                             1000,
-                                                                            ProgressStatusOptions.AllowCancel,
+                                                                            ProgressStatusOptions.EnableCancel,
                                                                             0,
                                                                             100);
 

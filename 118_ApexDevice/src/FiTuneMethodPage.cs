@@ -456,7 +456,7 @@ namespace Apex.Device
             | System.Windows.Forms.AnchorStyles.Left) 
             | System.Windows.Forms.AnchorStyles.Right)));
             this.methodParameterList1.DateCreatedVisible = false;
-            this.methodParameterList1.EditMode = Apex.Extensibility.Device.ParameterListEditModes.Full;
+            this.methodParameterList1.EditMode = Apex.Extensibility.Device.ParameterListEditModes.ShowProtocolEditable;
             this.methodParameterList1.Location = new System.Drawing.Point(0, 48);
             this.methodParameterList1.MethodName = "";
             this.methodParameterList1.MethodNameReadOnly = false;
@@ -465,7 +465,7 @@ namespace Apex.Device
             this.methodParameterList1.ParameterLineYSpacing = 27;
             this.methodParameterList1.Size = new System.Drawing.Size(619, 52);
             this.methodParameterList1.TabIndex = 0;
-            this.methodParameterList1.UpdateMode = Apex.Extensibility.Device.ParameterListUpdateModes.Full;
+            this.methodParameterList1.UpdateMode = Apex.Extensibility.Device.ParameterListUpdateModes.AlwaysUpdate;
             this.methodParameterList1.ParameterChanged += new Apex.Extensibility.Device.ListParameterChangedHandler(this.methodParameterList1_ParameterChanged);
             //
             // lbDescription
@@ -562,7 +562,7 @@ namespace Apex.Device
 
             UpdateNumericBoxes(ifi);
 
-            if (_meth.MeasTech == MeasureTech.FITuneEmission)
+            if (_meth.MeasTech == MeasureTech.Fluorescence_Spectral)
             {
                 numEndExcitation.Visible = false;
                 numStartExcitation.Visible = false;
@@ -656,7 +656,7 @@ namespace Apex.Device
                     ifi.StartEmission.Value = 570;
                     ifi.EndEmission.Value = 640;
                 }
-                else if (_meth.MeasTech != MeasureTech.FITuneEmission)
+                else if (_meth.MeasTech != MeasureTech.Fluorescence_Spectral)
                 {
                     ifi.EmissionIncrement.Value = 5;
                     ifi.ExcitationIncrement.Value = 5;

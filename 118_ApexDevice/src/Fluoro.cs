@@ -84,9 +84,9 @@ namespace Apex.Device
 			get
 			{
 				if(this.FluoroConfig.Features.HasFlag(FluoroFeatures.Plate1536))
-					return PlateFormats.Plate6 | PlateFormats.Plate12 | PlateFormats.Plate24 | PlateFormats.Plate48 | PlateFormats.Plate96 | PlateFormats.Plate384 | PlateFormats.Plate1536;
+					return PlateFormats.P6 | PlateFormats.P12 | PlateFormats.P24 | PlateFormats.P48 | PlateFormats.P96 | PlateFormats.P384 | PlateFormats.P1536;
 				else
-					return PlateFormats.Plate96 | PlateFormats.Plate384;
+					return PlateFormats.P96 | PlateFormats.P384;
 			}
 		}
 
@@ -233,7 +233,7 @@ namespace Apex.Device
                     this.Initialize();
             }
 
-            this.OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Connected));
+            this.OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Open));
         }
 
 
@@ -445,13 +445,13 @@ namespace Apex.Device
 		{
 			//the ordering is important because the first orientation will be set as defaut
 			//in configuration dialog
-            List<PlateOrientation> po = new List<PlateOrientation>() { PlateOrientation.Portrait, PlateOrientation.PortraitReverse, PlateOrientation.PortraitReverseLeft, PlateOrientation.PortraitLeft };
+            List<PlateOrientation> po = new List<PlateOrientation>() { PlateOrientation.Portrait, PlateOrientation.OppositePortrait, PlateOrientation.PortraitReverseLeft, PlateOrientation.PortraitLeft };
 			return po;
 		}
 
 		public override Apex.Extensibility.Interfaces.MeasureTech GetSupportedTechniques(bool justDefinedFilters)
 		{
-			MeasureTech mt = MeasureTech.None;
+			MeasureTech mt = MeasureTech.Undefined;
 			if (this.FluoroConfig.Features.HasFlag(FluoroFeatures.AbsorbanceVI))
 			{
 				mt |= MeasureTech.Absorbance;
@@ -465,58 +465,58 @@ namespace Apex.Device
 			{
 				// FITop and FRET share the same feature flag and the same filter requirement, so
 				// they are always added or removed together.
-				mt |= MeasureTech.FITop | MeasureTech.FRET;
+				mt |= MeasureTech.FluorescenceIntensityTop | MeasureTech.FluorescenceRET;
 				if(justDefinedFilters)
 				{
 					if((this.Config.ExCarrierPool.GetFilterArray(FilterMeasureTech.Fluorescence).Length == 0) 
 						|| (this.Config.EmCarrierPool.GetFilterArray(FilterMeasureTech.Fluorescence).Length == 0))
 					{
-						mt ^= MeasureTech.FITop;
-						mt ^= MeasureTech.FRET;
+						mt ^= MeasureTech.FluorescenceIntensityTop;
+						mt ^= MeasureTech.FluorescenceRET;
 					}
 				}
 			}
 
 			if (this.FluoroConfig.Features.HasFlag(FluoroFeatures.FIBottom))
 			{
-				mt |= MeasureTech.FIBottom;
+				mt |= MeasureTech.FluorescenceIntensityBottom;
 				if(justDefinedFilters)
 				{
 					if((this.Config.ExCarrierPool.GetFilterArray(FilterMeasureTech.Fluorescence).Length == 0) 
 						|| (this.Config.EmCarrierPool.GetFilterArray(FilterMeasureTech.Fluorescence).Length == 0))
-						mt ^= MeasureTech.FIBottom;
+						mt ^= MeasureTech.FluorescenceIntensityBottom;
 				}
 			}
 
 			if (this.FluoroConfig.Features.HasFlag(FluoroFeatures.Luminescence))
 			{
-				mt |= MeasureTech.Luminescence | MeasureTech.Bioluminescence;
+				mt |= MeasureTech.Luminescence | MeasureTech.BioLuminescenceRET;
 				if(justDefinedFilters && (this.Config.EmCarrierPool.GetFilterArray(FilterMeasureTech.Luminescence).Length == 0))
 				{
 					mt ^= MeasureTech.Luminescence;
-					mt ^= MeasureTech.Bioluminescence;
+					mt ^= MeasureTech.BioLuminescenceRET;
 				}
 			}
 
             if (this.FluoroConfig.Features.HasFlag(FluoroFeatures.Polarization))
             {
-                mt |= MeasureTech.Polarization;
+                mt |= MeasureTech.FluorescencePolarization;
                 if (justDefinedFilters)
                 {
                     if ((this.Config.ExCarrierPool.GetFilterArray(FilterMeasureTech.Polarization).Length == 0)
                         || (this.Config.EmCarrierPool.GetFilterArray(FilterMeasureTech.Polarization).Length == 0))
-                        mt ^= MeasureTech.Polarization;
+                        mt ^= MeasureTech.FluorescencePolarization;
                 }                
             }
 
 			if (this.FluoroConfig.Features.HasFlag(FluoroFeatures.TimeResolved))
 			{
-				mt |= MeasureTech.TimeResolved;
+				mt |= MeasureTech.TimeResolvedFluorescence;
 				if(justDefinedFilters)
 				{
 					if((this.Config.ExCarrierPool.GetFilterArray(FilterMeasureTech.TimeResolved).Length == 0) 
 						|| (this.Config.EmCarrierPool.GetFilterArray(FilterMeasureTech.TimeResolved).Length == 0))
-						mt ^= MeasureTech.TimeResolved;
+						mt ^= MeasureTech.TimeResolvedFluorescence;
 				}
 			}
 			return mt;
@@ -528,19 +528,19 @@ namespace Apex.Device
 			{
 				case MeasureTech.Absorbance:
 					return new ABSMethodFluoro("", this);
-				case MeasureTech.FITop:
+				case MeasureTech.FluorescenceIntensityTop:
 					return new FITopMethodFluoro("", this);
-				case MeasureTech.FIBottom:
+				case MeasureTech.FluorescenceIntensityBottom:
 					return new FIBottomMethodFluoro("", this);
 				case MeasureTech.Luminescence:
 					return new LumiMethodFluoro("", this);
-				case MeasureTech.Bioluminescence:
-					return new LumiMethodFluoro("", MeasureTypes.FluorEx, this);
-                case MeasureTech.Polarization:
+				case MeasureTech.BioLuminescenceRET:
+					return new LumiMethodFluoro("", MeasureTypes.Fluorescence, this);
+                case MeasureTech.FluorescencePolarization:
                     return new FPMethodFluoro("", this);
-                case MeasureTech.TimeResolved:
+                case MeasureTech.TimeResolvedFluorescence:
                     return new FTRMethodFluoro("", this);
-			    case MeasureTech.FRET:
+			    case MeasureTech.FluorescenceRET:
 			        return new FRETMethodFluoro("", this);
                 default:
 					throw new ArgumentException(Text.GetText("DetectTechNotSupported"));
@@ -555,26 +555,26 @@ namespace Apex.Device
 		public override PreparationTypes GetSupportedPreparations()
 		{
 			if (this._tempContr.Installed)
-				return PreparationTypes.Temperature |
+				return PreparationTypes.Temper |
 					   PreparationTypes.ReadyForRead |
 					   PreparationTypes.Shake |
 					   PreparationTypes.Incubation |
 					   PreparationTypes.Start |
-					   PreparationTypes.MicroplateIn; 
+					   PreparationTypes.Load; 
 			else
 				return PreparationTypes.Shake |
 						PreparationTypes.ReadyForRead |
 						PreparationTypes.Incubation | 
 						PreparationTypes.Start |
-						PreparationTypes.MicroplateIn; 
+						PreparationTypes.Load; 
 		}
 
 		public override IPrepareMethod GetPreparationMethod(PreparationTypes type)
 		{
 			switch (type)
 			{
-				case PreparationTypes.Temperature:
-					return new PreparationMethodBase(PreparationTypes.Temperature, this);
+				case PreparationTypes.Temper:
+					return new PreparationMethodBase(PreparationTypes.Temper, this);
 				case PreparationTypes.ReadyForRead:
 					return new PreparationMethodBase(PreparationTypes.ReadyForRead, this);
 				case PreparationTypes.Shake:
@@ -583,8 +583,8 @@ namespace Apex.Device
 					return new PreparationMethodBase(PreparationTypes.Incubation, this);
 				case PreparationTypes.Start:
 					return new PreparationMethodBase(PreparationTypes.Start, this);
-				case PreparationTypes.MicroplateIn:
-					return new PreparationMethodBase(PreparationTypes.MicroplateIn, this);
+				case PreparationTypes.Load:
+					return new PreparationMethodBase(PreparationTypes.Load, this);
 				default:
 					throw new ArgumentException(Text.GetText("PrepMethodNotSupported"));
 			}
@@ -821,7 +821,7 @@ namespace Apex.Device
 		{
 			switch(pm)
 			{
-				case ProcModes.PlateCopy:
+				case ProcModes.Plate:
 					return "4";
 				case ProcModes.Kinetic:
 					return "9";
@@ -841,8 +841,8 @@ namespace Apex.Device
 		{
 			switch(pm)
 			{
-				case ProcModes.PlateCopy:
-					if (po == PlateOrientation.Portrait || po == PlateOrientation.PortraitReverse)
+				case ProcModes.Plate:
+					if (po == PlateOrientation.Portrait || po == PlateOrientation.OppositePortrait)
 						return "4";
 					else return "3";
 				case ProcModes.Kinetic:
@@ -853,7 +853,7 @@ namespace Apex.Device
 					else return "9";
 			}
 
-			if (po == PlateOrientation.Portrait || po == PlateOrientation.PortraitReverse)
+			if (po == PlateOrientation.Portrait || po == PlateOrientation.OppositePortrait)
 				return "3";
 			else return "4";
 		}
@@ -898,7 +898,7 @@ namespace Apex.Device
 
 		public static string GetMeasureID(IDetectMethod meth)
 		{
-			if (meth.MeasType.HasFlag( MeasureTypes.FluorEx) || meth.MeasType.HasFlag( MeasureTypes.Lumi))
+			if (meth.MeasType.HasFlag( MeasureTypes.Fluorescence) || meth.MeasType.HasFlag( MeasureTypes.Lumi))
 			{
 				if(meth.IsKinetic)
 					return "5";
@@ -921,12 +921,12 @@ namespace Apex.Device
 
             // FluorEx is checked first, so a method carrying both FluorEx and Lumi takes this
             // branch. The leading number is the count of wavelengths that follow.
-            if ((meth.MeasType & MeasureTypes.FluorEx) != 0)
+            if ((meth.MeasType & MeasureTypes.Fluorescence) != 0)
 			{
-				if(meth.MeasTech == MeasureTech.Bioluminescence)
+				if(meth.MeasTech == MeasureTech.BioLuminescenceRET)
 					return string.Format("2 {0} {1}", GetWavelength(meth.Parameters[0], f, FilterType.Emission, fmt),
 						GetWavelength(meth.Parameters[1], f, FilterType.Emission, fmt)); //wavelength in nm
-				else if(meth.MeasTech == MeasureTech.Polarization)
+				else if(meth.MeasTech == MeasureTech.FluorescencePolarization)
                     return string.Format("3 {0} {1} {1}", GetWavelength(meth.Parameters[0], f, FilterType.Emission, fmt),
                         GetWavelength(meth.Parameters[1], f, FilterType.Emission, fmt)); //wavelength in nm
                 else if (meth.MeasTech == MeasureTech.Absorbance)
@@ -958,7 +958,7 @@ namespace Apex.Device
 			{
 				return string.Format("1 {0}", GetWavelength(meth.Parameters[0], f, FilterType.Excitation, fmt)); //wavelength in nm
 			}
-			else if (meth.MeasTech == MeasureTech.Luminescence || meth.MeasTech == MeasureTech.Glow ||
+			else if (meth.MeasTech == MeasureTech.Luminescence || meth.MeasTech == MeasureTech.LuminescenceGlow ||
 				meth.MeasTech == MeasureTech.AlphaScreen)
 			{
 				return string.Format("1 {0}", GetWavelength(meth.Parameters[0], f, FilterType.Emission, fmt)); //wavelength in nm
@@ -1009,14 +1009,14 @@ namespace Apex.Device
 
 		public static string GetDetectAreaParams(IDetectMethod meth)
 		{
-			if(meth.MeasType.HasFlag( MeasureTypes.Scanning))
+			if(meth.MeasType.HasFlag( MeasureTypes.AreaScan))
 			{
 				// The third field is the step count, the resolution divided by the step and
 				// truncated. A ResStep of 0 gives infinity, and the int cast makes that an
 				// undefined value.
 				return string.Format("{0} {1} {2}", meth.DetectionArea.X.Value, meth.DetectionArea.Y.Value, (int)(((double)meth.DetectionArea.XRes / meth.DetectionArea.ResStep)));
 			}
-			if(meth.MeasType.HasFlag( MeasureTypes.Line))
+			if(meth.MeasType.HasFlag( MeasureTypes.LinearScan))
 			{
 				// For line scans, the non-unit axis count is sent with 1 for the other axis.
 				return string.Format("{0} 1 {1}", meth.DetectionArea.X == 1 ? meth.DetectionArea.Y.Value : meth.DetectionArea.X.Value, (int)(((double)meth.DetectionArea.YRes / meth.DetectionArea.ResStep)));
@@ -1122,14 +1122,14 @@ namespace Apex.Device
 	    {
             switch (pltFormat)
             {
-                case PlateFormats.Plate96:
+                case PlateFormats.P96:
                     return true;
-	            case PlateFormats.Plate6:
-                case PlateFormats.Plate12:
-                case PlateFormats.Plate24:
-                case PlateFormats.Plate48:
-                case PlateFormats.Plate384:
-                case PlateFormats.Plate1536:
+	            case PlateFormats.P6:
+                case PlateFormats.P12:
+                case PlateFormats.P24:
+                case PlateFormats.P48:
+                case PlateFormats.P384:
+                case PlateFormats.P1536:
                     // Any format other than 96 scans only when a Z transport is present, that is,
                     // when time-resolved is supported.
                     if (this.HasZTrasport)
@@ -1148,13 +1148,13 @@ namespace Apex.Device
                 case MeasureTech.Backglow:
                 // Each technique has a signal ceiling taken from settings with a built-in default;
                 // FI Top is the fallback for every other technique.
-                case MeasureTech.Glow:
+                case MeasureTech.LuminescenceGlow:
                     maxValue = Convert.ToDouble(AppSetting.All.Instrument["RHOptimizeLimitLumi", 500]);
                     break;
-                case MeasureTech.FP:
+                case MeasureTech.FluorescencePolarization:
                     maxValue = Convert.ToDouble(AppSetting.All.Instrument["RHOptimizeLimitFP", 20000]);
                     break;
-                case MeasureTech.TimeResolved:
+                case MeasureTech.TimeResolvedFluorescence:
                     maxValue = Convert.ToDouble(AppSetting.All.Instrument["RHOptimizeLimitTRF", 500]);
                     break;
                 default:
@@ -1278,7 +1278,7 @@ namespace Apex.Device
                 // wells: the spacing becomes the full span between the first and last well.
                 // Example: 12 wells at 9 mm give 99 mm.
                 ILayout lay = new Layout(2, 2, 4, 1, lw.Name);
-                lay.MeasurementDirection = ProcModes.Columnwise;
+                lay.MeasurementDirection = ProcModes.Column;
                 ILabware optLw = LabwareUtility.DeepCopy((Labware)lw);
 
                 optLw.CurrentLabwareLot = (ILabwareLot)((LabwareLot)lw.CurrentLabwareLot).DeepCopy();
@@ -1340,23 +1340,23 @@ namespace Apex.Device
                     return MeasureTech.Absorbance;
 
                 case MeasureTech.Luminescence:
-                case MeasureTech.Bioluminescence:
+                case MeasureTech.BioLuminescenceRET:
                 case MeasureTech.Backglow:
-                case MeasureTech.Glow:
+                case MeasureTech.LuminescenceGlow:
                     return MeasureTech.Luminescence;
 
-                case MeasureTech.FIBottom:
-                    return MeasureTech.FIBottom;
+                case MeasureTech.FluorescenceIntensityBottom:
+                    return MeasureTech.FluorescenceIntensityBottom;
 
-                case MeasureTech.FRET:
-                case MeasureTech.FITop:                
-                case MeasureTech.FP:
-                case MeasureTech.TimeResolved:
-                    return MeasureTech.FITop;
+                case MeasureTech.FluorescenceRET:
+                case MeasureTech.FluorescenceIntensityTop:                
+                case MeasureTech.FluorescencePolarization:
+                case MeasureTech.TimeResolvedFluorescence:
+                    return MeasureTech.FluorescenceIntensityTop;
 
-                case MeasureTech.None: // Don't know which detection mode to use, just take anything.
+                case MeasureTech.Undefined: // Don't know which detection mode to use, just take anything.
                 default:
-                    return MeasureTech.None;
+                    return MeasureTech.Undefined;
             }
         }
 
@@ -1428,7 +1428,7 @@ namespace Apex.Device
         {
             get 
             {
-                if (this.GetSupportedTechniques(false).HasFlag(MeasureTech.TimeResolved))
+                if (this.GetSupportedTechniques(false).HasFlag(MeasureTech.TimeResolvedFluorescence))
                     return true;
                 else
                     return false;
@@ -1463,13 +1463,13 @@ namespace Apex.Device
             switch (tech)
             {
                 case MeasureTech.Luminescence:
-                case MeasureTech.Bioluminescence:
-                case MeasureTech.Glow:
+                case MeasureTech.BioLuminescenceRET:
+                case MeasureTech.LuminescenceGlow:
                 case MeasureTech.Backglow:
-                case MeasureTech.FRET:
-                case MeasureTech.FITop:
-                case MeasureTech.FP:
-                case MeasureTech.TimeResolved:
+                case MeasureTech.FluorescenceRET:
+                case MeasureTech.FluorescenceIntensityTop:
+                case MeasureTech.FluorescencePolarization:
+                case MeasureTech.TimeResolvedFluorescence:
                     if (this.HasZTrasport)
                         return true;
                     break;
@@ -1484,7 +1484,7 @@ namespace Apex.Device
             // This branch dereferences appMgr, which is null, so old firmware on a non-FluoroNG
             // instrument would throw.
             if ((this.GetConfig() as FluoroConfig).GetComparableFWVersion() < 1.1 && !(this is FluoroNG))
-                return appMgr.Methods.GetMethods(MeasureTech.FITop).ToArray(typeof(IDetectMethod)) as IDetectMethod[];
+                return appMgr.Methods.GetMethods(MeasureTech.FluorescenceIntensityTop).ToArray(typeof(IDetectMethod)) as IDetectMethod[];
             else
             {
                 ArrayList methods = new ArrayList();
@@ -1522,7 +1522,7 @@ namespace Apex.Device
                 switch (mTec)
                 {
                     case MeasureTech.Luminescence:
-                    case MeasureTech.Glow:
+                    case MeasureTech.LuminescenceGlow:
                     case MeasureTech.Backglow:
                         int millisec = Convert.ToInt32(AppSetting.All.Instrument["RHOptimizeLumiTime(ms)", 100]);
                         // The parameter indices are fixed per technique: index 1 is the lumi time
@@ -1530,11 +1530,11 @@ namespace Apex.Device
                         // converted to seconds.
                         m.Parameters[1].Value = millisec / 1000.0;
                         break;
-                    case MeasureTech.FP:
+                    case MeasureTech.FluorescencePolarization:
                         millisec = Convert.ToInt32(AppSetting.All.Instrument["RHOptimizeFPTime(ms)", 100]);
                         m.Parameters[2].Value = millisec / 1000.0;
                         break;
-                    case MeasureTech.TimeResolved:
+                    case MeasureTech.TimeResolvedFluorescence:
                         int ledTimeUs = Convert.ToInt32(AppSetting.All.Instrument["RHOptimizeTRFLedTime(mcs)", 100]);
                         int delayTimeUs = Convert.ToInt32(AppSetting.All.Instrument["RHOptimizeTRFDelay(mcs)", 10]);
                         int measureTimeUs = Convert.ToInt32(AppSetting.All.Instrument["RHOptimizeTRFTime(mcs)", 890]);

@@ -377,7 +377,7 @@ namespace Apex.Device {
         {
             get
             {
-                return this.connectionManagement == Apex.Remoting.ConnectionManagementType.ClientSideSelfManaged;
+                return this.connectionManagement == Apex.Remoting.ConnectionManagementType.SelfManaged;
             }
         }
 	}
@@ -389,21 +389,21 @@ namespace Apex.Device {
     public class F3Identity : InstrumentIdentity
     {
         public F3Identity()
-            : base(Apex.Remoting.InstrumentFamily.FluoroskanAscent, Apex.Remoting.InstrumentVersion.Version1)
+            : base(Apex.Remoting.InstrumentFamily.FluoroskanAscent, Apex.Remoting.InstrumentVersion.V1)
         { }
     }
 
     public class F5Identity : InstrumentIdentity
     {
         public F5Identity()
-            : base(Apex.Remoting.InstrumentFamily.FluoroskanAscent, Apex.Remoting.InstrumentVersion.Version2)
+            : base(Apex.Remoting.InstrumentFamily.FluoroskanAscent, Apex.Remoting.InstrumentVersion.V2)
         { }
     }
 
     public class Reader2010Identity : InstrumentIdentity
     {
         public Reader2010Identity()
-            : base(Apex.Remoting.InstrumentFamily.PlateReader, Apex.Remoting.InstrumentVersion.Version1)
+            : base(Apex.Remoting.InstrumentFamily.PlateReader, Apex.Remoting.InstrumentVersion.V1)
         { }
     }
 

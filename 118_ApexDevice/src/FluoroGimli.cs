@@ -414,7 +414,7 @@ namespace Apex.Device
         {
             // Polarization needs at least one excitation and one emission source, or the read is
             // refused with error code 4.
-            if (mthd.MeasTech == MeasureTech.Polarization) {
+            if (mthd.MeasTech == MeasureTech.FluorescencePolarization) {
 
                 var method = mthd as IAdvancedWavelengthSelection;
                 if (method != null)

@@ -311,10 +311,10 @@ namespace Apex.Device
             if (car2Find.Level == CartridgeLevel.Top)
             {
                 // The top mono is not used for transmittance. Its slot is returned without offset.
-                if (method.MeasTech != MeasureTech.Transmittance && instr.LmbConfig.TopMono.IsSame(car2Find)) 
+                if (method.MeasTech != MeasureTech.Absorbance_Standard && instr.LmbConfig.TopMono.IsSame(car2Find)) 
                     return instr.LmbConfig.TopMono.Slot;
             }
-            else if (method.MeasTech != MeasureTech.FluLum && method.MeasTech != MeasureTech.Absorbance &&
+            else if (method.MeasTech != MeasureTech.Fluorescence_Standard && method.MeasTech != MeasureTech.Absorbance &&
                 instr.LmbConfig.BottomMono != null && instr.LmbConfig.BottomMono.IsSame(car2Find)) 
                     return instr.LmbConfig.BottomMono.Slot + 6;
             
@@ -344,22 +344,22 @@ namespace Apex.Device
                     {
                         switch (mp.Technique)
                         {
-                            case MeasureTech.Fluorescence:
-                            case MeasureTech.FluLum:
+                            case MeasureTech.FluorescenceIntensityTop:
+                            case MeasureTech.Fluorescence_Standard:
                                 // The continue statements drop the provider when the feature bit
                                 // for its technique is missing. Techniques not listed are kept.
                                 if ((FluoroConfig.Features & FluoroFeatures.FITop) != FluoroFeatures.FITop) continue;
                                 break;
                             case MeasureTech.Luminescence:
-                            case MeasureTech.LumSPA:
+                            case MeasureTech.Luminescence_Standard:
                             case MeasureTech.AlphaScreen:
                                 if ((FluoroConfig.Features & FluoroFeatures.Luminescence) != FluoroFeatures.Luminescence) continue;
                                 break;
-                            case MeasureTech.Polarization:
+                            case MeasureTech.FluorescencePolarization:
                                 if ((FluoroConfig.Features & FluoroFeatures.Polarization) != FluoroFeatures.Polarization) continue;
                                 break;
-                            case MeasureTech.TimeResFluorescence:
-                            case MeasureTech.TimeResFRET:
+                            case MeasureTech.TimeResolvedFluorescence:
+                            case MeasureTech.TimeResolvedFRET:
                                 if ((FluoroConfig.Features & FluoroFeatures.TimeResolved) != FluoroFeatures.TimeResolved) continue;
                                 break;
                         }

@@ -61,10 +61,10 @@ namespace Apex.Device
     {
       get
       {
-        return (PlateFormats.UF | PlateFormats.F384 |
-                      PlateFormats.F96 | PlateFormats.F48 |
-                      PlateFormats.F24 | PlateFormats.F12 |
-                      PlateFormats.F6 | PlateFormats.F1 | PlateFormats.MFilter); ;
+        return (PlateFormats.P1536 | PlateFormats.P384 |
+                      PlateFormats.P96 | PlateFormats.P48 |
+                      PlateFormats.P24 | PlateFormats.P12 |
+                      PlateFormats.P6 | PlateFormats.P1 | PlateFormats.MFilter); ;
       }
     }
     public void EjectCartridge()
@@ -456,7 +456,7 @@ namespace Apex.Device
         if (mt != null)
         {
           //no readheight-optimization on linear kinetics, except for lum-measurement
-          if (!(mt.MeasType == MeasureTypes.LinearKinetic && mt.MeasTech != MeasureTech.Lumi))
+          if (!(mt.MeasType == MeasureTypes.LinearKinetic && mt.MeasTech != MeasureTech.Luminescence))
             return true;
         }
       }
@@ -475,10 +475,10 @@ namespace Apex.Device
         if (mt != null)
         {
           //no readheight adaptation on ABS and lum-measurement
-          if (mt.MeasTech != MeasureTech.Abs &&
+          if (mt.MeasTech != MeasureTech.Absorbance &&
             mt.DependingCartridges[0].Type != CartridgeType.Lumi &&
             mt.DependingCartridges[0].Type != CartridgeType.Injector &&
-            mt.MeasTech != MeasureTech.AbsDualWl &&
+            mt.MeasTech != MeasureTech.Absorbance_Spectral &&
             !(mt is TRFMembraneMethodV2))
             return true;
         }
@@ -555,7 +555,7 @@ namespace Apex.Device
         Enum.TryParse(mpPmtGain.Value.ToString(), out gainType);
 
         IPmtGain gain = m.PmtGain;
-        if (gain != null && gain.GainType == PmtGainType.Optimal)
+        if (gain != null && gain.GainType == PmtGainType.Auto)
         {
           gain.GainType = gainType;
         }
@@ -643,7 +643,7 @@ namespace Apex.Device
         switch (pm)
         {
           case ProcModes.WellScan:
-            if (po == PlateOrientation.Normal || po == PlateOrientation.Rot180)
+            if (po == PlateOrientation.Landscape || po == PlateOrientation.OppositeLandscape)
               return "4";
             else
               return "3";
@@ -657,7 +657,7 @@ namespace Apex.Device
 
         }
 
-        if (po == PlateOrientation.Normal || po == PlateOrientation.Rot180)
+        if (po == PlateOrientation.Landscape || po == PlateOrientation.OppositeLandscape)
           return "3";
         else
           return "4";
@@ -666,7 +666,7 @@ namespace Apex.Device
       switch (pm)
       {
         case ProcModes.WellScan:
-          if (po == PlateOrientation.Normal || po == PlateOrientation.Rot180)
+          if (po == PlateOrientation.Landscape || po == PlateOrientation.OppositeLandscape)
             return "7";
           else
             return "6";
@@ -678,7 +678,7 @@ namespace Apex.Device
 
       }
 
-      if (po == PlateOrientation.Normal || po == PlateOrientation.Rot180)
+      if (po == PlateOrientation.Landscape || po == PlateOrientation.OppositeLandscape)
         return "6";
       else
         return "7";
@@ -693,7 +693,7 @@ namespace Apex.Device
       Cartridge mainCart;
       CheckIfCartridgeDefined(meth, out mainCart, true);
       Exception err;            
-      if (meth.MeasTech == MeasureTech.Abs)
+      if (meth.MeasTech == MeasureTech.Absorbance)
         return String.Format("{0} {1}", GetCartridgePos(mainCart, this, meth, false, out err), GetAbsDetCartridgePos(((DetectionMethodV2)meth).DependingCartridges[1], mainCart, this, meth is AbsScanMethodV2));
 
       return String.Format("{0} 0", GetCartridgePos(mainCart, this, meth, false, out err));
@@ -924,24 +924,24 @@ namespace Apex.Device
         int pos = instr.V2Config.TopKeeper.PositionOf(car2Find);
         // ImageEm methods skip a top-keeper match and Injector methods skip a bottom-keeper match.
         // Such a cartridge is then only looked up in the other keeper.
-        if (pos != -1 && method.MeasTech != MeasureTech.ImageEm && instr.V2Config.TopKeeper[pos].Recognized)
+        if (pos != -1 && method.MeasTech != MeasureTech.WhiteLightImaging && instr.V2Config.TopKeeper[pos].Recognized)
         {
           // A found cartridge whose expected level differs from where it sits still returns its
           // slot, but with a Changed configuration error.
           if (car2Find.SerialNr != String.Empty && car2Find.Level != CartridgeLevel.Top)
           {
-            err = new InstrumentConfigurationException(ConfigurationProblems.Changed, instr.V2Config.TopKeeper[pos].LongCodedName,String.Format(Nordanix.ResourceReader.Resources.Text.GetText("Cartridge___0____WasInBtm"), car2Find.Name));
+            err = new InstrumentConfigurationException(ConfigurationProblems.WrongCarrierMounting, instr.V2Config.TopKeeper[pos].LongCodedName,String.Format(Nordanix.ResourceReader.Resources.Text.GetText("Cartridge___0____WasInBtm"), car2Find.Name));
           }
           slot = instr.V2Config.TopKeeper[pos].Slot;
         }
         else
         {
           pos = instr.V2Config.BottomKeeper.PositionOf(car2Find);
-          if (pos != -1 && method.MeasTech != MeasureTech.Injector && instr.V2Config.BottomKeeper[pos].Recognized)
+          if (pos != -1 && method.MeasTech != MeasureTech.Injecting && instr.V2Config.BottomKeeper[pos].Recognized)
           {
             if (car2Find.SerialNr != String.Empty && car2Find.Level != CartridgeLevel.Bottom)
             {
-              err = new InstrumentConfigurationException(ConfigurationProblems.Changed, instr.V2Config.BottomKeeper[pos].LongCodedName,
+              err = new InstrumentConfigurationException(ConfigurationProblems.WrongCarrierMounting, instr.V2Config.BottomKeeper[pos].LongCodedName,
                                                          String.Format(Nordanix.ResourceReader.Resources.Text.GetText("Cartridge___0____WasInTop"),
                                                                        car2Find.Name));
             }
@@ -957,11 +957,11 @@ namespace Apex.Device
               {
                 // For ImageEm the top-keeper fallback is abandoned, so the bottom keeper is
                 // searched next.
-                if (method.MeasTech == MeasureTech.ImageEm)
+                if (method.MeasTech == MeasureTech.WhiteLightImaging)
                   break;
 
                 if (c.Level == car2Find.Level)
-                  err = new InstrumentConfigurationException(ConfigurationProblems.HasChanged, c.LongCodedName,
+                  err = new InstrumentConfigurationException(ConfigurationProblems.DifferentCarrierSN, c.LongCodedName,
                                                              String.Format(Nordanix.ResourceReader.Resources.Text.GetText("Cartridge___0____HadDiffSN___1____"),
                                                                            car2Find.Name, c.Name));
                 else
@@ -979,11 +979,11 @@ namespace Apex.Device
               {
                 if (c.Type == car2Find.Type && c.Version == car2Find.Version && c.Recognized)
                 {
-                  if (method.MeasTech == MeasureTech.Injector)
+                  if (method.MeasTech == MeasureTech.Injecting)
                     break;
 
                   if (c.Level == car2Find.Level)
-                    err = new InstrumentConfigurationException(ConfigurationProblems.HasChanged, c.LongCodedName,
+                    err = new InstrumentConfigurationException(ConfigurationProblems.DifferentCarrierSN, c.LongCodedName,
                                                                String.Format(Nordanix.ResourceReader.Resources.Text.GetText("Cartridge___0____HadDiffSN___1____"),
                                                                              car2Find.Name, c.Name));
                   else
@@ -1046,11 +1046,11 @@ namespace Apex.Device
     {
       if ((meth.MeasType & MeasureTypes.Kinetic) != 0)
       {
-        if (meth.MeasTech == MeasureTech.TRF)
+        if (meth.MeasTech == MeasureTech.TimeResolvedFluorescence)
           return String.Format("2 {0} {1}", meth.Parameters[0].Value, meth.Parameters[1].Value);
-        if (meth.MeasTech == MeasureTech.FIDA)
+        if (meth.MeasTech == MeasureTech.FluorescenceIntensityDual)
           return String.Format("3 {0} {1} {1}", meth.Parameters[0].Value, meth.Parameters[1].Value);
-        if (meth.MeasTech == MeasureTech.Abs)
+        if (meth.MeasTech == MeasureTech.Absorbance)
         {
 
           int cnt = 0;
@@ -1072,13 +1072,13 @@ namespace Apex.Device
       }
       else
       {
-        if ((meth.MeasType & MeasureTypes.Spectrum) != 0)
+        if ((meth.MeasType & MeasureTypes.WavelengthScan) != 0)
           return String.Format("2 {0} {1}", meth.Parameters[0].Value, meth.Parameters[1].Value);
 
-        if (meth.MeasTech == MeasureTech.Abs)
+        if (meth.MeasTech == MeasureTech.Absorbance)
           return String.Format("1 {0}", meth.Parameters[0].Value);
 
-        if (meth.MeasTech == MeasureTech.Lumi)
+        if (meth.MeasTech == MeasureTech.Luminescence)
           return String.Format("1 {0}", meth.Parameters[0].Value);
 
         return String.Format("2 {0} {1}", meth.Parameters[0].Value, meth.Parameters[1].Value);
@@ -1093,23 +1093,23 @@ namespace Apex.Device
     {
       if ((meth.MeasType & MeasureTypes.Kinetic) != 0)
       {
-        if (meth.MeasTech == MeasureTech.TRF)
+        if (meth.MeasTech == MeasureTech.TimeResolvedFluorescence)
           return new MethodParameter[] { meth.Parameters[0], meth.Parameters[1] };
-        if (meth.MeasTech == MeasureTech.FIDA)
+        if (meth.MeasTech == MeasureTech.FluorescenceIntensityDual)
           return new MethodParameter[] { meth.Parameters[0], meth.Parameters[1] };
-        if (meth.MeasTech == MeasureTech.Abs)
+        if (meth.MeasTech == MeasureTech.Absorbance)
           return meth.Parameters;
 
         return new MethodParameter[] { meth.Parameters[0], meth.Parameters[1], meth.Parameters[2] };
       }
       else
       {
-        if ((meth.MeasType & MeasureTypes.Spectrum) != 0)
+        if ((meth.MeasType & MeasureTypes.WavelengthScan) != 0)
           return new MethodParameter[] { meth.Parameters[0], meth.Parameters[1] };
 
-        if (meth.MeasTech == MeasureTech.Abs)
+        if (meth.MeasTech == MeasureTech.Absorbance)
           return new MethodParameter[] { meth.Parameters[0] };
-        if (meth.MeasTech == MeasureTech.Lumi)
+        if (meth.MeasTech == MeasureTech.Luminescence)
           return new MethodParameter[] { meth.Parameters[0] };
 
         return new MethodParameter[] { meth.Parameters[0], meth.Parameters[1] };
@@ -1122,7 +1122,7 @@ namespace Apex.Device
     /// </summary>
     public static String GetMeasureID(IDetectMethod meth)
     {
-      if (((meth.MeasType & MeasureTypes.Kinetic) != 0) && meth.MeasTech == MeasureTech.TRF)
+      if (((meth.MeasType & MeasureTypes.Kinetic) != 0) && meth.MeasTech == MeasureTech.TimeResolvedFluorescence)
       {
         if (meth.IsKinetic)
           return "5";
@@ -1160,14 +1160,14 @@ namespace Apex.Device
     {
       switch (pltFormat)
       {
-        case PlateFormats.F384:
-        case PlateFormats.F96:
-        case PlateFormats.F48:
-        case PlateFormats.UF:
-        case PlateFormats.F24:
-        case PlateFormats.F12:
-        case PlateFormats.F6:
-        case PlateFormats.F1:
+        case PlateFormats.P384:
+        case PlateFormats.P96:
+        case PlateFormats.P48:
+        case PlateFormats.P1536:
+        case PlateFormats.P24:
+        case PlateFormats.P12:
+        case PlateFormats.P6:
+        case PlateFormats.P1:
           return true;
         default:
           return false;
@@ -1318,7 +1318,7 @@ namespace Apex.Device
           picReady = true;
         }
         else
-          pl = PlateOrientation.Normal;
+          pl = PlateOrientation.Landscape;
 
         height = Int32.Parse(att[1]);
 
@@ -1427,7 +1427,7 @@ namespace Apex.Device
       }
       finally
       {
-        OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Connected));
+        OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Open));
       }
     }
 

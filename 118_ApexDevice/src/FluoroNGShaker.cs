@@ -18,7 +18,7 @@ namespace Apex.Device
         {
             _alltypes = ShakeTypes.Orbital | ShakeTypes.Linear;
             _type = ShakeTypes.Linear;
-            _intensity = ShakeIntensity.Slow;
+            _intensity = ShakeIntensity.Low;
         }
 
         /// <summary>

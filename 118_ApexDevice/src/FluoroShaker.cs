@@ -107,26 +107,26 @@ namespace Apex.Device
             switch ( _pltFmt ) 
             {
                 default:
-                case Apex.Extensibility.Interfaces.PlateFormats.SBS96:
+                case Apex.Extensibility.Interfaces.PlateFormats.P96:
                 case Apex.Extensibility.Interfaces.PlateFormats.SBS128:
                     GetP96Steps( out intens, out steps );
                     break;
-                case Apex.Extensibility.Interfaces.PlateFormats.SBS6:
+                case Apex.Extensibility.Interfaces.PlateFormats.P6:
                     GetP6Steps( out intens, out steps );
                     break;
-                case Apex.Extensibility.Interfaces.PlateFormats.SBS12:
+                case Apex.Extensibility.Interfaces.PlateFormats.P12:
                     GetP12Steps( out intens, out steps );
                     break;
-                case Apex.Extensibility.Interfaces.PlateFormats.SBS24:
+                case Apex.Extensibility.Interfaces.PlateFormats.P24:
                     GetP24Steps( out intens, out steps );
                     break;
-                case Apex.Extensibility.Interfaces.PlateFormats.SBS48:
+                case Apex.Extensibility.Interfaces.PlateFormats.P48:
                     GetP48Steps( out intens, out steps );
                     break;
-                case Apex.Extensibility.Interfaces.PlateFormats.SBS384:
+                case Apex.Extensibility.Interfaces.PlateFormats.P384:
                     GetP384Steps( out intens, out steps );
                     break;
-                case Apex.Extensibility.Interfaces.PlateFormats.SBS1536:
+                case Apex.Extensibility.Interfaces.PlateFormats.P1536:
                     GetP1536Steps( out intens, out steps );
                     break;
             }
@@ -155,7 +155,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Orbital: 
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 150;
 							break;
@@ -164,7 +164,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 120;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 100;
 							break;
@@ -175,7 +175,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Linear:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 200;
 							break;
@@ -184,7 +184,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 180;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 150;
 							break;
@@ -194,7 +194,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Clockwise360:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 700;
 							break;
@@ -203,7 +203,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 600;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 500;
 							break;
@@ -222,7 +222,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Orbital: 
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 120;
 							break;
@@ -231,7 +231,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 100;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 70;
 							break;
@@ -242,7 +242,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Linear:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 150;
 							break;
@@ -251,7 +251,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 130;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 100;
 							break;
@@ -261,7 +261,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Clockwise360:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 500;
 							break;
@@ -270,7 +270,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 450;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 400;
 							break;
@@ -286,7 +286,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Orbital: 
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 100;
 							break;
@@ -295,7 +295,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 80;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 50;
 							break;
@@ -306,7 +306,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Linear:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 150;
 							break;
@@ -315,7 +315,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 100;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 80;
 							break;
@@ -324,7 +324,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Clockwise360:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 400;
 							break;
@@ -333,7 +333,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 350;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 300;
 							break;
@@ -352,7 +352,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Orbital: 
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 100;
 							break;
@@ -361,7 +361,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 80;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 50;
 							break;
@@ -372,7 +372,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Linear:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 150;
 							break;
@@ -381,7 +381,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 100;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 80;
 							break;
@@ -390,7 +390,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Clockwise360:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 400;
 							break;
@@ -399,7 +399,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 350;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 300;
 							break;
@@ -415,7 +415,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Orbital: 
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 50;
 							break;
@@ -424,7 +424,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 40;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 25;
 							break;
@@ -435,7 +435,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Linear:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 80;
 							break;
@@ -444,7 +444,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 50;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 25;
 							break;
@@ -454,7 +454,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Clockwise360:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 300;
 							break;
@@ -463,7 +463,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 250;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 200;
 							break;
@@ -482,7 +482,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Orbital: 
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 25;
 							break;
@@ -491,7 +491,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 20;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 15;
 							break;
@@ -502,7 +502,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Linear:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 50;
 							break;
@@ -511,7 +511,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 40;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 25;
 							break;
@@ -521,7 +521,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Clockwise360:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 300;
 							break;
@@ -530,7 +530,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 250;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 200;
 							break;
@@ -546,7 +546,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Orbital: 
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 25;
 							break;
@@ -555,7 +555,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 20;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 15;
 							break;
@@ -566,7 +566,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Linear:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 50;
 							break;
@@ -575,7 +575,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 40;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 25;
 							break;
@@ -585,7 +585,7 @@ namespace Apex.Device
 				case Apex.Extensibility.Interfaces.ShakeTypes.Clockwise360:
 					switch (_intensity)
 					{
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Hard:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.High:
 							intens = 3;
 							steps = 300;
 							break;
@@ -594,7 +594,7 @@ namespace Apex.Device
 							intens = 3;
 							steps = 250;
 							break;
-						case Apex.Extensibility.Interfaces.ShakeIntensity.Soft:
+						case Apex.Extensibility.Interfaces.ShakeIntensity.Low:
 							intens = 3;
 							steps = 200;
 							break;

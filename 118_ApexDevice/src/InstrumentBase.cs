@@ -389,7 +389,7 @@ namespace Apex.Device
         _conn.Unplug();
       }
 
-      OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Disconnected));
+      OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Closed));
     }
 
     protected virtual void DisconnectSilent()
@@ -402,7 +402,7 @@ namespace Apex.Device
         _conn.Unplug();
       }
 
-      OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Disconnected));
+      OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Closed));
     }
 
     public bool Connected

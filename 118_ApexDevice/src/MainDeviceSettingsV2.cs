@@ -1184,7 +1184,7 @@ namespace Apex.Device
             // 
             this.lineControl6.Direction = Nordanix.Controls.LineDirection.Horizontal;
             this.lineControl6.ForeColor = System.Drawing.SystemColors.ControlDark;
-            this.lineControl6.LineStyle = Nordanix.Controls.LineStyles.Raised;
+            this.lineControl6.LineStyle = Nordanix.Controls.LineStyles.Shadow3D;
             this.lineControl6.Location = new System.Drawing.Point(62, 248);
             this.lineControl6.Name = "lineControl6";
             this.lineControl6.Size = new System.Drawing.Size(624, 10);
@@ -1194,7 +1194,7 @@ namespace Apex.Device
             // 
             this.lineControl5.Direction = Nordanix.Controls.LineDirection.Horizontal;
             this.lineControl5.ForeColor = System.Drawing.SystemColors.ControlDark;
-            this.lineControl5.LineStyle = Nordanix.Controls.LineStyles.Raised;
+            this.lineControl5.LineStyle = Nordanix.Controls.LineStyles.Shadow3D;
             this.lineControl5.Location = new System.Drawing.Point(66, 10);
             this.lineControl5.Name = "lineControl5";
             this.lineControl5.Size = new System.Drawing.Size(620, 10);
@@ -1469,7 +1469,7 @@ namespace Apex.Device
             this.lineControl7.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Left) | System.Windows.Forms.AnchorStyles.Right));
             this.lineControl7.Direction = Nordanix.Controls.LineDirection.Horizontal;
             this.lineControl7.ForeColor = System.Drawing.SystemColors.ControlDark;
-            this.lineControl7.LineStyle = Nordanix.Controls.LineStyles.Raised;
+            this.lineControl7.LineStyle = Nordanix.Controls.LineStyles.Shadow3D;
             this.lineControl7.Location = new System.Drawing.Point(74, 318);
             this.lineControl7.Name = "lineControl7";
             this.lineControl7.Size = new System.Drawing.Size(654, 10);
@@ -1517,7 +1517,7 @@ namespace Apex.Device
             // 
             this.lineControl4.Direction = Nordanix.Controls.LineDirection.Horizontal;
             this.lineControl4.ForeColor = System.Drawing.SystemColors.ControlDark;
-            this.lineControl4.LineStyle = Nordanix.Controls.LineStyles.Raised;
+            this.lineControl4.LineStyle = Nordanix.Controls.LineStyles.Shadow3D;
             this.lineControl4.Location = new System.Drawing.Point(100, 250);
             this.lineControl4.Name = "lineControl4";
             this.lineControl4.Size = new System.Drawing.Size(415, 10);
@@ -1527,7 +1527,7 @@ namespace Apex.Device
             // 
             this.lineControl3.Direction = Nordanix.Controls.LineDirection.Horizontal;
             this.lineControl3.ForeColor = System.Drawing.SystemColors.ControlDark;
-            this.lineControl3.LineStyle = Nordanix.Controls.LineStyles.Raised;
+            this.lineControl3.LineStyle = Nordanix.Controls.LineStyles.Shadow3D;
             this.lineControl3.Location = new System.Drawing.Point(76, 15);
             this.lineControl3.Name = "lineControl3";
             this.lineControl3.Size = new System.Drawing.Size(655, 8);
@@ -3031,7 +3031,7 @@ namespace Apex.Device
                 // Only an active USB device whose alias matches this instrument is updated.
                 // Cancelling the file dialog leaves the loop, but the device still counts as
                 // found.
-                if (device.Alias == _instr.AliasName && device.Port == "USB" && device.State == Apex.Remoting.DeviceStates.Active)
+                if (device.Alias == _instr.AliasName && device.Port == "USB" && device.State == Apex.Remoting.DeviceStates.Online)
                 {
                     devFoundAndActive = true;
                     string fileName = GetFirmwareDownloadFileName(instrType);
@@ -3046,7 +3046,7 @@ namespace Apex.Device
                         instrX.CommDevice = device;
 
                         server.Join(device.Alias, connector);
-                        server.GainControl(device.Alias, instrX.CommDevice, Apex.Remoting.DeviceStates.Active);
+                        server.GainControl(device.Alias, instrX.CommDevice, Apex.Remoting.DeviceStates.Online);
                         connector.FWUpdate(Apex.Remoting.FWTypes.Instrument, fileName, 120000);
 
                         // After the firmware download, the cartridge modules are updated through

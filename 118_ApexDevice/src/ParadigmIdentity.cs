@@ -7,7 +7,7 @@ namespace Apex.Device
         /// <summary>
         /// Fixes the identity to the Scorpio family, Sapphire version.
         /// </summary>
-        public ParadigmIdentity():base(InstrumentFamily.Scorpio, InstrumentVersion.Sapphire)
+        public ParadigmIdentity():base(InstrumentFamily.Scorpion, InstrumentVersion.Sapphire)
         {
             
         }

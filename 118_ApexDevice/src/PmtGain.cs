@@ -25,8 +25,8 @@ namespace Apex.Device
             // Fixed sends the manual value, UltraFlash sends 3, and any other type sends its enum
             // number. Attenuation is appended only for Normal when it is selected, e.g. "SPMT 2
             // 5".
-            var pmtGain = GainType == PmtGainType.Fixed ? (int)ManualGainValue : (GainType == PmtGainType.UltraFlash ? 3 : (int)GainType);
-            var attenuation = GainType == PmtGainType.Normal  && Attenuation.IsSelected ? string.Format(" {0}", Attenuation.SelectedAttenuationLevel.Value) : String.Empty;
+            var pmtGain = GainType == PmtGainType.Manual ? (int)ManualGainValue : (GainType == PmtGainType.UltraFlash ? 3 : (int)GainType);
+            var attenuation = GainType == PmtGainType.Medium  && Attenuation.IsSelected ? string.Format(" {0}", Attenuation.SelectedAttenuationLevel.Value) : String.Empty;
             return string.Format("SPMT {0}{1}", pmtGain, attenuation);
         }
 

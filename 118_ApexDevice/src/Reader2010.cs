@@ -139,7 +139,7 @@ namespace Apex.Device
             // is raised.
             mConfig.InitDirectly();
             Trace.WriteLine("FW Version is: " + mConfig.GetComparableFWVersion().ToString(new CultureInfo("en-US", false)));
-            OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Connected));
+            OnInstrumentStatusChanged(new InstrumentStatusArgs(this, ConnectionStatus.Open));
         }
 
         public override List<PlateOrientation> GetSupportedPlateOrientation(ProcModes readingDirection, MeasureTech measTechnic)

@@ -58,7 +58,7 @@ namespace Apex.Device
         protected ShakeIntensity _intensity;
 		protected bool _shakes;
 		// Specifies Plate Format to calculate shaker inertia coefficient.
-		protected PlateFormats _pltFmt = PlateFormats.Fmt384;
+		protected PlateFormats _pltFmt = PlateFormats.P384;
 		#endregion Member
 
 		#region IShaker

@@ -940,7 +940,7 @@ namespace Apex.Device
         {
             lv.Matrix.Rows = _lw.Wells_Y;
             lv.Matrix.Columns = _lw.Wells_X;
-            lv.Matrix.WellShape = _lw.WellShape == eWellShape.Rectangular ? Nordanix.Controls.WellShape.ConsecRectangular : Nordanix.Controls.WellShape.ConsecCircular;
+            lv.Matrix.WellShape = _lw.WellShape == eWellShape.Square ? Nordanix.Controls.WellShape.Rectangle : Nordanix.Controls.WellShape.Ellipse;
             lv.Matrix.HeaderLabelType = _lw.LabelType;
             lv.Matrix.MultiSelect = false;
             lv.Matrix.OverrideCellHeightAndWidth = true;
@@ -1696,7 +1696,7 @@ namespace Apex.Device
 
                         _estimTime = (int)_mc.EstimTime;
                         // 35 seconds are added to the estimate for the Alpha techniques.
-                        _estimTime += (_dm.MeasTech == MeasureTech.AlphaScreen || _dm.MeasTech == MeasureTech.Alpha) ? 35 : 0;
+                        _estimTime += (_dm.MeasTech == MeasureTech.AlphaScreen || _dm.MeasTech == MeasureTech.AlphaScreen) ? 35 : 0;
                         _timeStarted = DateTime.Now;
                         progressBarOptimization.Minimum = 0;
                         progressBarOptimization.Tag = "COUNT";

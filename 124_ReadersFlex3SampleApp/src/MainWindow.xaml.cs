@@ -315,7 +315,7 @@ namespace ReadersFlex3SampleApp
 
       // Only absorbance reads carry a second value per well, so other modes return after the first
       // block.
-      if (_mSettings.ReadMode != ReadMode.Abs)
+      if (_mSettings.ReadMode != ReadMode.Absorbance)
         return outputString.ToString().TrimEnd(' ', ',');
 
        outputString.AppendLine("\r\nValueB...");
@@ -429,7 +429,7 @@ namespace ReadersFlex3SampleApp
 
       _mModel.SetReaderSettings(_mSettings);
 
-      var res = _mModel.ExecuteCommand(DeviceCommand.Start, null);
+      var res = _mModel.ExecuteCommand(DeviceCommand.StartRead, null);
       // ReadStarted also drives the button text, so it reflects only a successful start command.
       ReadStarted = res.Result == CommandResult.Success;
 
@@ -440,7 +440,7 @@ namespace ReadersFlex3SampleApp
     private void StopReadData()
     {
       AppendAndUpdateDataReceived("Read stopped...");
-      _mModel.ExecuteCommand(DeviceCommand.Stop, null);
+      _mModel.ExecuteCommand(DeviceCommand.StopRead, null);
     }
 
     private void OnSettingsUpdated() 

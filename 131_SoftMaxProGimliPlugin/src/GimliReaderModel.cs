@@ -205,7 +205,7 @@ namespace SoftMaxPro.GimliPlugin {
             base.OnStatusChanged(e);
 
             // Once the protocol was unlocked, we must send information of a user, read and stop permissions to instrument.
-            if (e.OldReaderStatus == ReaderStatus.Disabled && e.NewReaderStatus == ReaderStatus.Available) {
+            if (e.OldReaderStatus == ReaderStatus.Disabled && e.NewReaderStatus == ReaderStatus.Idle) {
                 this.ExecuteCommand(DeviceCommand.UpdateSettings, this.GetFinishedMessage(LoginChangedString));
                 return;
             }
@@ -228,7 +228,7 @@ namespace SoftMaxPro.GimliPlugin {
 
             // When Reader changes from busy (not available) to available (ready), we mark the instrument as "Finishing", this because the MeasurementFinished message,
             // requires an extra step containing the additional parameter (Finished).
-            if (e.NewReaderStatus == ReaderStatus.Available && e.OldReaderStatus != ReaderStatus.Available) {
+            if (e.NewReaderStatus == ReaderStatus.Idle && e.OldReaderStatus != ReaderStatus.Idle) {
                 this.SendCommandToInstrument(GetObject(this.GetFinishedMessage(MeasurementStartedString, "Finished")), true);
             }
         }
@@ -457,7 +457,7 @@ namespace SoftMaxPro.GimliPlugin {
             ReaderStatus oldReaderStatus = this.Status;
 
             switch (command) {
-                case DeviceCommand.OpenLoadDrawer:
+                case DeviceCommand.OpenOrCloseDrawer:
                     CommandResponse response = null;
                     GimliReader gimliReader = this.Paradigm as GimliReader;
                     if (gimliReader == null) {
@@ -493,7 +493,7 @@ namespace SoftMaxPro.GimliPlugin {
             // A send is attempted only while the reader is Available or Busy, with a non-null
             // payload and a connected GimliReader; otherwise nothing is sent, yet the method still
             // reports Success with Response false.
-            if ((this.Status == ReaderStatus.Available || this.Status == ReaderStatus.Busy) &&
+            if ((this.Status == ReaderStatus.Idle || this.Status == ReaderStatus.Busy) &&
                 (parameters != null) && paradigm != null &&
                     paradigm.IsConnected()) {
                 try {
@@ -533,7 +533,7 @@ namespace SoftMaxPro.GimliPlugin {
             }
 
             switch (Status) {
-                case ReaderStatus.Available:
+                case ReaderStatus.Idle:
                 case ReaderStatus.Initializing:
                 case ReaderStatus.Cancelling:
                 case ReaderStatus.Busy:

@@ -130,7 +130,7 @@ namespace SoftMaxPro.GimliPlugin
             }
 
             var readMode = mSettings.ReadMode;
-            if (readMode == ReadMode.Fluorescence || readMode == ReadMode.Photometric)
+            if (readMode == ReadMode.Fluorescence || readMode == ReadMode.Absorbance)
             {
                 return definedHeight;
             }

@@ -86,7 +86,7 @@ namespace Pellalin.NX.ViewModels
         {
             // Clicks with no region manager, with id zero or below, or while the category is
             // Unclassified do nothing.
-            if ((regionManager != null) && (objectId > 0) && SelectionCategory != ObjectSelectionCategory.Unclassified)
+            if ((regionManager != null) && (objectId > 0) && SelectionCategory != ObjectSelectionCategory.None)
             {
                 if(_selectionChangedHandler != null)
                 {

@@ -33,7 +33,7 @@ namespace Pellalin.NX.ViewModels
             // used for zero wavelength.
             if (ColorFunction.Wavelength.GetValue().Equals(_ZeroWavelength))
             {
-                ColorFunction.PlaneColorMode.EnumValue = BelleRo.Globals.ColorMode.None;
+                ColorFunction.PlaneColorMode.EnumValue = BelleRo.Globals.ColorMode.Disabled;
             }
         }
 

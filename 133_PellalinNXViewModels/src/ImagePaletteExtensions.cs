@@ -18,13 +18,13 @@ namespace Pellalin.NX.ViewModels
             // into Wavelength.
             switch (colorMode)
             {
-                case ColorMode.Red:
+                case ColorMode.ByColorRed:
                     return ImagePalette.Red;
-                case ColorMode.Green:
+                case ColorMode.ByColorGreen:
                     return ImagePalette.Green;
-                case ColorMode.Blue:
+                case ColorMode.ByColorBlue:
                     return ImagePalette.Blue;
-                case ColorMode.Wavelength:
+                case ColorMode.ByWavelength:
                 case ColorMode.PaletteWavelength:
                     return ImagePalette.Wavelength;
                 // Any mode not listed here, None included, shows as monochrome.
@@ -43,16 +43,16 @@ namespace Pellalin.NX.ViewModels
             switch (imagePalette)
             {
                 case ImagePalette.Red:
-                    return ColorMode.Red;
+                    return ColorMode.ByColorRed;
                 case ImagePalette.Green:
-                    return ColorMode.Green;
+                    return ColorMode.ByColorGreen;
                 case ImagePalette.Blue:
-                    return ColorMode.Blue;
+                    return ColorMode.ByColorBlue;
                 case ImagePalette.Wavelength:
-                    return ColorMode.Wavelength;
+                    return ColorMode.ByWavelength;
                 default:
                     // Monochrome and any palette not listed here map back to None.
-                    return ColorMode.None;
+                    return ColorMode.Disabled;
             }
         }
     }

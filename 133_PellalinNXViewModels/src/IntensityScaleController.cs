@@ -77,7 +77,7 @@ namespace Pellalin.NX.ViewModels
         {
             // Every added channel is forced to fixed range, because the percent handlers only
             // write limits to fixed range channels.
-            settings.SelectedScalingFunction.EnumValue = ScalingFunction.FixedRange;
+            settings.SelectedScalingFunction.EnumValue = ScalingFunction.Fixed;
             RenderSettings.Add(settings);
             // If this is the first setting added to the list, hook up some handlers.
             if (RenderSettings.Count == 1)
@@ -99,7 +99,7 @@ namespace Pellalin.NX.ViewModels
         /// <param name="maximumValue">The maximum value.</param>
         internal static void ResetScaling(ChannelRenderSettings renderSetting, int minimumValue, int maximumValue)
         {
-            renderSetting.SelectedScalingFunction.EnumValue = ScalingFunction.FixedRange;
+            renderSetting.SelectedScalingFunction.EnumValue = ScalingFunction.Fixed;
             // Limits are set after the bit depth, so they are interpreted on the 16 bit scale and
             // not clamped by an earlier depth.
             renderSetting.FixedRangeScaleFunction.UpdateBitDepth(16);
@@ -194,7 +194,7 @@ namespace Pellalin.NX.ViewModels
             foreach (var renderSetting in RenderSettings)
             {
                 ScalingFunction scalingFunction = renderSetting.SelectedScalingFunction.GetValueAsEnum();
-                if (scalingFunction == ScalingFunction.FixedRange)
+                if (scalingFunction == ScalingFunction.Fixed)
                 {
                     int newValue = _ConvertRangePercentToScaleIntensity(LowRangePercent.GetValue());
                     renderSetting.FixedRangeScaleFunction.MinimumPixelValue.SetValue(newValue);
@@ -212,7 +212,7 @@ namespace Pellalin.NX.ViewModels
             foreach (var renderSetting in RenderSettings)
             {
                 ScalingFunction scalingFunction = renderSetting.SelectedScalingFunction.GetValueAsEnum();
-                if (scalingFunction == ScalingFunction.FixedRange)
+                if (scalingFunction == ScalingFunction.Fixed)
                 {
                     int newValue = _ConvertRangePercentToScaleIntensity(HighRangePercent.GetValue());
                     renderSetting.FixedRangeScaleFunction.MaximumPixelValue.SetValue(newValue);
@@ -258,9 +258,9 @@ namespace Pellalin.NX.ViewModels
                 var scalingFunction = RenderSettings[0].SelectedScalingFunction.GetValueAsEnum();
                 switch (scalingFunction)
                 {
-                    case ScalingFunction.FixedRange:
+                    case ScalingFunction.Fixed:
                         return RenderSettings[0].FixedRangeScaleFunction.MinimumPixelValue.Value;
-                    case ScalingFunction.PercentRange:
+                    case ScalingFunction.ByPercent:
                         return string.Format(CultureInfo.CurrentCulture, "{0:0.00}",
                                              RenderSettings[0].
                                                  PercentRangeScaleFunction.LowPixelPercent.Value);
@@ -282,9 +282,9 @@ namespace Pellalin.NX.ViewModels
                 var scalingFunction = RenderSettings[0].SelectedScalingFunction.GetValueAsEnum();
                 switch (scalingFunction)
                 {
-                    case ScalingFunction.FixedRange:
+                    case ScalingFunction.Fixed:
                         return RenderSettings[0].FixedRangeScaleFunction.MaximumPixelValue.Value;
-                    case ScalingFunction.PercentRange:
+                    case ScalingFunction.ByPercent:
                         return string.Format(CultureInfo.CurrentCulture, "{0:0.00}",
                                              RenderSettings[0].
                                                  PercentRangeScaleFunction.HighPixelPercent.Value);

@@ -451,7 +451,7 @@ namespace Pellalin.NX.ViewModels
             // from the new dataset's channels first. Otherwise the count check would fail.
             _UpdateRenderSettings();
 
-            _gridSettings.SelectedScalingMode.EnumValue = ScalingMode.PixelBasedRange;
+            _gridSettings.SelectedScalingMode.EnumValue = ScalingMode.Fixed;
             _InitializeAllChannelRenderSettings();
             _renderEngine = new PlaneRenderEngine(Dataset, _gridSettings, _thresholdDisplayParameters);
             _segmentationRenderEngine = new SegmentationRenderEngine(_PlaneSegmentationCallback);
@@ -496,7 +496,7 @@ namespace Pellalin.NX.ViewModels
             }
             for (int i = 0; i < Dataset.Channels.Count; ++i)
             {
-                _gridSettings.RenderSettings[i].ColorFunction.PlaneColorMode.EnumValue = ColorMode.BaseOnWavelength;
+                _gridSettings.RenderSettings[i].ColorFunction.PlaneColorMode.EnumValue = ColorMode.ByWavelength;
                 _gridSettings.RenderSettings[i].ColorFunction.Wavelength.SetValue(Dataset.Channels[i].Wavelength);
                 _gridSettings.RenderSettings[i].IsDisplayed.SetValue(true);
             }
@@ -523,7 +523,7 @@ namespace Pellalin.NX.ViewModels
 
             _UpdateRenderSettings();
 
-            _gridSettings.SelectedScalingMode.EnumValue = ScalingMode.PixelBasedRange;
+            _gridSettings.SelectedScalingMode.EnumValue = ScalingMode.Fixed;
             _InitializeAllChannelRenderSettings();
             _renderEngine = new PlaneRenderEngine(Dataset, _gridSettings, _thresholdDisplayParameters);
             _segmentationRenderEngine = new SegmentationRenderEngine(_PlaneSegmentationCallback);

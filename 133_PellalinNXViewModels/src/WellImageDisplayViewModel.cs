@@ -230,19 +230,19 @@ namespace Pellalin.NX.ViewModels
 			switch (color)
 			{
 				case ImagePalette.Monochrome:
-					paletteParameter.EnumValue = ColorMode.Monochrome;
+					paletteParameter.EnumValue = ColorMode.Grayscale;
 					return;
 				case ImagePalette.Red:
-					paletteParameter.EnumValue = ColorMode.Red;
+					paletteParameter.EnumValue = ColorMode.ByColorRed;
 					return;
 				case ImagePalette.Green:
-					paletteParameter.EnumValue = ColorMode.Green;
+					paletteParameter.EnumValue = ColorMode.ByColorGreen;
 					return;
 				case ImagePalette.Blue:
-					paletteParameter.EnumValue = ColorMode.Blue;
+					paletteParameter.EnumValue = ColorMode.ByColorBlue;
 					return;
 				case ImagePalette.Wavelength:
-					paletteParameter.EnumValue = ColorMode.Wavelength;
+					paletteParameter.EnumValue = ColorMode.ByWavelength;
 					return;
 			}
 		}

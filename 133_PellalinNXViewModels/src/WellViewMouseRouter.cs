@@ -84,7 +84,7 @@ namespace Pellalin.NX.ViewModels
                             MouseCursor = handler.DVCursor;
                             break;
                         }
-                        if (handler.DVCursor != DVCursorType.Default || MouseCursor != handler.DVCursor)
+                        if (handler.DVCursor != DVCursorType.Standard || MouseCursor != handler.DVCursor)
                         {
                             MouseCursor = handler.DVCursor;
                         }
@@ -118,7 +118,7 @@ namespace Pellalin.NX.ViewModels
             PlaneLocation = null;
             // Every handler with a non-default cursor writes it in turn, so the last one in the
             // list wins.
-            foreach (var handler in Handlers.Where(handler => handler.DVCursor != DVCursorType.Default))
+            foreach (var handler in Handlers.Where(handler => handler.DVCursor != DVCursorType.Standard))
             {
                 MouseCursor = handler.DVCursor;
             }

@@ -32,7 +32,7 @@ namespace SoftMaxPro.ReadersSpecL
         {
             var command = new ReaderCommand(string.Format("!NVRAM {0}", nvramParam), 10000, TerminatingChars);
             var response = (mComPort?.SendCommand(command) as SerialCommandResponse);
-            if (response == null || response.CommandResult != CommunicationResult.NoError)
+            if (response == null || response.CommandResult != CommunicationResult.Ok)
             {
                 return double.NaN;
             }
@@ -48,7 +48,7 @@ namespace SoftMaxPro.ReadersSpecL
         {
             var command = new ReaderCommand(string.Format(CultureInfo.InvariantCulture, "!NVRAM {0} {1}", nvramParam, value), 10000, TerminatingChars);
             var response = (mComPort?.SendCommand(command) as SerialCommandResponse);
-            if (response == null || response.CommandResult != CommunicationResult.NoError)
+            if (response == null || response.CommandResult != CommunicationResult.Ok)
             {
                 return false;
             }

@@ -125,7 +125,7 @@ namespace SoftMaxPro.ReadersSpecL
                 // A failing command still reports transport Success, because the failure is in the
                 // response text, as the firmware reports it.
                 returnResponse.ResponseString = String.Format(mFailCommandResponse, errorcode);
-                returnResponse.CommandResult = CommunicationResult.Success;
+                returnResponse.CommandResult = CommunicationResult.Ok;
                 return returnResponse;
             }
 
@@ -164,7 +164,7 @@ namespace SoftMaxPro.ReadersSpecL
                     return ProcessOtherCommands(commandBase.CommandString);
             }
 
-            returnResponse.CommandResult = CommunicationResult.Success;
+            returnResponse.CommandResult = CommunicationResult.Ok;
             return returnResponse;
         }
 
@@ -176,7 +176,7 @@ namespace SoftMaxPro.ReadersSpecL
         private SerialCommandResponse GetOkCommandResponse()
         {
             var returnResponse = new SerialCommandResponse { ResponseString = mOKCommandResponse };
-            returnResponse.CommandResult = CommunicationResult.Success;
+            returnResponse.CommandResult = CommunicationResult.Ok;
             return returnResponse;
         }
 
@@ -448,7 +448,7 @@ namespace SoftMaxPro.ReadersSpecL
                 string returnDataString = string.Format("OK\t\r{0}\r\n>", GetFromAvailableDatasets(numberDatasets));
 
                 var transferCommandResponse = new SerialCommandResponse { ResponseString = returnDataString };
-                transferCommandResponse.CommandResult = CommunicationResult.Success;
+                transferCommandResponse.CommandResult = CommunicationResult.Ok;
 
                 return transferCommandResponse;
             }

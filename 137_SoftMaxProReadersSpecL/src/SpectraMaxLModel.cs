@@ -708,7 +708,7 @@ namespace SoftMaxPro.ReadersSpecL
 				SerialCommandResponse response = ComPortSendCommand(probeCommand);
 				if (response.CommandResult != CommunicationResult.Ok)
 				{
-					if (response.CommandResult == CommunicationResult.CmdTimedOut)
+					if (response.CommandResult == CommunicationResult.Timeout)
 						Status = ReaderStatus.Exiting;
 					return;
 				}
@@ -1203,7 +1203,7 @@ namespace SoftMaxPro.ReadersSpecL
 				}
 			}
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse {Result = CommandResult.OkCommandExecuted};
+			return new SoftMaxPro.ReaderInterface.CommandResponse {Result = CommandResult.Success};
 		}
 
 		/// <summary>
@@ -1222,7 +1222,7 @@ namespace SoftMaxPro.ReadersSpecL
 			view.ShowDialog();
 
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		/// <summary>
@@ -1248,7 +1248,7 @@ namespace SoftMaxPro.ReadersSpecL
 				SaveInjectorTubingInfo(tubingInfo);
 
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse {Result = CommandResult.OkCommandExecuted};
+			return new SoftMaxPro.ReaderInterface.CommandResponse {Result = CommandResult.Success};
 		}
 
 		private void RefreshInjectorTubingInfo()
@@ -1324,7 +1324,7 @@ namespace SoftMaxPro.ReadersSpecL
 			};
 			view.ShowDialog();
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		public void GetCalibrationTime(out double usernum0, out double usernum1)
@@ -1347,7 +1347,7 @@ namespace SoftMaxPro.ReadersSpecL
 				var dummy = view.ViewModel.InjectorsSelections.IsAutoSelection;
 			}
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse PrimeInjectors(object arg)
@@ -1364,7 +1364,7 @@ namespace SoftMaxPro.ReadersSpecL
 				var dummy = view.ViewModel.InjectorsSelections.IsAutoSelection;
 			}
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse ReverseInjectors(object arg)
@@ -1381,7 +1381,7 @@ namespace SoftMaxPro.ReadersSpecL
 				var dummy = view.ViewModel.InjectorsSelections.IsAutoSelection;
 			}
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse ShakePlateSettings(object arg)
@@ -1394,7 +1394,7 @@ namespace SoftMaxPro.ReadersSpecL
 			view.ShowDialog();
 
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse ChangeAperture(object arg)
@@ -1436,7 +1436,7 @@ namespace SoftMaxPro.ReadersSpecL
 			_changeApertureThread = new Thread(ChangeApertureOperationThread);
 			_changeApertureThread.Start();
 
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private void ChangeApertureOperationThread()
@@ -1444,16 +1444,16 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!_mHardwareInfo.AutoAperture)
 			{
 				DoManualChangeAperture(null);
-				InvokeApertureDoneCallBack(new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted });
+				InvokeApertureDoneCallBack(new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success });
 				return;
 			}
 			if (IsSimulated)
 				Thread.Sleep(3000);
 
 			var aperture = _mHardwareInfo.Aperture == SpecLApertureType.LumiAper96 ? SpecLApertureType.LumiAper384 : SpecLApertureType.LumiAper96;
-			SoftMaxPro.ReaderInterface.CommandResponse cmdResponse = new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			SoftMaxPro.ReaderInterface.CommandResponse cmdResponse = new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 			string message;
-			cmdResponse.Result = ChangeAperture(aperture, out message, 2) ? CommandResult.OkCommandExecuted : CommandResult.Failed;
+			cmdResponse.Result = ChangeAperture(aperture, out message, 2) ? CommandResult.Success : CommandResult.Failed;
 			InvokeApertureDoneCallBack(cmdResponse);
 		}
 
@@ -1502,7 +1502,7 @@ namespace SoftMaxPro.ReadersSpecL
 			promptMessage = SoftMaxPro.ReadersSpecL.Properties.Resources.SafeToManuallyChangeApertureMessage;
 			DisplayMessageWithOkButton(promptMessage, promptCaption, MessageBoxIcon.Information);
 
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		#region DarkAdapt Methods
@@ -2198,7 +2198,7 @@ namespace SoftMaxPro.ReadersSpecL
 			var view = new TemperatureControlDialog(this) {Owner = Application.Current.MainWindow, WindowStartupLocation = WindowStartupLocation.CenterOwner};
 			view.ShowDialog();
 			view.Dispose();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		/// <summary>
@@ -2230,7 +2230,7 @@ namespace SoftMaxPro.ReadersSpecL
 			// Invariant culture keeps the decimal point a period whatever the machine locale.
 			string retValue = string.Format(CultureInfo.InvariantCulture, "OK\t\r\n>\r\n{0}\t {1}\t {2}\r\n>", _specLStatusItems.TemperatureSetPoint, _specLStatusItems.Temperature, 
 				_specLStatusItems.Temperature);
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted, Response = retValue};
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success, Response = retValue};
 		}
 		#endregion
 
@@ -2249,7 +2249,7 @@ namespace SoftMaxPro.ReadersSpecL
 			_injOperationThread = new Thread(InjectorOperationThread);
 			_injOperationThread.Start(parameters);
 
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		public void StopInjectorOperations()
@@ -2288,7 +2288,7 @@ namespace SoftMaxPro.ReadersSpecL
 					cmdResponse = ReverseInjector(parameter.PInjectors, parameter.MInjectors, parameter.NumberOfInjections);
 					break;
 			}
-			InjectorOperationCompleted(cmdResponse.Result == CommandResult.OkCommandExecuted);
+			InjectorOperationCompleted(cmdResponse.Result == CommandResult.Success);
 		}
 
 		/// <summary>
@@ -2322,7 +2322,7 @@ namespace SoftMaxPro.ReadersSpecL
 				return cmdResponse;
 			if (!SendWashInjectorCommands(SpecLConfigType.InjP, pInjectors, numberOfInjections, useWash, emptyLines))
 				return cmdResponse;
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted};
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success};
 		}
 
 		/// <summary>
@@ -2363,7 +2363,7 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!SendPrimeInjectorCommands(SpecLConfigType.InjP, pInjectors, numberOfInjections, injSpeed))
 				return cmdResponse;
 
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted};
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success};
 		}
 
 		private bool SendPrimeInjectorCommands(SpecLConfigType emMapType, bool[] injectors, int numberOfInjections, int injSpeed)
@@ -2394,7 +2394,7 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!SendReverseInjectorCommands(SpecLConfigType.InjP, pInjectors, numberOfInjections))
 				return cmdResponse;
 			
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted};
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success};
 		}
 
 		private bool SendReverseInjectorCommands(SpecLConfigType emMapType, bool[] injectors, int numberOfInjections)
@@ -2483,7 +2483,7 @@ namespace SoftMaxPro.ReadersSpecL
 		public SoftMaxPro.ReaderInterface.CommandResponse PerformShake(AutomixType mixType, bool shakeWithOpenDrawer, OperationCallback doneCallback, double duration, int diameter, int speed)
 		{
 			SoftMaxPro.ReaderInterface.CommandResponse cmdResponse = DrawerShake(mixType, shakeWithOpenDrawer, doneCallback, duration, diameter, speed, true);
-			if (cmdResponse.Result != CommandResult.OkCommandExecuted)
+			if (cmdResponse.Result != CommandResult.Success)
 				ShakeOperationRunning = false;
 			return cmdResponse;
 		}
@@ -2566,7 +2566,7 @@ namespace SoftMaxPro.ReadersSpecL
 			var waitThread = new Thread(ShakeWaitThread);
 			waitThread.Start();
 
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		/// <summary>
@@ -2609,7 +2609,7 @@ namespace SoftMaxPro.ReadersSpecL
 		public SoftMaxPro.ReaderInterface.CommandResponse StopShake()
 		{
 			_mOperationsResetEvent.Set();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		#endregion
@@ -2625,7 +2625,7 @@ namespace SoftMaxPro.ReadersSpecL
 			if (!IsSimulated && Status == ReaderStatus.ComponentsNotDetected)
 				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Failed };
 			if (_trackedClicks.IsTrackedItemClicked(TrackingItem.ShakeStart))
-				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 			if (ShakeOperationRunning)
 				return StopShake(arg);
 			if (GetSpecLInstrumentStatus() != CommunicationResult.Ok)
@@ -2633,7 +2633,7 @@ namespace SoftMaxPro.ReadersSpecL
 			var plateIsInDrawer = _specLStatusItems.DrawerStatus == DrawerOrientation.Open;
             DrawerShake(AutomixType.Orbital, plateIsInDrawer, null, 30, 10, 30, false);
 			_trackedClicks.MouseButtonDown(TrackingItem.ShakeStart);
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		/// <summary>
@@ -2643,7 +2643,7 @@ namespace SoftMaxPro.ReadersSpecL
 		private SoftMaxPro.ReaderInterface.CommandResponse StopShake(object arg)
 		{
 			if (_trackedClicks.IsTrackedItemClicked(TrackingItem.ShakeStart) || !ShakeOperationRunning)
-				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted};
+				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success};
 			return StopShake();
 		}
 
@@ -2653,7 +2653,7 @@ namespace SoftMaxPro.ReadersSpecL
 				CloseDrawer();
 			else
 				OpenDrawer(false);
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse OpenDrawer(object arg)
@@ -2663,14 +2663,14 @@ namespace SoftMaxPro.ReadersSpecL
 			bool waitOnCancel = arg == null || arg.GetType() != typeof(bool) || (bool)arg;
 			if (mDrawerStatus != DrawerStatus.Open)
 				OpenDrawer(waitOnCancel);
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private SoftMaxPro.ReaderInterface.CommandResponse CloseDrawer(object arg)
 		{
 			if (mDrawerStatus != DrawerStatus.Closed)
 				CloseDrawer();
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		/// <summary>
@@ -2827,12 +2827,12 @@ namespace SoftMaxPro.ReadersSpecL
 			if (settings.MoreSettings.DarkAdaptOn && settings.MoreSettings.DarkAdaptDelayInSeconds > 0)
 			{
 				StartDarkAdapt(settings.MoreSettings.DarkAdaptDelayInSeconds, DelayedStartRead);
-				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 			}
 			DelayedStartRead(null, null);
 			if (!_delayedStartResult)
 				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Failed };
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		/// <summary>
@@ -2958,7 +2958,7 @@ namespace SoftMaxPro.ReadersSpecL
 			{
 				StopDarkAdapt();
 				SmpLogger.Trace(TraceEventId.ReaderStopRead, "[SpectraMaxLModel] Stopped dark adapt, Stop read done");
-				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+				return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 			}
 
 			mExpectedNumberOfDataSets = 0; // do not wait for queued data
@@ -2967,7 +2967,7 @@ namespace SoftMaxPro.ReadersSpecL
 			mSyncEvents.StopReadEvent.Set();
 			OnReadCompleted(null);
 			SmpLogger.Trace(TraceEventId.ReaderStopRead, "[SpectraMaxLModel] Stop read done");
-			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
 
 		private void SendAbortCommand()
@@ -3017,7 +3017,7 @@ namespace SoftMaxPro.ReadersSpecL
 				if (response.CommandResult != CommunicationResult.Ok)
 					return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Failed, Response = response };
 				return new SoftMaxPro.ReaderInterface.CommandResponse
-				{ Result = CommandResult.OkCommandExecuted, Response = response.ResponseString };
+				{ Result = CommandResult.Success, Response = response.ResponseString };
 			}
 		}
 
@@ -3285,7 +3285,7 @@ namespace SoftMaxPro.ReadersSpecL
 				    mappedStatus = ReadInProgress ? ReaderStatus.OkReadStarted : Status;
 				    break;
 				case SpecLReaderStatus.Fatal:
-					mappedStatus = ReaderStatus.ErrorFatal;
+					mappedStatus = ReaderStatus.Failed;
 					break;
 				default://Idle, Warning
 					mappedStatus = ReaderStatus.Ok;
@@ -3407,7 +3407,7 @@ namespace SoftMaxPro.ReadersSpecL
 		{
 
 			bool isCommandTimedOutOrFailed = false;
-			if (commandResponse.CommandResult == CommunicationResult.CmdTimedOut)
+			if (commandResponse.CommandResult == CommunicationResult.Timeout)
 			{
 				Status = ReaderStatus.Exiting;
 				if (notifyOnTimeout)
@@ -3494,12 +3494,12 @@ namespace SoftMaxPro.ReadersSpecL
 					commandSucceeded = true;
 					break;
 				case CommunicationResult.PortNotOpen:
-				case CommunicationResult.CmdTimedOut:
+				case CommunicationResult.Timeout:
 				case CommunicationResult.InvalidResponce:
 					Status = ReaderStatus.Exiting;
 					break;
 				case CommunicationResult.CommReturnedError:
-					Status = ReaderStatus.ErrorFatal;
+					Status = ReaderStatus.Failed;
 					break;
 			}
 			return commandSucceeded;
@@ -3665,7 +3665,7 @@ namespace SoftMaxPro.ReadersSpecL
 
 		private void RaiseOnDataReadyEvent(Collection<WavelengthData> wavelengthDataList, int rowIndex, int colIndex, int timeIndex, int wavelengthIndex)
 		{
-			const ChecksumResult checksumResult = ChecksumResult.Irrelevant_SpectraMax;
+			const ChecksumResult checksumResult = ChecksumResult.NotAvailable;
 			var temperature = (float)_specLStatusItems.Temperature;
 			string readAt = GetReadIndexString(rowIndex, colIndex, timeIndex);
 			var readEvent = new DataReadyEventArgs(new SpecLReadEventData(wavelengthDataList, timeIndex, temperature, checksumResult, SettingsType.Plate, readAt) {StartingWavelengthIndex = wavelengthIndex});
@@ -3734,7 +3734,7 @@ namespace SoftMaxPro.ReadersSpecL
 				wavelengthData[rowIndex].Add(colIndex, currentReadData);
 				var wavelengthDataList = new Collection<WavelengthData> { wavelengthData };
 
-				const ChecksumResult checksumResult = ChecksumResult.Irrelevant_SpectraMax;
+				const ChecksumResult checksumResult = ChecksumResult.NotAvailable;
 				var temperature = (float) _specLStatusItems.Temperature;
 				string readAt = GetReadIndexString(rowIndex, colIndex, timeIndex);
 				var readEvent = new DataReadyEventArgs(new SpecLReadEventData(wavelengthDataList, timeIndex, temperature, checksumResult, SettingsType.Plate, readAt) { StartingWavelengthIndex = dataset.WaveIndex });
@@ -3779,7 +3779,7 @@ namespace SoftMaxPro.ReadersSpecL
 			lock (mReaderLock)
 			{
 				var response = ComPortSendCommandEx(readerCommand);
-				var responseResult = new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.OkCommandExecuted };
+				var responseResult = new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 				if (response != null)
 				{
 					responseResult.Response = response.ResponseString;
@@ -3811,7 +3811,7 @@ namespace SoftMaxPro.ReadersSpecL
 					if (commandResponse.CommandResult != CommunicationResult.Ok)
 					{
 						commandSuccess = false;
-						Status = ReaderStatus.ErrorFatal;
+						Status = ReaderStatus.Failed;
 						LogCommandDetails("SendCommandsToReader.NotOk", readerCommand, commandResponse);
 						break;
 					}
@@ -3839,14 +3839,14 @@ namespace SoftMaxPro.ReadersSpecL
 		private SerialCommandResponse ComPortSendCommandEx(SerialCommandBase command)
 		{
 			if (!CheckAndLogOfflineStatus(command))
-				return new SerialCommandResponse{CommandResult = CommunicationResult.CmdTimedOut};
+				return new SerialCommandResponse{CommandResult = CommunicationResult.Timeout};
 
 			var response = new SerialCommandResponse();
 			lock (mReaderLock)
 			{
 				if (Status == ReaderStatus.Exiting && !TryReconnectToInstrument())
 				{
-					response.CommandResult = CommunicationResult.CmdTimedOut;
+					response.CommandResult = CommunicationResult.Timeout;
 					response.ResponseString = string.Empty;
 					return response;
 				}
@@ -3854,7 +3854,7 @@ namespace SoftMaxPro.ReadersSpecL
 				if (mComPort != null)
 					response = mComPort.SendCommand(command) as SerialCommandResponse;
 				
-				if (response.CommandResult == CommunicationResult.CmdTimedOut)
+				if (response.CommandResult == CommunicationResult.Timeout)
 					SmpLogger.Trace(TraceEventId.SpectraMaxLPlugin, "Command that timed out: " + command.CommandString, "Response received: " + response.ResponseString);
 			}
 			return response;
@@ -3896,7 +3896,7 @@ namespace SoftMaxPro.ReadersSpecL
 		private SerialCommandResponse ComPortSendCommand(SerialCommandBase command)
 		{
 			if (!CheckAndLogOfflineStatus(command))
-				return new SerialCommandResponse { CommandResult = CommunicationResult.CmdTimedOut };
+				return new SerialCommandResponse { CommandResult = CommunicationResult.Timeout };
 			try
 			{
 				var response = new SerialCommandResponse();
@@ -3909,7 +3909,7 @@ namespace SoftMaxPro.ReadersSpecL
 			catch (UnauthorizedAccessException)
 			{
 				var response = new SerialCommandResponse { ResponseString = "" };
-				response.CommandResult = CommunicationResult.CmdTimedOut;
+				response.CommandResult = CommunicationResult.Timeout;
 				return response;
 			}
 		}

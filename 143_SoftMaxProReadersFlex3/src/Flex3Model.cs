@@ -139,7 +139,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// <returns>New plate settings.</returns>
         public override ReaderSettingsBase NewReaderSettings(SettingsType settingsType)
         {
-            if (settingsType == SettingsType.PlateSettings)
+            if (settingsType == SettingsType.Plate)
             {
                 return new Flex3Settings();
             }
@@ -188,19 +188,19 @@ namespace SoftMaxPro.ReadersFlex3
             }
 
             Thread.Sleep(ConstFlexReadPollingInterval);
-            SmpLogger.Trace(TraceEventId.Communication, "Flex3Model.DetectDeviceOnPort: change baud rate to 57600 ");
+            SmpLogger.Trace(TraceEventId.ComPortDiscovery, "Flex3Model.DetectDeviceOnPort: change baud rate to 57600 ");
 
             // Flex3/Milliplate are responsive only after the first health command.
             ReaderCommand healthCommand = MaxlineCommandBuilder.GetProbeCommand();
             // A null cast result (a response that is not a SerialCommandResponse) throws here.
             var response = communication.SendCommand(healthCommand) as SerialCommandResponse;
 
-            if (response.CommandResult == CommunicationResult.None)
+            if (response.CommandResult == CommunicationResult.Ok)
             {   // Successfully connected to the reader - either Flex3 or Milliplate.
                 ReaderCommand optionCommand = MaxlineCommandBuilder.GetOptionsCommand();
                 response = communication.SendCommand(optionCommand) as SerialCommandResponse;
 
-                if (response.CommandResult == CommunicationResult.None)
+                if (response.CommandResult == CommunicationResult.Ok)
                 {
                     // The model name is taken from the options reply, not from the probe.
                     return MapNameFromOptionCommandToModelName(MaxlineModelParsers.ParseReaderModelName(response.ResponseString));
@@ -236,7 +236,7 @@ namespace SoftMaxPro.ReadersFlex3
                             return true;
                         }
 
-                        SmpLogger.Trace(TraceEventId.Communication, string.Format("Change comport BaudRate to {0}", newBaudRate));
+                        SmpLogger.Trace(TraceEventId.ComPortDiscovery, string.Format("Change comport BaudRate to {0}", newBaudRate));
 
                         // Send a command to the reader notifying it we're switching baudrates, and then
                         // change the actual comm port's baudrate.
@@ -277,7 +277,7 @@ namespace SoftMaxPro.ReadersFlex3
             var tipsDrawerButton = ReaderModel.CreateNewReaderCommand(
                 "TipsDrawer",
                 "Tips",
-                ButtonSize.MediumSquare,
+                ButtonSize.OneByOneSquare,
                 new CommandExecutor()
                 {
                     Execute = OpenCloseTipsDrawer
@@ -289,14 +289,14 @@ namespace SoftMaxPro.ReadersFlex3
                 "/SoftMaxPro.ReadersFlex3;component/Resources/TipsDrawer.png",
                 "/SoftMaxPro.ReadersFlex3;component/Resources/TipsDrawer.png");
             tipsDrawerButton.ToolTip = new CommandToolTip(ReadersCommon.Properties.Resources.DrawerOpen, "Open or close Tips drawer.");
-            tipsDrawerButton.Group = CommandGroup.DrawerBar;
+            tipsDrawerButton.Group = CommandGroup.Instrument;
             tipsDrawerButton.IsEnabled = (Status == ReaderStatus.Idle);
             InternalReaderCommandsList.AddInternalCommand(tipsDrawerButton);
 
             var compoundDrawerButton = ReaderModel.CreateNewReaderCommand(
                 "CompoundDrawer",
                 "Reagent",
-                ButtonSize.MediumSquare,
+                ButtonSize.OneByOneSquare,
                 new CommandExecutor()
                 {
                     Execute = OpenCloseCompoundDrawer
@@ -308,14 +308,14 @@ namespace SoftMaxPro.ReadersFlex3
                 "/SoftMaxPro.ReadersFlex3;component/Resources/CompoundDrawer.png",
                 "/SoftMaxPro.ReadersFlex3;component/Resources/CompoundDrawer.png");
             compoundDrawerButton.ToolTip = new CommandToolTip(ReadersCommon.Properties.Resources.DrawerOpen, "Open or close Reagent drawer.");
-            compoundDrawerButton.Group = CommandGroup.DrawerBar;
+            compoundDrawerButton.Group = CommandGroup.Instrument;
             compoundDrawerButton.IsEnabled = (Status == ReaderStatus.Idle);
             InternalReaderCommandsList.AddInternalCommand(compoundDrawerButton);
 
             var recoverCommand = ReaderModel.CreateNewReaderCommand(
                 "Recover",
                 "Recover",
-                ButtonSize.Default,
+                ButtonSize.Large,
                 new CommandExecutor()
                 {
                     Execute = SendRecover
@@ -327,14 +327,14 @@ namespace SoftMaxPro.ReadersFlex3
                 "/SoftMaxPro.ReadersFlex3;component/Resources/Recover_32x32.png",
                 "/SoftMaxPro.ReadersFlex3;component/Resources/Recover_32x32.png");
             recoverCommand.ToolTip = new CommandToolTip("Recover", "Recover from fluidic error condition.");
-            recoverCommand.Group = CommandGroup.Tools;
+            recoverCommand.Group = CommandGroup.Diagnostics;
             recoverCommand.IsEnabled = (Status == ReaderStatus.Idle);
             InternalReaderCommandsList.AddInternalCommand(recoverCommand);
 
             var airGapCommand = ReaderModel.CreateNewReaderCommand(
                 "AirGap",
                 "Air Gap",
-                ButtonSize.Default,
+                ButtonSize.Large,
                 new CommandExecutor()
                 {
                     Execute = SetAirGap
@@ -346,7 +346,7 @@ namespace SoftMaxPro.ReadersFlex3
                 "/SoftMaxPro.ReadersFlex3;component/Resources/AirGap.png",
                 "/SoftMaxPro.ReadersFlex3;component/Resources/AirGap_32x32.png");
             airGapCommand.ToolTip = new CommandToolTip(ReadersCommon.Properties.Resources.DrawerOpen, "Set air gap for fluidics operations.");
-            airGapCommand.Group = CommandGroup.Tools;
+            airGapCommand.Group = CommandGroup.Diagnostics;
             airGapCommand.IsEnabled = (Status == ReaderStatus.Idle);
             InternalReaderCommandsList.AddInternalCommand(airGapCommand);
         }
@@ -487,7 +487,7 @@ namespace SoftMaxPro.ReadersFlex3
             }
             // Both the communication result and the parse must succeed; on failure both outputs
             // stay false.
-            if ((response.CommandResult == CommunicationResult.None)
+            if ((response.CommandResult == CommunicationResult.Ok)
                 && Flex3ModelParsers.ParseFlex3FStatusResponse(response.ResponseString, out isTipsOpen, out isCompOpen))
             {
                 return true;
@@ -563,7 +563,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         protected override CommandResponse StopRead(object parameters)
         {
-            SmpLogger.Trace(TraceEventId.StopRead, "[Flex3Model.StopRead] Stop command received");
+            SmpLogger.Trace(TraceEventId.ReaderStopRead, "[Flex3Model.StopRead] Stop command received");
 
             // The queued command groups are cleared first, so no pending group is sent after the
             // cancel.
@@ -602,7 +602,7 @@ namespace SoftMaxPro.ReadersFlex3
             mSyncEvents.StopReadEvent.Set();
             OnReadCompleted(null);
 
-            SmpLogger.Trace(TraceEventId.StopRead, "[Flex3Model.StopRead] Stop read commands sent");
+            SmpLogger.Trace(TraceEventId.ReaderStopRead, "[Flex3Model.StopRead] Stop read commands sent");
 
             return new CommandResponse { Result = CommandResult.Success };
         }
@@ -611,7 +611,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             base.SendCancelCommand();
 
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.SendCancelCommand] Cancel command sent");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.SendCancelCommand] Cancel command sent");
 
             if (!IsSimulated)
             {
@@ -744,7 +744,7 @@ namespace SoftMaxPro.ReadersFlex3
             // A null or non-bool parameter means synchronous; only an explicit false opens without
             // waiting.
             bool synchronous = (parameters == null) || !(parameters is bool) || ((bool)parameters);
-            if (mDrawerStatus != DrawerStatus.Opened)
+            if (mDrawerStatus != DrawerStatus.Open)
             {
                 OpenPlateDrawer(synchronous);
             }
@@ -819,7 +819,7 @@ namespace SoftMaxPro.ReadersFlex3
             bool isTipsDrawerOpen, isCompoundDrawerOpen;
             if (GetTipsAndCompoundDrawersStatus(out isTipsDrawerOpen, out isCompoundDrawerOpen))
             {
-                return (isTipsDrawerOpen) ? DrawerStatus.Opened : DrawerStatus.Closed;
+                return (isTipsDrawerOpen) ? DrawerStatus.Open : DrawerStatus.Closed;
             }
             else
             {
@@ -834,7 +834,7 @@ namespace SoftMaxPro.ReadersFlex3
             bool isTipsDrawerOpen, isCompoundDrawerOpen;
             if (GetTipsAndCompoundDrawersStatus(out isTipsDrawerOpen, out isCompoundDrawerOpen))
             {
-                return (isCompoundDrawerOpen) ? DrawerStatus.Opened : DrawerStatus.Closed;
+                return (isCompoundDrawerOpen) ? DrawerStatus.Open : DrawerStatus.Closed;
             }
             else
             {
@@ -856,7 +856,7 @@ namespace SoftMaxPro.ReadersFlex3
                 return;
             }
 
-            SmpLogger.Trace(TraceEventId.Flex3Model, "[Flex3Model.OpenDrawer] Wait for idle");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.OpenDrawer] Wait for idle");
 
             // Only a waiting caller with a configured delay gets the idle wait plus delay;
             // otherwise it requires Idle immediately.
@@ -877,7 +877,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         private void SendOpenDrawerCommand()
         {
-            SmpLogger.Trace(TraceEventId.Flex3Model, "[Flex3Model.OpenDrawer] Sending open drawer commands");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.OpenDrawer] Sending open drawer commands");
 
             // A bounded TryEnter means a long-held reader lock skips the open command instead of
             // blocking the caller.
@@ -889,7 +889,7 @@ namespace SoftMaxPro.ReadersFlex3
 
                 SendCommandsToReader(commandList);
 
-                SmpLogger.Trace(TraceEventId.Flex3Model, "[Flex3Model.OpenDrawer] Open drawer commands sent");
+                SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.OpenDrawer] Open drawer commands sent");
                 Monitor.Exit(mReaderLock);
             }
             else
@@ -897,12 +897,12 @@ namespace SoftMaxPro.ReadersFlex3
                 SmpLogger.Trace(TraceEventId.Warning, "[Flex3Model.OpenDrawer] Command cannot be executed.", string.Empty);
             }
 
-            SmpLogger.Trace(TraceEventId.Flex3Model, "[Flex3Model.OpenDrawer] Open drawer done");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.OpenDrawer] Open drawer done");
         }
 
         protected override WaitResult WaitForIdle(int queryInterval, int timeout)
         {
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.WaitForIdle] Start waiting", string.Empty);
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.WaitForIdle] Start waiting", string.Empty);
 
             var result = WaitResult.Timeout;
 
@@ -923,7 +923,7 @@ namespace SoftMaxPro.ReadersFlex3
                     break;
                 }
             }
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.WaitForIdle] Done", string.Empty);
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.WaitForIdle] Done", string.Empty);
             return result;
         }
 
@@ -934,7 +934,7 @@ namespace SoftMaxPro.ReadersFlex3
             // Enable the command regaraless of fluidic condition - in reset case.
             foreach (InternalReaderCommand command in InternalReaderCommandsList
                 .GetCommandsList()
-                .Where(command => (command.Group == CommandGroup.Tools) && command.Name.Equals("Recover", StringComparison.OrdinalIgnoreCase))
+                .Where(command => (command.Group == CommandGroup.Diagnostics) && command.Name.Equals("Recover", StringComparison.OrdinalIgnoreCase))
                 .OfType<InternalReaderCommand>())
             {
                 command.IsEnabled = (e.NewReaderStatus == ReaderStatus.Idle ||
@@ -996,7 +996,7 @@ namespace SoftMaxPro.ReadersFlex3
                 // command traffic.
                 if (!ReadInProgress && !SendProbeCommand())
                 {
-                    return CommunicationResult.Fail;
+                    return CommunicationResult.NotOk;
                 }
                 var command = MaxlineCommandBuilder.GetStatusCommand();
 
@@ -1008,7 +1008,7 @@ namespace SoftMaxPro.ReadersFlex3
                 }
                 response = ComPortSendCommandEx(command);
             }
-            if ((response.CommandResult == CommunicationResult.Disconnected) || (!VerifyCommunicationResult(response.CommandResult)))
+            if ((response.CommandResult == CommunicationResult.NotConnected) || (!VerifyCommunicationResult(response.CommandResult)))
             {
                 return response.CommandResult;
             }
@@ -1083,10 +1083,10 @@ namespace SoftMaxPro.ReadersFlex3
 
             if (response.CommandResult == CommunicationResult.Timeout)
             {
-                SmpLogger.Trace(TraceEventId.Flex3Model, "Probe command that timed out.", "Response received: " + response.ResponseString);
+                SmpLogger.Trace(TraceEventId.Readers, "Probe command that timed out.", "Response received: " + response.ResponseString);
             }
 
-            return response.CommandResult == CommunicationResult.None;
+            return response.CommandResult == CommunicationResult.Ok;
         }
 
         public override void InstrumentPollingThread()
@@ -1106,7 +1106,7 @@ namespace SoftMaxPro.ReadersFlex3
                 var communicationResult = GetFlex3InstrumentStatus();
 
                 // On disconnect the thread exits, and the base class is left to reconnect.
-                if (communicationResult == CommunicationResult.Disconnected)
+                if (communicationResult == CommunicationResult.NotConnected)
                 {
                     // Try to reconnect - return
                     break;
@@ -1158,7 +1158,7 @@ namespace SoftMaxPro.ReadersFlex3
                             // the flex instrument updates its queue per column.
                             if ((_maxlineReadStatus == MaxlineReaderStatus.Measuring)
                                 || StatusChangedFromBusyToIdle
-                                || (Flex3Settings.IsForFlexRead && newReaderStatus == ReaderStatus.StartMeasurements))
+                                || (Flex3Settings.IsForFlexRead && newReaderStatus == ReaderStatus.Measuring))
                             {
                                 // For each timepoint, check if we have transferred all the datasets.
                                 // Last transfer of the timepoint not waiting for ACK from the transfer.
@@ -1228,8 +1228,8 @@ namespace SoftMaxPro.ReadersFlex3
             }
 
             string fluidicLog = string.Format("[Flex3Model.GetFlex3Status] Old fluidics status: {0}, time={1}", oldFluidicStatus, time.TotalSeconds);
-            SmpLogger.Trace(TraceEventId.Flex3Model, fluidicLog);
-            SmpLogger.Trace(TraceEventId.Flex3Model, string.Format("[Flex3Model.GetFlex3Status] New fluidics status: {0}", _mFluidicStatus));
+            SmpLogger.Trace(TraceEventId.Readers, fluidicLog);
+            SmpLogger.Trace(TraceEventId.Readers, string.Format("[Flex3Model.GetFlex3Status] New fluidics status: {0}", _mFluidicStatus));
         }
 
         private void LogKineticTimingRecord()
@@ -1238,7 +1238,7 @@ namespace SoftMaxPro.ReadersFlex3
             _mStopWatchKinetic.Restart();
 
             string fluidicLog = string.Format("[Flex3Model.PollingThread] Completes kinetic read, time={0}", time.TotalSeconds);
-            SmpLogger.Trace(TraceEventId.Flex3Model, fluidicLog);
+            SmpLogger.Trace(TraceEventId.Readers, fluidicLog);
         }
 
         /// <summary>
@@ -1256,7 +1256,7 @@ namespace SoftMaxPro.ReadersFlex3
                 ReaderCommand transferCommand = MaxlineCommandBuilder.GetTransferCommand();
                 SerialCommandResponse response = ComPortSendCommandEx(transferCommand);
 
-                if (response.CommandResult != CommunicationResult.None)
+                if (response.CommandResult != CommunicationResult.Ok)
                 {
                     CheckCommunicationsResponse(response);
                     continue;
@@ -1316,7 +1316,7 @@ namespace SoftMaxPro.ReadersFlex3
                 // read.
                 if (mStatus != ReaderStatus.PlateDrawerInitializing)
                 {
-                    SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.Polling] Command failure, send read completed", string.Empty);
+                    SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.Polling] Command failure, send read completed", string.Empty);
                     OnReadCompleted(null);
                 }
 
@@ -1329,7 +1329,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             bool trueOrFalse = false;
 
-            if (mSettings.ReadType == ReadType.ScanWellArea)
+            if (mSettings.ReadType == ReadType.WellScan)
             {
                 trueOrFalse = true;
             }
@@ -1339,11 +1339,11 @@ namespace SoftMaxPro.ReadersFlex3
 
         private bool SendReadCommandBetweenEveryDataSet()
         {
-            if (mSettings.ReadType == ReadType.ScanWellArea)
+            if (mSettings.ReadType == ReadType.WellScan)
             {
                 if (!WaitForIdleBeforeNextSendCommands())
                 {
-                    SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.Polling] WellScanWaitBetweenDataSets, Wait fail", string.Empty);
+                    SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.Polling] WellScanWaitBetweenDataSets, Wait fail", string.Empty);
                     return false;
                 }
             }
@@ -1392,7 +1392,7 @@ namespace SoftMaxPro.ReadersFlex3
             // abort the thread if it is still running
             if (threadToAbort != null && threadToAbort.IsAlive)
             {
-                SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.SendCommandTimer] AbortHangingThreadToSendNextColumnReadCommands, Aborting thread.", string.Empty);
+                SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.SendCommandTimer] AbortHangingThreadToSendNextColumnReadCommands, Aborting thread.", string.Empty);
                 threadToAbort.Abort();
             }
         }
@@ -1402,13 +1402,13 @@ namespace SoftMaxPro.ReadersFlex3
             var readStatus = _mReadStatus;
 
             // Hanging will be recovered by the expiring timer.
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.SendNextColumnRead] Waiting for idle", "");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.SendNextColumnRead] Waiting for idle", "");
 
             // Waits until the fluidics are no longer Busy and the reader has left
             // StartMeasurements before the next column is sent. The wait ends early on Stopping or
             // on StopReadEvent.
             while (_mFluidicStatus == FluidicStatus.Busy ||
-                    readStatus == ReaderStatus.StartMeasurements)
+                    readStatus == ReaderStatus.Measuring)
             {
                 // InvalidResponse polls are repeated without re-checking the outer condition, so a
                 // bad status reply cannot end the wait.
@@ -1430,7 +1430,7 @@ namespace SoftMaxPro.ReadersFlex3
                 while (_maxlineReadStatus == MaxlineReaderStatus.InvalidResponse);
             }
 
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.SendNextColumnRead] Wait done, at idle status", "");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.SendNextColumnRead] Wait done, at idle status", "");
 
             // The column commands go out on a separate thread so that a blocking serial send
             // cannot stall the polling thread, which is holding mReaderLock.
@@ -1446,12 +1446,12 @@ namespace SoftMaxPro.ReadersFlex3
             // The number of finished columns is used as the column offset, so after two columns
             // the third column's start commands are built.
             var commandList = Flex3CommandBuilder.GetFlexPlateStartReadCommands(_numberOfColumnsFinishedReading);
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.Polling] SendNextColumnRead, Starting...", string.Empty);
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.Polling] SendNextColumnRead, Starting...", string.Empty);
             if (!SendCommandsToReader(commandList))
             {
                 HandleSendCommandsFailure("[Flex3Model.Polling] SendNextColumnRead, Send command fail");
             }
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.Polling] SendNextColumnRead, Completed.", string.Empty);
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.Polling] SendNextColumnRead, Completed.", string.Empty);
 
             StatusChangedFromBusyToIdle = false;
             // The index is reset to -1 so that the first transfer of the new column is enqueued as
@@ -1467,7 +1467,7 @@ namespace SoftMaxPro.ReadersFlex3
                 return;
             }
 
-            SmpLogger.Trace(TraceEventId.ReaderModel, logMessage, string.Empty);
+            SmpLogger.Trace(TraceEventId.Readers, logMessage, string.Empty);
             OnReadCompleted(null);
         }
 
@@ -1479,7 +1479,7 @@ namespace SoftMaxPro.ReadersFlex3
             {
                 if (_mPlateStatus == PlateStatus.Absent)
                 {
-                    SmpLogger.Trace(TraceEventId.ReaderModel, string.Format("[Flex3Model.HandleStatusForNonFlexRead] Plate absent, Status={0}.", this.Status));
+                    SmpLogger.Trace(TraceEventId.Readers, string.Format("[Flex3Model.HandleStatusForNonFlexRead] Plate absent, Status={0}.", this.Status));
                     return;
                 }
 
@@ -1509,10 +1509,10 @@ namespace SoftMaxPro.ReadersFlex3
         {
             if (Status == ReaderStatus.Stopping)
             {
-                SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.SendNonFlexFluidicRead] Read stopping, abort send");
+                SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.SendNonFlexFluidicRead] Read stopping, abort send");
                 return;
             }
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.SendNonFlexFluidicRead] Start, send read commands after compound transfers");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.SendNonFlexFluidicRead] Start, send read commands after compound transfers");
 
             // Send the start read commands only once.
             _nonFlexPlateReadCommandsSent = true;
@@ -1523,7 +1523,7 @@ namespace SoftMaxPro.ReadersFlex3
             {
                 HandleSendCommandsFailure("[Flex3Model.SendNonFlexFluidicRead] Send read commands fail");
             }
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.SendNonFlexFluidicRead] Send read commands sent completed");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.SendNonFlexFluidicRead] Send read commands sent completed");
         }
 
         private ReaderStatus MapToReaderFlex3Status(MaxlineReaderStatus spectraMaxM2Status)
@@ -1535,16 +1535,16 @@ namespace SoftMaxPro.ReadersFlex3
             // While the fluidics are busy, the reader is reported as measuring even if the optics
             // report something else. This keeps the drawer and tool buttons disabled during
             // transfers.
-            if (_mFluidicStatus == FluidicStatus.Busy && readerStatus != ReaderStatus.StartMeasurements)
+            if (_mFluidicStatus == FluidicStatus.Busy && readerStatus != ReaderStatus.Measuring)
             {
-                readerStatus = ReaderStatus.StartMeasurements;
+                readerStatus = ReaderStatus.Measuring;
             }
             return readerStatus;
         }
 
         private CommandResponse StartFlexRead()
         {
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[ReaderModel] Read started using...", mComPort.GetType().ToString());
+            SmpLogger.Trace(TraceEventId.Readers, "[ReaderModel] Read started using...", mComPort.GetType().ToString());
             this.Status = ReaderStatus.ReadInitializing;
 
             string time = DateTime.Now.ToShortTimeString() + " " + DateTime.Now.ToShortDateString();
@@ -1583,7 +1583,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             SendStartReadCommands();
 
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model] Read started", "");
+            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model] Read started", "");
 
             return new CommandResponse { Response = CommandResult.Success };
         }
@@ -1597,7 +1597,7 @@ namespace SoftMaxPro.ReadersFlex3
             // Inclusive column span: columns 2 to 5 give 5 - 2 + 1 = 4 columns.
             _expectedNumberOfColumnsToRead = GetTotalColumnsToReadForFlex();
             QueuedReaderCommandGroup readCommand = new QueuedReaderCommandGroup(Flex3CommandBuilder.GetFlexPlateStartReadCommands(_numberOfColumnsFinishedReading));
-            readCommand.PlateOrCuvetteSet = SettingsType.PlateSettings;
+            readCommand.PlateOrCuvetteSet = SettingsType.Plate;
             // For a flex read, the expected data sets are per column; each column has
             // NumberOfTimeSamples data sets.
             readCommand.ExpectedNumberOfDataSets = this.GetReaderSettings().NumberOfTimeSamples;
@@ -1615,7 +1615,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         private void ProcessFlexDataThread()
         {
-            SmpLogger.Trace(TraceEventId.ProcessData, "[Flex3Model] Starting ProcessFlexDataThread", "");
+            SmpLogger.Trace(TraceEventId.ReaderDataProcessing, "[Flex3Model] Starting ProcessFlexDataThread", "");
 
             ClearDataQueue();
 
@@ -1651,8 +1651,8 @@ namespace SoftMaxPro.ReadersFlex3
                         {
                             string datasetMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, "Dataset {0}", results.DataSetIndex);
 
-                            SmpLogger.Trace(TraceEventId.ProcessData, "[Flex3Model] Data processed failed", datasetMessage);
-                            SmpLogger.Trace(TraceEventId.ProcessData, "[Flex3Model] Data failure", data.Data);
+                            SmpLogger.Trace(TraceEventId.ReaderDataProcessing, "[Flex3Model] Data processed failed", datasetMessage);
+                            SmpLogger.Trace(TraceEventId.ReaderDataProcessing, "[Flex3Model] Data failure", data.Data);
                         }
                     }
                 }
@@ -1680,7 +1680,7 @@ namespace SoftMaxPro.ReadersFlex3
                             // that order.
                             mBlockStatusChangeToIdle = true;
                             WaitResult waitResult = WaitForIdle(ConstFlexReadPollingInterval, (int)_maxTimeToWaitForSendingReadCommands);
-                            SmpLogger.Trace(TraceEventId.ReaderModel, "[Flex3Model.ProcessFlexDataThread] WaitForIdle", waitResult.ToString());
+                            SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.ProcessFlexDataThread] WaitForIdle", waitResult.ToString());
                             // Passing through Stopping before Idle gives listeners a
                             // Stopping-to-Idle transition at the end of the read.
                             this.Status = ReaderStatus.Stopping;
@@ -1689,7 +1689,7 @@ namespace SoftMaxPro.ReadersFlex3
                             this.Status = ReaderStatus.Idle;
                         }
 
-                        SmpLogger.Trace(TraceEventId.ProcessData, "[Flex3Model.ProcessFlexDataThread] Send read completed", string.Empty);
+                        SmpLogger.Trace(TraceEventId.ReaderDataProcessing, "[Flex3Model.ProcessFlexDataThread] Send read completed", string.Empty);
                         OnReadCompleted(null);
 
                         // Leaving the loop ends this processing thread. A new one is created per
@@ -1699,7 +1699,7 @@ namespace SoftMaxPro.ReadersFlex3
                 }
             }
 
-            SmpLogger.Trace(TraceEventId.ProcessData, "[Flex3Model] Exiting ProcessFlexDataThread", "");
+            SmpLogger.Trace(TraceEventId.ReaderDataProcessing, "[Flex3Model] Exiting ProcessFlexDataThread", "");
         }
 
         private bool IsAllExpectedFlexDataProcessed()
@@ -1843,7 +1843,7 @@ namespace SoftMaxPro.ReadersFlex3
             }
 
             var response = ComPortSendCommandEx(commandForTemperature);
-            if (response.CommandResult == CommunicationResult.Disconnected)
+            if (response.CommandResult == CommunicationResult.NotConnected)
             {
                 return false;
             }
@@ -1881,7 +1881,7 @@ namespace SoftMaxPro.ReadersFlex3
                 }
 
                 string datasetMessage = string.Format(System.Globalization.CultureInfo.InvariantCulture, "Dataset {0}", mDataSetIndex);
-                SmpLogger.Trace(TraceEventId.ProcessData, "[Plugin] Data received", datasetMessage);
+                SmpLogger.Trace(TraceEventId.ReaderDataProcessing, "[Plugin] Data received", datasetMessage);
 
                 mReceivedDataQueue.Enqueue(readQueueData);
                 mSyncEvents.DataReadyEvent.Set();

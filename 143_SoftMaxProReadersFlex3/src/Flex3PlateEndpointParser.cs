@@ -302,8 +302,8 @@ namespace SoftMaxPro.ReadersFlex3
         /// string after the last occurrence of a doubled carriage return and line feed (ASCII 13,10).
         /// A simple example: OK[CR][LF][CR][LF]5[CR][LF]
         /// If the raw data does not seem to contain the checksum at all, this function will return ChecksumResult.NotAvailable.
-        /// If a checksum is available and appears to be valid, the function will return ChecksumResult.Valid.
-        /// Otherwise the result is ChecksumResult.Invalid.
+        /// If a checksum is available and appears to be valid, the function will return ChecksumResult.Pass.
+        /// Otherwise the result is ChecksumResult.Fail.
         /// </summary>
         /// <param name="data"></param>
         /// <returns></returns>
@@ -339,10 +339,10 @@ namespace SoftMaxPro.ReadersFlex3
 
             if (checksumCalculated != checksumReceived)
             {
-                return ChecksumResult.Invalid;
+                return ChecksumResult.Fail;
             }
 
-            return ChecksumResult.Valid;
+            return ChecksumResult.Pass;
         }
 
         /// <summary>

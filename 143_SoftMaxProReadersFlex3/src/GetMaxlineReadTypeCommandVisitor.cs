@@ -100,7 +100,7 @@ namespace SoftMaxPro.ReadersFlex3
          MaxlineTimeResolvedSettings timeResolvedParm;
          // The cast depends on ReadType; if WavelengthSettings is not the matching Maxline class,
          // the cast throws InvalidCastException.
-         if (_settings.ReadType == ReadType.SpectrumTimeResolved)
+         if (_settings.ReadType == ReadType.TimeResolvedSpectrum)
             {
             timeResolvedParm = ((MaxlineTimeResolvedSpectrumWavelengthSettings)_settings.WavelengthSettings).TimeResolvedSettings;
             }

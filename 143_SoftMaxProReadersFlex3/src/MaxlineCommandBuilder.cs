@@ -106,7 +106,7 @@ namespace SoftMaxPro.ReadersFlex3
         public Collection<ReaderCommand> GetStartReadCommands(int mDataSetIndex)
         {
             SettingsType type = (Settings as MaxlineSettings).SettingsType;
-            if (type == SettingsType.PlateSettings)
+            if (type == SettingsType.Plate)
             {
                return GetPlateStartReadCommands(mDataSetIndex);
             }
@@ -235,7 +235,7 @@ namespace SoftMaxPro.ReadersFlex3
 
                     // The path-check wavelengths are appended after the user's wavelengths, for
                     // TimeBased endpoint reads only.
-                    if ((settings.ReadType == ReadType.Endpoint) && (Settings.ReadMode == ReadMode.TimeBased))
+                    if ((settings.ReadType == ReadType.Endpoint) && (Settings.ReadMode == ReadMode.Absorbance))
                     {
                         if ((Settings as MaxlineSettings).PathCheckSettings.IsPathCheckSelected)
                         {
@@ -316,7 +316,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             var commands = new Collection<ReaderCommand>();
             var settings = Settings as MaxlineSettings;
-            if (settings.ReadMode == ReadMode.TimeBased)
+            if (settings.ReadMode == ReadMode.Absorbance)
             {
                 ReaderCommand cmd = mReaderCommands[ReaderCommandEnum.Speed].Clone() as ReaderCommand;
                 var readType = settings.ReadType;
@@ -324,7 +324,7 @@ namespace SoftMaxPro.ReadersFlex3
                 {
                     case ReadType.Endpoint:
                     case ReadType.Spectrum:
-                    case ReadType.Kinetics:
+                    case ReadType.Kinetic:
                         SpeedReadSettings speedReadSettings = settings.SpeedReadSettings;
                         cmd.CommandString += (settings.IsSpeedReadSupported && speedReadSettings.SpeedReadEnabled) ? " ON" : " OFF";
                         commands.Add(cmd);
@@ -353,7 +353,7 @@ namespace SoftMaxPro.ReadersFlex3
             }
             else
             {
-                string order = (Settings as MaxlineSettings).MoreSettings.ReadOrder == ReadOrder.EntirePlate ? " COLUMN" : " WAVELENGTH";
+                string order = (Settings as MaxlineSettings).MoreSettings.ReadOrder == ReadOrder.Column ? " COLUMN" : " WAVELENGTH";
                 cmd.CommandString += order;
             }
 
@@ -370,14 +370,14 @@ namespace SoftMaxPro.ReadersFlex3
             var settings = Settings as MaxlineSettings;
             switch (settings.ReadMode)
             {
-                case ReadMode.TimeBased:
+                case ReadMode.Absorbance:
                     var cmd = mReaderCommands[ReaderCommandEnum.Calibrate].Clone() as ReaderCommand;
                     string value = string.Empty;
                     // For Spectrum, an enabled speed read turns calibration OFF even when
                     // calibration was requested. IsSpeedReadSupported is not checked here.
                     if (settings.ReadType == ReadType.Spectrum)
                     {
-                        if ((settings.CalibrateInterval == CalibrationIntervalType.NoCalibration) || (settings.SpeedReadSettings.SpeedReadEnabled))
+                        if ((settings.CalibrateInterval == CalibrationIntervalType.Off) || (settings.SpeedReadSettings.SpeedReadEnabled))
                         {
                             value = "OFF";
                         }
@@ -386,9 +386,9 @@ namespace SoftMaxPro.ReadersFlex3
                             value = "ONCE";
                         }
                     }
-                    else if (settings.CalibrateInterval == CalibrationIntervalType.AutoCalibration)
+                    else if (settings.CalibrateInterval == CalibrationIntervalType.On)
                     {
-                        if (settings.ReadType == ReadType.Kinetics)
+                        if (settings.ReadType == ReadType.Kinetic)
                         {
                             value = "ON";
                         }
@@ -397,7 +397,7 @@ namespace SoftMaxPro.ReadersFlex3
                             value = "ONCE";
                         }
                     }
-                    else if (settings.CalibrateInterval == CalibrationIntervalType.ManualCalibration)
+                    else if (settings.CalibrateInterval == CalibrationIntervalType.Once)
                     {
                         value = "ONCE";
                     }
@@ -409,21 +409,21 @@ namespace SoftMaxPro.ReadersFlex3
                     cmd.CommandString += " " + value;
                     commands.Add(cmd);
                     break;
-                case ReadMode.WellScan:
-                case ReadMode.Monochromator:
-                case ReadMode.Flashes:
-                case ReadMode.AlphaTRED:
+                case ReadMode.Fluorescence:
+                case ReadMode.Luminescence:
+                case ReadMode.FluorescencePolarization:
+                case ReadMode.TimeResolvedFluorescence:
                     var pretraceCmd = mReaderCommands[ReaderCommandEnum.PreTrace].Clone() as ReaderCommand;
                     string pretraceState;
-                    if (settings.CalibrateInterval == CalibrationIntervalType.AutoCalibration)
+                    if (settings.CalibrateInterval == CalibrationIntervalType.On)
                     {
                         pretraceState = "ON";
                     }
-                    else if (settings.CalibrateInterval == CalibrationIntervalType.ManualCalibration)
+                    else if (settings.CalibrateInterval == CalibrationIntervalType.Once)
                     {
                         // In PMTCAL the meaning is reversed from !CALIBRATE: manual calibration
                         // gives ONCE for Kinetics and ON otherwise, while auto is always ON.
-                        if (settings.ReadType == ReadType.Kinetics)
+                        if (settings.ReadType == ReadType.Kinetic)
                         {
                             pretraceState = "ONCE";
                         }
@@ -569,7 +569,7 @@ namespace SoftMaxPro.ReadersFlex3
             var kineticAutomixSettings = (Settings as MaxlineSettings).AutomixSettings as KineticAutomixSettings;
             // Only Kinetics reads fill the interval fields; other read types send only the
             // before-first-read duration, with zeros after it.
-            if ((Settings as MaxlineSettings).ReadType == ReadType.Kinetics)
+            if ((Settings as MaxlineSettings).ReadType == ReadType.Kinetic)
             {
                 var readSettings = Settings.TimeBasedSettings as MaxlineKineticSettings;
                 if (kineticAutomixSettings.BetweenReadsSelected || automixSettings.BeforeFirstReadSelected)
@@ -613,10 +613,10 @@ namespace SoftMaxPro.ReadersFlex3
             ReadMode readmode = Settings.ReadMode;
             switch (readmode)
             {
-                case ReadMode.Flashes:
-                case ReadMode.WellScan:
-                case ReadMode.Monochromator:
-                case ReadMode.AlphaTRED:
+                case ReadMode.FluorescencePolarization:
+                case ReadMode.Fluorescence:
+                case ReadMode.Luminescence:
+                case ReadMode.TimeResolvedFluorescence:
                     MaxlineSensitivitySettings sensitivitySettings = maxlineSettings.SensitivitySettings;
                     ReaderCommand flashesPerWell = mReaderCommands[ReaderCommandEnum.FlashesPerWell].Clone() as ReaderCommand;
                     flashesPerWell.CommandString += string.Format(CultureInfo.InvariantCulture, " {0}", sensitivitySettings.FlashesPerRead);
@@ -633,10 +633,10 @@ namespace SoftMaxPro.ReadersFlex3
             var readMode = (Settings as MaxlineSettings).ReadMode;
             switch (readMode)
             {
-                case ReadMode.Flashes:
-                case ReadMode.WellScan:
-                case ReadMode.Monochromator:
-                case ReadMode.AlphaTRED:
+                case ReadMode.FluorescencePolarization:
+                case ReadMode.Fluorescence:
+                case ReadMode.Luminescence:
+                case ReadMode.TimeResolvedFluorescence:
                     ReaderCommand readFromTopCmd = mReaderCommands[ReaderCommandEnum.Top].Clone() as ReaderCommand;
                     // A plate that is not clear-bottom sends TOP OFF, and a clear-bottom plate
                     // sends ON.
@@ -668,10 +668,10 @@ namespace SoftMaxPro.ReadersFlex3
             ReadMode readmode = maxlineSettings.ReadMode;
             switch (readmode)
             {
-                case ReadMode.Flashes:
-                case ReadMode.WellScan:
-                case ReadMode.Monochromator:
-                case ReadMode.AlphaTRED:
+                case ReadMode.FluorescencePolarization:
+                case ReadMode.Fluorescence:
+                case ReadMode.Luminescence:
+                case ReadMode.TimeResolvedFluorescence:
                     MaxlineSensitivitySettings sensitivitySettings = maxlineSettings.SensitivitySettings;
                     if (sensitivitySettings.IsPMTCommandsSupported)
                     {
@@ -985,7 +985,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             ReaderCommand cmd = null;
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
-            if (settings.mExcitationEmissionType == ExcitationEmission.Excitation)
+            if (settings.mExcitationEmissionType == ExcitationEmission.ExcitationSweep)
             {
                 cmd = mReaderCommands[ReaderCommandEnum.AutoFilter].Clone() as ReaderCommand;
                 cmd.CommandString += " EX OFF";
@@ -1003,7 +1003,7 @@ namespace SoftMaxPro.ReadersFlex3
             var cmd = mReaderCommands[ReaderCommandEnum.EmFilter].Clone() as ReaderCommand;
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
             double cutoffFilterValue;
-            if (settings.mExcitationEmissionType == ExcitationEmission.Emission)
+            if (settings.mExcitationEmissionType == ExcitationEmission.EmissionSweep)
             {
                 cutoffFilterValue = settings.CutoffFilter;
             }
@@ -1069,8 +1069,8 @@ namespace SoftMaxPro.ReadersFlex3
         private ReaderCommand GetSpectrumWavelengthCommands()
         {
             var settings = Settings.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
-            var cmd = (settings.mExcitationEmissionType == ExcitationEmission.Excitation ? mReaderCommands[ReaderCommandEnum.EmWavelength].Clone() : mReaderCommands[ReaderCommandEnum.ExWavelength].Clone()) as ReaderCommand;
-            double value = settings.mExcitationEmissionType == ExcitationEmission.Emission ? settings.ExcitationValue : settings.EmissionValue;
+            var cmd = (settings.mExcitationEmissionType == ExcitationEmission.ExcitationSweep ? mReaderCommands[ReaderCommandEnum.EmWavelength].Clone() : mReaderCommands[ReaderCommandEnum.ExWavelength].Clone()) as ReaderCommand;
+            double value = settings.mExcitationEmissionType == ExcitationEmission.EmissionSweep ? settings.ExcitationValue : settings.EmissionValue;
             cmd.CommandString += string.Format(CultureInfo.InvariantCulture, " {0}", value);
             return cmd;
         }

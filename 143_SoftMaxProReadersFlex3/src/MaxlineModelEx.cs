@@ -84,9 +84,9 @@ namespace SoftMaxPro.ReadersFlex3
 
             switch (Status)
             {
-                case ReaderStatus.Endpoint:
+                case ReaderStatus.Connected:
                 case ReaderStatus.Idle:
-                case ReaderStatus.Endpoint_AirCal:
+                case ReaderStatus.Cancelling:
                 case ReaderStatus.Busy:
                     return new Uri("/SoftMaxPro.ReadersFlex3;component/Resources/ReaderConnected.png", UriKind.RelativeOrAbsolute);
                 default:
@@ -386,7 +386,7 @@ namespace SoftMaxPro.ReadersFlex3
                     return new CommandResponse() { Result = CommandResult.Failed, Response = response };
                 }
 
-                return new CommandResponse() { Result = CommandResult.Ok, Response = response.ResponseString };
+                return new CommandResponse() { Result = CommandResult.Success, Response = response.ResponseString };
             }
         }
 
@@ -399,18 +399,18 @@ namespace SoftMaxPro.ReadersFlex3
         private void ConstructExternalCommandList()
         {
             SupportedCommands.Clear();
-            SupportedCommands.Add(DeviceCommand.RawCommand, new CommandExecutor() { Execute = SendStringCommand });
+            SupportedCommands.Add(DeviceCommand.SendCommand, new CommandExecutor() { Execute = SendStringCommand });
             SupportedCommands.Add(DeviceCommand.StartRead, new CommandExecutor{Execute = StartRead});
             SupportedCommands.Add(DeviceCommand.StartRefRead, new CommandExecutor { Execute = StartRefRead });
             SupportedCommands.Add(DeviceCommand.StopRead, new CommandExecutor { Execute = StopRead });
-            SupportedCommands.Add(DeviceCommand.DrawerShake, new CommandExecutor { Execute = StartShake});
+            SupportedCommands.Add(DeviceCommand.StartShake, new CommandExecutor { Execute = StartShake});
             SupportedCommands.Add(DeviceCommand.StopShake, new CommandExecutor { Execute = StopShake });
-            SupportedCommands.Add(DeviceCommand.DrawerOpenClose, new CommandExecutor { Execute = OpenOrCloseDrawer });
+            SupportedCommands.Add(DeviceCommand.OpenOrCloseDrawer, new CommandExecutor { Execute = OpenOrCloseDrawer });
             SupportedCommands.Add(DeviceCommand.GoOffline, new CommandExecutor { Execute = GoOffline });
-            SupportedCommands.Add(DeviceCommand.TemperatureControl, new CommandExecutor { Execute = SetTemperature, CheckParameters = ValidateSetTemperatureParameters });
+            SupportedCommands.Add(DeviceCommand.SetTemperature, new CommandExecutor { Execute = SetTemperature, CheckParameters = ValidateSetTemperatureParameters });
             SupportedCommands.Add(DeviceCommand.GetTemperature, new CommandExecutor { Execute = GetTemperature });
-            SupportedCommands.Add(DeviceCommand.DrawerOpen, new CommandExecutor { Execute = OpenDrawer });
-            SupportedCommands.Add(DeviceCommand.DrawerClose, new CommandExecutor { Execute = CloseDrawer });
+            SupportedCommands.Add(DeviceCommand.OpenDrawer, new CommandExecutor { Execute = OpenDrawer });
+            SupportedCommands.Add(DeviceCommand.CloseDrawer, new CommandExecutor { Execute = CloseDrawer });
             SupportedCommands.Add(DeviceCommand.NvramUpdate, new CommandExecutor() { Execute = NvramUpdate });
             SupportedCommands.Add(DeviceCommand.GetNvramList, new CommandExecutor() { Execute = GetNvramList });
             SupportedCommands.Add(DeviceCommand.GetCanReadCuvette, new CommandExecutor() { Execute = GetCanReadCuvette });
@@ -480,7 +480,7 @@ namespace SoftMaxPro.ReadersFlex3
             var separator = new InternalReaderSeparator("Separator1")
                     {
                         CommandPosition = 0,
-                        Group = CommandGroup.ToolBarItemsLeft,
+                        Group = CommandGroup.Instrument,
                     };
             InternalReaderCommandsList.AddInternalCommand(separator);
 
@@ -496,7 +496,7 @@ namespace SoftMaxPro.ReadersFlex3
                 90,
                 "/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png",
                 "/SoftMaxPro.ReadersCommon;component/Resources/Incubator.png");
-            command.Group = CommandGroup.ToolBarItemsLeft;
+            command.Group = CommandGroup.Instrument;
             command.ToolTip = new CommandToolTip(SoftMaxPro.ReadersCommon.Properties.Resources.Incubator, SoftMaxPro.ReadersCommon.Properties.Resources.IncubatorToolTipContent);
 
             InternalReaderCommandsList.AddInternalCommand(command);
@@ -514,7 +514,7 @@ namespace SoftMaxPro.ReadersFlex3
                 "/SoftMaxPro.ReadersCommon;component/Resources/Shake.png",
                 "/SoftMaxPro.ReadersCommon;component/Resources/Shake.png");
 
-            command.Group = CommandGroup.ToolBarItemsLeft;
+            command.Group = CommandGroup.Instrument;
             command.Shortcut = Key.F8.ToString();
             command.ToolTip = new CommandToolTip(SoftMaxPro.ReadersCommon.Properties.Resources.DrawerShake, SoftMaxPro.Readers.Properties.Resources.ShakeToolTipContent);
             
@@ -532,7 +532,7 @@ namespace SoftMaxPro.ReadersFlex3
                 90,
                 "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png",
                 "/SoftMaxPro.ReadersCommon;component/Resources/Open-Close.png");
-            command.Group = CommandGroup.ToolBarItemsLeft;
+            command.Group = CommandGroup.Instrument;
             command.ToolTip = new CommandToolTip(SoftMaxPro.ReadersCommon.Properties.Resources.DrawerOpen, SoftMaxPro.ReadersCommon.Properties.Resources.OpenCloseDrawerToolTipContent);
 
             InternalReaderCommandsList.AddInternalCommand(command);
@@ -552,7 +552,7 @@ namespace SoftMaxPro.ReadersFlex3
             temperatureControlDialog.ShowDialog();
             temperatureControlDialog.Dispose();
 
-            return new CommandResponse { Result = CommandResult.Ok };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         protected virtual CommandResponse InstrumentCalibration(object parameters)
@@ -572,7 +572,7 @@ namespace SoftMaxPro.ReadersFlex3
             if (!mIsCalibrationRun)
                 CalibrationNotRun();
 
-            return new CommandResponse { Result = CommandResult.Ok };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         /// <summary>
@@ -588,7 +588,7 @@ namespace SoftMaxPro.ReadersFlex3
             // The notice starts with the current time in invariant general format and the reader
             // name, each on its own line.
             notice.Response = DateTime.Now.ToString("G", CultureInfo.InvariantCulture) + "\r\n" + DisplayName() + "\r\n" + MaxlineModelParsers.ParseErrorLogResponse(response.ResponseString);
-            notice.Result = response.CommandResult == CommunicationResult.Ok ? CommandResult.Ok : CommandResult.Failed;
+            notice.Result = response.CommandResult == CommunicationResult.Ok ? CommandResult.Success : CommandResult.Failed;
             return notice;
         }
 
@@ -602,7 +602,7 @@ namespace SoftMaxPro.ReadersFlex3
             // The clear result is not checked, so this always reports Ok.
             ReaderCommand command = MaxlineCommandBuilder.GetClearCommand().Clone() as ReaderCommand;
             ComPortSendCommandEx(command);
-            return new CommandResponse() { Result = CommandResult.Ok };
+            return new CommandResponse() { Result = CommandResult.Success };
         }
 
         public string PlateCalibrationDate
@@ -662,7 +662,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             // Returns -1 on any failed reply. Otherwise the whitespace-stripped reply must be an
             // integer, or int.Parse throws.
-            return (response.Result != CommandResult.Ok) ? -1 : int.Parse(StringFormatter.StripAllWhiteSpaceAndExtraFormatChar(response.Response as string), CultureInfo.InvariantCulture);
+            return (response.Result != CommandResult.Success) ? -1 : int.Parse(StringFormatter.StripAllWhiteSpaceAndExtraFormatChar(response.Response as string), CultureInfo.InvariantCulture);
         }
 
         private bool SendCalibrationCommand(CalibrationType type)
@@ -678,7 +678,7 @@ namespace SoftMaxPro.ReadersFlex3
                 command = (MaxlineCommandBuilder.GetCuvetteCalibrationCommand().Clone() as ReaderCommand);
             }
 
-            return (SendCommandToReader(command).Result == CommandResult.Ok);
+            return (SendCommandToReader(command).Result == CommandResult.Success);
         }
 
         private bool SaveCalibrationData(CalibrationType type)
@@ -686,7 +686,7 @@ namespace SoftMaxPro.ReadersFlex3
             ReaderCommand command = MaxlineCommandBuilder.GetInitializeCommand().Clone() as ReaderCommand;
             command.CommandString += (type == CalibrationType.Plate ? " PLATECAL" : " CUVCAL");
 
-            return (SendCommandToReader(command).Result == CommandResult.Ok);
+            return (SendCommandToReader(command).Result == CommandResult.Success);
         }
 
         /// <summary>
@@ -781,7 +781,7 @@ namespace SoftMaxPro.ReadersFlex3
             {
                 Thread.Sleep(constDefaultPollingInterval);
 
-                if (Status == ReaderStatus.Invalid)
+                if (Status == ReaderStatus.Timeout)
                 {
                     done = true;
                     bad = true;
@@ -849,7 +849,7 @@ namespace SoftMaxPro.ReadersFlex3
             // Clear our stored calibration data because it is now 
             // stored in NVRAM.
             ReaderCommand clearDataCommand = MaxlineCommandBuilder.GetClearDataCommand();
-            if (SendCommandToReader(clearDataCommand).Result != CommandResult.Ok)
+            if (SendCommandToReader(clearDataCommand).Result != CommandResult.Success)
             {
                 OnCalibrationStatus(new CalibrationStatusEventArgs(CalibrationStatus.CommandError, calType, mCalibratingWavelength));
                 mCalibrating = false;
@@ -857,7 +857,7 @@ namespace SoftMaxPro.ReadersFlex3
                 return;
             }
 
-            if (SetCalibrationDate(calType).Result != CommandResult.Ok)
+            if (SetCalibrationDate(calType).Result != CommandResult.Success)
             {
                 OnCalibrationStatus(new CalibrationStatusEventArgs(CalibrationStatus.CommandError, calType, mCalibratingWavelength));
                 mCalibrating = false;
@@ -992,7 +992,7 @@ namespace SoftMaxPro.ReadersFlex3
             {
                 // When sending fails, the read is ended at once so the application returns to
                 // ready.
-                SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.SendStartReadCommands] Send read completed", string.Empty);
+                SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.SendStartReadCommands] Send read completed", string.Empty);
                 OnReadCompleted(null);
             }
         }
@@ -1020,7 +1020,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         protected override WaitResult WaitForIdle(int queryInterval, int timeout)
         {
-            SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.WaitForIdle]", string.Empty);
+            SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.WaitForIdle]", string.Empty);
             WaitResult result = WaitResult.TimeOut;
             // The number of status polls is timeout / queryInterval. For example, 5000 / 500 gives
             // 10 polls. A timeout smaller than the interval gives zero polls and returns TimeOut
@@ -1052,7 +1052,7 @@ namespace SoftMaxPro.ReadersFlex3
                     break;
                 }
             }
-            SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.WaitForIdle] Done", string.Empty);
+            SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.WaitForIdle] Done", string.Empty);
             return result;
         }
 
@@ -1072,15 +1072,15 @@ namespace SoftMaxPro.ReadersFlex3
             // in the queue as in the Set_Temperature command. If we don't do this the Spin command in WaitForIdle
             // will time out.
 
-            Status = ReaderStatus.Endpoint_AirCal;
+            Status = ReaderStatus.Cancelling;
 
             SendCancelCommand();
             mSyncEvents.StopReadEvent.Set();
 
             OnReadCompleted(null);
-            SmpLogger.Trace(TraceEventId.ReaderModel, "[ReaderModel] Stop read", "");
+            SmpLogger.Trace(TraceEventId.Readers, "[ReaderModel] Stop read", "");
 
-            return new CommandResponse() { Result = CommandResult.Ok };
+            return new CommandResponse() { Result = CommandResult.Success };
         }
 
         public virtual CommandResponse OpenOrCloseDrawer(Object parameters)
@@ -1095,7 +1095,7 @@ namespace SoftMaxPro.ReadersFlex3
             {
                 OpenPlateDrawer(waitOnCancel: false);
             }
-            return new CommandResponse() { Result = CommandResult.Ok };
+            return new CommandResponse() { Result = CommandResult.Success };
         }
 
         public virtual CommandResponse OpenDrawer(object parameters)
@@ -1110,7 +1110,7 @@ namespace SoftMaxPro.ReadersFlex3
                 OpenPlateDrawer(waitOnCancel: shouldWaitAfterCancel);
             }
 
-            return new CommandResponse { Result = CommandResult.Ok };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         public virtual CommandResponse CloseDrawer(object parameters)
@@ -1120,12 +1120,12 @@ namespace SoftMaxPro.ReadersFlex3
                 ClosePlateDrawer();
             }
 
-            return new CommandResponse { Result = CommandResult.Ok };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         protected virtual CommandResponse GetNvramList(object parameters)
         {
-            CommandResponse notice = new CommandResponse{ Result = CommandResult.Ok};
+            CommandResponse notice = new CommandResponse{ Result = CommandResult.Success};
             // Fixed list of NVRAM field names offered for update, including bottom-read variants.
             string[] nvramList = new string[] { "Rev", "ExAcc", "ExGrateVal", "EmAcc", "EmGrateVal", "PMTResult", "PMTCoeff", "RFUScale", "ExAccBot", "ExGrateValBot", "EmAccBot", "EmGrateValBot", "RFUScaleBot" };
             notice.Response = nvramList;
@@ -1153,7 +1153,7 @@ namespace SoftMaxPro.ReadersFlex3
                     nvramUpdateWindow.Owner = Application.Current.MainWindow;
                     nvramUpdateWindow.ShowDialog();
 
-                    return new CommandResponse { Result = CommandResult.Ok };
+                    return new CommandResponse { Result = CommandResult.Success };
                 }
             }
 
@@ -1177,7 +1177,7 @@ namespace SoftMaxPro.ReadersFlex3
             ReaderCommand command = MaxlineCommandBuilder.GetShakeCommand(ShakeType.Now);
             Collection<ReaderCommand> commandList = new Collection<ReaderCommand>() { command };
             SendCommandsToReader(commandList);
-            return new CommandResponse() { Result = CommandResult.Ok };
+            return new CommandResponse() { Result = CommandResult.Success };
         }
 
         protected virtual CommandResponse StopShake(object parameters)
@@ -1185,7 +1185,7 @@ namespace SoftMaxPro.ReadersFlex3
             ReaderCommand command = MaxlineCommandBuilder.GetShakeCommand(ShakeType.Stop);
             Collection<ReaderCommand> commandList = new Collection<ReaderCommand>() { command };
             SendCommandsToReader(commandList);
-            return new CommandResponse() { Result = CommandResult.Ok };
+            return new CommandResponse() { Result = CommandResult.Success };
         }
 
         public bool CanSetTemperature()
@@ -1225,7 +1225,7 @@ namespace SoftMaxPro.ReadersFlex3
             // The set point is reported back as sent, not as the instrument echoes it. A value of
             // 0 is reported as control off.
             OnTemperatureControlChanged(new TemperatureControlChangedEventArgs(newTemperatureSetPoint != TemperatureValueIndicatingOff, newTemperatureSetPoint));
-            return new CommandResponse { Result = CommandResult.Ok };
+            return new CommandResponse { Result = CommandResult.Success };
         }
 
         public CommandResponse GetTemperature(Object parameters)
@@ -1243,7 +1243,7 @@ namespace SoftMaxPro.ReadersFlex3
             // 500 ms) waiting for idle. The first failure, cancel or error stops the sequence.
             foreach (ReaderCommand commandString in MaxlineCommandBuilder.GetInitializationCommands())
             {
-                if (SendCommandToReader(commandString).Result != CommandResult.Ok)
+                if (SendCommandToReader(commandString).Result != CommandResult.Success)
                 {
                     break;
                 }
@@ -1276,7 +1276,7 @@ namespace SoftMaxPro.ReadersFlex3
                 {
                     if (comResponse.CommandResult == CommunicationResult.Timeout)
                     {
-                        Status = ReaderStatus.Invalid;
+                        Status = ReaderStatus.Timeout;
                     }
                     return;
                 }
@@ -1316,7 +1316,7 @@ namespace SoftMaxPro.ReadersFlex3
             lock (mReaderLock)
             {
                 SerialCommandResponse response = ComPortSendCommandEx(readCommand);
-                var result = new CommandResponse { Result = CommandResult.Ok };
+                var result = new CommandResponse { Result = CommandResult.Success };
                 // A null response counts as success with no response text.
                 if (response != null)
                 {
@@ -1356,7 +1356,7 @@ namespace SoftMaxPro.ReadersFlex3
                     // stops the list.
                     if (response.CommandResult != CommunicationResult.Ok)
                     {
-                        Status = ReaderStatus.Fatal;
+                        Status = ReaderStatus.Error;
                         LogCommandDetails("SendCommandsToReader.NotOk", readCommand, response);
 
                         success = false;
@@ -1379,8 +1379,8 @@ namespace SoftMaxPro.ReadersFlex3
 
         private static void LogCommandDetails(string reason, ReaderCommand command, SerialCommandResponse response)
         {
-            SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.LogCommandsDetails] " + reason, command.CommandString);
-            SmpLogger.Trace(TraceEventId.Plugin, response.ResponseString, response.CommandResult.ToString());
+            SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.LogCommandsDetails] " + reason, command.CommandString);
+            SmpLogger.Trace(TraceEventId.ReaderPlugin, response.ResponseString, response.CommandResult.ToString());
         }
 
         /// <summary>
@@ -1411,7 +1411,7 @@ namespace SoftMaxPro.ReadersFlex3
                     response = ComPortSendCommandEx(command); 
                     // NotExists means the port has been disposed. The thread exits without waiting
                     // on the dispose event.
-                    if (response.CommandResult == CommunicationResult.NotExists)
+                    if (response.CommandResult == CommunicationResult.NotConnected)
                     {
                         // comm port has been disposed so whole app is shutting down, exit thread
                         break; 
@@ -1446,7 +1446,7 @@ namespace SoftMaxPro.ReadersFlex3
                         command.CommandTimeout = 10000;
                     }
                     SerialCommandResponse response = ComPortSendCommandEx(command);
-                    if (response.CommandResult == CommunicationResult.NotExists)
+                    if (response.CommandResult == CommunicationResult.NotConnected)
                     {
                         // comm port has been disposed so whole app is shutting down, exit thread
                         break; // Exit thread.
@@ -1486,9 +1486,9 @@ namespace SoftMaxPro.ReadersFlex3
                         response = ComPortSendCommandEx(command);
                         if(IsCommandTimeoutOrFail(response, false))
                         {
-                            if (mStatus != ReaderStatus.Invalid)
+                            if (mStatus != ReaderStatus.Timeout)
                             {
-                                SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.Polling1] Send read completed", string.Empty);
+                                SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.Polling1] Send read completed", string.Empty);
                                 OnReadCompleted(null);  // Trigger a read-completed event to return to the ready state
                             }
                             continue;
@@ -1518,9 +1518,9 @@ namespace SoftMaxPro.ReadersFlex3
                                 response = ComPortSendCommandEx(command);
                                 if(IsCommandTimeoutOrFail(response, false))
                                 {
-                                    if (mStatus != ReaderStatus.Invalid)
+                                    if (mStatus != ReaderStatus.Timeout)
                                     {
-                                        SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.Polling2] Send read completed", string.Empty);
+                                        SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.Polling2] Send read completed", string.Empty);
                                         OnReadCompleted(null);  // Trigger a read-completed event to return to the ready state
                                     }
                                 }
@@ -1537,7 +1537,7 @@ namespace SoftMaxPro.ReadersFlex3
                                         readData.ReadType = mSettings.ReadType;
                                         switch (mSettings.ReadType)
                                         {
-                                            case ReadType.Time:
+                                            case ReadType.Kinetic:
                                                 var maxlineKineticSettings = mSettings.TimeBasedSettings as MaxlineKineticSettings;
                                                 // Kinetic time is index times interval. For example,
                                                 // data set 3 at a 30 s interval is stamped 90 s.
@@ -1551,7 +1551,7 @@ namespace SoftMaxPro.ReadersFlex3
 
                                         }
                                         string message = String.Format(CultureInfo.InvariantCulture, "Dataset {0}", mDataSetIndex);
-                                        SmpLogger.Trace(TraceEventId.PluginDataReceived, "[Plugin] Data received", message);
+                                        SmpLogger.Trace(TraceEventId.ReadData, "[Plugin] Data received", message);
 
                                         mReceivedDataQueue.Enqueue(readData);
                                         mSyncEvents.DataReadyEvent.Set();
@@ -1568,18 +1568,18 @@ namespace SoftMaxPro.ReadersFlex3
                                     WaitResult waitResult = WaitForIdle(500, 10000);
                                     if (waitResult == WaitResult.Canceled || waitResult == WaitResult.Error)
                                     {
-                                        if (mStatus != ReaderStatus.Invalid)
+                                        if (mStatus != ReaderStatus.Timeout)
                                         {
-                                            SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.Polling3] Send read completed", string.Empty);
+                                            SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.Polling3] Send read completed", string.Empty);
                                             OnReadCompleted(null);  // Trigger a read-completed event to return to the ready state
                                         }
                                         continue;
                                     }
                                 }
 
-                                if (!SendReadNextDataSetCommands() && mStatus != ReaderStatus.Invalid)
+                                if (!SendReadNextDataSetCommands() && mStatus != ReaderStatus.Timeout)
                                 {
-                                    SmpLogger.Trace(TraceEventId.Plugin, "[MaxlineModel.Polling4] Send read completed", string.Empty);
+                                    SmpLogger.Trace(TraceEventId.ReaderPlugin, "[MaxlineModel.Polling4] Send read completed", string.Empty);
                                     OnReadCompleted(null);  // Trigger a read-completed event to return to the ready state
                                     continue;
                                 }
@@ -1634,7 +1634,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// <returns>True when instrument transitions to busy, and a read is in progress.</returns>
         protected bool IsInstrumentStartingToMeasure(ReaderStatus previousStatus, ReaderStatus currentStatus)
         {
-            return ((previousStatus == ReaderStatus.Endpoint) && (currentStatus == ReaderStatus.Busy) && ReadInProgress);
+            return ((previousStatus == ReaderStatus.Connected) && (currentStatus == ReaderStatus.Busy) && ReadInProgress);
         }
 
         /// <summary>Whether or not air calibration is in progress.</summary>
@@ -1662,15 +1662,15 @@ namespace SoftMaxPro.ReadersFlex3
             {
                 try
                 {
-                    if (Status == ReaderStatus.ValidationCheck)
+                    if (Status == ReaderStatus.Debug)
                     {
-                        SmpLogger.Trace(TraceEventId.ValidationCheck, "[Plugin] ComPortSendCommandEx", command.CommandString);
+                        SmpLogger.Trace(TraceEventId.Readers, "[Plugin] ComPortSendCommandEx", command.CommandString);
                     }
 
                     // While Invalid, every command first probes the port. A reader of the same
                     // model gets the command. A different model raises ReaderModelChanged and
                     // returns NotExists, which makes the polling thread exit.
-                    if (Status == ReaderStatus.Invalid)
+                    if (Status == ReaderStatus.Timeout)
                     {
                         // Probe the port and see if the device changed.
                         var cmdProbe = MaxlineCommandBuilder.GetProbeCommand();
@@ -1690,7 +1690,7 @@ namespace SoftMaxPro.ReadersFlex3
                                 var args = new ReaderModelChangedEventArgs(modelName, mComPort.Name);
                                 OnReaderModelChanged(args);
 
-                                serialCommandResponse.CommandResult = CommunicationResult.NotExists;
+                                serialCommandResponse.CommandResult = CommunicationResult.NotConnected;
                                 serialCommandResponse.ResponseString = string.Empty;
                                 return
                                     serialCommandResponse;
@@ -1712,7 +1712,7 @@ namespace SoftMaxPro.ReadersFlex3
 
                         if (serialCommandResponse.CommandResult == CommunicationResult.Timeout)
                         {
-                            SmpLogger.Trace(TraceEventId.Timeout, "Command that timed out: " + command.CommandString, "Response received: " + serialCommandResponse.ResponseString);
+                            SmpLogger.Trace(TraceEventId.ReadTimings, "Command that timed out: " + command.CommandString, "Response received: " + serialCommandResponse.ResponseString);
                         }
                     }
                 }
@@ -1733,9 +1733,9 @@ namespace SoftMaxPro.ReadersFlex3
         protected SerialCommandResponse ComPortSendCommand(SerialCommandBase command)
         {
             SerialCommandResponse serialCommandResponse = new SerialCommandResponse();
-            if (Status == ReaderStatus.ValidationCheck)
+            if (Status == ReaderStatus.Debug)
             {
-                SmpLogger.Trace(TraceEventId.ValidationCheck, "[Plugin] ComPortSendCommand", command.CommandString);
+                SmpLogger.Trace(TraceEventId.Readers, "[Plugin] ComPortSendCommand", command.CommandString);
             }
 
             try
@@ -1770,12 +1770,12 @@ namespace SoftMaxPro.ReadersFlex3
                     retval = true;
                     break;
                 case CommunicationResult.Timeout:
-                case CommunicationResult.InUse:
-                case CommunicationResult.NotExists:
-                    Status = ReaderStatus.Invalid;
+                case CommunicationResult.PortInUse:
+                case CommunicationResult.NotConnected:
+                    Status = ReaderStatus.Timeout;
                     break;
                 case CommunicationResult.NotOk:
-                    Status = ReaderStatus.Fatal;
+                    Status = ReaderStatus.Error;
                     break;
             }
 
@@ -1812,7 +1812,7 @@ namespace SoftMaxPro.ReadersFlex3
 
                 case MaxlineReaderStatus.Fatal:
                 case MaxlineReaderStatus.FatalDoorOpen:
-                    retVal = ReaderStatus.Fatal;
+                    retVal = ReaderStatus.Error;
                     break;
 
                 case MaxlineReaderStatus.InvalidResponse:
@@ -1930,7 +1930,7 @@ namespace SoftMaxPro.ReadersFlex3
                     0, /* IndexInSet */ 
                     0, /* Time */ 
                     0, /* Temperature */ 
-                    ChecksumResult.Ok, 
+                    ChecksumResult.Pass, 
                     SettingsType.Cuvette, 
                     string.Empty));
 
@@ -1950,7 +1950,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         protected virtual void OpenPlateDrawer(bool waitOnCancel)
         {
-            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Invalid)
+            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Timeout)
                 return;
 
             var waitResult = WaitResult.Success;
@@ -1979,7 +1979,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             // In order to prevent drawer movement and internal shaking from happening at the same time,
             // we do not allow new drawer commands if there is one in progress
-            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Invalid)
+            if (!CanSendNextDrawerCommand() || Status == ReaderStatus.Timeout)
                 return;
 
             List<ReaderCommand> commandList = new List<ReaderCommand>();
@@ -2069,7 +2069,7 @@ namespace SoftMaxPro.ReadersFlex3
             // A timeout sets the reader Invalid even when no message is shown.
             if (commandResponse.CommandResult == CommunicationResult.Timeout)
             {
-                Status = ReaderStatus.Invalid;
+                Status = ReaderStatus.Timeout;
                 if (displayMessageOnTimeout)
                 {
                     var readerMessageEventArgs =
@@ -2140,7 +2140,7 @@ namespace SoftMaxPro.ReadersFlex3
             ReadType readType = mSettings.ReadType;
             switch (readType)
             {
-                case ReadType.Time:
+                case ReadType.Kinetic:
                 case ReadType.WellScan:
                     pollingIntervalInMS = (int)GetSimulatedKineticReadInterval();
                     break;

@@ -73,7 +73,7 @@ namespace SoftMaxPro.ReadersFlex3
                         out result))
                     return result;
 
-                SmpLogger.Trace(TraceEventId.MaxlineModel, "[MaxlineModel.ParseQueue] Invalid Queue Response.", "Response: " + tokens[kLineIndexForQueue]);
+                SmpLogger.Trace(TraceEventId.Readers, "[MaxlineModel.ParseQueue] Invalid Queue Response.", "Response: " + tokens[kLineIndexForQueue]);
             }
 
             return 0;
@@ -222,7 +222,7 @@ namespace SoftMaxPro.ReadersFlex3
             switch (statusString.Substring(0, 3).ToUpper(CultureInfo.InvariantCulture))
             {
                 case "OPE":
-                    drawerStatus = DrawerStatus.Opened;
+                    drawerStatus = DrawerStatus.Open;
                     break;
                 case "CLO":
                     drawerStatus = DrawerStatus.Closed;

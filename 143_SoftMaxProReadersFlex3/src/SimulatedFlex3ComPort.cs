@@ -85,7 +85,7 @@ namespace SoftMaxPro.ReadersFlex3
             // Assumes every command is a SerialCommandBase; anything else throws on the
             // CommandString accesses below.
             SerialCommandBase commandToProcess = command as SerialCommandBase;
-            if (response.CommandResult == CommunicationResult.Success)
+            if (response.CommandResult == CommunicationResult.Ok)
             {
                 // Selecting no mode starts the pipetting simulation, reporting ten PIPETTING fluid
                 // statuses before idling.
@@ -177,14 +177,14 @@ namespace SoftMaxPro.ReadersFlex3
                 // FSTATUS always answers success with the current drawer states, replacing
                 // whatever the base produced.
                 response = new SerialCommandResponse { ResponseString = baseString };
-                response.CommandResult = CommunicationResult.Success;
+                response.CommandResult = CommunicationResult.Ok;
                 return response;
             }
 
             // Default reply for everything below, including the listed commands that only need an
             // OK.
             SerialCommandResponse simulatorResponse = new SerialCommandResponse { ResponseString = "OK\n>\n" };
-            simulatorResponse.CommandResult = CommunicationResult.Success;
+            simulatorResponse.CommandResult = CommunicationResult.Ok;
 
             // all cases should prepare a correct response for flex3
             // with the input of "command" which is command string sent.
@@ -370,7 +370,7 @@ namespace SoftMaxPro.ReadersFlex3
                 if (mCountdownToFatalStatus <= 0)
                 {
                     mCountdownToFatalStatus = 0;
-                    mReaderStatus = ReaderStatus.Fatal;
+                    mReaderStatus = ReaderStatus.Error;
                 }
             }
             

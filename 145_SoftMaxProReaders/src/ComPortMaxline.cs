@@ -77,7 +77,7 @@ namespace SoftMaxPro.Readers
         protected override SerialCommandResponse CreateDataReceivedResponse()
         {
             var response = new SerialCommandResponse { ResponseString = this.GetResponse() };
-            response.CommandResult = CommunicationResult.ReceivedExpectedData;
+            response.CommandResult = CommunicationResult.Ok;
             return response;
         }
 
@@ -94,7 +94,7 @@ namespace SoftMaxPro.Readers
         {
             // The last send expects no reply, so it reports success with an empty string.
             var response = new SerialCommandResponse { ResponseString = string.Empty };
-            response.CommandResult = CommunicationResult.ReceivedExpectedData;
+            response.CommandResult = CommunicationResult.Ok;
             return response;
         }
 

@@ -173,12 +173,12 @@ namespace SoftMaxPro.Readers
             // complete, or the port is treated as having no reader.
             ReaderCommand GetReaderNameCommand = GetReaderCommand(ReaderCommandEnum.Blank);
             var response = communication.SendCommand(GetReaderNameCommand) as SerialCommandResponse;
-            if (response.CommandResult == CommunicationResult.SendCompleted)
+            if (response.CommandResult == CommunicationResult.Ok)
             {
                 ReaderCommand GetOptionsCommand = GetReaderCommand(ReaderCommandEnum.Options);
                 response = communication.SendCommand(GetOptionsCommand) as SerialCommandResponse;
 
-                if (response.CommandResult == CommunicationResult.SendCompleted)
+                if (response.CommandResult == CommunicationResult.Ok)
                 {
                     var name = ParseReaderModelName(response.ResponseString);
                     return MapNameFromOptionCommandToModelName(name);
@@ -337,7 +337,7 @@ namespace SoftMaxPro.Readers
         {
             ReaderCommand getVersionCommand = GetVersionCommand();
             var reply = ComPortSendCommandEx(getVersionCommand);
-            if (reply.CommandResult == CommunicationResult.SendCompleted)
+            if (reply.CommandResult == CommunicationResult.Ok)
             {
                 // A completed send with no text, like a failed send, keeps the value
                 // uninitialised, so the next read of the property queries the reader again.
@@ -397,7 +397,7 @@ namespace SoftMaxPro.Readers
 
                 var response = ComPortSendCommandEx(parsedCommand);
 
-                if (response.CommandResult != CommunicationResult.SendCompleted)
+                if (response.CommandResult != CommunicationResult.Ok)
                 {
                     return new CommandResponse {Result = CommandResult.Failed, Response = response};
                 }
@@ -782,7 +782,7 @@ namespace SoftMaxPro.Readers
             response.Response = errorLogReport;
             // The report text is built even on a failed send. Only Result tells the caller whether
             // it came from the reader.
-            response.Result = (reply.CommandResult == CommunicationResult.SendCompleted) ?
+            response.Result = (reply.CommandResult == CommunicationResult.Ok) ?
                                CommandResult.Success : CommandResult.Failed;
 
             return response;
@@ -1227,7 +1227,7 @@ namespace SoftMaxPro.Readers
                     {
                         return false;
                     }
-                    return commandResponse.CommandResult == CommunicationResult.SendCompleted;
+                    return commandResponse.CommandResult == CommunicationResult.Ok;
                 }
 
                 // The pause applies even when no switch was needed, so every well-scan setup
@@ -1245,7 +1245,7 @@ namespace SoftMaxPro.Readers
                 {
                     return false;
                 }
-                return commandResponse.CommandResult == CommunicationResult.SendCompleted;
+                return commandResponse.CommandResult == CommunicationResult.Ok;
             }
 
             Thread.Sleep(mWellScanDelayInMS);
@@ -2630,7 +2630,7 @@ namespace SoftMaxPro.Readers
                 ReaderCommand blankCommand = GetReaderCommand(ReaderCommandEnum.Blank);
                 var badResponse = ComPortSendCommand(blankCommand);
 
-                if (badResponse.CommandResult != CommunicationResult.SendCompleted)
+                if (badResponse.CommandResult != CommunicationResult.Ok)
                 {
                     // A timeout here sets Timeout status, and the next send then probes the device
                     // before retrying.
@@ -2713,7 +2713,7 @@ namespace SoftMaxPro.Readers
                     }
                     // Anything other than SendCompleted that is not a timeout or FAIL sets Error
                     // status before stopping.
-                    if (response.CommandResult != CommunicationResult.SendCompleted)
+                    if (response.CommandResult != CommunicationResult.Ok)
                     {
                         result = false;
                         Status = ReaderStatus.Error;
@@ -2897,7 +2897,7 @@ namespace SoftMaxPro.Readers
                                              OnReadCompleted(null);
                                         }
                                     }
-                                    else if (response.CommandResult == CommunicationResult.SendCompleted)
+                                    else if (response.CommandResult == CommunicationResult.Ok)
                                     {
                                         lock (((System.Collections.ICollection)mReceivedDataQueue).SyncRoot)
                                         {
@@ -3062,7 +3062,7 @@ namespace SoftMaxPro.Readers
                         ReaderCommand getReaderNameCommand = GetReaderCommand(ReaderCommandEnum.Blank);
                         var badResponse = mComPort.SendCommand(getReaderNameCommand) as SerialCommandResponse;
 
-                        if (badResponse.CommandResult == CommunicationResult.SendCompleted)
+                        if (badResponse.CommandResult == CommunicationResult.Ok)
                         {
                             //then we need to make sure that the model type didn't change
                             string currentModelName = DetectDeviceOnPort(mComPort);
@@ -3160,7 +3160,7 @@ namespace SoftMaxPro.Readers
             bool result = false;
             switch (sendResult)
             {
-                case CommunicationResult.SendCompleted:
+                case CommunicationResult.Ok:
                     result = true;
                     break;
                 case CommunicationResult.NotConnected:

@@ -203,7 +203,7 @@ namespace SoftMaxPro.Readers
             }
             // Every command, unknown ones included, is reported as successful; errors appear only
             // in the reply text.
-            response.CommandResult = CommunicationResult.Success;
+            response.CommandResult = CommunicationResult.Ok;
 
             return response;
         }

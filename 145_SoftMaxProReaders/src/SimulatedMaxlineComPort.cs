@@ -237,7 +237,7 @@ namespace SoftMaxPro.Readers
             if (CheckIfThisCommandShouldFail(commandBase.CommandString))
             {
                 response.ResponseString = string.Format(CultureInfo.InvariantCulture, mFailCommandResponse, mFailReasonCode);
-                response.CommandResult = CommunicationResult.Success;
+                response.CommandResult = CommunicationResult.Ok;
                 return response;
             }
 
@@ -322,7 +322,7 @@ namespace SoftMaxPro.Readers
                     break;
             }
 
-            response.CommandResult = CommunicationResult.Success;
+            response.CommandResult = CommunicationResult.Ok;
             return response;
         }
 
@@ -959,7 +959,7 @@ namespace SoftMaxPro.Readers
                     retVal = "MEASURING";
                     break;
 
-                case ReaderStatus.OffLine:
+                case ReaderStatus.Offline:
                     retVal = "OFFLINE";
                     break;
 

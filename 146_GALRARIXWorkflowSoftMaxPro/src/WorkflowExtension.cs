@@ -163,7 +163,7 @@ namespace GALRARIX.Workflow.SoftMaxPro
                     var message =
                         $"Workflow stopped with error.  Error message: {stopedEventArgs.TerminationException.Message}";
                     var notificationParamets = new global::SoftMaxPro.Services.Notification.NotificationParameters("Workflow Error",
-                        message, global::SoftMaxPro.Services.Notification.ConfirmationOption.OK, MessageBoxImage.Error);
+                        message, global::SoftMaxPro.Services.Notification.ConfirmationOption.Ok, MessageBoxImage.Error);
                     ApplicationServiceProviderProvider.UserInteractivity.Notify(notificationParamets);
                 }
                 

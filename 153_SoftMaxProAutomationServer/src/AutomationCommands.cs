@@ -1089,7 +1089,7 @@ namespace SoftMaxPro.AutomationServer
 				bool keepGoing = false;
 				while (!keepGoing)
 				{
-					keepGoing = ((documentController.ReadController.DrawerStatus == DrawerStatus.Opened) && // drawer is opened
+					keepGoing = ((documentController.ReadController.DrawerStatus == DrawerStatus.Open) && // drawer is opened
 					             (documentController.ReadController.ReaderStatusEnum !=
 					              ReaderStatus.Running)); // not running
 					Thread.Sleep(500);
@@ -1122,9 +1122,9 @@ namespace SoftMaxPro.AutomationServer
 				mCommandSuccessful = true;
 				var instrumentData = new SMPInstrumentData
 				                     	{
-				                     		intData = documentController.ReadController.DrawerStatus == DrawerStatus.Opened ? 1 : 0,
+				                     		intData = documentController.ReadController.DrawerStatus == DrawerStatus.Open ? 1 : 0,
 				                     		stringData =
-				                     			documentController.ReadController.DrawerStatus == DrawerStatus.Opened
+				                     			documentController.ReadController.DrawerStatus == DrawerStatus.Open
 				                     				? "Opened" : "Closed"
 				                     	};
 				mQueue.ReturnData(instrumentData);
@@ -4826,7 +4826,7 @@ namespace SoftMaxPro.AutomationServer
 
             protected override bool IsCommandCompleted()
             {
-                return documentController.ReadController.GetDrawerStatus(DrawerType) == DrawerStatus.Opened &&
+                return documentController.ReadController.GetDrawerStatus(DrawerType) == DrawerStatus.Open &&
                        // drawer is opened
                        (documentController.ReadController.ReaderStatusEnum !=
                         ReaderStatus.Running); // not running
@@ -4861,8 +4861,8 @@ namespace SoftMaxPro.AutomationServer
                 DrawerStatus status = documentController.ReadController.GetDrawerStatus(DrawerType);
                 var instrumentData = new SMPInstrumentData
                 {
-                    intData = status == DrawerStatus.Opened ? 1 : 0,
-                    stringData = status == DrawerStatus.Opened ? "Opened" : "Closed"
+                    intData = status == DrawerStatus.Open ? 1 : 0,
+                    stringData = status == DrawerStatus.Open ? "Opened" : "Closed"
                 };
                 mQueue.ReturnData(instrumentData);
                 mCommandObject.Resume(cTimeout);

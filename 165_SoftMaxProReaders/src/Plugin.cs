@@ -135,12 +135,12 @@ namespace SoftMaxPro.Readers
             // lets the shared base simulator ignore commands it does not know.
             if (commandString.StartsWith("!REMOTE", System.StringComparison.CurrentCultureIgnoreCase))
             {
-                return GetCommandResponse(CommunicationResult.Success, goodResult);
+                return GetCommandResponse(CommunicationResult.Ok, goodResult);
             }
 
             if (commandString.StartsWith("!DISPLAY", System.StringComparison.CurrentCultureIgnoreCase))
             {
-                return GetCommandResponse(CommunicationResult.Success, goodResult);
+                return GetCommandResponse(CommunicationResult.Ok, goodResult);
             }
 
             return base.SendCommand(command);

@@ -68,16 +68,16 @@ namespace Pellalin.NX.Controls
 
         /// <summary>
         /// Converts the specified image mode name into the <see cref="ColorMode"/>
-        /// value or <see cref="ColorMode.GrayScale"/> if the image mode name doesn't match
+        /// value or <see cref="ColorMode.Grayscale"/> if the image mode name doesn't match
         /// any <see cref="ColorMode"/> value or a corresponding <see cref="ImagePalette"/> value.
         /// </summary>
         /// <param name="text">Name of the color mode.</param>
         /// <returns>
-        /// The corresponding color mode value or <see cref="ColorMode.GrayScale"/>.
+        /// The corresponding color mode value or <see cref="ColorMode.Grayscale"/>.
         /// </returns>
         private ColorMode _StringToColorMode(string text)
         {
-            var result = ColorMode.GrayScale;
+            var result = ColorMode.Grayscale;
             ColorMode parsedColorMode;
             // ColorMode names are tried before ImagePalette names, so a name valid in both
             // resolves as a ColorMode.
@@ -115,7 +115,7 @@ namespace Pellalin.NX.Controls
 
             switch (colorMode)
             {
-                case ColorMode.WavelengthToColor:
+                case ColorMode.ByWavelength:
                     // if wavelength is 0, use gray to visualize superposition
                     if (wavelength.Equals(0))
                     {
@@ -138,8 +138,8 @@ namespace Pellalin.NX.Controls
 
                     break;
 
-                case ColorMode.GrayScale:
-                case ColorMode.None:
+                case ColorMode.Grayscale:
+                case ColorMode.Disabled:
                 // These modes share the mid-gray used for grayscale.
                 case ColorMode.RandomNotImplemented:
                     r = 127;
@@ -147,19 +147,19 @@ namespace Pellalin.NX.Controls
                     b = 127;
                     break;
 
-                case ColorMode.RedScale:
+                case ColorMode.ByColorRed:
                     r = 255;
                     g = 0;
                     b = 0;
                     break;
 
-                case ColorMode.GreenScale:
+                case ColorMode.ByColorGreen:
                     r = 0;
                     g = 255;
                     b = 0;
                     break;
 
-                case ColorMode.BlueScale:
+                case ColorMode.ByColorBlue:
                     r = 0;
                     g = 0;
                     b = 255;

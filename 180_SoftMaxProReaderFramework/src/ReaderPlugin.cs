@@ -402,7 +402,7 @@ namespace SoftMaxPro.ReaderFramework
           this.IsReadForCuvetteRef = true;
           this.PlateOrCuvetteDataAccess = cuvetteDataAccess;
           _readArgs = null;
-          this.ReaderModel.ExecuteCommand(DeviceCommand.ReadRef, null);
+          this.ReaderModel.ExecuteCommand(DeviceCommand.StartRefRead, null);
       }
 
       /// <summary>
@@ -444,7 +444,7 @@ namespace SoftMaxPro.ReaderFramework
           }
 
           _referenceIndexesSet.Clear();
-          return this.ReaderModel.ExecuteCommand(DeviceCommand.Read, readArgs).Result == CommandResult.Success;
+          return this.ReaderModel.ExecuteCommand(DeviceCommand.StartRead, readArgs).Result == CommandResult.Success;
       }
 
       /// <summary>
@@ -495,7 +495,7 @@ namespace SoftMaxPro.ReaderFramework
       /// whether or not the shake started successfully.</returns>
       public virtual bool StartShake()
       {
-          var command = this.ReaderModel.ExecuteCommand(DeviceCommand.Shake, null);
+          var command = this.ReaderModel.ExecuteCommand(DeviceCommand.StartShake, null);
           // Any result other than Success also gives false.
           if (command.Result == CommandResult.Failed)
           {
@@ -711,7 +711,7 @@ namespace SoftMaxPro.ReaderFramework
       /// <returns>A ReaderSettingsBase instance</returns>
       public ReaderSettingsBase NewReaderPlateSettings()
       {
-          return this.mReaderModel.NewReaderSettings(SettingsType.PlateSettings);
+          return this.mReaderModel.NewReaderSettings(SettingsType.Plate);
       }
 
       /// <summary>
@@ -720,7 +720,7 @@ namespace SoftMaxPro.ReaderFramework
       /// <returns>A ReaderSettingsBase instance.</returns>
       public ReaderSettingsBase NewReaderCuvetteSettings()
       {
-          return this.mReaderModel.NewReaderSettings(SettingsType.CuvetteSettings);
+          return this.mReaderModel.NewReaderSettings(SettingsType.Cuvette);
       }
 
       /// <summary>
@@ -862,8 +862,8 @@ namespace SoftMaxPro.ReaderFramework
       /// </summary>
       private void ProcessAcquiredData(AcquiredData acquiredData)
       {
-          if (GetReaderSettings().SettingsType == SettingsType.PlateSettings &&
-              acquiredData.GetAcquisitionType() == SettingsType.CuvetteSettings)
+          if (GetReaderSettings().SettingsType == SettingsType.Plate &&
+              acquiredData.GetAcquisitionType() == SettingsType.Cuvette)
           {
               if (GetReaderSettings().IsPathCheckUsed)
               {
@@ -1107,7 +1107,7 @@ namespace SoftMaxPro.ReaderFramework
           bool isFPData = GetReaderSettings().IsFluorescencePolarization;
 
           // Read Plate Values
-          if (GetReaderSettings().SettingsType == SettingsType.PlateSettings)
+          if (GetReaderSettings().SettingsType == SettingsType.Plate)
           {
               ushort wavelengthIndexInDataModel;
 
@@ -1360,7 +1360,7 @@ namespace SoftMaxPro.ReaderFramework
           bool isIsFluorescencePolarization = GetReaderSettings().IsFluorescencePolarization;
           bool dataLost = false;
           SettingsType settingType = GetReaderSettings().SettingsType;
-          if (settingType == SettingsType.PlateSettings)
+          if (settingType == SettingsType.Plate)
           {
               PushPlateSpectrumData(acquiredData, isIsFluorescencePolarization, ref dataLost);
           }

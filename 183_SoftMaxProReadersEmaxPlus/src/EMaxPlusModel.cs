@@ -325,7 +325,7 @@ namespace SoftMaxPro.ReadersEmaxPlus
             }
             return new CommandResponse
             {
-                Result = CommandResult.Failure
+                Result = CommandResult.Failed
             };
         }
 
@@ -402,9 +402,9 @@ namespace SoftMaxPro.ReadersEmaxPlus
                 // Both cases report Failure with Response false, meaning "not supported" rather
                 // than an error.
                 case DeviceCommand.IsSettingSupported:// return false for all other settings that are not directly supported by the reader
-                    return new CommandResponse { Response = false, Result = CommandResult.Failure };
+                    return new CommandResponse { Response = false, Result = CommandResult.Failed };
                 case DeviceCommand.SendPrint: //return false because it is not supported by the reader
-                    return new CommandResponse { Response = false, Result = CommandResult.Failure };
+                    return new CommandResponse { Response = false, Result = CommandResult.Failed };
             }
             return response;
         }
@@ -478,7 +478,7 @@ namespace SoftMaxPro.ReadersEmaxPlus
                 ProcessOnReadFailedException(ex);
                 return new CommandResponse
                 {
-                    Result = CommandResult.Failure
+                    Result = CommandResult.Failed
                 };
             }
 
@@ -676,7 +676,7 @@ namespace SoftMaxPro.ReadersEmaxPlus
             }
             return new CommandResponse
             {
-                Result = CommandResult.Failure
+                Result = CommandResult.Failed
             };
         }
 
@@ -790,7 +790,7 @@ namespace SoftMaxPro.ReadersEmaxPlus
             }
             return new CommandResponse
             {
-                Result = CommandResult.Failure
+                Result = CommandResult.Failed
             };
         }
         #endregion

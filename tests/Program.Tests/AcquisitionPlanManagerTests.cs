@@ -27,8 +27,8 @@ namespace Program.Tests
     public class AcquisitionPlanManagerTests
     {
         [Theory]
-        [InlineData(ProcModes.Plate, ProcModes.Perplate)]
-        [InlineData(ProcModes.Well, ProcModes.Perwell)]
+        [InlineData(ProcModes.Plate, ProcModes.Plate)]
+        [InlineData(ProcModes.Well, ProcModes.Well)]
         [InlineData(ProcModes.Postspin, ProcModes.Postspin)]
         [InlineData(ProcModes.Row, ProcModes.Prespin)]
         public void ReadOrder_IsReportedAsOneOfTheFourWellModes(ProcModes readOrder, ProcModes expected)
@@ -45,7 +45,7 @@ namespace Program.Tests
         {
             var settings = new Fake<IParadigmSettings>().Object;
 
-            Assert.Equal(ProcModes.Perplate, (ProcModes)Enum.Parse(typeof(ProcModes), StepUtility.GetReadOrder(settings)));
+            Assert.Equal(ProcModes.Plate, (ProcModes)Enum.Parse(typeof(ProcModes), StepUtility.GetReadOrder(settings)));
         }
 
         [Fact]
@@ -56,7 +56,7 @@ namespace Program.Tests
             // An unknown abbreviation falls back to absorbance.
             Assert.Equal(ReadMode.Absorbance, StepUtility.GetReadModeFromAbbreviation("XYZ"));
 
-            Assert.Equal(new List<MeasureTech> { MeasureTech.Lum, MeasureTech.LumEL, MeasureTech.LumPL }, StepUtility.GetMeasureTechsFromAbbreviation("LUM"));
+            Assert.Equal(new List<MeasureTech> { MeasureTech.Luminescence, MeasureTech.LumEL, MeasureTech.LumPL }, StepUtility.GetMeasureTechsFromAbbreviation("LUM"));
         }
 
         // The plans the editors validate against, found as each manager finds them beside its

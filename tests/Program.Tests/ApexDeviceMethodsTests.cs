@@ -56,7 +56,7 @@ namespace Program.Tests
         public void PreparationMethodsOfferTheirParametersWithinTheirRanges()
         {
             var wait = new PreparationMethodBase(PreparationTypes.Wait, null);
-            var temperature = new PreparationMethodBase(PreparationTypes.SetTemperature, null);
+            var temperature = new PreparationMethodBase(PreparationTypes.Temper, null);
 
             Assert.Equal("WaitTime", wait.Parameters[0].Name);
             Assert.Equal(3600, wait.Parameters[0].Max);
@@ -69,8 +69,8 @@ namespace Program.Tests
         {
             var shake = new ShakeMethod(10, null);
 
-            shake.Parameters[1].Value = ShakeIntensity.Slow;
-            Assert.Equal(ShakeIntensity.Slow, shake.Parameters[1].Value);
+            shake.Parameters[1].Value = ShakeIntensity.Low;
+            Assert.Equal(ShakeIntensity.Low, shake.Parameters[1].Value);
             Assert.False(shake.Parameters[1].IsValueLegal(ShakeIntensity.Medium + 5));
         }
 
@@ -102,7 +102,7 @@ namespace Program.Tests
             fret.Parameters[3].Value = "590";
 
             Assert.StartsWith("FICONST T 0 2 485 535 ", fp.GetCommands(1, 1, 1, 1)[0]);
-            Assert.Equal(MeasureTech.Polarization, fp.MeasTech);
+            Assert.Equal(MeasureTech.FluorescencePolarization, fp.MeasTech);
             Assert.StartsWith("FICONST T 0 3 485 535 590 1 1 ", fret.GetCommands(1, 1, 1, 1)[0]);
             Assert.Equal(new[] { "Em535nm", "Em590nm" }, fret.NamesForValues);
         }
@@ -157,7 +157,7 @@ namespace Program.Tests
             Assert.Equal("4 0", filters.GetCommandPartForCartridgeSelection(true));
             Assert.Equal("1 0", mono.GetCommandPartForCartridgeSelection(true));
             Assert.Equal("7 0", mono.GetCommandPartForCartridgeSelection(false));
-            Assert.Equal(" 1 0", CommandParameterBandwidthGimli.GetCommandPartForBandwidth(filters, MeasureTech.TimeResolved));
+            Assert.Equal(" 1 0", CommandParameterBandwidthGimli.GetCommandPartForBandwidth(filters, MeasureTech.TimeResolvedFluorescence));
         }
 
         [Fact]

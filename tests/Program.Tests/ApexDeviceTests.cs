@@ -88,7 +88,7 @@ namespace Program.Tests
             Assert.Equal("SPMT 3", gain.GetCommand());
             gain.GainType = PmtGainType.Auto;
             Assert.Equal("AUTOPMT", gain.GetCommand());
-            gain.GainType = PmtGainType.Normal;
+            gain.GainType = PmtGainType.Medium;
             gain.Attenuation.IsSelected = true;
             Assert.Equal("SPMT 1 1", gain.GetCommand());
         }
@@ -109,7 +109,7 @@ namespace Program.Tests
             // Linear, medium intensity on the default 384-well table.
             Assert.Equal("SHAKE O 2 3 40 0", reader.Shaker.GetInstrumentCommand());
             reader.Shaker.Type = ShakeTypes.Orbital;
-            reader.Shaker.Intensity = ShakeIntensity.Hard;
+            reader.Shaker.Intensity = ShakeIntensity.High;
             reader.Shaker.Duration = 30;
             Assert.Equal("SHAKE X 0 3 25 30", reader.Shaker.GetInstrumentCommand());
             Assert.IsType<Apex.Device.Methods.ABSMethodFluoro>(reader.GetDetectMethod(MeasureTech.Absorbance));

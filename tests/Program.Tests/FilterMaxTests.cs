@@ -47,12 +47,12 @@ namespace Program.Tests
             var map = FilterMaxResourceHelper.ReadModeResourceKeyMapPlugIn;
 
             Assert.Equal(15, map.Count);
-            Assert.Equal("FL", map[MeasureTech.FI]);
-            Assert.Equal("LUM", map[MeasureTech.CHEMI]);
-            Assert.Equal("TRF", map[MeasureTech.DTFL]);
-            Assert.Equal("WLIGHT", map[MeasureTech.BioLUMHP]);
+            Assert.Equal("FL", map[MeasureTech.FluorescenceIntensity]);
+            Assert.Equal("LUM", map[MeasureTech.Chemiluminescence]);
+            Assert.Equal("TRF", map[MeasureTech.TimeResolvedFluorescenceDual]);
+            Assert.Equal("WLIGHT", map[MeasureTech.WhiteLightImaging]);
             // a technique the map leaves out has no help key
-            Assert.Throws<KeyNotFoundException>(() => map[MeasureTech.ALPHAIMBA]);
+            Assert.Throws<KeyNotFoundException>(() => map[MeasureTech.ALPHALISA]);
         }
     }
 }

@@ -103,7 +103,7 @@ namespace Program.Tests
 
             Assert.Equal(baseCombinations.Count + 5, combinations.Count);
             Assert.Equal(new[] { ReadType.Endpoint, ReadType.Kinetic },
-                combinations.Where(c => c.ReadMode == ReadMode.FRET).Select(c => c.ReadType).OrderBy(t => t).ToArray());
+                combinations.Where(c => c.ReadMode == ReadMode.FluorescencePolarization).Select(c => c.ReadType).OrderBy(t => t).ToArray());
             var flex = combinations.OfType<FlexReadModeAndType>().ToList();
             Assert.Equal(new[] { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence }, flex.Select(c => c.ReadMode).OrderBy(m => m).ToArray());
             Assert.All(flex, c => Assert.Equal(ReadType.Kinetic, c.ReadType));

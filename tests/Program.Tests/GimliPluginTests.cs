@@ -40,8 +40,8 @@ namespace Program.Tests
         {
             var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[]
             {
-                FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available),
-                FakeDevice("SpectraMax i3x", "COM4", DeviceStates.Available),
+                FakeDevice("SpectraMax jx", "COM3", DeviceStates.Online),
+                FakeDevice("SpectraMax i3x", "COM4", DeviceStates.Online),
                 FakeDevice("SpectraMax jx", "COM5", DeviceStates.Offline)
             });
             var detector = (LmbDetector)GimliDetector.GenerateInstrumentDetector(server.Object);

@@ -35,7 +35,7 @@ namespace Program.Tests
         public void BackgroundMedian_TakesTheUpperMiddleValueAndNeverGoesBelowZero()
         {
             IBackgroundManipulation median = BackgroundManipulationFactory.Instance.CreateBackgroundManipulation(
-                BackgroundManipulationFactory.SubstractMedian, Well(new double[,] { { 4, 1 }, { 3, 2 } }, WellStatus.well_on_plate));
+                BackgroundManipulationFactory.SubstractMedian, Well(new double[,] { { 4, 1 }, { 3, 2 } }, WellStatus.OK));
 
             Assert.Equal(3, median.GetBackgroundValue());
             Assert.Equal(2, median.Execute(5));
@@ -59,7 +59,7 @@ namespace Program.Tests
         [Fact]
         public void NaNHandling_KeepsWellsOnThePlateAndReplacesTheOthers()
         {
-            WellData well = Well(new double[,] { { 7, 8, 9 } }, WellStatus.well_on_plate);
+            WellData well = Well(new double[,] { { 7, 8, 9 } }, WellStatus.OK);
             well.putStatus(0, 1, WellStatus.no_reading_on_plate);
             well.putStatus(0, 2, WellStatus.Overflow);
             NaNHandlingFactory factory = NaNHandlingFactory.Instance;

@@ -31,7 +31,7 @@ namespace Program.Tests
             raw.CycleDataArray[0].WellArray[0, 0].put(0, 0, 1.25);
             raw.CycleDataArray[0].WellArray[0, 0].putStatus(0, 0, WellStatus.OK);
             raw.CycleDataArray[0].WellArray[1, 0].put(0, 0, double.NaN);
-            raw.CycleDataArray[0].WellArray[1, 0].putStatus(0, 0, WellStatus.SaturatedWell);
+            raw.CycleDataArray[0].WellArray[1, 0].putStatus(0, 0, WellStatus.Overflow);
 
             var events = Process(ReadType.Endpoint, new RunMethodEventArgs(0, false, 1, 1, 1, 2, 1, 1, 1, 1, false), raw);
 

@@ -181,22 +181,22 @@ namespace Program.Tests
             var reader = new FakeReader { Tags = a => (FilterTag(0x42), NfcResponseStatus.Ok, "04A1") };
             var mngr = FilterPosMngrFactory.GenerateFilterPosMngr(reader, null);
 
-            Assert.True(mngr.ReadFilterTag(SlideAntenna.AntennaA, 2));
+            Assert.True(mngr.ReadFilterTag(SlideAntenna.Ex, 2));
             Assert.Equal(0x42, mngr.GetFilter()[1].FilterId);
             Assert.Equal(new[] { "read 1" }, reader.Calls);
 
             // A cleared tag reads as an empty filter, a failed read empties the position too.
             reader.Tags = a => ("", NfcResponseStatus.RESP_TAG_CLEARED, "04A1");
-            Assert.True(mngr.ReadFilterTag(SlideAntenna.AntennaB, 2));
+            Assert.True(mngr.ReadFilterTag(SlideAntenna.Em, 2));
             Assert.Equal(0, mngr.GetFilter()[1].FilterId);
             reader.Tags = a => (FilterTag(0x42), NfcResponseStatus.Ok, "04A1");
-            mngr.ReadFilterTag(SlideAntenna.AntennaA, 2);
+            mngr.ReadFilterTag(SlideAntenna.Ex, 2);
             reader.Tags = a => ("", NfcResponseStatus.Nt, "");
-            Assert.False(mngr.ReadFilterTag(SlideAntenna.AntennaA, 2));
+            Assert.False(mngr.ReadFilterTag(SlideAntenna.Ex, 2));
             Assert.Equal(0, mngr.GetFilter()[1].FilterId);
 
             reader.Calls.Clear();
-            Assert.False(mngr.ReadFilterTag(SlideAntenna.INVALID, 2));
+            Assert.False(mngr.ReadFilterTag(SlideAntenna.Touch, 2));
             Assert.Empty(reader.Calls);
         }
 
@@ -205,18 +205,18 @@ namespace Program.Tests
         {
             var reader = new FakeReader { Tags = a => (FilterTag(0x123), NfcResponseStatus.Ok, "04A1") };
             var mngr = FilterPosMngrFactory.GenerateFilterPosMngr(reader, null);
-            mngr.ReadFilterTag(SlideAntenna.AntennaB, 1);
+            mngr.ReadFilterTag(SlideAntenna.Em, 1);
             Assert.True(mngr.IsSlideCheckActive);
 
             reader.Tags = a => (SlideTag(0x123), NfcResponseStatus.Ok, "05");
             reader.Calls.Clear();
-            Assert.True(mngr.ReadSlideTag(SlideAntenna.AntennaB));
+            Assert.True(mngr.ReadSlideTag(SlideAntenna.Em));
             Assert.Equal(new[] { "read 2" }, reader.Calls);
             Assert.False(mngr.IsSlideCheckActive);
 
             reader.Tags = a => (SlideTag(0x999), NfcResponseStatus.Ok, "05");
             reader.Calls.Clear();
-            Assert.True(mngr.ReadSlideTag(SlideAntenna.AntennaB));
+            Assert.True(mngr.ReadSlideTag(SlideAntenna.Em));
             Assert.Equal("erase 2", reader.Calls[1]);
             var written = reader.Calls[2].Substring("write 2 ".Length);
             var rewritten = SliderStrTagConverter.Generate().FromString(written, "");
@@ -238,7 +238,7 @@ namespace Program.Tests
             filters[2].FilterId = 0;
             filters[5].FilterId = 9;
 
-            checker.Set(SlideAntenna.AntennaA, slide, filters);
+            checker.Set(SlideAntenna.Ex, slide, filters);
 
             Assert.False(checker.CheckIntegrity());
             Assert.Equal(new[] { 2, 5 }, checker.InvalidFilters);
@@ -250,11 +250,11 @@ namespace Program.Tests
             var straight = GimliAntennaSlideMapperFactory.GenerateGimliAntennaSlideMapper();
             var crossed = GimliAntennaSlideMapperEmEx.Generate();
 
-            Assert.Equal(SlideAntenna.AntennaB, straight.MapReqSlideToSlide(InstrumentRequestSlide.B));
-            Assert.Equal(NfcAntenna.AntennaB, straight.MapSlideToAntenna(SlideAntenna.AntennaB));
-            Assert.Equal(SlideAntenna.AntennaA, crossed.MapReqSlideToSlide(InstrumentRequestSlide.B));
-            Assert.Equal(NfcAntenna.AntennaB, crossed.MapSlideToAntenna(SlideAntenna.AntennaA));
-            Assert.Equal(SlideAntenna.AntennaNone, crossed.MapAntennaToSlide(NfcAntenna.AntennaNone));
+            Assert.Equal(SlideAntenna.Em, straight.MapReqSlideToSlide(InstrumentRequestSlide.B));
+            Assert.Equal(NfcAntenna.AntennaB, straight.MapSlideToAntenna(SlideAntenna.Em));
+            Assert.Equal(SlideAntenna.Ex, crossed.MapReqSlideToSlide(InstrumentRequestSlide.B));
+            Assert.Equal(NfcAntenna.AntennaB, crossed.MapSlideToAntenna(SlideAntenna.Ex));
+            Assert.Equal(SlideAntenna.Touch, crossed.MapAntennaToSlide(NfcAntenna.AntennaNone));
         }
 
         [Fact]

@@ -40,9 +40,9 @@ namespace Program.Tests
         [Fact]
         public void Palettes_MapToColorModes_AndUnlistedOnesToNone()
         {
-            Assert.Equal(ColorMode.Red, ImagePalette.Red.ToColorMode());
-            Assert.Equal(ColorMode.Wavelength, ImagePalette.Wavelength.ToColorMode());
-            Assert.Equal(ColorMode.None, ImagePalette.Monochrome.ToColorMode());
+            Assert.Equal(ColorMode.ByColorRed, ImagePalette.Red.ToColorMode());
+            Assert.Equal(ColorMode.ByWavelength, ImagePalette.Wavelength.ToColorMode());
+            Assert.Equal(ColorMode.Disabled, ImagePalette.Monochrome.ToColorMode());
             Assert.Equal(ImagePalette.Wavelength, ColorMode.PaletteWavelength.ToImagePalette());
             Assert.Equal(ImagePalette.Monochrome, ColorMode.ByColorMap.ToImagePalette());
         }

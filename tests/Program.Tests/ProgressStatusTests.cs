@@ -36,10 +36,10 @@ namespace Program.Tests
         [Fact]
         public void RequestCancel_IsTakenUpByTheNextContinueOnlyWhenCancelIsAllowed()
         {
-            IProgressStatus cancellable = ProgressStatusService.ProgressBegin(1, 1000, ProgressStatusOptions.AllowCancel, 0, 10);
+            IProgressStatus cancellable = ProgressStatusService.ProgressBegin(1, 1000, ProgressStatusOptions.EnableCancel, 0, 10);
             ProgressStatusService.RequestCancel(cancellable);
             Assert.Equal(ProgressOperationState.CancelRequested, cancellable.OperationState);
-            Assert.Equal(ProgressOperationState.Cancelled, ProgressStatusService.ProgressContinue(cancellable, 1, 10));
+            Assert.Equal(ProgressOperationState.Canceled, ProgressStatusService.ProgressContinue(cancellable, 1, 10));
 
             // RequestRun lets a cancelled operation run on.
             ProgressStatusService.RequestRun(cancellable);

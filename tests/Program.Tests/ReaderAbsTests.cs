@@ -46,14 +46,14 @@ namespace Program.Tests
             var abs = new SimulatedAbsComPort();
             var absPlus = new SimulatedAbsPlusComPort();
 
-            Assert.EndsWith("serial number = Abs00001\r\n>", SerialReplies.Reply(abs, "!NVRAM sernum", 2, CommunicationResult.Success));
-            Assert.EndsWith("serial number = AbsPlus00001\r\n>", SerialReplies.Reply(absPlus, "!NVRAM SERNUM", 2, CommunicationResult.Success));
+            Assert.EndsWith("serial number = Abs00001\r\n>", SerialReplies.Reply(abs, "!NVRAM sernum", 2, CommunicationResult.Ok));
+            Assert.EndsWith("serial number = AbsPlus00001\r\n>", SerialReplies.Reply(absPlus, "!NVRAM SERNUM", 2, CommunicationResult.Ok));
             // another NVRAM parameter only gets OK
-            Assert.DoesNotContain("serial number", SerialReplies.Reply(abs, "!NVRAM lamp", 1, CommunicationResult.Success));
+            Assert.DoesNotContain("serial number", SerialReplies.Reply(abs, "!NVRAM lamp", 1, CommunicationResult.Ok));
 
             // the option reply, from the 190 and Plus384 simulators beneath, names the ABS models
-            Assert.Equal("Abs", SerialReplies.Reply(abs, "!OPTION", 2, CommunicationResult.Success).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
-            Assert.Equal("AbsPlus", SerialReplies.Reply(absPlus, "!OPTION", 2, CommunicationResult.Success).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
+            Assert.Equal("Abs", SerialReplies.Reply(abs, "!OPTION", 2, CommunicationResult.Ok).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
+            Assert.Equal("AbsPlus", SerialReplies.Reply(absPlus, "!OPTION", 2, CommunicationResult.Ok).Split(new[] { "\r\n" }, StringSplitOptions.None)[2]);
         }
 
         [Fact]

@@ -46,7 +46,7 @@ namespace Program.Tests
             FluidicStatus fluid;
             var wavelength = 0;
 
-            Assert.True(Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success), out drawer, out reader, ref wavelength, out plate, out fluid));
+            Assert.True(Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Ok), out drawer, out reader, ref wavelength, out plate, out fluid));
             Assert.Equal(MaxlineReaderStatus.Idle, reader);
             Assert.Equal(PlateStatus.Present, plate);
             Assert.Equal(FluidicStatus.Idle, fluid);
@@ -62,21 +62,21 @@ namespace Program.Tests
             FluidicStatus fluid;
             var wavelength = 0;
 
-            SerialReplies.Reply(port, "!MODE NONE", expected: CommunicationResult.Success);
-            Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success), out drawer, out reader, ref wavelength, out plate, out fluid);
+            SerialReplies.Reply(port, "!MODE NONE", expected: CommunicationResult.Ok);
+            Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Ok), out drawer, out reader, ref wavelength, out plate, out fluid);
             Assert.Equal(FluidicStatus.Busy, fluid);
 
             // ten pipetting replies in all
             for (var i = 0; i < 9; i++)
-                SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success);
-            Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Success), out drawer, out reader, ref wavelength, out plate, out fluid);
+                SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Ok);
+            Flex3ModelParsers.ParseFlex3StatusResponse(SerialReplies.Reply(port, "!STATUS", expected: CommunicationResult.Ok), out drawer, out reader, ref wavelength, out plate, out fluid);
             Assert.Equal(FluidicStatus.Idle, fluid);
         }
 
         [Fact]
         public void SimulatedHeadCountIsEightChannels()
         {
-            Assert.Equal(8, Flex3ModelParsers.ParseHeadCountResponse(SerialReplies.Reply(new SimulatedFlex3ComPort(), "!HEADCOUNT", expected: CommunicationResult.Success)));
+            Assert.Equal(8, Flex3ModelParsers.ParseHeadCountResponse(SerialReplies.Reply(new SimulatedFlex3ComPort(), "!HEADCOUNT", expected: CommunicationResult.Ok)));
         }
 
         [Fact]

@@ -34,8 +34,8 @@ namespace Program.Tests
         {
             var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[]
             {
-                GimliPluginTests.FakeDevice("SpectraMax iD5", "COM6", DeviceStates.Available),
-                GimliPluginTests.FakeDevice("SpectraMax jx", "COM3", DeviceStates.Available)
+                GimliPluginTests.FakeDevice("SpectraMax iD5", "COM6", DeviceStates.Online),
+                GimliPluginTests.FakeDevice("SpectraMax jx", "COM3", DeviceStates.Online)
             });
             var detector = (LmbDetector)ReadersiD5Detector.GenerateInstrumentDetector(server.Object);
 

@@ -21,7 +21,7 @@ namespace Program.Tests
         /// <summary>
         /// The reply to the command, which must come back with the expected result.
         /// </summary>
-        internal static string Reply(Communication port, string command, int terminators = 1, CommunicationResult expected = CommunicationResult.SendCompleted)
+        internal static string Reply(Communication port, string command, int terminators = 1, CommunicationResult expected = CommunicationResult.Ok)
         {
             var response = Send(port, command, terminators);
             Assert.Equal(expected, response.CommandResult);

@@ -37,7 +37,7 @@ namespace Program.Tests
         {
             var response = Send(new SimulatedVMaxComPort(), "rdp");
 
-            Assert.Equal(CommunicationResult.Success, response.CommandResult);
+            Assert.Equal(CommunicationResult.Ok, response.CommandResult);
             Assert.Equal(new byte[] { (byte)'R', (byte)'D', (byte)'P', 0 }, response.ResponseBytes.Take(4));
             var parser = new Series1PlateEndpointParser(Values(response), SerialReplies.Wells(0, 0, 7, 11), 5.0);
 
@@ -86,12 +86,12 @@ namespace Program.Tests
 
             // the buffer-clear probe asks for one byte and gets a lone carriage return
             var clear = Send(port, "\r", 1);
-            Assert.Equal(CommunicationResult.Success, clear.CommandResult);
+            Assert.Equal(CommunicationResult.Ok, clear.CommandResult);
             Assert.Equal(new byte[] { 0x0d }, clear.ResponseBytes);
 
             // shake and wavelength succeed; the reset reply fails its echo
-            Assert.Equal(CommunicationResult.Success, Send(port, "SHK").CommandResult);
-            Assert.Equal(CommunicationResult.Success, Send(port, "SWV 405").CommandResult);
+            Assert.Equal(CommunicationResult.Ok, Send(port, "SHK").CommandResult);
+            Assert.Equal(CommunicationResult.Ok, Send(port, "SWV 405").CommandResult);
             var reset = Send(port, "!");
             Assert.False(reset.IsCommandEchoSuccessful);
             Assert.Equal(CommunicationResult.NotOk, reset.CommandResult);

@@ -105,7 +105,7 @@ namespace Program.Tests
             using (var pixels = Image16(5, 0, 0, 30, 10, 10))
             {
                 Assert.Equal(20.0, PixelsProcessingOperator.FocusEvaluator(pixels, AutofocusAlgorithm.BrennerAlgorithm));
-                Assert.Equal(25.0, PixelsProcessingOperator.FocusEvaluator(pixels, AutofocusAlgorithm.Eberlein));
+                Assert.Equal(25.0, PixelsProcessingOperator.FocusEvaluator(pixels, AutofocusAlgorithm.DirectionalAverageAlgorithm));
             }
         }
 

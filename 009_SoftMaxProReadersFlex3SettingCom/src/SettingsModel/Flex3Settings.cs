@@ -154,7 +154,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                 ReadMode.Fluorescence,
                 ReadMode.Luminescence,
                 ReadMode.TimeResolvedFluorescence,
-                ReadMode.FRET
+                ReadMode.FluorescencePolarization
             };
         }
 
@@ -174,8 +174,8 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         public override System.Collections.ObjectModel.Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
         {
             System.Collections.ObjectModel.Collection<ReadModeAndType> supportedReads = CommonPlateSettingsGenerator.GetSupportedReadModeAndTypeCombinations();
-            supportedReads.Add(new ReadModeAndType(ReadMode.FRET, ReadType.Endpoint));
-            supportedReads.Add(new ReadModeAndType(ReadMode.FRET, ReadType.Kinetic));
+            supportedReads.Add(new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Endpoint));
+            supportedReads.Add(new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Kinetic));
             supportedReads.Add(new FlexReadModeAndType(ReadMode.Absorbance));
             supportedReads.Add(new FlexReadModeAndType(ReadMode.Fluorescence));
             supportedReads.Add(new FlexReadModeAndType(ReadMode.Luminescence));
@@ -206,7 +206,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
 
             switch (mReadMode)
             {
-                case ReadMode.FRET:
+                case ReadMode.FluorescencePolarization:
                     {
                         // Set the fields for FRET
                         mSensitivitySettings.IsAutoPMTSupported = false;
@@ -269,7 +269,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
             base.UpdateMoreSettings(currentMoreSettings);
             mMoreSettings.IsSettlingTimeDisplayed = true;
             // FRET gets a 10 minimum settling time and every other mode gets 100.
-            mMoreSettings.MinimumSettlingTime = ReadMode == ReadMode.FRET ? 10 : 100;
+            mMoreSettings.MinimumSettlingTime = ReadMode == ReadMode.FluorescencePolarization ? 10 : 100;
             // Flex rules come last and hide the settling time that was just shown for flex reads.
             UpdateMoreSettingsForFlex();
         }
@@ -447,7 +447,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                     case ReadMode.Fluorescence:
                     case ReadMode.TimeResolvedFluorescence:
                     case ReadMode.Luminescence:
-                    case ReadMode.FRET:
+                    case ReadMode.FluorescencePolarization:
                         if (CalibrateInterval == CalibrationIntervalType.Once || CalibrateInterval == CalibrationIntervalType.On)
                             return true;
                         break;

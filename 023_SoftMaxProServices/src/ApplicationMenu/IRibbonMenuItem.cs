@@ -5,7 +5,7 @@ namespace SoftMaxPro.Services.ApplicationMenu
     /// <summary>
     /// Ribbon sizes ordered from smallest to largest.
     /// </summary>
-    public enum RibbonToolSizing { ImageOnly, ImageAndTextNormal, ImageAndTextLarge, Large = ImageAndTextLarge, Standard = ImageAndTextLarge + 1, ImageAndTextNoMenus }
+    public enum RibbonToolSizing { ImageOnly, ImageAndTextNormal, ImageAndTextLarge, Standard = ImageAndTextLarge + 1, ImageAndTextNoMenus }
     public interface IRibbonMenuItem : IMenuItem
     {
         /// <summary>

@@ -9,13 +9,6 @@ namespace SoftMaxPro.Services.Notification
         Confirmed,
         Canceled,
         NotConfirmed,
-        // The workflow extension (146) names a confirming answer Yes.
-        Yes = Confirmed,
-        // Names the view controller (040) uses.
-        Ok = Confirmed,
-        OK = Confirmed,
-        Cancel = Canceled,
-        No = NotConfirmed
     }
 
     /// <summary>
@@ -30,13 +23,10 @@ namespace SoftMaxPro.Services.Notification
         Close,
         // Used by the workflow extension (146).
         YesNo,
-        OK = Ok,
         // Names the view controller (040) uses.
         Confirm = YesNo + 1,
         OKConfirm,
         Completed,
-        OKCancel = OkCancel,
-        OKOnly = Ok,
         // Names the view controller (040) uses.
         Yes = Completed + 1,
         // Names the desktop program (063) uses.

@@ -17,8 +17,6 @@ namespace SoftMaxPro.Readers.SettingsModel
         ExcitationSweep,
         EmissionSweep,
         // Names the Paradigm plug-in (086) uses.
-        Excitation = ExcitationSweep,
-        Emission = EmissionSweep,
         EmExFixedEx = 3,
         ExExFixedEm = 4
     }
@@ -94,10 +92,6 @@ namespace SoftMaxPro.Readers.SettingsModel
         On,
         Off,
         Once,
-        // Names the Flex3 command builder (143) uses.
-        AutoCalibration = On,
-        NoCalibration = Off,
-        ManualCalibration = Once
     }
     
     /// <summary>
@@ -114,8 +108,6 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// </summary>
         FillRectangel, // 4
         // Names the Paradigm plug-in (086) uses.
-        Horizontal = HorizontalLine,
-        Vertical = VerticalLine,
         FillWellStagger = 6,
         CustomMatrix = 7,
         SerpentineRow = 8,
@@ -170,9 +162,6 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// </summary>
         NoFilter,
         AutoFilter,
-        // Names the Paradigm plug-in (086) uses.
-        Automatic = AutoFilter,
-        Off = NoFilter
     }
 
     /// <summary>
@@ -186,7 +175,5 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// </summary>
         Column,
         Wavelength,
-        // Name the Flex3 command builder (143) uses.
-        EntirePlate = Column
     }
 }

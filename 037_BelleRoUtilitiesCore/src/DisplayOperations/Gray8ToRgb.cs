@@ -25,10 +25,10 @@ namespace BelleRo.Utilities.Core.DisplayOperations
                                          new ColorModeInfo(this, ColorMode.Grayscale, UserStrings.ColorModeGrayscaleText, UserStrings.ColorModeGrayscaleDescription),
                                          new ColorModeInfo(this, ColorMode.ByWavelength, UserStrings.ColorModeByWavelengthText, UserStrings.ColorModeByWavelengthDescription),
                                          new ColorModeInfo(this, ColorMode.ByColor, UserStrings.ColorModeByColorText, UserStrings.ColorModeByColorDescription),
-                                         new ColorModeInfo(this, ColorMode.Red, UserStrings.ColorModeRedText, UserStrings.ColorModeRedDescription),
-                                         new ColorModeInfo(this, ColorMode.Green, UserStrings.ColorModeGreenText, UserStrings.ColorModeGreenDescription),
-                                         new ColorModeInfo(this, ColorMode.Blue, UserStrings.ColorModeBlueText, UserStrings.ColorModeBlueDescription),
-                                         new ColorModeInfo(this, ColorMode.Custom, UserStrings.ColorModeCustomText, UserStrings.ColorModeCustomDescription)
+                                         new ColorModeInfo(this, ColorMode.ByColorRed, UserStrings.ColorModeRedText, UserStrings.ColorModeRedDescription),
+                                         new ColorModeInfo(this, ColorMode.ByColorGreen, UserStrings.ColorModeGreenText, UserStrings.ColorModeGreenDescription),
+                                         new ColorModeInfo(this, ColorMode.ByColorBlue, UserStrings.ColorModeBlueText, UserStrings.ColorModeBlueDescription),
+                                         new ColorModeInfo(this, ColorMode.ByColorMap, UserStrings.ColorModeCustomText, UserStrings.ColorModeCustomDescription)
                                        };
 
       _customColorMap = ColorMap.Standard();
@@ -105,7 +105,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
         throw new NotSupportedException("This processor can only color 8-bit grayscale images");
       }
 
-      if (this.PlaneColorMode.GetValueAsEnum() == ColorMode.Off)
+      if (this.PlaneColorMode.GetValueAsEnum() == ColorMode.Disabled)
       {
         throw new NotSupportedException("This image processor is disabled");
       }
@@ -185,7 +185,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
 
         switch (this.PlaneColorMode.GetValueAsEnum())
         {
-          case ColorMode.Custom:
+          case ColorMode.ByColorMap:
             // Splits the packed custom colour into bytes, e.g. 0x3366CC gives R=0x33, G=0x66,
             // B=0xCC.
             _cachedColorMap = ColorMap.CreateFromRgb(
@@ -193,13 +193,13 @@ namespace BelleRo.Utilities.Core.DisplayOperations
               (byte)((this.CustomColor.GetValue() & 0x00FF00) >> 8),
               (byte)(this.CustomColor.GetValue() & 0x0000FF));
             break;
-          case ColorMode.Red:
+          case ColorMode.ByColorRed:
             _cachedColorMap = ColorMap.CreateFromRgb(redSampleColor.R, redSampleColor.G, redSampleColor.B);
             break;
-          case ColorMode.Green:
+          case ColorMode.ByColorGreen:
             _cachedColorMap = ColorMap.CreateFromRgb(greenSampleColor.R, greenSampleColor.G, greenSampleColor.B);
             break;
-          case ColorMode.Blue:
+          case ColorMode.ByColorBlue:
             _cachedColorMap = ColorMap.CreateFromRgb(blueSampleColor.R, blueSampleColor.G, blueSampleColor.B);
             break;
           case ColorMode.ByColor:
@@ -212,7 +212,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
           case ColorMode.Grayscale:
             _cachedColorMap = ColorMap.CreateFromRgb(whiteSampleColor.R, whiteSampleColor.G, whiteSampleColor.B);
             break;
-          case ColorMode.Off:
+          case ColorMode.Disabled:
             _cachedColorMap = ColorMap.CreateFromRgb(blackSampleColor.R, blackSampleColor.G, blackSampleColor.B);//Off means a black image.
             break;
           default:

@@ -212,17 +212,17 @@ namespace BelleRo.Utilities.Core.DisplayOperations
         public static ScalingFunction ScalingModeToScalingFunction(ScalingMode mode)
         {
             // Any mode not listed here, including MaskedToImage, maps to FixedRange.
-            var function = ScalingFunction.FixedRange;
+            var function = ScalingFunction.Fixed;
             switch (mode)
             {
-                case ScalingMode.BitDepth:
-                    function = ScalingFunction.CameraBitDepth;
+                case ScalingMode.ByCamera:
+                    function = ScalingFunction.ByCamera;
                     break;
-                case ScalingMode.Percent:
-                    function = ScalingFunction.PercentRange;
+                case ScalingMode.ByPercent:
+                    function = ScalingFunction.ByPercent;
                     break;
                 case ScalingMode.Fixed:
-                    function = ScalingFunction.FixedRange;
+                    function = ScalingFunction.Fixed;
                     break;
             }
 
@@ -299,16 +299,16 @@ namespace BelleRo.Utilities.Core.DisplayOperations
         {
             switch (obj.GetValue())
             {
-                case (int)ScalingFunction.FixedRange:
+                case (int)ScalingFunction.Fixed:
                     ScaleFunction = FixedRangeScaleFunction;
                     break;
-                case (int)ScalingFunction.PercentRange:
+                case (int)ScalingFunction.ByPercent:
                     ScaleFunction = PercentRangeScaleFunction;
                     break;
-                case (int)ScalingFunction.CameraBitDepth:
+                case (int)ScalingFunction.ByCamera:
                     ScaleFunction = CameraBitDepthScaleFunction;
                     break;
-                case (int)ScalingFunction.MaskedToImage:
+                case (int)ScalingFunction.BinaryMask:
                     ScaleFunction = MaskScaleFunction;
                     break;
             }
@@ -324,7 +324,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
                 pixels.Hold();
             switch (SelectedScalingFunction.GetValueAsEnum())
             {
-                case ScalingFunction.FixedRange:
+                case ScalingFunction.Fixed:
                     if (pixels != null)
                     {
                         var histoInfo = pixels.GetHistogramInfo();
@@ -343,7 +343,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
                     break;
                 // Percent mode resets to the full range, 0 to 100. The other modes keep their
                 // settings.
-                case ScalingFunction.PercentRange:
+                case ScalingFunction.ByPercent:
                     PercentRangeScaleFunction.LowPixelPercent.SetValue(0d);
                     PercentRangeScaleFunction.HighPixelPercent.SetValue(100d);
                     break;

@@ -19,7 +19,7 @@ namespace SoftMaxPro.MultiModeRead.Protocols
             // built.
             if (cartridgeSettings.GetReadType() == ReadType.Spectrum)
             {
-                detectMethod.MeasType = MeasureTypes.Spectrum;
+                detectMethod.MeasType = MeasureTypes.WavelengthScan;
             }
 
             UpdateMethodWithPlateAndLayout(detectMethod, layout, labw);
@@ -40,8 +40,8 @@ namespace SoftMaxPro.MultiModeRead.Protocols
                     // check, well read order and a PMT optics error all hold.
                     if (settings.IsPathCheckSelected() && settings.IsReadOrderWell() && cartridgeSettings.IsPmtOpticsInError())
                     {
-                        protocolSettings.ReadOrder = ProcModes.WellByWell;
-                        layout.MeasurementDirection = ProcModes.WellByWell;
+                        protocolSettings.ReadOrder = ProcModes.Well;
+                        layout.MeasurementDirection = ProcModes.Well;
                     }
                     switch (cartridgeSettings.GetReadType())
                     {
@@ -63,8 +63,8 @@ namespace SoftMaxPro.MultiModeRead.Protocols
                             return AbsorbanceWellScanProtocol.Generate(detectMethod, settings, 0);
                     }
                     break;
-                case MeasureTech.Fluorescence:
-                case MeasureTech.TimeRes:
+                case MeasureTech.FluorescenceIntensityTop:
+                case MeasureTech.TimeResolvedFluorescence:
                 case MeasureTech.Luminescence:
                     // For these techniques only Spectrum reads are handled here; every other read
                     // type returns null.

@@ -53,7 +53,7 @@ namespace SoftMaxPro.MultiModeRead.Protocols
             // and this is the first protocol, index 0.
             if (_settings.GetNumberOfSpectralSamples() > 1 && _CurrentWavelengthIndex == 0)
             {
-                _detectMethod.MeasType = MeasureTypes.Wavelength;
+                _detectMethod.MeasType = MeasureTypes.WavelengthScan;
             }
             ProtocolSettings protocolSettings = new ProtocolSettings
             {
@@ -100,7 +100,7 @@ namespace SoftMaxPro.MultiModeRead.Protocols
             }
             // Parameter 6 is taken to hold the wavelength count, so this relies on the order of
             // the method's parameter list.
-            if ((this._detectMethod.MeasType & MeasureTypes.Wavelength) != 0)
+            if ((this._detectMethod.MeasType & MeasureTypes.WavelengthScan) != 0)
             {
                 _detectMethod.Parameters[6].Value = emissionWavelengthsCount;
             }

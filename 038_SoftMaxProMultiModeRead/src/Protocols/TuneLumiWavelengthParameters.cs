@@ -79,7 +79,7 @@ namespace SoftMaxPro.MultiModeRead.Protocols
       // set measure type
       if (Settings.EmissionWavelengths().Count() > 1)
       {
-        _detectMethod.MeasType = MeasureTypes.mtFluorescenceFreqResolved;
+        _detectMethod.MeasType = MeasureTypes.Multichromatic;
       }
 
       var protocolSettings = new ProtocolSettings();

@@ -18,13 +18,13 @@ namespace SoftMaxPro.ViewController.SerializationModel
             data.NumberOfCuvettes = cuvetteSetSection.NumberOfCuvettes;
             switch (cuvetteSetSection.CurrentReaderSettings.ReadType)
             {
-                case ReadType.SpectrumRead:
+                case ReadType.Spectrum:
                     // The number of time points depends on the read type. Spectrum reads use the
                     // stored data set samples. Kinetic reads use the time samples, or 0 when there
                     // are no wavelengths. Every other read type stores 1 point.
                     data.AvailableTimePoints = cuvetteSetSection.GetNumberDataSetSamples();
                     break;
-                case ReadType.KineticRead:
+                case ReadType.Kinetic:
                     data.AvailableTimePoints = (data.NumberOfWavelengths == 0) ? 0 : cuvetteSetSection.CurrentReaderSettings.NumberOfTimeSamples;
                     break;
                 default:

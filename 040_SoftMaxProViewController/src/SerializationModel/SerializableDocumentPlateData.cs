@@ -67,7 +67,7 @@ namespace SoftMaxPro.ViewController.SerializationModel {
                     // Kinetic and endpoint reads take one time point per stored data set sample.
                     Data.AvailableTimePoints = plateSection.GetNumberDataSetSamples();
                     break;
-                case ReadType.Well:
+                case ReadType.WellScan:
                     // Well reads use points per well from the reader settings as the time point
                     // count.
                     Data.AvailableTimePoints = plateSection.CurrentReaderSettings.PointsPerWell;
@@ -88,7 +88,7 @@ namespace SoftMaxPro.ViewController.SerializationModel {
             // Only for an absorbance read with no read type and path check in use, the path check
             // samples are added to the wavelength count so they are exported and saved alongside
             // the normal wavelengths; e.g. 2 wavelengths plus 2 path check samples gives 4.
-            if (plateSection.CurrentReaderSettings.ReadType == ReadType.ReadTypeNotApplicable && readerDictionary.FindBoolItem("IsAbsorbance") && plateSection.CurrentReaderSettings.IsPathCheckUsed) {
+            if (plateSection.CurrentReaderSettings.ReadType == ReadType.Plate && readerDictionary.FindBoolItem("IsAbsorbance") && plateSection.CurrentReaderSettings.IsPathCheckUsed) {
                 Data.NumberOfWavelengths += plateSection.PlateClones[0].GetNumberOfPathCheckSpectralSamples();
             }
             //The below ensures that we have a time point that corresponds to each sample point
@@ -307,7 +307,7 @@ namespace SoftMaxPro.ViewController.SerializationModel {
         private string GetNonSpectrumColumns1And2(int timeIndex, ReadType readType, bool allowFractionOfSecond) {
             string timeValueStr = string.Empty;
             switch (readType) {
-                case ReadType.ReadTypeNotApplicable:
+                case ReadType.Plate:
                     break;
                 case ReadType.Kinetic:
                     // Beyond the stored time points the time stays empty instead of throwing.

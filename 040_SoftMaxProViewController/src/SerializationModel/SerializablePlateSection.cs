@@ -220,7 +220,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
         /// </summary>
         protected string[] GetRawdataForAllTimePointsOfOneWavelengthAndOneWell(SerializablePlateCloneData plateData, int wavelengthIndex, int wellIndex)
         {
-            if (Data.CurrentReaderSettings.ReadType == ReadType.Spectral)
+            if (Data.CurrentReaderSettings.ReadType == ReadType.Spectrum)
                 return GetRawdataForAllWavelengthsAndOneWell(plateData, wellIndex);
 
             var result = string.Empty;
@@ -297,7 +297,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
         /// </summary>
         protected string GetTemperatureForAllTimePoints(SerializableDocumentPlateDataInfo plateData)
         {
-            if (Data.CurrentReaderSettings.ReadType == ReadType.Spectral)
+            if (Data.CurrentReaderSettings.ReadType == ReadType.Spectrum)
                 return GetTemperatureForAllWavelengths(plateData);
 
             var result = string.Empty;
@@ -407,7 +407,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
 
             // Spectral exports use a single wavelength block because all spectral values are
             // already in each well's raw string.
-            var wavelengthCount = Data.CurrentReaderSettings.ReadType == ReadType.Spectral ? 1 : Data.CurrentReaderSettings.NumberOfSpectralSamples;
+            var wavelengthCount = Data.CurrentReaderSettings.ReadType == ReadType.Spectrum ? 1 : Data.CurrentReaderSettings.NumberOfSpectralSamples;
             for (int wav = 0; wav < wavelengthCount; ++wav)
             {
                 var wellsElem = new XElement("Wells");
@@ -624,7 +624,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
                                                                                Data.CurrentReaderSettings.ReadType, plateClone, exportOption));
                         break;
 
-                    case ReadType.Spectral:
+                    case ReadType.Spectrum:
                         plateBuilder.Append(ExportSpectrumDataAsPlateFormat(GetWavelengthList(Data.CurrentReaderSettings), plateClone, exportOption));
                         break;
 
@@ -715,7 +715,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
                     case ReadType.WellScan:
                         timeBuilder.Append(ExportNonSpectrumDataAsTimeFormat(Data.CurrentReaderSettings.ReadType, plateClone, exportOption));
                         break;
-                    case ReadType.Spectral:
+                    case ReadType.Spectrum:
                         timeBuilder.Append(ExportSpectrumDataAsTimeFormat(GetWavelengthList(Data.CurrentReaderSettings), plateClone, exportOption));
                         break;
                 }

@@ -328,7 +328,7 @@ namespace SoftMaxPro.ViewController.Services
         /// </summary>
         private void OnReaderStatusChanged(object sender, SoftMaxPro.ReaderInterface.StatusChangedEventArgs statusChangedEventArgs)
         {
-            if (statusChangedEventArgs.NewReaderStatus == ReaderInterface.ReaderStatus.IDLE)
+            if (statusChangedEventArgs.NewReaderStatus == ReaderInterface.ReaderStatus.Idle)
             {
                 OnBecameIdle();
             }
@@ -338,7 +338,7 @@ namespace SoftMaxPro.ViewController.Services
             }
 
             if (statusChangedEventArgs.NewReaderStatus == ReaderInterface.ReaderStatus.REMOTELYOFFLINE
-                || statusChangedEventArgs.NewReaderStatus == ReaderInterface.ReaderStatus.OFFLINE)
+                || statusChangedEventArgs.NewReaderStatus == ReaderInterface.ReaderStatus.Offline)
             {
                 OnInstrumentError(new InstrumentServiceException("Instrument went offline."));
             }

@@ -511,11 +511,11 @@ namespace SoftMaxPro.ViewController.ViewModel
         private string GetAbsorbanceRawDataUnits()
         {
             string units = string.Empty;
-            if (mCurrentReductionSettings.PresentationLogic == DataPresentationLogics.AbsorbanceLogic)
+            if (mCurrentReductionSettings.PresentationLogic == DataPresentationLogics.OpticalDensity)
             {
                 units = Resources.OD;
             }
-            else if (mCurrentReductionSettings.PresentationLogic == DataPresentationLogics.TransmittanceLogic)
+            else if (mCurrentReductionSettings.PresentationLogic == DataPresentationLogics.Transmittance)
             {
                 units = Resources.Transmittance;
             }

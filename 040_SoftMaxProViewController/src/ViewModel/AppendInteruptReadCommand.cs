@@ -65,7 +65,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                     // connected.
                     string text = string.Format( Properties.Resources.ReaderInCompitableforAppendData, this.CurrentReaderModelName, this.ReadController.ReaderName);
                     string caption = Properties.Resources.SoftMaxPro;
-                    this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(caption, text, ConfirmationSequence.OkCancel, ConfirmationOption.OK, MessageBoxImage.Asterisk));
+                    this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(caption, text, ConfirmationSequence.OkCancel, ConfirmationOption.Ok, MessageBoxImage.Asterisk));
                 }
             }
             else if (CanInterrupt)

@@ -119,7 +119,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                 var title = ResourceHelper.GetString("SoftMaxPro");
                 var response = _user.NotifyOrConfirm(new NotificationParameters(title, dialogMessage,
                     ConfirmationSequence.YesNo, ConfirmationOption.Yes));
-                if (response == ConfirmResponse.Yes)
+                if (response == ConfirmResponse.Confirmed)
                 {
                     // Saves two copies, one prefixed with the reader name (for example
                     // "Reader_Default.ext") and one plain "Default.ext", both in the default

@@ -279,7 +279,7 @@ namespace SoftMaxPro.ViewController.ViewModel
         {
             // Curve fit settings are shown only for the Plot graph type and collapsed for every
             // other type.
-            get { return (selectedGraphType == DocumentModelWrapper.GraphType.Plot) ? Visibility.Visible : Visibility.Collapsed; }
+            get { return (selectedGraphType == DocumentModelWrapper.GraphType.ScatterPlot) ? Visibility.Visible : Visibility.Collapsed; }
         }
 
         /// <summary>
@@ -296,7 +296,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                 if (!DocumentController.CommandController.IsUserHasDefaultPermission)
                     return false;
                 else
-                    return (DocumentController.ReadController.Reader.Status == (ReaderStatus.READER_STATUS_READY));
+                    return (DocumentController.ReadController.Reader.Status == (ReaderStatus.Ready));
             }
         }
 
@@ -388,7 +388,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                 if (!DocumentController.CommandController.IsUserHasDefaultPermission && !DocumentController.CommandController.IsGuestPermissionEnabled)
                     return false;
                 else
-                    return (mIsNvramEnabled && DocumentController.ReadController.Reader.Status == (ReaderStatus.READER_STATUS_READY));
+                    return (mIsNvramEnabled && DocumentController.ReadController.Reader.Status == (ReaderStatus.Ready));
             }
             set { mIsNvramEnabled = value; OnPropertyChanged("IsNvramEnabled"); }
         }

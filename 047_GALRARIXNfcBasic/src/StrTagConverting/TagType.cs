@@ -16,11 +16,5 @@ namespace GALRARIX.Nfc.Basic.StrTagConverting {
         Phone = 4,
         Protocol = 5,
         Card = 6,
-        /// <summary>
-        /// Names the Gimli NFC terminal gives the same tag kinds.
-        /// </summary>
-        FilterKit = Filter,
-        SlideKit = Slide,
-        InstrumentCard = Card,
     }
 }

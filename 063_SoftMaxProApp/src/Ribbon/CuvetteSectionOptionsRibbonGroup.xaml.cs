@@ -97,7 +97,7 @@ namespace SoftMaxProApp.Ribbon
                                 caption,
                                 question,
                                 ConfirmationSequence.Single,
-                                ConfirmationOption.Yes)) != ConfirmResponse.Yes)
+                                ConfirmationOption.Yes)) != ConfirmResponse.Confirmed)
                         {
                             cancelDelete = true;
                         }

@@ -58,7 +58,7 @@ namespace SoftMaxProApp.Ribbon
         {
             // The stacker can start only when it is enabled and the reader reports StatusIdle, so
             // the button greys out while a read or other reader activity is under way.
-            e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsPlateStackerEnabled && ApplicationController.ApplicationController.DocumentController.ReadController.ReaderStatusEnum == ReaderInterface.ReaderStatus.StatusIdle;
+            e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsPlateStackerEnabled && ApplicationController.ApplicationController.DocumentController.ReadController.ReaderStatusEnum == ReaderInterface.ReaderStatus.Idle;
         }
 
         #endregion
@@ -74,7 +74,7 @@ namespace SoftMaxProApp.Ribbon
         {
             // Automation mode follows the same rule as the stacker: it must be enabled and the
             // reader must be idle.
-            e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsAutomationModeEnabled && ApplicationController.ApplicationController.DocumentController.ReadController.ReaderStatusEnum == ReaderInterface.ReaderStatus.StatusIdle;
+            e.CanExecute = ApplicationController.ApplicationController.DocumentController.CommandController.IsAutomationModeEnabled && ApplicationController.ApplicationController.DocumentController.ReadController.ReaderStatusEnum == ReaderInterface.ReaderStatus.Idle;
         }
         #endregion
 

@@ -253,13 +253,13 @@ namespace SoftMaxPro.LMBPlugIn.Converter
 
                 this.MoreSettings.IsSpeedReadEnabled = maxlineSettings.MoreSettings.IsSpeedReadEnabled;
                 this.MoreSettings.IsReadOrderDisplayed = true;
-                (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.sequential;
+                (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.Row;
                 // If the new settings came without read order choices, only row/sequential is
                 // offered. In that case the column and well branches below cannot be kept.
                 if ((this.MoreSettings as ParadigmMoreSettings).ReadOrderItems == null)
                 {
                     (this.MoreSettings as ParadigmMoreSettings).ReadOrderItems = new Dictionary<string, ProcModes>();
-                    (this.MoreSettings as ParadigmMoreSettings).ReadOrderItems.Add(Resources.Row, ProcModes.sequential);
+                    (this.MoreSettings as ParadigmMoreSettings).ReadOrderItems.Add(Resources.Row, ProcModes.Row);
                 }
 
                 // Settling time cannot be carried over. It is dropped with a note.
@@ -279,14 +279,14 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                 {
                     // A vertical well scan reads down columns, so column order is used. Horizontal
                     // and spiral scans keep sequential order.
-                    if ((this.TimeBasedSettings as ParadigmWellScanSettings).SelectedPattern == Readers.SettingsModel.WellScanPattern.Vertical)
+                    if ((this.TimeBasedSettings as ParadigmWellScanSettings).SelectedPattern == Readers.SettingsModel.WellScanPattern.VerticalLine)
                     {
-                        (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.column;
+                        (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.Column;
                     }
                 }
                 else if (this.TimeBasedSettings as MaxlineSpectrumSettings != null)
                 {
-                    (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.well;
+                    (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.Well;
                 }
                 else if (((maxlineSettings.ReadAreaSettings.StartingWell == maxlineSettings.ReadAreaSettings.EndingWell) && ((this.WavelengthSettings.NumberOfSpectralSamples <= 1) || (this.TimeBasedSettings as ParadigmKineticSettings == null))) == false)
                 {
@@ -294,18 +294,18 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                     // has a column span of 0 and a row span of 7, so it is read by column. This
                     // only happens when column is one of the offered choices.
                     if (maxlineSettings.ReadAreaSettings.EndingWell.ColumnIndex - maxlineSettings.ReadAreaSettings.StartingWell.ColumnIndex < maxlineSettings.ReadAreaSettings.EndingWell.RowIndex - maxlineSettings.ReadAreaSettings.StartingWell.RowIndex
-                    && (this.MoreSettings as ParadigmMoreSettings).ReadOrderItems.ContainsValue(ProcModes.column))
+                    && (this.MoreSettings as ParadigmMoreSettings).ReadOrderItems.ContainsValue(ProcModes.Column))
                     {
-                        (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.column;
+                        (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.Column;
                     }
-                    else if ((this.MoreSettings as ParadigmMoreSettings).ReadOrderItems.ContainsValue(ProcModes.sequential))
+                    else if ((this.MoreSettings as ParadigmMoreSettings).ReadOrderItems.ContainsValue(ProcModes.Row))
                     {
-                        (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.sequential;
+                        (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.Row;
                     }
                 }
                 else
                 {
-                    (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.well;
+                    (this.MoreSettings as ParadigmMoreSettings).ReadOrder = ProcModes.Well;
                 }
 
                 // An explicit read order in the source wins over the guess above, as long as this
@@ -540,7 +540,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                 {
                     case MeasureTech.Luminescence:
                     case MeasureTech.LuminescenceSpectrum:
-                    case MeasureTech.Fluorescence:
+                    case MeasureTech.FluorescenceIntensityTop:
                     case MeasureTech.TimeResolvedFluorescence:
                     case MeasureTech.TimeResolvedFluorescencePolarizationSpectrum:
                     case MeasureTech.FluorescencePolarizationSpectrum:
@@ -718,7 +718,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
             // More than one wavelength switches the method to multi-wavelength measurement.
             if (settingsToCopyFrom.GetWavelengthValuesList().Count > 1)
             {
-                this.DetectMethod.MeasType = MeasureTypes.MultiWavelength;
+                this.DetectMethod.MeasType = MeasureTypes.Multichromatic;
             }
 
             foreach (double wl in settingsToCopyFrom.GetWavelengthValuesList())
@@ -768,7 +768,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
             // As for Series 1, more than one wavelength means multi-wavelength measurement.
             if (settingsToCopyFrom.WavelengthList.Count > 1)
             {
-                this.DetectMethod.MeasType = MeasureTypes.MultiWavelength;
+                this.DetectMethod.MeasType = MeasureTypes.Multichromatic;
             }
 
             foreach (WavelengthObject wlSettings in settingsToCopyFrom.WavelengthList)
@@ -871,7 +871,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                     // Absorbance
                     this.ExtractMaxlineAbsorbanceReading(maxlineSettings);
                 }
-                else if (this.SelectedMethod == MeasureTech.Fluorescence || (int)this.SelectedMethod == (int)MeasureTech.TimeResolvedFluorescence)
+                else if (this.SelectedMethod == MeasureTech.FluorescenceIntensityTop || (int)this.SelectedMethod == (int)MeasureTech.TimeResolvedFluorescence)
                 {
                     // 'Fluorescence mesurement (intensity or TRF)
                     this.ExtractMaxlineFluorescenceReading(maxlineSettings);
@@ -1052,7 +1052,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                             this.WavelengthSettings = tuneWLsettings;
                             break;
 
-                        case MeasureTech.Fluorescence:
+                        case MeasureTech.FluorescenceIntensityTop:
                         case MeasureTech.TimeResolvedFluorescence:
                             ParadigmTuneWavelengthSettings tuneFluoWLsettings = new ParadigmTuneWavelengthSettings();
                             if (settingsToCopyFrom == null)
@@ -1207,13 +1207,13 @@ namespace SoftMaxPro.LMBPlugIn.Converter
             }
 
             settingsToUse.SelectedPattern = wellScanSettings.SelectedPattern;
-            if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Horizontal)
+            if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.HorizontalLine)
             {
                 currentDetArea.Y.Value = 1;
                 densityUsed = wellScanSettings.SelectedDensity;
             }
 
-            if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Vertical)
+            if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.VerticalLine)
             {
                 currentDetArea.X.Value = 1;
                 densityUsed = wellScanSettings.SelectedDensity;
@@ -1238,12 +1238,12 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                 {
                     currentDetArea.XRes.Value = currentDetArea.YRes.Value = tempRes;
                     double pointsMax = currentDetArea.X.Max * currentDetArea.Y.Max;
-                    if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Horizontal)
+                    if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.HorizontalLine)
                     {
                         pointsMax = currentDetArea.X.Max;
                     }
 
-                    if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.Vertical)
+                    if (wellScanSettings.SelectedPattern == Readers.SettingsModel.WellScanPattern.VerticalLine)
                     {
                         pointsMax = currentDetArea.Y.Max;
                     }
@@ -1336,14 +1336,14 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                     {
                         // The MONO cartridge only keeps absorbance, fluorescence, TRF and
                         // luminescence. Anything else falls to fluorescence below, with a note.
-                        if (this._mSelectedMethod == MeasureTech.Absorbance || this._mSelectedMethod == MeasureTech.Fluorescence
+                        if (this._mSelectedMethod == MeasureTech.Absorbance || this._mSelectedMethod == MeasureTech.FluorescenceIntensityTop
                             || this._mSelectedMethod == MeasureTech.TimeResolvedFluorescence || this._mSelectedMethod == MeasureTech.Luminescence)
                         {
                             return;
                         }
                     }
 
-                    this._mSelectedMethod = MeasureTech.Fluorescence;
+                    this._mSelectedMethod = MeasureTech.FluorescenceIntensityTop;
                     this.ReadMode = ReadMode.Sequential;
                     this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.Text.GetText((maxlineSettings as ParadigmFilterMaxReaderSetting).SelectedMethod.ToString() + "Short"));
                 }
@@ -1355,7 +1355,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                     {
                         case ReadMode.Sequential:
                             {
-                                this._mSelectedMethod = MeasureTech.Fluorescence;
+                                this._mSelectedMethod = MeasureTech.FluorescenceIntensityTop;
                                 break;
                             }
 
@@ -1369,7 +1369,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                                 }
                                 else
                                 {
-                                    this._mSelectedMethod = MeasureTech.Fluorescence;
+                                    this._mSelectedMethod = MeasureTech.FluorescenceIntensityTop;
                                     this.ReadMode = ReadMode.Sequential;
                                     this.mConvertErrorOccured = true;
                                     this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.Text.GetText(((MeasureTech)MeasureTech.ActualFluorescencePolarization).ToString() + "Short"));
@@ -1385,7 +1385,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                                 break;
                             }
 
-                        case ReadMode.TRF:
+                        case ReadMode.TimeResolvedFluorescence:
                             {
                                 // TRF mode needs time-resolved fluorescence polarization. Without
                                 // it, sequential fluorescence is used and noted.
@@ -1395,7 +1395,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                                 }
                                 else
                                 {
-                                    this._mSelectedMethod = MeasureTech.Fluorescence;
+                                    this._mSelectedMethod = MeasureTech.FluorescenceIntensityTop;
                                     this.ReadMode = ReadMode.Sequential;
                                     this.mConvertError += string.Format(CultureInfo.CurrentCulture, "{0}\r\n", Resources.ConvertErrorTRFNotSupported);
                                 }

@@ -329,7 +329,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
         if (miniMaxSettings.TimeBasedSettings is ParadigmWellScanSettings)
         {
           // Vertical single column wells
-          if (((ParadigmWellScanSettings)miniMaxSettings.TimeBasedSettings).SelectedPattern == WellScanPattern.Vertical)
+          if (((ParadigmWellScanSettings)miniMaxSettings.TimeBasedSettings).SelectedPattern == WellScanPattern.VerticalLine)
           {
             paraMoreSettings.ReadOrder = ProcModes.Vertical;
           }
@@ -545,7 +545,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
           case MeasureTech.Luminescence:
           case MeasureTech.LuminescenceInject:
           case MeasureTech.LuminescenceNoInject:
-          case MeasureTech.Bret:
+          case MeasureTech.BioLuminescenceRET:
             currentSettings.IsFlashesPerReadEnable = false;
             break;
         }
@@ -556,11 +556,11 @@ namespace SoftMaxPro.LMBPlugIn.Converter
         switch (miniMaxSettings.SelectedMethod)
         {
           case MeasureTech.Luminescence:
-          case MeasureTech.Bret:
+          case MeasureTech.BioLuminescenceRET:
           case MeasureTech.FluorescencePolarization:
-          case MeasureTech.Fluorescence:
+          case MeasureTech.FluorescenceIntensityTop:
           case MeasureTech.DynamicRangeFluorescence:
-          case MeasureTech.HomogeneousTimeResolvedFluorescence:
+          case MeasureTech.HomogenousTimeResolvedFluorescence:
           case MeasureTech.TimeResolvedFluorescence:
           case MeasureTech.ColorimetricTemperature:
           case MeasureTech.AlphaScreen:
@@ -772,7 +772,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
       // More than one wavelength switches the method to point-by-point measurement.
       if (wavSettings.GetWavelengthValuesList().Count > 1)
       {
-        miniMaxSettings.DetectMethod.MeasType = 0 | MeasureTypes.PointByPoint;
+        miniMaxSettings.DetectMethod.MeasType = 0 | MeasureTypes.Multichromatic;
       }
 
       foreach (var item in wavSettings.GetWavelengthValuesList())
@@ -829,7 +829,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
       // well.
       if (wavSettings.WavelengthList.Count > 1)
       {
-        miniMaxSettings.DetectMethod.MeasType = 0 | MeasureTypes.PointByPoint;
+        miniMaxSettings.DetectMethod.MeasType = 0 | MeasureTypes.Multichromatic;
       }
 
       foreach (WavelengthObject item in wavSettings.WavelengthList)
@@ -949,7 +949,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
         {
           miniMaxSettings.ExtractMaxlineAbsorbanceReading(maxlineSettings);
         }
-        else if (miniMaxSettings.SelectedMethod == MeasureTech.Fluorescence ||
+        else if (miniMaxSettings.SelectedMethod == MeasureTech.FluorescenceIntensityTop ||
           miniMaxSettings.SelectedMethod == MeasureTech.DynamicRangeFluorescence)
         {
           miniMaxSettings.ExtractMaxlineFluorescenceReading(maxlineSettings);
@@ -1148,7 +1148,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
               miniMaxSettings.SetWavelengthSettings(lumiSettings);
 
               break;
-            case MeasureTech.Fluorescence:
+            case MeasureTech.FluorescenceIntensityTop:
             case MeasureTech.DynamicRangeFluorescence:
               var fluoSettings = new ParadigmTuneWavelengthSettings();
               if (wavSettings == null)
@@ -1294,13 +1294,13 @@ namespace SoftMaxPro.LMBPlugIn.Converter
       }
 
       wellScanSettings.SelectedPattern = maxlineWellScanSettings.SelectedPattern;
-      if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.Horizontal)
+      if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.HorizontalLine)
       {
         scanArea.Y.Value = 1;
         count = maxlineWellScanSettings.SelectedDensity;
       }
 
-      if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.Vertical)
+      if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.VerticalLine)
       {
         scanArea.X.Value = 1;
         count = maxlineWellScanSettings.SelectedDensity;
@@ -1322,11 +1322,11 @@ namespace SoftMaxPro.LMBPlugIn.Converter
           scanArea.XRes.Value = scanArea.YRes.Value = ratio;
 
           var resultCount = scanArea.X.Max * scanArea.Y.Max;
-          if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.Horizontal)
+          if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.HorizontalLine)
           {
             resultCount = scanArea.X.Max;
           }
-          if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.Vertical)
+          if (maxlineWellScanSettings.SelectedPattern == WellScanPattern.VerticalLine)
           {
             resultCount = scanArea.Y.Max;
           }
@@ -1425,7 +1425,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
           if (miniMaxSettings.SelectedCartridge == "MONO")
           {
             if (miniMaxSettings.SelectedMethod == MeasureTech.Absorbance ||
-              miniMaxSettings.SelectedMethod == MeasureTech.Fluorescence ||
+              miniMaxSettings.SelectedMethod == MeasureTech.FluorescenceIntensityTop ||
               miniMaxSettings.SelectedMethod == MeasureTech.DynamicRangeFluorescence ||
               miniMaxSettings.SelectedMethod == MeasureTech.Luminescence)
             {
@@ -1434,7 +1434,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
           }
 
           // Anything else falls back to fluorescence, with a message naming the original method.
-          miniMaxSettings.SetSelectedMethod(MeasureTech.Fluorescence);
+          miniMaxSettings.SetSelectedMethod(MeasureTech.FluorescenceIntensityTop);
           errors.Add(string.Format(CultureInfo.CurrentCulture,
             Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence,
             Nordanix.ResourceReader.Resources.Text.GetText(
@@ -1445,7 +1445,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
           switch (maxlineSettings.ReadMode)
           {
             case ReadMode.Fluorescence:
-              miniMaxSettings.SetSelectedMethod(MeasureTech.Fluorescence);
+              miniMaxSettings.SetSelectedMethod(MeasureTech.FluorescenceIntensityTop);
               break;
             case ReadMode.Absorbance:
               miniMaxSettings.SetSelectedMethod(MeasureTech.Absorbance);
@@ -1454,16 +1454,16 @@ namespace SoftMaxPro.LMBPlugIn.Converter
               miniMaxSettings.SetSelectedMethod(MeasureTech.Luminescence);
               break;
             case ReadMode.TimeResolvedFluorescence:
-              if (miniMaxSettings.ParadigmReader.IsMeasTechSupported(miniMaxSettings.SelectedCartridge, MeasureTech.HomogeneousTimeResolvedFluorescence))
+              if (miniMaxSettings.ParadigmReader.IsMeasTechSupported(miniMaxSettings.SelectedCartridge, MeasureTech.HomogenousTimeResolvedFluorescence))
               {
-                miniMaxSettings.SetSelectedMethod(MeasureTech.HomogeneousTimeResolvedFluorescence);
+                miniMaxSettings.SetSelectedMethod(MeasureTech.HomogenousTimeResolvedFluorescence);
               }
               else
               {
-                miniMaxSettings.SetSelectedMethod(MeasureTech.Fluorescence);
+                miniMaxSettings.SetSelectedMethod(MeasureTech.FluorescenceIntensityTop);
                 errors.Add(string.Format(CultureInfo.CurrentCulture,
                 Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence,
-                Nordanix.ResourceReader.Resources.Text.GetText(Apex.Extensibility.Interfaces.MeasureTech.HomogeneousTimeResolvedFluorescence + "Short")));
+                Nordanix.ResourceReader.Resources.Text.GetText(Apex.Extensibility.Interfaces.MeasureTech.HomogenousTimeResolvedFluorescence + "Short")));
               }
               break;
             case ReadMode.TimeResolvedFluorescenceSpectrum:
@@ -1473,7 +1473,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
               }
               else
               {
-                miniMaxSettings.SetSelectedMethod(MeasureTech.Fluorescence);
+                miniMaxSettings.SetSelectedMethod(MeasureTech.FluorescenceIntensityTop);
                 errors.Add(string.Format(CultureInfo.CurrentCulture, "{0}", Resources.ConvertErrorTRFNotSupported));
               }
 

@@ -22,16 +22,16 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             // stopping states override it.
             switch (state)
             {
-                case ImagingState.NotReady:
+                case ImagingState.Offline:
                     return defaultState;
-                case ImagingState.Ready:
+                case ImagingState.Idle:
                     return defaultState;
-                case ImagingState.Aborting:
+                case ImagingState.Stopping:
                     return ReadStatus.StopInProgress;
                 // An aborted run counts as finished normally, not as an error.
                 case ImagingState.Aborted:
                     return ReadStatus.ReadFinishedNormally;
-                case ImagingState.FinishedWithError:
+                case ImagingState.Error:
                     return ReadStatus.ReadFinishedAbnormally;
                 case ImagingState.BadArgument:
                     return ReadStatus.ReadFinishedAbnormally;

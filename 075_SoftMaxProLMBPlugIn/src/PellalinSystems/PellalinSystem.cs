@@ -114,7 +114,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 
 			var protocolCommand = MiniMaxCommandFactory.CreateProtocolCommand(readSettings.NumberOfImagesPerSite,
 				readSettings.WellBottomThickness_um,
-				AutoFocusMode.Search,
+				AutoFocusMode.Adaptive,
 				readSettings.SiteColumnCount,
 				readSettings.SiteRowCount,
 				readSettings.PlateColumnCount,

@@ -154,7 +154,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                     continue;
                 
                 var detectMethod = readerModel.GetMethodsFromSelectedCartridge(cartridge.Name)
-                    .Where(method => method.Technique == Apex.Extensibility.Interfaces.MeasureTech.Fluorescence
+                    .Where(method => method.Technique == Apex.Extensibility.Interfaces.MeasureTech.FluorescenceIntensityTop
                                 | method.Technique == Apex.Extensibility.Interfaces.MeasureTech.TimeResolvedFluorescence
                                 | method.Technique == Apex.Extensibility.Interfaces.MeasureTech.Luminescence
                                 | method.Technique == Apex.Extensibility.Interfaces.MeasureTech.AlphaScreen)

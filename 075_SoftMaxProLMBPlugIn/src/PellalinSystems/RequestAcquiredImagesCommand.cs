@@ -26,7 +26,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 
         protected override bool ExecuteCommand()
         {
-            return _imageProcessing.RequestDatasetImages(_datasetParams) == ImagingCommandState.Success;
+            return _imageProcessing.RequestDatasetImages(_datasetParams) == ImagingCommandState.Done;
         }
 
         protected override int ImagesToCapture

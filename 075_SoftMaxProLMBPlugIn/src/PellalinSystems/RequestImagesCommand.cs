@@ -26,7 +26,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 
         protected override bool ExecuteCommand()
         {
-            return _imageProcessing.RequestImages(_imageParams) == ImagingCommandState.Success;
+            return _imageProcessing.RequestImages(_imageParams) == ImagingCommandState.Done;
         }
 
         protected override int ImagesToCapture

@@ -58,7 +58,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             _currentExperiment = newExperiment;
             ImagingCommandState state = _imageProcessing.CreateExperiement(_experimentParms.GetExistingExperimentParams(), out newExperimentParams);
             
-            if (state != ImagingCommandState.CommandAccepted)
+            if (state != ImagingCommandState.Accepted)
             {
                 SetLastError(new ComponentError(AcquisitionErrors.CommandNotAccepted));
                 _currentExperiment = null;

@@ -140,7 +140,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                         var readingItemProgressMsg = string.Format(CultureInfo.CurrentCulture, Resources.MsgReadingItemProgress,
                                                                    _currentExperiment.DatasetsCreated() + 1,
                                                                    _currentExperiment.DatasetsExpected());
-                        var args = new DataReadyEventArgs(new ReadAcquiredData(readDataArray,0, 0.0, 0, ChecksumResult.None,
+                        var args = new DataReadyEventArgs(new ReadAcquiredData(readDataArray,0, 0.0, 0, ChecksumResult.NotAvailable,
                                                                                SettingsType.Results, rcCol, 0, readingItemProgressMsg));
                         _currentExperiment.SetDatasetCreated();
                         if (_dataReady != null)

@@ -48,7 +48,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                 // during ProcessDataset already match its name. It is cleared again if the command
                 // is rejected.
                 _currentExperiment = new ExistingExperiment(_processDatasetParams);
-                if (_imageProcessing.ProcessDataset(_processDatasetParams) != ImagingCommandState.CommandAccepted)
+                if (_imageProcessing.ProcessDataset(_processDatasetParams) != ImagingCommandState.Accepted)
                 {
                     SetLastError(new ComponentError(AcquisitionErrors.CommandNotAccepted));
                     _currentExperiment = null;

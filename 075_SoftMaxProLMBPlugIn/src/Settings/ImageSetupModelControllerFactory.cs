@@ -11,10 +11,10 @@ namespace SoftMaxPro.LMBPlugIn.Settings
         {
             switch (readMode)
             {
-                case ReadMode.kMultimodeImaging:
+                case ReadMode.Imaging:
                     return AcquisitionImageSetupSettingsController.Generate(imageSetupSettings);
 
-                case ReadMode.kMultimodeSegmentation:
+                case ReadMode.ImageAnalysis:
                     return AnalysisImageSetupSettingsController.Generate(imageSetupSettings);
                 default:
                     return null;

@@ -126,7 +126,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         {
             // Help content is looked up through the Sensitivity tab's resource key and the current
             // settings.
-            return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.Sensitivity], mViewModel.Settings);
+            return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.PmtOptics], mViewModel.Settings);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         }
         private GALRARIX.Utilities.ParameterSuite GetHelpInformation()
         {
-            return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(SoftMaxPro.Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[SoftMaxPro.Readers.ReaderSettingsTabType.WavelengthSetup],
+            return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(SoftMaxPro.Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[SoftMaxPro.Readers.ReaderSettingsTabType.Wavelength],
                 mViewModel.Settings);
         }
 

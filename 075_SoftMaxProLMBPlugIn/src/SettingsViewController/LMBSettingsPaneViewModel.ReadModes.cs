@@ -24,7 +24,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             return new ParadigmReadModeObject
             {
-                Method = MeasureTech.Imaging,
+                Method = MeasureTech.WhiteLightImaging,
                 Name = name,
                 ReadMode = readMode,
                 ImageText = name,

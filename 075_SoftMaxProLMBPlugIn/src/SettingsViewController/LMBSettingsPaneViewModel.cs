@@ -282,7 +282,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             // UI cannot offer a type or mode that belongs to another entry.
             if ( settingToSet is ParadigmFilterMaxReaderSetting setting )
             {
-                setting.SetSupportedReadTypes( new Collection<ReadType> { ReadType.EndPoint } );
+                setting.SetSupportedReadTypes( new Collection<ReadType> { ReadType.Endpoint } );
                 setting.SetSupportedReadModes( new Collection<ReadMode> { settingToSet.ReadMode } );
             }
 
@@ -304,9 +304,9 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         /// </summary>
         private static IParadigmSettings ApplyImagingMode( IParadigmSettings settingsToSet )
         {
-            settingsToSet.SetMethod( MeasureTech.Imaging );
+            settingsToSet.SetMethod( MeasureTech.WhiteLightImaging );
             settingsToSet.ReadMode = ReadMode.Imaging;
-            settingsToSet.ReadType = ReadType.EndPoint;
+            settingsToSet.ReadType = ReadType.Endpoint;
 
             if ( settingsToSet.GetCurrentReaderModel() != null )
             {
@@ -319,9 +319,9 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         /// </summary>
         private static IParadigmSettings ApplyImagingAnalysisMode( IParadigmSettings settingsToSet )
         {
-            settingsToSet.SetMethod( MeasureTech.Imaging );
+            settingsToSet.SetMethod( MeasureTech.WhiteLightImaging );
             settingsToSet.ReadMode = ReadMode.ImageAnalysis;
-            settingsToSet.ReadType = ReadType.EndPoint;
+            settingsToSet.ReadType = ReadType.Endpoint;
 
             if ( settingsToSet.GetCurrentReaderModel() != null )
             {
@@ -339,11 +339,11 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 
             switch ( readMode )
             {
-                case MeasureTech.Imaging:
+                case MeasureTech.WhiteLightImaging:
                     navigationObjects = GetImagingNavigationList();
                     break;
 
-                case MeasureTech.Inject:
+                case MeasureTech.Injecting:
                     navigationObjects = GetIjectingNavigationList();
                     break;
 
@@ -726,7 +726,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 
             switch ( measureTech )
             {
-                case MeasureTech.Imaging:
+                case MeasureTech.WhiteLightImaging:
                     GetImagingViewDetails( out imageText, out image, out unSupportedImage );
                     break;
 
@@ -757,7 +757,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             switch ( measureTech )
             {
-                case MeasureTech.Imaging:
+                case MeasureTech.WhiteLightImaging:
                     return string.Empty;
                 default:
                     return base.GetTechniqueName( measureTech );
@@ -775,7 +775,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
                 string endPointContentId;
                 string endPointTitle;
 
-                GetReadTypeButtonParams( ReadType.EndPoint, out endPointTitle, out endPointContentId );
+                GetReadTypeButtonParams( ReadType.Endpoint, out endPointTitle, out endPointContentId );
 
                 var endPoint = GetEndPointReadTypeObject( endPointContentId, endPointTitle );
 
@@ -822,7 +822,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 
             if ( !Enum.TryParse( tabType, out readerSettingsTabType ) )
             {
-                readerSettingsTabType = ReaderSettingsTabType.ReadAreaTab;
+                readerSettingsTabType = ReaderSettingsTabType.ReadArea;
             }
 
             return GetResourceHelper.GetHelpParameterSuiteForSettingsTab( global::SoftMaxPro.Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[readerSettingsTabType], Settings );
@@ -1280,7 +1280,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 
                 if ( setting != null )
                 {
-                    if ( Settings.ReadMode == ReadMode.FluorescenceIntensity && Settings.SpeedReadSettings != null && setting.DetectMethod != null )
+                    if ( Settings.ReadMode == ReadMode.Fluorescence && Settings.SpeedReadSettings != null && setting.DetectMethod != null )
                     {
                         var flyModeParameter = DetectionMethodUtil.GetParameter( setting.DetectMethod, "FlyMode" );
                         if ( flyModeParameter != null )
@@ -1502,7 +1502,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             if ( settingsNew == null ) return false;
 
-            bool result = (settingsNew.GetCurrentReaderModel().GetProviderFor( MeasureTech.Imaging ).Count( mp ) > 1);
+            bool result = (settingsNew.GetCurrentReaderModel().GetProviderFor( MeasureTech.WhiteLightImaging ).Count( mp ) > 1);
 
             if (!result)
                 return true;

@@ -1037,11 +1037,11 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             {
                 if (par.Name == name)
                 {
-                    if (attr == MethodAttributes.read_only)
+                    if (attr == MethodAttributes.ReadOnly)
                     {
                         return par.ReadOnly;
                     }
-                    if (attr == MethodAttributes.hidden)
+                    if (attr == MethodAttributes.Hidden)
                     {
                         return par.Hidden;
                     }
@@ -1054,7 +1054,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         // Shortcut version for attr=hide
         private bool IsParameterSupported(string name)
         {
-            return !DoesParameterHaveAttribute(name, MethodAttributes.hidden);
+            return !DoesParameterHaveAttribute(name, MethodAttributes.Hidden);
         }
     }
 }

@@ -46,6 +46,6 @@ namespace SoftMaxPro.ReadersiD5.DeviceDetection
             }
         }
 
-        protected override InstrumentVersion GetInstrumentVersionFromDevice(ICommDevice device) => InstrumentVersion.IdVersion2;
+        protected override InstrumentVersion GetInstrumentVersionFromDevice(ICommDevice device) => InstrumentVersion.V2;
     }
 }

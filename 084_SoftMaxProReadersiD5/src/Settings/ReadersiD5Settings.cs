@@ -93,7 +93,7 @@ namespace SoftMaxPro.ReadersiD5.Settings
             {
                 // Gain cannot be set for absorbance, luminescence or spectrum scans; every other
                 // read mode allows it.
-                if (ReadMode == ReadMode.Absorbance || ReadMode == ReadMode.Luminescence || ReadMode == ReadMode.SpectrumScan)
+                if (ReadMode == ReadMode.Absorbance || ReadMode == ReadMode.Luminescence || ReadMode == ReadMode.Spectrum)
                     return false;
 
                 return true;
@@ -105,7 +105,7 @@ namespace SoftMaxPro.ReadersiD5.Settings
             // A luminescence setting saved with method value 8192 is mapped to BRET blue-green
             // before the base stores it.
             if (ReadMode == ReadMode.Luminescence && (int)selMethod == 8192)
-                selMethod = MeasureTech.BretBlueGreen;
+                selMethod = MeasureTech.BioLuminescenceRET;
 
             base.CorrectAndSetWrongSerializedSelectedMethod(selMethod);
         }

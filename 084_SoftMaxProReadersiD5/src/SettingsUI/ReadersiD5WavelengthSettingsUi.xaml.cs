@@ -71,7 +71,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
             // tab type, together with the current settings.
             return
                 ((MaxlineSettingsPaneViewModel)mViewModel).GetResourceHelper.GetHelpParameterSuiteForSettingsTab(
-                    ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.WavelengthSettings], ((MaxlineSettingsPaneViewModel)mViewModel).Settings);
+                    ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.Wavelength], ((MaxlineSettingsPaneViewModel)mViewModel).Settings);
         }
 
         /// <summary>

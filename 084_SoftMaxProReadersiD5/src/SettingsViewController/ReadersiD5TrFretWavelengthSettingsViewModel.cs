@@ -22,7 +22,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
 
         public override void UpdateMinMaxValues()
         {
-            if (mViewModel.CurrentSettings.ReadType != ReaderInterface.ReadType.SpectrumScan)
+            if (mViewModel.CurrentSettings.ReadType != ReaderInterface.ReadType.Spectrum)
             {
                 base.UpdateMinMaxValues();
                 if (Selector != null)

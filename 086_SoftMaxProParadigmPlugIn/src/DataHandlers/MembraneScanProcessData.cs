@@ -118,7 +118,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
                 {
                     WellStatus status = wellData.getStatus(row, column);
                     // UNSET points were simply not measured and are not errors.
-                    if (status != WellStatus.SUCCESS && status != WellStatus.UNSET)
+                    if (status != WellStatus.OK && status != WellStatus.Unused)
                         return true;
                 }
 
@@ -161,7 +161,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
             var wells = new Collection<RowColumnBase> {new RowColumn(0, 0)};
             var readData = new ReadData { Time = 0.0 };
             var data = new[] { new[] { new[] { readData } } };
-            var acquiredData = new ReadAcquiredData(data, 0, 0.0, 0.0f, ChecksumResult.SUCCESS,
+            var acquiredData = new ReadAcquiredData(data, 0, 0.0, 0.0f, ChecksumResult.Pass,
                 mCurrentReaderSettings.SettingsType, wells, 0, iterateValue);
             mDataReady.DataReadyEvent(new DataReadyEventArgs(acquiredData));
         }

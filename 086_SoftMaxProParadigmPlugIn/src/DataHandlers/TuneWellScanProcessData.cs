@@ -135,7 +135,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
                             // the raw well data.
                             if (mMethodController.Data.CycleDataArray[0].WellArray[row, col].getStatus(
                                 currentVerticalSelectedWell,
-                                currentHorizontalSelectedWell + ((int)detectionX * (detectionLoop - 1))) == WellStatus.UNSET)
+                                currentHorizontalSelectedWell + ((int)detectionX * (detectionLoop - 1))) == WellStatus.Unused)
                             continue;
 
                             isUseValueInCycle = true;
@@ -173,7 +173,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
                     iterateValue = ParadigmDataHandlerHelper.GetItemOfReading(Resources.Reading, mArgs.EventNr,
                             mMethodController.EventCount - 1);
                     mTemperature = (float)mMethodController.Data.CycleDataArray[0].Temperature;
-                    var acquiredData = new ReadAcquiredData(wellArray, currentWavelengthIndex, 0, mTemperature, ChecksumResult.SUCCESS,
+                    var acquiredData = new ReadAcquiredData(wellArray, currentWavelengthIndex, 0, mTemperature, ChecksumResult.Pass,
                             mCurrentReaderSettings.SettingsType, wells, detectionLoop - 1, iterateValue);
 
                     DataReadyEventArgs dataReadyEvent = new DataReadyEventArgs(acquiredData);
@@ -187,7 +187,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
             {
                 var acquiredData = new ReadAcquiredData(new ReadData[1][][],
                                                         ParadigmDataHandlerHelper.GetHighestNumber(allMeasurements) - 1, 0,
-                                                        mTemperature, ChecksumResult.SUCCESS, mCurrentReaderSettings.SettingsType,
+                                                        mTemperature, ChecksumResult.Pass, mCurrentReaderSettings.SettingsType,
                                                         new Collection<RowColumnBase>(), 0, iterateValue);
                 mDataReady.DataReadyEvent(new DataReadyEventArgs(acquiredData));
             }

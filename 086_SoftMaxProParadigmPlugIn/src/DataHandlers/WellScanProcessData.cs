@@ -132,7 +132,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
                             {
                                 if (mMethodController.Data.CycleDataArray[0].WellArray[row, col].getStatus(
                                     currentVerticalSelectedWell,
-                                    currentHorizontalSelectedWell + ((int)detectionX * wavelengthCounter)) == WellStatus.UNSET)
+                                    currentHorizontalSelectedWell + ((int)detectionX * wavelengthCounter)) == WellStatus.Unused)
                                     continue;
 
                                 isUseValueInCycle = true;
@@ -164,7 +164,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
                                     if (mMethodController.Data.CycleDataArray[0].WellArray[row, col].getStatus(
                                         currentVerticalSelectedWell,
                                         currentHorizontalSelectedWell + ((int)detectionX * wavelengthCounter)) !=
-                                        WellStatus.UNSET)
+                                        WellStatus.Unused)
                                     {
                                         ParadigmDataHandlerHelper.FillReadDataBWithProperValue(readData,
                                             mMethodController.Data.CycleDataArray[0].WellArray[row, col].get(
@@ -174,7 +174,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
                                     if (mMethodController.Data.CycleDataArray[0].WellArray[row, col].getStatus(
                                         currentVerticalSelectedWell,
                                         currentHorizontalSelectedWell + ((int)detectionX)) !=
-                                        WellStatus.UNSET)
+                                        WellStatus.Unused)
                                     {
                                         ParadigmDataHandlerHelper.FillReadDataWithProperValue(readData,
                                             mMethodController.Data.CycleDataArray[0].WellArray[row, col].get(
@@ -196,7 +196,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
                             mMethodController.EventCount - 1);
                         mTemperature = (float)mMethodController.Data.CycleDataArray[0].Temperature;
                         var acquiredData = new ReadAcquiredData(wellArray, currentWavelengthIndex,
-                            0, mTemperature, ChecksumResult.SUCCESS,
+                            0, mTemperature, ChecksumResult.Pass,
                             mCurrentReaderSettings.SettingsType, wells, mCurrentWavelength + wavelengthCounter, iterateValue);
 
                         DataReadyEventArgs dataReadyEvent = new DataReadyEventArgs(acquiredData);
@@ -209,7 +209,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
             if ((mMethodController.EventCount == (mArgs.EventNr + 1)) && (mMethodController.Data.MeasType & MeasurementType.ceCyclePhase) != 0)
             {
                 var acquiredData = new ReadAcquiredData(new ReadData[1][][], ParadigmDataHandlerHelper.GetHighestNumber(allMeasurements) - 1, 0,
-                    mTemperature, ChecksumResult.SUCCESS, mCurrentReaderSettings.SettingsType, new Collection<RowColumnBase>(), 0, iterateValue);
+                    mTemperature, ChecksumResult.Pass, mCurrentReaderSettings.SettingsType, new Collection<RowColumnBase>(), 0, iterateValue);
                 mDataReady.DataReadyEvent(new DataReadyEventArgs(acquiredData));
             }
         }

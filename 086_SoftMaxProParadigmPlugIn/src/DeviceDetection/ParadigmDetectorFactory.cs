@@ -195,7 +195,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DeviceDetection
                     System.Diagnostics.Trace.WriteLine(string.Format("Instrument {0} on {2} with Serial#: {3} is {1}", alias, device.State.ToString(), device.Port, device.SerialNr));
                     if (alias.Contains(InstrumentRecognitionString))
                     {
-                        if (device.State == DeviceStates.Available)
+                        if (device.State == DeviceStates.Online)
                         {
                             if (checkInstrumentVersion)
                             {
@@ -261,7 +261,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DeviceDetection
                     string alias = device.Alias.ToLower();
 
                     if (alias.Contains(InstrumentRecognitionString)
-                        && device.State == DeviceStates.Available
+                        && device.State == DeviceStates.Online
                         && device.Port == communication) // search for device with correct port!
                     {
                         // Only the reader object is bound to the device; no connection is opened

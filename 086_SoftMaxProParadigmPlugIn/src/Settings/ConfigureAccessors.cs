@@ -325,8 +325,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 var moreSettings = (ParadigmMoreSettings)mSetting.MoreSettings;
                 if ((mSetting.DetectMethod.AllModes & moreSettings.ReadOrder) == 0)
                 {
-                    if ((mSetting.DetectMethod.AllModes & ProcModes.Endpoint) != 0)
-                        moreSettings.ReadOrder = ProcModes.Endpoint;
+                    if ((mSetting.DetectMethod.AllModes & ProcModes.EndPoint) != 0)
+                        moreSettings.ReadOrder = ProcModes.EndPoint;
 
                     if ((mSetting.DetectMethod.AllModes & ProcModes.Kinetic) != 0)
                         moreSettings.ReadOrder = ProcModes.Kinetic;
@@ -354,8 +354,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 {
                     // In emission mode emission stays fixed and excitation sweeps; otherwise
                     // excitation stays fixed and emission sweeps.
-                    plateDataAccess.SetProperty("!ExFixedOn", maxlineFluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.Emission);
-                    if (maxlineFluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.Emission)
+                    plateDataAccess.SetProperty("!ExFixedOn", maxlineFluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.EmissionSweep);
+                    if (maxlineFluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.EmissionSweep)
                     {
                         plateDataAccess.SetProperty("!EmFixedWavelength", maxlineFluorescenceSpectrumWavelengthSettings.EmissionValue.ToString(CultureInfo.InvariantCulture));
                         emWavelengthList.Add(maxlineFluorescenceSpectrumWavelengthSettings.EmissionValue);

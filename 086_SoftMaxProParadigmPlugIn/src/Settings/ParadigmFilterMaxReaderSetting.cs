@@ -283,7 +283,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
         public override SettingsType SettingsType
         {
-            get { return SettingsType.Standard; }
+            get { return SettingsType.Plate; }
         }
 
         [XmlElement(Order = 11)]
@@ -339,7 +339,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             // Root
             XElement root = GetReaderSettingsXElementRoot();
 
-            if (SettingsType == SettingsType.Standard)
+            if (SettingsType == SettingsType.Plate)
             {
                 //add automix if any
                 if (mAutomixSettings != null) root.Add(mAutomixSettings.XElement);
@@ -372,7 +372,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
             // The plate attribute is written only for Standard settings. Here it is always
             // written, since SettingsType is fixed to Standard.
-            if (SettingsType == SettingsType.Standard)
+            if (SettingsType == SettingsType.Plate)
                 root.Add(new XAttribute("PlateType", mPlate.Microplate.MicroplateName));
             return root;
         }
@@ -532,7 +532,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             {
                 switch (SelectedMethod)
                 {
-                    case MeasureTech.Fluorescence:
+                    case MeasureTech.FluorescenceIntensityTop:
                     case MeasureTech.EnhanchedFluorescence:
                     case MeasureTech.Fluorescence2:
                     case MeasureTech.Fluorescence3:
@@ -853,7 +853,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             switch (SelectedMethod)
             {
                 case MeasureTech.Absorbance:
-                case MeasureTech.Fluorescence:
+                case MeasureTech.FluorescenceIntensityTop:
                 case MeasureTech.EnhanchedFluorescence:
                 case MeasureTech.Fluorescence2:
                 case MeasureTech.Fluorescence3:
@@ -879,7 +879,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
         {
             switch (SelectedMethod)
             {
-                case MeasureTech.Fluorescence:
+                case MeasureTech.FluorescenceIntensityTop:
                 case MeasureTech.EnhanchedFluorescence:
                 case MeasureTech.Fluorescence2:
                 case MeasureTech.Fluorescence3:
@@ -1154,7 +1154,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 case MeasureTech.Fluorescence6:
                 case MeasureTech.Fluorescence13:
                     return ReadMode.Luminescence;
-                case MeasureTech.Fluorescence:
+                case MeasureTech.FluorescenceIntensityTop:
                 case MeasureTech.EnhanchedFluorescence:
                 case MeasureTech.Fluorescence2:
                 case MeasureTech.Fluorescence3:

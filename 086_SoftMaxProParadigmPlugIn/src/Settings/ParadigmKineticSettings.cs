@@ -45,7 +45,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
             // Increase default interval between reads to 60 for luminescence with the multi cartridge
             if (mMethod != null && mMethod is DetectionMethodV2
-                && mMethod.MeasTech == MeasureTech.LUM && ((ParadigmSettings)settings).SelectedCartridge == "MULTI")
+                && mMethod.MeasTech == MeasureTech.Luminescence && ((ParadigmSettings)settings).SelectedCartridge == "MULTI")
                 _totalWholeSecondsInTimeInterval = 60;
 
             // When settings is null this is null and the defaults stay, but the calls below
@@ -96,9 +96,9 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 // Absorbance is switched to spectrum mode when more than one spectral sample is
                 // set or spectrum is already flagged; parameter index 6 then receives the sample
                 // count.
-                if (mMethod is AbsMethodV2 && (mReaderSettings.WavelengthSettings.NumberOfSpectralSamples > 1 || (mMethod.MeasType & MeasureTypes.Spectrum) != 0))
+                if (mMethod is AbsMethodV2 && (mReaderSettings.WavelengthSettings.NumberOfSpectralSamples > 1 || (mMethod.MeasType & MeasureTypes.WavelengthScan) != 0))
                 {
-                    mMethod.MeasType = MeasureTypes.Absorbance | MeasureTypes.Spectrum;
+                    mMethod.MeasType = MeasureTypes.Absorbance | MeasureTypes.WavelengthScan;
                     mMethod.Parameters[6].Value = ((ReaderSettingsBase)mReaderSettings).NumberOfSpectralSamples;
                 }
 

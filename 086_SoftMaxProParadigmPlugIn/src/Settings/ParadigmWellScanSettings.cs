@@ -557,7 +557,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
                 AMEDS::MethodParameter flyMode = DetectionMethodUtil.GetParameter(mMethod, "FlyMode");
                 // In fly mode only fill and cross are allowed, except for absorbance.
-                if (flyMode != null && (bool)flyMode == true && mMethod.MeasTech != AEIN::MeasureTech.Abs)
+                if (flyMode != null && (bool)flyMode == true && mMethod.MeasTech != AEIN::MeasureTech.Absorbance)
                     return hScanPattern;
 
                 switch (mMethod.ProcessMode)

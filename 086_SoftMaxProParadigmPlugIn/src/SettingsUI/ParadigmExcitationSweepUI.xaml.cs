@@ -345,14 +345,14 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
             UpdateExcitationFilter();
             // Both radio handlers write "Off" to the parameter suite's filter entry; only the
             // settings model records whether the filter is off or automatic.
-            mSpectrumWavelengthSettings.EmissionFilter = EmissionFilter.Off;
+            mSpectrumWavelengthSettings.EmissionFilter = EmissionFilter.NoFilter;
             mParadigmSettingsPaneViewModel.RefreshSettingsSummary();
         }
 
         private void mAutoExcitationFilter_Checked(object sender, RoutedEventArgs e)
         {
             UpdateExcitationFilter();
-            mSpectrumWavelengthSettings.EmissionFilter = EmissionFilter.Automatic;
+            mSpectrumWavelengthSettings.EmissionFilter = EmissionFilter.AutoFilter;
             mParadigmSettingsPaneViewModel.RefreshSettingsSummary();
         }
 

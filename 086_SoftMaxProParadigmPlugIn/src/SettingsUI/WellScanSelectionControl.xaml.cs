@@ -93,10 +93,10 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
             pointRadius = pointRadius > wellRadius / 2 ? wellRadius / 2 : pointRadius;  // Limit radius
             switch (ScanPattern)
             {
-                case WellScanPattern.Horizontal:
+                case WellScanPattern.HorizontalLine:
                     DrawWellPointsHorizontalLine(drawingContext, pointRadius, pixelSpacing, xStartPos, wellCenter.Y);
                     break;
-                case WellScanPattern.Vertical:
+                case WellScanPattern.VerticalLine:
                     DrawWellPointsVerticalLine(drawingContext, pointRadius, pixelSpacing, wellCenter.X, yStartPos);
                     break;
                 default:        // Fill

@@ -314,7 +314,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                 case MeasureTech.FluorescenceDual:
                     result = GetFluorescenceFiScreenNavigationList(mSettings);
                     break;
-                case MeasureTech.TRF:
+                case MeasureTech.TimeResolvedFluorescence:
                 case MeasureTech.TRFDual:
                 case MeasureTech.TRFFRET:
                     result = GetTrfScreenNavigationList(mSettings);
@@ -1089,7 +1089,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                 unSupportedImage = @"/SoftMaxPro.ParadigmPlugIn;component/Resources/Icon_TRFD.png";
                 imageText = Resources.ParadigmSettingsPaneViewModel_TR_FRET;
             }
-            else if (Equals(mp.Technique, MeasureTech.TRF))
+            else if (Equals(mp.Technique, MeasureTech.TimeResolvedFluorescence))
             {
                 image = @"/SoftMaxPro.ReadersCommon;component/Resources/Icon_TRF.png";
                 unSupportedImage = @"/SoftMaxPro.ReadersCommon;component/Resources/Icon_TRF.png";
@@ -1256,8 +1256,8 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                 // This sets the measure type on the looked-up method object itself before
                 // CanWavelengthScan is read, so the spectrum button depends on the switch made
                 // here.
-                if ((singleDetectMethod.AllTypes & MeasureTypes.SpectrumScan) != 0)
-                    singleDetectMethod.MeasType = MeasureTypes.SpectrumScan;
+                if ((singleDetectMethod.AllTypes & MeasureTypes.WavelengthScan) != 0)
+                    singleDetectMethod.MeasType = MeasureTypes.WavelengthScan;
                 if (singleDetectMethod.CanWavelengthScan)
                     readTypes.Add(GetSpectrumReadTypeObject(Resources.ParadigmSettingsPaneViewModel_Spectrum, CSpectrum));
             }
@@ -1505,7 +1505,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                 case ReadType.Spectrum:
                     // Spectrum sets the scan measure type directly and leaves the cycle count and
                     // area unchanged.
-                    dm.MeasType = MeasureTypes.SpectrumScan;
+                    dm.MeasType = MeasureTypes.WavelengthScan;
                     break;
                 case ReadType.WellScan:
                     SetEndpointReadType(dm);
@@ -1540,10 +1540,10 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
         {
             // Methods that support absorbance use ABS for non-spectrum reads. All others fall back
             // to fluorescence intensity.
-            if ((dm.AllTypes & MeasureTypes.ABS) != 0)
-                dm.MeasType = MeasureTypes.ABS;
+            if ((dm.AllTypes & MeasureTypes.Absorbance) != 0)
+                dm.MeasType = MeasureTypes.Absorbance;
             else
-                dm.MeasType = MeasureTypes.FI;
+                dm.MeasType = MeasureTypes.Fluorescence;
         }
 
         private void RemoveScanSettings()

@@ -303,7 +303,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                     // More than one wavelength makes the read kinetic, and one makes it endpoint;
                     // for example, 3 gives Kinetic with NrOfWavelengthPairs set to 3.
                     detectMethod.MeasType = (value > 1) ?
-                        MeasureTypes.Kinetic : MeasureTypes.Endpoint;
+                        MeasureTypes.Kinetic : MeasureTypes.Monochromatic;
 
                     DetectionMethodUtil.SetParameters(detectMethod, oldParameters);
 

@@ -571,7 +571,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 
                 ((IMultimodeSettings)mViewModel.CurrentSettings).DetectMethod = mMethod;
                 // A single pair is a point read; two or more make the method wavelength based.
-                tunableMethod.MeasType = value > 1 ? MeasureTypes.WavelengthBased : MeasureTypes.Point;
+                tunableMethod.MeasType = value > 1 ? MeasureTypes.WavelengthBased : MeasureTypes.Monochromatic;
                 DetectionMethodUtil.SetParameters(tunableMethod, oldParameters);
 
                 // With one pair there is no NrOfWavelengthPairs value to write and no extra

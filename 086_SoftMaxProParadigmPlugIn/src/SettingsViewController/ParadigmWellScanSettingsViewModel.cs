@@ -92,13 +92,13 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 				if (IsVerticalPatternChecked)
 				{
 					if (VerticalScanVisible == Visibility.Visible)
-						return WellScanPattern.Vertical;
+						return WellScanPattern.VerticalLine;
 					if (HorizontalScanVisible == Visibility.Visible)
 					{
 						// Setting the flag keeps the radio buttons in step with the pattern
 						// actually returned.
 						IsHorizontalPatternChecked = true;
-						return WellScanPattern.Horizontal;
+						return WellScanPattern.HorizontalLine;
 					}
 					IsFillPatternChecked = true;
 					return WellScanPattern.Fill;
@@ -106,11 +106,11 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 				if (IsHorizontalPatternChecked)
 				{
 					if (HorizontalScanVisible == Visibility.Visible)
-						return WellScanPattern.Horizontal;
+						return WellScanPattern.HorizontalLine;
 					if (VerticalScanVisible == Visibility.Visible)
 					{
 						IsVerticalPatternChecked = true;
-						return WellScanPattern.Vertical;
+						return WellScanPattern.VerticalLine;
 					}
 					IsFillPatternChecked = true;
 					return WellScanPattern.Fill;
@@ -141,12 +141,12 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 
 		public Visibility HorizontalScanVisible
 		{
-			get { return (mMaxlineWellScanSettings as ParadigmWellScanSettings).SupportedScanPattern.Contains(WellScanPattern.Horizontal) ? Visibility.Visible : Visibility.Collapsed; }
+			get { return (mMaxlineWellScanSettings as ParadigmWellScanSettings).SupportedScanPattern.Contains(WellScanPattern.HorizontalLine) ? Visibility.Visible : Visibility.Collapsed; }
 		}
 
 		public Visibility VerticalScanVisible
 		{
-			get { return (mMaxlineWellScanSettings as ParadigmWellScanSettings).SupportedScanPattern.Contains(WellScanPattern.Vertical) ? Visibility.Visible : Visibility.Collapsed; }
+			get { return (mMaxlineWellScanSettings as ParadigmWellScanSettings).SupportedScanPattern.Contains(WellScanPattern.VerticalLine) ? Visibility.Visible : Visibility.Collapsed; }
 		}
 
 		public Visibility CrossScanVisible

@@ -148,7 +148,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UpdateUtility
         {
             // Does nothing when the device is not connected or updating, or when the file is
             // missing; callers cannot tell this from a finished update.
-            if (reader.CommDevice.State != DeviceStates.Connected && reader.CommDevice.State != DeviceStates.Updating)
+            if (reader.CommDevice.State != DeviceStates.Online && reader.CommDevice.State != DeviceStates.FWUpdate)
                     return;
 
             if (!System.IO.File.Exists(MFile))

@@ -153,7 +153,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
 			// case keeps the 29 s it started with.
 			if (ReaderManager.Instance.CurrentReaderModelName.Contains("i3"))
 				startUpTimer.Interval = 120000;
-			if (fwType == Apex.Remoting.FWTypes.ModuleFirmware)
+			if (fwType == Apex.Remoting.FWTypes.Module)
 			{
 				startUpTimer.Interval = 1000;
 				filter = string.Format("Module Update Files (*.{0})|*.{0}", "update");

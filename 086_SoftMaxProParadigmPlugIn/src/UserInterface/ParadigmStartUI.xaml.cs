@@ -76,10 +76,10 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
 
             switch (mViewModel.Orientation)
             {
-                case (Apex.Extensibility.Layouts.PlateOrientation.Landscape0): chkLandscape.IsChecked = true; break;
-                case (Apex.Extensibility.Layouts.PlateOrientation.Portrait90): chkPortrait.IsChecked = true; break;
-                case (Apex.Extensibility.Layouts.PlateOrientation.Landscape180): chkOppositeLandscape.IsChecked = true; break;
-                case (Apex.Extensibility.Layouts.PlateOrientation.Portrait270): chkOppositePortrait.IsChecked = true; break;
+                case (Apex.Extensibility.Layouts.PlateOrientation.Landscape): chkLandscape.IsChecked = true; break;
+                case (Apex.Extensibility.Layouts.PlateOrientation.Portrait): chkPortrait.IsChecked = true; break;
+                case (Apex.Extensibility.Layouts.PlateOrientation.OppositeLandscape): chkOppositeLandscape.IsChecked = true; break;
+                case (Apex.Extensibility.Layouts.PlateOrientation.OppositePortrait): chkOppositePortrait.IsChecked = true; break;
             }
         }
 
@@ -107,13 +107,13 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
         private void GetOrientation()
         {
             if (chkLandscape.IsChecked.Value)
-                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.Landscape0;
+                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.Landscape;
             else if (chkPortrait.IsChecked.Value)
-                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.Portrait90;
+                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.Portrait;
             else if (chkOppositeLandscape.IsChecked.Value)
-                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.Landscape180;
+                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.OppositeLandscape;
             else if (chkOppositePortrait.IsChecked.Value)
-                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.Portrait270;
+                mViewModel.Orientation = Apex.Extensibility.Layouts.PlateOrientation.OppositePortrait;
         }
 
         private void StartOptimization(object sender, RoutedEventArgs e)

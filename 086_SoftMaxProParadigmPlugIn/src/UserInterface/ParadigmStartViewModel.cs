@@ -85,14 +85,14 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
         {
             get
             {
-                return mOrientation.Contains(PlateOrientation.Landscape0) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
+                return mOrientation.Contains(PlateOrientation.Landscape) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
             }
         }
         public Visibility CanPortrait
         {
             get
             {
-                return mOrientation.Contains(PlateOrientation.Portrait90) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
+                return mOrientation.Contains(PlateOrientation.Portrait) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
@@ -100,14 +100,14 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
         {
             get
             {
-                return mOrientation.Contains(PlateOrientation.Landscape180) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
+                return mOrientation.Contains(PlateOrientation.OppositeLandscape) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
             }
         }
         public Visibility CanOppositePortrait
         {
             get
             {
-                return mOrientation.Contains(PlateOrientation.Portrait270) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
+                return mOrientation.Contains(PlateOrientation.OppositePortrait) && CanMoreOrientations == Visibility.Visible ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 

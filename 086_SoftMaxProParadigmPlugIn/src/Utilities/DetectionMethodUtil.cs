@@ -127,8 +127,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Utilities
         /// <returns></returns>
         public static bool IsSameTechnique(MeasureTech measureTech, MeasureTech measureTech2)
         {
-            if ((measureTech == MeasureTech.Fluorescence || measureTech == MeasureTech.Absorbance) &&
-                (measureTech2 == MeasureTech.Fluorescence || measureTech2 == MeasureTech.Absorbance))
+            if ((measureTech == MeasureTech.FluorescenceIntensityTop || measureTech == MeasureTech.Absorbance) &&
+                (measureTech2 == MeasureTech.FluorescenceIntensityTop || measureTech2 == MeasureTech.Absorbance))
                 return true;
             return measureTech == measureTech2;
         }

@@ -45,9 +45,9 @@ namespace SoftMaxPro.ParadigmPlugIn.Utilities
             if (readerSettings.ReadType == ReadType.EndPointWellScan)
             {
                 if (readerSettings.WellScanPattern.ToLower().Contains("horizontal"))
-                    layout.MeasurementDirection = ProcModes.ROW;
+                    layout.MeasurementDirection = ProcModes.Row;
                 else if (readerSettings.WellScanPattern.ToLower().Contains("vertical"))
-                    layout.MeasurementDirection = ProcModes.COL;
+                    layout.MeasurementDirection = ProcModes.Column;
             }
             return layout;
         }
@@ -67,7 +67,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Utilities
                 var moreSettingsObject = settings.GetType().GetProperty("MoreSettings").GetValue(settings, null);
                 return ((ParadigmMoreSettings)moreSettingsObject).ReadOrder;
             }
-            return ProcModes.COL;
+            return ProcModes.Column;
         }
     }
 }

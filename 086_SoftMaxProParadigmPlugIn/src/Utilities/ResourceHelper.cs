@@ -33,7 +33,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Utilities
             {MeasureTech.ComboKineticLuminescence, "LUM"},
             {MeasureTech.EnhancedLuminescence, "LUM"},
             {MeasureTech.Fret, "FRET"}, 
-            {MeasureTech.Fluorescence, "FL"},
+            {MeasureTech.FluorescenceIntensityTop, "FL"},
             {MeasureTech.FluorescenceKinetic, "FL"},
             {MeasureTech.Fp, "FP"},
             {MeasureTech.TotalFluorescenceKinetic, "FL"},

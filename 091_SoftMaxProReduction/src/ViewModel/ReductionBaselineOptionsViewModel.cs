@@ -27,7 +27,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             // With no baseline option or fewer than two kinetic reads the panel is hidden and the
             // range object is never created, so the point and multiplier setters and the Zero and
             // Percent setters must not be used in that state.
-            if (_dataReductionSettings.BaselineOption == BaselineOptions.None ||
+            if (_dataReductionSettings.BaselineOption == BaselineOptions.NotApplicable ||
                 parameters.NumberOfKineticReads < 2)
             {
                 IsBaselineOptionsVisible = false;
@@ -96,7 +96,7 @@ namespace SoftMaxPro.Reduction.ViewModel
         { 
             get
             {
-                return _dataReductionSettings.BaselineOption == BaselineOptions.None;
+                return _dataReductionSettings.BaselineOption == BaselineOptions.NotApplicable;
             }
         }
 
@@ -150,14 +150,14 @@ namespace SoftMaxPro.Reduction.ViewModel
         { 
             get
             {
-                return _dataReductionSettings.BaselineOption == BaselineOptions.Percent;
+                return _dataReductionSettings.BaselineOption == BaselineOptions.Percentage;
             }
             set
             {
                 if (value)
                 {
                     _reductionBaselineMinMaxPoints.AdjustBaselineMultiplier(_dataReductionSettings);
-                    SetBaselineType(BaselineOptions.Percent);
+                    SetBaselineType(BaselineOptions.Percentage);
                 }
             }
         }
@@ -194,8 +194,8 @@ namespace SoftMaxPro.Reduction.ViewModel
                 OnPropertyChanged("IsZeroBaselineSelected");
             }
 
-            if (oldBaselineOption == BaselineOptions.Percent ||
-                newBaselineOption == BaselineOptions.Percent)
+            if (oldBaselineOption == BaselineOptions.Percentage ||
+                newBaselineOption == BaselineOptions.Percentage)
             {
                 OnPropertyChanged("IsPercentBaselineSelected");
             }

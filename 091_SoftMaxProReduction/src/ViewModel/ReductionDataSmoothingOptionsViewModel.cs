@@ -28,7 +28,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             // Smoothing is offered only when a window size is already set and a baseline option
             // applies; otherwise the combo list stays empty.
             if (_dataReductionSettings.SmoothingWindowPoints <= 0 ||
-                _dataReductionSettings.BaselineOption == BaselineOptions.None)
+                _dataReductionSettings.BaselineOption == BaselineOptions.NotApplicable)
             {
                 IsDataSmoothingVisible = false;
                 return;

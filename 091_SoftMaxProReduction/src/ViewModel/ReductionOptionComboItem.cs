@@ -42,9 +42,9 @@ namespace SoftMaxPro.Reduction.ViewModel
                     return Properties.Resources.Average;
                 case ReductionOptions.Custom:
                     return Properties.Resources.Custom;
-                case ReductionOptions.LambdaMin:
+                case ReductionOptions.LambdaAtMinimum:
                     return Properties.Resources.LambdaAtMinimum;
-                case ReductionOptions.LambdaMax:
+                case ReductionOptions.LambdaAtMaximum:
                     return Properties.Resources.LambdaAtMaximum;
                 case ReductionOptions.Maximum:
                     return  Properties.Resources.Maximum;
@@ -58,15 +58,15 @@ namespace SoftMaxPro.Reduction.ViewModel
                     return Properties.Resources.OnsetTime;
                 case ReductionOptions.Slope:
                     return Properties.Resources.Slope;
-                case ReductionOptions.TimeAtMin:
+                case ReductionOptions.TimeAtMinimum:
                     return Properties.Resources.TimeAtMinimum;
-                case ReductionOptions.TimeAtMax:
+                case ReductionOptions.TimeAtMaximum:
                     return Properties.Resources.TimeAtMaximum;
-                case ReductionOptions.TimeAtHalf:
+                case ReductionOptions.TimeAtHalfMaximum:
                     return Properties.Resources.TimeAtHalfMaximum;
-                case ReductionOptions.VmaxUPerSec:
+                case ReductionOptions.VmaxUnitsPerSec:
                     return Properties.Resources.VmaxUnitsPerSec;
-                case ReductionOptions.VmaxMilliUPerMin:
+                case ReductionOptions.VmaxMilliUnitsPerMin:
                     return Properties.Resources.VmaxMilliUnitsPerMin;
                 case ReductionOptions.TimeToVmax:
                     return Properties.Resources.TimeToVmax;

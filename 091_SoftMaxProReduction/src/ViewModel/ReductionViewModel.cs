@@ -104,7 +104,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             // subtracted grid stays collapsed.
             if (IsUseGroupBlankVisible == System.Windows.Visibility.Visible)
             {
-                IsAfterReductionChecked = EditedReductionSettings.GroupBlankMode == GroupBlankModes.AfterReduction;
+                IsAfterReductionChecked = EditedReductionSettings.GroupBlankMode == GroupBlankModes.PostReduction;
                 SelectedGroupBlankMode = EditedReductionSettings.GroupBlankMode;
                 IsGroupBlankSubtractedGridVisible = IsAfterReductionChecked ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
             }
@@ -266,7 +266,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 // The combo text is derived from the mode: index 0 is BeforeReduction and index 1
                 // is AfterReduction. The list order in GetGroupBlankComboCombinations must stay in
                 // step with this.
-                mSelectedGroupBlankComboItem = value == GroupBlankModes.BeforeReduction ? GetGroupBlankComboCombinations()[0] : GetGroupBlankComboCombinations()[1];
+                mSelectedGroupBlankComboItem = value == GroupBlankModes.Raw ? GetGroupBlankComboCombinations()[0] : GetGroupBlankComboCombinations()[1];
             }
         }
 
@@ -283,11 +283,11 @@ namespace SoftMaxPro.Reduction.ViewModel
                 // Any text other than the first entry, including null, maps to AfterReduction.
                 if (value == GetGroupBlankComboCombinations()[0])
                 {
-                    EditedReductionSettings.GroupBlankMode = GroupBlankModes.BeforeReduction;
+                    EditedReductionSettings.GroupBlankMode = GroupBlankModes.Raw;
                 }
                 else
                 {
-                    EditedReductionSettings.GroupBlankMode = GroupBlankModes.AfterReduction;
+                    EditedReductionSettings.GroupBlankMode = GroupBlankModes.PostReduction;
                 }
             }
         }
@@ -1050,7 +1050,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                         // example, Transmittance gives 0..100 with bounds 0..1000000, while OD
                         // gives 0..4 with bounds -4..4.
                         ResetAbsorbanceLimitsToDefaults(EditedReductionSettings);
-                        if (EditedReductionSettings.ReductionOption == ReductionOptions.Onset)
+                        if (EditedReductionSettings.ReductionOption == ReductionOptions.OnsetTime)
                         {
                             // The onset label includes the unit for the new mode, so it is rebuilt
                             // whenever the mode changes while Onset is the selected reduction.
@@ -1080,7 +1080,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                     {
                         EditedReductionSettings.PresentationLogic = DataPresentationLogics.Transmittance;
                         ResetAbsorbanceLimitsToDefaults(EditedReductionSettings);
-                        if (EditedReductionSettings.ReductionOption == ReductionOptions.Onset)
+                        if (EditedReductionSettings.ReductionOption == ReductionOptions.OnsetTime)
                         {
                             VMaxPointsOrOnsetODLabelText = Resources.OnsetLabel + MinMaxMeasurementUnit;
                         }
@@ -1107,7 +1107,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                     // Polarization and anisotropy do not reset the limits or the onset value. Only
                     // the optical density and transmittance modes do.
                     EditedReductionSettings.PresentationLogic = DataPresentationLogics.Polarization;
-                    if (EditedReductionSettings.ReductionOption == ReductionOptions.Onset)
+                    if (EditedReductionSettings.ReductionOption == ReductionOptions.OnsetTime)
                     {
                         VMaxPointsOrOnsetODLabelText = Resources.OnsetLabel + MinMaxMeasurementUnit;
                     }
@@ -1129,7 +1129,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 if (value)
                 {
                     EditedReductionSettings.PresentationLogic = DataPresentationLogics.Anisotropy;
-                    if (EditedReductionSettings.ReductionOption == ReductionOptions.Onset)
+                    if (EditedReductionSettings.ReductionOption == ReductionOptions.OnsetTime)
                     {
                         VMaxPointsOrOnsetODLabelText = Resources.OnsetLabel + MinMaxMeasurementUnit;
                     }
@@ -1455,9 +1455,9 @@ namespace SoftMaxPro.Reduction.ViewModel
         {
             switch (reductionOptionComboItem.Option)
             {
-                case ReductionOptions.Rate:
-                case ReductionOptions.Rate2Point:
-                case ReductionOptions.Rate3Point:
+                case ReductionOptions.VmaxMilliUnitsPerMin:
+                case ReductionOptions.VmaxUnitsPerSec:
+                case ReductionOptions.TimeToVmax:
 
                     IsNumberOfKineticReadsVisible = System.Windows.Visibility.Visible;
                     IsVMaxStringVmaxValueAndNumberOfReadsVisible = System.Windows.Visibility.Visible;
@@ -1466,7 +1466,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                     IsVmaxValueVisible = System.Windows.Visibility.Visible;
                     IsCustomReductionVisible = System.Windows.Visibility.Collapsed;
                     break;
-                case ReductionOptions.Onset:
+                case ReductionOptions.OnsetTime:
 
                     IsNumberOfKineticReadsVisible = System.Windows.Visibility.Collapsed;
                     IsVMaxStringVmaxValueAndNumberOfReadsVisible = System.Windows.Visibility.Visible;
@@ -1741,7 +1741,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 // The grid visibility and the model mode follow the checkbox. Only the grid
                 // visibility change is announced.
                 IsGroupBlankSubtractedGridVisible = mIsAfterReductionChecked ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed;
-                EditedReductionSettings.GroupBlankMode = mIsAfterReductionChecked ? GroupBlankModes.AfterReduction : GroupBlankModes.BeforeReduction;
+                EditedReductionSettings.GroupBlankMode = mIsAfterReductionChecked ? GroupBlankModes.PostReduction : GroupBlankModes.Raw;
                 this.OnPropertyChanged("IsGroupBlankSubtractedGridVisible");
             }
         }

@@ -258,7 +258,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 {
                     // Detection types other than absorbance and polarization are always raw, even
                     // when the user chose otherwise.
-                    reductionSettings.PresentationLogic = DataPresentationLogics.Raw;
+                    reductionSettings.PresentationLogic = DataPresentationLogics.UnDefined;
                 }
                 // G factor means nothing outside polarization, so it is marked NaN.
                 reductionSettings.GFactor = double.NaN;
@@ -401,7 +401,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             // The onset value is kept only while Onset is the selected option and the value lies
             // within the range for the current presentation logic; otherwise it returns to 79
             // (transmittance) or 0.1.
-            if (this.IsResetToDefault || reductionSettings.ReductionOption != ReductionOptions.Onset ||
+            if (this.IsResetToDefault || reductionSettings.ReductionOption != ReductionOptions.OnsetTime ||
                 !ReductionViewModelInitializationParameters.IsValidOnset(reductionSettings.OnsetValue, reductionSettings.PresentationLogic))
             {
                 if (reductionSettings.PresentationLogic == DataPresentationLogics.Transmittance)
@@ -450,9 +450,9 @@ namespace SoftMaxPro.Reduction.ViewModel
         private void ResetVMaxPoints(DataReductionSettings reductionSettings)
         {
             // reset V max points
-            if ((reductionSettings.ReductionOption != ReductionOptions.Vmax &&
-                 reductionSettings.ReductionOption != ReductionOptions.VmaxThermoRamping &&
-                 reductionSettings.ReductionOption != ReductionOptions.VmaxCoolingRamping) ||
+            if ((reductionSettings.ReductionOption != ReductionOptions.VmaxMilliUnitsPerMin &&
+                 reductionSettings.ReductionOption != ReductionOptions.VmaxUnitsPerSec &&
+                 reductionSettings.ReductionOption != ReductionOptions.TimeToVmax) ||
                 this.IsResetToDefault || reductionSettings.VMaxPoints < 2 ||
                 reductionSettings.VMaxPoints > this.NumberOfKineticReads)
             {
@@ -527,39 +527,39 @@ namespace SoftMaxPro.Reduction.ViewModel
                        {
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Vmax
+                                   Option = ReductionOptions.VmaxMilliUnitsPerMin
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.VmaxThermoRamping
+                                   Option = ReductionOptions.VmaxUnitsPerSec
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.VmaxCoolingRamping
+                                   Option = ReductionOptions.TimeToVmax
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Onset
+                                   Option = ReductionOptions.OnsetTime
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.TimeToMax
+                                   Option = ReductionOptions.TimeAtHalfMaximum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.TimeToMin
+                                   Option = ReductionOptions.TimeAtMinimum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.TimeAtMax
+                                   Option = ReductionOptions.TimeAtMaximum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Max
+                                   Option = ReductionOptions.Maximum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Min
+                                   Option = ReductionOptions.Minimum
                                },
                            new ReductionOptionComboItem
                                {
@@ -567,19 +567,19 @@ namespace SoftMaxPro.Reduction.ViewModel
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.PeakIntegral
+                                   Option = ReductionOptions.AreaUnderCurve
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.IndexOfMaxSlope
+                                   Option = ReductionOptions.Slope
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.PeakMax
+                                   Option = ReductionOptions.MaxMin
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.CustomKinetic
+                                   Option = ReductionOptions.Custom
                                }
                        };
         }
@@ -596,27 +596,27 @@ namespace SoftMaxPro.Reduction.ViewModel
                        {
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Max
+                                   Option = ReductionOptions.Maximum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Min
+                                   Option = ReductionOptions.Minimum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.VmaxSpectrumUsingPeakAmplitude
+                                   Option = ReductionOptions.LambdaAtMaximum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.VmaxSpectrumUsingPeakAverage
+                                   Option = ReductionOptions.LambdaAtMinimum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.IndexOfMaxSlope
+                                   Option = ReductionOptions.Slope
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.CustomKinetic
+                                   Option = ReductionOptions.Custom
                                }
                        };
         }
@@ -633,11 +633,11 @@ namespace SoftMaxPro.Reduction.ViewModel
                        {
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Max
+                                   Option = ReductionOptions.Maximum
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.Min
+                                   Option = ReductionOptions.Minimum
                                },
                            new ReductionOptionComboItem
                                {
@@ -645,7 +645,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                                },
                            new ReductionOptionComboItem
                                {
-                                   Option = ReductionOptions.CustomKinetic
+                                   Option = ReductionOptions.Custom
                                }
                        };
         }
@@ -683,7 +683,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             // would find it missing and reset it again.
             if (this.ReadType == ReadType.Spectrum)
             {
-                return ReductionOptions.VmaxSpectrumUsingPeakAmplitude;
+                return ReductionOptions.LambdaAtMaximum;
             }
 
             if (this.ReadType == ReadType.WellScan)
@@ -697,18 +697,18 @@ namespace SoftMaxPro.Reduction.ViewModel
                 // VmaxThermoRamping for other detection types.
                 if (this.mReaderDictionary.FindBoolItem("IsAbsorbance"))
                 {
-                    return ReductionOptions.Vmax;
+                    return ReductionOptions.VmaxMilliUnitsPerMin;
                 }
 
                 if (this.mReaderDictionary.FindBoolItem("IsFluorescencePolarization"))
                 {
-                    return ReductionOptions.Vmax;
+                    return ReductionOptions.VmaxMilliUnitsPerMin;
                 }
 
-                return ReductionOptions.VmaxThermoRamping;
+                return ReductionOptions.VmaxUnitsPerSec;
             }
 
-            return ReductionOptions.None;
+            return ReductionOptions.Undefined;
         }
 
         /// <summary>
@@ -863,7 +863,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 // Well scans blank after reduction; every other read type blanks raw values.
                 reductionSettings.GroupBlankMode = this.ReadType == ReadType.WellScan
                                                        ? GroupBlankModes.PostReduction
-                                                       : GroupBlankModes.RawValues;
+                                                       : GroupBlankModes.Raw;
             }
         }
 
@@ -1080,7 +1080,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                     string.Format(
                         Resources.GroupBlankLegendLabel,
                         ReductionViewModelInitializationParameters.GetDisplayStringForUsedOrNotUsed(dataReductionSettings.IsGroupBlankApplied),
-                        dataReductionSettings.GroupBlankMode == GroupBlankModes.RawValues ? Resources.RawValues : Resources.PostReduction));
+                        dataReductionSettings.GroupBlankMode == GroupBlankModes.Raw ? Resources.RawValues : Resources.PostReduction));
                 blanksRelatedReductionLegend.Append(endOfLine);
             }
 
@@ -1116,7 +1116,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             var dataReductionLegend = new StringBuilder();
 
             // add presentation logic related legend if it exists
-            if (dataReductionSettings.PresentationLogic != DataPresentationLogics.Raw)
+            if (dataReductionSettings.PresentationLogic != DataPresentationLogics.UnDefined)
             {
                 dataReductionLegend.Append(this.GetDisplayStringForPresentationLogic(dataReductionSettings.PresentationLogic));
                 dataReductionLegend.Append(endOfLine);
@@ -1293,9 +1293,9 @@ namespace SoftMaxPro.Reduction.ViewModel
                 reductionOptionLegend.Append(endOfLine);
 
                 // add Vmax points legend if it is applicable
-                if (dataReductionSettings.ReductionOption == ReductionOptions.VmaxThermoRamping ||
-                    dataReductionSettings.ReductionOption == ReductionOptions.Vmax ||
-                    dataReductionSettings.ReductionOption == ReductionOptions.VmaxCoolingRamping)
+                if (dataReductionSettings.ReductionOption == ReductionOptions.VmaxUnitsPerSec ||
+                    dataReductionSettings.ReductionOption == ReductionOptions.VmaxMilliUnitsPerMin ||
+                    dataReductionSettings.ReductionOption == ReductionOptions.TimeToVmax)
                 {
                     reductionOptionLegend.Append(
                         string.Format(
@@ -1307,7 +1307,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                 }
 
                 // add Onset legend if this reduction option is used
-                if (dataReductionSettings.ReductionOption == ReductionOptions.Onset)
+                if (dataReductionSettings.ReductionOption == ReductionOptions.OnsetTime)
                 {
                     string measurementLabelText = this.GetReducedMeasurementLabel(dataReductionSettings.PresentationLogic);
 
@@ -1352,7 +1352,7 @@ namespace SoftMaxPro.Reduction.ViewModel
             switch (this.ReadType)
             {
                 case ReadType.Kinetic:
-                    if (reductionSettings.ReductionOption == ReductionOptions.CustomKinetic)
+                    if (reductionSettings.ReductionOption == ReductionOptions.Custom)
                     {
                         return string.Format(CultureInfo.CurrentCulture, Resources.KineticReductionLegendLabel, reductionSettings.CustomReductionFormula);
                     }
@@ -1365,7 +1365,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                     }
 
                 case ReadType.Spectrum:
-                    if (reductionSettings.ReductionOption == ReductionOptions.CustomKinetic)
+                    if (reductionSettings.ReductionOption == ReductionOptions.Custom)
                     {
                         return string.Format(CultureInfo.CurrentCulture, Resources.SpectrumReductionLegendLabel, reductionSettings.CustomReductionFormula);
                     }
@@ -1378,7 +1378,7 @@ namespace SoftMaxPro.Reduction.ViewModel
                     }
 
                 case ReadType.WellScan:
-                    if (reductionSettings.ReductionOption == ReductionOptions.CustomKinetic)
+                    if (reductionSettings.ReductionOption == ReductionOptions.Custom)
                     {
                         return string.Format(CultureInfo.CurrentCulture, Resources.WellScanReductionLegendLabel, reductionSettings.CustomReductionFormula);
                     }

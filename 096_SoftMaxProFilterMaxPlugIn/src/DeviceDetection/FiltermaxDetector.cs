@@ -66,7 +66,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
 
                         // Only devices in the Ready state are reported, so a busy or faulted
                         // reader counts as not connected.
-                        if (device.State == DeviceStates.Ready)
+                        if (device.State == DeviceStates.Online)
                         {
                             // Port and version lists are filled together, so index i in one always
                             // matches index i in the other.
@@ -142,7 +142,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                 {
                     deviceName = device.Alias.ToLower();
                     if ((deviceName.Contains("FilterMax".ToLower()) || deviceName.Contains("dtx") || deviceName.Contains("zenyth")) &&
-                        (device.State == DeviceStates.Ready && device.Port == communication))
+                        (device.State == DeviceStates.Online && device.Port == communication))
                     {
                         // Control is taken and released at once; the returned stream is not read.
                         MemoryStream ms = server.GainControl(sink.AttendeeID, device, device.State);

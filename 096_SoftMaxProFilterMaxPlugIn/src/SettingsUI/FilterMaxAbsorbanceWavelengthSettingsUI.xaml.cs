@@ -61,7 +61,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
         /// <returns>The list of files that represent the help information for this settings tab.</returns>
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.AbsorbanceWavelength,
+            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.Wavelength,
                 mViewModel.Settings);
         }
 

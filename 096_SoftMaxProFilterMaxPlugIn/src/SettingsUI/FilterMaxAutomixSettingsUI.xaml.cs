@@ -33,7 +33,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
 
         private GALRARIX.Utilities.ParameterSuite GetHelpInformation()
         {
-            return Utilities.ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.PlugInProtocolSpecificTab_1, mViewModel.Settings);
+            return Utilities.ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.Automix, mViewModel.Settings);
         }
 
         /// <summary>

@@ -268,7 +268,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
             // and the default run time label stays.
             try
             {
-                if (((ParadigmMoreSettings)((FilterMaxSettings)mViewModel.Settings).MoreSettings).ReadOrder == ProcModes.ColumnFirst)
+                if (((ParadigmMoreSettings)((FilterMaxSettings)mViewModel.Settings).MoreSettings).ReadOrder == ProcModes.Column)
                     _totalRuntimeText = Properties.Resources.FiltermaxKineticSettingsUI_WellRuntime;
             }
             catch
@@ -282,7 +282,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
 
             // Only kinetic reads are validated. Every other read type reports no error and an
             // empty string.
-            if (((ReaderSettingsBase)mReaderSettings).ReadType == ReadType.Kinetics)
+            if (((ReaderSettingsBase)mReaderSettings).ReadType == ReadType.Kinetic)
                 return CheckRunTimeAndIntervalTimeAgainstMinimumIntervals(out errorString);
 
             return false;

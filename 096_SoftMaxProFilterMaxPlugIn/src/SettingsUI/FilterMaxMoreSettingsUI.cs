@@ -51,7 +51,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
         /// <returns></returns>
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.OtherSettings, mViewModel.Settings);
+            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.MoreSettings, mViewModel.Settings);
         }
 
         #region IReaderSettingsControl Members

@@ -102,7 +102,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
         private ParameterSuite GetHelpInformation()
         {
             return SoftMaxPro.FilterMaxPlugIn.Utilities.ResourceHelper.
-                GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.MaxlinePmtTab, mViewModel.Settings);
+                GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.PmtOptics, mViewModel.Settings);
         }
 
         /// <summary>

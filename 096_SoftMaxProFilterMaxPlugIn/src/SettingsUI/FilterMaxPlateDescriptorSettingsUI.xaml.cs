@@ -61,7 +61,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
         /// <returns>The list of files that represent the help information for this settings tab.</returns>
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.PlateDescriptors,
+            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.PlateType,
                 mViewModel.Settings);
         }
 

@@ -45,7 +45,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.FilterMaxWavelengthTab, mViewModel.Settings);
+            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.Wavelength, mViewModel.Settings);
         }
 
         #region ISettingsUserControl Members

@@ -45,7 +45,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
 
         private ParameterSuite GetHelpInformation()
         {
-            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.PlugInProtocolSpecificTab_5, _mViewModel.Settings);
+            return ResourceHelper.GetHelpParameterSuiteForSettingsTab(ReaderSettingsTabType.WellScanSetting, _mViewModel.Settings);
         }
 
         #region IReaderSettingsUserControl Members

@@ -48,8 +48,8 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController
             // With no detect method there is nothing to keep in step.
             if (detect == null) return;
             detect.MeasType = mWLSettings.IsWavelengthMinusRef
-                ? MeasureTypes.SingleWithRef
-                : MeasureTypes.Single;
+                ? MeasureTypes.Bichromatic
+                : MeasureTypes.Monochromatic;
         }
 
         /// <summary>

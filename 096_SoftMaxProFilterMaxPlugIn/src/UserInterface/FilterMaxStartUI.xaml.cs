@@ -62,10 +62,10 @@ namespace SoftMaxPro.FilterMaxPlugIn.UserInterface
 				case PlateOrientation.Portrait:
 					chkPortrait.IsChecked = true;
 					break;
-				case PlateOrientation.OppLandscape:
+				case PlateOrientation.OppositeLandscape:
 					chkOppositeLandscape.IsChecked = true;
 					break;
-				case PlateOrientation.OppPortrait:
+				case PlateOrientation.OppositePortrait:
 					chkOppositePortrait.IsChecked = true;
 					break;
 			}
@@ -94,9 +94,9 @@ namespace SoftMaxPro.FilterMaxPlugIn.UserInterface
 			else if (chkPortrait.IsChecked.Value)
 				mViewModel.Orientation = PlateOrientation.Portrait;
 			else if (chkOppositeLandscape.IsChecked.Value)
-				mViewModel.Orientation = PlateOrientation.OppLandscape;
+				mViewModel.Orientation = PlateOrientation.OppositeLandscape;
 			else if (chkOppositePortrait.IsChecked.Value)
-				mViewModel.Orientation = PlateOrientation.OppPortrait;
+				mViewModel.Orientation = PlateOrientation.OppositePortrait;
 		}
 
 		/// <summary>

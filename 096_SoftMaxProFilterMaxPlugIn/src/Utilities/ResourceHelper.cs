@@ -22,21 +22,21 @@ namespace SoftMaxPro.FilterMaxPlugIn.Utilities
 		/// </summary>
 		public static readonly Dictionary<MeasureTech, string> ReadModeResourceKeyMapPlugIn = new Dictionary<MeasureTech, string>
 		    {
-				 {MeasureTech.ABS, "ABS"},
-				 {MeasureTech.CHEMI, "LUM"},
-				 {MeasureTech.BioLUM, "LUM"},
-				 {MeasureTech.FP, "LUM"},
-				 {MeasureTech.TRF, "LUM"},
-				 {MeasureTech.FRET, "FRET"},
-				 {MeasureTech.FI, "FL"},
-				 {MeasureTech.FL, "FL"},
-				 {MeasureTech.FPOL, "FP"},
-				 {MeasureTech.TR_FRET, "TRF"},
-				 {MeasureTech.DTFL, "TRF"},
-				 {MeasureTech.TR_FL, "TRF"},
+				 {MeasureTech.Absorbance, "ABS"},
+				 {MeasureTech.Chemiluminescence, "LUM"},
+				 {MeasureTech.BioLuminescenceRET, "LUM"},
+				 {MeasureTech.FluorescencePolarization, "LUM"},
+				 {MeasureTech.TimeResolvedFluorescence, "LUM"},
+				 {MeasureTech.FluorescenceRET, "FRET"},
+				 {MeasureTech.FluorescenceIntensity, "FL"},
+				 {MeasureTech.FluorescenceIntensityTop, "FL"},
+				 {MeasureTech.Fp, "FP"},
+				 {MeasureTech.TimeResolvedFRET, "TRF"},
+				 {MeasureTech.TimeResolvedFluorescenceDual, "TRF"},
+				 {MeasureTech.Trf, "TRF"},
 				 {MeasureTech.AlphaScreen, "ALPHA"},
-				 {MeasureTech.FIA, "FL"},
-				 {MeasureTech.BioLUMHP, "WLIGHT"}
+				 {MeasureTech.FluorescenceIntensityDual, "FL"},
+				 {MeasureTech.WhiteLightImaging, "WLIGHT"}
 		    };
 
 		/// <summary>
@@ -52,7 +52,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.Utilities
 			var resourceKeyForHelpTopicContent = string.Format(CultureInfo.InvariantCulture, "{0}_{1}", resourceKeyPrefixForInstrumentSettings, resourceKeyPostfixForSettingsTab);
 
 			var resourceKeyForHelpContent = string.Format(
-				                  CultureInfo.InvariantCulture, "{0}_{1}", resourceKeyForHelpTopicContent, SoftMaxPro.Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.Help]);
+				                  CultureInfo.InvariantCulture, "{0}_{1}", resourceKeyForHelpTopicContent, SoftMaxPro.Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.HeaderText]);
 
 			// The fallback rebuilds the key from the same prefix and tab, so it yields the same
 			// key again. The trace output only records the miss.
@@ -72,12 +72,12 @@ namespace SoftMaxPro.FilterMaxPlugIn.Utilities
 				var valueParameter = new ValueParameter(
 					null,
 					HelpInformationResourceHelper.GetString("HelpValueParameterID"),
-					HelpInformationResourceHelper.GetString(resourceKeyForHelpTopicContent + "_" + SoftMaxPro.Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.Help]),
-					HelpInformationResourceHelper.GetString(resourceKeyForHelpTopicContent + "_" + SoftMaxPro.Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.HelpButtonUrl]),
+					HelpInformationResourceHelper.GetString(resourceKeyForHelpTopicContent + "_" + SoftMaxPro.Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.HeaderText]),
+					HelpInformationResourceHelper.GetString(resourceKeyForHelpTopicContent + "_" + SoftMaxPro.Readers.ResourceHelper.ResourceTypeResourceKeyMap[ResourceContentType.ContentText]),
 					String.Empty);
 				valueParameter.HelpTopicId = ContextSensitiveTopicHelper.GetString(resourceKeyForHelpTopicContent + "_" +
 				                                                                       SoftMaxPro.Readers.ResourceHelper.ResourceTypeResourceKeyMap[
-					                                                                       ResourceContentType.Help]);
+					                                                                       ResourceContentType.HeaderText]);
 				parameterSuite.AddParameter(valueParameter);
 			}
 			catch (Exception ex)

@@ -68,7 +68,7 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
                 switch (mReadType)
                 {
                     case ReadType.Endpoint:
-                    case ReadType.Spectra:
+                    case ReadType.Spectrum:
                         HandleEndpointAbsData(args, rawData);
                         break;
                 }
@@ -186,7 +186,7 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
             // 96, which adds one to the count.
             int wellNumberWithinCapturedCycle = (args.StartRow - 1) * wellsPerRow + args.StartColumn;
             int wellCount = wellNumberWithinCapturedCycle == maxWellCount ? args.XPoints + 1 : args.XPoints;
-            if (mReadType != ReadType.Spectra)
+            if (mReadType != ReadType.Spectrum)
             {
                 return string.Format(CultureInfo.InvariantCulture,
                                      ((int)RawData.MeasType & LmMeasurementTypeFlag) == 0 
@@ -229,7 +229,7 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
 
             // Saturated wells get the out-of-dynamic-range reason; every other NaN status gets the
             // bad or no data reason.
-            readData.Value = status == WellStatus.SaturatedWell ? ReasonForNaNConversionUtility.MakeNAN(WellOutOfDynamicRangeReason) : ReasonForNaNConversionUtility.MakeNAN(BadOrNoDataReason);
+            readData.Value = status == WellStatus.Overflow ? ReasonForNaNConversionUtility.MakeNAN(WellOutOfDynamicRangeReason) : ReasonForNaNConversionUtility.MakeNAN(BadOrNoDataReason);
         }
 
         private static string GetItemOfReading(string text, int number, int count, int lm)

@@ -31,8 +31,8 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
             mDatasetIndex = dataSetIndex;
             mTemperature = temperature;
             // The checksum is always Unknown and the type always Single for this data.
-            mChecksumResult = ChecksumResult.Unknown;
-            mAcquisitionType = SettingsType.Single;
+            mChecksumResult = ChecksumResult.NotAvailable;
+            mAcquisitionType = SettingsType.Plate;
             mStartingWavelength = wavelength;
             mWellsRead = wellsRead;
             mReadItems = readItems;

@@ -58,15 +58,15 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             Collection<ReadModeAndType> supportedModeTypeCombinations = new Collection<ReadModeAndType>
                                {
-                                   new ReadModeAndType(ReadMode.Fluorescence, ReadType.EndPoint),
+                                   new ReadModeAndType(ReadMode.Fluorescence, ReadType.Endpoint),
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum),
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.WellScan),
-                                   new ReadModeAndType(ReadMode.Luminescence, ReadType.EndPoint),
+                                   new ReadModeAndType(ReadMode.Luminescence, ReadType.Endpoint),
                                    new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
                                    new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
                                    new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
-                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.EndPoint),
+                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Endpoint),
                                    new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Kinetic),
                                    new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Spectrum),
                                    new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.WellScan)

@@ -45,11 +45,11 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             Collection<ReadModeAndType> supportedModeTypeCombinations = new Collection<ReadModeAndType>
                                {
-                                   new ReadModeAndType(ReadMode.Absorbance, ReadType.EndPoint),
+                                   new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
                                    new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic),
                                    new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum),
 
-                                   new ReadModeAndType(ReadMode.Fluorescence, ReadType.EndPoint),
+                                   new ReadModeAndType(ReadMode.Fluorescence, ReadType.Endpoint),
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
                                    new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum)
                                };

@@ -37,13 +37,13 @@ namespace Apex.LabwareLib.Graph
 		/// </summary>
 		public void ScrollToA1()
 		{
-			if (layoutView2.Orientation == PlateOrientation.A1)
+			if (layoutView2.Orientation == PlateOrientation.Landscape)
 				pnlMatrix.AutoScrollPosition = new Point(0, 0);
-			if (layoutView2.Orientation == PlateOrientation.A12)
+			if (layoutView2.Orientation == PlateOrientation.Portrait)
 				pnlMatrix.AutoScrollPosition = new Point(layoutView2.Width, 0);
-			if (layoutView2.Orientation == PlateOrientation.H12)
+			if (layoutView2.Orientation == PlateOrientation.OppositeLandscape)
 				pnlMatrix.AutoScrollPosition = new Point(layoutView2.Width,layoutView2.Height);
-			if (layoutView2.Orientation == PlateOrientation.H1)
+			if (layoutView2.Orientation == PlateOrientation.OppositePortrait)
 				pnlMatrix.AutoScrollPosition = new Point(0,layoutView2.Height);
 		}
 

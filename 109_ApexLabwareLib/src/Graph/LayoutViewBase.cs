@@ -563,8 +563,8 @@ namespace Apex.LabwareLib.Graph
                 arl.Add ( Nordanix.Utilities.NaturalNumberFormatter.ToViewString ( _plateData.WellArray[wi.Row - 1, wi.Column - 1].get ( _welldataY, _welldataX ), !tooltip && _shortString ) );
             }
 
-            if ( _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX ) != WellStatus.Valid &&
-                _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX ) != WellStatus.Empty ) {
+            if ( _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX ) != WellStatus.OK &&
+                _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX ) != WellStatus.Unused ) {
                 error = true;
             }
 
@@ -578,8 +578,8 @@ namespace Apex.LabwareLib.Graph
                     arl.Add ( Nordanix.Utilities.NaturalNumberFormatter.ToViewString ( _plateData.WellArray[wi.Row - 1, wi.Column - 1].get ( _welldataY, _welldataX + 1 ), !tooltip && _shortString ) );
                 }
 
-                if ( _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX+1 ) != WellStatus.Valid &&
-                    _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX + 1 ) != WellStatus.Empty ) {
+                if ( _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX+1 ) != WellStatus.OK &&
+                    _plateData.WellArray[wi.Row - 1, wi.Column - 1].getStatus ( _welldataY, _welldataX + 1 ) != WellStatus.Unused ) {
                     error = true;
                 }
             }
@@ -619,8 +619,8 @@ namespace Apex.LabwareLib.Graph
                     arl.Add ( Nordanix.Utilities.NaturalNumberFormatter.ToViewString ( _wellData.get ( wi.Row - 1, wi.Column - 1 ), !tooltip && _shortString ) );
                 }
 
-                if ( _wellData.getStatus ( wi.Row - 1, wi.Column - 1 ) != WellStatus.Valid &&
-                    _wellData.getStatus ( wi.Row - 1, wi.Column - 1 ) != WellStatus.Empty ) {
+                if ( _wellData.getStatus ( wi.Row - 1, wi.Column - 1 ) != WellStatus.OK &&
+                    _wellData.getStatus ( wi.Row - 1, wi.Column - 1 ) != WellStatus.Unused ) {
                     error = true;
                 }
                 if ( _showState ) {
@@ -873,22 +873,22 @@ namespace Apex.LabwareLib.Graph
                 // flips as well if that step does not land on the requested orientation.
                 if ( value == Orientation )
                     return;
-                if ( ( Orientation == PlateOrientation.TopLeftToBottomLeft && value == PlateOrientation.BottomRightToTopRight ) ||
-                    ( Orientation == PlateOrientation.BottomRightToTopRight && value == PlateOrientation.TopLeftToBottomLeft ) ||
-                    ( Orientation == PlateOrientation.TopRightToTopLeft && value == PlateOrientation.BottomLeftToBottomRight ) ||
-                    ( Orientation == PlateOrientation.BottomLeftToBottomRight && value == PlateOrientation.TopRightToTopLeft ) ) {
+                if ( ( Orientation == PlateOrientation.Landscape && value == PlateOrientation.OppositeLandscape ) ||
+                    ( Orientation == PlateOrientation.OppositeLandscape && value == PlateOrientation.Landscape ) ||
+                    ( Orientation == PlateOrientation.Portrait && value == PlateOrientation.OppositePortrait ) ||
+                    ( Orientation == PlateOrientation.OppositePortrait && value == PlateOrientation.Portrait ) ) {
                     WellMapInverse ( );
                 } else {
                     WellMapTurn ( );
                     PlateOrientation temp = _plateOrientation;
-                    if ( Orientation == PlateOrientation.TopLeftToBottomLeft ) {
-                        temp = PlateOrientation.TopRightToTopLeft;
-                    } else if ( Orientation == PlateOrientation.TopRightToTopLeft ) {
-                        temp = PlateOrientation.BottomRightToTopRight;
-                    } else if ( Orientation == PlateOrientation.BottomRightToTopRight ) {
-                        temp = PlateOrientation.BottomLeftToBottomRight;
-                    } else if ( Orientation == PlateOrientation.BottomLeftToBottomRight ) {
-                        temp = PlateOrientation.TopLeftToBottomLeft;
+                    if ( Orientation == PlateOrientation.Landscape ) {
+                        temp = PlateOrientation.Portrait;
+                    } else if ( Orientation == PlateOrientation.Portrait ) {
+                        temp = PlateOrientation.OppositeLandscape;
+                    } else if ( Orientation == PlateOrientation.OppositeLandscape ) {
+                        temp = PlateOrientation.OppositePortrait;
+                    } else if ( Orientation == PlateOrientation.OppositePortrait ) {
+                        temp = PlateOrientation.Landscape;
                     }
                     if ( temp != value ) {
                         WellMapInverse ( );
@@ -904,19 +904,19 @@ namespace Apex.LabwareLib.Graph
         /// having been rotated together with the orientation.
         /// </summary>
         private bool WellIsA1 ( int row, int column ) {
-            if ( _plateOrientation == PlateOrientation.TopLeftToBottomLeft &&
+            if ( _plateOrientation == PlateOrientation.Landscape &&
                 row == 1 && column == 1 ) {
                 return true;
             }
-            if ( _plateOrientation == PlateOrientation.BottomRightToTopRight &&
+            if ( _plateOrientation == PlateOrientation.OppositeLandscape &&
                 row == Rows && column == Columns ) {
                 return true;
             }
-            if ( _plateOrientation == PlateOrientation.TopRightToTopLeft &&
+            if ( _plateOrientation == PlateOrientation.Portrait &&
                 row == 1 && column == Columns ) {
                 return true;
             }
-            if ( _plateOrientation == PlateOrientation.BottomLeftToBottomRight &&
+            if ( _plateOrientation == PlateOrientation.OppositePortrait &&
                 row == Rows && column == 1 ) {
                 return true;
             }
@@ -1733,7 +1733,7 @@ namespace Apex.LabwareLib.Graph
                     if ( menuItem.Text == PropertieClass.GetText ( "RejectWell" ) ) {
                         this._wellData.putStatus ( pc.Row, pc.Column, WellStatus.ManualRejected );
                     } else {
-                        this._wellData.putStatus ( pc.Row, pc.Column, WellStatus.Valid );
+                        this._wellData.putStatus ( pc.Row, pc.Column, WellStatus.OK );
                     }
                 } else if ( ShowData == DisplayData.RawPlatedata ) {
 
@@ -1742,7 +1742,7 @@ namespace Apex.LabwareLib.Graph
                         this._plateData.WellArray[pc.Row, pc.Column].putStatus ( 0, 0,
                             WellStatus.ManualRejected );
                     } else {
-                        this._plateData.WellArray[pc.Row, pc.Column].putStatus ( 0, 0,WellStatus.Valid );
+                        this._plateData.WellArray[pc.Row, pc.Column].putStatus ( 0, 0,WellStatus.OK );
                     }
                 } else {
                     if ( menuItem.Text == PropertieClass.GetText ( "RejectWell" ) ) {

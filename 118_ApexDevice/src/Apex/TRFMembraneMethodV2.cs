@@ -126,7 +126,7 @@ namespace Apex
                            new MethodParameter("FlyModeOptimized", ResourceReader.Resources.Text.GetText("MethodFlyModeOptimizedDescr"), "Speed", "Performance", "Speed")).Value;
 
 
-                        _allmodes = ProcModes.Cols | ProcModes.Rows | ProcModes.Wells;
+                        _allmodes = ProcModes.Column | ProcModes.Row | ProcModes.Well;
                         _bCanKinetic = false;
                         _bCanScan = false;
                     }
@@ -473,14 +473,14 @@ namespace Apex
                     double wellSurationStatic;
                     switch (ProcessMode)
                     {
-                        case ProcModes.Wells:
-                        case ProcModes.Cols:
+                        case ProcModes.Well:
+                        case ProcModes.Column:
                         default:
                             // Kinetic interval must cover one full pass of the plate plus shaking.
                             // Wells and Cols step through rows, and Rows steps through columns.
                             wellSurationStatic = RowTime * (_lay.MaxRow - _lay.MinRow + 1) + bt;
                             break;
-                        case ProcModes.Rows:
+                        case ProcModes.Row:
                             wellSurationStatic = ColTime * (_lay.MaxCol - _lay.MinCol + 1) + bt;
                             break;
                         case ProcModes.Scan:
@@ -564,7 +564,7 @@ namespace Apex
                     // factor.
                     d = Math.Round(d * integrationTime * nrOfPulses * attnFactor,0);
 
-                    return WellStatus.Nothing; // no flags passed
+                    return WellStatus.OK; // no flags passed
                 }
 
 

@@ -125,7 +125,7 @@ namespace Apex.Device.Communication
 					// Non-scan path: this does the same join, control and default-command check as
 					// ScanPort, but raises the instrument's own error message.
 					_comm.Join(_name, this);
-					_comm.GainControl(_name, _instr.CommDevice, DeviceStates.Operational);
+					_comm.GainControl(_name, _instr.CommDevice, DeviceStates.Online);
 					Send(new InstrCmd(_defaultCmd, 1, 3), true);
 					_pluged = true;
 				}
@@ -146,12 +146,12 @@ namespace Apex.Device.Communication
 		private void ScanPort()
 		{
 			_comm.Join(_name, this);
-			if (_instr.CommDevice.State == DeviceStates.NotInitialized)
+			if (_instr.CommDevice.State == DeviceStates.Offline)
 			{
 				string devs = _comm.Devices.Length.ToString();
 			}
 
-			_comm.GainControl(_name, _instr.CommDevice, DeviceStates.Operational);
+			_comm.GainControl(_name, _instr.CommDevice, DeviceStates.Online);
 
 			try
 			{
@@ -407,7 +407,7 @@ namespace Apex.Device.Communication
 			try
 			{
 				_comm.Join(_name, this);
-				_comm.GainControl(_name, _instr.CommDevice, DeviceStates.Operational);
+				_comm.GainControl(_name, _instr.CommDevice, DeviceStates.Online);
 				_pluged = true;
 			}
 			catch (Exception e)
@@ -472,7 +472,7 @@ namespace Apex.Device.Communication
 		{
 			base.OnControlLost(member, machine, dev);
 			// Losing control to another client is reported to listeners as a disconnect.
-			OnConnectionStatusChanged(ConnectionStatus.Disconnected, Text.GetText("InprocessServerStub_DeviceNotControlledcaller"));
+			OnConnectionStatusChanged(ConnectionStatus.Closed, Text.GetText("InprocessServerStub_DeviceNotControlledcaller"));
 		}
 
 		protected void OnConnectionStatusChanged(ConnectionStatus status, string errorMessage)

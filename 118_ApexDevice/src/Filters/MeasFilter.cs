@@ -228,19 +228,19 @@ namespace Apex.Device.Filters
 					break;
 
 				case MeasureTech.FluorescenceIntensity:
-				case MeasureTech.FluorescenceIntensityFRET:
+				case MeasureTech.FluorescenceRET:
 				case MeasureTech.FluorescenceIntensityTop:
 				case MeasureTech.FluorescenceIntensityTopFRET:
 				// Generic is handled as Fluorescence.
-				case MeasureTech.Generic:
+				case MeasureTech.Undefined:
 					tech = FilterMeasureTech.Fluorescence;
 					break;
 
-				case MeasureTech.Polarization:
+				case MeasureTech.FluorescencePolarization:
 					tech = FilterMeasureTech.Polarization;
 					break;
 
-				case MeasureTech.TimeResolved:
+				case MeasureTech.TimeResolvedFluorescence:
 				case MeasureTech.TimeResolvedFRET:
 				case MeasureTech.AlphaScreen:
 					tech = FilterMeasureTech.TimeResolved;
@@ -249,7 +249,7 @@ namespace Apex.Device.Filters
 				case MeasureTech.Luminescence:
 				case MeasureTech.LuminescenceFlash:
 				case MeasureTech.LuminescenceGlow:
-				case MeasureTech.Scinvitation:
+				case MeasureTech.Luminescence_Spectral:
 					tech = FilterMeasureTech.Luminescence;
 					break;
 

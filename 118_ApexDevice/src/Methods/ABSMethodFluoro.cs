@@ -43,10 +43,10 @@ namespace Apex.Device.Methods
             // the base constructor always receives Absorbance.
             MeasType = mt;
 
-            _AllFormats |= (PlateFormats.All96 | PlateFormats.All384);
-            _allResTypes = (ResultTypes.Normal | ResultTypes.Raw | ResultTypes.Net);
-            _currResType = ResultTypes.Normal;
-            _AllTypes = (MeasureTypes.Absorbance | MeasureTypes.DualWavelength);
+            _AllFormats |= (PlateFormats.P96 | PlateFormats.P384);
+            _allResTypes = (ResultTypes.OD | ResultTypes.RawData | ResultTypes.Net);
+            _currResType = ResultTypes.OD;
+            _AllTypes = (MeasureTypes.Absorbance | MeasureTypes.Bichromatic);
             _bCanShake = true;
 
             // Shake parameter changes feed back into RecalcKineticInterval, since shaking time is
@@ -110,7 +110,7 @@ namespace Apex.Device.Methods
                                     0.0,
                                     2.0,
                                     0.001,
-                                    MethodAttributes.Input),
+                                    MethodAttributes.ProtocolEditable),
                             };
                         }
                         else
@@ -126,15 +126,15 @@ namespace Apex.Device.Methods
                             };
                         }
 
-                        _allmodes = ProcModes.single;
+                        _allmodes = ProcModes.EndPoint;
                         // Fast mode is offered only when the software setting reads exactly
                         // "True"; any other value leaves single mode alone.
                         if (AppSetting.All.Software["MCMSwitch", false].ToString() == bool.TrueString)
-                            _allmodes = _allmodes | ProcModes.fast;
+                            _allmodes = _allmodes | ProcModes.FastKinetic;
 
                         SetKineticAndScan();
                         break;
-                    case MeasureTypes.DualWavelength:
+                    case MeasureTypes.Bichromatic:
                         // Two filters: the measuring filter and the reference filter.
                         // NamesForValues reports them as "measure-reference".
                         _params = new MethodParameter[]
@@ -148,7 +148,7 @@ namespace Apex.Device.Methods
                                 "",
                                 filtersarray),
                         };
-                        _allmodes = ProcModes.single;
+                        _allmodes = ProcModes.EndPoint;
                         SetKineticAndScan();
                         break;
                     case MeasureTypes.Multichromatic:
@@ -181,7 +181,7 @@ namespace Apex.Device.Methods
                                 "",
                                 filtersarray),
                         };
-                        _allmodes = ProcModes.single;
+                        _allmodes = ProcModes.EndPoint;
                         SetKineticAndScan();
                         break;
                 }
@@ -285,7 +285,7 @@ namespace Apex.Device.Methods
         /// </summary>
         public override MeasureTech MeasTech
         {
-            get { return MeasureTech.Fluorescence; }
+            get { return MeasureTech.FluorescenceIntensityTop; }
         }
 
 
@@ -294,7 +294,7 @@ namespace Apex.Device.Methods
             set
             {
                 base.ProcessMode = value;
-                if (value == ProcModes.fast)
+                if (value == ProcModes.FastKinetic)
                     _bCanShake = false;
                 else
                     _bCanShake = true;
@@ -379,7 +379,7 @@ namespace Apex.Device.Methods
                         names[4] = Text.GetText("AbsMethodV2_nmNineNintyEight");
                     }
                 }
-                else if ((MeasType & (MeasureTypes.DualWavelength)) != 0)
+                else if ((MeasType & (MeasureTypes.Bichromatic)) != 0)
                 {
                     names[0] = String.Format("{0}-{1}", Parameters[0].Value.ToString().Split(' ')[0], Parameters[1].Value.ToString().Split(' ')[0]);
                 }
@@ -427,9 +427,9 @@ namespace Apex.Device.Methods
         {
             // Values at or above 9.999 are treated as limited; values from 4 up to that limit are
             // switched.
-            if (d >= 9.999) return WellStatus.Limited;
+            if (d >= 9.999) return WellStatus.Overflow;
             if (d >= 4) return WellStatus.Switched;
-            return WellStatus.Normal;
+            return WellStatus.OK;
         }
 
         public override void Refresh()
@@ -511,7 +511,7 @@ namespace Apex.Device.Methods
             // bichromatic init, and multichromatic adds three.
             double maxinterval = 7.7f;
             maxinterval += GetShakingTime();
-            if ((MeasType & MeasureTypes.DualWavelength) != 0)
+            if ((MeasType & MeasureTypes.Bichromatic) != 0)
             {
                 maxinterval += GetBichroInitTime(_lay.MaxRow);
             }
@@ -522,17 +522,17 @@ namespace Apex.Device.Methods
 
             switch (ProcessMode)
             {
-                case ProcModes.col:
-                case ProcModes.single:
+                case ProcModes.Column:
+                case ProcModes.EndPoint:
                 default:
                     // Example: 96 wells, rows 1 to 8, Y=1, single wavelength: 2.34*8*1 + 7.7 =
                     // 26.42 s, which is rounded up to 27 below.
                     maxinterval = RowTime * (_lay.MaxRow - _lay.MinRow + 1) * (int)_detectArea.Y + maxinterval;
                     break;
-                case ProcModes.row:
+                case ProcModes.Row:
                     maxinterval = ColTime * (_lay.MaxCol - _lay.MinCol + 1) * (int)_detectArea.Y + maxinterval;
                     break;
-                case ProcModes.fast:
+                case ProcModes.FastKinetic:
                     {
                         // Fast mode replaces the whole computed value, including shaking, with the
                         // instrument's fast minimum.
@@ -548,7 +548,7 @@ namespace Apex.Device.Methods
                     maxinterval = 65535d;
             }
 
-            if (ProcessMode == ProcModes.fast)
+            if (ProcessMode == ProcModes.FastKinetic)
             {
                 Kinetic.Interval.RefreshRange(maxinterval, 65535d);
             }
@@ -568,15 +568,15 @@ namespace Apex.Device.Methods
             int filtDist;
             switch (_CurrentFormat)
             {
-                case PlateFormats.Wells96:
+                case PlateFormats.P96:
                 default:
                     filtDist = maxRow;
                     break;
-                case PlateFormats.Wells384:
+                case PlateFormats.P384:
                     // Example for 384 wells with maxRow 16: |0-2| + (16/4)*2 = 10.
                     filtDist = Math.Abs((maxRow % 2 - 2)) + (maxRow / 4) * 2;
                     break;
-                case PlateFormats.Wells1536:
+                case PlateFormats.P1536:
                     filtDist = Math.Abs((maxRow % 2 - 2)) + (maxRow / 8) * 2;
                     break;
             }
@@ -630,13 +630,13 @@ namespace Apex.Device.Methods
                 switch (_CurrentFormat)
                 {
                     default:
-                    case PlateFormats.Wells96:
+                    case PlateFormats.P96:
                         time = 2.34f;
                         break;
-                    case PlateFormats.Wells384:
+                    case PlateFormats.P384:
                         time = 2.34f;
                         break;
-                    case PlateFormats.Wells1536:
+                    case PlateFormats.P1536:
                         time = 2.525f;
                         break;
                 }
@@ -646,7 +646,7 @@ namespace Apex.Device.Methods
                     // Scanning adds 0.007 s per scan point across each column of the row.
                     time = time + Layout.GetCols(_CurrentFormat, _lay) * _detectArea.X.Max * 0.007;
                 }
-                if ((MeasType & MeasureTypes.DualWavelength) != 0)
+                if ((MeasType & MeasureTypes.Bichromatic) != 0)
                 {
                     time *= 2;
                 }
@@ -667,11 +667,11 @@ namespace Apex.Device.Methods
                 switch (_CurrentFormat)
                 {
                     default:
-                    case PlateFormats.Wells96:
+                    case PlateFormats.P96:
                         return 4.2832f;
-                    case PlateFormats.Wells384:
+                    case PlateFormats.P384:
                         return 5.87088F;
-                    case PlateFormats.Wells1536:
+                    case PlateFormats.P1536:
                         return 10.34176F;
                 }
             }
@@ -778,7 +778,7 @@ namespace Apex.Device.Methods
             {
                 return false;
             }
-            if ((MeasType & MeasureTypes.DualWavelength) != 0)
+            if ((MeasType & MeasureTypes.Bichromatic) != 0)
             {
                 return false;
             }
@@ -791,7 +791,7 @@ namespace Apex.Device.Methods
                 return false;
             }
             // Without Z transport, scanning is not offered on 384-well plates.
-            if (!((Fluoro)_instr).HasZTrasport && _CurrentFormat == PlateFormats.Wells384)
+            if (!((Fluoro)_instr).HasZTrasport && _CurrentFormat == PlateFormats.P384)
             {
                 return false;
             }

@@ -26,21 +26,21 @@ namespace Apex.Device.Methods
 		/// <param name="name">Name of method</param>
 		/// <param name="instr">Instrument object</param>
 		internal AbsMethod2010(string name, InstrumentBase instr)
-			: base(null, name, MeasureTypes.Endpoint, 
+			: base(null, name, MeasureTypes.Monochromatic, 
 				   new Kinetic(1, 10000, MinimumInterval, ushort.MaxValue), null, instr)
 		{
 			
 			if (_instr == null)
 			{throw new ArgumentException("instr");}
 			_detectArea = new DetectionAreaFluoro(1,1,this);
-			_AllTypes = MeasureTypes.Endpoint | MeasureTypes.Multichromatic;
-			MeasType = MeasureTypes.Endpoint;
+			_AllTypes = MeasureTypes.Monochromatic | MeasureTypes.Multichromatic;
+			MeasType = MeasureTypes.Monochromatic;
 			_bCanShake = false;
 			_bCanKinetic = true;
 			_bCanScan = false;
-			_AllFormats = PlateFormats.Format96;
-			_allResTypes = ResultTypes.Absorbance;
-			_currResType = ResultTypes.Absorbance;
+			_AllFormats = PlateFormats.P96;
+			_allResTypes = ResultTypes.OD;
+			_currResType = ResultTypes.OD;
 			_allmodes = ProcModes.Well;
 		}
 
@@ -63,7 +63,7 @@ namespace Apex.Device.Methods
 
 			    switch (_CurrentType)
 			    {
-			        case MeasureTypes.Endpoint:
+			        case MeasureTypes.Monochromatic:
 			            _params = new[]
 			                      {
 			                          new MethodParameter("ExcitationFilter", Text.GetText(@"MethodExcitationFilter"), "", lstr),

@@ -51,7 +51,7 @@ namespace Apex.Device.Methods
     public override WellStatus JudgeValue(ref double d)
     {
       WellStatus ret = base.JudgeValue(ref d);
-      if (ret == WellStatus.TooHigh)
+      if (ret == WellStatus.Overflow)
       {
         // A saturated reading is clamped to 4 so that later calculations get a fixed ceiling
         // instead of an out-of-range value.

@@ -29,11 +29,11 @@ namespace Apex.Device.Methods
 
             MeasType = MeasureTypes.Absorbance;
 
-            _AllFormats |= PlateFormats.F6;
+            _AllFormats |= PlateFormats.P6;
             _allResTypes = ResultTypes.All;
             _currResType = ResultTypes.Endpoint;
-            _AllTypes = MeasureTypes.Absorbance | MeasureTypes.Spectral |
-                        MeasureTypes.Scan;
+            _AllTypes = MeasureTypes.Absorbance | MeasureTypes.WavelengthScan |
+                        MeasureTypes.AreaScan;
             _bCanShake = true;
 
             _Shaking = new ShakeMethod(
@@ -85,7 +85,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Scan) == 0)
+                if ((MeasType & MeasureTypes.AreaScan) == 0)
                     return "ABS";
                 else
                     return "ABSSCAN";
@@ -96,7 +96,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Scan) == 0)
+                if ((MeasType & MeasureTypes.AreaScan) == 0)
                     return true;
                 else
                     return false;
@@ -114,7 +114,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Scan) == 0)
+                if ((MeasType & MeasureTypes.AreaScan) == 0)
                     return false;
                 else
                     return true;
@@ -165,50 +165,50 @@ namespace Apex.Device.Methods
                     case MeasureTypes.Absorbance:
                     default:
                         {
-                            MethodParameter flyParam = new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), true, new object[] { true, false }, new ParameterChangedEventHandler(FlyModeParam_OnChange), MethodAttributes.Hide);
+                            MethodParameter flyParam = new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), true, new object[] { true, false }, new ParameterChangedEventHandler(FlyModeParam_OnChange), MethodAttributes.Hidden);
                             _params = new MethodParameter[]{new MethodParameter("MethodExcitationWL",
                                                                                 Resources.Text.GetText("MethodExcitationFilter"),
                                                                                 340, wlMinFirst, wlMaxLast, wlResolution),
-                                                               new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(true)}, MethodAttributes.Hide | MethodAttributes.Internal),
+                                                               new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(true)}, MethodAttributes.Hidden),
                                                                flyParam,
                                                             new MethodParameter("PathCheck",
                                                                                 Resources.Text.GetText("PathCheckDescr"),
                                                                                 false, new object[] { true, false }, new ParameterChangedEventHandler(PathCheckParam_OnChange)),
                                                             new MethodParameter("PlateBackgroundConstant", Resources.Text.GetText("MethodPlateBackgroundConstant"),
                                                                                 0.0,
-                                                                                0, 2, 0.001, MethodAttributes.SaveLastValue | MethodAttributes.Hide)};
+                                                                                0, 2, 0.001, MethodAttributes.SaveLastValue | MethodAttributes.Hidden)};
                             _allmodes = ProcModes.All;
                             _bCanKinetic = true;
                             _bCanScan = IsScanAvailable();
                         }
                         break;
-                    case MeasureTypes.Absorbance2:
+                    case MeasureTypes.Bichromatic:
                         _params = new MethodParameter[]{new MethodParameter("ExcitationFilter",
                                                                             Resources.Text.GetText("MethodExcitationFilter"),
                                                                             450,wlMinFirst,wlMaxLast,wlResolution),
                                                            new MethodParameter("ReferenceExcitationFilter",
                                                                                Resources.Text.GetText("MethodReferenceExcitationFilter"),
                                                                                620,wlMinFirst,wlMaxLast,wlResolution),
-                                                           new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(false)}, MethodAttributes.Hide | MethodAttributes.Internal),
-                                                            new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), false, new object[] { true, false }, MethodAttributes.Hide)
+                                                           new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(false)}, MethodAttributes.Hidden),
+                                                            new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), false, new object[] { true, false }, MethodAttributes.Hidden)
                                                            };
-                        _allmodes = ProcModes.SingleTk;
+                        _allmodes = ProcModes.EndPoint;
                         _bCanKinetic = true;
                         _bCanScan = IsScanAvailable();
                         break;
-                    case MeasureTypes.Scan:
+                    case MeasureTypes.AreaScan:
                         // The scan layout order is fixed: MinWL, MaxWL, FilterCarrier, WLRanges,
                         // WLStep, then the start/end pairs from index 5. NrOfRanges, Step and the
                         // Range* accessors depend on these indices.
                         _params = new MethodParameter[]{new MethodParameter("MinWL",
                                                                             Resources.Text.GetText("MethodWLMin"),
                                                                             wlMinFirst,wlMinFirst,wlMinFirst,
-                                                                            1, MethodAttributes.Fixed),
+                                                                            1, MethodAttributes.ReadOnly),
                                                            new MethodParameter("MaxWL",
                                                                                Resources.Text.GetText("MethodWLMax"),
                                                                                wlMaxLast,wlMaxLast,wlMaxLast,
-                                                                               1, MethodAttributes.Fixed),
-                                                           new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(true)}, MethodAttributes.Hide | MethodAttributes.Internal),
+                                                                               1, MethodAttributes.ReadOnly),
+                                                           new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(true)}, MethodAttributes.Hidden),
                                                            new MethodParameter("WLRanges", Resources.Text.GetText("MethodWLRanges"), 1, 1, 3,
                                                                                1, new ParameterChangedEventHandler(WLRangesParam_OnChange), MethodAttributes.SaveLastValue | MethodAttributes.ReadOnly),
                                                            new MethodParameter("WLStep", Resources.Text.GetText("MethodWLStep"), 1, 1, 770, wlResolution, MethodAttributes.SaveLastValue),
@@ -220,14 +220,14 @@ namespace Apex.Device.Methods
                                                                                Resources.Text.GetText("MethodWLEnd"),
                                                                                wlMaxLast,wlMinFirst,wlMaxLast,
                                                                                wlResolution, new ParameterChangedEventHandler(WLEndParam_OnChange),MethodAttributes.SaveLastValue),
-                                                            new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), false, new object[] { true, false }, MethodAttributes.Hide)
+                                                            new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), false, new object[] { true, false }, MethodAttributes.Hidden)
                         };
                         _allmodes = ProcModes.Scan;
                         _bCanKinetic = false;
                         _bCanScan = IsScanAvailable();
                         break;
-                    case MeasureTypes.Spectral:
-                        MethodParameter flyParam2 = new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), true, new object[] { true, false }, new ParameterChangedEventHandler(FlyModeParam_OnChange), MethodAttributes.Hide);
+                    case MeasureTypes.WavelengthScan:
+                        MethodParameter flyParam2 = new MethodParameter("FlyMode", Resources.Text.GetText("MethodFlyModeDescr"), true, new object[] { true, false }, new ParameterChangedEventHandler(FlyModeParam_OnChange), MethodAttributes.Hidden);
 
                         _params = new MethodParameter[]{new MethodParameter("MethodExcitationWL",
                                                                             Resources.Text.GetText("MethodExcitationFilter"),
@@ -250,14 +250,14 @@ namespace Apex.Device.Methods
                                                            new MethodParameter("MethodNrOfWavelengths",
                                                                                Resources.Text.GetText("MethodNrOfWavelengths"),
                                                                                1,1,6,1),
-                                                           new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(true)}, MethodAttributes.Hide | MethodAttributes.Internal),
+                                                           new MethodParameter("FilterCarrier", Resources.Text.GetText("FilterCarrier"), GetFilterCarrier(false),new string[]{GetFilterCarrier(true)}, MethodAttributes.Hidden),
                                                                flyParam2,
                                                             new MethodParameter("PathCheck",
                                                                                 Resources.Text.GetText("PathCheckDescr"),
                                                                                 false, new object[] { true, false }, new ParameterChangedEventHandler(PathCheckParam_OnChange)),
                                                             new MethodParameter("PlateBackgroundConstant", Resources.Text.GetText("MethodPlateBackgroundConstant"),
                                                                                 0.0,
-                                                                                0, 2, 0.001, MethodAttributes.SaveLastValue | MethodAttributes.Hide)};
+                                                                                0, 2, 0.001, MethodAttributes.SaveLastValue | MethodAttributes.Hidden)};
 
 
                         _allmodes = ProcModes.All;
@@ -286,7 +286,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Scan) == 0)
+                if ((MeasType & MeasureTypes.AreaScan) == 0)
                     return null;
                 else
                     return Parameters[4];
@@ -362,12 +362,12 @@ namespace Apex.Device.Methods
             if (IsPathCheckSelected)
             {
                 _bCanKinetic = _bCanScan = false;
-                _params[4].RemoveAttribute(MethodAttributes.Hide);
-                _allmodes = ProcModes.SingleTk | ProcModes.SingleWl;
+                _params[4].RemoveAttribute(MethodAttributes.Hidden);
+                _allmodes = ProcModes.EndPoint | ProcModes.SingleWl;
             }
             else
             {
-                _params[4].ApplyAttribute(MethodAttributes.Hide);
+                _params[4].ApplyAttribute(MethodAttributes.Hidden);
                 _bCanKinetic = true;
                 _bCanScan = IsScanAvailable();
                 _allmodes = ProcModes.All;
@@ -647,7 +647,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Scan) != 0)
+                if ((MeasType & MeasureTypes.AreaScan) != 0)
                     return (float)(15 + TotalRange * 0.0126);
                 else
                     return StandardInitTime;
@@ -672,7 +672,7 @@ namespace Apex.Device.Methods
                 double dTime;
 
                 PlateFormats fmt = _CurrentFormat;
-                if ((MeasType & MeasureTypes.Scan) != 0)
+                if ((MeasType & MeasureTypes.AreaScan) != 0)
                 {
                     dTime = 0.658 + TotalRange * 0.012;
                     MethodParameter samplingConst = GetCustomParameter("SamplingConst", new MethodParameter("SamplingConst", "", 0.0107, 0.001, 0.09, 0.0001));
@@ -713,9 +713,9 @@ namespace Apex.Device.Methods
 
                 dTime += WellPureTime * Apex.Extensibility.Layouts.Layout.GetCols(_CurrentFormat, _lay);
 
-                if ((MeasType & MeasureTypes.Absorbance2) != 0)
+                if ((MeasType & MeasureTypes.Bichromatic) != 0)
                     dTime *= 2;
-                if ((MeasType & MeasureTypes.Spectral) != 0)
+                if ((MeasType & MeasureTypes.WavelengthScan) != 0)
                     dTime *= ValuesPerWell;
                 return (float)dTime;
             }
@@ -734,7 +734,7 @@ namespace Apex.Device.Methods
                 else
                     dTime = OTFColDriveTime;
                 dTime += WellPureTime * Apex.Extensibility.Layouts.Layout.GetRows(_CurrentFormat, _lay);
-                if ((MeasType & MeasureTypes.Spectral) != 0)
+                if ((MeasType & MeasureTypes.WavelengthScan) != 0)
                     dTime *= ValuesPerWell;
                 return (float)dTime;
             }
@@ -779,7 +779,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Scan) != 0)
+                if ((MeasType & MeasureTypes.AreaScan) != 0)
                 {
                     switch ((int)NrOfRanges)
                     {
@@ -804,7 +804,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Scan) != 0)
+                if ((MeasType & MeasureTypes.AreaScan) != 0)
                 {
                     switch ((int)NrOfRanges)
                     {
@@ -819,7 +819,7 @@ namespace Apex.Device.Methods
                             return GetValuesPerRange((int)RangeStart, (int)RangeStart, (int)RangeEnd) + GetValuesPerRange((int)RangeStart, (int)Range2Start, (int)Range2End) + GetValuesPerRange((int)RangeStart, (int)Range3Start, (int)Range3End);
                     }
                 }
-                else if ((MeasType & MeasureTypes.Spectral) != 0)
+                else if ((MeasType & MeasureTypes.WavelengthScan) != 0)
                 {
                     // Index 6 is MethodNrOfWavelengths in the multi-wavelength parameter layout.
                     return (int)_params[6];
@@ -889,11 +889,11 @@ namespace Apex.Device.Methods
                 }
                 else
                 {
-                    if ((MeasType & MeasureTypes.Absorbance2) != 0)
+                    if ((MeasType & MeasureTypes.Bichromatic) != 0)
                     {
                         res[0] = String.Format("{0}-{1}", Parameters[0].Value, Parameters[1].Value);
                     }
-                    else if ((MeasType & MeasureTypes.Scan) != 0)
+                    else if ((MeasType & MeasureTypes.AreaScan) != 0)
                     {
                         // Labels are filled from the same grid as ValuesPerWell, so i ends exactly
                         // at the array length.
@@ -942,10 +942,10 @@ namespace Apex.Device.Methods
                     if (lyt.Wells.HasBlanks() || !IsPathCheckSelected)
                     {
                         param.Value = 0;
-                        param.ApplyAttribute(MethodAttributes.Hide);
+                        param.ApplyAttribute(MethodAttributes.Hidden);
                     }
                     else
-                        param.RemoveAttribute(MethodAttributes.Hide);
+                        param.RemoveAttribute(MethodAttributes.Hidden);
                 }
             }
             // Layout bounds drive the interval, so the interval is recomputed after every layout
@@ -955,7 +955,7 @@ namespace Apex.Device.Methods
 
         public bool IsMultiChromatic
         {
-            get { return (MeasType & MeasureTypes.Spectral) != 0; }
+            get { return (MeasType & MeasureTypes.WavelengthScan) != 0; }
         }
 
         /// <summary>
@@ -997,7 +997,7 @@ namespace Apex.Device.Methods
             }
 
             // Dual wavelength adds the row-dependent extra time on top of shaking.
-            if ((MeasType & MeasureTypes.Absorbance2) != 0)
+            if ((MeasType & MeasureTypes.Bichromatic) != 0)
             {
                 dShaking = dShaking + GetBichroInitTime(_lay.MaxRow);
             }
@@ -1008,7 +1008,7 @@ namespace Apex.Device.Methods
             double dTime = 0;
             switch (ProcessMode)
             {
-                case ProcModes.SingleTk:
+                case ProcModes.EndPoint:
                 default:
                     dTime = RowTime * (_lay.MaxRow - _lay.MinRow + 1) * (int)_detectArea.Y +
                             KineticAddCycleInitTime +
@@ -1052,10 +1052,10 @@ namespace Apex.Device.Methods
 
             switch (_CurrentFormat)
             {
-                case PlateFormats.F24:
+                case PlateFormats.P24:
                     initTime = System.Math.Abs((maxRow % 2) - 2) + 2 * (maxRow / 4);
                     break;
-                case PlateFormats.F96:
+                case PlateFormats.P96:
                     initTime = System.Math.Abs((maxRow % 2) - 2) + 2 * (maxRow / 8);
                     break;
                 default:
@@ -1099,11 +1099,11 @@ namespace Apex.Device.Methods
                 return false;
             if (_instr == null)
                 return false;
-            if ((MeasType & MeasureTypes.Absorbance2) != 0)
+            if ((MeasType & MeasureTypes.Bichromatic) != 0)
                 return false;
-            if ((MeasType & MeasureTypes.Spectral) != 0)
+            if ((MeasType & MeasureTypes.WavelengthScan) != 0)
                 return false;
-            if ((MeasType & MeasureTypes.Scan) != 0)
+            if ((MeasType & MeasureTypes.AreaScan) != 0)
                 return false;
             if (IsPathCheckSelected)
                 return false;
@@ -1119,13 +1119,13 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((MeasType & MeasureTypes.Absorbance2) != 0)
+                if ((MeasType & MeasureTypes.Bichromatic) != 0)
                 {
                     return String.Format("2 {0} {1}",
                                 Parameters[0].Value,
                                 Parameters[1].Value);
                 }
-                else if ((MeasType & MeasureTypes.Scan) != 0)
+                else if ((MeasType & MeasureTypes.AreaScan) != 0)
                 {
                     switch ((int)NrOfRanges)
                     {
@@ -1151,7 +1151,7 @@ namespace Apex.Device.Methods
                         WLNeededForPathCheck[1],
                         Parameters[0].Value);
                 }
-                else if ((MeasType & MeasureTypes.Spectral) != 0)
+                else if ((MeasType & MeasureTypes.WavelengthScan) != 0)
                 {
                     // Sends the count followed by the first N wavelength parameters, which lead
                     // the multi-wavelength layout. For example, 3 gives "3 400 500 600".

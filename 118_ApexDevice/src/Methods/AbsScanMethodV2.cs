@@ -40,7 +40,7 @@ namespace Apex.Device.Methods
     {
 
       _detectArea = new DetectionAreaV2(28, 28, this);
-      _currResType = _allResTypes = Interfaces.ResultTypes.Absorbance;
+      _currResType = _allResTypes = Interfaces.ResultTypes.OD;
       _AllFormats |= Interfaces.PlateFormats.PCR384;
       _bCanShake = false; 
       _Shaking = new ShakeMethod(0, instr, new Apex.Extensibility.Device.ParameterChangedEventHandler(ShkParam_OnChange));
@@ -108,7 +108,7 @@ namespace Apex.Device.Methods
           "Speed", new object[] { "Performance", "Speed" })
         };
 
-        _allmodes = Interfaces.ProcModes.Plate|Interfaces.ProcModes.Col|Interfaces.ProcModes.Row;
+        _allmodes = Interfaces.ProcModes.Plate|Interfaces.ProcModes.Column|Interfaces.ProcModes.Row;
         _bCanKinetic = false;
         _bCanScan = true;
       }
@@ -142,7 +142,7 @@ namespace Apex.Device.Methods
     
     public override Apex.Extensibility.Interfaces.MeasureTech MeasTech
     {
-      get { return Apex.Extensibility.Interfaces.MeasureTech.Abs; }
+      get { return Apex.Extensibility.Interfaces.MeasureTech.Absorbance; }
     }
     public override float InitTime 
     {
@@ -267,7 +267,7 @@ namespace Apex.Device.Methods
           val = this.RowTime * (this._lay.MaxRow - this._lay.MinRow + 1) + postTime;
           break;
 
-        case Apex.Extensibility.Interfaces.ProcModes.Col:
+        case Apex.Extensibility.Interfaces.ProcModes.Column:
           val = this.ColTime * (this._lay.MaxCol - this._lay.MinCol + 1) + postTime;
           break;
 
@@ -311,7 +311,7 @@ namespace Apex.Device.Methods
       if (d <= dark)
       {
         d = 4500;
-        return WellStatus.TooHigh;
+        return WellStatus.Overflow;
       }
 
       // evaluate value based on bright values
@@ -332,7 +332,7 @@ namespace Apex.Device.Methods
       if (d >= 4500)
       {
         d = 4500;
-        return WellStatus.TooHigh;
+        return WellStatus.Overflow;
       }
 
       if (d < 0)

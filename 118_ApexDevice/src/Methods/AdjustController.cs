@@ -56,31 +56,31 @@ namespace Apex.Device.Methods
             switch (_plt.WellCount)
             {
                 case 1:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F1;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P1;
                     break;
                 case 12:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F12;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P12;
                     break;
                 case 24:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F24;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P24;
                     break;
                 case 48:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F48;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P48;
                     break;
                 case 96:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F96;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P96;
                     break;
                 case 384:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F384;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P384;
                     break;
                 case 1536:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F1536;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P1536;
                     break;
                 case 3456:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F3456;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P3456;
                     break;
                 default:
-                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.F384Pro;
+                    _mthd.PlateFormat = Apex.Extensibility.Interfaces.PlateFormats.P384;
                     break;
             }
 
@@ -106,11 +106,11 @@ namespace Apex.Device.Methods
         public override void Start(ILabware lab, bool automated)
         {
             // Ignored unless the controller is idle.
-            if (State != ControllerState.NotRunning) return;
+            if (State != ControllerState.Ready) return;
             {
                 Trace.WriteLine("Starting the method");
 
-                if ((_instr.GetSupportedTechniques(false) & _mthd.MeasTech) == MeasureTech.NotSpecified)
+                if ((_instr.GetSupportedTechniques(false) & _mthd.MeasTech) == MeasureTech.Undefined)
                     throw new ArgumentException(Nordanix.ResourceReader.Resources.Text.GetText("DetectTechNotSupported"));
 
                 if (lab == null)
@@ -178,7 +178,7 @@ namespace Apex.Device.Methods
                 // FluoroLmb.
                 int t = (int) (EstimTime * 3 + 10); //time in sec
                 
-                if (_mthd.MeasTech == MeasureTech.AlphaScreen || _mthd.MeasTech == MeasureTech.TimeResolved && _instr is FluoroLmb)
+                if (_mthd.MeasTech == MeasureTech.AlphaScreen || _mthd.MeasTech == MeasureTech.TimeResolvedFluorescence && _instr is FluoroLmb)
                     t *= 2;
 
                 var cmd = new InstrCmd(string.Format("ADJUST Z {0} {1}", _minval, dsAdjust), 1, t, OnResponse);
@@ -267,12 +267,12 @@ namespace Apex.Device.Methods
                         switch (_mthd.MeasTech)
                         {
                             case MeasureTech.Absorbance:
-                            case MeasureTech.FRET:
-                            case MeasureTech.LUM:
+                            case MeasureTech.FluorescenceRET:
+                            case MeasureTech.Luminescence:
                                 return Convert.ToSingle(_mthd.InitTime + 40 * _mthd.WellTime);
-                            case MeasureTech.HTRF:
+                            case MeasureTech.TimeResolvedFRET:
                                 return Convert.ToSingle(_mthd.InitTime + 28 * _mthd.WellTime);
-                            case MeasureTech.FI_Bottom:
+                            case MeasureTech.FluorescenceIntensityBottom:
                                 return Convert.ToSingle(_mthd.InitTime + 22 * _mthd.WellTime);
                             default:
                                 return Convert.ToSingle(_mthd.InitTime + 68 * _mthd.WellTime);
@@ -397,20 +397,20 @@ namespace Apex.Device.Methods
                 // offline. HTRF shares the default reply.
                 switch (_mthd.MeasTech)
                 {
-                    case MeasureTech.HTRF:
+                    case MeasureTech.TimeResolvedFRET:
                     default:
                         responseMsg = "+| Values (forward): StartPos: 27 | NrMeasValues: 102 || PMT 1: 14255 15292 16603 17915 18660 19692 21372 23630 26484 25374 29162 31743 34005 37389 41147 45130 50611 55727 62740 69903 79351 85870 103161 119927 136130 160079 179594 201873 222009 246929 262532 266911 266521 248542 218391 199225 168258 148476 125944 110796 97014 84029 74622 65968 60409 53509 49081 43736 39564 36394 33163| PMT 2: 57732 59714 62471 64962 71528 76264 85232 84787 94963 96196 110075 121746 128813 142366 154989 168132 187063 208969 230797 255937 288352 318350 373413 429635 491628 569436 639306 717840 795177 866446 904852 926910 897752 871861 779011 689834 606339 521852 446532 394116 342375 306319 269853 242950 216042 196621 176184 160248 147558 133776 123636| MaxPos [steps]: 864 | MaxPos [mm/100 over Plate]: 536 | MaxValue: 266911 || Z-Resolution [um/step]: 8.845000 | ZTopPos: 1470 | ZSecurityBuff: 57 || Z RunSpeed: 1500Hz | Z StepTime: 666.67 us | MeasTime: 14874.00 us | MeasuredMeasTime: 17 ms | TPU set Time: 1333 us |Adjust Res [steps]: 27 | Steps4MP: 24 |INFO:";
                         break;
-                    case MeasureTech.FI_Bottom:
+                    case MeasureTech.FluorescenceIntensityBottom:
                         responseMsg = "+| Values (forward): StartPos: 20 | NrMeasValues: 140 || PMT 1:154 120 120 130 154 154 200 180 154 140 130 140 154 180 154 154 140 154 210 308 308 350 308 410 560 771 830 960 1120 1240 1320 1541 1690 1930 2230 2420 2560 3081 3130 3210 3240 3230 3170 3140 3030 2650 1693 1385 924 830 770 616 570 462 330 280 210 210 190 154 190 154 180 190 154 154 154 154 154 110| MaxPos [steps]: 760 | MaxPos [mm/100 over Plate]: 628 | MaxValue: 3081 || Z-Resolution [um/step]: 8.845000 | ZTopPos: 1470 | ZSecurityBuff: 57 || Z RunSpeed: 1500Hz | Z StepTime: 666.67 us | MeasTime: 65646.00 us | MeasuredMeasTime: 65 ms | TPU set Time: 1333 us |Adjust Res [steps]: 20 | Steps4MP: 100 |INFO:";
                         break;
-                    case MeasureTech.FP:
+                    case MeasureTech.FluorescencePolarization:
                         responseMsg = "+| Values (forward): StartPos: 20 | NrMeasValues: 140 || PMT 1: 285864 297362 316011 338059 362362 386239 417073 451180 487645 534575 588476 655023 706622 803231 883424 989648 1125579 1257374 1437472 1665230 1899416 2202019 2519248 2803098 3368772 3984416 4510932 5401350 6605285 7748928 9464726 11580833 14298698 17450946 22112762 26644988 29277938 31025682 32764506 35195088 36659976 34994116 32950770 31940970 31541234 29653022 29694716 29277938 25098280 18404952 14931544 12866130 11233224 9624059 8320584 7250289 6135121 5156924 4627233 3993820 3465198 2982282 2557814 2233986 1998283 1682880 1509627 1346758 1211833 1086399| PMT 2: 114136 121924 126921 127489 142065 147886 155814 157569 173554 189217 204244 207063 236291 239871 264747 294582 317803 350817 371579 447562 470108 509968 569896 666410 759458 854576 1029108 1166666 1337679 1656932 1928454 2293058 2764485 3390904 4160928 4877642 5599320 5901632 6292762 6255848 6226318 5883193 5323016 5183092 4973300 5319332 4535665 3830570 3606814 2841120 2383757 2108057 1802328 1570848 1357184 1155465 1059636 935064 864952 724725 635073 564378 514377 447562 407966 366945 342270 302084 278478 255904| MaxPos [steps]: 820 | MaxPos [mm/100 over Plate]: 575 | MaxValue: 36659976 || Z-Resolution [um/step]: 8.845000 | ZTopPos: 1470 | ZSecurityBuff: 57 || Z RunSpeed: 1500Hz | Z StepTime: 666.67 us | MeasTime: 16088.00 us | MeasuredMeasTime: 17 ms | TPU set Time: 1333 us |Adjust Res [steps]: 20 | Steps4MP: 26 |INFO:";
                         break;
-                    case MeasureTech.TimeResolved:
+                    case MeasureTech.TimeResolvedFluorescence:
                         responseMsg = "+| Values (forward): StartPos: 20 | NrMeasValues: 140 || PMT 1: 275618 297649 316710 341574 358977 386194 414199 451481 484168 540375 597535 654081 709540 799246 896300 992128 1127722 1258296 1435762 1642551 1888048 2159436 2467865 2942520 3404158 3938355 4577838 5601354 6530270 7771915 9421108 11530985 14331885 17571030 21411582 26809982 30027798 30844208 33621720 36079452 35742448 35279364 32661882 31731446 31406130 30050976 29610738 29856304 25883872 18671258 14848971 12716424 11180478 9570048 8300923 7213620 6089856 5322970 4500499 3975012 3386928 2879232 2550006 2225765 1885092 1709573 1504810 1354708 1215473 1081344| MaxPos [steps]: 800 | MaxPos [mm/100 over Plate]: 593 | MaxValue: 36079452 || Z-Resolution [um/step]: 8.845000 | ZTopPos: 1470 | ZSecurityBuff: 57 || Z RunSpeed: 1500Hz | Z StepTime: 666.67 us | MeasTime: 16088.00 us | MeasuredMeasTime: 17 ms | TPU set Time: 1333 us |Adjust Res [steps]: 20 | Steps4MP: 26 |INFO:";
                         break;
-                    case MeasureTech.FI_Top:
+                    case MeasureTech.FluorescenceIntensityTop:
                         responseMsg = "+| Values (forward): StartPos: 20 | NrMeasValues: 140 || PMT 1: 275618 297649 316710 341574 358977 386194 414199 451481 484168 540375 597535 654081 709540 799246 896300 992128 1127722 1258296 1435762 1642551 1888048 2159436 2467865 2942520 3404158 3938355 4577838 5601354 6530270 7771915 9421108 11530985 14331885 17571030 21411582 26809982 30027798 30844208 33621720 36079452 35742448 35279364 32661882 31731446 31406130 30050976 29610738 29856304 25883872 18671258 14848971 12716424 11180478 9570048 8300923 7213620 6089856 5322970 4500499 3975012 3386928 2879232 2550006 2225765 1885092 1709573 1504810 1354708 1215473 1081344| MaxPos [steps]: 800 | MaxPos [mm/100 over Plate]: 593 | MaxValue: 36079452 || Z-Resolution [um/step]: 8.845000 | ZTopPos: 1470 | ZSecurityBuff: 57 || Z RunSpeed: 1500Hz | Z StepTime: 666.67 us | MeasTime: 16088.00 us | MeasuredMeasTime: 17 ms | TPU set Time: 1333 us |Adjust Res [steps]: 20 | Steps4MP: 26 |INFO:";
                         break;
                 }
@@ -772,7 +772,7 @@ namespace Apex.Device.Methods
                 // NG path centres its five fits on.
                 pol.Order = int.Parse(AppSetting.All.Instrument["ReadingHeightCurveOrder", (object)"6"].ToString());
 
-                pol.CalculateCurve(dY.ToArray(), dX.ToArray(), dY.Count, AxisType.Lin, AxisType.Lin, 0);
+                pol.CalculateCurve(dY.ToArray(), dX.ToArray(), dY.Count, AxisType.linear, AxisType.linear, 0);
 
                 for (int i = 0; i < dX.Count; i++)
                 {
@@ -874,7 +874,7 @@ namespace Apex.Device.Methods
             if (pol.Order >= valsX.Length && valsX.Length > 3)
                 pol.Order = valsX.Length - 2;
 
-            pol.CalculateCurve(valsY, valsX, valsY.Length, AxisType.Lin, AxisType.Lin, 0);
+            pol.CalculateCurve(valsY, valsX, valsY.Length, AxisType.linear, AxisType.linear, 0);
 
             for (int i = 0; i < valsX.Length; i++)
             {

@@ -41,17 +41,17 @@ namespace Apex.Device.Methods
     /// Contructor
     /// </summary>
     public AlphaMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
-      : base(name, instr, MeasureTypes.fluorescence, new Kinetic(minCycles: 1, maxCycles: (int)(dependingCartridges != null && dependingCartridges.Length > 0 ? (double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1) : -1), minInterval: 0, maxInterval: 65535),
+      : base(name, instr, MeasureTypes.Fluorescence, new Kinetic(minCycles: 1, maxCycles: (int)(dependingCartridges != null && dependingCartridges.Length > 0 ? (double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1) : -1), minInterval: 0, maxInterval: 65535),
       detect: new DetectionAreaV2(), dependingCartridges: dependingCartridges, methodLabel: methodLabel)
     {
       // Starts with a 28 by 28 detection area. WellTime and WellPureTime only treat it as a scan
       // when X or Y is above 1.
       _detectArea = new DetectionAreaV2(xMax: 28, yMax: 28, parent: this);
 
-      MeasType = MeasureTypes.fluorescence;
+      MeasType = MeasureTypes.Fluorescence;
 
-      _currResType = _allResTypes = ResultTypes.LightIntensityFluoro;
-      _AllFormats |= PlateFormats.Format8x12;   // format 8x12 is always legal
+      _currResType = _allResTypes = ResultTypes.RFU;
+      _AllFormats |= PlateFormats.P96;   // format 8x12 is always legal
 
       _bCanShake = true;
       _Shaking = new ShakeMethod(0, instr, ShkParam_OnChange);
@@ -91,11 +91,11 @@ namespace Apex.Device.Methods
           new MethodParameter("IntegrationTime", Text.GetText("MethodIntegrationTime"), intLimits.Value, intLimits.Min, intLimits.Max, intLimits.Step),//3
           new MethodParameter("Normalization", Text.GetText("MethodNormalization"), false, new object[] { true, false }), // 4
           new MethodParameter("CrosstalkSuppr", Text.GetText("MethodCrosstalkSuppr"), false, new object[] { true, false }, CrosstalkSupprParam_OnChange), //5
-          new MethodParameter("FilterCarrier", Text.GetText("FilterCarrier"), GetFilterCarrier(false), new string[] { GetFilterCarrier(true) }, MethodAttributes.Active | MethodAttributes.Visible)
+          new MethodParameter("FilterCarrier", Text.GetText("FilterCarrier"), GetFilterCarrier(false), new string[] { GetFilterCarrier(true) }, MethodAttributes.Normal)
         };
 
         // this should be one of last lines in the method, so object ints is in default state before check and the checks are not invalid
-        _allmodes = (ProcModes)(ProcModes.ModeEnd | ProcModes.ModeMid | ProcModes.ModeTop);
+        _allmodes = (ProcModes)(ProcModes.EndPoint | ProcModes.ModeLoop | ProcModes.Kinetic);
         _bCanKinetic = true;
         _bCanScan = true;
       }
@@ -170,7 +170,7 @@ namespace Apex.Device.Methods
     /// <summary>
     /// MeasTech
     /// </summary>
-    public override MeasureTech MeasTech => MeasureTech.Fluorescence;
+    public override MeasureTech MeasTech => MeasureTech.FluorescenceIntensityTop;
 
     /// <summary>
     /// Init time
@@ -283,7 +283,7 @@ namespace Apex.Device.Methods
       get
       {
         // Index 2 is LedTime in this class's parameter list, not a second emission filter.
-        if ((MeasType & MeasureTypes.dualFluo) > 0)
+        if ((MeasType & MeasureTypes.Bichromatic) > 0)
           return new string[] { GetEmWLValueName(Parameters[1]), GetEmWLValueName(Parameters[2]) };
 
         return base.NamesForValues;
@@ -297,7 +297,7 @@ namespace Apex.Device.Methods
     {
       get
       {
-        if ((MeasType & MeasureTypes.dualFluo) == 0)
+        if ((MeasType & MeasureTypes.Bichromatic) == 0)
           return 1;
 
         return 2;
@@ -340,7 +340,7 @@ namespace Apex.Device.Methods
       double cycTime;
       switch (ProcessMode)
       {
-        case ProcModes.ModeEnd:
+        case ProcModes.EndPoint:
           // End mode measures column by column, and the other non-loop modes measure row by row.
           cycTime = ColTime * (_lay.MaxCol - _lay.MinCol + 1) + shakeTime + KineticAddCycleInitTime;
           break;

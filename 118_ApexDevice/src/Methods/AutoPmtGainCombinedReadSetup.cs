@@ -74,7 +74,7 @@ namespace Apex.Device.Methods
             WellStatus wellStatus = GetWellStatus(currentData.CycleDataArray[c].WellArray[r, m]);
             // A saturated well is queued rather than stored, except on the last read, where its
             // saturated value is kept. Skipped wells are never copied.
-            if ((wellStatus == WellStatus.TooHigh) && (currentReadIndex < MaximumNrOfReads - 1))
+            if ((wellStatus == WellStatus.Overflow) && (currentReadIndex < MaximumNrOfReads - 1))
             {
               mCurrentLayout.Wells.Add(r + 1, m + 1, "S", 1);
             }

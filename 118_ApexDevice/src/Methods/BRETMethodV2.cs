@@ -25,17 +25,17 @@ namespace Apex.Device.Methods
     /// a non-empty array.
     /// </summary>
     public BRETMethodV2(string Name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) :
-      base(Name, instr, MeasureTypes.luminescence, new Kinetic(minCycles: 1, maxCycles: (int)(double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), minInterval: 14, maxInterval: 65535),
+      base(Name, instr, MeasureTypes.Lumi, new Kinetic(minCycles: 1, maxCycles: (int)(double)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), minInterval: 14, maxInterval: 65535),
         detect: null, dependingCartridges: dependingCartridges, methodLabel: methodLabel)
     {
       _detectArea = new DetectionAreaV2(xMax: 28, yMax: 28, parent: this);
 
-      MeasType = MeasureTypes.luminescence;
+      MeasType = MeasureTypes.Lumi;
 
       _AllFormats &= ~PlateFormats.Plate1536ByDesign;
-      _AllFormats |= PlateFormats.Format8x12;   // format 8x12 is always legal
+      _AllFormats |= PlateFormats.P96;   // format 8x12 is always legal
 
-      _currResType = _allResTypes = ResultTypes.LightIntensityLumi;
+      _currResType = _allResTypes = ResultTypes.RLU;
 
       _bCanShake = true;
       _Shaking = new ShakeMethod(0, instr, ShkParam_OnChange);
@@ -93,7 +93,7 @@ namespace Apex.Device.Methods
         });
 
         // this should be one of last lines in the method, so object ints is in default state before check and the checks are not invalid
-        _allmodes = (ProcModes)(ProcModes.ModeEnd | ProcModes.ModeMid | ProcModes.ModeTop);
+        _allmodes = (ProcModes)(ProcModes.EndPoint | ProcModes.ModeLoop | ProcModes.Kinetic);
         _bCanKinetic = true;
         _bCanScan = true;
       }
@@ -271,7 +271,7 @@ namespace Apex.Device.Methods
       double cycTime;
       switch (ProcessMode)
       {
-        case ProcModes.ModeEnd:
+        case ProcModes.EndPoint:
           cycTime = ColTime * dualWellFactor * (_lay.MaxCol - _lay.MinCol + 1) + shakeTime + KineticAddCycleInitTime;
           break;
         case ProcModes.ModeLoop:

@@ -19,8 +19,8 @@ namespace Apex.Device.Methods
       string methodLabel) : base(name, instr, dependingCartridges, methodLabel)
     {
       // ULD384 plates are removed from the allowed formats for this method.
-      _AllTypes = MeasureTypes.Luminescence | MeasureTypes.Multichromatic;
-      MeasType = MeasureTypes.Luminescence;
+      _AllTypes = MeasureTypes.Lumi | MeasureTypes.Multichromatic;
+      MeasType = MeasureTypes.Lumi;
       _AllFormats &= ~PlateFormats.ULD384;
     }
     #endregion
@@ -67,15 +67,15 @@ namespace Apex.Device.Methods
         base.MeasType = value;
         switch (_CurrentType)
         {
-          case MeasureTypes.Luminescence:
+          case MeasureTypes.Lumi:
             CreateParameters();
-            _allmodes = ProcModes.Plate | ProcModes.Col | ProcModes.Row;
+            _allmodes = ProcModes.Plate | ProcModes.Column | ProcModes.Row;
             _bCanKinetic = true;
             _bCanScan = IsScanAvailable();
             break;
           case MeasureTypes.Multichromatic:
             CreateMultiChromParameters();
-            _allmodes = ProcModes.Plate | ProcModes.Col | ProcModes.Row;
+            _allmodes = ProcModes.Plate | ProcModes.Column | ProcModes.Row;
             _bCanKinetic = true;
             _bCanScan = IsScanAvailable();
             break;
@@ -120,7 +120,7 @@ namespace Apex.Device.Methods
 
     public override MeasureTech MeasTech
     {
-      get { return MeasureTech.Lum; }
+      get { return MeasureTech.Luminescence; }
     }
     public MethodParameter IntegrationTime
     {
@@ -294,7 +294,7 @@ namespace Apex.Device.Methods
           val += postTime;
           break;
 
-        case Apex.Extensibility.Interfaces.ProcModes.Col:
+        case Apex.Extensibility.Interfaces.ProcModes.Column:
           val = this.ColTime * (this._lay.MaxCol - this._lay.MinCol + 1);
           val += postTime;
           break;

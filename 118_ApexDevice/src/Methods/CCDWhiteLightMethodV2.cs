@@ -39,7 +39,7 @@ namespace Apex.Device.Methods
             // method, before the AreaChanged handler is attached to it.
             _detectArea = new DetectionAreaV2(28, 28, this);
             MeasType = MeasureTypes.Fluorescence;
-            _currResType = _allResTypes = ResultTypes.Imaging;
+            _currResType = _allResTypes = ResultTypes.Image;
             _AllFormats |= PlateFormats.Imaging;
             _bCanShake = false;
             _Shaking = new ShakeMethod(0, instr, ShkParam_OnChange);
@@ -86,7 +86,7 @@ namespace Apex.Device.Methods
                                   new MethodParameter("OvelappingX", "MethodOvelappingX", 0, 0, 90, 1, CalculateScanParams, MethodAttributes.Optimize),
                                   new MethodParameter("OvelappingY", "MethodOvelappingY", 0, 0, 90, 1, CalculateScanParams, MethodAttributes.Optimize),
                               };
-                _allmodes = ProcModes.Period | ProcModes.Area;
+                _allmodes = ProcModes.Cycle | ProcModes.Scan;
                 _bCanKinetic = false;
                  _bCanScan = false;
             }
@@ -124,7 +124,7 @@ namespace Apex.Device.Methods
 
         public override MeasureTech MeasTech
         {
-            get { return MeasureTech.LedExcitation; }
+            get { return MeasureTech.WhiteLightImaging; }
         }
 
         public override float InitTime
@@ -166,7 +166,7 @@ namespace Apex.Device.Methods
             {
                 // In multichrom mode, value names come from parameters 1 and 2. In this class's
                 // parameter array those are the fly-mode entries.
-                if ((MeasType & MeasureTypes.MultiChrom) != 0)
+                if ((MeasType & MeasureTypes.Multichromatic) != 0)
                 {
                     return new[] { GetEmWLValueName(Parameters[1]), GetEmWLValueName(Parameters[2]) };
                 }

@@ -322,11 +322,11 @@ namespace Apex.Device.Methods
                     this._CurrentType &= ~MeasureTypes.PseudoKW;
                     if ((int) this._detectArea.Y > 1)
                     {
-                        this._CurrentType |= MeasureTypes.Scan;
+                        this._CurrentType |= MeasureTypes.AreaScan;
                     }
                     else
                     {
-                        this._CurrentType &= ~MeasureTypes.Scan;
+                        this._CurrentType &= ~MeasureTypes.AreaScan;
                     }
                 }
                 if ((int) this._Kinetic.NrCycles > 1)
@@ -346,7 +346,7 @@ namespace Apex.Device.Methods
                 if ((this._AllTypes & value) != 0)
                 {
                     value &= ~MeasureTypes.PseudoKW;
-                    value &= ~MeasureTypes.Scan;
+                    value &= ~MeasureTypes.AreaScan;
                     value &= ~MeasureTypes.Kinetic;
                     value &= ~MeasureTypes.HiSpeed;
                     this._CurrentType = value;
@@ -768,7 +768,7 @@ namespace Apex.Device.Methods
 
         public virtual Apex.Extensibility.Data.WellStatus JudgeValue(ref double d)
         {
-            return WellStatus.Ok;
+            return WellStatus.OK;
         }
 
         public virtual void OnLabwareChanged(Apex.Extensibility.Interfaces.ILabware lbw)

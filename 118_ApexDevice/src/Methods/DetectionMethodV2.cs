@@ -57,7 +57,7 @@ namespace Apex.Device.Methods
                 // technique.
                 switch (MeasTech)
                 {
-                    case MeasureTech.TRF:
+                    case MeasureTech.TimeResolvedFluorescence:
                         parameters = "100 10 890 0 40 10 0"; break;
                     default:
                         parameters = "100 10 50000 0 40 10 0"; break;
@@ -365,13 +365,13 @@ namespace Apex.Device.Methods
                 Text.GetText("FilterCarrier"),
                 GetFilterCarrier(false),
                 new[] { GetFilterCarrier(true) },
-                MethodAttributes.ProtocolEditable | MethodAttributes.BackendOnly);
+                MethodAttributes.ProtocolEditable | MethodAttributes.Hidden);
 
 			// add fly mode
             string currTxt;
             // TRF and the polarisation techniques use a different fly-mode description text. The
             // parameter itself is the same.
-            if(MeasTech == MeasureTech.TRF || MeasTech == MeasureTech.FlPol || MeasTech == MeasureTech.FlPolAnisotropy)
+            if(MeasTech == MeasureTech.TimeResolvedFluorescence || MeasTech == MeasureTech.FluorescencePolarization || MeasTech == MeasureTech.FluorescencePolarization)
             {
 				currTxt = "MethodTRFFlyModeDescr";
             }
@@ -527,8 +527,8 @@ namespace Apex.Device.Methods
             {
                 switch (this.ProcessMode)
                 {
-                    case ProcModes.ScanByRowsUnidirectional:
-                    case ProcModes.ScanByRows:
+                    case ProcModes.Well:
+                    case ProcModes.Row:
                         // In kinetic mode the detection area is folded onto the scan axis:
                         // scanning by rows keeps one row, scanning by columns keeps one column. An
                         // area of 1 x 4 by rows becomes 4 x 1.
@@ -538,7 +538,7 @@ namespace Apex.Device.Methods
                             this.DetectionArea.Y.Value = 1;
                         }
                         break;
-                    case ProcModes.ScanByCols:
+                    case ProcModes.Column:
                         if ((int)this.DetectionArea.X > 1)
                         {
                             this.DetectionArea.Y.Value = this.DetectionArea.X.Value;
@@ -635,14 +635,14 @@ namespace Apex.Device.Methods
             if (d < 0)
             {
                 if (d == -3) // out of linear range
-                    return WellStatus.AboveDynamicRange;
-                if (this.MeasTech == MeasureTech.Abs)
+                    return WellStatus.Overflow;
+                if (this.MeasTech == MeasureTech.Absorbance)
                     d = 3.5;
                 else
                     d = Double.NaN;
-                return WellStatus.BelowDynamicRange;
+                return WellStatus.Underflow;
             }
-            return WellStatus.Valid;
+            return WellStatus.OK;
         }
 
         /// <summary>

@@ -455,7 +455,7 @@ namespace Apex.Device.Methods
         {
             get { return null; }
         }
-        private MeasureTech _measTech = MeasureTech.Absorption;
+        private MeasureTech _measTech = MeasureTech.Absorbance;
         private MeasureTypes _measType;
 
         private MethodParameter[] _param;

@@ -31,7 +31,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return MeasureTech.FluorescenceBottom;
+                return MeasureTech.FluorescenceIntensityBottom;
             }
         }
     }

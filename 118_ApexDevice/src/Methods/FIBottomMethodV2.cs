@@ -36,7 +36,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return MeasureTech.FluorescenceBottom;
+                return MeasureTech.FluorescenceIntensityBottom;
             }
         }
     }

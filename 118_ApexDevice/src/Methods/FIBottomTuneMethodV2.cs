@@ -27,7 +27,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return MeasureTech.FluorescenceBottom;
+                return MeasureTech.FluorescenceIntensityBottom;
             }
         }
     }

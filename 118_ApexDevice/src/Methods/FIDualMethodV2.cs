@@ -26,17 +26,17 @@ namespace Apex.Device.Methods
         /// or empty.
         /// </summary>
         public FIDualMethodV2(string Name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
-            : base(Name, instr, MeasureTypes.FI_Dual, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535),
+            : base(Name, instr, MeasureTypes.Bichromatic, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535),
             null, dependingCartridges, methodLabel)
         {
             _detectArea = new DetectionAreaV2(28, 28, this);
 
-            _AllTypes = MeasureTypes.FI_Dual;
-            MeasType = MeasureTypes.FI_Dual;
+            _AllTypes = MeasureTypes.Bichromatic;
+            MeasType = MeasureTypes.Bichromatic;
             // The extra plate format is OR-ed onto the formats the base already allows.
             _AllFormats |= PlateFormats.i_Plate1_2000000;
 
-            _currResType = _allResTypes = ResultTypes.Single;
+            _currResType = _allResTypes = ResultTypes.Endpoint;
 
             _bCanShake = true;
             _Shaking = new ShakeMethod(0, instr, new ParameterChangedEventHandler(ShkParam_OnChange));
@@ -82,7 +82,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return MeasureTech.DualFluorescence;
+                return MeasureTech.FluorescenceIntensityDual;
             }
         }
 

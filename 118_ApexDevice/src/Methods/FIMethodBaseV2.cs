@@ -26,15 +26,15 @@ namespace Apex.Device.Methods
         /// or empty.
         /// </summary>
         public FIMethodBaseV2(string Name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
-            : base(Name, instr, MeasureTypes.FI, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535),
+            : base(Name, instr, MeasureTypes.Fluorescence, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535),
             null, dependingCartridges, methodLabel)
         {
             _detectArea = new DetectionAreaV2(28, 28, this);
 
-            MeasType = MeasureTypes.FI;
+            MeasType = MeasureTypes.Fluorescence;
             _AllFormats |= PlateFormats.i_Plate1_2000000;
 
-            _currResType = _allResTypes = ResultTypes.Single;
+            _currResType = _allResTypes = ResultTypes.Endpoint;
 
             _bCanShake = true;
             _Shaking = new ShakeMethod(0, instr, new ParameterChangedEventHandler(ShkParam_OnChange));

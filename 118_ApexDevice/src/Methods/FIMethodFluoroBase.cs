@@ -10,18 +10,18 @@ using Apex.Device.Cartridges;
 namespace Apex.Device.Methods
 {
     public abstract class FIMethodFluoroBase: DetectMethodBase{
-		public FIMethodFluoroBase(string Name, InstrumentBase instr):this(Name, MeasureTypes.Absorption, instr){
+		public FIMethodFluoroBase(string Name, InstrumentBase instr):this(Name, MeasureTypes.Absorbance, instr){
 		}
 
 		public FIMethodFluoroBase(string Name,MeasureTypes mt,InstrumentBase instr):
-            base(null,Name,MeasureTypes.Absorption,new Kinetic(1,-1,14,65535),null,instr){
+            base(null,Name,MeasureTypes.Absorbance,new Kinetic(1,-1,14,65535),null,instr){
             // The detection area is created before the event subscription at the end of this
             // constructor, because that subscription reads it.
             _detectArea = new DetectionAreaFluoro(28, 28, this);
 			MeasType = mt;
-			_AllFormats |= PlateFormats.F96;
-			_currResType = _allResTypes = ResultTypes.Fluorescence;
-			_AllTypes = MeasureTypes.Absorption;
+			_AllFormats |= PlateFormats.P96;
+			_currResType = _allResTypes = ResultTypes.RFU;
+			_AllTypes = MeasureTypes.Absorbance;
 
 			_bCanShake = true;
             _Shaking = new ShakeMethod(0, instr, ShkParam_OnChange);
@@ -94,8 +94,8 @@ namespace Apex.Device.Methods
 			get{
                 double inter;
 				switch(_CurrentFormat){
-				case PlateFormats.F24: inter = 0.505f; break;
-				case PlateFormats.F48: inter = 0.542f; break;
+				case PlateFormats.P24: inter = 0.505f; break;
+				case PlateFormats.P48: inter = 0.542f; break;
 				default: inter = 0.542f; break;
 			}
 			
@@ -118,9 +118,9 @@ namespace Apex.Device.Methods
                 bool rowmove = (double)Parameters[2] > MaxOnTheFlyTime || (int)_detectArea.X > 1;
 
                 switch (_CurrentFormat){
-				case PlateFormats.F24: inter = rowmove ? 6.075 : 2.35; break;
-				case PlateFormats.F48: inter = 9.594; break;
-				case PlateFormats.F96: inter = rowmove ? 1.745 : 1.0; break;
+				case PlateFormats.P24: inter = rowmove ? 6.075 : 2.35; break;
+				case PlateFormats.P48: inter = 9.594; break;
+				case PlateFormats.P96: inter = rowmove ? 1.745 : 1.0; break;
 				default:  inter = rowmove ? 4.207 : 2.36; break;
 			}
 			
@@ -138,9 +138,9 @@ namespace Apex.Device.Methods
                 bool colmove = (double)Parameters[2] > MaxOnTheFlyTime || (int)_detectArea.Y > 1;
 
                 switch(_CurrentFormat){
-				case PlateFormats.F24: inter = colmove ? 4.283 : 1.91; break;
-				case PlateFormats.F48: inter = 5.792; break;
-				case PlateFormats.F96: inter = colmove ? 2.842 : 1.91; break;
+				case PlateFormats.P24: inter = colmove ? 4.283 : 1.91; break;
+				case PlateFormats.P48: inter = 5.792; break;
+				case PlateFormats.P96: inter = colmove ? 2.842 : 1.91; break;
 				default: inter = colmove ? 2.842 : 1.91; break;
 			}
 			
@@ -156,7 +156,7 @@ namespace Apex.Device.Methods
             {
                 switch (_CurrentFormat)
                 {
-                    case PlateFormats.F48: return 0.004;
+                    case PlateFormats.P48: return 0.004;
                 
                     default: return 0.006;
                 }
@@ -189,7 +189,7 @@ namespace Apex.Device.Methods
         }
 
         protected virtual bool ReadsFromTop {
-            get { return MeasTech == MeasureTech.Top; }
+            get { return MeasTech == MeasureTech.FluorescenceIntensityTop; }
         }
 
         protected virtual string FilterPart() {
@@ -311,7 +311,7 @@ namespace Apex.Device.Methods
 			
 			// The cast assumes the instrument is a Fluoro. Any other instrument type makes the
 			// cast yield null, and HasZTrasport then throws.
-			if ((_instr as Fluoro).HasZTrasport == false && _CurrentFormat == PlateFormats.F24)
+			if ((_instr as Fluoro).HasZTrasport == false && _CurrentFormat == PlateFormats.P24)
 				return false;
 			
 			return true;
@@ -321,7 +321,7 @@ namespace Apex.Device.Methods
 	public class FITopMethodFluoro:FIMethodFluoroBase{
 		public FITopMethodFluoro(string name,InstrumentBase instr):base(name,instr){}
 		public FITopMethodFluoro(string name,MeasureTypes mt,InstrumentBase instr):base(name,mt,instr){}
-		public override MeasureTech MeasTech { get{return MeasureTech.Top;}}
+		public override MeasureTech MeasTech { get{return MeasureTech.FluorescenceIntensityTop;}}
     }
 
     public class FITopMethodV2 : FIMethodBaseV2
@@ -329,13 +329,13 @@ namespace Apex.Device.Methods
         public FITopMethodV2(string name, FluoroNG instr) : this(name, instr, null, "") { }
         public FITopMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, String methodLabel) : base(name, instr, dependingCartridges, methodLabel) { }
 
-        public override MeasureTech MeasTech { get { return MeasureTech.Top; } }
+        public override MeasureTech MeasTech { get { return MeasureTech.FluorescenceIntensityTop; } }
     }
 
     public class FITopTuneMethodV2 : FITuneMethodV2
     {
         public FITopTuneMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, String methodLabel) : base(name, instr, dependingCartridges, methodLabel) { }
-        public override MeasureTech MeasTech { get { return MeasureTech.Top; } }
+        public override MeasureTech MeasTech { get { return MeasureTech.FluorescenceIntensityTop; } }
     }
 
     public abstract class FITuneMethodV2 : TunableMethodV2
@@ -347,9 +347,9 @@ namespace Apex.Device.Methods
         double loopCountOverhead = 131e-6;
         double preMeasTime = 11.96e-3;
         protected FITuneMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, String methodLabel) :
-            base(name, instr, MeasureTypes.Absorption, null, dependingCartridges, methodLabel)
+            base(name, instr, MeasureTypes.Absorbance, null, dependingCartridges, methodLabel)
         {
-            _currResType = _allResTypes = ResultTypes.Fluorescence;
+            _currResType = _allResTypes = ResultTypes.RFU;
         }
 
         public override string[] GetCommands(int x, int y, int ordTempl, int ordKin)
@@ -399,7 +399,7 @@ namespace Apex.Device.Methods
 
                 switch (_CurrentType)
                 {
-                    case MeasureTypes.Absorption:
+                    case MeasureTypes.Absorbance:
                         {
                             CreateParameters(); 
                             _allmodes = ProcModes.EndPoint | ProcModes.Kinetic | ProcModes.Scan;
@@ -407,7 +407,7 @@ namespace Apex.Device.Methods
                             _bCanScan = IsScanAvailable();
                             break;
                         }
-                    case MeasureTypes.MultiChromatic:
+                    case MeasureTypes.Multichromatic:
                         {
                             CreateMultiChromParameters();
                             _allmodes = ProcModes.EndPoint | ProcModes.Kinetic | ProcModes.Scan;
@@ -415,7 +415,7 @@ namespace Apex.Device.Methods
                             _bCanScan = IsScanAvailable();
                             break;
                         }
-                    case MeasureTypes.WavelengthScanEmission:
+                    case MeasureTypes.WavelengthScan:
                     default:
                         {
                             _params = new MethodParameter[]
@@ -424,7 +424,7 @@ namespace Apex.Device.Methods
                                         new MethodParameter("ExMaxWL", Nordanix.ResourceReader.Resources.Text.GetText("MethodExWLMax"),MaxEx,0,1000,1,MethodAttributes.Info),
                                         new MethodParameter("EmMinWL", Nordanix.ResourceReader.Resources.Text.GetText("MethodEmWLMin"),MinEm,MinEm,MaxEm,1,MethodAttributes.Info),
                                         new MethodParameter("EmMaxWL", Nordanix.ResourceReader.Resources.Text.GetText("MethodEmWLMax"),MaxEm,0,1000,1,MethodAttributes.Info),
-                                        new MethodParameter("FilterCarrier",Nordanix.ResourceReader.Resources.Text.GetText("FilterCarrier"),GetFilterCarrier(false),new String[] {GetFilterCarrier(true) },MethodAttributes.ReadOnly|MethodAttributes.List),
+                                        new MethodParameter("FilterCarrier",Nordanix.ResourceReader.Resources.Text.GetText("FilterCarrier"),GetFilterCarrier(false),new String[] {GetFilterCarrier(true) },MethodAttributes.ReadOnly|MethodAttributes.Normal),
                                         ExStartWL, ExEndWL, EmStartWL, EmEndWL, 
                                         new MethodParameter("IntegrationTime",Nordanix.ResourceReader.Resources.Text.GetText("MethodIntegrationTime"),0.14, 0.01, 100.0 , 0.000001, MethodAttributes.Hidden),
                                         ExWLIncrement,EmWLIncrement

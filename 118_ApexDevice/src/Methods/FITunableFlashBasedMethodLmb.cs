@@ -129,7 +129,7 @@ namespace Apex.Device.Methods
             // IntegrationTime.
             if (instr is FluoroGimli)
                 FlashesPerSecondRate = 128.0;
-            _currResType = _allResTypes = ResultTypes.Fluorescence;
+            _currResType = _allResTypes = ResultTypes.RFU;
             mPmtGain = new PmtGain(GetCustomParameter("ManualPmtGainLimits", new MethodParameter("ManualPmtGainLimits", String.Empty, 800, 500, 1000, 1)), instr.SupportedAttenuationLevels.ToArray<object>());
         }
 
@@ -197,17 +197,17 @@ namespace Apex.Device.Methods
                 {
                     case MeasureTypes.Fluorescence:
                         CreateParameters();
-                        _allmodes = ProcModes.Period | ProcModes.Kinetic | ProcModes.Area;
+                        _allmodes = ProcModes.Cycle | ProcModes.Kinetic | ProcModes.Scan;
                         _bCanKinetic = true;
                         this._bCanScan = IsScanAvailable();
                         break;
-                    case MeasureTypes.MultiChrom:
+                    case MeasureTypes.Multichromatic:
                         CreateMultiChromParameters();
-                        _allmodes = ProcModes.Period | ProcModes.Kinetic | ProcModes.Area;
+                        _allmodes = ProcModes.Cycle | ProcModes.Kinetic | ProcModes.Scan;
                         _bCanKinetic = true;
                         this._bCanScan = IsScanAvailable();
                         break;
-                    case MeasureTypes.WlScan:
+                    case MeasureTypes.WavelengthScan:
                     default:
                         _params = new[]
                                       {
@@ -220,7 +220,7 @@ namespace Apex.Device.Methods
                                           CreateNewPulsesParameter(), ExWLIncrement, EmWLIncrement
                                       };
                         ExWLStartParam_OnChange();
-                        _allmodes = ProcModes.Area;
+                        _allmodes = ProcModes.Scan;
                         _bCanKinetic = false;
                         this._bCanScan = IsScanAvailable();
                         break;
@@ -456,25 +456,25 @@ namespace Apex.Device.Methods
             double newValue;
             switch (ProcessMode)
             {
-                case ProcModes.Repeats:
+                case ProcModes.Kinetic:
                 default:
                     // Row time is multiplied by the rows in the layout and by the Y picture count,
                     // plus the source set-up time for each cycle.
                     newValue = RowTime * (_lay.MaxRow - _lay.MinRow + 1) * (int)_detectArea.Y + KineticAddCycleInitTime; // in seconds
                     newValue += shakeTime;
                     break;
-                case ProcModes.Cycles:
+                case ProcModes.Cycle:
                     newValue = ColTime * (_lay.MaxCol - _lay.MinCol + 1) * (int)_detectArea.Y + KineticAddCycleInitTime;
                     newValue += shakeTime;
                     break;
-                case ProcModes.Concurrent:
+                case ProcModes.Scan:
                     newValue = IntegrationTime;
                     break;
             }
             if (IsScan && newValue > 65535) newValue = 65535;
             // Concurrent mode keeps the fractional integration time. The other modes round up to
             // whole seconds.
-            if (ProcessMode == ProcModes.Concurrent)
+            if (ProcessMode == ProcModes.Scan)
                 Kinetic.Interval.RefreshRange(newValue, 65535);
             else
                 Kinetic.Interval.RefreshRange(Math.Ceiling(newValue), 65535);

@@ -13,7 +13,7 @@ namespace Apex.Device.Methods
     {
         public FPMethodFluoro(string name, InstrumentBase instr) : base(name, instr) { }
 
-        public override MeasureTech MeasTech { get { return MeasureTech.Polarization; } }
+        public override MeasureTech MeasTech { get { return MeasureTech.FluorescencePolarization; } }
 
         public override FilterMeasureTech FilterTech { get { return FilterMeasureTech.Polarization; } }
 

@@ -18,7 +18,7 @@ namespace Apex.Device.Methods
 
         public FPTunableMethodLmb(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) : base(name, instr, dependingCartridges, methodLabel)
         {
-            _AllTypes = MeasureTypes.FP | MeasureTypes.Multj | MeasureTypes.WL;
+            _AllTypes = MeasureTypes.FP | MeasureTypes.Multichromatic | MeasureTypes.WavelengthScan;
             MeasType = MeasureTypes.FP;
 
             MethodParameter p = null;
@@ -55,7 +55,7 @@ namespace Apex.Device.Methods
 
                 // Modes and flags are reset on every type change because the wavelength scan case
                 // narrows them, and a later switch back must restore them.
-                _allmodes = ProcModes.Endpoint | ProcModes.FastKinetic | ProcModes.KineticAny;
+                _allmodes = ProcModes.EndPoint | ProcModes.FastKinetic | ProcModes.Kinetic;
                 _bCanKinetic = true;
                 _bCanScan = IsScanAvailable();
 
@@ -64,18 +64,18 @@ namespace Apex.Device.Methods
                     case MeasureTypes.FP:
                         CreateParameters();
                         break;
-                    case MeasureTypes.Multj:
+                    case MeasureTypes.Multichromatic:
                         {
                             var method = GetMultichromParameters(new MethodParameter("IntegrationTime", "", 0.14, 0.01, 100, 0.000001));
                             CreateParametersList(method);
                             break;
                         }
-                    case MeasureTypes.WL:
+                    case MeasureTypes.WavelengthScan:
                         _params = new[] {
-                                new MethodParameter("ExMinWL", Text.GetText("MethodExWLMin"), MinEx, 0, 1000,  1, MethodAttributes.Locked),
-                                new MethodParameter("ExMaxWL", Text.GetText("MethodExWLMax"), MaxEx, 0, 1000,  1, MethodAttributes.Locked),
-                                new MethodParameter("EmMinWL", Text.GetText("MethodEmWLMin"), MinEm, MinEm, MaxEm, 1, MethodAttributes.Locked),
-                                new MethodParameter("EmMaxWL", Text.GetText("MethodEmWLMax"), MaxEm, 0, 1000,  1, MethodAttributes.Locked),
+                                new MethodParameter("ExMinWL", Text.GetText("MethodExWLMin"), MinEx, 0, 1000,  1, MethodAttributes.ReadOnly),
+                                new MethodParameter("ExMaxWL", Text.GetText("MethodExWLMax"), MaxEx, 0, 1000,  1, MethodAttributes.ReadOnly),
+                                new MethodParameter("EmMinWL", Text.GetText("MethodEmWLMin"), MinEm, MinEm, MaxEm, 1, MethodAttributes.ReadOnly),
+                                new MethodParameter("EmMaxWL", Text.GetText("MethodEmWLMax"), MaxEm, 0, 1000,  1, MethodAttributes.ReadOnly),
                                 new MethodParameter("FilterCarrier", Text.GetText("FilterCarrier"), GetFilterCarrier(false), new object[] {GetFilterCarrier(true)} , MethodAttributes.ReadOnly | MethodAttributes.Sorted),
                                 ExStartWL,
                                 ExEndWL,
@@ -88,7 +88,7 @@ namespace Apex.Device.Methods
                         // Runs once so the dependent wavelength ranges match the start values in
                         // the freshly built list.
                         ExWLStartParam_OnChange();
-                        _allmodes = ProcModes.Endpoint | ProcModes.FastKinetic;
+                        _allmodes = ProcModes.EndPoint | ProcModes.FastKinetic;
                         _bCanKinetic = false;
                         _bCanScan = IsScanAvailable();
                         break;
@@ -254,7 +254,7 @@ namespace Apex.Device.Methods
 
         public override MeasureTech MeasTech
         {
-            get { return MeasureTech.FP; }
+            get { return MeasureTech.FluorescencePolarization; }
         }
 
         protected override void OnFlyModeChanged(bool enabled)
@@ -290,14 +290,14 @@ namespace Apex.Device.Methods
             double Itv;
             switch (ProcessMode)
             {
-                case ProcModes.KineticByRow:
+                case ProcModes.Row:
                 default:
                     // The whole used row span times the row time, multiplied by the detect area's
                     // Y count in both the row and the column case.
                     Itv = (RowTime * (_lay.MaxRow - _lay.MinRow + 1)) * _detectArea.Y;
                     Itv += ShakeTime;
                     break;
-                case ProcModes.KineticByCol:
+                case ProcModes.Column:
                     Itv = (ColTime * (_lay.MaxCol - _lay.MinCol + 1)) * _detectArea.Y;
                     Itv += ShakeTime;
                     break;

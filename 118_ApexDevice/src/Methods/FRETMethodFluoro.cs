@@ -15,7 +15,7 @@ namespace Apex.Device.Methods
     {
         public FRETMethodFluoro(string name, InstrumentBase instr) : base(name, instr) { }
 
-        public override MeasureTech MeasTech { get { return MeasureTech.FRET; } }
+        public override MeasureTech MeasTech { get { return MeasureTech.FluorescenceRET; } }
 
         public override MeasureTypes MeasType
         {

@@ -35,7 +35,7 @@ namespace Apex.Device.Methods
             MeasType = Interfaces.MeasureTypes.FRET;
 
             _currResType = _allResTypes = Interfaces.ResultTypes.Plate;
-            _AllFormats |= Interfaces.PlateFormats.Format3456;
+            _AllFormats |= Interfaces.PlateFormats.P3456;
 
             _bCanShake = true;
             _Shaking = new ShakeMethod(0, instr, new Apex.Extensibility.Device.ParameterChangedEventHandler(ShkParam_OnChange));
@@ -107,7 +107,7 @@ namespace Apex.Device.Methods
 
         public override Interfaces.MeasureTech MeasTech
         {
-            get { return Interfaces.MeasureTech.FRET; }
+            get { return Interfaces.MeasureTech.FluorescenceRET; }
         }
 
         public override float InitTime

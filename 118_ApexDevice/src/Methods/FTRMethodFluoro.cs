@@ -17,18 +17,18 @@ namespace Apex.Device.Methods
     public class FTRMethodFluoro : DetectMethodBase
     {
         public FTRMethodFluoro(string Name, InstrumentBase instr)
-            : this(Name, Interfaces.MeasureTypes.FTR, instr)
+            : this(Name, Interfaces.MeasureTypes.Time, instr)
         {
         }
 
         public FTRMethodFluoro(string Name, Apex.Extensibility.Interfaces.MeasureTypes mt, InstrumentBase instr)
-            : base(null, Name, Interfaces.MeasureTypes.FTR, new Kinetic(1, -1, 10, UInt16.MaxValue), new DetectionAreaFluoro(), instr)
+            : base(null, Name, Interfaces.MeasureTypes.Time, new Kinetic(1, -1, 10, UInt16.MaxValue), new DetectionAreaFluoro(), instr)
         {
             MeasType = mt;
 
             _currResType = _allResTypes = Interfaces.ResultTypes.Plate;
-            _AllTypes = Interfaces.MeasureTypes.FTR;
-            _AllFormats |= Interfaces.PlateFormats.Format3456;
+            _AllTypes = Interfaces.MeasureTypes.Time;
+            _AllFormats |= Interfaces.PlateFormats.P3456;
 
             _bCanShake = true;
             _Shaking = new ShakeMethod(0, instr, new Apex.Extensibility.Device.ParameterChangedEventHandler(ShkParam_OnChange));
@@ -103,7 +103,7 @@ namespace Apex.Device.Methods
 
         public override Interfaces.MeasureTech MeasTech
         {
-            get { return Interfaces.MeasureTech.TRF; }
+            get { return Interfaces.MeasureTech.TimeResolvedFluorescence; }
         }
 
         public override float InitTime
@@ -118,13 +118,13 @@ namespace Apex.Device.Methods
                 double time;
                 switch (_CurrentFormat)
                 {
-                    case Interfaces.PlateFormats.Format96:
+                    case Interfaces.PlateFormats.P96:
                         time = 1.02f;
                         break;
-                    case Interfaces.PlateFormats.Format384:
+                    case Interfaces.PlateFormats.P384:
                         time = 1.02f;
                         break;
-                    case Interfaces.PlateFormats.Format1536:
+                    case Interfaces.PlateFormats.P1536:
                         time = 1.02f;
                         break;
                     default:
@@ -143,13 +143,13 @@ namespace Apex.Device.Methods
                 double time;
                 switch (_CurrentFormat)
                 {
-                    case Interfaces.PlateFormats.Format96:
+                    case Interfaces.PlateFormats.P96:
                         time = 3.875;
                         break;
-                    case Interfaces.PlateFormats.Format384:
+                    case Interfaces.PlateFormats.P384:
                         time = 6.05;
                         break;
-                    case Interfaces.PlateFormats.Format1536:
+                    case Interfaces.PlateFormats.P1536:
                         time = 24.0;
                         break;
                     default:
@@ -168,13 +168,13 @@ namespace Apex.Device.Methods
                 double time;
                 switch (_CurrentFormat)
                 {
-                    case Interfaces.PlateFormats.Format96:
+                    case Interfaces.PlateFormats.P96:
                         time = 3.875;
                         break;
-                    case Interfaces.PlateFormats.Format384:
+                    case Interfaces.PlateFormats.P384:
                         time = 6.05;
                         break;
-                    case Interfaces.PlateFormats.Format1536:
+                    case Interfaces.PlateFormats.P1536:
                         time = 24.0;
                         break;
                     default:

@@ -25,7 +25,7 @@ namespace Apex.Device.Methods
             }
         }
 
-        public override MeasureTech MeasTech { get { return MeasureTech.FInstFI; } }
+        public override MeasureTech MeasTech { get { return MeasureTech.FluorescenceIntensityTop; } }
 
         protected override string CommandFilterParameters
         {

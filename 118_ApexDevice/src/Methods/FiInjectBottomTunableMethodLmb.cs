@@ -78,7 +78,7 @@ namespace Apex.Device.Methods
                 // Scanning is turned off when an injector carrier is present.
                 if(FilterCarriers.Contains("INJECTOR"))
                     _bCanScan = false;
-                if(value == MeasureTypes.AbsMode)
+                if(value == MeasureTypes.Absorbance)
                     SequencesInUse = 0;     // Makes this method unusable for this instrument, as only on cartridge is available. Sorry.
             }
         }
@@ -106,7 +106,7 @@ namespace Apex.Device.Methods
         /// Element 2 is a delay in seconds, sent in ms, e.g. 0.25 gives 250. A zero delay in inject
         /// kinetic mode without shaking gives -1 for at most one pulse, else 0.
         /// </summary>
-        private int DelayParameter => Math.Abs(((double)GetParametersForSequence(CurrentSequence).ElementAt(2))*1000.0)< double.Epsilon && ProcessMode == ProcModes.PmInjectKinetic && String.IsNullOrEmpty(ShakeParameters)
+        private int DelayParameter => Math.Abs(((double)GetParametersForSequence(CurrentSequence).ElementAt(2))*1000.0)< double.Epsilon && ProcessMode == ProcModes.Kinetic && String.IsNullOrEmpty(ShakeParameters)
             ? (int)GetParametersForSequence(CurrentSequence).ElementAt(0) <= 1 ? -1 : 0
             : (int)((double)GetParametersForSequence(CurrentSequence).ElementAt(2) * 1000);
 

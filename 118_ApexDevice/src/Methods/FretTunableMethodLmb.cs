@@ -17,7 +17,7 @@ namespace Apex.Device.Methods
 
         public FretTunableMethodLmb(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) : base(name, instr, dependingCartridges, methodLabel)
         {
-            _AllTypes = MeasureTypes.FP | MeasureTypes.Multj;
+            _AllTypes = MeasureTypes.FP | MeasureTypes.Multichromatic;
 
             MeasType = MeasureTypes.FP;
         }
@@ -38,7 +38,7 @@ namespace Apex.Device.Methods
 
         public override MeasureTech MeasTech
         {
-            get { return MeasureTech.FInstFP; }
+            get { return MeasureTech.FluorescencePolarization; }
         }
 
         protected override string CommandFilterParameters
@@ -65,7 +65,7 @@ namespace Apex.Device.Methods
 
                 // Reset on each type change, as in the polarization method, so both types share
                 // the same mode set.
-                _allmodes = ProcModes.Endpoint | ProcModes.FastKinetic | ProcModes.KineticAny;
+                _allmodes = ProcModes.EndPoint | ProcModes.FastKinetic | ProcModes.Kinetic;
                 _bCanKinetic = true;
                 _bCanScan = IsScanAvailable();
 
@@ -74,7 +74,7 @@ namespace Apex.Device.Methods
                     case MeasureTypes.FP:
                         CreateParameters();
                         break;
-                    case MeasureTypes.Multj:
+                    case MeasureTypes.Multichromatic:
                         {
                             var specificParams = GetMultichromDualEmParameters(
                                 new MethodParameter("IntegrationTime", "", 0.14, 0.01, 100, 0.000001));
@@ -246,12 +246,12 @@ namespace Apex.Device.Methods
             double Itv;
             switch (ProcessMode)
             {
-                case ProcModes.KineticByRow:
+                case ProcModes.Row:
                 default:
                     Itv = (RowTime * (_lay.MaxRow - _lay.MinRow + 1)) * _detectArea.Y;
                     Itv += ShakeTime;
                     break;
-                case ProcModes.KineticByCol:
+                case ProcModes.Column:
                     Itv = (ColTime * (_lay.MaxCol - _lay.MinCol + 1)) * _detectArea.Y;
                     Itv += ShakeTime;
                     break;

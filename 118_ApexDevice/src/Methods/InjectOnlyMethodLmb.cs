@@ -21,7 +21,7 @@ namespace Apex.Device.Methods
         public override bool CanSingle { get { return true; } }
         protected override string MeasCommand { get { return "INJECT"; } }
 
-        public override MeasureTech MeasTech { get { return MeasureTech.None; } }
+        public override MeasureTech MeasTech { get { return MeasureTech.Undefined; } }
 
         /// <summary>
         ///     Set/Get data acquisition type.
@@ -54,7 +54,7 @@ namespace Apex.Device.Methods
         {
             // Only -115 is accepted, as the Off status; every other reading is treated as an
             // application error.
-            return d.Equals(-115d) ? WellStatus.Off : WellStatus.ApplicationError;
+            return d.Equals(-115d) ? WellStatus.Unused : WellStatus.Error;
         }
     }
 }

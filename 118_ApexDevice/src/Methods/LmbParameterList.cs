@@ -21,15 +21,15 @@ namespace Apex.Device.Methods
             BandwithSumRoundedTo5Nm = 0;
             switch (methodV2.MeasTech)
             {
-                case MeasureTech.UnfilteredLum:
+                case MeasureTech.Absorbance:
                     {
                         return methodV2.Parameters;
                     }
-                case MeasureTech.UnfilteredTintLum:
-                case MeasureTech.PulsedTintLum:
-                case MeasureTech.TintAbs:
-                case MeasureTech.TransmissionLum:
-                case MeasureTech.TintFl:
+                case MeasureTech.LuminescenceGlow:
+                case MeasureTech.AlphaScreen:
+                case MeasureTech.Luminescence:
+                case MeasureTech.LuminescenceFlash:
+                case MeasureTech.FluorescenceIntensityDual:
                     {
                         return CreateParametersList(methodV2.Parameters, GetEmBandWithParam());
                     }
@@ -51,19 +51,19 @@ namespace Apex.Device.Methods
         {
             switch (methodV2.MeasTech)
             {
-                case MeasureTech.UnfilteredLum:
+                case MeasureTech.Absorbance:
                     // Unfiltered luminescence sends an excitation bandwidth index taken from a
                     // fresh default parameter, so the result is always the default's index.
                     return string.Format("{0} {1}", filtersCommand, GetIndexOfValue(ExBandwithValues, GetExBandWithParam()));
-                case MeasureTech.UnfilteredTintLum:
-                case MeasureTech.TintAbs:
-                case MeasureTech.TransmissionLum:
+                case MeasureTech.LuminescenceGlow:
+                case MeasureTech.Luminescence:
+                case MeasureTech.LuminescenceFlash:
                     {
                         if (methodV2 is IFluidInjection)
                             return filtersCommand;
                         return string.Format("{0} {1}", filtersCommand, GetIndexOfValue(EmBandwithValues, tunable.EmissionBandwidth));
                     }
-                case MeasureTech.PulsedTintLum:
+                case MeasureTech.AlphaScreen:
                     return filtersCommand;
                 default:
                     return string.Format("{0} {1} {2}", filtersCommand,
@@ -74,7 +74,7 @@ namespace Apex.Device.Methods
 
         private static bool IsWavelengthOptimization(IDetectMethod methodV2, ITunableWL tunable)
         {
-            if (methodV2.MeasType != MeasureTypes.WL)
+            if (methodV2.MeasType != MeasureTypes.WavelengthScan)
                 return false;
 
             return tunable.EmissionPoints.Length > 1 && tunable.ExcitationPoints.Length > 1;

@@ -64,7 +64,7 @@ namespace Apex.Device.Methods
             }
         }
 
-        public override MeasureTech MeasTech { get { return MeasureTech.FL; } }
+        public override MeasureTech MeasTech { get { return MeasureTech.FluorescenceIntensityTop; } }
 
         public override bool CanMultiWavelengthScan { get { return false; } }
 

@@ -17,12 +17,12 @@ namespace Apex.Device.Methods
     public class LumiMethodFluoro : DetectMethodBase
     {
         public LumiMethodFluoro(string Name, InstrumentBase instr)
-            : this(Name, Interfaces.MeasureTypes.Luminescence, instr)
+            : this(Name, Interfaces.MeasureTypes.Lumi, instr)
         {
         }
 
         public LumiMethodFluoro(string Name, Apex.Extensibility.Interfaces.MeasureTypes mt, InstrumentBase instr)
-            : base(null, Name, Interfaces.MeasureTypes.Luminescence, new Kinetic(1, -1, 32, UInt16.MaxValue), null, instr)
+            : base(null, Name, Interfaces.MeasureTypes.Lumi, new Kinetic(1, -1, 32, UInt16.MaxValue), null, instr)
         {
             if (mt == Interfaces.MeasureTypes.BRET)
             {
@@ -30,17 +30,17 @@ namespace Apex.Device.Methods
             }
             else
             {
-                _AllTypes = Interfaces.MeasureTypes.Luminescence;
+                _AllTypes = Interfaces.MeasureTypes.Lumi;
             }
             _detectArea = new DetectionAreaFluoro(28, 28, this);
             // The detection area must exist before MeasType runs, and _AllTypes is set first so
             // the parameter set matches the measure type.
             MeasType = mt;
-            _AllFormats |= Interfaces.PlateFormats.Format3456;
+            _AllFormats |= Interfaces.PlateFormats.P3456;
             // 3456-well plates are allowed, 1536-well plates are removed.
-            _AllFormats &= ~Interfaces.PlateFormats.Format1536;
+            _AllFormats &= ~Interfaces.PlateFormats.P1536;
 
-            _currResType = _allResTypes = Interfaces.ResultTypes.Well;
+            _currResType = _allResTypes = Interfaces.ResultTypes.WellValue;
 
             _bCanShake = true;
             _Shaking = new ShakeMethod(0, instr, new Apex.Extensibility.Device.ParameterChangedEventHandler(ShkParam_OnChange));
@@ -68,7 +68,7 @@ namespace Apex.Device.Methods
                                 // IntegrationTime property mirrors.
                                 switch (_CurrentType)
                 {
-                    case Interfaces.MeasureTypes.Luminescence:
+                    case Interfaces.MeasureTypes.Lumi:
                     default:
                         _params = new MethodParameter[]{                         
                             new MethodParameter( "EmissionFilter",
@@ -120,11 +120,11 @@ namespace Apex.Device.Methods
             {
                 if ((MeasType & Interfaces.MeasureTypes.BRET) != 0)
                 {
-                    return Interfaces.MeasureTech.Bret;
+                    return Interfaces.MeasureTech.BioLuminescenceRET;
                 }
                 else
                 {
-                    return Interfaces.MeasureTech.Lum;
+                    return Interfaces.MeasureTech.Luminescence;
                 }
             }
         }
@@ -189,13 +189,13 @@ namespace Apex.Device.Methods
                 double time;
                 switch (_CurrentFormat)
                 {
-                    case Interfaces.PlateFormats.Format96:
+                    case Interfaces.PlateFormats.P96:
                         time = 0.542f;
                         break;
-                    case Interfaces.PlateFormats.Format384:
+                    case Interfaces.PlateFormats.P384:
                         time = 0.505f;
                         break;
-                    case Interfaces.PlateFormats.Format1536:
+                    case Interfaces.PlateFormats.P1536:
                         time = 0.542f;
                         break;
                     default:
@@ -222,13 +222,13 @@ namespace Apex.Device.Methods
                 bool longIntegration = IntegrationTime > MaxOnTheFlyTime || _detectArea.X > 1;
                 switch (_CurrentFormat)
                 {
-                    case Interfaces.PlateFormats.Format384:
+                    case Interfaces.PlateFormats.P384:
                         if (longIntegration)
                             time = 6.075;
                         else
                             time = 2.3;
                         break;
-                    case Interfaces.PlateFormats.Format1536:
+                    case Interfaces.PlateFormats.P1536:
                             // 1536 uses one row time whether or not integration is long.
                             time = 9.594;
                         break;
@@ -238,7 +238,7 @@ namespace Apex.Device.Methods
                         else
                             time = 2.3;
                         break;
-                    case Interfaces.PlateFormats.Format3456:
+                    case Interfaces.PlateFormats.P3456:
                         if (longIntegration)
                             time = 1.135;
                         else
@@ -262,13 +262,13 @@ namespace Apex.Device.Methods
                 //static time required to process a col of wells
                 switch (_CurrentFormat)
                 {
-                    case Interfaces.PlateFormats.Format384:
+                    case Interfaces.PlateFormats.P384:
                         if (IntegrationTime > MaxOnTheFlyTime)
                             time = 4.208;
                         else
                             time = 1.87;
                         break;
-                    case Interfaces.PlateFormats.Format1536:
+                    case Interfaces.PlateFormats.P1536:
                         time = 5.792;
                         break;
                     default:
@@ -297,7 +297,7 @@ namespace Apex.Device.Methods
             {
                 switch ( _CurrentFormat )
                 {
-                    case Interfaces.PlateFormats.Format1536:
+                    case Interfaces.PlateFormats.P1536:
                         return 0.004;
 
                     default:
@@ -366,7 +366,7 @@ namespace Apex.Device.Methods
             if (_instr != null)
             {
                 _params[0].RefreshRange( _instr.GetConfig().EmCarrierPool.GetFilterArray(FilterTech));
-                if (MeasTech == Interfaces.MeasureTech.Bret)
+                if (MeasTech == Interfaces.MeasureTech.BioLuminescenceRET)
                 {
                     // The second emission filter exists only in the BRET parameter set.
                     _params[1].RefreshRange(_instr.GetConfig().EmCarrierPool.GetFilterArray(FilterTech));

@@ -16,7 +16,7 @@ namespace Apex.Device.Methods
 		private double loopCountOverhead = 0.000131;
 		private double preMeasTime = 0.01196;
 
-		public LumiMethodV2(string Name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) : base(Name, instr, MeasureTypes.Luminescence, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 14, 65535), null, dependingCartridges, methodLabel)
+		public LumiMethodV2(string Name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) : base(Name, instr, MeasureTypes.Lumi, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 14, 65535), null, dependingCartridges, methodLabel)
 		{
 			_detectArea = new DetectionAreaV2(28, 28, this);
 			if (dependCarts != null && dependCarts[0] != null && dependCarts[0].Type == CartridgeType.Lumi)
@@ -27,14 +27,14 @@ namespace Apex.Device.Methods
 			{
 				_supportAttenuation = false;
 			}
-			this.MeasType = MeasureTypes.Luminescence;
+			this.MeasType = MeasureTypes.Lumi;
 			// 1536FL plates are only kept when the first cartridge's alias is LUM.
 			if (dependCarts != null && dependCarts[0] != null && dependCarts[0].Alias != "LUM")
 			{
 				_AllFormats &= ~PlateFormats.P1536FL;
 			}
 			_AllFormats |= PlateFormats.Petri;
-			_currResType = (_allResTypes = ResultTypes.Luminescence);
+			_currResType = (_allResTypes = ResultTypes.RLU);
 			_bCanShake = true;
 			_Shaking = new ShakeMethod(0, instr, ShkParam_OnChange);
 			this.Kinetic.KineticChanged += Kinetic_KineticChanged;
@@ -98,7 +98,7 @@ namespace Apex.Device.Methods
 					custPar = GetCustomParameter("BaselineCorrection", null);
 					// Baseline correction is selectable only when the custom parameter is set to
 					// true; otherwise it stays at its constant value.
-					MethodAttributes baseLinCorrAttrb = ((custPar != null && (bool) true.Equals(custPar.Value)) ? MethodAttributes.Legal : MethodAttributes.OnlyConstRange);
+					MethodAttributes baseLinCorrAttrb = ((custPar != null && (bool) true.Equals(custPar.Value)) ? MethodAttributes.Normal : MethodAttributes.OnlyConstRange);
 					MethodParameter ParameterBaselineCorr = new MethodParameter("BaselineCorrection",Text.GetText("MethodBaselineCorrectionDescr"), false, new object[] {true, false}, baseLinCorrAttrb);
 					// Indices matter: IntegrationTime at 1, Attenuation at 2 and
 					// BaselineCorrection at 6 are read by position elsewhere in this class.

@@ -34,7 +34,7 @@ namespace Apex.Device.Methods
         /// </summary>
         private double preMeasTime = 0.01196;
 
-        public LumiTunableMethodV2(string Name, FluoroNG instr, Apex.Device.Cartridges.Cartridge[] dependingCartridges, string methodLabel) : base(Name, instr, MeasureTypes.PseudoSingle, null, dependingCartridges, methodLabel)
+        public LumiTunableMethodV2(string Name, FluoroNG instr, Apex.Device.Cartridges.Cartridge[] dependingCartridges, string methodLabel) : base(Name, instr, MeasureTypes.Monochromatic, null, dependingCartridges, methodLabel)
         {
             // The NH plate format is removed from the formats inherited from the base, so setting
             // PlateFormat to NH throws.
@@ -155,7 +155,7 @@ namespace Apex.Device.Methods
                 // single-read setup.
                 switch (base._CurrentType)
                 {
-                    case MeasureTypes.PseudoSingle:
+                    case MeasureTypes.Monochromatic:
                     default:
                         this.CreateParameters();
                         this._allmodes = ProcModes.Well | ProcModes.Column | ProcModes.Row;
@@ -178,7 +178,7 @@ namespace Apex.Device.Methods
                         this.ExEndWL.RefreshRange(0.0, 0.0);
                         // Integration time sits at index 5 here as well, so IntegrationTime
                         // resolves correctly once IsSingle is false.
-                        base._params = new MethodParameter[] { new MethodParameter("EmMinWL", Text.GetText("MethodEmWLMin"), this.MinEm, 0.0, 1000.0, 1.0, MethodAttributes.Hidden), new MethodParameter("EmMaxWL", Text.GetText("MethodEmWLMax"), this.MaxEm, 0.0, 1000.0, 1.0, MethodAttributes.Hidden), new MethodParameter("FilterCarrier", Text.GetText("FilterCarrier"), base.GetFilterCarrier(false), new string[] { base.GetFilterCarrier(true) }, MethodAttributes.ReadOnly | MethodAttributes.Fixed), this.EmStartWL, this.EmEndWL, new MethodParameter("IntegrationTime", Text.GetText("MethodIntegrationTime"), 0.14, 0.01, 100.0, 1E-06, MethodAttributes.Basic), this.ExWLIncrement, this.EmWLIncrement };
+                        base._params = new MethodParameter[] { new MethodParameter("EmMinWL", Text.GetText("MethodEmWLMin"), this.MinEm, 0.0, 1000.0, 1.0, MethodAttributes.Hidden), new MethodParameter("EmMaxWL", Text.GetText("MethodEmWLMax"), this.MaxEm, 0.0, 1000.0, 1.0, MethodAttributes.Hidden), new MethodParameter("FilterCarrier", Text.GetText("FilterCarrier"), base.GetFilterCarrier(false), new string[] { base.GetFilterCarrier(true) }, MethodAttributes.ReadOnly), this.EmStartWL, this.EmEndWL, new MethodParameter("IntegrationTime", Text.GetText("MethodIntegrationTime"), 0.14, 0.01, 100.0, 1E-06, MethodAttributes.Normal), this.ExWLIncrement, this.EmWLIncrement };
                         // Wavelength scan only runs well by well and has no kinetic mode.
                         this._allmodes = ProcModes.Well;
                         this._bCanKinetic = false;

@@ -153,7 +153,7 @@ namespace Apex.Device.Methods
 			
 			Trace.WriteLine(_mthd);
 
-			if ((_instr.GetSupportedTechniques(false) & _mthd.MeasTech) == MeasureTech.None)
+			if ((_instr.GetSupportedTechniques(false) & _mthd.MeasTech) == MeasureTech.Undefined)
 			{
 				throw new ArgumentException(Nordanix.ResourceReader.Resources.Text.GetText("DetectTechNotSupported"));
 			}
@@ -412,7 +412,7 @@ namespace Apex.Device.Methods
 			{
 				if(_rdc != null && _rdc.HasData)
 				{
-					_rdc.SetAllDataState(WellStatus.CorruptData);
+					_rdc.SetAllDataState(WellStatus.Error);
 				}
 				this.OnError(new RunMethodErrorEventArgs(args.Error));
 				return;
@@ -808,7 +808,7 @@ namespace Apex.Device.Methods
 			catch (Exception)
 			{
 				interpretedValue = double.NaN;
-				return WellStatus.CorruptData;
+				return WellStatus.Error;
 			}
 		}
 
@@ -945,10 +945,10 @@ namespace Apex.Device.Methods
 								}
 								else if (_mthd.IsScan)
 								{
-									if ((_mthd.MeasType & MeasureType.Spectrum) != 0
+									if ((_mthd.MeasType & MeasureType.WavelengthScan) != 0
 									    || _plt.Orientation == PlateOrientation.Portrait
 									    ||
-									    _plt.Orientation == PlateOrientation.PortraitFlipped
+									    _plt.Orientation == PlateOrientation.OppositePortrait
 									)
 									{
 										// Spectrum and portrait orientation map values onto rows.
@@ -1463,7 +1463,7 @@ namespace Apex.Device.Methods
 						}
 						else
 						{
-							_rdc.CycleDataArray[z - 1].WellArray[r - 1, c - 1].putStatus(0, 0, WellStatus.UnderLeft);
+							_rdc.CycleDataArray[z - 1].WellArray[r - 1, c - 1].putStatus(0, 0, WellStatus.Underflow);
 						}
 					}
 				}
@@ -1514,7 +1514,7 @@ namespace Apex.Device.Methods
 						}
 						else
 						{
-							_rdc.CycleDataArray[z - 1].WellArray[r - 1, c - 1].putStatus(0, 0, WellStatus.UnderLeft);
+							_rdc.CycleDataArray[z - 1].WellArray[r - 1, c - 1].putStatus(0, 0, WellStatus.Underflow);
 						}
 					}
 				}
@@ -1531,15 +1531,15 @@ namespace Apex.Device.Methods
 					divisor = 1000;
 					return 4000;
 				case MeasureTech.Luminescence:
-				case MeasureTech.AequorinLuminescence:
-				case MeasureTech.AlphaScreenLuminescence:
+				case MeasureTech.LuminescenceFlash:
+				case MeasureTech.AlphaScreen:
 				case MeasureTech.TimeResolvedFluorescence:
 				default:
 					divisor = 1;
 					return 4000000;
-				case MeasureTech.CoronaFluorescence:
-				case MeasureTech.FluoFocusFluorescence:
-				case MeasureTech.TopReadFluorescence:
+				case MeasureTech.FluorescenceIntensityBottom:
+				case MeasureTech.FluorescenceIntensityDual:
+				case MeasureTech.FluorescenceIntensityTop:
 					divisor = 1;
 					return 4000000;
 			}
@@ -1553,14 +1553,14 @@ namespace Apex.Device.Methods
 				case MeasureTech.Absorbance:
 					return Nordanix.ResourceReader.DirectoryLookup.GetSimulationFile("SimulatedFileAbsorbance");
 				case MeasureTech.Luminescence:
-				case MeasureTech.AequorinLuminescence:
-				case MeasureTech.AlphaScreenLuminescence:
+				case MeasureTech.LuminescenceFlash:
+				case MeasureTech.AlphaScreen:
 				case MeasureTech.TimeResolvedFluorescence:
 				default:
 					return Nordanix.ResourceReader.DirectoryLookup.GetSimulationFile("SimulatedFileFluorescence");
-				case MeasureTech.CoronaFluorescence:
-				case MeasureTech.FluoFocusFluorescence:
-				case MeasureTech.TopReadFluorescence:
+				case MeasureTech.FluorescenceIntensityBottom:
+				case MeasureTech.FluorescenceIntensityDual:
+				case MeasureTech.FluorescenceIntensityTop:
 					return Nordanix.ResourceReader.DirectoryLookup.GetSimulationFile("SimulatedFileLuminescence");
 			}
 		}
@@ -1597,7 +1597,7 @@ namespace Apex.Device.Methods
 
 			_instr.CheckSetFilters(_mthd); // don't trigger if real filter not used in sim mode
 
-			_pendingArgs = new MethodPendingEventArgs(MethodPendingReason.Temperature, 0.00, _mthd);
+			_pendingArgs = new MethodPendingEventArgs(MethodPendingReason.Tempering, 0.00, _mthd);
 			_curEventNr = 1;
 			SetupQueue();
 			_queueTimer = new System.Timers.Timer();

@@ -53,7 +53,7 @@ namespace Apex.Device.Methods
         {
             // Only the fluorescence technique is accepted; any other technique throws before a
             // controller is built.
-            if (method.MeasTech != MeasureTech.SELVOVAN_FLUOR)
+            if (method.MeasTech != MeasureTech.Absorbance)
             {
                 throw new InvalidOperationException(Text.GetText("DetectTechNotSupported"));
             }
@@ -108,7 +108,7 @@ namespace Apex.Device.Methods
         /// <param name="automated">Indicates whether this method is run automatically</param>
         public override void Start(ILabware lab, bool automated)
         {
-            if (State != ControllerState.NotStarted)
+            if (State != ControllerState.Ready)
             {
                 return;
             }
@@ -270,7 +270,7 @@ namespace Apex.Device.Methods
                 {
                     // The initial cycle run might take longer than expected,
                     // update the subsequent commands accordingly
-                    if (mCurCmd.Detection && mDetectMethod.IsKinetic && mDetectMethod.ProcessMode != ProcModes.Endpoint2Wavelength)
+                    if (mCurCmd.Detection && mDetectMethod.IsKinetic && mDetectMethod.ProcessMode != ProcModes.EndPoint)
                     {
                         DateTime timeStamp = default(DateTime);
                         int tag = -1;
@@ -511,7 +511,7 @@ namespace Apex.Device.Methods
         {
             if (mDataContainer != null && mDataContainer.HasData)
             {
-                mDataContainer.SetAllDataState(WellStatus.ERROR);
+                mDataContainer.SetAllDataState(WellStatus.Error);
             }
         }
 
@@ -639,24 +639,24 @@ namespace Apex.Device.Methods
                 if (dataValue == "8888")
                 {
                     interpretedValue = double.NaN;
-                    return WellStatus.ERROR;
+                    return WellStatus.Error;
                 }
 
                 if (dataValue == "9999")
                 {
                     interpretedValue = MaxReadValue;
-                    return WellStatus.SATURATION;
+                    return WellStatus.Overflow;
                 }
 
                 // Raw counts are divided by 1000, rounded to 4 places and capped at 3.3; e.g.
                 // "1234" gives 1.234.
                 interpretedValue = Math.Min(Math.Round(double.Parse(dataValue, new CultureInfo("en-US", false)) / 1000, 4), MaxReadValue);
-                return WellStatus.VALID;
+                return WellStatus.OK;
             }
             catch (Exception)
             {
                 interpretedValue = Double.NaN;
-                return WellStatus.ERROR;
+                return WellStatus.Error;
             }
         }
 

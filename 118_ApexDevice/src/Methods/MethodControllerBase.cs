@@ -28,11 +28,11 @@ namespace Apex.Device.Methods {
 		}
 
 		public virtual void Start(ILabware lab, bool automated) {
-			_state = ControllerState.Working;
+			_state = ControllerState.Running;
 		}
 
 		public virtual void Resume() {
-			_state = ControllerState.Working;
+			_state = ControllerState.Running;
 		}
 
 		public virtual void Stop() {
@@ -241,7 +241,7 @@ namespace Apex.Device.Methods {
 								for (int y = 0; y < (int)_mthd.DetectionArea.Y; y++) {
 									double val = rnd.Next(3006, 1000000);
 									result.CycleDataArray[cycle - 1].WellArray[row - 1, col - 1].put(y, x, val);
-									result.CycleDataArray[cycle - 1].WellArray[row - 1, col - 1].putStatus(y, x, WellStatus.Valid);
+									result.CycleDataArray[cycle - 1].WellArray[row - 1, col - 1].putStatus(y, x, WellStatus.OK);
 								}
 							}
 						} else {
@@ -276,13 +276,13 @@ namespace Apex.Device.Methods {
 			String[] stringCommands;
 			int rows;
 			switch (_mthd.ProcessMode) {
-				case ProcModes.RowByRow:
+				case ProcModes.Row:
 					stringCommands = _mthd.GetCommands(1, mTempLw.Wells_Y, 1, ordKin);
 					// The expected row count excludes one event and is spread evenly over the
 					// kinetic cycles.
 					rows = (EventCount - 1) / (int)_mthd.Kinetic.NrCycles.Value;
 					break;
-				case ProcModes.ColumnByColumn:
+				case ProcModes.Column:
 					stringCommands = _mthd.GetCommands(1, mTempLw.Wells_X, 1, ordKin);
 					rows = (EventCount - 1) / (int)_mthd.Kinetic.NrCycles.Value;
 					break;
@@ -352,10 +352,10 @@ namespace Apex.Device.Methods {
 			// every block, measured or not, so blocks map to plate positions by order alone.
 			for (int ii = 1; ii < val.Length; ii += valuesPerWell) {
 				switch (_mthd.ProcessMode) {
-					case ProcModes.ColumnByColumn:
+					case ProcModes.Column:
 						y = orderInPlate;
 						break;
-					case ProcModes.WellByWell:
+					case ProcModes.Well:
 						break;
 					default:
 						x = orderInPlate;
@@ -369,9 +369,9 @@ namespace Apex.Device.Methods {
 						double dataValue;
 						WellStatus stat = AbsScanMethod.TransformRawValue(out dataValue, val[ii + index + jj], jj, stepSize, startVal, factorPMT);
 						switch (_mthd.ProcessMode) {
-							case ProcModes.ColumnByColumn: ptRow = (jj + 1);
+							case ProcModes.Column: ptRow = (jj + 1);
 								break;
-							case ProcModes.WellByWell:
+							case ProcModes.Well:
 								if (_mthd.IsKinetic) {
 									z = (jj + 1);
 									ptCol = 1;
@@ -379,7 +379,7 @@ namespace Apex.Device.Methods {
 									// For luminescence or landscape plates, scan points run along
 									// the row axis. The incoming column index is kept once, at jj
 									// == 0, before ptRow is overwritten per point.
-									if (((int)_mthd.MeasType & (int)MeasureTypes.Luminescence) != 0 || _plt.Orientation == PlateOrientation.Landscape0 || _plt.Orientation == PlateOrientation.Landscape180) {
+									if (((int)_mthd.MeasType & (int)MeasureTypes.Lumi) != 0 || _plt.Orientation == PlateOrientation.Landscape || _plt.Orientation == PlateOrientation.OppositeLandscape) {
 										if (jj == 0)
 											ptCol = ptRow;
 										ptRow = (jj + 1);
@@ -412,7 +412,7 @@ namespace Apex.Device.Methods {
 			mTempLw = LabwareUtility.DeepCopy((Labware)lab);
 
 			//The measure technique of the copied labware need to be set to membrane, when starting membrane
-			mTempLw.addMeasureTech(MeasureTech.Membrane);
+			mTempLw.addMeasureTech(MeasureTech.Nano_TRF);
 
 			mTempLw.Wells_X = (int)_mthd.DetectionArea.X;
 			mTempLw.Wells_Y = (int)_mthd.DetectionArea.Y;
@@ -527,7 +527,7 @@ namespace Apex.Device.Methods {
 		protected override WellStatus InterpretSingleDataValue(string dataValue, out double interpretedValue) {
 			// first "analyse" the data value
 			WellStatus result = base.InterpretSingleDataValue(dataValue.Replace("+", ""), out interpretedValue);
-			if (result != WellStatus.Valid)
+			if (result != WellStatus.OK)
 				return result;
 			// then determine the status and reset it if necessary
 			result = MembraneMethod.TransformRawValue(ref interpretedValue, ValueFromSecondPMT(dataValue) ? FilterChannels.Channel2 : FilterChannels.Channel1);

@@ -57,7 +57,7 @@ namespace Apex.Device.Methods
         public override void Start(ILabware lab, bool automated)
         {
             mLabware = lab;
-            if (State != ControllerState.NotStarted)
+            if (State != ControllerState.Ready)
             {
                 return;
             }

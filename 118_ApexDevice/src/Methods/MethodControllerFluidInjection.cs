@@ -133,7 +133,7 @@ namespace Apex.Device.Methods
             {
                 // An injection answer shorter than two characters is padded with one -115 marker
                 // per row or column, so the base parser finds a value for every position.
-                if (_mthd.MeasTech == MeasureTech.Injection && msg.Length < 2) //N - NULL terminated Answer
+                if (_mthd.MeasTech == MeasureTech.Injecting && msg.Length < 2) //N - NULL terminated Answer
                 {
                     var count = 1;
                     if (_mthd.ProcessMode == ProcModes.Column)
@@ -219,7 +219,7 @@ namespace Apex.Device.Methods
 		/// </summary> 
 		protected override void CreateRandomDataContainer()
 		{
-			if ( _mthd.MeasTech != MeasureTech.Injection)
+			if ( _mthd.MeasTech != MeasureTech.Injecting)
 			{
 				base.CreateRandomDataContainer();
 				return;
@@ -234,7 +234,7 @@ namespace Apex.Device.Methods
 				{
 					_rdc.WellIsUsed[rowI, colI] = true;
 					_rdc.CycleDataArray[0].WellArray[rowI, colI].put(0, 0, INJECT_BEFORE_DONE);
-                    _rdc.CycleDataArray[0].WellArray[rowI, colI].putStatus(0, 0, WellStatus.Value);
+                    _rdc.CycleDataArray[0].WellArray[rowI, colI].putStatus(0, 0, WellStatus.OK);
 				}
 			}
 			_rdc.CycleDataArray[0].CycleTime = 0;

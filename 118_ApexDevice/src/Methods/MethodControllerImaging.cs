@@ -343,7 +343,7 @@ namespace Apex.Device.Methods
                 mReadWellRespnseReceived = false;
                 // When idle, the layout is reduced to the one requested well and a full start is
                 // made, in automated mode.
-                if (State == ControllerState.Idle)
+                if (State == ControllerState.Ready)
                 {
                     _plt.Wells.Clear();
                     _plt.Wells.Add(row, col, "S", 1);
@@ -370,7 +370,7 @@ namespace Apex.Device.Methods
             lock (mSyncObject)
             {
                 // Only an active or paused run needs ending. In other states this does nothing.
-                if (State == ControllerState.Processing || State == ControllerState.Paused)
+                if (State == ControllerState.Running || State == ControllerState.Paused)
                 {
                     // END is sent only after at least one well response; otherwise the run is
                     // stopped without it.

@@ -248,7 +248,7 @@ namespace Apex.Device.Methods
                             int wellNr;
                             // nrOfZ is the number of events produced per well. It is 1 when the
                             // detection area is a single point.
-                            if ((_mthd.MeasType & MeasureTypes.Scanning) == MeasureTypes.Scanning || (int)_mthd.DetectionArea.X > 1)
+                            if ((_mthd.MeasType & MeasureTypes.AreaScan) == MeasureTypes.AreaScan || (int)_mthd.DetectionArea.X > 1)
                             {
                                 nrOfZ = (int)_mthd.DetectionArea.Y;
                                 xrange = (int)_mthd.DetectionArea.X;
@@ -372,7 +372,7 @@ namespace Apex.Device.Methods
                 }
                 else if (_mthd.IsScan)
                 {
-                    if ((_mthd.MeasType & MeasureTypes.Scanning) == MeasureTypes.Scanning || _mthd.DetectionArea.Y == 1)
+                    if ((_mthd.MeasType & MeasureTypes.AreaScan) == MeasureTypes.AreaScan || _mthd.DetectionArea.Y == 1)
                     {
                         step = nz = (int)_mthd.DetectionArea.X;
                     }

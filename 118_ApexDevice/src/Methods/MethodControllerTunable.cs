@@ -90,7 +90,7 @@ namespace Apex.Device.Methods
                             {
                                 dVal = r.Next(minValue, maxValue);
                                 _rdc.CycleDataArray[i].WellArray[j, k].put(m, l, dVal);
-                                _rdc.CycleDataArray[i].WellArray[j, k].putStatus(m, l, Apex.Extensibility.Data.WellStatus.Normal);
+                                _rdc.CycleDataArray[i].WellArray[j, k].putStatus(m, l, Apex.Extensibility.Data.WellStatus.OK);
                             }
                         }
                     }
@@ -158,7 +158,7 @@ namespace Apex.Device.Methods
             {
                 // RET_TRF is included here even without a scan or multichromatic setting, because
                 // it reports one response per value and detection row as well.
-                if (!_mthd.IsWavelengthScan && !TunableMethod.IsMultichromatic && TunableMethod.MeasTech != MeasureTech.RET_TRF)
+                if (!_mthd.IsWavelengthScan && !TunableMethod.IsMultichromatic && TunableMethod.MeasTech != MeasureTech.TimeResolvedFRET)
                 {
                     return base.EventCount;
                 }
@@ -166,13 +166,13 @@ namespace Apex.Device.Methods
                 int eventCount = 0;
                 switch (_mthd.ProcessMode)
                 {
-                    case ProcModes.WellMode:
+                    case ProcModes.Well:
                     default:
                         // For example, 8 selected rows x 2 values x 5 kinetic points x 1 detection
                         // row gives 80 data events, and the increment below makes 81.
                         eventCount = SelectedRows * TunableMethod.ValuesPerWell * NrOfKineticPoints * (int)_mthd.DetectionArea.Y;
                         break;
-                    case ProcModes.PlateMode:
+                    case ProcModes.Plate:
                         eventCount = SelectedColumns * TunableMethod.ValuesPerWell * NrOfKineticPoints * (int)_mthd.DetectionArea.X;
                         break;
                     case ProcModes.SRWMode:
@@ -202,7 +202,7 @@ namespace Apex.Device.Methods
         /// </summary>
         protected override void ParseResponse(string msg, out int cycS, out int cycE, out int rowS, out int rowE, out int colS, out int colE, out int xrange, out int yrange)
         {
-            if (!TunableMethod.IsWavelengthScan && !TunableMethod.IsMultichromatic && TunableMethod.MeasTech != MeasureTech.RET_TRF)
+            if (!TunableMethod.IsWavelengthScan && !TunableMethod.IsMultichromatic && TunableMethod.MeasTech != MeasureTech.TimeResolvedFRET)
             {
                 base.ParseResponse(msg, out cycS, out cycE, out rowS, out rowE, out colS, out colE, out xrange, out yrange);
                 return;
@@ -218,7 +218,7 @@ namespace Apex.Device.Methods
             int ydim, xdim;
             switch (_mthd.ProcessMode)
             {
-                case ProcModes.WellMode:
+                case ProcModes.Well:
                 default:
                     int numRows = SelectedRows;
                     // Events run in blocks of rows x detection rows per value. Each ValuesPerWell
@@ -256,7 +256,7 @@ namespace Apex.Device.Methods
                     ydim = ptCol * (int)_mthd.DetectionArea.X;
                     xdim = 1;
                     break;
-                case ProcModes.PlateMode:
+                case ProcModes.Plate:
                     int numCols = SelectedColumns;
                     cycle = (_curEventNr - 1) / (numCols * _mthd.ValuesPerWell * (int)_mthd.DetectionArea.X) + 1;
                     if (_mthd.IsKinetic)
@@ -387,12 +387,12 @@ namespace Apex.Device.Methods
 
             switch (_mthd.ProcessMode)
             {
-                case ProcModes.WellMode:
+                case ProcModes.Well:
                 default:
                     xrange = ydim;
                     yrange = ptRow;
                     break;
-                case ProcModes.PlateMode:
+                case ProcModes.Plate:
                     xrange = ptCol;
                     yrange = xdim;
                     break;
@@ -417,7 +417,7 @@ namespace Apex.Device.Methods
 
         protected override void ParseResponseChunk(string msg, int x, int y, int z, int ptCol, int ptRow)
         {
-            if (!_mthd.IsWavelengthScan && !TunableMethod.IsMultichromatic && TunableMethod.MeasTech != MeasureTech.RET_TRF)
+            if (!_mthd.IsWavelengthScan && !TunableMethod.IsMultichromatic && TunableMethod.MeasTech != MeasureTech.TimeResolvedFRET)
             {
                 base.ParseResponseChunk(msg, x, y, z, ptCol, ptRow);
                 return;
@@ -434,7 +434,7 @@ namespace Apex.Device.Methods
             // <overlaod> <f1> <f2> <f3> .. <fx>
 
             string[] arVals = msg.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            if (TunableMethod.IsMultichromatic || TunableMethod.MeasTech == MeasureTech.RET_TRF)
+            if (TunableMethod.IsMultichromatic || TunableMethod.MeasTech == MeasureTech.TimeResolvedFRET)
             {
                 // Scan reads send several values per well in each response; non-scan reads send
                 // one value per well.
@@ -467,7 +467,7 @@ namespace Apex.Device.Methods
             else if (_mthd.IsScan)
             {
                 // Polarisation and one-row areas sweep across X; otherwise the sweep runs along Y.
-                if ((_mthd.MeasType & MeasureTypes.Polarization) != 0 || _mthd.DetectionArea.Y == 1)
+                if ((_mthd.MeasType & MeasureTypes.FP) != 0 || _mthd.DetectionArea.Y == 1)
                 {
                     dataColumnPerSweep = (int)_mthd.DetectionArea.X;
                     numScanPoints = (int)_mthd.DetectionArea.X;
@@ -491,11 +491,11 @@ namespace Apex.Device.Methods
             {
                 switch (_mthd.ProcessMode)
                 {
-                    case ProcModes.WellMode:
+                    case ProcModes.Well:
                     default:
                         x = sweepColumn;
                         break;
-                    case ProcModes.PlateMode:
+                    case ProcModes.Plate:
                         y = sweepColumn;
                         break;
                     case ProcModes.SRWMode:
@@ -513,12 +513,12 @@ namespace Apex.Device.Methods
                         ws = InterpretSingleDataValue(arVals[index + dataPointCountInMultichrom], out dVal);
                         switch (_mthd.ProcessMode)
                         {
-                            case ProcModes.WellMode:
+                            case ProcModes.Well:
                             default:
                                 absCol = (ptCol - 1) * dataColumnPerSweep + dataPointCountInMultichrom + 1;
                                 absRow = ptRow;
                                 break;
-                            case ProcModes.PlateMode:
+                            case ProcModes.Plate:
                                 absCol = ptCol;
                                 absRow = (ptRow - 1) * dataColumnPerSweep + dataPointCountInMultichrom + 1;
                                 break;
@@ -555,11 +555,11 @@ namespace Apex.Device.Methods
             {
                 switch (_mthd.ProcessMode)
                 {
-                    case ProcModes.WellMode:
+                    case ProcModes.Well:
                     default:
                         x = dataPointCountInMultichrom;
                         break;
-                    case ProcModes.PlateMode:
+                    case ProcModes.Plate:
                         y = dataPointCountInMultichrom;
                         break;
                     case ProcModes.SRWMode:
@@ -593,7 +593,7 @@ namespace Apex.Device.Methods
                 CorrectDataColumForWlSweep(ref ptCol, sweep);
                 ws = InterpretSingleDataValue(arVals[sweep], out val);
                 // Invalid values are dropped, leaving the point unset.
-                if (ws != Apex.Extensibility.Data.WellStatus.Invalid)
+                if (ws != Apex.Extensibility.Data.WellStatus.Incorrect)
                 {
                     Trace.WriteLine(String.Format("Adding:({0},{1},{2})[{4},{5}]={3}", z, x, y, val, ptCol, ptRow));
                     _rdc.CycleDataArray[z - 1].WellArray[y - 1, x - 1].put(ptRow - 1, ptCol - 1, val);
@@ -648,11 +648,11 @@ namespace Apex.Device.Methods
             {
                 // Luminescence, TRF and every other technique each map to a separate simulation
                 // file name.
-                string fitOrTRF = TunableMethod.MeasTech == MeasureTech.TRF ? "trf" : "fi";
+                string fitOrTRF = TunableMethod.MeasTech == MeasureTech.TimeResolvedFluorescence ? "trf" : "fi";
                 return
                     String.Format("{0}wloptim{1}simdata.bin",
                         Nordanix.ResourceReader.DirectoryLookup.GetSkinsDir,
-                        TunableMethod.MeasTech == MeasureTech.LUMI ? "lumi" : fitOrTRF);
+                        TunableMethod.MeasTech == MeasureTech.Luminescence ? "lumi" : fitOrTRF);
             }
         }
 

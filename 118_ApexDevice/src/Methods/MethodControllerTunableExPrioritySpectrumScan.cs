@@ -128,7 +128,7 @@ namespace Apex.Device.Methods
             {
                 CorrectDataColumForWlSweep(ref ptCol, sweep);
                 ws = InterpretSingleDataValue(arVals[sweep], out val);
-                if (ws != Apex.Extensibility.Data.WellStatus.Invalid)
+                if (ws != Apex.Extensibility.Data.WellStatus.Incorrect)
                 {
                     // For a matrix scan, emission goes to column (Columns - ptRow + 1), so
                     // reversed emission order is stored ascending. Excitation goes to the row

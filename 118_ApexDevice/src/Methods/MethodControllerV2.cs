@@ -50,17 +50,17 @@ namespace Apex.Device.Methods
         int evCnt;
         switch (_mthd.ProcessMode)
         {
-          case ProcModes.Row_Col:
+          case ProcModes.Row:
           default:
             // Example: 8 selected rows, 3 kinetic points and a detection area Y of 2 give 48
             // events before the later multipliers.
             evCnt = SelectedRows * NrOfKineticPoints * (int)_mthd.DetectionArea.Y;
             break;
-          case ProcModes.Col_Row:
+          case ProcModes.Column:
             evCnt = SelectedColumns * NrOfKineticPoints * (int)_mthd.DetectionArea.X;
             break;
           // Schraffurmodus
-          case ProcModes.Wells:
+          case ProcModes.Well:
             // Each Well is one event
             evCnt = _plt.WellsUsed * (int)_mthd.DetectionArea.Y;            
 
@@ -69,7 +69,7 @@ namespace Apex.Device.Methods
 
         // Injector FI runs deliver ValuesPerWell readings per position, so each geometric event is
         // multiplied by that count.
-        if ((_mthd.MeasType & MeasurementType.FI) != 0 && _mthd.MeasTech == MeasureTech.InjectorOn)
+        if ((_mthd.MeasType & MeasurementType.FI) != 0 && _mthd.MeasTech == MeasureTech.Injecting)
         {
           evCnt *= _mthd.ValuesPerWell;
         }
@@ -153,13 +153,13 @@ namespace Apex.Device.Methods
         // Row-Col
         switch (_mthd.ProcessMode)
         {
-          case ProcModes.Row_Col:
+          case ProcModes.Row:
           default:
             // zeigt Kineticpoints an
             return Convert.ToSingle((double)_mthd.Kinetic.Interval.Value * (NrOfKineticPoints - 1) + plateToMotionDelay + _mthd.InitTime + (SelectedRows * (int)_mthd.DetectionArea.Y) * _mthd.RowTime);
-          case ProcModes.Col_Row:
+          case ProcModes.Column:
             return Convert.ToSingle((double)_mthd.Kinetic.Interval.Value * (NrOfKineticPoints - 1) + plateToMotionDelay + _mthd.InitTime + (SelectedColumns * (int)_mthd.DetectionArea.X) * _mthd.ColTime);
-          case ProcModes.Wells:// Schraffur
+          case ProcModes.Well:// Schraffur
             return Convert.ToSingle(_mthd.InitTime + plateToMotionDelay + _plt.WellsUsed * _mthd.WellTime * (int)_mthd.DetectionArea.Y);
         }
       }
@@ -186,7 +186,7 @@ namespace Apex.Device.Methods
 
       switch (_mthd.ProcessMode)
       {
-        case ProcModes.Row_Col:
+        case ProcModes.Row:
         default:
           var nRows = SelectedRows;
           // With two events per row pass the cycle index advances only after twice as many events;
@@ -217,7 +217,7 @@ namespace Apex.Device.Methods
           rangeup = (int)_mthd.DetectionArea.X * _mthd.ValuesPerWell;
           rangedown = 1;
           break;
-        case ProcModes.Col_Row:
+        case ProcModes.Column:
           var nCols = SelectedColumns;
           if (IsChessboardReading || SeparatedChannels)
             cycI = ((_curEventNr - 1) / (2 * nCols * (int)_mthd.DetectionArea.X)) + 1;
@@ -259,7 +259,7 @@ namespace Apex.Device.Methods
           rangedown = (int)_mthd.DetectionArea.Y * _mthd.ValuesPerWell;
           rangeup = 1;
           break;
-        case ProcModes.Wells:
+        case ProcModes.Well:
           int scanSteps;
           if (_mthd.IsScan)
           {
@@ -306,15 +306,15 @@ namespace Apex.Device.Methods
       }
       switch (_mthd.ProcessMode)
       {
-        case ProcModes.Row_Col:
+        case ProcModes.Row:
           xrange = rangeup;
           yrange = ptRow;
           break;
-        case ProcModes.Col_Row:
+        case ProcModes.Column:
           xrange = ptCol;
           yrange = rangedown;
           break;
-        case ProcModes.Wells:
+        case ProcModes.Well:
         default:
           xrange = rangeup;
           yrange = ptRow;
@@ -339,7 +339,7 @@ namespace Apex.Device.Methods
     {
       // Only FI, luminescence, well scans and chessboard reads are parsed here; everything else
       // keeps the base class parsing.
-      if ((_mthd.MeasType & MeasurementType.FI) != 0 || (_mthd.MeasType & MeasurementType.Lum) != 0 || (_mthd.ProcessMode == ProcModes.Wells && _mthd.IsScan) || IsChessboardReading)
+      if ((_mthd.MeasType & MeasurementType.FI) != 0 || (_mthd.MeasType & MeasurementType.Lum) != 0 || (_mthd.ProcessMode == ProcModes.Well && _mthd.IsScan) || IsChessboardReading)
       {
         if (_simMode)
         {
@@ -347,20 +347,20 @@ namespace Apex.Device.Methods
         }
         Trace.WriteLine("MethodControllerV2::ParseResponseChunk()");
         double value;
-        var valueFlag = WellStatus.Okay;
+        var valueFlag = WellStatus.OK;
         // Index 0 of the split chunk is not a value; data values start at index 1, which is why
         // the loops below start at 1.
         var arVals = msg.Split(' ');
         // For InjectorPMT the two PMT halves of the chunk are swapped before parsing so values are
         // stored under the opposite channel.
-        if (_mthd.MeasTech == MeasureTech.InjectorPMT)
+        if (_mthd.MeasTech == MeasureTech.Injecting)
         {
           SwichPMTValues(arVals);
         }
 
         int wlStep = 0, wl1lo = 0, wl1up = 0, wl2lo = 0, wl2up = 0, wl3lo = 0, wl3up = 0;
 
-        if (_mthd.ProcessMode == ProcModes.Wells)
+        if (_mthd.ProcessMode == ProcModes.Well)
         {
           if (_mthd.IsWavelengthScan)
           {
@@ -371,7 +371,7 @@ namespace Apex.Device.Methods
           }
         }
         int stepSize;
-        if (_mthd.ProcessMode == ProcModes.Col_Row)
+        if (_mthd.ProcessMode == ProcModes.Column)
         {
           stepSize = (int)_mthd.DetectionArea.Y;
         }
@@ -386,7 +386,7 @@ namespace Apex.Device.Methods
           {
             switch (_mthd.ProcessMode)
             {
-              case ProcModes.Row_Col:
+              case ProcModes.Row:
               default:
                 x = (i - 1) / (int)_mthd.DetectionArea.X + 1;
                 if (SeparatedChannels)
@@ -403,7 +403,7 @@ namespace Apex.Device.Methods
                   }
                 }
                 break;
-              case ProcModes.Col_Row:
+              case ProcModes.Column:
                 y = (i - 1) / (int)_mthd.DetectionArea.Y + 1;
                 if (SeparatedChannels)
                   ptRow = dataSubIdx + 1;
@@ -417,7 +417,7 @@ namespace Apex.Device.Methods
                   }
                 }
                 break;
-              case ProcModes.Wells:
+              case ProcModes.Well:
                 if (_mthd.IsKinetic)
                 {
                   // Kinetic well chunks interleave points: e.g. with 4 kinetic points, value index
@@ -464,7 +464,7 @@ namespace Apex.Device.Methods
               valueFlag = InterpretSingleDataValue(arVals[i + dataSubIdx], out value);
               // NA values are dropped, so a well keeps no data point for that position rather than
               // a placeholder.
-              if (valueFlag != WellStatus.NA)
+              if (valueFlag != WellStatus.NotMeasured)
               {
                 StoreDataPoint(x, y, z, ptCol, ptRow, value, valueFlag);
               }
@@ -500,14 +500,14 @@ namespace Apex.Device.Methods
       int steps;
       switch (_mthd.ProcessMode)
       {
-        case ProcModes.Row_Col:
+        case ProcModes.Row:
         default:
           steps = Layout.Cols * (int)_mthd.DetectionArea.X;
           break;
-        case ProcModes.Col_Row:
+        case ProcModes.Column:
           steps = Layout.Rows * (int)_mthd.DetectionArea.Y;
           break;
-        case ProcModes.Wells: //schraffur
+        case ProcModes.Well: //schraffur
           if (_mthd.IsKinetic)
           {
             steps = NrOfKineticPoints;

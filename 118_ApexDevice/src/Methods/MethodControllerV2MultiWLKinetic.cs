@@ -49,7 +49,7 @@ namespace Apex.Device.Methods
                             {
                                 dVal = random.Next(min, max);
                                 _rdc.CycleDataArray[c].WellArray[row, col].put(y, x, dVal);
-                                _rdc.CycleDataArray[c].WellArray[row, col].putStatus(y, x, WellStatus.Valid);
+                                _rdc.CycleDataArray[c].WellArray[row, col].putStatus(y, x, WellStatus.OK);
                             }
                         }
                     }
@@ -60,7 +60,7 @@ namespace Apex.Device.Methods
 
         protected override void CreateDataContainer()
         {
-            if (!_mthd.IsWavelengthScan && ((_mthd.MeasType & MeasureTypes.SpectralData) != MeasureTypes.SpectralData))
+            if (!_mthd.IsWavelengthScan && ((_mthd.MeasType & MeasureTypes.WavelengthScan) != MeasureTypes.WavelengthScan))
             {
                 base.CreateDataContainer();
                 return;
@@ -72,7 +72,7 @@ namespace Apex.Device.Methods
                                                         out int cycS, out int cycE, out int rowS, out int rowE, out int colS, out int colE, out int xrange, out int yrange)
         {
             //No multichromatic path check read for base controller of single chromatic path check reads
-            if (!_mthd.IsWavelengthScan && ((_mthd.MeasType & MeasureTypes.SpectralData) != MeasureTypes.SpectralData))
+            if (!_mthd.IsWavelengthScan && ((_mthd.MeasType & MeasureTypes.WavelengthScan) != MeasureTypes.WavelengthScan))
             {
                 base.ParseResponse(msg, out cycS, out cycE, out rowS, out rowE, out colS, out colE, out xrange, out yrange);
                 return;
@@ -179,7 +179,7 @@ namespace Apex.Device.Methods
                         yTotalAxisPts = (int) _mthd.DetectionArea.Y;
                         break;
                     }
-                case ProcModes.Point:
+                case ProcModes.EndPoint:
                     {
                         // Process by point Channel 1x3x88
                         Trace.WriteLine("MethodControllerTunable::ParseReponse() - Well Mode");
@@ -298,7 +298,7 @@ namespace Apex.Device.Methods
                         break;
                     }
 
-                case ProcModes.Point:
+                case ProcModes.EndPoint:
                     {
                         // With several values per well the range grows along x; with one value it
                         // grows along the scan rows.
@@ -321,7 +321,7 @@ namespace Apex.Device.Methods
 
         protected override void ParseResponseChunk(string msg, int x, int y, int z, int ptCol, int ptRow)
         {
-            if (!_mthd.IsWavelengthScan && ((_mthd.MeasType & MeasureTypes.SpectralData) != MeasureTypes.SpectralData))
+            if (!_mthd.IsWavelengthScan && ((_mthd.MeasType & MeasureTypes.WavelengthScan) != MeasureTypes.WavelengthScan))
             {
                 base.ParseResponseChunk(msg, x, y, z, ptCol, ptRow);
                 return;
@@ -338,7 +338,7 @@ namespace Apex.Device.Methods
             // Values are space separated and the first token is skipped by the loops that follow,
             // which start at index 1.
             string[] arVals = msg.Split(' ');
-            if ((_mthd.MeasType & MeasureTypes.SpectralData) == MeasureTypes.SpectralData)
+            if ((_mthd.MeasType & MeasureTypes.WavelengthScan) == MeasureTypes.WavelengthScan)
             {
                 if (_mthd.IsScan)
                 {
@@ -358,7 +358,7 @@ namespace Apex.Device.Methods
             int nrDataValues;
             int multiplier;
 
-            if (_mthd.ProcessMode == ProcModes.Point && _mthd.IsKinetic)
+            if (_mthd.ProcessMode == ProcModes.EndPoint && _mthd.IsKinetic)
             {
                 // In kinetic point mode one block holds a value for every cycle of the well.
                 multiplier = nrDataValues = (int)_mthd.Kinetic.NrCycles;
@@ -408,7 +408,7 @@ namespace Apex.Device.Methods
                             break;
                         }
 
-                    case ProcModes.Point:
+                    case ProcModes.EndPoint:
                         {
                             break;
                         }
@@ -439,7 +439,7 @@ namespace Apex.Device.Methods
                                 _ptRow = (ptRow - 1) * multiplier + detOfs + 1;
                                 break;
 
-                            case ProcModes.Point:
+                            case ProcModes.EndPoint:
                                 _ptRow = ptRow;
                                 // ptCol is already the last slot of the block, so stepping back by
                                 // multiplier gives its first column.
@@ -487,7 +487,7 @@ namespace Apex.Device.Methods
                             break;
                         }
 
-                    case ProcModes.Point:
+                    case ProcModes.EndPoint:
                         {
                             if (_mthd.IsKinetic)
                             {
@@ -514,7 +514,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((_mthd.MeasType & MeasureTypes.SpectralData) == MeasureTypes.SpectralData)
+                if ((_mthd.MeasType & MeasureTypes.WavelengthScan) == MeasureTypes.WavelengthScan)
                 {
                     return (int)_mthd.DetectionArea.Y;
                 }
@@ -529,7 +529,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                if ((_mthd.MeasType & MeasureTypes.SpectralData) == MeasureTypes.SpectralData)
+                if ((_mthd.MeasType & MeasureTypes.WavelengthScan) == MeasureTypes.WavelengthScan)
                 {
                     // Spectral reads hold DetectionArea.X points for every value slot side by
                     // side.

@@ -22,10 +22,10 @@ namespace Apex.Device.Methods
 		/// shorter constructor throws at this point.
 		/// </summary>
 		protected NanoTRFMethodBaseV2(string name,FluoroNG instr,Cartridge[] dependingCartridges,string methodLabel)
-			:base(name, instr, MeasureTypes.FI,new Kinetic(1,(int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum",-1),
+			:base(name, instr, MeasureTypes.Fluorescence,new Kinetic(1,(int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum",-1),
 																0,65535),new DetectionAreaV2(), dependingCartridges, methodLabel)
 		{
-			_currResType = _allResTypes = ResultTypes.Counts;
+			_currResType = _allResTypes = ResultTypes.RLU;
 			_AllFormats |= PlateFormats.bd384w;
 			_bCanShake = true;
 			_Shaking = new ShakeMethod(0, instr, new ParameterChangedEventHandler(ShkParam_OnChange));
@@ -58,7 +58,7 @@ namespace Apex.Device.Methods
 
 				switch(_CurrentType)
 				{
-					case MeasureTypes.FI:			GetLegalFilterParams(out legalEx, out legalEm1);
+					case MeasureTypes.Fluorescence:			GetLegalFilterParams(out legalEx, out legalEm1);
 													CreateParametersList(new MethodParameter[]{
 																					new MethodParameter(@"ExcitationFilter",Text.GetText(@"MethodExcitationFilter"),legalEx[0],legalEx),
 																					new MethodParameter(@"EmissionFilter1",Text.GetText(@"MethodEmissionWL"),legalEm1[0],legalEm1),
@@ -68,7 +68,7 @@ namespace Apex.Device.Methods
 																					new MethodParameter(@"Deley2MeasTime",Text.GetText(@"MethodDeley2MeasTime"),d2mTimeLimits.Value, d2mTimeLimits.Min, d2mTimeLimits.Max, d2mTimeLimits.Step),
 																					new MethodParameter(@"IntegrationTime",Text.GetText(@"MethodIntegrationTime"),itimeLimits.Value, itimeLimits.Min, itimeLimits.Max, itimeLimits.Step),
 																				});
-													_allmodes = ProcModes.RowKinetic | ProcModes.ColKinetic | ProcModes.WellKinetic;
+													_allmodes = ProcModes.Row | ProcModes.Column | ProcModes.Well;
 													_bCanKinetic = true;
 													_bCanScan = false;
 													break;
@@ -85,7 +85,7 @@ namespace Apex.Device.Methods
 																					new MethodParameter(@"Deley2MeasTime2",Text.GetText(@"MethodDeley2MeasTime2"),d2m2TimeLimits.Value, d2m2TimeLimits.Min, d2m2TimeLimits.Max, d2m2TimeLimits.Step),
 																					new MethodParameter(@"IntegrationTime2",Text.GetText(@"MethodIntegrationTime2"),i2timeLimits.Value, i2timeLimits.Min, i2timeLimits.Max, i2timeLimits.Step),
 																				});
-													_allmodes = ProcModes.RowKinetic | ProcModes.ColKinetic | ProcModes.WellKinetic;
+													_allmodes = ProcModes.Row | ProcModes.Column | ProcModes.Well;
 													_bCanKinetic = true;
 													_bCanScan = false;
 													break;
@@ -97,34 +97,34 @@ namespace Apex.Device.Methods
 		{
 			// TI places EmissionFilter2 at index 2, which moves every later parameter one place
 			// further than in FI.
-			get {return (MeasType & MeasureTypes.FI) == 0 ? Parameters[3] : Parameters[2];}
+			get {return (MeasType & MeasureTypes.Fluorescence) == 0 ? Parameters[3] : Parameters[2];}
 		}
 
 		protected MethodParameter NrOfPulses
 		{
-			get {return (MeasType & MeasureTypes.FI) == 0 ? Parameters[4] : Parameters[3];}
+			get {return (MeasType & MeasureTypes.Fluorescence) == 0 ? Parameters[4] : Parameters[3];}
 		}
 		protected MethodParameter PulseDelay
 		{
-			get { return (MeasType & MeasureTypes.FI) == 0 ? Parameters[5] : Parameters[4]; }
+			get { return (MeasType & MeasureTypes.Fluorescence) == 0 ? Parameters[5] : Parameters[4]; }
 		}
 		protected MethodParameter Deley2MeasTime
 		{
-			get { return (MeasType & MeasureTypes.FI) == 0 ? Parameters[6] : Parameters[5]; }
+			get { return (MeasType & MeasureTypes.Fluorescence) == 0 ? Parameters[6] : Parameters[5]; }
 		}
 		protected MethodParameter IntegrationTime
 		{
-			get { return (MeasType & MeasureTypes.FI) == 0 ? Parameters[7] : Parameters[6];}
+			get { return (MeasType & MeasureTypes.Fluorescence) == 0 ? Parameters[7] : Parameters[6];}
 		}
 		protected MethodParameter Deley2MeasTime2
 		{
 			// FI has no second window; a zero placeholder keeps the time sums and commands
 			// working.
-			get { return (MeasType & MeasureTypes.FI) == 0 ? Parameters[8] : new MethodParameter(string.Empty, string.Empty, 0, 0.0, 0.0, 0.0); }
+			get { return (MeasType & MeasureTypes.Fluorescence) == 0 ? Parameters[8] : new MethodParameter(string.Empty, string.Empty, 0, 0.0, 0.0, 0.0); }
 		}
 		protected MethodParameter IntegrationTime2
 		{
-			get { return (MeasType & MeasureTypes.FI) == 0 ? Parameters[9] : new MethodParameter(string.Empty, string.Empty, 0, 0.0, 0.0, 0.0); }
+			get { return (MeasType & MeasureTypes.Fluorescence) == 0 ? Parameters[9] : new MethodParameter(string.Empty, string.Empty, 0, 0.0, 0.0, 0.0); }
 		}
 
         /// <summary>
@@ -319,9 +319,9 @@ namespace Apex.Device.Methods
 			double indexTime;
 			switch(this.ProcessMode)
 			{
-				case ProcModes.ColKinetic:
+				case ProcModes.Column:
 					indexTime = this.ColTime*(_lay.MaxCol - _lay.MinCol + 1) + shakeDuration;break;
-				case ProcModes.WellKinetic:
+				case ProcModes.Well:
 					indexTime = this.WellPureTime;break;
 				default:
 					indexTime = this.RowTime*(_lay.MaxRow - _lay.MinRow + 1) + shakeDuration;break;
@@ -347,10 +347,10 @@ namespace Apex.Device.Methods
 				// mode off unlocks it but keeps the capped value.
 				if((int)NrOfPulses > mNrPulsesOtf)
 					NrOfPulses.Value = mNrPulsesOtf;
-				NrOfPulses.ApplyAttribute(MethodAttributes.Disabled);
+				NrOfPulses.ApplyAttribute(MethodAttributes.ReadOnly);
 			}
 			else
-				NrOfPulses.RemoveAttribute(MethodAttributes.Disabled);
+				NrOfPulses.RemoveAttribute(MethodAttributes.ReadOnly);
 		}
         public override string [] NamesForValues
 		{

@@ -12,14 +12,14 @@ namespace Apex.Device.Methods
 		public NanoTRFSinlgeMethodV2(string name,FluoroNG instr,Cartridge[] dependingCartridges,string methodLabel)
 			:base(name,instr, dependingCartridges, methodLabel)
 		{
-			this._AllTypes = MeasureTypes.FI;
+			this._AllTypes = MeasureTypes.Fluorescence;
 			// Set after _AllTypes so the setter builds the FI parameter list.
-			this.MeasType = MeasureTypes.FI;
+			this.MeasType = MeasureTypes.Fluorescence;
 		}
 		#region Implementierung Imethod
         public override Apex.Extensibility.Interfaces.MeasureTech MeasTech
 		{
-			get {return Apex.Extensibility.Interfaces.MeasureTech.Fluorescence;}
+			get {return Apex.Extensibility.Interfaces.MeasureTech.FluorescenceIntensityTop;}
 		}
 		#endregion
 	}

@@ -105,19 +105,19 @@ namespace Apex.Device.Methods
             {
                 // Each input is checked in turn and the first invalid status is returned, so the
                 // outputs stay NaN.
-                if (pathCheckRead1.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0) != WellStatus.Valid)
+                if (pathCheckRead1.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0) != WellStatus.OK)
                 {
                     return pathCheckRead1.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0);
                 }
                 double read900 = pathCheckRead1.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, 0);
 
-                if (pathCheckRead2.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0) != WellStatus.Valid)
+                if (pathCheckRead2.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0) != WellStatus.OK)
                 {
                     return pathCheckRead2.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0);
                 }
                 double read998 = pathCheckRead2.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, 0);
 
-                if (readAtSelectedWL.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0) != WellStatus.Valid)
+                if (readAtSelectedWL.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0) != WellStatus.OK)
                 {
                     return readAtSelectedWL.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(0, 0);
                 }
@@ -184,7 +184,7 @@ namespace Apex.Device.Methods
                         return controllerBase.SelectedRows;
                     case ProcModes.Column:
                         return controllerBase.SelectedColumns;
-                    case ProcModes.Point:
+                    case ProcModes.EndPoint:
                         return Plate.WellsUsed;
                 }
             }

@@ -126,7 +126,7 @@ namespace Apex.Device.Methods
         public override void Start(Apex.Extensibility.Interfaces.ILabware lab, bool automated)
         {
             // A controller runs only once; later Start calls are ignored.
-            if (this.State != ControllerState.NotStarted)
+            if (this.State != ControllerState.Ready)
                 return;
 
             Trace.WriteLine("Starting the preparation method ");
@@ -164,7 +164,7 @@ namespace Apex.Device.Methods
                 case PreparationTypes.Eject:
                 case PreparationTypes.Load:
                 case PreparationTypes.Pause:
-                case PreparationTypes.SetTemperature:
+                case PreparationTypes.Temper:
                     _queueTimer.Stop();
                     Apex.Extensibility.Device.DeviceException cde = new Apex.Extensibility.Device.DeviceException(Nordanix.ResourceReader.Resources.Text.GetText("DeviceFluoroError140"), Nordanix.ResourceReader.Resources.Text.GetText("N/A"), "140", 0);
                     this.OnError(new RunMethodErrorEventArgs(cde));
@@ -197,7 +197,7 @@ namespace Apex.Device.Methods
                 switch (_mthd.PrepType)
                 {
                     case PreparationTypes.Wait:
-                    case PreparationTypes.SetTemperature:
+                    case PreparationTypes.Temper:
                     case PreparationTypes.Pause:
                         _queueTimer.Stop();
                         break;
@@ -230,7 +230,7 @@ namespace Apex.Device.Methods
                             return 10;
                         case PreparationTypes.Pause:
                             return 0;
-                        case PreparationTypes.SetTemperature:
+                        case PreparationTypes.Temper:
                             return 0;
                         case PreparationTypes.Shake:
                             // Getting this estimate writes the shake settings into the
@@ -366,7 +366,7 @@ namespace Apex.Device.Methods
                         _pendingArgs.Info = _cntdown;
                         OnMethodPending(_pendingArgs);
                         break;
-                    case PreparationTypes.SetTemperature:
+                    case PreparationTypes.Temper:
                         // Parameter 1 is Wait2Reach. If the wait is not requested, or no pending
                         // args exist because the target was already reached at start, the step
                         // finishes right away.
@@ -448,7 +448,7 @@ namespace Apex.Device.Methods
             {
                 case PreparationTypes.Wait:
                     _cntdown = (int)_mthd.Parameters[0];
-                    _pendingArgs = new MethodPendingEventArgs(MethodPendingReason.Countdown, _cntdown, _mthd);
+                    _pendingArgs = new MethodPendingEventArgs(MethodPendingReason.Waiting, _cntdown, _mthd);
                     if (_cntdown <= 0)
                     {
                         //immediately needs to cause a requery i.e. to reset the class property Resuming
@@ -460,7 +460,7 @@ namespace Apex.Device.Methods
                         OnMethodPending(_pendingArgs);
                     }
                     break;
-                case PreparationTypes.SetTemperature:
+                case PreparationTypes.Temper:
                     // Parameter 0 is cast to int before float, so any fractional setpoint is
                     // dropped, for example 37.0 becomes 37.
                     _instr.TempControl.SetTemp = (float)((int)_mthd.Parameters[0]);
@@ -469,7 +469,7 @@ namespace Apex.Device.Methods
                     // seconds.
                     if ((bool)_mthd.Parameters[1] && !_instr.TempControl.IsReached)
                     {
-                        _pendingArgs = new MethodPendingEventArgs(MethodPendingReason.TemperizingCooling, null, _mthd);
+                        _pendingArgs = new MethodPendingEventArgs(MethodPendingReason.Tempering, null, _mthd);
                         OnMethodPending(_pendingArgs);
                         _queueTimer.Interval = 5000; //temperature timer interval
                     }
@@ -503,7 +503,7 @@ namespace Apex.Device.Methods
                     _conn.Send(_curCmd, false);
                     return;
                 case PreparationTypes.Pause:
-                    _pendingArgs = new MethodPendingEventArgs(MethodPendingReason.PauseMethod, _mthd.Parameters[0].Value.ToString(), _mthd);
+                    _pendingArgs = new MethodPendingEventArgs(MethodPendingReason.Paused, _mthd.Parameters[0].Value.ToString(), _mthd);
                     OnMethodPending(_pendingArgs);
                     _queueTimer.Interval = 5000; //pending timer interval
                     break;

@@ -37,7 +37,7 @@ namespace Apex.Device.Methods
                     Name = Nordanix.ResourceReader.Resources.Text.GetText("Wait");
                     _imageName = "WaitImage";
                     break;
-                case PreparationTypes.SetTemperature:
+                case PreparationTypes.Temper:
                     // Setpoint default 37 within 0 to 45 step 1; the wait-to-reach flag defaults
                     // to false.
                     _params = new MethodParameter[]{
@@ -69,7 +69,7 @@ namespace Apex.Device.Methods
             }
             // Every preparation type supports all three plate formats and all three read modes.
             _AllFormats = PlateFormats.P12 | PlateFormats.P24 | PlateFormats.P48;
-            _allmodes = ProcModes.BottomRead | ProcModes.TopRead | ProcModes.ScanRead;
+            _allmodes = ProcModes.Well | ProcModes.Plate | ProcModes.Scan;
         }
         #endregion
 

@@ -19,13 +19,13 @@ namespace Apex.Device.Methods
 		{
 			this._duration = new MethodParameter("ShakeDuration", Resources.Text.GetText("ShakeDuration"), interval, 0, 18000, 1);
 			this._intensity = new MethodParameter("ShakeIntensity", Resources.Text.GetText("ShakeIntensity"),
-				ShakeIntensity.Fast, new object[] { ShakeIntensity.Slow, ShakeIntensity.Fast, ShakeIntensity.Orbital });
+				ShakeIntensity.High, new object[] { ShakeIntensity.Low, ShakeIntensity.High, ShakeIntensity.Medium });
 
 
 			this._params = new MethodParameter[]
                 { 
                     new MethodParameter("ShakeType", Resources.Text.GetText("ShakeType"), ShakeTypes.Linear, 
-						new object[] {ShakeTypes.Orbital, ShakeTypes.Linear, ShakeTypes.Double_Orbital, ShakeTypes.Vortex}), 
+						new object[] {ShakeTypes.Orbital, ShakeTypes.Linear, ShakeTypes.DoubleOrbital, ShakeTypes.Squared}), 
                     _intensity, 
                     _duration
                 };
@@ -43,13 +43,13 @@ namespace Apex.Device.Methods
 		{
 			this._duration = new MethodParameter("ShakeDuration", Resources.Text.GetText("ShakeDuration"), interval, 0, 18000, 1, hdlr);
 			this._intensity = new MethodParameter("ShakeIntensity", Resources.Text.GetText("ShakeIntensity"),
-				ShakeIntensity.Fast, new object[] { ShakeIntensity.Slow, ShakeIntensity.Fast, ShakeIntensity.Orbital }, hdlr);
+				ShakeIntensity.High, new object[] { ShakeIntensity.Low, ShakeIntensity.High, ShakeIntensity.Medium }, hdlr);
 
 
 			this._params = new MethodParameter[]
                 { 
                     new MethodParameter("ShakeType", Resources.Text.GetText("ShakeType"), ShakeTypes.Linear, 
-						new object[] {ShakeTypes.Orbital, ShakeTypes.Linear, ShakeTypes.Double_Orbital, ShakeTypes.Vortex}), 
+						new object[] {ShakeTypes.Orbital, ShakeTypes.Linear, ShakeTypes.DoubleOrbital, ShakeTypes.Squared}), 
                     _intensity, 
                     _duration
                 };
@@ -124,7 +124,7 @@ namespace Apex.Device.Methods
 			{
 				// A new parameter is built on every read, so changes made to an earlier instance
 				// are not kept.
-				return new MethodParameter("Setup", Resources.Text.GetText("Setup"), ShakeSetup.None, new object[] { ShakeSetup.StartStop, ShakeSetup.StartStop, ShakeSetup.Follow }, null);
+				return new MethodParameter("Setup", Resources.Text.GetText("Setup"), ShakeSetup.Pre, new object[] { ShakeSetup.PreAndInterval, ShakeSetup.PreAndInterval, ShakeSetup.Interval }, null);
 			}
 		}
 

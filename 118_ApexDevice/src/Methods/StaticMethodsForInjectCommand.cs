@@ -145,7 +145,7 @@ namespace Apex.Device.Methods
             delayTime = (double)fluidInjection.GetParametersForSequence(1).ElementAt(2);
             // For fluorescence the volume-based delay is added only when the delay parameter is
             // above zero; for other techniques it is always added.
-            if (mthd.MeasTech != MeasureTech.Fluorescence || delayTime > Double.Epsilon) { delayTime += delayBeforeRead; }
+            if (mthd.MeasTech != MeasureTech.FluorescenceIntensityTop || delayTime > Double.Epsilon) { delayTime += delayBeforeRead; }
             return (int)baselineReadParam;
         }
     }

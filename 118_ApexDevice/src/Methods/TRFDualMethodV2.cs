@@ -45,9 +45,9 @@ namespace Apex.Device.Methods
 		{
 			// Assigning MeasType runs the setter below, which builds the whole parameter list, so
 			// every later step in this constructor can rely on Parameters already being populated.
-			_AllTypes = MeasureTypes.TimeResolvedFluorescence;
-			MeasType = MeasureTypes.TimeResolvedFluorescence;
-			_currResType = _allResTypes = ResultTypes.IntensityResult;
+			_AllTypes = MeasureTypes.Time;
+			MeasType = MeasureTypes.Time;
+			_currResType = _allResTypes = ResultTypes.RFU;
 			_AllFormats = _AllFormats | PlateFormats.Mp32;
 
 			_bCanShake = true;
@@ -221,7 +221,7 @@ namespace Apex.Device.Methods
 		{
 			get
 			{
-				return MeasureTech.Photomultiplier;
+				return MeasureTech.TimeResolvedFluorescenceDual;
 			}
 		}
 
@@ -492,11 +492,11 @@ namespace Apex.Device.Methods
 			{
 				// In fly mode the well time comes from OTFDualWellTime, not from the pulse count,
 				// so NrOfPulses cannot be edited.
-				NrOfPulses.ApplyAttribute(MethodAttributes.Disabled);
+				NrOfPulses.ApplyAttribute(MethodAttributes.ReadOnly);
 			}
 			else
 			{
-                NrOfPulses.RemoveAttribute(MethodAttributes.Disabled);
+                NrOfPulses.RemoveAttribute(MethodAttributes.ReadOnly);
 			}
 		}
 

@@ -31,7 +31,7 @@ namespace Apex.Device.Methods
 
             mPmtGain = new PmtGain(GetCustomParameter("ManualPmtGainLimits", new MethodParameter("ManualPmtGainLimits", "", 3, 0.0, 1000.0, 1.0)), instr.SupportedAttenuationLevels.ToArray());
             // Fixed gain type: the level in PmtGainLevel is what is sent, not a manual voltage.
-            mPmtGain.GainType = PmtGainType.FixedPmtGain;
+            mPmtGain.GainType = PmtGainType.Manual;
             // Allowed levels are 0 to 4 in steps of 1; MethodControllerMembraneScanGimli sends
             // this value with SPMT.
             PmtGainLevel = GetCustomParameter("PmtFixGainLevel", new MethodParameter("PmtFixGainLevel", "", 3, 0.0, 4.0, 1.0));   // default 3
@@ -128,7 +128,7 @@ namespace Apex.Device.Methods
         {
             // Written as !(d >= 0) so that NaN, like negative values, is reported as BelowNegClip;
             // zero and above are Okay.
-            return !(d >= 0) ? WellStatus.BelowNegClip : WellStatus.Okay;
+            return !(d >= 0) ? WellStatus.Underflow : WellStatus.OK;
         }
 
         #endregion

@@ -53,8 +53,8 @@ namespace Apex.Device.Methods
                 {
                     // _AllTypes is widened only in the two-channel case, so a single-channel set
                     // never offers the two-emission type.
-                    this._AllTypes = MeasureTypes.TimeTwoEmWL;
-                    this.MeasType = MeasureTypes.TimeTwoEmWL;
+                    this._AllTypes = MeasureTypes.Bichromatic;
+                    this.MeasType = MeasureTypes.Bichromatic;
                 }
                 else
                 {
@@ -118,13 +118,13 @@ namespace Apex.Device.Methods
                                 new MethodParameter("Deley2MeasTime", Nordanix.ResourceReader.Resources.Text.GetText("MethodDeley2MeasTime"), Delay2MeasLimits.Value, Delay2MeasLimits.Min, Delay2MeasLimits.Max, Delay2MeasLimits.Step, RecalcPulseDelay, MethodAttributes.ReadOnly),
                                 new MethodParameter("IntegrationTime", Nordanix.ResourceReader.Resources.Text.GetText("MethodIntegrationTime"), IntegrationTimeLimits.Value, IntegrationTimeLimits.Min, IntegrationTimeLimits.Max, IntegrationTimeLimits.Step, RecalcPulseDelay, MethodAttributes.ReadOnly)
                             });
-                            _allmodes = ProcModes.Single | ProcModes.Kinetic | ProcModes.Scan;
+                            _allmodes = ProcModes.EndPoint | ProcModes.Kinetic | ProcModes.Scan;
                             _bCanKinetic = true;
                             _bCanScan = true;
                         }
                         break;
 
-                    case MeasureTypes.TimeTwoEmWL:
+                    case MeasureTypes.Bichromatic:
                         {
                             MethodParameter LedTimeLimits = this.GetCustomParameter("LedTimeLimits2"
                                 , new MethodParameter("LedTimeLimits", "", 0.00005, 0.00005, 0.00005, 0.000001));
@@ -147,7 +147,7 @@ namespace Apex.Device.Methods
                                 new MethodParameter("Deley2MeasTime", Nordanix.ResourceReader.Resources.Text.GetText("MethodDeley2MeasTime"), Delay2MeasLimits.Value, Delay2MeasLimits.Min, Delay2MeasLimits.Max, Delay2MeasLimits.Step, RecalcPulseDelay, MethodAttributes.ReadOnly),
                                 new MethodParameter("IntegrationTime", Nordanix.ResourceReader.Resources.Text.GetText("MethodIntegrationTime"), IntegrationTimeLimits.Value, IntegrationTimeLimits.Min, IntegrationTimeLimits.Max, IntegrationTimeLimits.Step, RecalcPulseDelay, MethodAttributes.ReadOnly)
                             });
-                            _allmodes = ProcModes.Single | ProcModes.Kinetic | ProcModes.Scan;
+                            _allmodes = ProcModes.EndPoint | ProcModes.Kinetic | ProcModes.Scan;
                             _bCanKinetic = true;
                             _bCanScan = true;
 
@@ -243,7 +243,7 @@ namespace Apex.Device.Methods
             get
             {
                 // Any MeasType with the TimeTwoEmWL bits set counts as two-emission.
-                return (((int)MeasType & (int)MeasureTypes.TimeTwoEmWL) == 0 ? MeasureTech.TimeOneEmWL : MeasureTech.TimeTwoEmWL);
+                return (((int)MeasType & (int)MeasureTypes.Bichromatic) == 0 ? MeasureTech.TimeResolvedFluorescence : MeasureTech.TimeResolvedFluorescenceDual);
             }
         }
         public override float InitTime
@@ -345,7 +345,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return (MeasType & MeasureTypes.TimeTwoEmWL) != 0 ? new string[]
+                return (MeasType & MeasureTypes.Bichromatic) != 0 ? new string[]
                 {
                     GetEmWLValueName(Parameters[1]),GetEmWLValueName(Parameters[2])
                 } : base.NamesForValues;
@@ -354,7 +354,7 @@ namespace Apex.Device.Methods
 
         public override int ValuesPerWell
         {
-            get { return ((MeasType & MeasureTypes.TimeTwoEmWL) != 0 ? 2 : 1); }
+            get { return ((MeasType & MeasureTypes.Bichromatic) != 0 ? 2 : 1); }
         }
 
         public override FilterMeasureTech FilterTech
@@ -413,7 +413,7 @@ namespace Apex.Device.Methods
             int pureShakingTime = 0;
 
             //first consider measurement time
-            if (this.MeasTech == MeasureTech.TimeOneEmWL)
+            if (this.MeasTech == MeasureTech.TimeResolvedFluorescence)
                 pureShakingTime += 2;
 
             //then consider shaking before measurement
@@ -438,9 +438,9 @@ namespace Apex.Device.Methods
                 default:
                     // Row count is inclusive: rows 1 to 8 give 8 rows.
                     maxprocTime = (this.RowTime * wellscanIdentifier) * (this._lay.MaxRow - this._lay.MinRow + 1) + pureShakingTime + KineticAddCycleInitTime; break;
-                case ProcModes.Col:
+                case ProcModes.Column:
                     maxprocTime = (this.ColTime * wellscanIdentifier) * (this._lay.MaxCol - this._lay.MinCol + 1) + pureShakingTime + KineticAddCycleInitTime; break;
-                case ProcModes.Single:
+                case ProcModes.EndPoint:
                     // Single mode uses only one well's pure time, without shaking or cycle
                     // start-up time.
                     maxprocTime = this.WellPureTime;

@@ -14,7 +14,7 @@ namespace Apex.Device.Methods
 		private int mLedCheckPulses;
 
 		public TRFTunableMethodV2(string name, FluoroNG instr, Apex.Device.Cartridges.Cartridge[] dependingCartridges, string methodLabel)
-			: base(name, instr, MeasureTypes.Endpoint, new DetectionAreaV2(), dependingCartridges, methodLabel)
+			: base(name, instr, MeasureTypes.Monochromatic, new DetectionAreaV2(), dependingCartridges, methodLabel)
 		{
 			_currResType = _allResTypes = ResultTypes.LifeTime;
 		}
@@ -43,7 +43,7 @@ namespace Apex.Device.Methods
 					new MethodParameter("NumberOfPulsesLimits", "", 20, 1, 1E6, 1));
 				switch (_CurrentType)
 				{
-					case MeasureTypes.Endpoint:
+					case MeasureTypes.Monochromatic:
 					default:
 						CreateParameters(pLedTimeLimits, pNumberOfPulsesLimits, pDelay2MeasLimits, pIntTimeLimits);
 						this._allmodes = ProcModes.All;
@@ -51,13 +51,13 @@ namespace Apex.Device.Methods
 						_bCanScan = true;
 						break;
 
-					case MeasureTypes.MultiChromatic:
+					case MeasureTypes.Multichromatic:
 						CreateMultiChromParameters(pLedTimeLimits, pNumberOfPulsesLimits, pDelay2MeasLimits, pIntTimeLimits);
 						this._allmodes = ProcModes.All;
 						_bCanKinetic = true;
 						_bCanScan = IsScanAvailable();
 						break;
-					case MeasureTypes.Scan:
+					case MeasureTypes.AreaScan:
 						// Scan mode keeps LedTime at index 10 and other timing parameters further
 						// on, so the IsSingle-based accessors do not point at them in this mode.
 						_params = new MethodParameter[]
@@ -85,7 +85,7 @@ namespace Apex.Device.Methods
 						// Run after the list is built so the emission range starts from the
 						// current excitation start.
 						ExWLStartParam_OnChange();
-						_allmodes = ProcModes.Endpoint | ProcModes.CycleKinetic;
+						_allmodes = ProcModes.EndPoint | ProcModes.Kinetic;
 						_bCanKinetic = false;
 						_bCanScan = false;
 						break;
@@ -231,7 +231,7 @@ namespace Apex.Device.Methods
 
 		public override MeasureTech MeasTech
 		{
-			get { return MeasureTech.TimeResolved; }
+			get { return MeasureTech.TimeResolvedFluorescence; }
 		}
 
 		public override float InitTime
@@ -403,7 +403,7 @@ namespace Apex.Device.Methods
 			}
 			switch (this.ProcessMode)
 			{
-				case ProcModes.CycleCol:
+				case ProcModes.Column:
 					minCycleTime = this.ColTime * (this._lay.MaxCol - this._lay.MinCol + 1) + this.KineticAddCycleInitTime;
 					if (this.IsMultichromatic)
 						minCycleTime = minCycleTime * this.ValuesPerWell + (this.ValuesPerWell * 4 - 4);
@@ -417,7 +417,7 @@ namespace Apex.Device.Methods
 					break;
 				// A kinetic cycle on one well involves no plate movement, so only the well's
 				// measuring time counts.
-				case ProcModes.CycleKinetic:
+				case ProcModes.Kinetic:
 					minCycleTime = this.WellPureTime;
 					if (this.IsMultichromatic)
 						minCycleTime *= this.ValuesPerWell;

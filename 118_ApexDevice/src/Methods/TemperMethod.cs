@@ -15,7 +15,7 @@ namespace Apex.Device.Methods
         /// <param name="instr">The instrument that will use the controller</param>
         //----------------------------------------------------------------------
         public TemperMethod(InstrumentBase instr)
-            : base(PreparationTypes.SetTemperature, instr)
+            : base(PreparationTypes.Temper, instr)
         {
             // Replaces the base parameters with a minimum setpoint of 20 and a default of 20
             // instead of 0 and 37. The index order stays the same because the controller reads [0]

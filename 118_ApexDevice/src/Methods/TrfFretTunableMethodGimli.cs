@@ -24,14 +24,14 @@ namespace Apex.Device.Methods
             // Both the current and the allowed result types are set to time resolved only.
             _currResType = _allResTypes = ResultTypes.TimeResolved;
             _bCanScan = true;
-            _AllTypes = MeasureTypes.TRFMode;
+            _AllTypes = MeasureTypes.Time;
             // Setting MeasType here runs the overridden setter, so the wavelength selector exists
             // once construction ends.
-            MeasType = MeasureTypes.TRFMode;
+            MeasType = MeasureTypes.Time;
 
             mPmtGain = new PmtGain(GetCustomParameter("ManualPmtGainLimits",
                 new MethodParameter("ManualPmtGainLimits", "", 800, 500.0, 1000.0, 1.0)),
-                instr.SupportedAttenuationLevels.ToArray()) {GainType = PmtGainType.ManualPmtGain};
+                instr.SupportedAttenuationLevels.ToArray()) {GainType = PmtGainType.Manual};
         }
 
         /// <summary>

@@ -28,8 +28,8 @@ namespace Apex.Device.Methods
         public TrfFretTunableMethodLmb(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
             : base(name, instr, dependingCartridges, methodLabel)
         {
-            this._AllTypes = MeasureTypes.FluoIntensity | MeasureTypes.MultiChromFluoIntensity;
-            this.MeasType = MeasureTypes.FluoIntensity;
+            this._AllTypes = MeasureTypes.Fluorescence | MeasureTypes.Multichromatic;
+            this.MeasType = MeasureTypes.Fluorescence;
             GetTimingParameters();
         }
 
@@ -65,13 +65,13 @@ namespace Apex.Device.Methods
                 // Any other type leaves the modes and parameters from the previous type unchanged.
                 switch (this._CurrentType)
                 {
-                    case MeasureTypes.FluoIntensity:
+                    case MeasureTypes.Fluorescence:
                         CreateParameters(ledTime, nrPulses, d2mTime, intTime);
                         this._allmodes = ProcModes.EndPoint | ProcModes.Kinetic | ProcModes.Scan;
                         this._bCanKinetic = true;
                         _bCanScan = true;
                         break;
-                    case MeasureTypes.MultiChromFluoIntensity:
+                    case MeasureTypes.Multichromatic:
                         CreateMultiChromParameters(ledTime, nrPulses, d2mTime, intTime);
                         this._allmodes = ProcModes.EndPoint | ProcModes.Kinetic | ProcModes.Scan;
                         this._bCanKinetic = true;
@@ -251,7 +251,7 @@ namespace Apex.Device.Methods
         {
             get
             {
-                return MeasureTech.TimeResolved;
+                return MeasureTech.TimeResolvedFluorescence;
             }
         }
 
@@ -414,7 +414,7 @@ namespace Apex.Device.Methods
             double val;
             switch (ProcessMode)
             {
-                case ProcModes.ColumnKinetic:
+                case ProcModes.Column:
                     // Example: 0.5 s per column over columns 1 to 24 gives 12 s, plus the shake
                     // time.
                     val = this.ColTime * (_lay.MaxCol - _lay.MinCol + 1);

@@ -26,7 +26,7 @@ namespace Apex.Device.Methods
             mPmtGain = new PmtGain(GetCustomParameter("ManualPmtGainLimits",
                 new MethodParameter("ManualPmtGainLimits", "", 800, 500.0, 1000.0,
                     1.0)),
-                instr.SupportedAttenuationLevels.ToArray()) {GainType = PmtGainType.ManualPmtGain};
+                instr.SupportedAttenuationLevels.ToArray()) {GainType = PmtGainType.Manual};
         }
 
         public override bool CanMembraneScan => true;

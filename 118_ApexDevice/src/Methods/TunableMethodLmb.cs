@@ -21,11 +21,11 @@ namespace Apex.Device.Methods
         protected double PreMeasTime = 0.01196;
 
         protected TunableMethodLmb( string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel )
-            : base( name, instr, MeasureTypes.FluoIntensity, null, dependingCartridges, methodLabel )
+            : base( name, instr, MeasureTypes.Fluorescence, null, dependingCartridges, methodLabel )
         {
             this._detectArea = new DetectionAreaV2( 28, 28, this );
-            this._AllFormats |= PlateFormats.Microplate1536Wells;
-            this._currResType = this._allResTypes = ResultTypes.Lmb;
+            this._AllFormats |= PlateFormats.P1536;
+            this._currResType = this._allResTypes = ResultTypes.RawData;
             this._bCanShake = true;
             this._Shaking = new ShakeMethod( 0, instr, new ParameterChangedEventHandler( ShkParam_OnChange ) );
             // Kinetic changes only refresh scan availability. Area and shake changes recompute the

@@ -47,8 +47,8 @@ namespace Apex.Device.Methods
 
 			this._detectArea = new DetectionAreaV2(28, 28, this);
 
-			this._AllTypes = MeasureTypes.SinglePoint | MeasureTypes.WavelengthScan | MeasureTypes.Multichromatic;
-			this.MeasType = MeasureTypes.SinglePoint;
+			this._AllTypes = MeasureTypes.Monochromatic | MeasureTypes.WavelengthScan | MeasureTypes.Multichromatic;
+			this.MeasType = MeasureTypes.Monochromatic;
 
 			this._AllFormats = this._AllFormats | Apex.Extensibility.Interfaces.PlateFormats.Area;
 			this._bCanShake = true;
@@ -73,7 +73,7 @@ namespace Apex.Device.Methods
 			emWlRange = GetCustomParameter("TuneEmRange", new MethodParameter("TuneEmRange", "TuneEmRange", 400, 400, 850, 1));
 			// For luminescence, a "TuneEmRangeLumi" custom parameter replaces the emission range,
 			// and the normal range is the fallback.
-			if (MeasTech == MeasureTech.Lumi)
+			if (MeasTech == MeasureTech.Luminescence)
 				emWlRange = GetCustomParameter("TuneEmRangeLumi", emWlRange);
 			exemMinSpread = GetCustomParameter("TuneExEmMinSpread", new MethodParameter("TuneExEmMinSpread", "TuneExEmMinSpread", 20, 1, 100, 1));
 			exemOptimumSpread = GetCustomParameter("TuneExEmOptimumSpread", new MethodParameter("TuneExEmOptimumSpread", "TuneExEmOptimumSpread", 40, 1, 100, 1));
@@ -366,7 +366,7 @@ namespace Apex.Device.Methods
 
 		public override bool IsSingle
 		{
-			get { return (MeasType & MeasureTypes.SinglePoint) > 0; }
+			get { return (MeasType & MeasureTypes.Monochromatic) > 0; }
 		}
 
 		public override bool CanWavelengthScan
@@ -415,7 +415,7 @@ namespace Apex.Device.Methods
 			{
 				base.ProcessMode = value;
 				// Shaking is not offered in photometric mode.
-				if (value == ProcModes.Photometric)
+				if (value == ProcModes.EndPoint)
 					_bCanShake = false;
 				else
 					_bCanShake = true;

@@ -73,7 +73,7 @@ namespace SoftMaxPro.GimliPlugIn.DeviceDetection
         {
             // Every device found by this detector counts as this instrument version, whatever it
             // reports.
-            return InstrumentVersion.Gimli;
+            return InstrumentVersion.V1;
         }
     }
 }

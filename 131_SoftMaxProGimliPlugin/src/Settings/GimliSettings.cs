@@ -63,7 +63,7 @@ namespace SoftMaxPro.GimliPlugin.Settings
         /// </summary>
         public override bool IsAutoPMTSupported
         {
-            get { return (ReadType != ReadType.Endpoint && ReadType != ReadType.WavelengthScan); }
+            get { return (ReadType != ReadType.Endpoint && ReadType != ReadType.Spectrum); }
         }
 
         public override void UpdateCustomParameters()

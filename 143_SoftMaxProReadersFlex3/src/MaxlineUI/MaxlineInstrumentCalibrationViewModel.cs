@@ -46,8 +46,8 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
         {
             var statusChangedEventArgs = eventArgs as StatusChangedEventArgs;
 
-            if (statusChangedEventArgs.NewReaderStatus == ReaderStatus.ReaderReadyToRun ||
-                statusChangedEventArgs.NewReaderStatus == ReaderStatus.ReaderDisconnected)
+            if (statusChangedEventArgs.NewReaderStatus == ReaderStatus.Idle ||
+                statusChangedEventArgs.NewReaderStatus == ReaderStatus.Disconnected)
             {
                 IsCalibrationDone = true;
             }

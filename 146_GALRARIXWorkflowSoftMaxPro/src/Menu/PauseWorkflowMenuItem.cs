@@ -17,7 +17,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Menu
         {
             DisplayName = "Pause";
             Icon = LargeIcon = Resources.PauseCircleIcon;
-            MaximumSize = MinimumSize = RibbonToolSizing.Large;
+            MaximumSize = MinimumSize = RibbonToolSizing.ImageAndTextLarge;
 
             mPauseCommand = new PauseWorkflowCommand(applicationServiceProvider);
         }

@@ -25,8 +25,8 @@ namespace GALRARIX.Workflow.SoftMaxPro.Menu
             DisplayName = Resources.ShowLogMenuItem_ShowLogMenuItem_DisplayName;
             ToolTip = Resources.ShowLogMenuItem_ShowLogMenuItem_ToolTip;
             Icon = LargeIcon = Resources.Log;
-            MaximumSize = RibbonToolSizing.Large;
-            MinimumSize = RibbonToolSizing.Large;
+            MaximumSize = RibbonToolSizing.ImageAndTextLarge;
+            MinimumSize = RibbonToolSizing.ImageAndTextLarge;
 
             _openLogWindows = new Dictionary<IWorkflowDocumentExtension, RunningLogWindow>();
         }

@@ -19,7 +19,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Menu
         {
             DisplayName = "Start";
             Icon = LargeIcon = Resources.PlayCircleIcon;
-            MaximumSize = MinimumSize = RibbonToolSizing.Large;
+            MaximumSize = MinimumSize = RibbonToolSizing.ImageAndTextLarge;
 
             mStartCommand = new StartWorkflowCommand(applicationServiceProvider);
             mResumeCommand = new ResumeWorkflowCommand(applicationServiceProvider);

@@ -18,7 +18,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Menu
         {
             DisplayName = "Cancel";
             Icon = LargeIcon = Resources.StopCircleIcon;
-            MaximumSize = MinimumSize = RibbonToolSizing.Large;
+            MaximumSize = MinimumSize = RibbonToolSizing.ImageAndTextLarge;
 
             mCancelCommand = new CancelWorkflowCommand(applicationServiceProvider);
         }

@@ -103,7 +103,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.WorkflowCommands
                     var notification = new NotificationParameters(
                         Properties.Resources.InstrumentService_ErrorNotifyDialogCaption,
                         string.Format(Properties.Resources.InstrumentService_DisconnectedExceptionMessage, args?.InstrumentException?.Message),
-                        ConfirmationOption.OK, System.Windows.MessageBoxImage.Error);
+                        ConfirmationOption.Ok, System.Windows.MessageBoxImage.Error);
 
                     return ApplicationServiceProvider.UserInteractivity.Notify(notification);
                 });

@@ -19,7 +19,7 @@ namespace SoftMaxPro.MembraneReadLibrary.NaNHandling {
 		public double Execute(WellData wrdc, int y, int x)
 		{
     	var value = wrdc.get(y, x);
-	    if (wrdc.getStatus(y, x) == WellStatus.well_on_plate)
+	    if (wrdc.getStatus(y, x) == WellStatus.OK)
 	    {
 	      return value;
 	    }

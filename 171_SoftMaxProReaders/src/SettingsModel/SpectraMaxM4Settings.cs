@@ -28,22 +28,22 @@ namespace SoftMaxPro.Readers.SettingsModel
             // combination to the generator will not reach M4.
             return new Collection<ReadModeAndType>
             {                
-                new ReadModeAndType(ReadMode.Absorbance, ReadType.EndPoint),
+                new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
                 new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic),
                 new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.Absorbance, ReadType.WellScan),
 
-                new ReadModeAndType(ReadMode.Fluorescence, ReadType.EndPoint),
+                new ReadModeAndType(ReadMode.Fluorescence, ReadType.Endpoint),
                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.WellScan),
 
-                new ReadModeAndType(ReadMode.Luminescence, ReadType.EndPoint),
+                new ReadModeAndType(ReadMode.Luminescence, ReadType.Endpoint),
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
 
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.EndPoint),
+                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Endpoint),
                 new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Kinetic),
                 new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.WellScan),

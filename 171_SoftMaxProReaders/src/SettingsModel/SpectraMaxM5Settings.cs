@@ -57,7 +57,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             // Polarization supports only end-point and kinetic reads, so only those two pairs are
             // added to the shared list.
             var supportedCombinations = CommonPlateSettingsGenerator.GetSupportedReadModeAndTypeCombinations();
-            supportedCombinations.Add(new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.EndPoint));
+            supportedCombinations.Add(new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Endpoint));
             supportedCombinations.Add(new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Kinetic));
             return supportedCombinations;
         }

@@ -85,7 +85,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings {
     /// </summary>
     public override SettingsType SettingsType {
       get {
-        return SettingsType.EmaxPlus;
+        return SettingsType.Extended;
       }
     }
 
@@ -450,7 +450,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings {
     /// </summary>
     protected override void UpdateTimeBasedSettings() {
       switch (this.mReadType) {
-        case ReadType.EndPoint:
+        case ReadType.Endpoint:
           this.mTimeBasedSettings = new MaxlineSingleTimePointSettings();
           break;
 
@@ -491,7 +491,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings {
     public override Collection<ReadType> GetSupportedReadTypes() {
       return new Collection<ReadType>
       {
-        ReadType.EndPoint, ReadType.Kinetic
+        ReadType.Endpoint, ReadType.Kinetic
       };
     }
 
@@ -502,7 +502,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings {
     public override Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations() {
       var retVal = new Collection<ReadModeAndType>()
       {
-          new ReadModeAndType(ReadMode.Absorbance, ReadType.EndPoint),
+          new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
           new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic)
       };
 

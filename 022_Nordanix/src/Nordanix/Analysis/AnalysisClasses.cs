@@ -36,7 +36,6 @@ namespace Nordanix.Analysis {
 		linear = 0,
 		/// <summary>Axis is logarithmic.</summary>
 		logarithmic,
-		Lin = linear
 	}
 	// Kurventypen
 	public enum CurveTypes { 

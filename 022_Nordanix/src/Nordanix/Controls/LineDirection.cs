@@ -13,6 +13,5 @@ namespace Nordanix.Controls {
    public enum LineStyles {
       Simple,
       Shadow3D,
-      Raised = Shadow3D
    }
 }

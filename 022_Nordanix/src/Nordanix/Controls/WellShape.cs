@@ -5,6 +5,5 @@ namespace Nordanix.Controls {
    public enum WellShape {
       Rectangle,
       Ellipse,
-      Circle = Ellipse, ConsecRectangular = Rectangle, ConsecCircular = Ellipse
    }
 }

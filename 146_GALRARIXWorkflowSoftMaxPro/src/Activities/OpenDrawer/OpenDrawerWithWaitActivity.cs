@@ -93,7 +93,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.OpenDrawer
                 appServiceProvider.UserInteractivity.Notify( new NotificationParameters(
                     Properties.Resources.WorkflowMessageCaption,
                     Message,
-                    ConfirmationOption.YesNo ) ) == ConfirmResponse.Yes;
+                    ConfirmationOption.YesNo ) ) == ConfirmResponse.Confirmed;
 
             if( hasMessageAndRequiresNotConfirmation )
             {

@@ -31,7 +31,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Menu.Designer
         {
 
             NotificationParameters param = new NotificationParameters("Clear workflow?", "This will clear workflow to default.  You will not be able to undo this change.  Are you sure?", ConfirmationOption.YesNo);
-            if (ApplicationServiceProvider.UserInteractivity.Notify(param) == ConfirmResponse.Yes)
+            if (ApplicationServiceProvider.UserInteractivity.Notify(param) == ConfirmResponse.Confirmed)
             {
                 // The extension is looked up again because the selection may have changed while
                 // the dialog was open.

@@ -18,7 +18,6 @@ namespace Apex.Extensibility.Device {
       /// <summary>
       /// Bandwith mismatch.
       /// </summary>
-      DifferentBandwith      = 0x00000004,
-      Changed = WrongCarrierMounting, HasChanged = DifferentCarrierSN, HasWrongLevel = WrongCarrierMounting | DifferentCarrierSN
+      DifferentBandwith      = 0x00000004, HasWrongLevel = WrongCarrierMounting | DifferentCarrierSN
    }
 }

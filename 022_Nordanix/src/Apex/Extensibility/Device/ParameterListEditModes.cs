@@ -16,6 +16,5 @@ namespace Apex.Extensibility.Device {
       /// Shows only ProtocolEditable parameters.
       /// </summary>
       ShowOnlyProtocolEditable,
-      Full = ShowProtocolEditable
    }
 }

@@ -12,6 +12,5 @@ namespace Apex.Extensibility.Device {
       /// Updates all items always. Only use with CAUTION!
       /// </summary>
       AlwaysUpdate,
-      Full = AlwaysUpdate
    }
 }

@@ -74,29 +74,20 @@ namespace Apex.Extensibility.Interfaces
 		WavelengthScan      = 0x40,
         MultiWavelengthScan = 0x80,
         Dispense            =0x100,
-        Fluorescence        =0x200, MultiChromatic = Multichromatic,
+        Fluorescence        =0x200,
         Lumi                =0x400,
         LinearKinetic       =0x800,
-        FluorEx = Fluorescence, Spectrum = WavelengthScan, Scanning = AreaScan, Line = LinearScan,
-        Absorbance = 0x1000, FP = 0x2000, Time = 0x4000, BRET = 0x8000, FRET = 0x10000, PseudoKW = 0x20000, HiSpeed = 0x40000, InjectOnly = 0x80000, Injectors = 0x100000, Otf2Dimension = 0x200000, Otf3Dimension = 0x400000, AbsSpecWL340Min = 0x800000, TI = 0x1000000, PolarizationDual = 0x2000000, PolarizationUnwiredDual = 0x4000000, Absorption = Absorbance, AbsMode = Absorbance, Luminescence = Lumi, luminescence = Lumi, Polarization = FP, TRFMode = Time, TimeResolvedFluorescence = Time, FTR = Time, Scan = AreaScan, Spectral = WavelengthScan, SpectralData = WavelengthScan, WL = WavelengthScan, WlScan = WavelengthScan, WavelengthScanEmission = WavelengthScan, Wavelength = WavelengthScan, mtFluorescenceFreqResolved = Multichromatic, Absorbance2 = Bichromatic, DualWavelength = Bichromatic, TimeTwoEmWL = Bichromatic, dualFluo = Bichromatic, FI_Dual = Bichromatic, Endpoint = Monochromatic, SinglePoint = Monochromatic, PseudoSingle = Monochromatic, FI = Fluorescence, FluoIntensity = Fluorescence, fluorescence = Fluorescence, MultiChrom = Multichromatic, Multj = Multichromatic, MultiChromFluoIntensity = Multichromatic, SingleWL = Monochromatic, DualWL = Multichromatic,
+        Absorbance = 0x1000, FP = 0x2000, Time = 0x4000, BRET = 0x8000, FRET = 0x10000, PseudoKW = 0x20000, HiSpeed = 0x40000, InjectOnly = 0x80000, Injectors = 0x100000, Otf2Dimension = 0x200000, Otf3Dimension = 0x400000, AbsSpecWL340Min = 0x800000, TI = 0x1000000, PolarizationDual = 0x2000000, PolarizationUnwiredDual = 0x4000000,
         // Names the Paradigm plug-in (086) uses.
-        ABS = Absorbance,
-        EndPnt = Monochromatic,
         MultiMode = 0x7f000000,
         None = 0,
-        Point = Monochromatic,
-        SpectrumScan = WavelengthScan,
         WavelengthBased = 0x7f000001,
         // Names the Paradigm plug-in (086) uses.
         CyclePhase = 0x8000000,
         // Names the Paradigm plug-in (086) uses.
         Background = 0x10000000,
-        // Names the FilterMax plug-in (096) uses.
-        Normal = Monochromatic, Single = Monochromatic, SingleWithRef = Bichromatic,
-        // Names the LMB plug-in (075) uses.
-        Unknown = None, Injector = InjectOnly, WavelenghtScan = WavelengthScan, MultiWavelength = Multichromatic, PointByPoint = Multichromatic,
         // Names the LMB acquisition-plan manager (110) uses.
-        PointUp = InjectOnly, PointSurface = AreaScan, RowScan = LinearScan, Filter = 0x20000000
+        Filter = 0x20000000
     }
 
     /// <summary>
@@ -122,13 +113,8 @@ namespace Apex.Extensibility.Interfaces
         WhiteLightImaging            =    0x2000,
         TimeResolvedFRET             =    0x4000,
         Injecting        =    0x8000,
-        Absorbance_Standard = 0x10000, Absorbance_Spectral = 0x20000, Luminescence_Standard = 0x40000, Luminescence_Spectral = 0x80000, Fluorescence_Standard = 0x100000, Fluorescence_Spectral = 0x200000, Fluorescence_PL = FluorescencePolarization, LOOP = 0x400000, BOTTOMREAD = 0x800000,
+        Absorbance_Standard = 0x10000, Absorbance_Spectral = 0x20000, Luminescence_Standard = 0x40000, Luminescence_Spectral = 0x80000, Fluorescence_Standard = 0x100000, Fluorescence_Spectral = 0x200000, LOOP = 0x400000, BOTTOMREAD = 0x800000,
         Backglow = 0x1000000, FITuneEmissionNg = 0x2000000, FITuneFlash = 0x4000000, FluorescenceIntensity = 0x8000000, FluorescenceIntensityTopFRET = 0x10000000, LBA = 0x20000000, Nano_TRF = 0x40000000,
-        None = Undefined, Generic = Undefined, Abs = Absorbance, AbsDualWl = Absorbance_Spectral, Transmittance = Absorbance_Standard, Lumi = Luminescence, Glow = LuminescenceGlow, LumSPA = Luminescence_Standard, Scinvitation = Luminescence_Spectral,
-        Bioluminescence = BioLuminescenceRET, FRET = FluorescenceRET, FluorescenceIntensityFRET = FluorescenceRET, FITop = FluorescenceIntensityTop, Fluorescence = FluorescenceIntensityTop, FIBottom = FluorescenceIntensityBottom, FIDA = FluorescenceIntensityDual,
-        FP = FluorescencePolarization, Polarization = FluorescencePolarization, TRF = TimeResolvedFluorescence, TimeResolved = TimeResolvedFluorescence, TimeResFluorescence = TimeResolvedFluorescence, TimeResFRET = TimeResolvedFRET, TimeRes = TimeResolvedFluorescence,
-        Alpha = AlphaScreen, ImageEm = WhiteLightImaging, Injector = Injecting, FluLum = Fluorescence_Standard, FITuneEmission = Fluorescence_Spectral,
-        Absorption = Absorbance, TintAbs = Luminescence, SELVOVAN_FLUOR = Absorbance, TransmissionLum = LuminescenceFlash, Lum = Luminescence, LUM = Luminescence, LUMI = Luminescence, UnfilteredLum = Absorbance, UnfilteredTintLum = LuminescenceGlow, AequorinLuminescence = LuminescenceFlash, PulsedTintLum = AlphaScreen, Bret = BioLuminescenceRET, FI_Top = FluorescenceIntensityTop, Top = FluorescenceIntensityTop, TopReadFluorescence = FluorescenceIntensityTop, FInstFI = FluorescenceIntensityTop, FL = FluorescenceIntensityTop, LED = FluorescenceIntensityTop, TintFl = FluorescenceIntensityDual, FI_Bottom = FluorescenceIntensityBottom, FluorescenceBottom = FluorescenceIntensityBottom, CoronaFluorescence = FluorescenceIntensityBottom, FlPol = FluorescencePolarization, FlPolAnisotropy = FluorescencePolarization, FInstFP = FluorescencePolarization, TimeOneEmWL = TimeResolvedFluorescence, TimeTwoEmWL = TimeResolvedFluorescenceDual, Photomultiplier = TimeResolvedFluorescenceDual, AlphaScreenLuminescence = AlphaScreen, DualFluorescence = FluorescenceIntensityDual, FluoFocusFluorescence = FluorescenceIntensityDual, LedExcitation = WhiteLightImaging, HTRF = TimeResolvedFRET, RET_TRF = TimeResolvedFRET, Injection = Injecting, InjectorOn = Injecting, InjectorPMT = Injecting, NotSpecified = Undefined, Membrane = Nano_TRF, FLUOR = Absorbance,
         // Names the Paradigm plug-in (086) uses.
         ALPHALISA = 0x7f000000,
         AlphaFC = 0x7f000001,
@@ -188,11 +174,6 @@ namespace Apex.Extensibility.Interfaces
         WhiteLight = 0x7f000037,
         // Names the FilterMax plug-in (096) uses. The read setup tells the seven dye-specific
         // time-resolved techniques apart, so they keep values of their own.
-        Collimated = Absorbance, ABS = Absorbance, CHEMI = Chemiluminescence, BioLUM = Bioluminescence, BioLUMHP = WhiteLightImaging,
-        FI = FluorescenceIntensity, FIBI = FluorescenceIntensityBottom, FIA = FluorescenceIntensityDual, QUENCH = FluorescenceIntensityDual, QUENCH_LUM = LuminescenceDual,
-        FIP = FluorescencePolarization, FPOL = Fp, FRET_FI = FluorescenceRET, BET = BioLuminescenceRET,
-        ALPHA = AlphaScreen, ALPHASCREEN = AlphaScreenCounts, ALPHAIMBA = ALPHALISA,
-        TIER = TimeResolvedFluorescenceDual, TIER_FI = TimeResolvedFRET, TR_FRET = TimeResolvedFRET, DTFL = TimeResolvedFluorescenceDual, TR_FL = Trf, MsForTrf = TimeResolvedFluorescence,
         TimeResolvedFluorescenceFluorescein = 0x7f000038,
         TimeResolvedFluorescenceTerbium = 0x7f000039,
         TimeResolvedFluorescenceEuropium = 0x7f00003a,
@@ -201,7 +182,6 @@ namespace Apex.Extensibility.Interfaces
         TimeResolvedFluorescenceAPC = 0x7f00003d,
         TimeResolvedFluorescenceHtrf = 0x7f00003e,
         // Names the LMB plug-in (075) uses.
-        Imaging = ImageEm, Inject = Injector, Fluor = Fluorescence, HomogeneousTimeResolvedFluorescence = HomogenousTimeResolvedFluorescence,
         ActualFluorescencePolarization = 0x7f00003f,
         TimeResolvedFluorescancePolarization = 0x7f000040,
         LuminescenceSpectrum = 0x7f000041,
@@ -215,7 +195,6 @@ namespace Apex.Extensibility.Interfaces
         LuminescenceNoInject = 0x7f000049,
         ColorimetricTemperature = 0x7f00004a,
         FluorescenceLifetime = 0x7f00004b,
-        PellalinImaging = Imaging,
         PellalinFixedDual = 0x7f00004d,
         PellalinKinetic = 0x7f00004e,
         PellalinSpectrum = 0x7f00004f,
@@ -233,9 +212,6 @@ namespace Apex.Extensibility.Interfaces
         MEASTC_ABSTC = 0x7f00005b,
         MEASTC_ABSBOTTOMTC = 0x7f00005c,
         // Names the LMB acquisition-plan manager (110) uses.
-        ABSORBANCE = Absorbance, MEASURE_TECH_ABSORBANCE = Absorbance, MEASURE_TECH_FLUORESCENCE = Fluorescence, MEASURE_TECH_LUMINESCENCE = Luminescence,
-        MEAS_TECH_LUMINESCENCE = Luminescence, MEAS_TECH_FLUORESCENCEBOTTOM = FluorescenceIntensityBottom, MEAS_TECH_CLUMINESCENCE = Chemiluminescence,
-        LIFETIME = FluorescenceLifetime, Fl = FL, LumDual = LuminescenceDual, FRETTop = FluorescenceIntensityTopFRET, TRFDUAL = TimeResolvedFluorescenceDual, Wllight = WhiteLight,
         MEASURE_TECH_OPTICAL_DENSITY = 0x7f000100,
         RADIOMETRIC = 0x7f000101,
         LumEL = 0x7f000102,
@@ -243,7 +219,6 @@ namespace Apex.Extensibility.Interfaces
         FLTop = 0x7f000104,
         // Names the Gimli (131) and iD5 (084) plug-ins use; 084 maps a stored 8192 to BRET blue-green, its BRET method.
         PeakPla = 0x7f000180,
-        BretBlueGreen = BioLuminescenceRET
     }
 
 	/// <summary>
@@ -260,23 +235,18 @@ namespace Apex.Extensibility.Interfaces
 		Plate   = 0x08,
 		Vertical = 0x10, W2L1C0R0 = 0x20, W2L1C0R1 = 0x40, W2L1C1R0 = 0x80, W2L1C1R1 = 0x100,
 		Aborbance = 0x200, Average = 0x400, CrossBased = 0x800, Flash = 0x1000, Imaging = 0x2000, IncreasingSpectrumScan = 0x4000, Kinetic = 0x8000, MatrixScan = 0x10000, Scan = 0x20000, Tune = 0x40000, WellScan = 0x80000,
-		Rows = Row, Cols = Column, Columnwise = Column, Wells = Well, PlateCopy = Plate,
-		EndPoint = 0x100000, FastKinetic = 0x200000, CuvetteIntegration = 0x400000, Cycle = 0x800000, Batch = 0x1000000, SingleWl = 0x2000000, ModeLoop = 0x4000000, SRWMode = 0x8000000, Profile = 0x10000000, RunToRun = 0x20000000, RowColumnBatch = 0x40000000, None = 0, All = 0x7FFFFFFF, Endpoint = EndPoint, Point = EndPoint, Single = EndPoint, single = EndPoint, SingleTk = EndPoint, Photometric = EndPoint, Endpoint2Wavelength = EndPoint, ModeEnd = EndPoint, fast = FastKinetic, KineticAny = Kinetic, CycleKinetic = Kinetic, Repeats = Kinetic, PmInjectKinetic = Kinetic, ModeTop = Kinetic, ModeMid = ModeLoop, Cycles = Cycle, Period = Cycle, KineticByRow = Row, RowKinetic = Row, Row_Col = Row, RowByRow = Row, row = Row, ScanByRows = Row, KineticByCol = Column, ColKinetic = Column, ColumnKinetic = Column, CycleCol = Column, Col_Row = Column, ColumnByColumn = Column, Col = Column, col = Column, ScanByCols = Column, WellKinetic = Well, WellByWell = Well, WellMode = Well, ScanByRowsUnidirectional = Well, PlateMode = Plate, Area = Scan, Concurrent = Scan, ScanRead = Scan, TopRead = Plate, BottomRead = Well,
+		EndPoint = 0x100000, FastKinetic = 0x200000, CuvetteIntegration = 0x400000, Cycle = 0x800000, Batch = 0x1000000, SingleWl = 0x2000000, ModeLoop = 0x4000000, SRWMode = 0x8000000, Profile = 0x10000000, RunToRun = 0x20000000, RowColumnBatch = 0x40000000, None = 0, All = 0x7FFFFFFF,
 	    // Names the Paradigm plug-in (086) uses.
-	    COL = Column,
 	    Discrete = 0x7f000000,
 	    DoubleM = 0x7f000001,
 	    Exclusive = 0x7f000002,
 	    Fl = 0x7f000003,
-	    KINETIC = Kinetic,
 	    Linear = 0x7f000004,
 	    LumiDual = 0x7f000005,
 	    LumiExternal = 0x7f000006,
 	    LumiInject1 = 0x7f000007,
-	    MatrixScanning = MatrixScan,
 	    PM_ORD_Well = 0x7f000008,
 	    PlateWavescaleFirst = 0x7f000009,
-	    ROW = Row,
 	    SecondLinear = 0x7f00000a,
 	    Serpentine = 0x7f00000b,
 	    Spectral = 0x7f00000c,
@@ -285,10 +255,7 @@ namespace Apex.Extensibility.Interfaces
 	    WellFirst = 0x7f00000f,
 	    WellKineticBatch = 0x7f000010,
 	    allSpectra = 0x7f000011,
-	    // Name the FilterMax plug-in (096) uses.
-	    ColumnFirst = Column,
 	    // Names the LMB plug-in (075) uses.
-	    sequential = Row, column = Column, well = Well,
 	    Combo = 0x7f000012,
 	    WellBased = 0x7f000013,
 	    FixedWavelength = 0x7f000014,
@@ -297,7 +264,6 @@ namespace Apex.Extensibility.Interfaces
 	    Assay = 0x7f000017,
 	    Normal = 0x7f000018,
 	    // Names the LMB acquisition-plan manager (110) uses.
-	    Sequential = Row, ReadStripsAtOnce = Column, Perplate = Plate, Perwell = Well,
 	    Postspin = 0x7f000100,
 	    Prespin = 0x7f000101
 	}
@@ -315,8 +281,7 @@ namespace Apex.Extensibility.Interfaces
         ReadyForRead    = 0x80,
         Incubation      = 0x100,
         Start           = 0x200,
-        None = 0, Temperature = Temper, MicroplateIn = Load,
-        SetTemperature = Temper
+        None = 0,
     }
 
     /// <summary>
@@ -340,10 +305,7 @@ namespace Apex.Extensibility.Interfaces
         Membrane        = 0x1000,
         NarrowTube      = 0x2000,
         Microplate = P6 | P12 | P24 | P48 | P96 | P384 | P1536 | P3456,
-        Plate6 = P6, Plate12 = P12, Plate24 = P24, Plate48 = P48, Plate96 = P96, Plate384 = P384, Plate1536 = P1536, Fmt384 = P384,
-        F1 = P1, F6 = P6, F12 = P12, F24 = P24, F48 = P48, F96 = P96, F384 = P384, UF = P1536,
-        SBS6 = P6, SBS12 = P12, SBS24 = P24, SBS48 = P48, SBS96 = P96, SBS384 = P384, SBS1536 = P1536,
-        Area = 0x4000, Array = 0x8000, Imaging = 0x10000, Mp32 = 0x20000, NH = 0x40000, P1536FL = 0x80000, PCR384 = 0x100000, Petri = 0x200000, Plate1536ByDesign = 0x400000, Slide = 0x800000, ULD384 = 0x1000000, bd384w = 0x2000000, i_Plate1_2000000 = 0x4000000, None = 0, All96 = P96, All384 = P384, F384Pro = P384, F1536 = P1536, F3456 = P3456, Format96 = P96, Format384 = P384, Format1536 = P1536, Format3456 = P3456, Format8x12 = P96, Microplate1536Wells = P1536, Wells96 = P96, Wells384 = P384, Wells1536 = P1536,
+        Area = 0x4000, Array = 0x8000, Imaging = 0x10000, Mp32 = 0x20000, NH = 0x40000, P1536FL = 0x80000, PCR384 = 0x100000, Petri = 0x200000, Plate1536ByDesign = 0x400000, Slide = 0x800000, ULD384 = 0x1000000, bd384w = 0x2000000, i_Plate1_2000000 = 0x4000000, None = 0,
 	    // Names the Paradigm plug-in (086) uses.
 	    GenericPlate = 0x8000000
 	}
@@ -393,7 +355,6 @@ namespace Apex.Extensibility.Interfaces
 		InTrash           = 2, 
 		Protected         = 3, 
         SelfUsed          = 4,
-        NoName            = NotUsed
 	}
 
 	/// <summary>
@@ -426,7 +387,7 @@ namespace Apex.Extensibility.Interfaces
         FluorescenceTimeAbsorbance = 0x800,
         FluorescenceTimeCounts = 0x1000,
         WellValue           = 0x2000,
-        Net = 0x4000, Kinetic = 0x8000, Endpoint = 0x10000, Plate = 0x20000, LifeTime = 0x40000, TimeResolved = 0x80000, Volts = 0x100000, All = 0x7FFFFFFF, Absorbance = OD, Normal = OD, Fluorescence = RFU, IntensityResult = RFU, LightIntensityFluoro = RFU, Luminescence = RLU, Counts = RLU, LightIntensityLumi = RLU, Imaging = Image, Raw = RawData, Lmb = RawData, Single = Endpoint, Well = WellValue
+        Net = 0x4000, Kinetic = 0x8000, Endpoint = 0x10000, Plate = 0x20000, LifeTime = 0x40000, TimeResolved = 0x80000, Volts = 0x100000, All = 0x7FFFFFFF,
     }
 
 	public enum MethodType
@@ -440,7 +401,6 @@ namespace Apex.Extensibility.Interfaces
 		Tempering,
         Paused,
         Waiting,
-        Countdown = Waiting, PauseMethod = Paused, Temperature = Tempering, TemperizingCooling = Tempering
 	}
 
 	public enum PmtGainType
@@ -452,12 +412,10 @@ namespace Apex.Extensibility.Interfaces
 		Auto,
 		Digital,
 		UltraFlash,
-		Fixed = Manual, Normal = Medium, Optimal = Auto,
-		PMT_GAIN_Factor = 7, FixedPmtGain = Manual, ManualPmtGain = Manual,
+		PMT_GAIN_Factor = 7,
 	    // Names the Paradigm plug-in (086) uses.
 	    SearchOptimumGain = 14,
 	    // Names the LMB plug-in (075) uses.
-	    AutoPmtGain = Auto, AutoSensitivityMode = Auto, HighSensitivityMode = High, NormalSensitivityMode = Normal, ManualGain = Manual, PmtOptimization = SearchOptimumGain,
 	    AttenuationFilterOnly = 15
 	}
 
@@ -473,6 +431,5 @@ namespace Apex.Extensibility.Interfaces
 		Round,
 		Square,
 		Cone,
-		Rectangular = Square
 	}
 }

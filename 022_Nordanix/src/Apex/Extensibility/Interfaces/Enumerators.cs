@@ -11,14 +11,14 @@ namespace Apex.Extensibility.Interfaces {
 	/// <summary>
 	/// Offline is distinct from Closed.
 	/// </summary>
-	public enum ConnectionStatus {Open, Closed, Offline, Connected = Open, Disconnected = Closed,
+	public enum ConnectionStatus {Open, Closed, Offline,
 		AsyncMessageReceived = 3}
 
 	/// <summary>
 	/// Status of the Measuring Controller
 	/// </summary>
 	public enum ControllerState {Ready, Running, Stopped, Finished, Pending,
-		Error = 5, Paused = 6, Stopping = 7, Idle = Ready, NotRunning = Ready, NotStarted = Ready, Processing = Running, Working = Running}
+		Error = 5, Paused = 6, Stopping = 7}
 
 	/// <summary>
 	/// Which DateTime variables to copy when using copy function

@@ -19,7 +19,6 @@ namespace Apex.Extensibility.Interfaces
 		Double = 0x40,
 		Clockwise360 = 0x80,
 		All = 0xFF,
-		Double_Orbital = DoubleOrbital, Vortex = Squared,
         // Names the Paradigm plug-in (086) uses.
         OrbitalContinuous = 0x100
     }
@@ -54,7 +53,6 @@ namespace Apex.Extensibility.Interfaces
         Pre = 0,
         PreAndInterval = 1,
         Interval = 2,
-        None = Pre, StartStop = PreAndInterval, Follow = Interval
     }
 
     public enum ShakeIntensity
@@ -65,8 +63,6 @@ namespace Apex.Extensibility.Interfaces
         Low = 0,
         Medium,
         High,
-        Soft = Low, Slow = Low, Hard = High,
-        Fast = High, Orbital = Medium
     }
     /// <summary>
     /// Description der Schnittstelle für IShake.

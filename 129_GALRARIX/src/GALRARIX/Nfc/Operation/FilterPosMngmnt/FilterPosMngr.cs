@@ -246,7 +246,7 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
 
             // An invalid slide clears that filter position so that stale data from an earlier
             // slide does not survive.
-            if (slide == SlideAntenna.INVALID)
+            if (slide == SlideAntenna.Touch)
             {
                 CopyFilterTagData(new FilterTagData(), Filter, filter);
                 return false;
@@ -310,14 +310,14 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
                 CopySlideFiltersTagData(tagData);
                 Slide.IsValid = true;
 
-                if (antenna != SlideAntenna.INVALID)
+                if (antenna != SlideAntenna.Touch)
                     OnSlideTagCheck(antenna);
             }
             else
                 Slide.IsValid = false;
             // Ends the check sequence started by reading filter 1, whether or not the slide read
             // succeeded.
-            if (antenna != SlideAntenna.INVALID)
+            if (antenna != SlideAntenna.Touch)
                 IsSlideCheckActive = false;
 
             return Slide.IsValid;
@@ -331,7 +331,7 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
         /// <returns> success of correction</returns>
         public bool CorrectSlideTag(SlideAntenna antenna, string strTag)
         {
-            if (antenna == SlideAntenna.INVALID)
+            if (antenna == SlideAntenna.Touch)
                 return false;
             // Erases the tag before writing; a failed write can leave the slide tag empty.
             bool retValue = TryWriteSlideTag(MTagMapper.MapSlideToAntenna(antenna), strTag);

@@ -32,13 +32,13 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
             NfcAntenna antenna = NfcAntenna.SLIDE_2;
             switch (slide)
             {
-                case SlideAntenna.INVALID:
+                case SlideAntenna.Touch:
                     antenna = NfcAntenna.SLIDE_3;
                     break;
-                case SlideAntenna.SLIDE_1:
+                case SlideAntenna.Ex:
                     antenna = NfcAntenna.SLIDE_1;
                     break;
-                case SlideAntenna.SLIDE_2:
+                case SlideAntenna.Em:
                     antenna = NfcAntenna.SLIDE_2;
                     break;
                 default:

@@ -76,9 +76,9 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
             NfcAntenna antenna = NfcAntenna.SLIDE_2;
             switch (slide)
             {
-                case SlideAntenna.INVALID:
-                case SlideAntenna.SLIDE_1:
-                case SlideAntenna.SLIDE_2:
+                case SlideAntenna.Touch:
+                case SlideAntenna.Ex:
+                case SlideAntenna.Em:
                     break;
                 default:
                     throw new ArgumentOutOfRangeException("slide", slide, null);

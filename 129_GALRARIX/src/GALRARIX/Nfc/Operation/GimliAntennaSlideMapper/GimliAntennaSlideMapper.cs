@@ -36,13 +36,13 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             
             switch (slide)
             {
-                case SlideAntenna.AntennaNone:
+                case SlideAntenna.Touch:
                     returnValue = NfcAntenna.AntennaNone;
                     break;
-                case SlideAntenna.AntennaA:
+                case SlideAntenna.Ex:
                     returnValue = NfcAntenna.AntennaA;
                     break;
-                case SlideAntenna.AntennaB:
+                case SlideAntenna.Em:
                     returnValue = NfcAntenna.AntennaB;
                     break;
                 default:
@@ -53,18 +53,18 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
 
         public override SlideAntenna MapAntennaToSlide(NfcAntenna antenna)
         {
-            var returnValue = SlideAntenna.AntennaNone;
+            var returnValue = SlideAntenna.Touch;
             
             switch (antenna)
             {
                 case NfcAntenna.AntennaNone:
-                    returnValue = SlideAntenna.AntennaNone;
+                    returnValue = SlideAntenna.Touch;
                     break;
                 case NfcAntenna.AntennaA:
-                    returnValue = SlideAntenna.AntennaA;
+                    returnValue = SlideAntenna.Ex;
                     break;
                 case NfcAntenna.AntennaB:
-                    returnValue = SlideAntenna.AntennaB;
+                    returnValue = SlideAntenna.Em;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(antenna), antenna, null);
@@ -83,10 +83,10 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             switch (reqSlide)
             {
                 case InstrumentRequestSlide.A:
-                    returnValue = SlideAntenna.AntennaA;
+                    returnValue = SlideAntenna.Ex;
                     break;
                 case InstrumentRequestSlide.B:
-                    returnValue = SlideAntenna.AntennaB;
+                    returnValue = SlideAntenna.Em;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(reqSlide), reqSlide, null);
@@ -117,13 +117,13 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             
             switch (slide)
             {
-                case SlideAntenna.AntennaB:
+                case SlideAntenna.Em:
                     returnValue = NfcAntenna.AntennaA;
                     break;
-                case SlideAntenna.AntennaA:
+                case SlideAntenna.Ex:
                     returnValue = NfcAntenna.AntennaB;    
                     break;
-                case SlideAntenna.AntennaNone:
+                case SlideAntenna.Touch:
                     returnValue = NfcAntenna.AntennaNone;
                     break;
                 default:
@@ -140,13 +140,13 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             switch (antenna)
             {
                 case NfcAntenna.AntennaNone:
-                    returnValue = SlideAntenna.AntennaNone;
+                    returnValue = SlideAntenna.Touch;
                     break;
                 case NfcAntenna.AntennaA:
-                    returnValue = SlideAntenna.AntennaB;    
+                    returnValue = SlideAntenna.Em;    
                     break;
                 case NfcAntenna.AntennaB:
-                    returnValue = SlideAntenna.AntennaA;
+                    returnValue = SlideAntenna.Ex;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(antenna), antenna, null);
@@ -165,10 +165,10 @@ namespace GALRARIX.Nfc.Operation.GimliAntennaSlideMapper
             switch (reqSlide)
             {
                 case InstrumentRequestSlide.A:
-                    returnValue = SlideAntenna.AntennaB;
+                    returnValue = SlideAntenna.Em;
                     break;
                 case InstrumentRequestSlide.B:
-                    returnValue = SlideAntenna.AntennaA;
+                    returnValue = SlideAntenna.Ex;
                     break;
                 default:
                     throw new ArgumentOutOfRangeException(nameof(reqSlide), reqSlide, null);

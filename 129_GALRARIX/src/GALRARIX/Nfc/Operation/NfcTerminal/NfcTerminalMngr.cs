@@ -162,13 +162,13 @@ namespace GALRARIX.Nfc.Operation.NfcTerminal
         {
             // TagRead is always raised before the typed event, and the final flag is always false
             // here.
-            TagRead?.Invoke(this, new TagReadEventArgs(filterTag, TagType.FilterKit, filterTag.ToReadableString(), filterTag.Uid, false));
+            TagRead?.Invoke(this, new TagReadEventArgs(filterTag, TagType.Filter, filterTag.ToReadableString(), filterTag.Uid, false));
             FilterTagRead?.Invoke(this, new FilterTagReadEventArgs(filterTag));
         }
 
         private void OnSlideTagRead(SliderTagData slideTag)
         {
-            TagRead?.Invoke(this, new TagReadEventArgs(slideTag, TagType.SlideKit, slideTag.ToReadableString(), slideTag.Uid, false));
+            TagRead?.Invoke(this, new TagReadEventArgs(slideTag, TagType.Slide, slideTag.ToReadableString(), slideTag.Uid, false));
             SlideTagRead?.Invoke(this, new SlideTagReadEventArgs(slideTag));
         }
 
@@ -186,7 +186,7 @@ namespace GALRARIX.Nfc.Operation.NfcTerminal
 
         private void OnCardTagRead(CardTagData card)
         {
-            TagRead?.Invoke(this, new TagReadEventArgs(card, TagType.InstrumentCard, card.ToReadableString(card), card.Uid, false));
+            TagRead?.Invoke(this, new TagReadEventArgs(card, TagType.Card, card.ToReadableString(card), card.Uid, false));
             CardTagRead?.Invoke(this, new CardTagReadEventArgs(card));
         }
 
