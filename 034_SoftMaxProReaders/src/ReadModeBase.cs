@@ -109,7 +109,7 @@ namespace SoftMaxPro.Readers
                 { ReadMode.Absorbance, new AbsorbanceReadMode() },
                 { ReadMode.FluorescencePolarization, new FluorescencePolarizationReadMode() },
                 { ReadMode.Luminescence, new LuminescenceReadMode() },
-                { ReadMode.TimeResolvedFluorescence, new TimeResolveReadMode() },
+                { ReadMode.TimeResolved, new TimeResolveReadMode() },
                 { ReadMode.Imaging, new ImagingReadMode() },
                 { ReadMode.ImageAnalysis, new ImageAnalysisReadMode() }
             };

@@ -34,7 +34,7 @@ namespace SoftMaxPro.Readers
             {ReadMode.Fluorescence, "FL"},
             {ReadMode.FluorescencePolarization, "FP"},
             {ReadMode.Luminescence, "LUM"},
-            {ReadMode.TimeResolvedFluorescence, "TRF"},
+            {ReadMode.TimeResolved, "TRF"},
         };
 
         public static readonly Dictionary<ReaderSettingsTabType, string> SettingsTabTypeResourceKeyMap = new Dictionary<ReaderSettingsTabType, string>

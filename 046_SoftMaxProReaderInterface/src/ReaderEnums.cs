@@ -10,7 +10,7 @@ namespace SoftMaxPro.ReaderInterface
         Fluorescence,
         Luminescence,
         FluorescencePolarization,
-        TimeResolvedFluorescence,
+        TimeResolved,
         Imaging,
         ImageAnalysis,
         ImageAutofocus,

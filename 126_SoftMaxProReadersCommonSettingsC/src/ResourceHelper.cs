@@ -119,7 +119,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents
             { ReadMode.Fluorescence, "FL" },
             { ReadMode.FluorescencePolarization, "FP" },
             { ReadMode.Luminescence, "LUM" },
-            { ReadMode.TimeResolvedFluorescence, "TRF" }
+            { ReadMode.TimeResolved, "TRF" }
         };
 
         /// <summary>Collection to keep track of the tab type and corresponding resource keys</summary>

@@ -905,7 +905,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// <returns>Returns the commands list. A read type command or read type command with extra time.</returns>
         protected override ReaderCommand GetReadTypeCommand()
         {
-            if (Settings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (Settings.ReadMode == ReadMode.TimeResolved)
             {
                 // Time-resolved reads add a 250 ms scan to the count time and expect one
                 // terminating character instead of the default.
@@ -926,7 +926,7 @@ namespace SoftMaxPro.ReadersFlex3
         {
             var commandsList = new Collection<ReaderCommand>();
             var readMode = Settings.ReadMode;
-            if (readMode == ReadMode.TimeResolvedFluorescence)
+            if (readMode == ReadMode.TimeResolved)
             {
                 MaxlineM5TimeResolvedSettings timeResolvedSettings;
                 if (Settings.ReadType == ReadType.Spectrum)

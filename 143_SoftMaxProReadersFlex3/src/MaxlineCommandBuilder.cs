@@ -412,7 +412,7 @@ namespace SoftMaxPro.ReadersFlex3
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
                 case ReadMode.FluorescencePolarization:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     var pretraceCmd = mReaderCommands[ReaderCommandEnum.PreTrace].Clone() as ReaderCommand;
                     string pretraceState;
                     if (settings.CalibrateInterval == CalibrationIntervalType.On)
@@ -616,7 +616,7 @@ namespace SoftMaxPro.ReadersFlex3
                 case ReadMode.FluorescencePolarization:
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     MaxlineSensitivitySettings sensitivitySettings = maxlineSettings.SensitivitySettings;
                     ReaderCommand flashesPerWell = mReaderCommands[ReaderCommandEnum.FlashesPerWell].Clone() as ReaderCommand;
                     flashesPerWell.CommandString += string.Format(CultureInfo.InvariantCulture, " {0}", sensitivitySettings.FlashesPerRead);
@@ -636,7 +636,7 @@ namespace SoftMaxPro.ReadersFlex3
                 case ReadMode.FluorescencePolarization:
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     ReaderCommand readFromTopCmd = mReaderCommands[ReaderCommandEnum.Top].Clone() as ReaderCommand;
                     // A plate that is not clear-bottom sends TOP OFF, and a clear-bottom plate
                     // sends ON.
@@ -671,7 +671,7 @@ namespace SoftMaxPro.ReadersFlex3
                 case ReadMode.FluorescencePolarization:
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     MaxlineSensitivitySettings sensitivitySettings = maxlineSettings.SensitivitySettings;
                     if (sensitivitySettings.IsPMTCommandsSupported)
                     {

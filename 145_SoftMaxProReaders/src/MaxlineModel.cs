@@ -1544,7 +1544,7 @@ namespace SoftMaxPro.Readers
             // calibration command.
             case ReadMode.Luminescence:
             case ReadMode.FluorescencePolarization:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     ReaderCommand command =
                         mReaderCommands[ReaderCommandEnum.PmtCalibration].Clone() as
                         ReaderCommand;
@@ -1807,7 +1807,7 @@ namespace SoftMaxPro.Readers
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
                 case ReadMode.FluorescencePolarization:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     var settings = mSettings as MaxlineSettings;
                     var sensitivitySettings = settings.SensitivitySettings;
 
@@ -1830,7 +1830,7 @@ namespace SoftMaxPro.Readers
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
                 case ReadMode.FluorescencePolarization:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     var readFromTopCommand = mReaderCommands[ReaderCommandEnum.ReadFromTop].Clone() as
                                             ReaderCommand;
 
@@ -1859,7 +1859,7 @@ namespace SoftMaxPro.Readers
                 case ReadMode.Fluorescence:
                 case ReadMode.Luminescence:
                 case ReadMode.FluorescencePolarization:
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     var settings = mSettings as MaxlineSettings;
                     var sensitivitySettings = settings.SensitivitySettings;
 

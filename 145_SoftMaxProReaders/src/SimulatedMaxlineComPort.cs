@@ -675,7 +675,7 @@ namespace SoftMaxPro.Readers
                     default:
                         if (parameters[0].StartsWith("TIME", StringComparison.CurrentCultureIgnoreCase))
                         {
-                            mReadMode = ReadMode.TimeResolvedFluorescence;
+                            mReadMode = ReadMode.TimeResolved;
                         }
 
                         break;

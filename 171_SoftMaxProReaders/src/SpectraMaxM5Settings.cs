@@ -157,7 +157,7 @@ namespace SoftMaxPro.Readers
         /// </summary>
         protected override ReaderCommand GetReadTypeCommand()
         {
-            if (mSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (mSettings.ReadMode == ReadMode.TimeResolved)
             {
                 // Cloned so the appended text never changes the shared template in
                 // mReaderCommands.
@@ -237,7 +237,7 @@ namespace SoftMaxPro.Readers
         {
             var integrationCommand = new Collection<ReaderCommand>();
 
-            if (mSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (mSettings.ReadMode == ReadMode.TimeResolved)
             {
                 // Assumes the wavelength settings match the read type; a mismatched type makes
                 // these casts null and the uses below throw.

@@ -52,7 +52,7 @@ namespace Program.Tests
         public void ReadModeAbbreviations_MapToReadModesAndMeasureTechs()
         {
             Assert.Equal(ReadMode.Fluorescence, StepUtility.GetReadModeFromAbbreviation("FL"));
-            Assert.Equal(ReadMode.TimeResolvedFluorescence, StepUtility.GetReadModeFromAbbreviation("TRF"));
+            Assert.Equal(ReadMode.TimeResolved, StepUtility.GetReadModeFromAbbreviation("TRF"));
             // An unknown abbreviation falls back to absorbance.
             Assert.Equal(ReadMode.Absorbance, StepUtility.GetReadModeFromAbbreviation("XYZ"));
 

@@ -46,7 +46,7 @@ namespace Program.Tests
             var em = new GeminiEmSettings();
             var xps = new GeminiXpsSettings();
 
-            var modes = new[] { ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolvedFluorescence };
+            var modes = new[] { ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolved };
             Assert.Equal(modes, em.GetSupportedReadModes().ToArray());
             Assert.Equal(ReadMode.Fluorescence, em.ReadMode);
             Assert.Equal(12, em.GetSupportedReadModeAndTypeCombinations().Count);

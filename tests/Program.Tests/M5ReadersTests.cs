@@ -52,8 +52,8 @@ namespace Program.Tests
         [Fact]
         public void EachModelOffersItsOwnReadModes()
         {
-            Assert.Equal(new[] { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolvedFluorescence, ReadMode.FluorescencePolarization }, new SpectraMaxM5Settings().GetSupportedReadModes().ToArray());
-            Assert.Equal(new[] { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolvedFluorescence }, new SpectraMaxM4Settings().GetSupportedReadModes().ToArray());
+            Assert.Equal(new[] { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolved, ReadMode.FluorescencePolarization }, new SpectraMaxM5Settings().GetSupportedReadModes().ToArray());
+            Assert.Equal(new[] { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolved }, new SpectraMaxM4Settings().GetSupportedReadModes().ToArray());
 
             // the M3: three modes, each with endpoint, kinetic, spectrum and well-scan reads
             var m3 = new SpectraMaxM3Settings().GetSupportedReadModeAndTypeCombinations();
@@ -70,7 +70,7 @@ namespace Program.Tests
             var settings = new SpectraMaxM5Settings();
             Assert.Equal(int.MinValue, settings.IntegrationStartTime);
 
-            settings.ReadMode = ReadMode.TimeResolvedFluorescence;
+            settings.ReadMode = ReadMode.TimeResolved;
 
             // 200 us delay, 1000 us integration, 50 of 100 flashes
             Assert.Equal(200, settings.IntegrationStartTime);
@@ -100,7 +100,7 @@ namespace Program.Tests
         public void LegacyTimeResolvedTimesSnapToTheListedValues()
         {
             var legacy = new Legacy5XReaderSettings(new Fake<IReaderSettings5x>()
-                .Answer("GetReadMode", ReadMode.TimeResolvedFluorescence)
+                .Answer("GetReadMode", ReadMode.TimeResolved)
                 .Answer("GetReadType", ReadType.Endpoint)
                 .Answer("NumberWells", 96)
                 .Answer("FirstColumnRead", (short)1)
@@ -115,7 +115,7 @@ namespace Program.Tests
             Assert.True(settings.ConvertFrom5XReaderSettings(legacy));
 
             // each time falls to the listed value at or below it
-            Assert.Equal(ReadMode.TimeResolvedFluorescence, settings.ReadMode);
+            Assert.Equal(ReadMode.TimeResolved, settings.ReadMode);
             Assert.Equal(200, settings.IntegrationStartTime);
             Assert.Equal(1000, settings.IntegrationStopTime);
         }
@@ -128,7 +128,7 @@ namespace Program.Tests
             Assert.Equal(24, MinimumInterval(new SpectraMaxM5Settings(), ReadMode.Fluorescence));
             Assert.Equal(238, MinimumInterval(new SpectraMaxM5Settings(), ReadMode.FluorescencePolarization));
             Assert.Equal(62, MinimumInterval(new SpectraMaxM5Settings(), ReadMode.Luminescence));
-            Assert.Equal(71, MinimumInterval(new SpectraMaxM5Settings(), ReadMode.TimeResolvedFluorescence));
+            Assert.Equal(71, MinimumInterval(new SpectraMaxM5Settings(), ReadMode.TimeResolved));
 
             // a cuvette: 500 ms absorbance acquisition, 2.5 s for a fluorescence read of few
             // flashes, the integration time for luminescence

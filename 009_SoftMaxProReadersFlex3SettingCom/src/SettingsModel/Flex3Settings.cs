@@ -153,7 +153,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                 ReadMode.Absorbance,
                 ReadMode.Fluorescence,
                 ReadMode.Luminescence,
-                ReadMode.TimeResolvedFluorescence,
+                ReadMode.TimeResolved,
                 ReadMode.FluorescencePolarization
             };
         }
@@ -246,7 +246,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                     }
                     break;
 
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     {
                         // Set the fields for TimeResolvedFluorescence
                         mSensitivitySettings.IsReadFromBottomSupported = true;
@@ -330,7 +330,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         {
             get
             {
-                if (ReadMode == ReadMode.TimeResolvedFluorescence)
+                if (ReadMode == ReadMode.TimeResolved)
                     return TimeResolvedSettings.DelayTime;
                 // int.MinValue means there is no integration window outside time-resolved
                 // fluorescence.
@@ -342,7 +342,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         {
             get
             {
-                if (ReadMode == ReadMode.TimeResolvedFluorescence)
+                if (ReadMode == ReadMode.TimeResolved)
                     return TimeResolvedSettings.IntegrationTime;
                 return int.MinValue;
             }
@@ -445,7 +445,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                             return true;
                         break;
                     case ReadMode.Fluorescence:
-                    case ReadMode.TimeResolvedFluorescence:
+                    case ReadMode.TimeResolved:
                     case ReadMode.Luminescence:
                     case ReadMode.FluorescencePolarization:
                         if (CalibrateInterval == CalibrationIntervalType.Once || CalibrateInterval == CalibrationIntervalType.On)
@@ -592,7 +592,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                 return false;
             }
 
-            if (ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (ReadMode == ReadMode.TimeResolved)
             {
                 // Legacy times are snapped down to the nearest listed value; for example 250 in
                 // list {100,200,300} gives 200. A value below the first entry gives the first

@@ -255,7 +255,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             {
                 time += CalculatePlateCalibrationTime(readerSettings);
             }
-            if (readerSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (readerSettings.ReadMode == ReadMode.TimeResolved)
             {
                 // Time-resolved fluorescence adds a fixed 6 s when per-interval calibration is on,
                 // else 2.5 s.
@@ -533,7 +533,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             // Flashes over a rate of 100 per second gives seconds. For example, 10 flashes take
             // 0.1 s. Time-resolved fluorescence multiplies this by 16.7.
             double wellReadTime = KineticMeasurements.ComputeNumberOfFlashes(readerSettings, ExcitationWavelengths) / cFlashRate;
-            if (readerSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (readerSettings.ReadMode == ReadMode.TimeResolved)
             {
                 wellReadTime *= 16.7;
             }

@@ -523,7 +523,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         private void InitializeFlashesPerRead(ReadMode readMode)
         {
             SetFlashesPerReadTitleAndLegend(readMode);
-            if (readMode == ReadMode.TimeResolvedFluorescence)
+            if (readMode == ReadMode.TimeResolved)
             {
                 mFlashesPerRead = constDefaultTRFFlashesPerRead;
             }

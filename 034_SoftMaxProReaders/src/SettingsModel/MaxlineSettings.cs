@@ -1065,7 +1065,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 					labels[0] = Properties.Resources.AbsorbanceUnitLabel;
 					break;
 				case ReadMode.Fluorescence:
-				case ReadMode.TimeResolvedFluorescence:
+				case ReadMode.TimeResolved:
 				case ReadMode.FluorescencePolarization:
 					labels[0] = Properties.Resources.FluorescenceUnitLabel;
 					break;
@@ -1086,11 +1086,11 @@ namespace SoftMaxPro.Readers.SettingsModel
 					// Plain spectrum reads label the second column with the wavelength;
 					// fluorescence and time-resolved spectra get a label that names the fixed
 					// wavelength.
-					if (mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolvedFluorescence && mReadMode != ReadMode.Fluorescence)
+					if (mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolved && mReadMode != ReadMode.Fluorescence)
 					{
 						labels[1] = Properties.Resources.SpectrumWavelengthLabel;
 					}
-					if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.TimeResolvedFluorescence)
+					if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.TimeResolved)
 					{
 						// This cast is also used in time-resolved mode, so it only works when the
 						// time-resolved spectrum settings derive from the fluorescence spectrum
@@ -1485,7 +1485,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 				// Non-spectrum fluorescence, polarization and time-resolved reads keep the flag on
 				// their wavelength settings; in spectrum reads it exists only for an excitation
 				// sweep.
-				if ((mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.FluorescencePolarization || mReadMode == ReadMode.TimeResolvedFluorescence) && mReadType != ReadType.Spectrum)
+				if ((mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.FluorescencePolarization || mReadMode == ReadMode.TimeResolved) && mReadType != ReadType.Spectrum)
 				{
 					return (mWavelengthSettings as MaxlineFluorescenceWavelengthSettings).AutoCutoff;
 				}
@@ -1493,7 +1493,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 				{
 					return (mWavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings).AutoCutoff;
 				}
-				else if (mReadMode == ReadMode.TimeResolvedFluorescence && mReadType == ReadType.Spectrum && (mWavelengthSettings as MaxlineTimeResolvedSpectrumWavelengthSettings).mExcitationEmissionType == ExcitationEmission.ExcitationSweep)
+				else if (mReadMode == ReadMode.TimeResolved && mReadType == ReadType.Spectrum && (mWavelengthSettings as MaxlineTimeResolvedSpectrumWavelengthSettings).mExcitationEmissionType == ExcitationEmission.ExcitationSweep)
 				{
 					return (mWavelengthSettings as MaxlineTimeResolvedSpectrumWavelengthSettings).AutoCutoff;
 				}
@@ -1510,7 +1510,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 		public override Collection<double> GetCutoffFilter()
 		{
 			Collection<double> cutOffFilterValue = new Collection<double>();
-			if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.FluorescencePolarization || mReadMode == ReadMode.TimeResolvedFluorescence)
+			if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.FluorescencePolarization || mReadMode == ReadMode.TimeResolved)
 			{
 				// Non-spectrum reads give one cutoff per wavelength; spectrum reads give a single
 				// cutoff. Other modes return an empty list.
@@ -1537,7 +1537,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 		{
 			get
 			{
-				if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.TimeResolvedFluorescence)
+				if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.TimeResolved)
 				{
 					if (mReadType == ReadType.Spectrum)
 					{
@@ -1567,7 +1567,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 		{
 			get
 			{
-				if (mReadMode == ReadMode.TimeResolvedFluorescence)
+				if (mReadMode == ReadMode.TimeResolved)
 				{
 					if (mReadType == ReadType.Spectrum)
 					{
@@ -1591,7 +1591,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 		{
 			get
 			{
-				if (mReadMode == ReadMode.TimeResolvedFluorescence)
+				if (mReadMode == ReadMode.TimeResolved)
 				{
 					if (mReadType == ReadType.Spectrum)
 					{
@@ -1635,7 +1635,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 					wavelengthList.Add(luminWavelength.Wavelength);
 				}
 			}
-			else if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.FluorescencePolarization || mReadMode == ReadMode.TimeResolvedFluorescence)
+			else if (mReadMode == ReadMode.Fluorescence || mReadMode == ReadMode.FluorescencePolarization || mReadMode == ReadMode.TimeResolved)
 			{
 				if (mReadType != ReadType.Spectrum)
 				{
@@ -1736,7 +1736,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 				case ReadMode.Luminescence:
 					mReaderDictionary.AddItem(readModeString, ReadMode.ToString());
 					break;
-				case ReadMode.TimeResolvedFluorescence:
+				case ReadMode.TimeResolved:
 					// These two modes get spaced display names instead of the enum text.
 					mReaderDictionary.AddItem(readModeString, "Time Resolved"); 
 					break;
@@ -1750,7 +1750,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
 			mReaderDictionary.AddItem("IsAbsorbance", ReadMode == ReadMode.Absorbance);
 			mReaderDictionary.AddItem("IsLuminescence", ReadMode == ReadMode.Luminescence);
-			mReaderDictionary.AddItem("IsTimeResolved", ReadMode == ReadMode.TimeResolvedFluorescence);
+			mReaderDictionary.AddItem("IsTimeResolved", ReadMode == ReadMode.TimeResolved);
 			mReaderDictionary.AddItem("IsFluorescence", ReadMode == ReadMode.Fluorescence);
 			mReaderDictionary.AddItem("IsFluorescencePolarization", ReadMode == ReadMode.FluorescencePolarization);
 		}
@@ -1881,7 +1881,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 					}
 					break;
 
-				case ReadMode.TimeResolvedFluorescence:
+				case ReadMode.TimeResolved:
 					if (mReadType == ReadType.Spectrum)
 					{
 						this.mWavelengthSettings = new MaxlineTimeResolvedSpectrumWavelengthSettings();
@@ -2546,7 +2546,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 			}
 
 			plateOrCuvetteDataAccess.SetProperty("!ReadType", this.ReadMode.ToString());
-			plateOrCuvetteDataAccess.SetProperty("!TimeResolvedOn", this.ReadMode == ReadMode.TimeResolvedFluorescence);
+			plateOrCuvetteDataAccess.SetProperty("!TimeResolvedOn", this.ReadMode == ReadMode.TimeResolved);
 			// The temperature set point is always written as 0.
 			plateOrCuvetteDataAccess.SetProperty("!TemperatureSetPoint", 0d);
 			plateOrCuvetteDataAccess.SetProperty("!IsBottomRead", this.IsReadFromBottom());

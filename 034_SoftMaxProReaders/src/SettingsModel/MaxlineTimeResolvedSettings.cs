@@ -246,7 +246,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             get
             {
                 var timeResolvedParams = new ParameterSuite(Resources.TRFSettings);
-                timeResolvedParams.DisplayName = ReadersCommonResourceHelper.GetString(ReadMode.TimeResolvedFluorescence.ToString());
+                timeResolvedParams.DisplayName = ReadersCommonResourceHelper.GetString(ReadMode.TimeResolved.ToString());
                 // End is added before start. Callers that place each entry first reverse this
                 // order.
                 timeResolvedParams.AddParameter(new ValueParameter(null, Resources.End, Resources.End, String.Format(System.Globalization.CultureInfo.CurrentCulture, "{0} {1}", mTimeEnd, Resources.MicroSecond), ""));

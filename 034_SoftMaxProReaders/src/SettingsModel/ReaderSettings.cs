@@ -215,7 +215,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         protected virtual void OnWavelengthSettingsChanged(WavelengthSettings oldValue, WavelengthSettings newValue)
         {
             UpdatePathCheckSettings();
-            if (ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (ReadMode == ReadMode.TimeResolved)
             {
                 UpdateTimeResolvedSettings();
             }
@@ -331,7 +331,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             {
                 string wavelength = string.Empty;
                 // Non-fluorescence modes and fluorescence spectra give an empty string.
-                if (ReadMode == ReadMode.Fluorescence || ReadMode == ReadMode.FluorescencePolarization || ReadMode == ReadMode.TimeResolvedFluorescence)
+                if (ReadMode == ReadMode.Fluorescence || ReadMode == ReadMode.FluorescencePolarization || ReadMode == ReadMode.TimeResolved)
                 {
                     if (ReadType != ReadType.Spectrum)
                     {

@@ -710,7 +710,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
 
         private void AddWavelengthSettingsForTimeResolvedForPlate(Collection<NavigationObject> settingsList)
         {
-            if (mSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (mSettings.ReadMode == ReadMode.TimeResolved)
             {
                 // Time resolved spectrum reads keep their time resolved settings in a different
                 // wavelength settings type, so the cast depends on the read type.
@@ -827,7 +827,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
                         });
                         break;
 
-                    case ReadMode.TimeResolvedFluorescence:
+                    case ReadMode.TimeResolved:
                         readModeObjects.Add(new ReadModeObject()
                         {
                             Name = Resources.TimeResolved,

@@ -1385,7 +1385,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                                 break;
                             }
 
-                        case ReadMode.TimeResolvedFluorescence:
+                        case ReadMode.TimeResolved:
                             {
                                 // TRF mode needs time-resolved fluorescence polarization. Without
                                 // it, sequential fluorescence is used and noted.

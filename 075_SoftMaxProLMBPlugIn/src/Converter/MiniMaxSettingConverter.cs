@@ -1453,7 +1453,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
             case ReadMode.Luminescence:
               miniMaxSettings.SetSelectedMethod(MeasureTech.Luminescence);
               break;
-            case ReadMode.TimeResolvedFluorescence:
+            case ReadMode.TimeResolved:
               if (miniMaxSettings.ParadigmReader.IsMeasTechSupported(miniMaxSettings.SelectedCartridge, MeasureTech.HomogenousTimeResolvedFluorescence))
               {
                 miniMaxSettings.SetSelectedMethod(MeasureTech.HomogenousTimeResolvedFluorescence);

@@ -523,7 +523,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
             txtEmWL.Text = txtEmWL.Text;
             // In time-resolved fluorescence mode the second emission box is revalidated even when
             // only one pair is configured.
-            if (mViewModel.CurrentSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (mViewModel.CurrentSettings.ReadMode == ReadMode.TimeResolved)
             {
                 txtEmWL2.Text = txtEmWL2.Text;
             }

@@ -347,7 +347,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             // start 400, step 10 and 5 sweeps gives 440.
             plateDataAccess.SetProperty("!EndSweep", startSweep + stepSweep * (numSweeps - 1));
 
-            if (mSetting.ReadMode == ReadMode.Absorbance || mSetting.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (mSetting.ReadMode == ReadMode.Absorbance || mSetting.ReadMode == ReadMode.TimeResolved)
             {
                 var maxlineFluorescenceSpectrumWavelengthSettings = mSetting.WavelengthSettings as MaxlineFluorescenceSpectrumWavelengthSettings;
                 if (maxlineFluorescenceSpectrumWavelengthSettings != null)

@@ -1163,7 +1163,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 case MeasureTech.Fluorescence9:
                 case MeasureTech.Fluorescence10:
                 case MeasureTech.Fluorescence14:
-                    return ReadMode.TimeResolvedFluorescence;
+                    return ReadMode.TimeResolved;
                 case MeasureTech.Fluorescence8:
                     return ReadMode.FluorescencePolarization;
                 // Unlisted techniques fall back to Absorbance.

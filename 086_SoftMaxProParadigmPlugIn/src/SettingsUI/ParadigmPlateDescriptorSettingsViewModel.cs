@@ -516,7 +516,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
             // In these two read modes, any well count with at least one plate in the current group
             // is offered, whatever the detection method's formats say.
             if (mViewModel.Settings.ReadMode == ReadMode.AlphaScreen ||
-                mViewModel.Settings.ReadMode == ReadMode.TimeResolvedFluorescence)
+                mViewModel.Settings.ReadMode == ReadMode.TimeResolved)
             {
                 if (mMicroplateLibrary.GetPlateNames(wellnumber,mReaderSettings.MicroplateGroup).Count > 0)
                     return true;

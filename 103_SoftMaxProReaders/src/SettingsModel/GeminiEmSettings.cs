@@ -46,7 +46,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             Collection<ReadMode> supportedReadModes = new Collection<ReadMode>();
             supportedReadModes.Add(ReadMode.Fluorescence);
             supportedReadModes.Add(ReadMode.Luminescence);
-            supportedReadModes.Add(ReadMode.TimeResolvedFluorescence);
+            supportedReadModes.Add(ReadMode.TimeResolved);
             return supportedReadModes;
         }
 
@@ -66,10 +66,10 @@ namespace SoftMaxPro.Readers.SettingsModel
                                    new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
                                    new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
                                    new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
-                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Endpoint),
-                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Kinetic),
-                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Spectrum),
-                                   new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.WellScan)
+                                   new ReadModeAndType(ReadMode.TimeResolved, ReadType.Endpoint),
+                                   new ReadModeAndType(ReadMode.TimeResolved, ReadType.Kinetic),
+                                   new ReadModeAndType(ReadMode.TimeResolved, ReadType.Spectrum),
+                                   new ReadModeAndType(ReadMode.TimeResolved, ReadType.WellScan)
                                };
             return supportedModeTypeCombinations;
         }
@@ -83,7 +83,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             base.UpdateSensitivitySettings();
 
             // Modes other than these three keep the values set by the base class.
-            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolvedFluorescence)
+            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolved)
             {
                 return;
             }

@@ -33,7 +33,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         protected override void UpdateSensitivitySettings()
         {
             base.UpdateSensitivitySettings();
-            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolvedFluorescence)
+            if (mReadMode != ReadMode.Fluorescence && mReadMode != ReadMode.Luminescence && mReadMode != ReadMode.TimeResolved)
             {
                 return;
             }

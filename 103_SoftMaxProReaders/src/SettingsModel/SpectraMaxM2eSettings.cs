@@ -100,7 +100,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                     case ReadMode.Luminescence:
                         break;
 
-                    case ReadMode.TimeResolvedFluorescence:
+                    case ReadMode.TimeResolved:
                         break;
 
                     default:

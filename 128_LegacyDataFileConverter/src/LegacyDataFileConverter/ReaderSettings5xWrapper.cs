@@ -113,7 +113,7 @@ namespace LegacyDataFileConverter
                     return ReadMode.FluorescencePolarization;
                 case 7:
                 case 11:
-                    return ReadMode.TimeResolvedFluorescence;
+                    return ReadMode.TimeResolved;
                 default:
                     {
                         return ReadMode.Absorbance;

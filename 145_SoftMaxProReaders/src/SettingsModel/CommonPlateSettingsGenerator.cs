@@ -17,7 +17,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                ReadMode.Absorbance,
                ReadMode.Fluorescence,
                ReadMode.Luminescence,
-               ReadMode.TimeResolvedFluorescence  
+               ReadMode.TimeResolved  
             };
         }
 
@@ -54,10 +54,10 @@ namespace SoftMaxPro.Readers.SettingsModel
                  new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
                  new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
                  new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
-                 new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Endpoint),
-                 new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Kinetic),
-                 new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Spectrum),
-                 new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.WellScan)
+                 new ReadModeAndType(ReadMode.TimeResolved, ReadType.Endpoint),
+                 new ReadModeAndType(ReadMode.TimeResolved, ReadType.Kinetic),
+                 new ReadModeAndType(ReadMode.TimeResolved, ReadType.Spectrum),
+                 new ReadModeAndType(ReadMode.TimeResolved, ReadType.WellScan)
             };
         }
     }

@@ -262,7 +262,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 // The summary lists integration first and delay second, each formatted in the
                 // current culture with the microsecond unit.
                 var parameterSuite = new ParameterSuite(Resources.TRFSettings)
-                                    { DisplayName = ReadersCommonResourceHelper.GetString(ReadMode.TimeResolvedFluorescence.ToString()) };
+                                    { DisplayName = ReadersCommonResourceHelper.GetString(ReadMode.TimeResolved.ToString()) };
 
                 parameterSuite.AddParameter(new ValueParameter(null,
                                                          Resources.IntegrationLabel,

@@ -19,7 +19,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             // Fluorescence polarization is left out on purpose; callers that offer modes from this
             // list will therefore never show it for this reader.
-            return new Collection<ReadMode> { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolvedFluorescence };
+            return new Collection<ReadMode> { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolved };
         }
 
         public override Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
@@ -43,10 +43,10 @@ namespace SoftMaxPro.Readers.SettingsModel
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
 
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Endpoint),
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Kinetic),
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Spectrum),
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.WellScan),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.Endpoint),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.Kinetic),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.Spectrum),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.WellScan),
             };
         }
 

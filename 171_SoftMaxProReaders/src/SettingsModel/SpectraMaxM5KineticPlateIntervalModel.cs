@@ -69,7 +69,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             if (readerSettings.ReadMode == ReadMode.Luminescence)
                 return ((readerSettings as IMaxlineSettings).SensitivitySettings.IntegrationTime * 0.96D / 1000.0D);
             // Time-resolved time is the flash count scaled by 0.96, divided by the flash rate.
-            if (readerSettings.ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (readerSettings.ReadMode == ReadMode.TimeResolved)
                 return ((KineticMeasurements.ComputeNumberOfFlashes(readerSettings, ExcitationWavelengths) * 0.96D) / FlashRate);
 
             // Other modes divide the flash count by the flash rate; multiplying by 1.0 forces

@@ -44,7 +44,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
         public override Collection<ReadMode> GetSupportedReadModes()
         {
-            return new Collection<ReadMode> { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolvedFluorescence, ReadMode.FluorescencePolarization};
+            return new Collection<ReadMode> { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolved, ReadMode.FluorescencePolarization};
         }
 
         public override Collection<ReadType> GetSupportedReadTypes()
@@ -115,7 +115,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                     mSensitivitySettings.IsPMTCommandsSupported = true;
                     break;
 
-                case ReadMode.TimeResolvedFluorescence:                   
+                case ReadMode.TimeResolved:                   
                     mSensitivitySettings.IsReadFromBottomSupported = true;
                     mSensitivitySettings.IsClearBottomPlate = mPlate.Microplate.PlateSpecification.IsClearBottom;
                     mSensitivitySettings.MaximumFlashesPerRead = 100;
@@ -153,7 +153,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             get
             {
-                if (ReadMode == ReadMode.TimeResolvedFluorescence)
+                if (ReadMode == ReadMode.TimeResolved)
                 {
                     return MaxlineM5TimeResolvedSettings.DelayTime;
                 }
@@ -170,7 +170,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             get
             {
-                if (ReadMode == ReadMode.TimeResolvedFluorescence)
+                if (ReadMode == ReadMode.TimeResolved)
                 {
                     return MaxlineM5TimeResolvedSettings.IntegrationTime;
                 }
@@ -221,7 +221,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             }
             // The older program stored free integration times, but this reader only accepts values
             // from fixed lists, so each one is snapped to a list entry.
-            if (ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (ReadMode == ReadMode.TimeResolved)
             {
                 this.MaxlineM5TimeResolvedSettings.DelayTime = MapValueInArray(settings5X.StartIntegrationTime, this.MaxlineM5TimeResolvedSettings.DelayTimeList);
                 this.MaxlineM5TimeResolvedSettings.IntegrationTime = MapValueInArray(settings5X.EndIntegrationTime, this.MaxlineM5TimeResolvedSettings.IntegrationTimeList);

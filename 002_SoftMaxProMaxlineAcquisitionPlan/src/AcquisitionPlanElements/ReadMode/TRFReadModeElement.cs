@@ -32,7 +32,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadM
         public ReaderInterface.ReadMode GetReadMode()
         {
             // ReadStep matches this value against the modes the reader offers.
-            return ReaderInterface.ReadMode.TimeResolvedFluorescence;
+            return ReaderInterface.ReadMode.TimeResolved;
         }
 
         /// <summary>

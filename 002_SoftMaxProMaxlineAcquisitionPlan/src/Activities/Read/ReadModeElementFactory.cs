@@ -21,7 +21,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
                     return new LuminescenceReadModeElement();
                 case ReadMode.FluorescencePolarization:
                     return new FluoroscencePolarizationReadModeElement();
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     return new TRFReadModeElement();
                 default:
                     throw new NotSupportedException(readMode.ToString());
@@ -40,7 +40,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
                     return typeof(LuminescenceReadActivity);
                 case ReadMode.FluorescencePolarization:
                     return typeof(FluoroscencePolarizationReadActivity);
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     return typeof(TRFReadActivity);
                 default:
                     throw new NotSupportedException(readMode.ToString());

@@ -13,7 +13,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
         /// </summary>
         public TRFReadActivity()
         {
-            ReadModeArg = ReadMode.TimeResolvedFluorescence;
+            ReadModeArg = ReadMode.TimeResolved;
             ReadTypeArg = null;
         }
 
@@ -22,7 +22,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.Activities.Read
         /// </summary>
         public TRFReadActivity(ReadType readType)
         {
-            ReadModeArg = ReadMode.TimeResolvedFluorescence;
+            ReadModeArg = ReadMode.TimeResolved;
             ReadTypeArg = readType;
         }
 	}

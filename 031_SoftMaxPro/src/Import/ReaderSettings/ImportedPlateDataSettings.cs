@@ -293,7 +293,7 @@ namespace SoftMaxPro.Import.ReaderSettings
             _readerDictionary.AddItem("ModeName", _readModeString);
             _readerDictionary.AddItem(IsAbsorbanceValueKey, ReadMode == ReadMode.Absorbance);
             _readerDictionary.AddItem(IsLuminescenceValueKey, ReadMode == ReadMode.Luminescence);
-            _readerDictionary.AddItem(IsTimeResolvedValueKey, ReadMode == ReadMode.TimeResolvedFluorescence);
+            _readerDictionary.AddItem(IsTimeResolvedValueKey, ReadMode == ReadMode.TimeResolved);
             _readerDictionary.AddItem(IsFluorescenceValueKey, ReadMode == ReadMode.Fluorescence);
             _readerDictionary.AddItem(IsFluorescencePolarizationValueKey, ReadMode == ReadMode.FluorescencePolarization);
 
