@@ -66,7 +66,7 @@ namespace LmbAcquisitionPlanManager
       {
           var paradigmMoreSettings = settings.MoreSettings as ParadigmMoreSettings;
 
-          // Missing or unrecognized settings fall back to Perplate; any mode other than the first
+          // Missing or unrecognized settings fall back to Plate; any mode other than the first
           // three is reported as Prespin.
           if (paradigmMoreSettings == null || paradigmMoreSettings.ReadOrder == ProcModes.Plate)
               return ProcModes.Plate.ToString();
