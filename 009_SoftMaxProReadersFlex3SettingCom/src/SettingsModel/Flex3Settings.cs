@@ -153,8 +153,8 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                 ReadMode.Absorbance,
                 ReadMode.Fluorescence,
                 ReadMode.Luminescence,
-                ReadMode.TimeResolvedFluorescence,
-                ReadMode.FRET
+                ReadMode.TimeResolved,
+                ReadMode.FluorescencePolarization
             };
         }
 
@@ -174,8 +174,8 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         public override System.Collections.ObjectModel.Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
         {
             System.Collections.ObjectModel.Collection<ReadModeAndType> supportedReads = CommonPlateSettingsGenerator.GetSupportedReadModeAndTypeCombinations();
-            supportedReads.Add(new ReadModeAndType(ReadMode.FRET, ReadType.Endpoint));
-            supportedReads.Add(new ReadModeAndType(ReadMode.FRET, ReadType.Kinetic));
+            supportedReads.Add(new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Endpoint));
+            supportedReads.Add(new ReadModeAndType(ReadMode.FluorescencePolarization, ReadType.Kinetic));
             supportedReads.Add(new FlexReadModeAndType(ReadMode.Absorbance));
             supportedReads.Add(new FlexReadModeAndType(ReadMode.Fluorescence));
             supportedReads.Add(new FlexReadModeAndType(ReadMode.Luminescence));
@@ -206,7 +206,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
 
             switch (mReadMode)
             {
-                case ReadMode.FRET:
+                case ReadMode.FluorescencePolarization:
                     {
                         // Set the fields for FRET
                         mSensitivitySettings.IsAutoPMTSupported = false;
@@ -246,7 +246,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                     }
                     break;
 
-                case ReadMode.TimeResolvedFluorescence:
+                case ReadMode.TimeResolved:
                     {
                         // Set the fields for TimeResolvedFluorescence
                         mSensitivitySettings.IsReadFromBottomSupported = true;
@@ -269,7 +269,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
             base.UpdateMoreSettings(currentMoreSettings);
             mMoreSettings.IsSettlingTimeDisplayed = true;
             // FRET gets a 10 minimum settling time and every other mode gets 100.
-            mMoreSettings.MinimumSettlingTime = ReadMode == ReadMode.FRET ? 10 : 100;
+            mMoreSettings.MinimumSettlingTime = ReadMode == ReadMode.FluorescencePolarization ? 10 : 100;
             // Flex rules come last and hide the settling time that was just shown for flex reads.
             UpdateMoreSettingsForFlex();
         }
@@ -330,7 +330,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         {
             get
             {
-                if (ReadMode == ReadMode.TimeResolvedFluorescence)
+                if (ReadMode == ReadMode.TimeResolved)
                     return TimeResolvedSettings.DelayTime;
                 // int.MinValue means there is no integration window outside time-resolved
                 // fluorescence.
@@ -342,7 +342,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
         {
             get
             {
-                if (ReadMode == ReadMode.TimeResolvedFluorescence)
+                if (ReadMode == ReadMode.TimeResolved)
                     return TimeResolvedSettings.IntegrationTime;
                 return int.MinValue;
             }
@@ -445,9 +445,9 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                             return true;
                         break;
                     case ReadMode.Fluorescence:
-                    case ReadMode.TimeResolvedFluorescence:
+                    case ReadMode.TimeResolved:
                     case ReadMode.Luminescence:
-                    case ReadMode.FRET:
+                    case ReadMode.FluorescencePolarization:
                         if (CalibrateInterval == CalibrationIntervalType.Once || CalibrateInterval == CalibrationIntervalType.On)
                             return true;
                         break;
@@ -592,7 +592,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
                 return false;
             }
 
-            if (ReadMode == ReadMode.TimeResolvedFluorescence)
+            if (ReadMode == ReadMode.TimeResolved)
             {
                 // Legacy times are snapped down to the nearest listed value; for example 250 in
                 // list {100,200,300} gives 200. A value below the first entry gives the first

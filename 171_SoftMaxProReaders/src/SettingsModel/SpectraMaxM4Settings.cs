@@ -19,7 +19,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             // Fluorescence polarization is left out on purpose; callers that offer modes from this
             // list will therefore never show it for this reader.
-            return new Collection<ReadMode> { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolvedFluorescence };
+            return new Collection<ReadMode> { ReadMode.Absorbance, ReadMode.Fluorescence, ReadMode.Luminescence, ReadMode.TimeResolved };
         }
 
         public override Collection<ReadModeAndType> GetSupportedReadModeAndTypeCombinations()
@@ -28,25 +28,25 @@ namespace SoftMaxPro.Readers.SettingsModel
             // combination to the generator will not reach M4.
             return new Collection<ReadModeAndType>
             {                
-                new ReadModeAndType(ReadMode.Absorbance, ReadType.EndPoint),
+                new ReadModeAndType(ReadMode.Absorbance, ReadType.Endpoint),
                 new ReadModeAndType(ReadMode.Absorbance, ReadType.Kinetic),
                 new ReadModeAndType(ReadMode.Absorbance, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.Absorbance, ReadType.WellScan),
 
-                new ReadModeAndType(ReadMode.Fluorescence, ReadType.EndPoint),
+                new ReadModeAndType(ReadMode.Fluorescence, ReadType.Endpoint),
                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.Kinetic),
                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.Fluorescence, ReadType.WellScan),
 
-                new ReadModeAndType(ReadMode.Luminescence, ReadType.EndPoint),
+                new ReadModeAndType(ReadMode.Luminescence, ReadType.Endpoint),
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Kinetic),
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.Spectrum),
                 new ReadModeAndType(ReadMode.Luminescence, ReadType.WellScan),
 
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.EndPoint),
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Kinetic),
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.Spectrum),
-                new ReadModeAndType(ReadMode.TimeResolvedFluorescence, ReadType.WellScan),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.Endpoint),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.Kinetic),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.Spectrum),
+                new ReadModeAndType(ReadMode.TimeResolved, ReadType.WellScan),
             };
         }
 

@@ -32,13 +32,13 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
             NfcAntenna antenna = NfcAntenna.C;
             switch (slide)
             {
-                case SlideAntenna.INVALID:
+                case SlideAntenna.Touch:
                     antenna = NfcAntenna.A;
                     break;
-                case SlideAntenna.SLIDE_1:
+                case SlideAntenna.Ex:
                     antenna = NfcAntenna.B;
                     break;
-                case SlideAntenna.SLIDE_2:
+                case SlideAntenna.Em:
                     antenna = NfcAntenna.C;
                     break;
                 default:
