@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Runtime.InteropServices;
 using Nordanix.ResourceReader;
 
 namespace Program.Tests
@@ -23,18 +24,28 @@ namespace Program.Tests
 
         /// <summary>
         /// Points the all-users folder at a temporary one of the given name and lays the
-        /// instrument skins of the build out in its skins folder, as .ci/run and the installer do.
-        /// The code spells that folder "skins" and "Skins" (one folder on Windows); the second is
-        /// where the cartridge definitions are looked for, and the build has none.
+        /// instrument skins, cartridge definitions and techniques file of the build out in its
+        /// skins folder, as .ci/run and the installer do. The code spells that folder "skins" and
+        /// "Skins", one folder on Windows; here, as in .ci/run, Skins links to skins (in place of a
+        /// separate folder an earlier layout made).
         /// </summary>
         internal static void UseTemporaryWithSkins(string name)
         {
             UseTemporary(name);
             string skins = DirectoryLookup.GetAllUsersBaseDir + "skins";
             Directory.CreateDirectory(skins);
-            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "skins"), "*.instrskin"))
+            foreach (string file in Directory.GetFiles(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "skins")))
                 File.Copy(file, Path.Combine(skins, Path.GetFileName(file)), true);
-            Directory.CreateDirectory(DirectoryLookup.GetSkinsDir);
+            if (Environment.OSVersion.Platform != PlatformID.Unix)
+                return;
+            string link = DirectoryLookup.GetSkinsDir.TrimEnd(Path.DirectorySeparatorChar);
+            if (Directory.Exists(link) && (File.GetAttributes(link) & FileAttributes.ReparsePoint) == 0)
+                Directory.Delete(link, true);
+            if (!Directory.Exists(link))
+                symlink("skins", link);
         }
+
+        [DllImport("libc")]
+        private static extern int symlink(string target, string linkPath);
     }
 }

@@ -1,9 +1,14 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Apex.Device;
+using Apex.Device.Methods;
+using Apex.Extensibility.Interfaces;
+using Apex.Remoting;
 using GALRARIX.CommonComponents.PlateUtility;
 using SoftMaxPro.LMBPlugIn;
 using SoftMaxPro.LMBPlugIn.Converter;
+using SoftMaxPro.LMBPlugIn.DeviceDetection;
 using SoftMaxPro.LMBPlugIn.PellalinSystems;
 using SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure;
 using SoftMaxPro.LMBPlugIn.Settings;
@@ -18,8 +23,9 @@ namespace Program.Tests
     /// The LMB reader plug-in: auto-exposure math, well sites, the read-area rule for extended
     /// selections and the time-out and wavelength calculators. Its reader models (and so the
     /// factory the reader loader calls) derive from the Paradigm model, whose WPF fields do not
-    /// load under Mono; settings conversion runs over interface fakes, while detection, reads and
-    /// image acquisition need the instrument server, the imaging host or WPF.
+    /// load under Mono; settings conversion runs over interface fakes and the offline reader comes
+    /// from its skin, while detecting connected readers, reads and image acquisition need the
+    /// instrument server, the imaging host or WPF.
     /// </summary>
     public class LmbPlugInTests
     {
@@ -40,6 +46,22 @@ namespace Program.Tests
             Assert.Equal(ReadType.Kinetic, lmb.Object.ReadType);
             Assert.True(lmb.Object.IsLoadedFromDisk);
             Assert.NotEmpty(messages);
+        }
+
+        [Fact]
+        public void OfflineReaderFromItsSkinSendsTheAbsorbanceWavelengthThroughItsBuiltInMono()
+        {
+            ApexAllUsersFolder.UseTemporaryWithSkins("LmbPlugInTests");
+            var detector = LmbDetector.GenerateInstrumentDetector(new Fake<ICommServer>().Object);
+
+            var reader = (FluoroLmb)detector.GetReaderObject(string.Empty, (int)LmbVersion.P3);
+            IDetectMethod method = reader.GetDetectMethod(MeasureTech.Absorbance);
+            method.Parameters[0].Value = 450;
+
+            Assert.Equal("SpectraMax iX", reader.Name);
+            Assert.Equal("MONO", reader.LmbConfig.TopMono.Name);
+            Assert.IsType<AbsMethodLmb>(method);
+            Assert.Equal("1 450", FluoroNG.GetFilterParams(method, reader));
         }
 
         [Fact]

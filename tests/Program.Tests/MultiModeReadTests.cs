@@ -83,15 +83,19 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void OfflineReader_IsMadeFromTheParadigmSkin()
+        public void OfflineReader_IsMadeFromTheParadigmSkin_AndSendsItsAbsorbanceWavelength()
         {
             ApexAllUsersFolder.UseTemporaryWithSkins("MultiModeReadTests");
             var server = new Fake<ICommServer>().Answer("get_Devices", new ICommDevice[0]);
 
             FluoroNG reader = ParadigmDetector.GenerateInstrumentDetector(server.Object).GetObjectOnPort(MultiModeResources.Offline, 0);
+            IDetectMethod method = reader.GetDetectMethod(MeasureTech.Absorbance);
+            method.Parameters[0].Value = 450;
 
             Assert.Equal("SpectraMax Paradigm", reader.Name);
             Assert.Equal(InstrumentFamily.Paradigm, reader.Config.InstrumentIdentity.Family);
+            Assert.IsType<AbsMethodV2>(method);
+            Assert.Equal("1 450", FluoroNG.GetFilterParams(method, reader));
         }
 
         [Fact]
