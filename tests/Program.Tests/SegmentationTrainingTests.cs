@@ -35,24 +35,37 @@ namespace Program.Tests
         [Fact]
         public void TheContainerOfTheTrainersConfigurationOffersItsTransformAndTheDatabase()
         {
-            // Composed as AppMain._Initialize does it, in the trainer's folder with its
-            // configuration file. Mono cannot load the types of Pellalin.Transforms that hold WPF
-            // colours, so the container is given the exported types of the composed assemblies.
+            var composed = ComposeInImagingFolder("SoftMaxPro.MiniMax.SegmentationTrainingApp.exe.config", "MachineLearning.TLConfluency");
+
+            Assert.Equal(new[] { "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "TLConfluenceTransform", "SqliteFacade" }, composed);
+        }
+
+        /// <summary>
+        /// Composes the container of an imaging tool's configuration in the program's
+        /// Readers\Imaging folder, as the tool's start does, and fills the transform catalog and the
+        /// database module from it. Mono cannot load the WPF colour tables of AdvancedProcessing,
+        /// nor the types of Pellalin.Transforms that hold WPF colours, so the container is given the
+        /// exported types of the other composed assemblies. Gives the composed assemblies' file
+        /// names, then the types of the transforms of the given ids (comma-separated) and of the
+        /// database facade.
+        /// </summary>
+        internal static string[] ComposeInImagingFolder(string configurationFile, string transformIds)
+        {
             var imaging = Path.Combine(PluginManagerTests.ProgramFolder, "Readers", "Imaging");
-            var composed = ProgramDomain.Run<string[]>(imaging, Path.Combine(imaging, "SoftMaxPro.MiniMax.SegmentationTrainingApp.exe.config"), null, argument =>
+            return ProgramDomain.Run<string[]>(imaging, Path.Combine(imaging, configurationFile), null, ids =>
             {
                 var catalogs = ((AggregateCatalog)Composition.ConfigureContainerUsingAppConfig().Catalog).Catalogs.Cast<AssemblyCatalog>().ToList();
                 var loadable = new CompositionContainer(new TypeCatalog(
-                    catalogs.SelectMany(catalog => catalog.Assembly.GetTypes()).Where(type => type.IsDefined(typeof(ExportAttribute), false))));
+                    catalogs.Where(catalog => catalog.Assembly.GetName().Name != "BelleRo.ImageAnalysis.AdvancedProcessing")
+                        .SelectMany(catalog => catalog.Assembly.GetTypes()).Where(type => type.IsDefined(typeof(ExportAttribute), false))));
                 TransformCatalog.Catalog.Initialize(loadable, null);
                 DatabaseModule.Initialize(loadable);
 
                 return catalogs.Select(catalog => Path.GetFileName(catalog.Assembly.Location))
-                    .Concat(new[] { TransformCatalog.Catalog.GetTransformByUniqueId("MachineLearning.TLConfluency").GetType().Name, DatabaseModule.Facade.GetType().Name })
+                    .Concat(ids.Split(',').Select(id => TransformCatalog.Catalog.GetTransformByUniqueId(id).GetType().Name))
+                    .Concat(new[] { DatabaseModule.Facade.GetType().Name })
                     .ToArray();
-            }, null);
-
-            Assert.Equal(new[] { "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "TLConfluenceTransform", "SqliteFacade" }, composed);
+            }, transformIds);
         }
 
         [Fact]

@@ -3,15 +3,9 @@
 extern alias WellViewer;
 
 using System;
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
-using BelleRo.ImageAnalysis.Core;
-using BelleRo.Measurement;
-using BelleRo.Utilities.Deployment;
 using WellViewer::BelleRo.SharedCode;
 using WellViewer::BelleRo.Utilities.Deployment;
 using Xunit;
@@ -57,25 +51,8 @@ namespace Program.Tests
         [Fact]
         public void TheContainerOfTheViewersConfigurationOffersTheTransformsOfItsAnalysesAndTheDatabase()
         {
-            // Composed as App.Main does it, in the viewer's folder with its configuration file.
-            // Mono cannot load the WPF colour tables of AdvancedProcessing, nor the types of
-            // Pellalin.Transforms that hold WPF colours, so the container is given the exported
-            // types of the other composed assemblies.
-            var imaging = Path.Combine(PluginManagerTests.ProgramFolder, "Readers", "Imaging");
-            var composed = ProgramDomain.Run<string[]>(imaging, Path.Combine(imaging, "SoftMaxPro.MiniMax.WellViewer.exe.config"), null, argument =>
-            {
-                var catalogs = ((AggregateCatalog)Composition.ConfigureContainerUsingAppConfig().Catalog).Catalogs.Cast<AssemblyCatalog>().ToList();
-                var loadable = new CompositionContainer(new TypeCatalog(
-                    catalogs.Where(catalog => catalog.Assembly.GetName().Name != "BelleRo.ImageAnalysis.AdvancedProcessing")
-                        .SelectMany(catalog => catalog.Assembly.GetTypes()).Where(type => type.IsDefined(typeof(ExportAttribute), false))));
-                TransformCatalog.Catalog.Initialize(loadable, null);
-                DatabaseModule.Initialize(loadable);
-
-                return catalogs.Select(catalog => Path.GetFileName(catalog.Assembly.Location))
-                    .Concat(new[] { "PellalinSegmentationTransform", "MachineLearning.TLConfluency", "Transform.MeasureMask" }.Select(id => TransformCatalog.Catalog.GetTransformByUniqueId(id).GetType().Name))
-                    .Concat(new[] { DatabaseModule.Facade.GetType().Name })
-                    .ToArray();
-            }, null);
+            var composed = SegmentationTrainingTests.ComposeInImagingFolder("SoftMaxPro.MiniMax.WellViewer.exe.config",
+                "PellalinSegmentationTransform,MachineLearning.TLConfluency,Transform.MeasureMask");
 
             Assert.Equal(new[] { "BelleRo.ImageAnalysis.AdvancedProcessing.dll", "BelleRo.ImageAnalysis.Transforms.dll", "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll",
                                  "SegmentationTransform", "TLConfluenceTransform", "MeasureMaskTransform", "SqliteFacade" }, composed);
