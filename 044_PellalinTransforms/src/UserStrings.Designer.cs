@@ -635,7 +635,7 @@ namespace Pellalin.Transforms {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Simple Threshold.
+        ///   Looks up a localized string similar to Simple Segmentation.
         /// </summary>
         internal static string SimpleThresholdDisplayName {
             get {
@@ -671,7 +671,7 @@ namespace Pellalin.Transforms {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Count Cells.
+        ///   Looks up a localized string similar to TL Count Cells.
         /// </summary>
         internal static string TLCountCellsDisplayName {
             get {

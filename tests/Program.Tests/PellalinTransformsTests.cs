@@ -26,7 +26,7 @@ namespace Program.Tests
         };
 
         [Fact]
-        public void TheCatalogHoldsTheTransformsUnderTheirIdsAndRefusesARepeatedName()
+        public void TheCatalogHoldsEachTransformUnderItsId()
         {
             ImageAnalysisRunner.Initialize(ImageAnalysisCoreTests._EmptyTransformsFolder(), null);
             try
@@ -34,11 +34,9 @@ namespace Program.Tests
                 var assembly = typeof(UniqueMiniMaxTransformIds).Assembly;
                 TransformCatalog.Catalog.Initialize(new CompositionContainer(new TypeCatalog(s_exportedTypeNames.Select(assembly.GetType))), null);
 
-                // the transfer-learning cell count shows the name of the cell count ("Count Cells"),
-                // which comes first, so the catalog refuses it
                 var ids = TransformCatalog.Catalog.Transforms.Select(t => t.UniqueId).OrderBy(id => id, StringComparer.Ordinal).ToArray();
                 Assert.Equal(
-                    new[] { UniqueMiniMaxTransformIds.TLConfluency, UniqueMiniMaxTransformIds.PellalinCountCells,
+                    new[] { UniqueMiniMaxTransformIds.TLConfluency, UniqueMiniMaxTransformIds.TLCountCells, UniqueMiniMaxTransformIds.PellalinCountCells,
                             UniqueMiniMaxTransformIds.PellalinSegmentationTransform, UniqueMiniMaxTransformIds.SimpleSegmentation }
                         .OrderBy(id => id, StringComparer.Ordinal).ToArray(),
                     ids);

@@ -33,19 +33,20 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void TheContainerOfTheTrainersConfigurationOffersItsTransformAndTheDatabase()
+        public void TheContainerOfTheTrainersConfigurationOffersItsTransformsAndTheDatabase()
         {
-            var composed = ComposeInImagingFolder("SoftMaxPro.MiniMax.SegmentationTrainingApp.exe.config", "MachineLearning.TLConfluency");
+            var composed = ComposeInImagingFolder("SoftMaxPro.MiniMax.SegmentationTrainingApp.exe.config", "MachineLearning.TLConfluency,MachineLearning.TLCountCells");
 
-            Assert.Equal(new[] { "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "TLConfluenceTransform", "SqliteFacade" }, composed);
+            Assert.Equal(new[] { "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "TLConfluenceTransform", "TLCountCellsTransform", "SqliteFacade" }, composed);
         }
 
         /// <summary>
         /// Composes the container of an imaging tool's configuration in the program's
         /// Readers\Imaging folder, as the tool's start does, and fills the transform catalog and the
         /// database module from it. Mono cannot load the WPF colour tables of AdvancedProcessing,
-        /// nor the types of Pellalin.Transforms that hold WPF colours, so the container is given the
-        /// exported types of the other composed assemblies. Gives the composed assemblies' file
+        /// the types of Pellalin.Transforms that hold WPF colours, nor the PowerPoint exporter of
+        /// BelleRo.Data.Export, which takes a WPF bitmap, so the container is given the exported
+        /// types of the other composed assemblies. Gives the composed assemblies' file
         /// names, then the types of the transforms of the given ids (comma-separated) and of the
         /// database facade.
         /// </summary>
@@ -56,7 +57,7 @@ namespace Program.Tests
             {
                 var catalogs = ((AggregateCatalog)Composition.ConfigureContainerUsingAppConfig().Catalog).Catalogs.Cast<AssemblyCatalog>().ToList();
                 var loadable = new CompositionContainer(new TypeCatalog(
-                    catalogs.Where(catalog => catalog.Assembly.GetName().Name != "BelleRo.ImageAnalysis.AdvancedProcessing")
+                    catalogs.Where(catalog => catalog.Assembly.GetName().Name != "BelleRo.ImageAnalysis.AdvancedProcessing" && catalog.Assembly.GetName().Name != "BelleRo.Data.Export")
                         .SelectMany(catalog => catalog.Assembly.GetTypes()).Where(type => type.IsDefined(typeof(ExportAttribute), false))));
                 TransformCatalog.Catalog.Initialize(loadable, null);
                 DatabaseModule.Initialize(loadable);

@@ -52,10 +52,10 @@ namespace Program.Tests
         public void TheContainerOfTheViewersConfigurationOffersTheTransformsOfItsAnalysesAndTheDatabase()
         {
             var composed = SegmentationTrainingTests.ComposeInImagingFolder("SoftMaxPro.MiniMax.WellViewer.exe.config",
-                "PellalinSegmentationTransform,MachineLearning.TLConfluency,Transform.MeasureMask");
+                "PellalinSegmentationTransform,PellalinSimpleSegmentationTransform,PellalinCountCells,MachineLearning.TLConfluency,MachineLearning.TLCountCells,Transform.MeasureMask,Transform.SimpleThreshold");
 
-            Assert.Equal(new[] { "BelleRo.ImageAnalysis.AdvancedProcessing.dll", "BelleRo.ImageAnalysis.Transforms.dll", "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll",
-                                 "SegmentationTransform", "TLConfluenceTransform", "MeasureMaskTransform", "SqliteFacade" }, composed);
+            Assert.Equal(new[] { "BelleRo.ImageAnalysis.AdvancedProcessing.dll", "BelleRo.ImageAnalysis.Transforms.dll", "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "BelleRo.Data.Export.dll",
+                                 "SegmentationTransform", "SimpleSegmentationTransform", "PellalinCountCells", "TLConfluenceTransform", "TLCountCellsTransform", "MeasureMaskTransform", "SimpleThresholdTransform", "SqliteFacade" }, composed);
         }
 
         private static void _WriteEmptyAssembly(string folder, string name)
