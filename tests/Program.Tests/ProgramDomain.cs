@@ -1,5 +1,11 @@
 using System;
+using System.ComponentModel.Composition;
+using System.ComponentModel.Composition.Hosting;
 using System.IO;
+using System.Linq;
+using BelleRo.ImageAnalysis.Core;
+using BelleRo.Measurement;
+using BelleRo.Utilities.Deployment;
 
 namespace Program.Tests
 {
@@ -43,6 +49,36 @@ namespace Program.Tests
             {
                 AppDomain.Unload(domain);
             }
+        }
+
+        /// <summary>
+        /// Composes the container of a tool's configuration in a folder of the program, as the
+        /// tool's start does, and fills the transform catalog and the database module from it.
+        /// Mono cannot load the WPF colour tables of AdvancedProcessing, the types of
+        /// Pellalin.Transforms that hold WPF colours, nor the PowerPoint exporter of
+        /// BelleRo.Data.Export, which takes a WPF bitmap, so the container is given the exported
+        /// types of the other composed assemblies. Gives the composed assemblies' file
+        /// names, then the types of the transforms of the given ids (comma-separated) and of the
+        /// database facade.
+        /// </summary>
+        /// <param name="subfolder">The tool's folder, under the program's folder.</param>
+        internal static string[] ComposeToolConfiguration(string subfolder, string configurationFile, string transformIds)
+        {
+            var folder = Path.Combine(PluginManagerTests.ProgramFolder, subfolder);
+            return Run<string[]>(folder, Path.Combine(folder, configurationFile), null, ids =>
+            {
+                var catalogs = ((AggregateCatalog)Composition.ConfigureContainerUsingAppConfig().Catalog).Catalogs.Cast<AssemblyCatalog>().ToList();
+                var loadable = new CompositionContainer(new TypeCatalog(
+                    catalogs.Where(catalog => catalog.Assembly.GetName().Name != "BelleRo.ImageAnalysis.AdvancedProcessing" && catalog.Assembly.GetName().Name != "BelleRo.Data.Export")
+                        .SelectMany(catalog => catalog.Assembly.GetTypes()).Where(type => type.IsDefined(typeof(ExportAttribute), false))));
+                TransformCatalog.Catalog.Initialize(loadable, null);
+                DatabaseModule.Initialize(loadable);
+
+                return catalogs.Select(catalog => Path.GetFileName(catalog.Assembly.Location))
+                    .Concat(ids.Split(',').Select(id => TransformCatalog.Catalog.GetTransformByUniqueId(id).GetType().Name))
+                    .Concat(new[] { DatabaseModule.Facade.GetType().Name })
+                    .ToArray();
+            }, transformIds);
         }
     }
 }

@@ -1,11 +1,5 @@
 using System;
-using System.ComponentModel.Composition;
-using System.ComponentModel.Composition.Hosting;
 using System.IO;
-using System.Linq;
-using BelleRo.ImageAnalysis.Core;
-using BelleRo.Measurement;
-using BelleRo.Utilities.Deployment;
 using Pellalin.Analysis.Logic;
 using Xunit;
 
@@ -35,38 +29,9 @@ namespace Program.Tests
         [Fact]
         public void TheContainerOfTheTrainersConfigurationOffersItsTransformsAndTheDatabase()
         {
-            var composed = ComposeInImagingFolder("SoftMaxPro.MiniMax.SegmentationTrainingApp.exe.config", "MachineLearning.TLConfluency,MachineLearning.TLCountCells");
+            var composed = ProgramDomain.ComposeToolConfiguration(Path.Combine("Readers", "Imaging"), "SoftMaxPro.MiniMax.SegmentationTrainingApp.exe.config", "MachineLearning.TLConfluency,MachineLearning.TLCountCells");
 
             Assert.Equal(new[] { "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "TLConfluenceTransform", "TLCountCellsTransform", "SqliteFacade" }, composed);
-        }
-
-        /// <summary>
-        /// Composes the container of an imaging tool's configuration in the program's
-        /// Readers\Imaging folder, as the tool's start does, and fills the transform catalog and the
-        /// database module from it. Mono cannot load the WPF colour tables of AdvancedProcessing,
-        /// the types of Pellalin.Transforms that hold WPF colours, nor the PowerPoint exporter of
-        /// BelleRo.Data.Export, which takes a WPF bitmap, so the container is given the exported
-        /// types of the other composed assemblies. Gives the composed assemblies' file
-        /// names, then the types of the transforms of the given ids (comma-separated) and of the
-        /// database facade.
-        /// </summary>
-        internal static string[] ComposeInImagingFolder(string configurationFile, string transformIds)
-        {
-            var imaging = Path.Combine(PluginManagerTests.ProgramFolder, "Readers", "Imaging");
-            return ProgramDomain.Run<string[]>(imaging, Path.Combine(imaging, configurationFile), null, ids =>
-            {
-                var catalogs = ((AggregateCatalog)Composition.ConfigureContainerUsingAppConfig().Catalog).Catalogs.Cast<AssemblyCatalog>().ToList();
-                var loadable = new CompositionContainer(new TypeCatalog(
-                    catalogs.Where(catalog => catalog.Assembly.GetName().Name != "BelleRo.ImageAnalysis.AdvancedProcessing" && catalog.Assembly.GetName().Name != "BelleRo.Data.Export")
-                        .SelectMany(catalog => catalog.Assembly.GetTypes()).Where(type => type.IsDefined(typeof(ExportAttribute), false))));
-                TransformCatalog.Catalog.Initialize(loadable, null);
-                DatabaseModule.Initialize(loadable);
-
-                return catalogs.Select(catalog => Path.GetFileName(catalog.Assembly.Location))
-                    .Concat(ids.Split(',').Select(id => TransformCatalog.Catalog.GetTransformByUniqueId(id).GetType().Name))
-                    .Concat(new[] { DatabaseModule.Facade.GetType().Name })
-                    .ToArray();
-            }, transformIds);
         }
 
         [Fact]

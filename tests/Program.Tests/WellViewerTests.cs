@@ -51,7 +51,7 @@ namespace Program.Tests
         [Fact]
         public void TheContainerOfTheViewersConfigurationOffersTheTransformsOfItsAnalysesAndTheDatabase()
         {
-            var composed = SegmentationTrainingTests.ComposeInImagingFolder("SoftMaxPro.MiniMax.WellViewer.exe.config",
+            var composed = ProgramDomain.ComposeToolConfiguration(Path.Combine("Readers", "Imaging"), "SoftMaxPro.MiniMax.WellViewer.exe.config",
                 "PellalinSegmentationTransform,PellalinSimpleSegmentationTransform,PellalinCountCells,MachineLearning.TLConfluency,MachineLearning.TLCountCells,Transform.MeasureMask,Transform.SimpleThreshold");
 
             Assert.Equal(new[] { "BelleRo.ImageAnalysis.AdvancedProcessing.dll", "BelleRo.ImageAnalysis.Transforms.dll", "Pellalin.Transforms.dll", "BelleRo.Data.Sqlite.dll", "BelleRo.Data.Export.dll",
