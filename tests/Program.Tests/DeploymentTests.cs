@@ -10,18 +10,6 @@ using Xunit;
 
 namespace Program.Tests
 {
-    /// <summary>
-    /// Runs the app.config based composition inside an AppDomain whose configuration file the test writes.
-    /// </summary>
-    public class DeploymentConfiguredDomain : MarshalByRefObject
-    {
-        public string ComposeFromAppConfig()
-        {
-            var container = Composition.ConfigureContainerUsingAppConfig();
-            return ((AssemblyCatalog)((AggregateCatalog)container.Catalog).Catalogs.Single()).Assembly.GetName().Name;
-        }
-    }
-
     public class DeploymentTests
     {
         private static string TestFolder
@@ -71,18 +59,15 @@ namespace Program.Tests
                 "</configSections><modules>" +
                 "<add key=\"assembly\" value=\"" + ModuleFile + "\" />" +
                 "</modules></configuration>");
-            var domain = AppDomain.CreateDomain("deployment-config", null,
-                new AppDomainSetup { ApplicationBase = TestFolder, ConfigurationFile = config });
             try
             {
-                var remote = (DeploymentConfiguredDomain)domain.CreateInstanceAndUnwrap(
-                    typeof(DeploymentConfiguredDomain).Assembly.FullName, typeof(DeploymentConfiguredDomain).FullName);
+                var composed = ProgramDomain.Run<string>(TestFolder, config, null, argument =>
+                    ((AssemblyCatalog)((AggregateCatalog)Composition.ConfigureContainerUsingAppConfig().Catalog).Catalogs.Single()).Assembly.GetName().Name, null);
 
-                Assert.Equal("BelleRo.Utilities.Deployment", remote.ComposeFromAppConfig());
+                Assert.Equal("BelleRo.Utilities.Deployment", composed);
             }
             finally
             {
-                AppDomain.Unload(domain);
                 File.Delete(config);
             }
         }
