@@ -52,11 +52,17 @@ namespace Program.Tests
         /// <summary>Requests the item's data and waits for the cache worker to deliver it.</summary>
         private static Tuple<Block, Exception> _Request(CacheableObjectBase<Block> item)
         {
-            Block delivered = null;
+            return Request<object, Block>(item.RequestData);
+        }
+
+        /// <summary>Makes a request of cached data and waits for the cache worker to deliver it.</summary>
+        internal static Tuple<T, Exception> Request<TOrigin, T>(Action<Action<TOrigin, T, Exception>, object> request)
+        {
+            T delivered = default(T);
             Exception error = null;
             using (var done = new ManualResetEventSlim())
             {
-                item.RequestData((origin, data, exception) => { delivered = data; error = exception; done.Set(); }, null);
+                request((origin, data, exception) => { delivered = data; error = exception; done.Set(); }, null);
                 Assert.True(done.Wait(5000), "the cache worker delivered nothing");
             }
             return Tuple.Create(delivered, error);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using BelleRo.CacheManager;
 using BelleRo.ExperimentManager;
 using BelleRo.FileEngine;
@@ -96,15 +95,9 @@ namespace Program.Tests
         /// <summary>Requests a plane's data and waits for the cache worker to deliver it.</summary>
         private static T _Request<T>(Action<Action<IPlane, T, Exception>, object> request)
         {
-            T delivered = default(T);
-            Exception error = null;
-            using (var done = new ManualResetEventSlim())
-            {
-                request((plane, data, exception) => { delivered = data; error = exception; done.Set(); }, null);
-                Assert.True(done.Wait(5000), "the cache worker delivered nothing");
-            }
-            Assert.Null(error);
-            return delivered;
+            var delivered = CacheManagerTests.Request(request);
+            Assert.Null(delivered.Item2);
+            return delivered.Item1;
         }
 
         [Fact]
