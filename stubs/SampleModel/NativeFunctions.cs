@@ -57,6 +57,13 @@ namespace SampleModel
             return (container != null) ? container.Well(rowIndex, colIndex) : null;
         }
 
+        private static unsafe void InitializeContainer(void* section, ushort rowIndex, ushort colIndex)
+        {
+            SampleContainerObject container = NativeObject.Find<SampleContainerObject>(section);
+            if (container != null)
+                container.Initialize(rowIndex, colIndex);
+        }
+
         private static unsafe void* InsertSection(SampleModel.CExperimentSection* experimentSection, uint index, NativeObject section)
         {
             ExperimentObject experiment = NativeObject.Find<ExperimentObject>(experimentSection);
@@ -226,9 +233,7 @@ namespace SampleModel
 
         public static unsafe void ClearPlateSectionCell(SampleModel.CPlateSection* p0, ushort p1, ushort p2)
         {
-            SampleContainerObject section = NativeObject.Find<SampleContainerObject>(p0);
-            if (section != null)
-                section.Initialize(p1, p2);
+            InitializeContainer(p0, p1, p2);
         }
 
         public static unsafe void ClearPlot(SampleModel.CPlot* p0)
@@ -481,9 +486,7 @@ namespace SampleModel
 
         public static unsafe void GetCuvetteSetPairValue(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2)
         {
-            SampleContainerObject section = NativeObject.Find<SampleContainerObject>(p0);
-            if (section != null)
-                section.Initialize(p1, p2);
+            InitializeContainer(p0, p1, p2);
         }
 
         public static unsafe uint GetCuvetteSetSize(SampleModel.CCuvetteSetSection* p0)
@@ -1118,9 +1121,7 @@ namespace SampleModel
 
         public static unsafe void InitializeCuvetteDataWithInterval(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2, ushort p3, double p4)
         {
-            WellObject well = ContainerWell(p0, p1, 0);
-            if (well != null)
-                well.Initialize(p2, p3);
+            InitializeCuvetteData(p0, p1, p2, p3);
         }
 
         public static unsafe void InitializeCuvetteReference(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2, ushort p3)
@@ -1388,9 +1389,7 @@ namespace SampleModel
 
         public static unsafe void ResetPlateSectionCell(SampleModel.CPlateSection* p0, ushort p1, ushort p2)
         {
-            SampleContainerObject section = NativeObject.Find<SampleContainerObject>(p0);
-            if (section != null)
-                section.Initialize(p1, p2);
+            InitializeContainer(p0, p1, p2);
         }
 
         public static unsafe void ResetPlot(SampleModel.CPlot* p0)
@@ -1677,12 +1676,7 @@ namespace SampleModel
 
         public static unsafe void SetCuvetteSetCount(SampleModel.CCuvetteSetSection* p0, uint p1)
         {
-            SampleContainerObject section = NativeObject.Find<SampleContainerObject>(p0);
-            if (section != null)
-            {
-                foreach (WellObject well in section.Wells)
-                    well.PointsRead = p1;
-            }
+            SetPlateSectionCount((SampleModel.CPlateSection*)p0, p1);
         }
 
         public static unsafe void SetCuvetteSetItem(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2)
@@ -1702,16 +1696,12 @@ namespace SampleModel
 
         public static unsafe void SetCuvetteSetUnsigned(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2, uint p3)
         {
-            WellObject well = ContainerWell(p0, p1, p2);
-            if (well != null)
-                well.PointsRead = p3;
+            SetPlateSectionCellCount((SampleModel.CPlateSection*)p0, p1, p2, p3);
         }
 
         public static unsafe void SetCuvetteSetValue(SampleModel.CCuvetteSetSection* p0, ushort p1, ushort p2, double p3)
         {
-            SampleContainerObject section = NativeObject.Find<SampleContainerObject>(p0);
-            if (section != null)
-                section.Initialize(p1, p2);
+            InitializeContainer(p0, p1, p2);
         }
 
         public static unsafe void SetDifferentialComponentFormulas(CurveFitModel.CDifferentialFormulaFitFunction* p0, uint p1, string p2, string p3, string p4, string[] p5)
@@ -1830,9 +1820,7 @@ namespace SampleModel
 
         public static unsafe void SetPlateSectionCellValue(SampleModel.CPlateSection* p0, ushort p1, ushort p2, double p3)
         {
-            SampleContainerObject section = NativeObject.Find<SampleContainerObject>(p0);
-            if (section != null)
-                section.Initialize(p1, p2);
+            InitializeContainer(p0, p1, p2);
         }
 
         public static unsafe void SetPlateSectionCount(SampleModel.CPlateSection* p0, uint p1)
@@ -2140,12 +2128,7 @@ namespace SampleModel
 
         public static unsafe void ToggleCuvetteSetItem(SampleModel.CCuvetteSetSection* p0, ushort p1)
         {
-            SampleContainerObject section = NativeObject.Find<SampleContainerObject>(p0);
-            if (section != null)
-            {
-                foreach (WellObject well in section.Wells)
-                    well.Extend(p1);
-            }
+            RemovePlateSectionRow((SampleModel.CPlateSection*)p0, p1);
         }
 
         public static unsafe int UpdateAndEvaluateSubsectionFormula(SampleModel.CSubsection* p0, string p1, bool p2)
