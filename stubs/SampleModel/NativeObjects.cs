@@ -229,11 +229,16 @@ namespace SampleModel
         public ushort ReferenceSpectralSamples;
         public Measurement* Reference;
         public CTimePoint* TimeOrigins;
-        public readonly CTimePoint* TimeReference = (CTimePoint*)Allocate(sizeof(CTimePoint));
         public ushort TimeReferenceIndex;
         public uint PointsRead;
         public bool Masked;
         public double[] External = new double[0];
+
+        /// <summary>The time reference is the well's own block.</summary>
+        public CTimePoint* TimeReference
+        {
+            get { return (CTimePoint*)Address; }
+        }
 
         public WellObject(ushort timeSamples, ushort spectralSamples) : base(sizeof(CTimePoint))
         {
