@@ -124,8 +124,6 @@ namespace Microsoft.Office.Interop.Excel
     internal class SheetList : Sheets
     {
         private readonly List<Worksheet> _sheets = new List<Worksheet>();
-        // Numbers the sheets added: Sheet1, Sheet2, ...
-        private int _added;
 
         public int Count { get { return _sheets.Count; } }
 
@@ -140,7 +138,7 @@ namespace Microsoft.Office.Interop.Excel
             Worksheet added = null;
             for (int i = 0; i < (count is int ? (int)count : 1); ++i)
             {
-                added = new WorksheetObject("Sheet" + ++_added);
+                added = new WorksheetObject("Sheet" + (_sheets.Count + 1));
                 _sheets.Insert(at + i, added);
             }
             return added;
