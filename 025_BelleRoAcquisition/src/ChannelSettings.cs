@@ -184,7 +184,7 @@ namespace BelleRo.Acquisition
               id: _IlluminationSettingID,
               displayName: UserStrings.ChannelIlluminationSettingDisplayName,
               description: UserStrings.ChannelIlluminationSettingDescription,
-              facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+              facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent,
               defaultValue: "< None >");
 
             // PerChannelCameraParameters is still null at this point, so the background path
@@ -197,7 +197,7 @@ namespace BelleRo.Acquisition
              id: _ChannelSettingNameID,
              displayName: UserStrings.ChannelDisplayName,
              description: UserStrings.ChannelDisplayDescription,
-             facets: Facets.UiModifiable | Facets.Persistent | Facets.Persistent,
+             facets: Facets.UiModifiable | Facets.Persistent,
              defaultValue: "< None >");
 
             PerChannelCameraParameters = CollectionParameter<ProtocolCameraParameter>.Create(
@@ -236,7 +236,7 @@ namespace BelleRo.Acquisition
                 id: _CenterOnlyID,
                 displayName: UserStrings.CenterOnlyDisplayName,
                 description: UserStrings.CenterOnlyDescription,
-                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent,
                 defaultValue: false);
 
             ZOffset = ValueParameter<Double>.Create(
@@ -244,7 +244,7 @@ namespace BelleRo.Acquisition
                 id: _ZOffsetID,
                 displayName: UserStrings.ZOffsetDisplayName,
                 description: UserStrings.ZOffsetDescription,
-                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent,
                 defaultValue: 0);
 
             AcquisitionFrequency = FixedEnumParameter<TimeAcquisitionFrequency>.Create(
@@ -252,7 +252,7 @@ namespace BelleRo.Acquisition
                 name: _AcquisitionFrequencyID,
                 displayName: UserStrings.AcquisitionFrequencyDisplayName,
                 description: UserStrings.AcquisitionFrequencyDescription,
-                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent,
                 defaultValue: (Int32)TimeAcquisitionFrequency.Once);
 
             AcquisitionRate = ValueParameter<Int32>.Create(
@@ -260,7 +260,7 @@ namespace BelleRo.Acquisition
                 id: _AcquisitionRateID,
                 displayName: UserStrings.AcquisitionRateDisplayName,
                 description: UserStrings.AcquisitionRateDescription,
-                facets: Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+                facets: Facets.ModifiableInternally | Facets.Persistent,
                 defaultValue: 1);
 
             AutoExposeRate = ValueParameter<Int32>.Create(
@@ -268,7 +268,7 @@ namespace BelleRo.Acquisition
               id: _AutoExposeRateID,
               displayName: UserStrings.AutoExposeRateDisplayName,
               description: UserStrings.AutoExposeRateDescription,
-              facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+              facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent,
               defaultValue: 1);
 
             AutoExposeFrequency = FixedEnumParameter<AutoExposeFrequency>.Create(
@@ -276,7 +276,7 @@ namespace BelleRo.Acquisition
               name: _AutoExposeFrequencyID,
               displayName: UserStrings.AutoExposeFrequencyDisplayName,
               description: UserStrings.AutoExposeFrequencyDescription,
-              facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+              facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent,
               defaultValue: (Int32)BelleRo.Globals.AutoExposeFrequency.Once);
 
             IsAutoExposeUsed = ValueParameter<Boolean>.Create(
@@ -284,7 +284,7 @@ namespace BelleRo.Acquisition
                 id: _IsAutoExposeUsedID,
                 displayName: UserStrings.IsAutoExposeUsedDisplayName,
                 description: UserStrings.IsAutoExposeUsedDescription,
-                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent | Facets.Persistent,
+                facets: Facets.UiModifiable | Facets.ModifiableInternally | Facets.Persistent,
                 defaultValue: false);
 
             AddDevice = CommandParameter.Create(

@@ -3763,10 +3763,10 @@ namespace SoftMaxPro.ViewController
                 userToBeUsed.AddPermission(FileFolderPermissions.AutoRecoveryFilePermission);
 
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
+            {
                 userToBeUsed.AddPermission(FileFolderPermissions.DeleteProtocolPermission);
-
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.HighFolderPermission);
+            }
 
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveDataFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.ReadPermissionsOnHighFolder);
@@ -3795,10 +3795,10 @@ namespace SoftMaxPro.ViewController
                 userToBeUsed.AddPermission(FileFolderPermissions.RunLockedAndForceLockProtocols);
 
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
+            {
                 userToBeUsed.AddPermission(FileFolderPermissions.SaveAsHighfolderForNonGxP);
-
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.SaveProtocolFilesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.SaveAsLowfolderForNonGxP);
+            }
 
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.DocUnlockDocument))
                 userToBeUsed.AddPermission(FileFolderPermissions.LockIndicatorLogic);
@@ -3809,11 +3809,10 @@ namespace SoftMaxPro.ViewController
 
             // only enables/disables Editing non complaint protocol header and footer text (bell tab)
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.EditNotesPermission))
+            {
                 userToBeUsed.AddPermission(FileFolderPermissions.LeftHighDataProtocolFooterAndHeaderEditing);
-
-            // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.EditNotesPermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.AddAppendedNotes);
+            }
 
             // ibid.
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ModifyEStatements))
@@ -3821,11 +3820,10 @@ namespace SoftMaxPro.ViewController
 
             // ibid.
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ESignaturePermission))
+            {
                 userToBeUsed.AddPermission(FileFolderPermissions.MultipleSignatures);
-
-            // ibid.
-            if (currentUser.GetPermissions().Contains(SMPAdminPermissions.ESignaturePermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.StatementDisableLocked);
+            }
 
             if (currentUser.GetPermissions().Contains(SMPAdminPermissions.RemoveESignaturePermission))
                 userToBeUsed.AddPermission(FileFolderPermissions.FullAccess);

@@ -2189,10 +2189,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                bool canReadPlateOrCuvette = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
-                bool canEmptyPlateOrCuvetteReading = SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.ReadPlatePermission);
-
-                return canReadPlateOrCuvette || canEmptyPlateOrCuvetteReading;
+                return UserHasPermissionToReadPlateOrCuvette;
             }
         }
 
@@ -2220,13 +2217,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                // By De Morgan's law, this is true when the user has at least one of the five save
-                // permissions: data file, PDF, PS, XPS or Excel.
-                return !((!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission))
-                    && (!SoftMaxProGxP.HasUserPermission(SMPAdminPermissions.SaveDataFilesPermission)));
+                return IsUserHasPermissionToSaveDataFile;
             }
         }
 

@@ -27,12 +27,12 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // Both sizes default to 10 and have a lower limit of 1, so a zero or negative width
             // cannot be entered; the upper limit is int.MaxValue.
             Width = ValueParameter<int>.Create(this, _widthId, UserStrings.AverageFilterWidthDisplayName,
-                UserStrings.AverageFilterWidthDescription, Facets.DefaultFlags | Facets.DefaultFlags, 10,
+                UserStrings.AverageFilterWidthDescription, Facets.DefaultFlags, 10,
                 new FixedLimitInt(1, int.MaxValue), null);
             // Height follows the same rule as Width, and each size is set separately, so the
             // averaging window does not need to be square.
             Height = ValueParameter<int>.Create(this, _heightId, UserStrings.AverageFilterHeightDisplayName,
-                UserStrings.AverageFilterHeightDescription, Facets.DefaultFlags | Facets.DefaultFlags, 10,
+                UserStrings.AverageFilterHeightDescription, Facets.DefaultFlags, 10,
                 new FixedLimitInt(1, int.MaxValue), null);
         }
     }

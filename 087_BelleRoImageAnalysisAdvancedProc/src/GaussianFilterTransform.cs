@@ -76,7 +76,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     _sigmaId,
                     UserStrings.SigmaDisplayName,
                     UserStrings.SigmaDescription,
-                    Facets.DefaultFlags | Facets.DefaultFlags,
+                    Facets.DefaultFlags,
                     10,
                     new FixedLimitInt(1, int.MaxValue),
                     null);

@@ -1156,9 +1156,9 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         private void StartUpdate(FWTypes fwType, string fileName, int timeout, bool runUpdate)
         {
-            // Updates run only when the port is Idle or Locked; in any other state the call
+            // Updates run only when the port is Online; in any other state the call
             // silently does nothing.
-            if (FilterMax.CommDevice.State != DeviceStates.Online && FilterMax.CommDevice.State != DeviceStates.Online)
+            if (FilterMax.CommDevice.State != DeviceStates.Online)
                 return;
 
             //if file does not exist, return

@@ -1696,7 +1696,7 @@ namespace Apex.Device
 
                         _estimTime = (int)_mc.EstimTime;
                         // 35 seconds are added to the estimate for the Alpha techniques.
-                        _estimTime += (_dm.MeasTech == MeasureTech.AlphaScreen || _dm.MeasTech == MeasureTech.AlphaScreen) ? 35 : 0;
+                        _estimTime += (_dm.MeasTech == MeasureTech.AlphaScreen) ? 35 : 0;
                         _timeStarted = DateTime.Now;
                         progressBarOptimization.Minimum = 0;
                         progressBarOptimization.Tag = "COUNT";

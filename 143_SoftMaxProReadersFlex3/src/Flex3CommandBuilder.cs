@@ -65,7 +65,6 @@ namespace SoftMaxPro.ReadersFlex3
             // Auto gain and Calibrate also need long times
             mReaderCommands[ReaderCommandEnum.AutoPmt].CommandTimeout = 10000;
             mReaderCommands[ReaderCommandEnum.Calibration].CommandTimeout = 10000;
-            mReaderCommands[ReaderCommandEnum.AutoPmt].CommandTimeout = 10000;
         }
 
         /// <summary>Get the M5 start read commands</summary>
@@ -845,23 +844,10 @@ namespace SoftMaxPro.ReadersFlex3
         {
             // M5 readers must use calibrate not autocalibrate
             var settings = Settings as MaxlineSettings;
-            ReaderCommand calibrateCommand;
-            // Fluorescence uses the calibrate command and every other mode uses autocalibrate;
-            // both send OFF only when the interval is Off, and ONCE otherwise.
-            if (settings.ReadMode == ReadMode.Fluorescence)
-            {
-                calibrateCommand = mReaderCommands[ReaderCommandEnum.Calibration].Clone() as ReaderCommand;
-                calibrateCommand.CommandString += settings.CalibrateInterval == CalibrationIntervalType.Off
-                                          ? " OFF"
-                                          : " ONCE";
-            }
-            else
-            {
-                calibrateCommand = mReaderCommands[ReaderCommandEnum.Calibration].Clone() as ReaderCommand;
-                calibrateCommand.CommandString += settings.CalibrateInterval == CalibrationIntervalType.Off
-                                              ? " OFF"
-                                              : " ONCE";
-            }
+            var calibrateCommand = mReaderCommands[ReaderCommandEnum.Calibration].Clone() as ReaderCommand;
+            calibrateCommand.CommandString += settings.CalibrateInterval == CalibrationIntervalType.Off
+                                      ? " OFF"
+                                      : " ONCE";
 
             return new Collection<ReaderCommand> { calibrateCommand };
         }

@@ -1762,13 +1762,10 @@ namespace SoftMaxPro.AutomationServer
                 }
                 if (!HasUserPermission(SMPAdminPermissions.ReadPlatePermission.ToString()))
                 {
-                    if (!HasUserPermission(SMPAdminPermissions.ReadPlatePermission.ToString()))
-                    {
-                        mCommandSuccessful = false;
-                        mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
-                        mCommandObject.Resume(cTimeout);
-                        return;
-                    }
+                    mCommandSuccessful = false;
+                    mErrorString = SoftMaxPro.AutomationServer.Properties.Resources.GxPUserNoPermission;
+                    mCommandObject.Resume(cTimeout);
+                    return;
                 }
                 if (IsDocumentSigned())
                 {

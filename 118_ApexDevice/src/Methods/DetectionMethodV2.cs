@@ -371,7 +371,7 @@ namespace Apex.Device.Methods
             string currTxt;
             // TRF and the polarisation techniques use a different fly-mode description text. The
             // parameter itself is the same.
-            if(MeasTech == MeasureTech.TimeResolvedFluorescence || MeasTech == MeasureTech.FluorescencePolarization || MeasTech == MeasureTech.FluorescencePolarization)
+            if(MeasTech == MeasureTech.TimeResolvedFluorescence || MeasTech == MeasureTech.FluorescencePolarization)
             {
 				currTxt = "MethodTRFFlyModeDescr";
             }
