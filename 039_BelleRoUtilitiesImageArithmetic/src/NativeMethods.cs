@@ -60,6 +60,26 @@ namespace BelleRo.Utilities.Image.Arithmetic
         }
 
         /// <summary>
+        /// The smallest and largest _PixelValue of an image of 8, 16, 24 or 48 bits.
+        /// </summary>
+        private static void _MinimumAndMaximum(byte* buffer, int width, int height, int stride, int bitDepth,
+            out int minimum, out int maximum)
+        {
+            minimum = int.MaxValue;
+            maximum = int.MinValue;
+            for (var y = 0; y < height; ++y)
+            {
+                var row = buffer + y * stride;
+                for (var x = 0; x < width; ++x)
+                {
+                    var value = _PixelValue(row, x, bitDepth);
+                    minimum = Math.Min(minimum, value);
+                    maximum = Math.Max(maximum, value);
+                }
+            }
+        }
+
+        /// <summary>
         /// Maps value onto 0..255 over [minimum, maximum]: values at or below minimum give 0,
         /// values at or above maximum give 255, the rest are scaled and rounded down. With
         /// minimum 0 and maximum 4095, 2048 gives 127.
@@ -349,17 +369,7 @@ namespace BelleRo.Utilities.Image.Arithmetic
             if (!_IsValidBuffer(source16, width, height, stride, 2) || minimumPixelValue == null || maximumPixelValue == null)
                 return false;
 
-            var minimum = int.MaxValue;
-            var maximum = int.MinValue;
-            for (var y = 0; y < height; ++y)
-            {
-                var row = (ushort*)((byte*)source16 + y * stride);
-                for (var x = 0; x < width; ++x)
-                {
-                    minimum = Math.Min(minimum, row[x]);
-                    maximum = Math.Max(maximum, row[x]);
-                }
-            }
+            _MinimumAndMaximum((byte*)source16, width, height, stride, 16, out var minimum, out var maximum);
             *minimumPixelValue = minimum;
             *maximumPixelValue = maximum;
             return true;
@@ -410,18 +420,7 @@ namespace BelleRo.Utilities.Image.Arithmetic
                 significantBitDepth == null || minimumPixelValue == null || maximumPixelValue == null)
                 return false;
 
-            var minimum = int.MaxValue;
-            var maximum = int.MinValue;
-            for (var y = 0; y < height; ++y)
-            {
-                var row = (byte*)buffer + y * stride;
-                for (var x = 0; x < width; ++x)
-                {
-                    var value = _PixelValue(row, x, imageBitDepth);
-                    minimum = Math.Min(minimum, value);
-                    maximum = Math.Max(maximum, value);
-                }
-            }
+            _MinimumAndMaximum((byte*)buffer, width, height, stride, imageBitDepth, out var minimum, out var maximum);
 
             var significant = Math.Min(Math.Max(_BitsNeeded(maximum), cameraBitDepth), imageBitDepth == 16 ? 16 : 8);
             var binBits = _BitsNeeded(numberOfBins) - 1;
