@@ -22,7 +22,7 @@ namespace BelleRo.FileEngine
         // These are the constants for the preferences
         // The prefix defines what format they apply to and the mid part describes
         // what they do.
-        private const int PrefOpenRgbAsSeparateChannels = 2;
+        internal const int PrefOpenRgbAsSeparateChannels = 2;
         private const int PrefOpenMonochromeMode = 0;
         private const int PrefOpenTileScanAsStagePositions = 1;
         private const int PrefOpenMultiWellAsStagePositions = 1;

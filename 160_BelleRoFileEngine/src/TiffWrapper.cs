@@ -19,11 +19,6 @@ namespace BelleRo.FileEngine
     [Export(typeof(IImageFormatWrapper))]
     public sealed class TiffWrapper : IImageFormatWrapper
     {
-        /// <summary>
-        /// PrefRgbImageLoadMode value that loads each colour of an RGB page as its own channel.
-        /// </summary>
-        private const int RgbLoadModeSeparateChannels = 2;
-
         private const string PropertiesElementName = "Properties";
         private const string PropertyElementName = "Property";
 
@@ -38,7 +33,7 @@ namespace BelleRo.FileEngine
         /// The format as MEF exports it; RGB pages load as separate channels by default.
         /// </summary>
         public TiffWrapper()
-            : this(new Dictionary<ImageFormatPreference, int> { { ImageFormatPreference.PrefRgbImageLoadMode, RgbLoadModeSeparateChannels } })
+            : this(new Dictionary<ImageFormatPreference, int> { { ImageFormatPreference.PrefRgbImageLoadMode, ImageIO.PrefOpenRgbAsSeparateChannels } })
         {
         }
 
@@ -404,7 +399,7 @@ namespace BelleRo.FileEngine
         #region Private helpers
         private bool _IsRgbAsChannels(int samplesPerPixel)
         {
-            return samplesPerPixel > 1 && GetFormatPreference(ImageFormatPreference.PrefRgbImageLoadMode) == RgbLoadModeSeparateChannels;
+            return samplesPerPixel > 1 && GetFormatPreference(ImageFormatPreference.PrefRgbImageLoadMode) == ImageIO.PrefOpenRgbAsSeparateChannels;
         }
 
         /// <summary>
