@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using Apex.Device;
+using Apex.Device.Methods;
+using Apex.Extensibility.Interfaces;
 using Apex.Remoting;
 using GALRARIX.CommonComponents.PluginFramework;
 using Gimli.JsonObjects;
@@ -19,7 +21,8 @@ namespace Program.Tests
     /// The Gimli reader plug-in: the factory the reader loader calls, instrument detection through
     /// the comm server, and the JSON text of the messages it pushes to the instrument. Its reader
     /// models and settings derive from WPF-typed Paradigm classes that do not load under Mono, so
-    /// neither the loader nor the factory's Activator can run here; reads need the instrument.
+    /// neither the loader nor the factory's Activator can run here; the offline reader comes from
+    /// its skin, while reads need the instrument.
     /// </summary>
     public class GimliPluginTests
     {
@@ -51,6 +54,21 @@ namespace Program.Tests
             Assert.Equal(new[] { LmbVersion.P3 }, versions.ToArray());
             Assert.Equal("SpectraMax jx", detector.GetModelName());
             Assert.Equal(1, server.Calls.Count(call => call.Key == "Exit"));
+        }
+
+        [Fact]
+        public void OfflineJxReaderFromItsSkinSendsTheAbsorbanceWavelengthThroughTheBuiltInMono()
+        {
+            ApexAllUsersFolder.UseTemporaryWithSkins("GimliPluginTests");
+            var detector = GimliDetector.GenerateInstrumentDetector(new Fake<ICommServer>().Object);
+
+            var reader = (FluoroGimli)detector.GetReaderObject(string.Empty, 1);
+            IDetectMethod method = reader.GetDetectMethod(MeasureTech.Absorbance);
+            method.Parameters[0].Value = 450;
+
+            Assert.Equal("SpectraMax jx", reader.Name);
+            Assert.IsType<AbsMethodLmb>(method);
+            Assert.Equal("1 450", FluoroNG.GetFilterParams(method, reader));
         }
 
         [Fact]
