@@ -9,8 +9,11 @@
 // formula text, document and experiment names) is what the getters give back, and collections
 // hold what was added, in order. What only the engine computes (formula results, reductions,
 // ranges, fits, plot points, syntax checks, operator lists) stays empty, NaN, false or zero.
-// Memory copying and allocation do their real work.
+// Memory copying and allocation do their real work, and FormatNumber formats a value by its
+// number format's settings in the forms SoftMaxPro.Utilities' NumericFormatter uses for the same
+// cases (short scientific form, significant figures, decimal places).
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 
 namespace SampleModel
@@ -437,9 +440,21 @@ namespace SampleModel
             return (formula != null) ? (SampleModel.CNamedFormula*)formula.Address : null;
         }
 
+        /// <summary>
+        /// The value in the form the format's settings give: scientific with its decimal places in
+        /// the short form (a sign only on a negative exponent), else its significant figures, else
+        /// its decimal places.
+        /// </summary>
         public static unsafe string FormatNumber(SampleModel.NumberFormat* p0, double p1)
         {
-            return string.Empty;
+            CultureInfo culture = CultureInfo.InvariantCulture;
+            if (p0->mUseScientificNotation.data != 0)
+                return p1.ToString("0." + new string('0', p0->mNumDecimalPlaces) + "e-0", culture);
+            if (p0->mUseSignificantFigures.data == 0)
+                return p1.ToString("F" + p0->mNumDecimalPlaces, culture);
+            double rounded = double.Parse(p1.ToString("E" + (p0->mNumSignificantFigures - 1), culture), culture);
+            int exponent = (rounded == 0) ? 0 : (int)Math.Floor(Math.Log10(Math.Abs(rounded)));
+            return rounded.ToString("F" + Math.Max(0, p0->mNumSignificantFigures - 1 - exponent), culture);
         }
 
         /// <summary>

@@ -74,7 +74,13 @@ namespace SampleModel
 
     /// <summary>Scientific notation, significant figures, decimal places, significant figure count.</summary>
     [StructLayout(LayoutKind.Sequential, Size = 4)]
-    public struct NumberFormat { }
+    public struct NumberFormat
+    {
+        public BoolFlag mUseScientificNotation;
+        public BoolFlag mUseSignificantFigures;
+        public byte mNumDecimalPlaces;
+        public byte mNumSignificantFigures;
+    }
 
     /// <summary>Row then column, two 16-bit values.</summary>
     [StructLayout(LayoutKind.Sequential)]

@@ -53,6 +53,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void PlateValuesAreFormattedByTheDocumentModelInEachOfTheirThreeForms()
+        {
+            // scientific short form, decimal places below one, significant figures otherwise
+            Assert.Equal("1.23e4", NumericFormatter.EndpointDisplayValue(12345.678, 4, 3, true));
+            Assert.Equal("0.12", NumericFormatter.EndpointDisplayValue(0.12345, 4, 3, true));
+            Assert.Equal("1235", NumericFormatter.EndpointDisplayValue(1234.5678, 4, 3, true));
+        }
+
+        [Fact]
         public void SettingsAndRecentDocumentsRoundTripThroughTheConfigFile()
         {
             string configFile = Path.Combine(mFolder, "SoftMaxProExe.config");
