@@ -33,7 +33,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements
             // The result of the base call is discarded and does not affect equality.
             base.Equals(obj);
 
-            var other = obj as AcquisitionPlanElement;
+            var other = obj as BaseMaxlineElement;
             if (other == null)
                 return false;
 
@@ -65,8 +65,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements
         public override int GetHashCode()
         {
             // Name and Tooltip must be non-null, or this throws NullReferenceException.
-            return base.GetHashCode() +
-                   (IsEnabled ? 1000 : 0) +
+            return (IsEnabled ? 1000 : 0) +
                    (Icon != null ? Icon.GetHashCode() : 0) +
                    Name.GetHashCode() +
                    Tooltip.GetHashCode();
