@@ -39,6 +39,8 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadM
         {
             _readTypeElement = readTypeElement;
             _readModeElement = readModeElement;
+            _childSteps = new List<BaseMaxlineStep>();
+            ChildSteps = _childSteps;
         }
 
         /// <summary>
@@ -143,8 +145,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadM
                 InitializeChildSteps();
             }
 
-            // When built with the two-argument constructor and the type lookup fails, the list is
-            // null here and this loop throws.
+            // When the type lookup fails, the list may still be the empty one set by the constructor.
             foreach (var step in _childSteps)
             {
                 step.ApplyInsert(settingsPaneViewModel);
