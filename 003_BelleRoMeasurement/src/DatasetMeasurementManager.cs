@@ -445,7 +445,10 @@ namespace BelleRo.Measurement
             MeasurementSetsChanged();
             // The outstanding count is reduced only after the refresh. DatasetMetadataAvailable
             // therefore turns true after the catalog has been reloaded.
-            _missingMetadataCount -= rowsWritten;
+            lock (_connectionValidLock)
+            {
+                _missingMetadataCount -= rowsWritten;
+            }
             s_log.Info("ExitingUpdateDatasetMetadata");
         }
 
@@ -476,11 +479,11 @@ namespace BelleRo.Measurement
                 foreach (
                     KeyValuePair<string, object> key in
                         planeMetadata.Data.Where(
-                            p => !_metadataTable.Columns.Contains(p.Key)))
+                            p => p.Value != null && !_metadataTable.Columns.Contains(p.Key)))
                 {
                     // A new column takes the type of the first value seen for its key. A later
                     // value of another type for the same key has to convert to that type or the
-                    // assignment below fails. A null value would fail on GetType.
+                    // assignment below fails. Keys with a null value are skipped.
                     _metadataTable.Columns.Add(key.Key, key.Value.GetType());
                 }
             }
@@ -495,7 +498,7 @@ namespace BelleRo.Measurement
             if (planeMetadata != null)
             {
                 foreach (KeyValuePair<string, object> pair in
-                    planeMetadata.Data)
+                    planeMetadata.Data.Where(p => p.Value != null))
                 {
                     row[pair.Key] = pair.Value;
                 }
