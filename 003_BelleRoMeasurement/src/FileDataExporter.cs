@@ -207,9 +207,9 @@ namespace BelleRo.Measurement
                                     _textFileWriter.Write(",");
                                 }
 
-                                // Values are written with their default string form; no quoting or
-                                // escaping is applied.
-                                _textFileWriter.Write(table.Rows[row][column]);
+                                // Values are written with their default string form, quoted when
+                                // they contain a comma, quote or line break.
+                                _textFileWriter.Write(_EscapeCsvValue(table.Rows[row][column]));
                             }
                         }
                         _textFileWriter.Write(_textFileWriter.NewLine);
@@ -226,6 +226,17 @@ namespace BelleRo.Measurement
                 ExceptionReporter.Reporter.HandleException(exception);
                 throw new DataExporterException("Error writing file", exception);
             }
+        }
+
+        private static string _EscapeCsvValue(object value)
+        {
+            string text = Convert.ToString(value);
+            if (text != null && text.IndexOfAny(new[] { ',', '"', '\r', '\n' }) >= 0)
+            {
+                return "\"" + text.Replace("\"", "\"\"") + "\"";
+            }
+
+            return text;
         }
 
         /// <summary>
