@@ -2020,7 +2020,7 @@ CREATE TABLE [{0}] (
                     sql.Append(" > ");
                 }
 
-                sql.AppendFormat("{0}", minValueParameter.Value);
+                sql.AppendFormat(CultureInfo.InvariantCulture, "{0}", minValueParameter.Value);
             }
             else if (maxRange)
             {
@@ -2034,7 +2034,7 @@ CREATE TABLE [{0}] (
                     sql.Append(" < ");
                 }
 
-                sql.AppendFormat("{0}", maxValueParameter.Value);
+                sql.AppendFormat(CultureInfo.InvariantCulture, "{0}", maxValueParameter.Value);
             }
             else if (matchRange)
             {
@@ -2070,7 +2070,7 @@ CREATE TABLE [{0}] (
                     }
                     else
                     {
-                        sql.AppendFormat("{0}", matchValue);
+                        sql.AppendFormat(CultureInfo.InvariantCulture, "{0}", matchValue);
                     }
                 }
             }
@@ -2086,7 +2086,7 @@ CREATE TABLE [{0}] (
                     sql.Append(" > ");
                 }
 
-                sql.AppendFormat("{0}", minValueParameter.Value);
+                sql.AppendFormat(CultureInfo.InvariantCulture, "{0}", minValueParameter.Value);
 
                 sql.Append(" AND ");
                 sql.AppendFormat("{0} ", columnName);
@@ -2099,7 +2099,7 @@ CREATE TABLE [{0}] (
                     sql.Append(" < ");
                 }
 
-                sql.AppendFormat("{0}", maxValueParameter.Value);
+                sql.AppendFormat(CultureInfo.InvariantCulture, "{0}", maxValueParameter.Value);
             }
             else if (nonNullData)
             {
