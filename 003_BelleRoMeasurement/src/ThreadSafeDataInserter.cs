@@ -189,6 +189,11 @@ namespace BelleRo.Measurement
 					throw new MeasurementFailureException("ThreadSafeDataInserter failed. Cannot AddPlaneMeasurements before StartMeasurementSet has been called.");
 				}
                 
+                if ((objectMeasurementResults == null) != (objectMeasurementLabels == null))
+                {
+                    throw new ArgumentNullException(objectMeasurementResults == null ? "objectMeasurementResults" : "objectMeasurementLabels");
+                }
+
                 using (var connection = _GetConnection())
                 {
                     // The plane opens first, because input, measurement and segmentation inserts
@@ -200,8 +205,8 @@ namespace BelleRo.Measurement
                         DoAddInputParameters(connection, inputParameters);
                     }
                 
-                    // Labels and results must be given together. One without the other throws, but
-                    // only after the inputs may already have been written.
+                    // Labels and results must be given together. One without the other throws
+                    // before the plane is started.
                     if (objectMeasurementResults != null && objectMeasurementLabels != null)
                     {
                         DoAddObjectMeasurements(connection, objectMeasurementLabels, objectMeasurementResults);
