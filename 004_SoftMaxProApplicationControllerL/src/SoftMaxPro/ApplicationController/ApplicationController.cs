@@ -81,8 +81,9 @@ namespace SoftMaxPro.ApplicationController
                     {
                         if (Instance.mDocumentController == null)
                         {
-                            Instance.mDocumentController = new DocumentController();
-                            Instance.mDocumentController.Initialize();
+                            var controller = new DocumentController();
+                            controller.Initialize();
+                            Instance.mDocumentController = controller;
                         }
                     }
                 }
