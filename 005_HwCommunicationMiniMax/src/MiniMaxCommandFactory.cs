@@ -152,9 +152,9 @@ namespace Hw.Communication.MiniMax
        
         public static IFwTypedCommand<T> CreateSetVarCommand<T>(string varName, T value)
         {
-            // The value goes through default string conversion, so it follows the current culture,
-            // unlike the other numeric commands.
-            return new FwCommand<T>("VAR", varName + " " + value);
+            // The value is formatted with the invariant culture,
+            // like the other numeric commands.
+            return new FwCommand<T>("VAR", String.Format(CultureInfo.InvariantCulture, "{0} {1}", varName, value));
         }
 
         public static IFwTypedCommand<T> CreateGetVarCommand<T>(string varName)
