@@ -45,9 +45,10 @@ namespace Hw.Communication.MiniMax
             // The whole file is read before the port is touched, so a read failure leaves the
             // instrument untouched.
             var lines = new List<string>();
-            var downloadFile = new StreamReader(_fileName);
+            StreamReader downloadFile = null;
             try
             {
+                downloadFile = new StreamReader(_fileName);
                 while (!downloadFile.EndOfStream)
                 {
                     lines.Add(downloadFile.ReadLine());
@@ -60,7 +61,7 @@ namespace Hw.Communication.MiniMax
             }
             finally
             {
-                downloadFile.Close();
+                if (downloadFile != null) downloadFile.Close();
             }
 
             // Background receiving is stopped so the direct write and response calls are the only
