@@ -18,9 +18,8 @@ namespace Hw.Communication.MiniMax
             }
 
             var wellReadMapArray = wellReadMap as bool[] ?? wellReadMap.ToArray();
-            // Only whole sweeps get words; map entries past the last full sweep would index past
-            // the array.
-            var nArrayLongs = nLongsPerSweep * (wellReadMapArray.Count() / nWellsPerSweep);
+            // Every sweep gets words, including a trailing partial sweep.
+            var nArrayLongs = nLongsPerSweep * ((wellReadMapArray.Count() + nWellsPerSweep - 1) / nWellsPerSweep);
             var theseLongs = new UInt32[ nArrayLongs ];
 
             // sweeps might be read partially, and across multiple calls to this function
@@ -53,7 +52,7 @@ namespace Hw.Communication.MiniMax
                 {
                     iBit = 31;
                     ++iLong;
-                    iBitInMap = 1;
+                    if (iBitInMap > nWellsPerSweep) iBitInMap = 1;
                 }
             }
 
