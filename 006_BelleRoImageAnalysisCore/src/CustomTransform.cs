@@ -307,6 +307,17 @@ namespace BelleRo.ImageAnalysis.Core
                 sourceSink.AddResultPixelsData(this.Definition.TransformInputImageNames[inputIndex].GetValue(), pixels, metadata, location);
             }
 
+            for (int maskIndex = 0; maskIndex < parameters.InputMaskNames.Count && maskIndex < this.Definition.TransformInputMaskNames.Count; ++maskIndex)
+            {
+                string overrideMaskName = parameters.InputMaskNames[maskIndex].GetValue();
+                PlaneSegmentation segmentation;
+                PlaneMetadata maskMetadata;
+                if (sourceData.GetSourceSegmentationData(overrideMaskName, out segmentation, out maskMetadata))
+                {
+                    sourceSink.AddResultSegmentationData(this.Definition.TransformInputMaskNames[maskIndex].GetValue(), segmentation, maskMetadata);
+                }
+            }
+
             for (int s = 0; s < this.Definition.Steps.Count; ++s)
             {
                 CustomTransformStep step = this.GetStep(s);
