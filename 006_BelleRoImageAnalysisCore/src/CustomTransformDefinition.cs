@@ -429,7 +429,7 @@ namespace BelleRo.ImageAnalysis.Core
                 // Moving earlier: the moved step's own inputs that name an output of a step from
                 // insertIndex through position are reset to the first transform input. Those
                 // producers now come after it, so it cannot read them.
-                _ReassignInputNamesForCollection(originalInputImageNames, originalInputMaskNames, insertIndex, position, previousInputImageName, previousInputMaskName);
+                _ReassignInputNamesForCollection(originalInputImageNames, originalInputMaskNames, Math.Max(insertIndex, 0), position, previousInputImageName, previousInputMaskName);
             }
         }
 
@@ -527,7 +527,7 @@ namespace BelleRo.ImageAnalysis.Core
             // more than once, and the last write wins.
             foreach (ValueParameter<string> matchingName in matchingNames.SelectMany(r => namesToReassign.Where(n => n.GetValue() == r.GetValue())))
             {
-                matchingName.SetValue(replacementName);
+                matchingName.ForceSetValue(replacementName);
             }
         }
     }
