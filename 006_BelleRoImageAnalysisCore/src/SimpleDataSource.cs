@@ -104,12 +104,11 @@ namespace BelleRo.ImageAnalysis.Core
         /// <returns>True, if the data was found</returns>
         public bool GetSourcePixelsData(string name, out Pixels pixels, out PlaneMetadata metadata)
         {
-            // Always returns true; a name that is not found gives null for pixels and metadata,
-            // and the caller has to check for that.
+            // Returns false when the name is not found; pixels and metadata are then null.
             pixels = GetSourcePixels(name);
             metadata = GetSourceMetadata(name);
             // even if metadata doesn't exist, pixels are still valid
-            return true;
+            return pixels != null;
         }
 
         /// <summary>
