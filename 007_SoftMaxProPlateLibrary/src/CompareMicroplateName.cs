@@ -7,30 +7,29 @@ namespace SoftMaxPro.PlateLibrary
     {
         public int Compare(string x, string y)
         {
-            // Reference or value equality shortcut; without it two equal "STANDARD" names would
-            // each claim to sort first.
+            // Reference or value equality shortcut.
             if (x == y)
             {
                 return 0;
             }
 
             // Tiers: "STANDARD CLR" names come before other "STANDARD" names, which come before
-            // the rest; within a tier, x wins, so order inside a tier is not stable.
-            if (x.ToUpperInvariant().Contains("STANDARD CLR"))
+            // the rest; within a tier, names sort case-insensitively.
+            if (x.ToUpperInvariant().Contains("STANDARD CLR") && !y.ToUpperInvariant().Contains("STANDARD CLR"))
             {
                 return -1;
             }
-            if (y.ToUpperInvariant().Contains("STANDARD CLR"))
+            if (y.ToUpperInvariant().Contains("STANDARD CLR") && !x.ToUpperInvariant().Contains("STANDARD CLR"))
             {
                 return 1;
             }
 
-            if (x.ToUpperInvariant().Contains("STANDARD"))
+            if (x.ToUpperInvariant().Contains("STANDARD") && !y.ToUpperInvariant().Contains("STANDARD"))
             {
                 return -1;
             }
 
-            if (y.ToUpperInvariant().Contains("STANDARD"))
+            if (y.ToUpperInvariant().Contains("STANDARD") && !x.ToUpperInvariant().Contains("STANDARD"))
             {
                 return 1;
             }
