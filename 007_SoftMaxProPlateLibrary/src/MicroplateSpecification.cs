@@ -235,31 +235,8 @@ namespace SoftMaxPro.PlateLibrary
             num ^= DistanceBetweenWellsX.GetHashCode();
             num ^= DistanceBetweenWellsY.GetHashCode();
             num ^= WellDiameter.GetHashCode();
-            num ^= WellDepth.GetHashCode();
-            num ^= PlateHeight.GetHashCode();
-            num ^= WellVolume.GetHashCode();
             num ^= WellBottomThickness.GetHashCode();
             num ^= IsClearBottom.GetHashCode();
-            num ^= PlateLength_X.GetHashCode();
-            num ^= PlateLength_Y.GetHashCode();
-            num ^= ReadingHeight.GetHashCode();
-            num ^= PlateHeightWithLid.GetHashCode();
-            if (WellShape != null)
-            {
-                num ^= WellShape.GetHashCode();
-            }
-            if (WellBottomShape != null)
-            {
-                num ^= WellBottomShape.GetHashCode();
-            }
-            if (Label != null)
-            {
-                num ^= Label.GetHashCode();
-            }
-            num ^= WellLength.GetHashCode();
-            num ^= WellWidth.GetHashCode();
-            num ^= OptimizationTechnique.GetHashCode();
-            num ^= PlateOrientation.GetHashCode();
             return num;
         }
 
