@@ -230,7 +230,7 @@ namespace SoftMaxPro.PlateLibrary
                 file.Position = 0;
                 var dataWriter = new BinaryDataWriter();
                 // A nonzero result means the writer could not be created; the file is then left
-                // empty and true is still returned.
+                // empty and false is returned.
                 if (dataWriter.CreateWriter(file) == 0)
                 {
                     SectionObject section = new SectionObject("PlateLibrary") {Version = plateLibrary.Version};
@@ -238,6 +238,11 @@ namespace SoftMaxPro.PlateLibrary
                     plateLibrary.Serialize(sectionWriter);
                     sectionWriter.Done();
                     dataWriter.Done();
+                }
+                else
+                {
+                    file.Close();
+                    return false;
                 }
                 file.Close();
             }
