@@ -69,7 +69,8 @@ namespace SoftMaxPro.Utilities
         /// </summary>
         public void AddPermission(FileFolderPermissions permission)
         {
-            permissions.Add(permission);
+            if (!permissions.Contains(permission))
+                permissions.Add(permission);
         }
 
         /// <summary>
