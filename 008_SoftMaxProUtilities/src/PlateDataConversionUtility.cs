@@ -370,11 +370,14 @@ namespace SoftMaxPro.Utilities
                 }
                 else
                 {
-                    // The first cell must read "h:m:s". A malformed time throws rather than
-                    // returning false.
+                    // The time is taken from the first cell when it reads "h:m:s". A malformed
+                    // time part throws rather than returning false.
                     string[] timeString = cellData[0].Split(':');
-                    TimeSpan time = new TimeSpan(Convert.ToInt32(timeString[0]), Convert.ToInt32(timeString[1]), Convert.ToInt32(timeString[2]));
-                    measurement.Time = time.TotalSeconds;
+                    if (timeString.Length == 3)
+                    {
+                        TimeSpan time = new TimeSpan(Convert.ToInt32(timeString[0]), Convert.ToInt32(timeString[1]), Convert.ToInt32(timeString[2]));
+                        measurement.Time = time.TotalSeconds;
+                    }
                     mWellMeasurements[wellRow, wellCol][rowIndex] = measurement;
                 }
             }
@@ -498,7 +501,7 @@ namespace SoftMaxPro.Utilities
                     int colOffset = mHeaderColumns + GetWellIndex(row, column);
                     for (int w = 0; w < mWavelengths; w++)
                     {
-                        for (int tp = 0; tp < mAvailableTimePoints; tp++)
+                        for (int tp = 0; tp < mAvailableTimePoints && tp < mTimePoints; tp++)
                         {
                             // Kinetic blocks are stacked per wavelength. Each block holds
                             // mAvailableTimePoints rows plus one separator row.
@@ -729,10 +732,10 @@ namespace SoftMaxPro.Utilities
             mWavelengths = wavelengths;
             // A time point count of 0 means the count found while scanning the clipboard is used.
             mTimePoints = (timePoints == 0) ? mAvailableTimePoints : timePoints;
-            if (mDataColumns == 1)
+            if (mDataColumns == 1 && mClipboardMatrix.Length > 2)
             {
                 // A single-column request takes its width from clipboard row 2 minus 3 columns.
-                // That needs at least three clipboard rows.
+                // That is only done when there are at least three clipboard rows.
                 mDataColumns = mClipboardMatrix[2].Length - 3;
             }
             InitializeMeasurementStruct();
