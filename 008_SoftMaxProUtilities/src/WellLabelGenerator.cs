@@ -93,7 +93,7 @@ public static class WellLabelGenerator
             }
         }
 
-        if (wellLocation.Length == 4)
+        if (wellLocation.Length == 4 || (wellLocation.Length == 3 && char.IsLetter(wellLocation[1])))
         {
             //ext.AA1,AB1..., AZ1 Col 27 rows 52,54... 60
             //ext.BA1,BA2...BA12 =53 col-27 row-56... 60 
@@ -152,7 +152,7 @@ public static class WellLabelGenerator
         }
         else if (wellLocation.Length == 3)
         {
-            colNo = wellLocation[1].ToString() + wellLocation[2].ToString();
+            colNo = char.IsLetter(wellLocation[1]) ? wellLocation[2].ToString() : wellLocation[1].ToString() + wellLocation[2].ToString();
          }
 
 
