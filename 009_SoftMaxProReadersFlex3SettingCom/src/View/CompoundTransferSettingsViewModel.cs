@@ -143,7 +143,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
         {
             double initialVolume;
             // An unparsable volume leaves 0 here; the validation reports the error separately.
-            double.TryParse(InitialVolume, out initialVolume);
+            double.TryParse(InitialVolume, NumberStyles.Float, CultureInfo.InvariantCulture, out initialVolume);
 
             // Handlers are detached before clearing so the discarded items no longer raise
             // updates.
@@ -429,7 +429,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
         {
             // Text that does not parse gets the same message as a value over 999; values below
             // zero pass this check.
-            if (!double.TryParse(InitialVolume, out value) || value > 999)
+            if (!double.TryParse(InitialVolume, NumberStyles.Float, CultureInfo.InvariantCulture, out value) || value > 999)
             {
                 return "Initial volume must be lower than 999";
             }
