@@ -276,9 +276,9 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
                     if (double.IsNaN(wavelength.EmissionWavelength)) continue;
                     if (double.IsNaN(wavelength.CutoffFilter)) continue;
                     
-                    // The emission wavelength is stored as the cutoff value, and only equality
+                    // The cutoff filter is stored as the cutoff value, and only equality
                     // between entries affects the move time.
-                    cutoffFilters.Add(wavelength.EmissionWavelength);
+                    cutoffFilters.Add(wavelength.CutoffFilter);
                 }
             }
         }
