@@ -109,6 +109,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
                 }
                 else
                     InitialVolumeHeight = 0;
+                OnPropertyChanged("InitialVolumeHeight");
             }
         }
 
