@@ -159,30 +159,29 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
         }
 
         /// <summary>
-        /// Parsing uses the current culture, while the constructor formats with the invariant
-        /// culture. Under a culture with a comma decimal separator, a value like "2.5" is therefore
-        /// parsed differently from how it was written.
+        /// Parsing uses the invariant culture, the same culture the constructor formats with, so a
+        /// value like "2.5" is parsed the same way it was written.
         /// </summary>
         private bool TryParseNumericField(string propertyName, out double value)
         {
             if (propertyName.Equals("PipetteHeight"))
             {
-                return double.TryParse(PipetteHeight, out value);
+                return double.TryParse(PipetteHeight, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             if (propertyName.Equals("TransferVolume"))
             {
-                return double.TryParse(TransferVolume, out value);
+                return double.TryParse(TransferVolume, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             if (propertyName.Equals("TransferRate"))
             {
-                return double.TryParse(TransferRate, out value);
+                return double.TryParse(TransferRate, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             if (propertyName.Equals("TransferTime"))
             {
-                return double.TryParse(TransferTime, out value);
+                return double.TryParse(TransferTime, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             // An unknown name yields NaN and false, which the callers report as a limit error.
@@ -279,10 +278,14 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
             if (propertyName.Equals("TransferRate") && Math.Abs((int)value - TransferSettings.TransferRate) > 0)
             {
                 TransferSettings.TransferRate = (int)value;
-                // The displayed rate value is derived from the stored rate and the head count, so
-                // it is recomputed only when the integer rate changes.
-                TransferRateValue = Flex3TransferIntervalModel.GetDispenseRateValue(TransferSettings, _viewModel.FlexSettings.FluidicSettings.PipetteHeadCount).ToString(CultureInfo.InvariantCulture);
                 TransferPropertyChanged(this, null);
+            }
+
+            if (propertyName.Equals("TransferRate"))
+            {
+                // The displayed rate value is derived from the stored rate and the head count, so
+                // it is recomputed on every valid rate check.
+                TransferRateValue = Flex3TransferIntervalModel.GetDispenseRateValue(TransferSettings, _viewModel.FlexSettings.FluidicSettings.PipetteHeadCount).ToString(CultureInfo.InvariantCulture);
             }
 
             if (propertyName.Equals("TransferTime") && Math.Abs((int)value - TransferSettings.TransferTime) > 0)
