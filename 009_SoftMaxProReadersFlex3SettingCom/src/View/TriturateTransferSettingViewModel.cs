@@ -196,27 +196,27 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
         {
             if (propertyName.Equals("TriturateCompoundCycles"))
             {
-                return double.TryParse(TriturateCompoundCycles, out value);
+                return double.TryParse(TriturateCompoundCycles, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             if (propertyName.Equals("TriturateCompoundVolume"))
             {
-                return double.TryParse(TriturateCompoundVolume, out value);
+                return double.TryParse(TriturateCompoundVolume, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             if (propertyName.Equals("TriturateAssayCycles"))
             {
-                return double.TryParse(TriturateAssayCycles, out value);
+                return double.TryParse(TriturateAssayCycles, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             if (propertyName.Equals("TriturateAssayVolume"))
             {
-                return double.TryParse(TriturateAssayVolume, out value);
+                return double.TryParse(TriturateAssayVolume, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             if (propertyName.Equals("TriturateAssayHeight"))
             {
-                return double.TryParse(TriturateAssayHeight, out value);
+                return double.TryParse(TriturateAssayHeight, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value);
             }
 
             value = double.NaN;
