@@ -87,7 +87,11 @@ namespace GALRARIX.Utilities
             if (principal.IsInRole(accessRule.IdentityReference.Value))
             {
               // Address specific rights?
-              if (accessRule.FileSystemRights.HasFlag(rights)) return true;
+              if (accessRule.AccessControlType == AccessControlType.Deny)
+              {
+                if ((accessRule.FileSystemRights & rights) != 0) return false;
+              }
+              else if (accessRule.FileSystemRights.HasFlag(rights)) return true;
             }
           }
           catch (SystemException systemException)
