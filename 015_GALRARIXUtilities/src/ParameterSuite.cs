@@ -155,7 +155,16 @@ namespace GALRARIX.Utilities
         {
             // remove all parameters
             if (count >= parameterCollection.Count)
+            {
+                foreach (var item in parameterCollection)
+                {
+                    _DetachParameter(item);
+                }
+
                 parameterCollection.Clear();
+
+                _RaiseNotifyEvent(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            }
             else
             {
                 // remove the top 'count' # of parameters
@@ -178,6 +187,18 @@ namespace GALRARIX.Utilities
 
                     _RaiseNotifyEvent( new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, ip));
                 }
+            }
+        }
+
+        // Stops listening to the notifications of a parameter leaving the collection
+        private void _DetachParameter(IParameterBase ip)
+        {
+            ip.PropertyChanged -= _InnerPropertyChanged;
+
+            var listener = (ip as INotifyCollectionChanged);
+            if (listener != null)
+            {
+                listener.CollectionChanged -= _InnerCollectionChanged;
             }
         }
 
@@ -303,7 +324,11 @@ namespace GALRARIX.Utilities
 
                 if (!parameter.IsVisible)
                 {
+                    _DetachParameter(parameter);
+
                     Parameters.Remove(parameter);
+
+                    _RaiseNotifyEvent(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, parameter));
                 }
             }
         }
