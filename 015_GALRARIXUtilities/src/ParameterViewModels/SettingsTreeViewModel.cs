@@ -45,7 +45,15 @@ namespace GALRARIX.Utilities.ParameterViewModels
         /// <param name="settingsParameters">ParameterSuite object containing parameters loaded from the parameter six file</param>
         public void Refresh(ParameterSuite settingsParameters)
         {
-            mTreeParameters = LoadChildren(settingsParameters);
+            var children = LoadChildren(settingsParameters);
+            if (mTreeParameters == null)
+                mTreeParameters = children;
+            else
+            {
+                mTreeParameters.Clear();
+                foreach (var child in children)
+                    mTreeParameters.Add(child);
+            }
             mSettingsParameters = settingsParameters;
         }
 
