@@ -116,11 +116,11 @@ namespace GALRARIX.Utilities
         /// <param name="wavelength">Converts a wavelength in the visible range to RGB (0-1)</param>
         private static void SetIndividualColorValues(double wavelength)
         {
-            if (wavelength >= 350.0 && wavelength <=439)      {mRed = -(wavelength - 440.0) / (440.0 - 350.0); mGreen = 0; mBlue = 1.0;}
-            if (wavelength >= 440.0 && wavelength <=489)      {mRed = 0.0; mGreen = (wavelength - 440.0) / (490.0 - 440.0); mBlue = 1.0;}
-            if (wavelength >= 490.0 && wavelength <=509)      {mRed = 0.0; mGreen = 1.0; mBlue = -(wavelength - 510.0) / (510.0 - 490.0);}
-            if (wavelength >= 510.0 && wavelength <=579)      {mRed = (wavelength - 510.0) / (580.0 - 510.0); mGreen = 1.0; mBlue = 0.0;}
-            if (wavelength >= 580.0 && wavelength <=644)      {mRed = 1.0; mGreen = -(wavelength - 645.0) / (645.0 - 580.0); mBlue = 0.0;}
+            if (wavelength >= 350.0 && wavelength < 440.0)      {mRed = -(wavelength - 440.0) / (440.0 - 350.0); mGreen = 0; mBlue = 1.0;}
+            if (wavelength >= 440.0 && wavelength < 490.0)      {mRed = 0.0; mGreen = (wavelength - 440.0) / (490.0 - 440.0); mBlue = 1.0;}
+            if (wavelength >= 490.0 && wavelength < 510.0)      {mRed = 0.0; mGreen = 1.0; mBlue = -(wavelength - 510.0) / (510.0 - 490.0);}
+            if (wavelength >= 510.0 && wavelength < 580.0)      {mRed = (wavelength - 510.0) / (580.0 - 510.0); mGreen = 1.0; mBlue = 0.0;}
+            if (wavelength >= 580.0 && wavelength < 645.0)      {mRed = 1.0; mGreen = -(wavelength - 645.0) / (645.0 - 580.0); mBlue = 0.0;}
             if (wavelength >= 645.0 && wavelength <=780)      {mRed = 1.0; mGreen = 0.0; mBlue = 0.0;}
         }
 
@@ -131,11 +131,11 @@ namespace GALRARIX.Utilities
         /// <returns>a value that smoothly dims the color the closer the color is near the ends of the visible spectrum.  The range is (0-1)</returns>
         private static double CalculateColorFactor(double wavelength)
         {
-            if (wavelength >= 350.0 && wavelength <= 419) 
+            if (wavelength >= 350.0 && wavelength < 420.0) 
                 return 0.3 + 0.7 * (wavelength - 350.0) / (420.0 - 350.0);
             else if (wavelength >= 420.0 && wavelength <= 700)
                 return 1.0;
-            else if (wavelength >= 701.0 && wavelength <= 780)    
+            else if (wavelength > 700.0 && wavelength <= 780)    
                 return 0.3 + 0.7 * (780.0 - wavelength) / (780.0 - 700.0);
             else 
                 return 0.0;
