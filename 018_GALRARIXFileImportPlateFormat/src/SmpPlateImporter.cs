@@ -543,9 +543,9 @@ namespace GALRARIX.FileImport.PlateFormat
             // carry two leading columns per data row; otherwise there is one.
             int columnsBeforeData = ((ExportVersionString.Substring(0, 1) == "1") || mLabelsFound == true)
                ? 2 : 1;
-            // numWavelengthPoints is still 0 here, so the expected count is just columnsBeforeData
-            // and any row with at least that many fields is accepted.
-            int expectedNumberOfDatavaluesInLine = PlateColumns * numWavelengthPoints + columnsBeforeData;
+            // Each spectrum row holds one wavelength, so a row needs one value per plate column
+            // after the leading columns.
+            int expectedNumberOfDatavaluesInLine = PlateColumns + columnsBeforeData;
 
             int currentLine = startLine;
             mValuesForAllSpectralWavelengths = new List<Measurement[]>();
@@ -947,10 +947,10 @@ namespace GALRARIX.FileImport.PlateFormat
                 ReadModeString = "FluorescencePolarization";
             }
 
-            // This uses the current culture, and only exact matches to 0.3, 1.3 or 2.3 pick a
+            // This uses the invariant culture, and only exact matches to 0.3, 1.3 or 2.3 pick a
             // layout. For any other version no type-specific fields are read, and mReadType keeps
             // whatever value it had before.
-            if (double.TryParse(ExportVersionString, out _exportVersion))
+            if (double.TryParse(ExportVersionString, NumberStyles.Float, CultureInfo.InvariantCulture, out _exportVersion))
             {
                 if (_exportVersion.Equals(1.3) || _exportVersion.Equals(0.3))
                 {
