@@ -254,7 +254,7 @@ namespace MessagingProxy
                 //Call SendMessage Synchronously.  This will block until the data is sent and handled.
                 SENDCOPYDATASTRUCT message = new SENDCOPYDATASTRUCT();
                 message.dwData = IntPtr.Zero;
-                message.cbData = result.Length * 2;
+                message.cbData = System.Text.Encoding.Default.GetByteCount(result) + 1;
                 message.lpData = Marshal.StringToHGlobalAnsi(result);
                 Marshal.StructureToPtr(message, ptrCopyData, false);
 
