@@ -34,7 +34,10 @@ namespace Apex.Extensibility
         this.DataChanged = AddControlTable();
         // Reloading after the write keeps the data set in step with what was just saved to disk.
         if (DataChanged)
+        {
+          _dsApp.Clear();
           ReadAppSettings(); // Update the DataSet after the new comntrols added
+        }
         // Well identifiers must load before pages and cartridges only by convention; each loader
         // reads its own table independently.
         LoadWellIdentifier();
@@ -520,8 +523,8 @@ namespace Apex.Extensibility
         if (System.IO.File.Exists(_appName) == false) return false;
         try
         {
-          // ReadXml merges into the existing data set, so calling it again after AddControlTable
-          // refreshes rather than duplicates keyed rows.
+          // ReadXml merges into the existing data set, so the constructor clears it before
+          // reading again after AddControlTable.
           _dsApp.ReadXml(_appName);
           return true;
         }
