@@ -1474,7 +1474,7 @@ namespace Apex.Extensibility.Data
                     } while (stopWatch.ElapsedMilliseconds < 200);
                     Bitmap bm = new Bitmap(pg.Width, pg.Height);
                     Graphics gr = Graphics.FromImage(bm);
-                    gr.CopyFromScreen(pg.PointToScreen(pg.Location), new Point(0, 0), pg.Size);
+                    gr.CopyFromScreen(pg.PointToScreen(new Point(0, 0)), new Point(0, 0), pg.Size);
                     Clipboard.SetImage(bm);
                 }
                 else
@@ -1564,7 +1564,7 @@ namespace Apex.Extensibility.Data
                     } while (stopWatch.ElapsedMilliseconds < 1000);
                     Bitmap bm = new Bitmap(pg.Width, pg.Height);
                     Graphics gr = Graphics.FromImage(bm);
-                    gr.CopyFromScreen(pg.PointToScreen(pg.Location), new Point(0, 0), pg.Size);
+                    gr.CopyFromScreen(pg.PointToScreen(new Point(0, 0)), new Point(0, 0), pg.Size);
                     bm.Save(direkt.FullName);
                     pg.Cursor = Cursors.Default;
                 }
