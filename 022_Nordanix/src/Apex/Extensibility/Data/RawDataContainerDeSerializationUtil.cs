@@ -108,7 +108,7 @@ namespace Apex.Extensibility.Data
         public static byte[] SerializeRawDataContainer(RawDataContainer data)
         {
             MemoryStream stream;
-            SerializeContainer(data, out stream);
+            stream = SerializeContainer(data, out stream);
             if (stream != null)
             {
                 stream.Close();
@@ -126,7 +126,7 @@ namespace Apex.Extensibility.Data
         public static bool SerializeAndSaveRawDataContainer(RawDataContainer data, string fileName)
         {
             MemoryStream str;
-            SerializeContainer(data, out str);
+            str = SerializeContainer(data, out str);
             if (str == null)
             {
                 return false;
