@@ -80,10 +80,9 @@ namespace Apex.Extensibility.Data
                             {
                                 for (int co = 0; co < this[0].RawData[p].CycleDataArray[c].Columns; co++)
                                 {
-                                    // WellIsUsed keeps only the source row index, so each loop
-                                    // overwrites the same entries and the last loop's flags
-                                    // remain.
-                                    lps[0].RawData[p].WellIsUsed[r, co] = this[l].RawData[p].WellIsUsed[r, co];
+                                    // WellIsUsed uses the same stacked row index as the well data,
+                                    // so each loop keeps its own flags.
+                                    lps[0].RawData[p].WellIsUsed[r + l * checkRows, co] = this[l].RawData[p].WellIsUsed[r, co];
                                     for (int r2 = 0; r2 < this[0].RawData[p].CycleDataArray[c].WellArray[r, co].Rows; r2++)
                                     {
                                         for (int c2 = 0; c2 < this[0].RawData[p].CycleDataArray[c].WellArray[r, co].Columns; c2++)
