@@ -942,8 +942,8 @@ namespace Apex.Extensibility.Device
         /// <returns></returns>
         public Object Clone()
         {
-            // The clone is built through constructors without attributes, so it starts with none
-            // set. The list branch also leaves min, max and step at zero. The same OnChange
+            // The clone is built through constructors without attributes, so attributes, min,
+            // max and step are copied afterwards. The same OnChange
             // delegate is shared with the original.
             MethodParameter t = null;
             if (m_legalVals.Count > 0)
@@ -952,6 +952,10 @@ namespace Apex.Extensibility.Device
             else
                 t = new MethodParameter(m_name, m_description, m_val, m_min,
                         m_max, m_step, OnChange);
+            t.m_min = m_min;
+            t.m_max = m_max;
+            t.m_step = m_step;
+            t.m_attributes = m_attributes;
             return t;
         }
         #endregion
