@@ -252,6 +252,7 @@ namespace Apex.Extensibility.Layouts
 
                     DateTime timeDeserialize = DateTime.Now;
                     System.Runtime.Serialization.Formatters.Binary.BinaryFormatter myDeSerializer = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    myDeSerializer.Binder = new LayoutBinder();
                     Layout diagnosticsLayoutDataObject = (Layout)myDeSerializer.Deserialize(new MemoryStream
                                                                                                             ((buffer == null || buffer.Length < 2 ? ((byte[])lr["Serialized"]) : buffer)));
                     TimeSpan timeDeserializeSpan = DateTime.Now.Subtract(timeDeserialize);
@@ -343,6 +344,58 @@ namespace Apex.Extensibility.Layouts
             return null;
         }
 
+
+        private sealed class LayoutBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type t = Type.GetType(typeName + ", " + assemblyName, false);
+                if (t == null || !IsAllowed(t))
+                {
+                    throw new System.Runtime.Serialization.SerializationException("Type not permitted: " + typeName);
+                }
+                return t;
+            }
+
+            private static bool IsAllowed(Type t)
+            {
+                if (t.IsArray)
+                {
+                    return IsAllowed(t.GetElementType());
+                }
+                if (t.IsEnum || t.IsPrimitive || t == typeof(string) || t == typeof(decimal) ||
+                    t == typeof(DateTime) || t == typeof(TimeSpan) || t == typeof(Guid))
+                {
+                    return true;
+                }
+                if (t.IsGenericType && !t.IsGenericTypeDefinition)
+                {
+                    if (!IsAllowed(t.GetGenericTypeDefinition()))
+                    {
+                        return false;
+                    }
+                    foreach (Type arg in t.GetGenericArguments())
+                    {
+                        if (!IsAllowed(arg))
+                        {
+                            return false;
+                        }
+                    }
+                    return true;
+                }
+                if (t.Assembly == typeof(Layout).Assembly || t.Assembly == typeof(WellIdentifierMap).Assembly ||
+                    t.Assembly == typeof(WellIdentifier).Assembly)
+                {
+                    return true;
+                }
+                if (t.Assembly == typeof(object).Assembly)
+                {
+                    return t.Namespace == "System.Collections" || t.Namespace == "System.Collections.Generic" ||
+                           t == typeof(Nullable<>);
+                }
+                return false;
+            }
+        }
 
         private void AddOldIdentifier(string name, Int32 y, Int32 x, Int32 i)
         {
