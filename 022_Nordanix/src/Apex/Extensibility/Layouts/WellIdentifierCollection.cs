@@ -53,7 +53,7 @@ namespace Apex.Extensibility.Layouts
 			// not added and the index of the existing match is returned instead.
 			if (Contains(value))
 			{
-				return IndexOf(value) ;
+				return List.Contains(value) ? IndexOf(value) : IndexOf(FindWithPosition(value.Row, value.Column)) ;
 			}
 			int retVal = List.Add(value);
 			if (_replicates)
