@@ -358,12 +358,11 @@ namespace Apex.Extensibility.Layouts
     /// <param name="power">Should the dilution factor be a power of factor when inc=true.</param>
     public void DiluteGroup(Platemap grid, double factor, bool horzfill, bool increment, bool power)
     {
-      // The power argument is not forwarded: both directions always pass true, so incremented
-      // factors are always powers.
+      // The power argument is forwarded to both directions.
       if (horzfill)
-        DiluteWellsHorizontal(grid, factor, increment, true);
+        DiluteWellsHorizontal(grid, factor, increment, power);
       else
-        DiluteWellsVertical(grid, factor, increment, true);
+        DiluteWellsVertical(grid, factor, increment, power);
     }
 
     /// <summary>
