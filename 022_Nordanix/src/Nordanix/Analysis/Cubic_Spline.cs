@@ -104,7 +104,7 @@ namespace Nordanix.Analysis
                     return ExtrapolationXMax + 0.001;
                 }
             }
-            if (Y > YValueOriginal(0))
+            else if (Y > YValueOriginal(0))
             {
                 State = AnalysisStatus.Underflow;
                 return ExtrapolationXMin - 0.001;
