@@ -306,9 +306,9 @@ namespace Nordanix.Analysis
                     Calc = ConvertLog_Y(GetYFromX(ConvertPow_X(XValue(i)), out State));
                     SumData += this.YValue(i);
                     SumDiffSqrd += (this.YValue(i) - Calc) * (this.YValue(i) - Calc);
-                    Sum1 += this.YValue(i) * Calc;
+                    Sum1 += this.YValue(i) * this.YValue(i);
                 }
-                // Sum of Y times the fitted value minus n times the squared mean, used as the
+                // Sum of squared Y minus n times the squared mean, used as the
                 // denominator; if it is zero, the result is infinity or NaN rather than an
                 // exception.
                 Data = Sum1 - (SumData * SumData) / this.Count;
@@ -418,9 +418,9 @@ namespace Nordanix.Analysis
         /// </summary>
         protected void SetExtrapolation()
         {
-            // On a log x-axis this is log10 of the x span, not the span of the log values; e.g.
+            // On a log x-axis this is the span of the log values; e.g.
             // linear x 1..11 at 10% gives diff = 10 * 0.1 = 1, so the limits are 0 and 12.
-            double diff = ConvertLog_X(Math.Abs(this._x[0] - this._x[this.Count - 1])) * this._extra / 100.0;
+            double diff = Math.Abs(ConvertLog_X(this._x[0]) - ConvertLog_X(this._x[this.Count - 1])) * this._extra / 100.0;
 
             if (this._x[0] < this._x[this.Count - 1])
             {
@@ -433,18 +433,18 @@ namespace Nordanix.Analysis
                 ExtrapolationXMax = ConvertPow_X(ConvertLog_X(this._x[0]) + diff);
             }
 
-            // The y margin is a fraction of the y span on the calculation axis, converted back
-            // with ConvertPow_Y and applied linearly to the original y limits.
+            // The y margin is a fraction of the y span on the calculation axis, applied to the
+            // y limits on that axis and converted back with ConvertPow_Y.
             diff = (ConvertLog_Y(this.GetMaxY) - ConvertLog_Y(this.GetMinY)) * this._extra / 100.0;
             // Both branches assign the same limits.
             if (this._y[0] < this._y[this.Count - 1])
             {
-                ExtrapolationYMin = GetMinY - ConvertPow_Y(diff);
-                ExtrapolationYMax = GetMaxY + ConvertPow_Y(diff);
+                ExtrapolationYMin = ConvertPow_Y(ConvertLog_Y(GetMinY) - diff);
+                ExtrapolationYMax = ConvertPow_Y(ConvertLog_Y(GetMaxY) + diff);
                 return;
             }
-            ExtrapolationYMin = GetMinY - ConvertPow_Y(diff);
-            ExtrapolationYMax = GetMaxY + ConvertPow_Y(diff);
+            ExtrapolationYMin = ConvertPow_Y(ConvertLog_Y(GetMinY) - diff);
+            ExtrapolationYMax = ConvertPow_Y(ConvertLog_Y(GetMaxY) + diff);
         }
 
         /// <summary>
