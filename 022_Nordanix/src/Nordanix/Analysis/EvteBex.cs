@@ -223,14 +223,16 @@ namespace Nordanix.Analysis
 				}
 				else
 				{
-					// The geometric mean multiplies every value first, so a negative product with
-					// an even count gives NaN, and long runs can overflow to infinity.
-					mean = 1;
+					// The geometric mean sums the logarithms of the magnitudes, so a negative
+					// product gives NaN.
+					mean = 0;
+					int negatives = 0;
 					for (int i = 0; i < arValues.Length; i++)
 					{
-						mean *= arValues[i];
+						mean += Math.Log(Math.Abs(arValues[i]));
+						if (arValues[i] < 0) negatives++;
 					}
-					mean = Math.Pow(mean, 1.0 / arValues.Length);
+					mean = (negatives % 2 == 0) ? Math.Exp(mean / arValues.Length) : double.NaN;
 
 				}
 			}
@@ -447,8 +449,9 @@ namespace Nordanix.Analysis
 			double a = 0.0, b = 0.0;
 			double s1 = 0.0, s2 = 0.0, s3 = 0.0, s4 = 0.0, s5 = 0.0, s6 = 0.0, s7 = 0.0;
 
-			xMean = Mean(arXValues);
-			yMean = Mean(arYValues);
+			AnalysisStatus meanState;
+			xMean = CalcMean(arXValues, true, out meanState);
+			yMean = CalcMean(arYValues, true, out meanState);
 
 			ix = arXValues.Length;
 			for (i = 0; i < ix; i++)
