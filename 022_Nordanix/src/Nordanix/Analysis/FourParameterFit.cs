@@ -187,9 +187,9 @@ namespace Nordanix.Analysis
             }
             catch (Exception e)
             {
-                // Failures are only traced: the curve keeps the parameters the native call wrote,
-                // or their previous values, and no exception reaches the caller.
+                // Failures are traced and passed on to the caller.
                 Trace.WriteLine("FourParameterFit: CalcCurve: " + e.Message);
+                throw;
             }
         }
     }
