@@ -16,9 +16,9 @@ namespace Nordanix.Analysis
         public Polynomial()
             : base()
         {
-            // 27 slots cover the largest _order (27 coefficients) addressed from index 1 without
+            // 28 slots cover the largest _order (27 coefficients) addressed from index 1 without
             // index 0 being used for a coefficient.
-            _Params = new double[27];
+            _Params = new double[28];
         }
 
         public override bool CheckMonotony
@@ -142,9 +142,9 @@ namespace Nordanix.Analysis
                     return  ExtrapolationXMax + 0.001;
                 }
             }
-            // Reached for falling curves, and also for rising ones whose Y lies within the
-            // standards but was never matched.
-            if (Y > YValueOriginal(0))
+            // Reached for falling curves only; a rising curve whose Y lies within the standards
+            // but was never matched goes on to the exception below.
+            else if (Y > YValueOriginal(0))
             {
                 State = AnalysisStatus.Underflow;
                 return ExtrapolationXMin  - 0.001;
@@ -248,7 +248,7 @@ namespace Nordanix.Analysis
             bool[] inv = new bool[_order + 1];
             double[] power = new double[_order + 1];
             // A fresh array discards coefficients from any earlier fit.
-            _Params = new double[27];
+            _Params = new double[28];
 
             for (int i = 1; i <= _order; ++i)
             {
