@@ -157,6 +157,7 @@ namespace Nordanix.Controls
 		{
 			get 
 			{
+				if (_Duration.Ticks == 0) return Increasing ? 1 : 0;
 				return Math.Min(1, Math.Max(0, _Total.TotalMilliseconds / _Duration.TotalMilliseconds));
 			}
 		}
