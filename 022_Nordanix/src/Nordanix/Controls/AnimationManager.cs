@@ -145,7 +145,10 @@ namespace Nordanix.Controls
 		internal void CollectionChanged()
 		{
 			if (Updating)
+			{
+				Changed = true;
 				return;
+			}
 
 			// Stop the timer if there are no more animations
 			// Start the timer if its not started and there are animations
