@@ -44,7 +44,7 @@ namespace Nordanix.Controls
 				if (!DesignMode) {
 					// Make sure the window is invisible, and has
 					// extended style WS_EX_TOPMOST and WS_EX_NOACTIVATE
-					parms.Style = 0x00080000;
+					parms.Style = unchecked((int)0x80000000);
 					parms.ExStyle |= 0x00000008;
 					if (SupportsNoActivate) {
 						// The flag is added only when the OS major version is 5 or higher.
