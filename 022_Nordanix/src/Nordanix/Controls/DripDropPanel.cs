@@ -564,6 +564,7 @@ namespace Nordanix.Controls {
 
         protected override void OnTextChanged(EventArgs e) {
             Invalidate(HeaderRectangle);
+            base.OnTextChanged(e);
         }
         /// <summary>
         /// While an update or animation is running, the requested bounds pass straight through.
