@@ -104,7 +104,12 @@ namespace Nordanix.Controls
 					{
 						Flags |= NativeMethods.RDW_UPDATENOW;
 					}
-					NativeMethods.RedrawWindow(Handle, IntPtr.Zero, Rgn.GetHrgn(g), Flags);
+					IntPtr hRgn = Rgn.GetHrgn(g);
+					try {
+						NativeMethods.RedrawWindow(Handle, IntPtr.Zero, hRgn, Flags);
+					} finally {
+						Rgn.ReleaseHrgn(hRgn);
+					}
 				}
 			}
 		}
@@ -124,8 +129,14 @@ namespace Nordanix.Controls
 					base.WndProc (ref m);
 
 					// Determine the widths of the non-client area
-					NativeMethods.NCCalcSizeParams csp = (NativeMethods.NCCalcSizeParams) m.GetLParam(typeof(NativeMethods.NCCalcSizeParams));
-					Rectangle r = NativeMethods.RECT.ToRectangle(csp.rgrc0);
+					NativeMethods.NCCalcSizeParams csp = default(NativeMethods.NCCalcSizeParams);
+					Rectangle r;
+					if (m.WParam != IntPtr.Zero) {
+						csp = (NativeMethods.NCCalcSizeParams) m.GetLParam(typeof(NativeMethods.NCCalcSizeParams));
+						r = NativeMethods.RECT.ToRectangle(csp.rgrc0);
+					} else {
+						r = NativeMethods.RECT.ToRectangle((NativeMethods.RECT) m.GetLParam(typeof(NativeMethods.RECT)));
+					}
 
 					// Store window rect for later.
 					windowRect = r;
@@ -133,8 +144,12 @@ namespace Nordanix.Controls
 
 					// Adjust client area as necessary.
 					AdjustClientRect(ref r);
-					csp.rgrc0 = NativeMethods.RECT.ToRect(r);
-					Marshal.StructureToPtr(csp, m.LParam, true);
+					if (m.WParam != IntPtr.Zero) {
+						csp.rgrc0 = NativeMethods.RECT.ToRect(r);
+						Marshal.StructureToPtr(csp, m.LParam, true);
+					} else {
+						Marshal.StructureToPtr(NativeMethods.RECT.ToRect(r), m.LParam, true);
+					}
 					break;
 				}
 
@@ -177,10 +192,11 @@ namespace Nordanix.Controls
 					}
 					break;
 				}
+				default:
+					// Allow the base to do more processing.
+					base.WndProc (ref  m);
+					break;
 			}
-
-			// Allow the base to do more processing.
-			base.WndProc (ref  m);
 		}
 		#endregion
 	}
