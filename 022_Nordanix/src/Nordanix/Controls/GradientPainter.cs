@@ -324,6 +324,8 @@ namespace Nordanix.Controls
 
 		public void DrawGradientShadow(Graphics g, RectangleF r, Edges edges, Color LightColor, Color DarkColor, bool Inverted, int Levels)
 		{
+			// Zero levels means no shadow to draw
+			if (Levels == 0) return;
 			// Initialize gradient colors
 			InitializeGradient(LightColor, DarkColor, Levels, Inverted);
 			CreateBrushes();
