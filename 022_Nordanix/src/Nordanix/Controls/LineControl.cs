@@ -65,22 +65,22 @@ namespace Nordanix.Controls
 
 		protected override void OnPaint(PaintEventArgs e)
 		{
-			// Draws along the edge of the clip rectangle, not the control, so a partial repaint
-			// draws only the invalidated part.
-			int startX = e.ClipRectangle.X;
+			// Draws along the edge of the control; a partial repaint is clipped by the graphics
+			// to the invalidated part.
+			int startX = this.ClientRectangle.X;
 			int stopX;
-			int startY = e.ClipRectangle.Y;
+			int startY = this.ClientRectangle.Y;
 			int stopY;
 
 			if (_direction == LineDirection.Horizontal)
 			{
-				stopX = e.ClipRectangle.X + e.ClipRectangle.Width;
-				stopY = e.ClipRectangle.Y;
+				stopX = this.ClientRectangle.X + this.ClientRectangle.Width;
+				stopY = this.ClientRectangle.Y;
 			}
 			else
 			{
-				stopX = e.ClipRectangle.X;
-				stopY = e.ClipRectangle.Y + e.ClipRectangle.Height;
+				stopX = this.ClientRectangle.X;
+				stopY = this.ClientRectangle.Y + this.ClientRectangle.Height;
 			}
 			e.Graphics.DrawLine(new Pen(this.ForeColor),startX,startY,stopX,stopY);
 			if (_style == LineStyles.Shadow3D)
