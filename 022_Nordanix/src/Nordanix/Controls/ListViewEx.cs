@@ -770,7 +770,7 @@ namespace Nordanix.Controls
 			{
 				// Above the first row, which is in the header area, the insert point is the first
 				// item. Below all rows, itemFound stays null, meaning the end of the list.
-				if (pt.Y <= 0 && Items.Count > 0)
+				if (pt.Y <= ViewRectangle.Top && Items.Count > 0)
 					itemFound = Items[0];
 			}
 			else
