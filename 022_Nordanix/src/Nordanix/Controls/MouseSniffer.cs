@@ -58,9 +58,9 @@ namespace Nordanix.Controls {
             return -1;
         }
         public static void AddManager(ToolTipManager manager) {
-            // The filter is installed when the list is empty, which includes right after collected
-            // entries have been dropped.
-            if (Managers.Count == 0) {
+            // The filter is installed when none is registered yet; it may outlive collected
+            // entries that have been dropped.
+            if (_Sniffer == null) {
                 _Sniffer = new MouseSniffer();
                 Application.AddMessageFilter(_Sniffer);
             }
