@@ -482,6 +482,7 @@ namespace Nordanix.Controls
 		internal void PopulatePages(WizardBase.WizardPageCollection pages)
 		{
 			listView2.Items.Clear();
+			if(pages == null) return;
 			foreach(WizardPage p in pages) 
 			{
 				// A page's own type is listed even if no scanned assembly supplied it.
@@ -539,9 +540,8 @@ namespace Nordanix.Controls
 		{
 			if(openFileDialog1.ShowDialog() == DialogResult.OK) 
 			{
-				// Only the file name without its extension is passed. The assembly is found by
-				// Assembly.Load's name lookup, not by the chosen path.
-				Assembly a = System.Reflection.Assembly.Load(Path.GetFileNameWithoutExtension(openFileDialog1.FileName));
+				// The assembly is loaded from the chosen path.
+				Assembly a = System.Reflection.Assembly.LoadFrom(openFileDialog1.FileName);
 				UpdateClasses(a);
 			}
 		}
@@ -615,6 +615,7 @@ namespace Nordanix.Controls
 						if(multiLinks.Visible && multiLinks.Checked)
 						{
 							MultiWizard wiz = this.Wizard as MultiWizard;
+							if(wiz != null)
 							foreach(WizardPage wp in this._pages) 
 							{
 								if(!wiz.Links.LinkExists(wp))
