@@ -95,6 +95,11 @@ namespace Nordanix.Controls
         protected override void OnClear()
         {
             base.OnClear();
+        }
+
+        protected override void OnClearComplete()
+        {
+            base.OnClearComplete();
             OnChanged(null);
         }
 
