@@ -723,7 +723,7 @@ namespace Nordanix.Controls
         /// <summary>
         /// Maps a client point to a well. Header hits give -1 for the header axis. The result is
         /// true only inside the grid, so points past the last row or column still return indices
-        /// that are out of range with false. If the cell size is zero, the division throws.
+        /// that are out of range with false. If the cell size is zero, that axis gives -1.
         /// </summary>
         public bool PointToWell(Point p, out int row, out int col, out bool inHeaders)
         {
@@ -738,11 +738,11 @@ namespace Nordanix.Controls
             }
             else
                 inHeaders = false;
-            if (p.X < 0)
+            if (p.X < 0 || this._cellWidth == 0)
                 col = -1;
             else
                 col = p.X / this._cellWidth;
-            if (p.Y < 0)
+            if (p.Y < 0 || this._cellHeight == 0)
                 row = -1;
             else
                 row = p.Y / this._cellHeight;
