@@ -237,9 +237,10 @@ namespace Nordanix.Controls
 			_Animate = animate;
 			_Offset = offset;
 			Point ScreenCoord = owner.PointToScreen(offset);
+			int shownY = dropUpInsteadOfDown ? ScreenCoord.Y - this.Height : ScreenCoord.Y;
 
 			// Set position
-			base.Location = ScreenCoord;
+			base.Location = animate ? ScreenCoord : new Point(ScreenCoord.X, shownY);
 
 			// Register for parent changed events
 			HookEvents(owner);
@@ -285,7 +286,7 @@ namespace Nordanix.Controls
 			{
 				// With HideOnFocusChanged the window is shown through the queue without
 				// activation, after any queued animation steps, so the owner keeps focus.
-				actionQueue1.Enqueue(new ShowNoActivateAction(this, ScreenCoord.X, ScreenCoord.Y, this.Width, finalHeight));
+				actionQueue1.Enqueue(new ShowNoActivateAction(this, ScreenCoord.X, shownY, this.Width, finalHeight));
 			}
 			else
 				this.Show();
