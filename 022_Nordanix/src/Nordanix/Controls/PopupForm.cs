@@ -89,7 +89,7 @@ namespace Nordanix.Controls
 							m.Result = IntPtr.Zero;
 							break;
 						}
-						else if (!_PopupForm.DismissPopup() && _PopupForm.TopMost)
+						else if (!_PopupForm.DismissPopup() && ((Form)_PopupForm).TopMost)
 						{
 							m.Result = IntPtr.Zero;
 							break;
@@ -269,8 +269,8 @@ namespace Nordanix.Controls
 		/// </summary>
 		protected bool IsTopMost
 		{
-			get { return TopMost; }
-			set { TopMost = value; }
+			get { return base.TopMost; }
+			set { base.TopMost = value; }
 		}
 
 		#endregion
@@ -312,7 +312,7 @@ namespace Nordanix.Controls
 			// Watch the owner window for messages that should dismiss the popup.
 			_Eater = new DeactivateEater(this, hwndActive);
 
-			_EnteredMenuLoop = TopMost;
+			_EnteredMenuLoop = base.TopMost;
 			if (_EnteredMenuLoop)
 				NativeMethods.PostMessage(hwndActive, NativeMethods.WM_ENTERMENULOOP, 0, 0);
 
