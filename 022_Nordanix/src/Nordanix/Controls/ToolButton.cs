@@ -405,7 +405,7 @@ namespace Nordanix.Controls
                             e.Graphics, Image, imgLoc.X, imgLoc.Y, BackColor);
                     }
                 }
-                fgBrush = new SolidBrush(ForeColor);
+                fgBrush.Color = ForeColor;
 
                 StringFormat format = new StringFormat();
                 // The nine ContentAlignment values map to a vertical LineAlignment and a
