@@ -219,6 +219,7 @@ namespace Nordanix.Controls
         {
             if (e.KeyChar == (char)8) return true; // allowed key  BackSpace
             if (e.KeyChar == (char)9) return true; // allowed key  Tab
+            if (char.IsControl(e.KeyChar)) return true; // control keys such as Ctrl+C, Ctrl+V, Ctrl+X, Ctrl+A and Enter
             if (e.KeyChar == (char)32 && this._allowspace) return true; // Space
             return false;
         }
