@@ -1836,11 +1836,22 @@ namespace Nordanix.Controls {
 			}
 		}
 		/// <summary>
-		/// The menu item at position i goes back i+1 pages.
+		/// The menu item goes back to the history entry it was built from, skipping repeated pages
+		/// the same way PopulateHistoryMenu does.
 		/// </summary>
 		private void HistoryClick(object sender, EventArgs e) {
 			MenuItem mn = (MenuItem)sender;
-			this.GoBack(mn.Index+1);
+			Hashtable seen = new Hashtable();
+			for(int i = 0; i < this._history.Count; i++) {
+				WizardPage page = (WizardPage)this._history[i];
+				if(seen.Contains(page))
+					continue;
+				if(seen.Count == mn.Index) {
+					this.GoBack(i+1);
+					return;
+				}
+				seen.Add(page, null);
+			}
 		}
 
 		/// <summary>
