@@ -73,15 +73,15 @@ namespace Nordanix.Utilities
 			// the natural string comparison. A DBNull cell in a typed column makes the cast throw.
 			if (dt.Columns[sortColumnName].DataType == Type.GetType("System.Int32"))
 			{
-				returnValue = CompareInt ((int)dt.Rows[row][sortColumnName], (int)dt.Rows[row+1][sortColumnName]);
+				returnValue = -CompareInt ((int)dt.Rows[row][sortColumnName], (int)dt.Rows[row+1][sortColumnName]);
 			}
 			else if (dt.Columns[sortColumnName].DataType == Type.GetType("System.Double"))
 			{
-				returnValue = CompareDouble((double)dt.Rows[row][sortColumnName], (double)dt.Rows[row+1][sortColumnName]);
+				returnValue = -CompareDouble((double)dt.Rows[row][sortColumnName], (double)dt.Rows[row+1][sortColumnName]);
 			}
 			else if (dt.Columns[sortColumnName].DataType == Type.GetType("System.DateTime"))
 			{
-				returnValue = CompareDateTime((DateTime)dt.Rows[row][sortColumnName], (DateTime)dt.Rows[row+1][sortColumnName]);
+				returnValue = -CompareDateTime((DateTime)dt.Rows[row][sortColumnName], (DateTime)dt.Rows[row+1][sortColumnName]);
 			}
 			else
 			{
@@ -89,7 +89,7 @@ namespace Nordanix.Utilities
             }
 
 			// The typed helpers return -1 when the first value is greater, while CompareString
-			// returns 1, so the two kinds of column give opposite orders for the same direction.
+			// returns 1, so the typed results are negated to give the same order for the same direction.
 			if (direction == ListSortDirection.Ascending)
 			{
 				return returnValue > 0;
@@ -236,6 +236,9 @@ namespace Nordanix.Utilities
             DateTime tstart = DateTime.Now;
 
 			int count = dt.Rows.Count-1;
+			dt.BeginLoadData();
+			try
+			{
 			for (int i = 0; i < count; i++)
 			{
 				for (int j = 0; j < count-i; j++)
@@ -249,6 +252,11 @@ namespace Nordanix.Utilities
 					}
                 
 				}
+			}
+			}
+			finally
+			{
+				dt.EndLoadData();
 			}
 			
 			// AcceptChanges keeps the swaps from appearing as pending edits in the table.
