@@ -43,9 +43,9 @@ namespace Nordanix.Utilities
 
 		public Guid NewGUIDRandom()
 		{
-			// A new Random seeded from the clock on each call can repeat output for calls made
-			// close together.
-			Random myRand = new Random();
+			// A new Random on each call, seeded from a system Guid so calls made close together
+			// do not share a seed.
+			Random myRand = new Random(Guid.NewGuid().GetHashCode());
 
 			
 			// Next excludes its upper bound, so no field ever reaches its maximum value.
