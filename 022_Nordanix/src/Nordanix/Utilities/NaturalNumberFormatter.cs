@@ -185,7 +185,7 @@ namespace Nordanix.Utilities
 			try
 			{				
 				// The loop stops when no further separator is found; j only counts iterations.
-				for(int i=text.IndexOf(sepchange);i>-1 || j>3000;j++, i=text.IndexOf(sepchange,i+1))
+				for(int i=text.IndexOf(sepchange);i>-1;j++, i=text.IndexOf(sepchange,i+1))
 				{
 					// A separator in the last position has no digit after it, so the rest of the
 					// text is left as it is.
@@ -220,7 +220,7 @@ namespace Nordanix.Utilities
 			int j=0;	
 			try
 			{				
-				for(int i=text.IndexOf(",");i>-1 || j>3000;j++, i=text.IndexOf(",",i+1))
+				for(int i=text.IndexOf(",");i>-1;j++, i=text.IndexOf(",",i+1))
 				{
 					if(text.Length-1==i) 
 						return text;
