@@ -238,6 +238,10 @@ namespace Nordanix.Utilities
 		{
 			_writeAccess = false;
 			RegistryKey reg = this.OpenKey(key);
+			if (reg == null)
+			{
+				return defValue;
+			}
 			return (string)reg.GetValue(name, defValue);
 			
 		}
@@ -257,7 +261,12 @@ namespace Nordanix.Utilities
 		{
 			_writeAccess = false;
 			RegistryKey reg = this.OpenKey(key);
-			return (string[])reg.GetValue(name, defValue);
+			object value = reg.GetValue(name);
+			if (value == null)
+			{
+				return (defValue == null) ? null : new string[] { defValue };
+			}
+			return (string[])value;
 
 		}
 
@@ -284,6 +293,10 @@ namespace Nordanix.Utilities
 		{
 			_writeAccess = false;
 			RegistryKey reg = this.OpenKey(key);
+			if (reg == null)
+			{
+				return defValue;
+			}
 			return (int)reg.GetValue(name, defValue);
 
 		}
