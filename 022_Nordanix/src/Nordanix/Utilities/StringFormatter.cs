@@ -171,9 +171,9 @@ namespace Nordanix.Utilities
 				while (lv > 0)
 				{
 					lv -= 26;
-					prefix += ((char)(ind + level + 64)).ToString();
+					prefix += ((char)(level + 64)).ToString();
 				}
-				return string.Format("{0}{1}", prefix, (char)(ind + level + 64));
+				return string.Format("{0}{1}", prefix, (char)(ind + 65));
 			}
 			return string.Format("{0}", (char)(ind + 65));
 		}
