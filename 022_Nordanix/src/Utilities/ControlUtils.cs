@@ -10,6 +10,8 @@ namespace Utilities
 {
   public class ControlUtils
   {
+    [DllImport("user32.dll")]
+    private static extern bool DestroyIcon(IntPtr hIcon);
 
     public static Bitmap GrabControl(Control control)
     {
@@ -140,7 +142,7 @@ namespace Utilities
       }
       finally
       {
-        NativeMethods.DeleteObject(image);
+        DestroyIcon(image);
       }
     }
 
@@ -194,10 +196,10 @@ namespace Utilities
                 Marshal.StructureToPtr(white, rowStart, false);
             }
             // Incrament one px
-            rowStart = (IntPtr)((int)rowStart + Marshal.SizeOf(tempRgbQuad));
+            rowStart = (IntPtr)(rowStart.ToInt64() + Marshal.SizeOf(tempRgbQuad));
           }
           //Incrament one row
-          rowStart = (IntPtr)((int)addr + stride);
+          rowStart = (IntPtr)(addr.ToInt64() + stride);
         }
       }
       finally
