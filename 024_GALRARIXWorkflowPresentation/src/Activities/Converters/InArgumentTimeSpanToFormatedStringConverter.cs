@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Windows.Data;
 
 namespace GALRARIX.Workflow.Presentation.Activities.Converters
 {
@@ -55,12 +56,11 @@ namespace GALRARIX.Workflow.Presentation.Activities.Converters
         {
             TimeSpan resultTimeSpanValue;
             // Parsing uses the current culture; text that is not a string, or that fails to parse,
-            // is not rejected.
+            // is not written back.
             if (!TimeSpan.TryParse(value as string, out resultTimeSpanValue))
             {
-                // Bad input is stored as TimeSpan.MinValue rather than leaving the previous value
-                // in place.
-                resultTimeSpanValue = TimeSpan.MinValue;
+                // Bad input leaves the previous value in place.
+                return Binding.DoNothing;
             }
             return base.ConvertBack(resultTimeSpanValue, targetType, parameter, culture);
         }
