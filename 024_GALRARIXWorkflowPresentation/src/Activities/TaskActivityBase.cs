@@ -12,17 +12,13 @@ namespace GALRARIX.Workflow.Presentation.Activities
     /// </summary>
     public abstract class TaskActivityBase<T> : AsyncCodeActivity<T>
     {
-        /// <summary>
-        /// One source per instance, replaced on each BeginExecute.
-        /// </summary>
-        private CancellationTokenSource _cancelToken;
-
         protected abstract Task<T> ExecuteAsync(AsyncCodeActivityContext context, CancellationToken cancelToken);
 
         protected override IAsyncResult BeginExecute(AsyncCodeActivityContext context, AsyncCallback callback, object state)
         {
-            _cancelToken = new CancellationTokenSource();
-            var task = ExecuteAsync(context, _cancelToken.Token);
+            var cancelToken = new CancellationTokenSource();
+            context.UserState = cancelToken;
+            var task = ExecuteAsync(context, cancelToken.Token);
             // The state is passed so the returned task's AsyncState is the one WF handed in.
             var tcs = new TaskCompletionSource<T>(state);
             task.ContinueWith(t =>
@@ -67,7 +63,7 @@ namespace GALRARIX.Workflow.Presentation.Activities
         protected override void Cancel(AsyncCodeActivityContext context)
         {
             // Only signals the token. ExecuteAsync must observe it for the step to stop early.
-            _cancelToken.Cancel();
+            ((CancellationTokenSource)context.UserState).Cancel();
             base.Cancel(context);
         }
     }
