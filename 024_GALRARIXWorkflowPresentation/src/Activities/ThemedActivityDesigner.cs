@@ -247,9 +247,11 @@ namespace GALRARIX.Workflow.Presentation.Activities
                     ModelItem item = ModelItem;
                     // The starting value is overwritten in the first pass of the loop.
                     ModelItem parent = item.Parent;
+                    if (parent == null)
+                        return;
 
                     // Walks up from the item's parent until the next ancestor is an IActivityHost.
-                    // The item's parent must not be null, or the first step throws.
+                    // An item without a parent is left as it is.
                     do
                     {
                         item = item.Parent;
