@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
@@ -111,12 +112,23 @@ namespace GALRARIX.Workflow.Presentation.Converters
 
         private static Brush CreateBrushFromBitmap(Bitmap bitmap)
         {
-            return new ImageBrush(
-            Imaging.CreateBitmapSourceFromHBitmap(bitmap.GetHbitmap(),
-                IntPtr.Zero,
-                Int32Rect.Empty,
-                BitmapSizeOptions.FromEmptyOptions()));
+            IntPtr hBitmap = bitmap.GetHbitmap();
+            try
+            {
+                return new ImageBrush(
+                Imaging.CreateBitmapSourceFromHBitmap(hBitmap,
+                    IntPtr.Zero,
+                    Int32Rect.Empty,
+                    BitmapSizeOptions.FromEmptyOptions()));
+            }
+            finally
+            {
+                DeleteObject(hBitmap);
+            }
         }
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private object ExtractBuildInActivityIconResource(Type type)
         {
