@@ -99,7 +99,7 @@ namespace GALRARIX.Workflow.Presentation.Utilities
             }
         }
 
-        public SourceLocation SelectedLocation { get { return _dispatcher.Invoke(() => DesignerDebugView.CurrentContext); } }
+        public SourceLocation SelectedLocation { get { return _dispatcher.Invoke(() => DesignerDebugView.SelectedLocation); } }
 
         public void UpdateSourceLocations(Dictionary<object, SourceLocation> newSourceLocationMapping)
         {
