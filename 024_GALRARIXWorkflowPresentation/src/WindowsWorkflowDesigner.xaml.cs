@@ -138,8 +138,8 @@ namespace GALRARIX.Workflow.Presentation
         }
 
         /// <summary>
-        /// Only the tracking service is updated here; the designer view and toolbox take their
-        /// enabled state from IsEditable only when a designer is next created.
+        /// Updates the tracking service, and the designer view and toolbox of the current designer;
+        /// a designer created later takes its enabled state from IsEditable when it is created.
         /// </summary>
         private static void OnIsEditableChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -149,6 +149,10 @@ namespace GALRARIX.Workflow.Presentation
             if (ctrl._vm != null)
             {
                 ctrl._vm.TrackingService.IsEditable = isEditable;
+            }
+            if (ctrl._designer != null)
+            {
+                ctrl._designer.View.IsEnabled = ctrl.ToolboxControl.IsEnabled = isEditable;
             }
 
 
