@@ -38,7 +38,7 @@ namespace BelleRo.Acquisition
 					}
 					break;
 				case TimeFrequency.Periodic:
-					if (!(plane.TimeStep == initialTimePoint && timeFrequencyRate < 0) &&
+					if (!(plane.TimeStep == initialTimePoint && timeFrequencyRate <= 0) &&
 					    !(plane.TimeStep >= initialTimePoint && timeFrequencyRate > 0 &&
 					      (plane.TimeStep - initialTimePoint)%timeFrequencyRate == 0))
 					{
