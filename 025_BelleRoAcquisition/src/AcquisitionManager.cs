@@ -372,14 +372,19 @@ namespace BelleRo.Acquisition
         {
             UnsubscribeIlluminationSettingForProtocolManager();
 
-            if (AcquisitionStatusMonitor.IsInLiveMode)
+            try
             {
-                Live.StopLive();
+                if (AcquisitionStatusMonitor.IsInLiveMode)
+                {
+                    Live.StopLive();
+                }
+
+                IlluminationSettingCollection.ImportSettings(path);
             }
-
-            IlluminationSettingCollection.ImportSettings(path);
-
-            SubscribeIlluminationSettingForProtocolManager();
+            finally
+            {
+                SubscribeIlluminationSettingForProtocolManager();
+            }
         }
 
         public void ImportMagnificationSettings(string path)
@@ -536,16 +541,16 @@ namespace BelleRo.Acquisition
                 throw new AcquisitionFailureException("Cannot shutdown the acquisition subsystem manager when it hasn't been initialized");
             }
 
-            // Subsystems are shut down before the hardware profile closes. CloseHardwareProfile
+            // The hardware profile closes before the subsystems are shut down. CloseHardwareProfile
             // still uses ProtocolManager and the setting collections, and the collections are
             // released only later in _CleanupParameterLists.
+            CloseHardwareProfile();
+
             Frap.Shutdown();
             ProtocolManager.Shutdown();
             AcquisitionStatusMonitor.Shutdown();
             StageSettings.Shutdown();
             MouseWheelControlDeviceSettings.Shutdown();
-
-            CloseHardwareProfile();
 
             UnloadActiveCamera();
 
