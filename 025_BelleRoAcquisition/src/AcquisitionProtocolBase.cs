@@ -990,7 +990,7 @@ namespace BelleRo.Acquisition
 				(channelSettings.IsAutoExposeUsed.GetValue() && autoExposeActionOccurredAtTimeStep) ||
 				(focusActionOccurredAtTimeStepFromStabilizer && capturingFrameForFocusStabilizer))
 			{
-				if (ZSeries.EnableStateAccess.GetIsModifiable() && ZSeries.IsSeriesUsed.GetValue() && !channelSettings.CenterOnly.GetValue())
+				if (ZSeries.EnableStateAccess.GetIsModifiable() && ZSeries.IsSeriesUsed.GetValue() && channelSettings.CenterOnly.GetValue())
 				{
 					zFrequency = ZFrequency.AllPlanes;
 				}
