@@ -89,6 +89,7 @@ namespace BelleRo.Acquisition
             {
                 // Stop this crazy thing from reacting to every single scroll event in the UI
                 s_mouseWheelScrollLines = 0.0;
+                s_selectedDeviceChangedFlag = false;
                 // Resetting to zero lets calls still queued drive the counter negative, so they
                 // never match zero again until the next burst starts from zero.
                 s_deviceMoveCallCounter = 0;
@@ -291,7 +292,8 @@ namespace BelleRo.Acquisition
             // are dropped.
             ConfigureMouseControllableDevices();
 
-            IFocusStabilizerRunner fsRunner = AcquisitionManager.Manager.ProtocolManager.ActiveProtocol.FocusStabilizerRunner;
+            IAcquisitionProtocol activeProtocol = AcquisitionManager.Manager.ProtocolManager.ActiveProtocol;
+            IFocusStabilizerRunner fsRunner = (activeProtocol != null) ? activeProtocol.FocusStabilizerRunner : null;
             if (fsRunner != null)
             {
                 // The saved list may or may not hold the offset entry; this makes it match current
