@@ -126,6 +126,7 @@ namespace BelleRo.Acquisition
 			// Status is written under the lock, but the event is raised outside it.
 			lock (_statusLock)
 			{
+				_isCancelRequested = false;
 				Status.SetValue(AutoExposeStatus.Running);
 			}
 			// Get the exposure value from the camera parameters exposure
@@ -319,8 +320,12 @@ namespace BelleRo.Acquisition
 					// The camera exposure is left at the last value tried, which may differ from
 					// the returned exposure.
 					cameraExposureClientParameter.Value = newExposure;
-					// Each new snap replaces the previous reference, and only the last image is
-					// saved or released after the loop.
+					// Each new snap replaces the previous reference after releasing it, and only
+					// the last image is saved or released after the loop.
+					if (acquisitionImage != null)
+					{
+						acquisitionImage.Release();
+					}
 					acquisitionImage = snap.InternalSnapWithoutCheckingStatus(false);
 					Pixels pixels = acquisitionImage.Pixels;
 					if (pixels == null)
@@ -388,8 +393,7 @@ namespace BelleRo.Acquisition
 		/// </summary>
 		public void RequestCancel()
 		{
-			// This flag is never reset here, so after one cancel every later loop exits before
-			// snapping.
+			// This flag is reset when the next run starts.
 			_isCancelRequested = true;
 		}
 		/// <summary>
@@ -441,6 +445,7 @@ namespace BelleRo.Acquisition
 			}
 			lock (_statusLock)
 			{
+				_isCancelRequested = false;
 				Status.SetValue(AutoExposeStatus.Running);
 			}
 			_RaiseAutoExposeStatusChanged(EventArgs.Empty);
@@ -471,7 +476,7 @@ namespace BelleRo.Acquisition
 				AcquisitionManager.Manager.ProtocolManager.
 				ActiveProtocol.ChannelSeries.ChannelSettingsCollection.SelectedParameter;
 			// A channel whose exposure is not modifiable from the UI keeps its value silently.
-			if (channelSetting.Exposure.UiIsModifiable)
+			if (channelSetting != null && channelSetting.Exposure.UiIsModifiable)
 			{
 				channelSetting.Exposure.SetValue(bestExposure);
 			}
