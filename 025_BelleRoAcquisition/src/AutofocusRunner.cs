@@ -135,6 +135,8 @@ namespace BelleRo.Acquisition
             {
                 throw new AcquisitionFailureException("Autofocus setting is null");
             }
+            // save for last
+            AcquisitionData savedData = null;
             try
             {
                 _centerZ = centerZ;
@@ -152,8 +154,6 @@ namespace BelleRo.Acquisition
                 int countOfBinarySearchMoves = CountOfBinarySearchMoves;
                 int countOfTotalMoves = countOfBinarySearchMoves + countOfStepSearchMoves;
 
-                // save for last
-                AcquisitionData savedData = null;
                 // When only the best image is to be shown, the snaps are taken invisibly and only
                 // the last snap is kept.
                 bool runInvisibly = !this.AutofocusSetting.IsOnlyBestFocusImageDisplayed.GetValue();
@@ -168,6 +168,11 @@ namespace BelleRo.Acquisition
                     }
 
                     // snap image
+                    if (savedData != null)
+                    {
+                        savedData.Release();
+                        savedData = null;
+                    }
                     savedData = acqSnap.InternalSnapWithoutCheckingStatus(runInvisibly);
 
                     if (savedData == null)
@@ -236,9 +241,10 @@ namespace BelleRo.Acquisition
                         }
                     }
 
-                    // Only the last snap is released here; earlier snaps are overwritten in the
-                    // loop without a call to Release.
+                    // The last snap is released here; earlier snaps are released in the loop
+                    // before the next snap.
                     savedData.Release();
+                    savedData = null;
                 }
             }
             catch (AcquisitionFailureException e)
@@ -248,6 +254,13 @@ namespace BelleRo.Acquisition
                 // Only AcquisitionFailureException is reported and wrapped; any other exception
                 // passes up unchanged.
                 throw new AcquisitionFailureException("Auto focus failed", e);
+            }
+            finally
+            {
+                if (savedData != null)
+                {
+                    savedData.Release();
+                }
             }
             return _bestFocusPosition;
         }
@@ -384,6 +397,8 @@ namespace BelleRo.Acquisition
                 {
                     _binarySearchLowerBound = _binarySearchUpperBound;
                     _binarySearchUpperBound = _listOfScores[_currentStep].Key;
+                    _bestFocusScore = _listOfScores[_currentStep].Value;
+                    _bestFocusPosition = _listOfScores[_currentStep].Key;
                 }
                 else
                 {
