@@ -235,12 +235,12 @@ namespace BelleRo.Acquisition
                     var newName = illuminationSetting.Name.GetValue();
                     var counter = 0;
                     // The counter counts how many earlier channels share this illumination name.
-                    // Three channels all named "DAPI" become "DAPI", "DAPI-1", "DAPI-2". The
-                    // earlier channels are dereferenced without a null check on their
-                    // IlluminationSetting.
+                    // Three channels all named "DAPI" become "DAPI", "DAPI-1", "DAPI-2". Earlier
+                    // channels without an IlluminationSetting are skipped.
                     for (int j = 0; j <= i - 1; j++)
                     {
-                        if (newName == ChannelSettingsCollection[j].IlluminationSetting.Name.GetValue())
+                        var earlierSetting = ChannelSettingsCollection[j].IlluminationSetting;
+                        if (earlierSetting != null && newName == earlierSetting.Name.GetValue())
                         {
                             counter++;
                         }
