@@ -223,7 +223,8 @@ namespace BelleRo.Acquisition
         {
             // Throws ArgumentException for a null or empty path, and
             // ConfigurationImporterException when the file is missing or cannot be opened.
-            StreamReader streamReader = _OpenTextWrapper(illuminationsFile);
+            using (StreamReader streamReader = _OpenTextWrapper(illuminationsFile))
+            {
 
             string line = streamReader.ReadLine();
             // The first line must have the illumination header as its first comma-separated field;
@@ -285,6 +286,7 @@ namespace BelleRo.Acquisition
             }
 
             return result;
+            }
         }
 
         /// <summary>
@@ -515,7 +517,7 @@ namespace BelleRo.Acquisition
             switch (componentTypeKey)
             {
                 case ComponentTypeContinuous:
-                    if (!double.TryParse(keys[7], out continuousKey))
+                    if (!double.TryParse(keys[7], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out continuousKey))
                     {
                         throw new ConfigurationImporterException(
                             string.Format(
@@ -600,7 +602,8 @@ namespace BelleRo.Acquisition
         {
             // Same file layout and header checks as the illumination import, with the
             // magnification header instead.
-            StreamReader streamReader = _OpenTextWrapper(magnificationFile);
+            using (StreamReader streamReader = _OpenTextWrapper(magnificationFile))
+            {
 
             string line = streamReader.ReadLine();
             if (line == null || line.Split(',')[0].Trim() != MagnificationFileHeader)
@@ -651,6 +654,7 @@ namespace BelleRo.Acquisition
             }
 
             return result;
+            }
         }
 
         /// <summary>
@@ -663,7 +667,7 @@ namespace BelleRo.Acquisition
             double key = 0.0;
             // Missing or unparsable values raise a parse error; the 0.0 start value is never
             // returned in that case.
-            if (keys.Count < 2 || !double.TryParse(keys[1], out key))
+            if (keys.Count < 2 || !double.TryParse(keys[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out key))
             {
                 _RaiseParsingException(keys[0]);
             }
@@ -870,7 +874,8 @@ namespace BelleRo.Acquisition
         {
             int result = 0;
 
-            StreamReader streamReader = _OpenTextWrapper(path);
+            using (StreamReader streamReader = _OpenTextWrapper(path))
+            {
 
             // The '|' in the header acts as regex alternation, so lines starting with "Version="
             // or "MMVersion=" both match. Only one digit is captured: "Version=7" gives 7.
@@ -894,6 +899,7 @@ namespace BelleRo.Acquisition
                     }
                 }
             }
+            }
 
             return result;
         }
@@ -905,7 +911,8 @@ namespace BelleRo.Acquisition
         /// <returns>The hardware directory</returns>
         public static string ParseDevicesIniFile(string path)
         {
-            StreamReader streamReader = _OpenTextWrapper(path);
+            using (StreamReader streamReader = _OpenTextWrapper(path))
+            {
             string result = null;
 
             // The pattern is not anchored, so the first line that contains "1=" anywhere is used.
@@ -925,6 +932,7 @@ namespace BelleRo.Acquisition
             }
 
             return result;
+            }
         }
 
         /// <summary>
@@ -936,7 +944,8 @@ namespace BelleRo.Acquisition
         public static ICollection<ParameterSuite> ParseMMProcFile(string path)
         {
             List<ParameterSuite> suites = new List<ParameterSuite>();
-            StreamReader streamReader = _OpenTextWrapper(path);
+            using (StreamReader streamReader = _OpenTextWrapper(path))
+            {
 
             // The lazy match runs from the version key to the nearest end marker, and group 1
             // tells an illumination setting from a magnification setting.
@@ -1013,6 +1022,7 @@ namespace BelleRo.Acquisition
             }
 
             return suites;
+            }
         }
 
         /// <summary>
@@ -1022,7 +1032,8 @@ namespace BelleRo.Acquisition
         /// <returns>List of varibale names and saved values</returns>
         public static Dictionary<string, string> ParseMMAdminFile(string path)
         {
-            StreamReader streamReader = _OpenTextWrapper(path);
+            using (StreamReader streamReader = _OpenTextWrapper(path))
+            {
 
             Dictionary<string, string> settings = new Dictionary<string, string>();
             Regex groupsRegex = new Regex("Groups=(.*)");
@@ -1081,6 +1092,7 @@ namespace BelleRo.Acquisition
 
             // The result is empty when there is no Groups line or no section matches.
             return settings;
+            }
         }
     }
 }
