@@ -114,7 +114,7 @@ namespace BelleRo.Acquisition
             else if (Math.Abs(deltaI) > 0)
             {
                 // Linear interpolation through the last two points. For example, (10, 1000) and
-                // (20, 2000) with target 3000 gives 30. Only this branch is clamped to the minimum
+                // (20, 2000) with target 3000 gives 30. This branch is clamped to the minimum
                 // and maximum.
                 newExposure = deltaD * (targetIntensity - i0) / deltaI + d0;
                 newExposure = _LimitExposure(newExposure, minExposure, maxExposure);
@@ -123,8 +123,9 @@ namespace BelleRo.Acquisition
             {
                 calcReturn.SuccessCode = ExposureCalculationSuccessCode.RepeatIntensities;
             }
-            // Exposures are whole units. Truncation may leave a value below the minimum.
+            // Exposures are whole units. The truncated value is then clamped to the minimum and maximum.
             newExposure = Math.Floor(newExposure);
+            newExposure = _LimitExposure(newExposure, minExposure, maxExposure);
             if (calcReturn.SuccessCode == ExposureCalculationSuccessCode.Valid)
             {
                 calcReturn.SuccessCode = _CheckPreviousAttempts(attempts, targetIntensity, minExposure, maxExposure, newExposure);
