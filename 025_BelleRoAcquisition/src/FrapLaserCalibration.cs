@@ -179,7 +179,8 @@ namespace BelleRo.Acquisition
         {
             double D = _Determinant( m1 );
 
-            if ( Math.Abs( D ) < double.Epsilon )
+            if ( Math.Abs( D ) < double.Epsilon
+                || Math.Abs( D ) <= 1e-12 * Math.Abs( m1[ 0 ][ 0 ] * m1[ 1 ][ 1 ] * m1[ 2 ][ 2 ] ) )
             {
                 throw new AcquisitionFailureException( "Not enough valid points for calibration calculation" );
             }
