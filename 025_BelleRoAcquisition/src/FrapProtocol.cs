@@ -116,6 +116,7 @@ namespace BelleRo.Acquisition
                 DeviceQueueManager.PushWaitForAllPeripheralOperations();
 
                 // idle resource
+                DeviceQueueManager.WaitForQueueIdle(10000);
                 int channelStep = locationReadyForSnap.ChannelStep;
                 IlluminationSetting illumination =
                             this.ChannelSeries.ChannelSettingsCollection[channelStep].IlluminationSetting;
