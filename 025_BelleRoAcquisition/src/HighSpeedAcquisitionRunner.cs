@@ -447,7 +447,7 @@ namespace BelleRo.Acquisition
 
                 #region Step 2: Transfer and subsequently save data while acquiring
 
-                if (isStreamToRam)
+                if (!isStreamToRam)
                 {
                     _SaveStreamImagesWhileAcquiring(progressItem);
                 }
