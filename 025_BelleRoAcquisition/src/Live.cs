@@ -86,7 +86,10 @@ namespace BelleRo.Acquisition
 				// The channel setting is applied before the metadata is read, so the first frames
 				// carry the channel's illumination and binning.
 				m.ProtocolManager.ApplyActiveChannelSetting();
-				_UpdateMetaData();
+				lock (_metadata)
+				{
+					_UpdateMetaData();
+				}
 
 				IlluminationSetting ilSetting = m.IlluminationSettingCollection.SelectedParameter;
 				// The status is set live before the shutters open and before the frame handler
@@ -214,8 +217,13 @@ namespace BelleRo.Acquisition
 		public event EventHandler<LiveFrameAcquiredEventArgs> LiveFrameAcquired;
 		private void _RaiseLiveFrameReadyEvent(LiveFrameReadyEventArgs e)
 		{
-			// The metadata dictionary is passed by reference, and later frames update it again.
-			var args = new LiveFrameAcquiredEventArgs(e.FrameId, e.LivePixels, _metadata);
+			// A copy of the metadata dictionary is passed, since later frames update it again.
+			Dictionary<String, object> metadata;
+			lock (_metadata)
+			{
+				metadata = new Dictionary<String, object>(_metadata);
+			}
+			var args = new LiveFrameAcquiredEventArgs(e.FrameId, e.LivePixels, metadata);
 			// Hold and Release bracket the synchronous handlers. A handler that keeps the frame
 			// past its return would need its own hold.
 			args.Hold();
@@ -233,7 +241,10 @@ namespace BelleRo.Acquisition
 		{
 			// Metadata is refreshed on the frame thread for every frame, before the event is
 			// posted to the UI context.
-			_UpdateMetaData();
+			lock (_metadata)
+			{
+				_UpdateMetaData();
+			}
 
 			Action<LiveFrameReadyEventArgs> handleLiveFrameReady = _RaiseLiveFrameReadyEvent;
 			AppContext.BeginInvoke(handleLiveFrameReady, e);
