@@ -56,12 +56,13 @@ namespace BelleRo.Acquisition
 
         private void _ImportMagnificationSettingsFromDisk(string path)
         {
-            // Starts true, so only a UemFailureException triggers the rollback; other exceptions
-            // leave the list as partly imported.
-            bool importSucceed = true;
+            // Starts false and is set only after a complete import, so any exception
+            // triggers the rollback.
+            bool importSucceed = false;
             try
             {
                 UemStorage.ImportParameterFromDisk(this, path);
+                importSucceed = true;
             }
             catch (UemFailureException exception)
             {
