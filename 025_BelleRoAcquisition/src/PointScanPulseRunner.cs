@@ -69,10 +69,10 @@ namespace BelleRo.Acquisition
             // laserAddShapeVertexPoint and/or laserDefinedShapePolygon and/or laserDefineShapePolyline do not exist
             // we can not setup point scan, having add shapes indicate nothing is going to be scanned and upload shape
             // will stop the progress (pulse runner).
-            if (laserAddShapeVertexPoint == null || laserDefineShapePolygon == null || laserDefineShapePolyline == null)
+            if (laserAddShapeVertexPoint == null || laserDefineShapePolygon == null || laserDefineShapePolyline == null || laserUploadDefinedShapes == null)
             {
-                // Upload is not in this check, so a device without LaserUploadDefinedShapes fails
-                // only at the final Execute, after all shapes are defined.
+                // Upload is part of this check, so a device without LaserUploadDefinedShapes fails
+                // before any shape is defined.
                 throw new AcquisitionFailureException("Device is missing a required function for SetupShapes operation");
             }
 
