@@ -89,8 +89,7 @@ namespace BelleRo.Acquisition
         /// </summary>
         public override void FromXml(XElement xmlElement)
         {
-            FromXmlPrologue(xmlElement, "suite");
-            FromXmlBody(xmlElement);
+            base.FromXml(xmlElement);
             _SetIsAutofocusUsedStateFromAutofocusZMotorAvailability();
         }
     }
