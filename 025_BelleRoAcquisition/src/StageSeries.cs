@@ -258,13 +258,13 @@ namespace BelleRo.Acquisition
 
     internal static double GetAutofocusCenter(double zMotorPosition, double z2MotorPosition)
     {
-      // Gated on the autofocus motor, but the Z2 choice still compares against the Z-series motor.
+      // Gated on the autofocus motor; the Z2 choice also compares against the autofocus motor.
       if (AcquisitionManager.Manager.AutofocusZMotor.IsConnected)
       {
         double center = zMotorPosition;
 
         //if we have more than one z motor and we are using the Z2(similar to modulation) motor, use the z2 position for the center.
-        if (AcquisitionManager.Manager.ActiveZ2Position.DeviceName == AcquisitionManager.Manager.ZSeriesZMotor.DeviceName)
+        if (AcquisitionManager.Manager.ActiveZ2Position.DeviceName == AcquisitionManager.Manager.AutofocusZMotor.DeviceName)
         {
           center = z2MotorPosition;
         }
