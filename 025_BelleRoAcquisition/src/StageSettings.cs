@@ -495,9 +495,8 @@ namespace BelleRo.Acquisition
                 var correctParameter = _IsValueInParameterCollection(this._PersistenceXMotorName.GetValue(), XMotorCollection);
                 if (correctParameter != null)
                 {
-                    // This assumes the list already has a selection whenever a match exists; with
-                    // no selection, SelectedParameter is null here.
-                    if (this.XMotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
+                    // When the list has no selection yet, the match is selected directly.
+                    if (this.XMotorCollection.SelectedParameter == null || this.XMotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
                     {
                         this.XMotorCollection.SelectedParameter = correctParameter;
                     }
@@ -523,7 +522,7 @@ namespace BelleRo.Acquisition
                     valueBeforeComparison, YMotorCollection);
                 if (correctParameter != null)
                 {
-                    if (this.YMotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
+                    if (this.YMotorCollection.SelectedParameter == null || this.YMotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
                     {
                         this.YMotorCollection.SelectedParameter = correctParameter;
                     }
@@ -549,7 +548,7 @@ namespace BelleRo.Acquisition
 
                 if (correctParameter != null)
                 {
-                    if (this.Z1MotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
+                    if (this.Z1MotorCollection.SelectedParameter == null || this.Z1MotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
                     {
                         this.Z1MotorCollection.SelectedParameter = correctParameter;
                     }
@@ -574,7 +573,7 @@ namespace BelleRo.Acquisition
                 var correctParameter = _IsValueInParameterCollection(valueBeforeComparison, Z2MotorCollection);
                 if (correctParameter != null)
                 {
-                    if (this.Z2MotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
+                    if (this.Z2MotorCollection.SelectedParameter == null || this.Z2MotorCollection.SelectedParameter.GetValue() != correctParameter.GetValue())
                     {
                         this.Z2MotorCollection.SelectedParameter = correctParameter;
                     }
