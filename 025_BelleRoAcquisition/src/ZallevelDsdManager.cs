@@ -941,10 +941,10 @@ namespace BelleRo.Acquisition
                     finally
                     {
                         ProgressStatusService.ProgressComplete(progress);
+                        _RestoreFromBackgroundCorrection(illumToRestore, exposureToRestore, roiToRestore);
                     }
                     // This runs outside the finally block, so an exception in the loop skips the
-                    // restore and the Idle callbacks.
-                    _RestoreFromBackgroundCorrection(illumToRestore, exposureToRestore, roiToRestore);
+                    // Idle callbacks.
                     foreach (IlluminationSetting setting3 in settings)
                     {
                         this._RaiseCallback(setting3, BackgroundCorrectionAcquisitionState.Idle);
@@ -1041,8 +1041,8 @@ namespace BelleRo.Acquisition
         public DynamicEnumParameter ZallevelDsdFilterSet { get; private set; }
 
         /// <summary>
-        /// Reads 0 when the device or parameter is missing. The setter dereferences
-        /// _DsdDevice.Name, so it expects the device to be loaded.
+        /// Reads 0 when the device or parameter is missing. The setter skips the position names
+        /// refresh when the device is not loaded.
         /// </summary>
         private static int _DsdFilterSetIndex
         {
@@ -1063,7 +1063,8 @@ namespace BelleRo.Acquisition
                 {
                     parameter.SetValueAsObject(value);
                 }
-                AcquisitionEnumParameter parameter2 = AcquisitionManager.Manager.TryGetDeviceParameter(_DsdDevice.Name, "position") as AcquisitionEnumParameter;
+                IDevice device = _DsdDevice;
+                AcquisitionEnumParameter parameter2 = (device != null) ? AcquisitionManager.Manager.TryGetDeviceParameter(device.Name, "position") as AcquisitionEnumParameter : null;
                 if (parameter2 != null)
                 {
                     parameter2.UpdateEnumNames();
