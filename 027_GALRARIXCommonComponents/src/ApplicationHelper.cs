@@ -29,7 +29,7 @@ namespace GALRARIX.CommonComponents
             try
             {
                 Assembly mainDll = GetAssembly();
-                var productAttr = mainDll.GetCustomAttributes(typeof(AssemblyProductAttribute), false)[0] as AssemblyProductAttribute;
+                var productAttr = Attribute.GetCustomAttribute(mainDll, typeof(AssemblyProductAttribute), false) as AssemblyProductAttribute;
                 appName = productAttr.Product;
                 if (bIncludeVersion)
                 {
@@ -80,8 +80,8 @@ namespace GALRARIX.CommonComponents
             try
             {
                 var companyAttr =
-                    mainDll.GetCustomAttributes(typeof(AssemblyCompanyAttribute),
-                                                false)[0] as AssemblyCompanyAttribute;
+                    Attribute.GetCustomAttribute(mainDll, typeof(AssemblyCompanyAttribute),
+                                                false) as AssemblyCompanyAttribute;
 
                 if (companyAttr != null)
                 {
