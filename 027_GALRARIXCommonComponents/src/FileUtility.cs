@@ -21,7 +21,7 @@ namespace GALRARIX.CommonComponents
                 string inputNumber = input[(input.Count() > 0 ? input.Count() - 1 : 0)];
                 return Convert.ToInt32(inputNumber);
             }
-            catch (FormatException)
+            catch (Exception ex) when (ex is FormatException || ex is OverflowException)
             {
                 return 0;
             }
