@@ -78,14 +78,14 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2
 
             ///--- create the visual cache if not yet made, or it's dirty
             ///
-            if (base.MainContentVisual == null || mVisualIsDirty)
+            if (base.MainContentVisual == null || mVisualIsDirty || mDiameter <= 0)
             {
-                // The circle is only rebuilt when it is missing or the fill brush has changed.
+                // The circle is only rebuilt when it is missing, empty or the fill brush has changed.
                 // Later size changes are handled by the transform below without redrawing.
                 _RedrawWell(size);
             }
 
-            if (base.MainContentVisual != null)
+            if (base.MainContentVisual != null && mDiameter > 0)
             {
                 // The circle is fitted to the shorter side. For example, a 40 x 30 area with
                 // margin 3 gives actualWidth 24. If the circle was drawn with diameter 20, scale
@@ -93,8 +93,8 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2
                 var scan = Math.Min(size.Width, size.Height);
                 var actualWidth = scan - _mMargin * 2;
                 // mDiameter comes from the size at the last redraw, so this ratio maps the cached
-                // drawing onto the current size. If that diameter is zero, the result is infinite
-                // or NaN.
+                // drawing onto the current size. A zero diameter skips this step until a redraw at
+                // a usable size.
                 var scale = actualWidth / mDiameter;
                 var x = (size.Width - actualWidth) / 2;
                 var y = (size.Height - actualWidth) / 2;
@@ -160,7 +160,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2
                 // The radius uses the margin in effect at this moment. The centre is set at
                 // (radius, radius), so the drawing starts at the origin and ArrangeOverride
                 // supplies the offset.
-                var radius = Math.Min(size.Height, side) / 2 - _mMargin;
+                var radius = Math.Max(0, Math.Min(size.Height, side) / 2 - _mMargin);
                 var center = new Point(radius, radius);
                 mDiameter = 2 * radius;
                 var pen = new SolidColorBrush(Colors.LightGray);
