@@ -38,15 +38,15 @@ namespace SoftMaxPro.Import.ReaderSettings
         private double _spectrumEnd;
         private double _spectrumStep;
         private Collection<double> _wavelengths = new Collection<double>();
-        private Collection<double> _excitationWavelengths;
+        private Collection<double> _excitationWavelengths = new Collection<double>();
         private bool _isEmissionSweep;
         private double _spectrumSweepFixedWavelength;
-        private Collection<double> _cutOffWavelengths;
+        private Collection<double> _cutOffWavelengths = new Collection<double>();
 
         internal ReadMode ReadMode;
 
-        private Collection<KeyValuePair<string, string>> _importedParameters;
-        private Collection<KeyValuePair<string, string>> _formulaValues;
+        private Collection<KeyValuePair<string, string>> _importedParameters = new Collection<KeyValuePair<string, string>>();
+        private Collection<KeyValuePair<string, string>> _formulaValues = new Collection<KeyValuePair<string, string>>();
 
         private ParameterSuite _settingsParameters;
 
