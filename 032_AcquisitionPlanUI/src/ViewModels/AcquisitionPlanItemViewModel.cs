@@ -197,8 +197,12 @@ namespace AcquisitionPlanUI.ViewModels
 
         public string Description
         {
-            // Unlike the other settings accessors, this does not check GetSettings for null.
-            get { return mAcqPlanElement.GetSettings().Summary.GetStepHelp(); }
+            // Like the other settings accessors, this checks GetSettings for null.
+            get
+            {
+                var settings = mAcqPlanElement.GetSettings();
+                return settings == null ? string.Empty : settings.Summary.GetStepHelp();
+            }
         }
 
         /// <summary>
@@ -360,7 +364,8 @@ namespace AcquisitionPlanUI.ViewModels
 
         private bool CanMoreInfoExecute(object obj)
         {
-            return mAcqPlanElement.GetSettings().Summary.CanOpenExternalHelp();
+            var settings = mAcqPlanElement.GetSettings();
+            return settings != null && settings.Summary.CanOpenExternalHelp();
         }
 
         /// <summary>
