@@ -191,8 +191,8 @@ namespace AcquisitionPlanUI.ViewModels
 
             ElementPickedEventArgs elementPickedEventArgs = new ElementPickedEventArgs(selectedItem, selectionLevel);
             ElementPicked.Invoke(this, elementPickedEventArgs);
-            // GetElements is assumed non-null here, unlike in GetElementPickerElementsViewModels.
-            if (elementPickedEventArgs.SecondaryElementPickerArgs != null && elementPickedEventArgs.SecondaryElementPickerArgs.GetElements().Any())
+            // A null result from GetElements is treated as no elements, as in GetElementPickerElementsViewModels.
+            if (elementPickedEventArgs.SecondaryElementPickerArgs != null && elementPickedEventArgs.SecondaryElementPickerArgs.GetElements() != null && elementPickedEventArgs.SecondaryElementPickerArgs.GetElements().Any())
             {
                 PrimaryElements = null;
                 SetSecondaryElements(elementPickedEventArgs.SecondaryElementPickerArgs);
