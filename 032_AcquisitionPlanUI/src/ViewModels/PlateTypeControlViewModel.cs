@@ -124,9 +124,10 @@ namespace AcquisitionPlanUI.ViewModels
                     {
                         refreshPlateList = true;
                         // Declined: if the rejected plate is already the current one, fall back to
-                        // the first supported plate in the list, else revert to the current plate.
+                        // the first supported plate in the list (or keep it while no list is loaded),
+                        // else revert to the current plate.
                         if (!AcquistionPlanShouldBeDeleted(value))
-                            mSelectedPlate = mPlateTypeSettings.CurrentPlateType.Name == mSelectedPlate.Name ? SelectPlateWhichCanBeUsed() : mPlateTypeSettings.CurrentPlateType;
+                            mSelectedPlate = mPlateTypeSettings.CurrentPlateType.Name == mSelectedPlate.Name ? (mListOfPlates == null ? value : SelectPlateWhichCanBeUsed()) : mPlateTypeSettings.CurrentPlateType;
                         else
                         {
                             deletePlan = true;
