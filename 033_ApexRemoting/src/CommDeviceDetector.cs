@@ -139,6 +139,7 @@ namespace Apex.Remoting
                 return;
             }
 
+            this.mShouldStop = false;
             this.mPollingThread = new Thread(this.RefreshDeviceListThreadTrg);
             this.mPollingThread.Priority = this.PollPriority;
             this.mPollingThread.Start();
@@ -174,9 +175,9 @@ namespace Apex.Remoting
                 this.mPollingThread.Join(1000);
             }
 
-            // The event is closed here, so after StopPolling the same instance cannot be started
-            // again, since the new thread would wait on a closed handle.
-            this.mPollRoundTripEvent.Close();
+            // The event is reset here, so a wake-up left from this run does not trigger a round
+            // when the same instance is started again.
+            this.mPollRoundTripEvent.Reset();
             this.mPollingThread = null;
         }
 
@@ -213,8 +214,8 @@ namespace Apex.Remoting
         }
 
         /// <summary>
-        /// Refreshes when the last round is older than the polling interval, or when ExcludeNET is
-        /// requested and no round is running; otherwise the call does nothing.
+        /// When no round is running, refreshes if the last round is older than the polling interval
+        /// or ExcludeNET is requested; otherwise the call does nothing.
         /// </summary>
         public void ForcePollRoundtrip(DeviceListTypes dl)
         {
@@ -224,7 +225,7 @@ namespace Apex.Remoting
             bool isRefreshActive = this.mPollRoundTripActive.WaitOne(10);
 
             Trace.WriteLine($"ForcePollRoundtrip() lastRefreshTime={mLastRefreshTime}  secondsSinceLastRefresh={secondsSinceLastRefresh}, refreshActive={isRefreshActive}");
-            if (secondsSinceLastRefresh > PollingIntervalInSeconds || (dl.HasFlag(DeviceListTypes.ExcludeNET) && !isRefreshActive))
+            if (!isRefreshActive && (secondsSinceLastRefresh > PollingIntervalInSeconds || dl.HasFlag(DeviceListTypes.ExcludeNET)))
             {
                 // Runs on the caller's thread, not on the polling thread.
                 RefreshDeviceList(dl);
@@ -254,8 +255,8 @@ namespace Apex.Remoting
             this.mTimer.Interval = this.PollingIntervalInSeconds * 1000;
             try
             {
-                // Catches the exception raised if the event was already closed by StopPolling
-                // while this timer callback was pending.
+                // Catches any exception raised by setting the event while this timer callback
+                // was pending.
                 this.mPollRoundTripEvent.Set();
             }
             catch (Exception ex)
