@@ -184,6 +184,8 @@ namespace Apex.Remoting
             var filePath = (string)data[0];
             var fwType = (FWTypes)data[1];
 
+            try
+            {
             using (var fs = new FileStream(filePath, FileMode.Open, System.IO.FileAccess.Read, FileShare.Read))
             {
                 mFormFW.SafeUpdateInProgress("Preparing file for upload", 0, null);
@@ -221,6 +223,11 @@ namespace Apex.Remoting
                     mFormFW.SafeUpdateInProgress("", 0, e);
                 }
             }
+            }
+            catch (Exception ex)
+            {
+                mFormFW.SafeUpdateInProgress("", 0, ex);
+            }
         }
 
         protected override void OnFWUpdateProgress(string member, ICommDevice dev, string status, int pecentDone, System.Runtime.Remoting.RemotingException error)
@@ -235,11 +242,12 @@ namespace Apex.Remoting
         public string GUID => AttendeeID;
         public string CheckPortState(string devicename)
         {
-            // Reuses the cached device when the name matches, otherwise looks it up and replaces
-            // the cached device.
-            if (dev == null || dev.ToShortDetailedString() != devicename)
-                dev = GetDevice(devicename);
-            return _server.CheckPortState(AttendeeID, dev);
+            // Reuses the cached device when the name matches, otherwise looks it up without
+            // replacing the cached device.
+            var target = dev;
+            if (target == null || target.ToShortDetailedString() != devicename)
+                target = GetDevice(devicename);
+            return _server.CheckPortState(AttendeeID, target);
         }
         public bool IsOpened => !string.IsNullOrEmpty(_devGuid);
    }
