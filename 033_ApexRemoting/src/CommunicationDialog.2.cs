@@ -114,7 +114,7 @@ namespace Apex.Remoting
                             // Tänk på, följande fält används (namn, driver, serial, guid) i listan för att identifiera en instrument maskin
                             DSInstruments.InstrumentsRow row = (DSInstruments.InstrumentsRow)loadInstrumentSettings.Tables[0].Rows[0];
 
-                            settings.Instruments.AddInstrumentsRow(row.Alias, row.Name, row.Serial, row.GUID, row.Settings, row.PreviewText);
+                            settings.Instruments.AddInstrumentsRow(row.Alias, row.Name, row.Serial, row.IsGUIDNull() ? Guid.NewGuid().ToString() : row.GUID, row.Settings, row.IsPreviewTextNull() ? null : row.PreviewText);
                         }
                     }
                     catch (Exception ex)
@@ -225,7 +225,7 @@ namespace Apex.Remoting
         {
             foreach (ICommDevice device in devices)
             {
-                if ((device.Alias == row.Name) && device.SerialNr != CommDevice.NotAvailable)
+                if ((device.Alias == row.Alias) && (device.SerialNr == row.Serial))
                 {
                     return false;
                 }
