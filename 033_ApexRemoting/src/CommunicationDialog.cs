@@ -103,8 +103,6 @@ namespace Apex.Remoting
 				{
 					stopTimer.Elapsed -= stopTimer_Elapsed;
 				}
-				_headlessDlgs?.Clear();
-				PollingDevice = null;
 				_dev = null;
 				cmdSeq.Clear();
 				_sync = null;
@@ -134,11 +132,14 @@ namespace Apex.Remoting
 
 		public static CommunicationDialog GetHeadlessDialogWith(CommDevice dev)
 		{
-			foreach (CommunicationDialog headlessDlg in _headlessDlgs)
+			lock (typeof(CommunicationDialog))
 			{
-				if (headlessDlg.Device == dev)
+				foreach (CommunicationDialog headlessDlg in _headlessDlgs)
 				{
-					return headlessDlg;
+					if (headlessDlg.Device == dev)
+					{
+						return headlessDlg;
+					}
 				}
 			}
 			return null;
