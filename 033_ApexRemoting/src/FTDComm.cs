@@ -406,8 +406,8 @@ namespace Apex.Remoting
 			string[] ret = new string[numDevices];
 			if (numDevices == 0) return ret;
 
-			// Records lie back to back: 3 × 4 + 16 + 64 + 4 = 96 bytes each, so 3 devices need 288
-			// bytes.
+			// Records lie back to back: 4 × 4 + 16 + 64 bytes plus a pointer-sized handle each, so the
+			// size depends on process bitness.
 			int size = Marshal.SizeOf(typeof(DeviceInfo));
 			ptrDevList = Marshal.AllocCoTaskMem(size*(int)numDevices);
 
@@ -459,6 +459,7 @@ namespace Apex.Remoting
 	[StructLayout(LayoutKind.Sequential, CharSet = CharSet.Ansi)]
 	internal struct DeviceInfo
 	{
+		internal UInt32 flags;
 		internal UInt32 type;
 		internal UInt32 id;
 		internal UInt32 locId;
@@ -466,7 +467,7 @@ namespace Apex.Remoting
 		internal string serial;
 		[MarshalAs(UnmanagedType.ByValTStr, SizeConst=64)] 
 		internal string comment;
-		internal UInt32 reserved;
+		internal IntPtr reserved;
 	}
 	
 }
