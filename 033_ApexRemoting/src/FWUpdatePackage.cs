@@ -22,13 +22,22 @@ namespace Apex.Remoting
 
 		/// <summary>
 		/// Decompresses fileSize bytes, checks them against the given hash and returns the stream
-		/// rewound to the start. A single Read may fill fewer bytes, leaving the rest zero.
+		/// rewound to the start. Reads repeat until fileSize bytes are filled or the stream ends.
 		/// </summary>
 		private MemoryStream GetStreamFromPackage(MemoryStream file, byte[] hash, int fileSize)
 		{
 			byte[] array = new byte[fileSize];
 			System.IO.Compression.GZipStream gZipStream = new System.IO.Compression.GZipStream(file, System.IO.Compression.CompressionMode.Decompress);
-			gZipStream.Read(array, 0, fileSize);
+			int total = 0;
+			while (total < fileSize)
+			{
+				int read = gZipStream.Read(array, total, fileSize - total);
+				if (read == 0)
+				{
+					break;
+				}
+				total += read;
+			}
 			gZipStream.Close();
 			MemoryStream memoryStream = new MemoryStream(array);
 			byte[] hash2 = ServerConfig.CalculateCertificate(memoryStream);
