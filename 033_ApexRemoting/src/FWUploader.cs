@@ -149,7 +149,7 @@ namespace Apex.Remoting
 						mUsbSink.OnUpdateInProgress("", percent++, null);
 						donePercentBytes = 0;
 					}
-					else if (sr.EndOfStream)
+					if (sr.EndOfStream)
 						mUsbSink.OnUpdateInProgress("", 100, null);
 
 				}
