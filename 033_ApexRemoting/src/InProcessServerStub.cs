@@ -62,7 +62,7 @@ namespace Apex.Remoting
         private InProcessServerStub()
         {
             //Start network communication listener
-            mActorServiceAndReceiver = StartActorService();
+            mActorServiceAndReceiver = StartActorService() ?? new ActorServiceClass(null);
 
             mAttendees = AttendeeRepository.Generate();
             mDevices = CommDevicesList.Generate();
@@ -79,7 +79,7 @@ namespace Apex.Remoting
             Func<IActorService> actorService = () => mActorServiceAndReceiver.ActorService;
             // The indexer throws KeyNotFoundException for an attendee with no receiver entry;
             // entries are added in GainControl and CheckPortState.
-            Func<string, IInstrumentEventReceiver> receiver = attendeeId => mReceivers[attendeeId];
+            Func<string, IInstrumentEventReceiver> receiver = attendeeId => { lock (mReceivers) { return mReceivers[attendeeId]; } };
 
             mCommDeviceDetector = CommDeviceDetector.Generate(mDevices, actorService, receiver);
             mCommDeviceDetector.PollNonAstm = true;
@@ -209,13 +209,17 @@ namespace Apex.Remoting
         /// <remarks>Can be called multiple times, but only the first call will do anything</remarks>
         public static void StartService()
         {
-            // A later call only retries the actor service, and its return value is discarded, so
-            // the running instance keeps the wrapper it was built with.
+            // A later call only retries the actor service; a successful retry replaces the
+            // wrapper held by the running instance.
             if (_srv != null)
             {
                 if (!IsAkkaNetworkConnectionRunning && !ShouldDisableActorservice())
                 {
-                    StartActorService(); // Own service might not be initialized              
+                    var actorServiceClass = StartActorService(); // Own service might not be initialized              
+                    if (actorServiceClass != null)
+                    {
+                        _srv.mActorServiceAndReceiver = actorServiceClass;
+                    }
                 }
                 return;
             }
@@ -283,11 +287,16 @@ namespace Apex.Remoting
                 // control of the same device do not race on it.
                 lock (((CommDevice)dev).SyncRoot)
                 {
-                    if (!mReceivers.ContainsKey(name))
+                    IInstrumentEventReceiver receiver;
+                    lock (mReceivers)
                     {
-                        mReceivers[name] = new InstrumentEventReceiver();
+                        if (!mReceivers.ContainsKey(name))
+                        {
+                            mReceivers[name] = new InstrumentEventReceiver();
+                        }
+                        receiver = mReceivers[name];
                     }
-                    dlg = CommunicationDialogFactory.GenerateCommunicationDialog(name, dev, mActorServiceAndReceiver.ActorService, mReceivers[name]);
+                    dlg = CommunicationDialogFactory.GenerateCommunicationDialog(name, dev, mActorServiceAndReceiver.ActorService, receiver);
                 }
             }
             else
@@ -382,9 +391,12 @@ namespace Apex.Remoting
                 a.Dialog = null;
                 // Removing the receiver means the next GainControl or CheckPortState creates a
                 // fresh one.
-                if (mReceivers.ContainsKey(name) && name != "") // Null attendee, cannot be removed
+                lock (mReceivers)
                 {
-                    mReceivers.Remove(name);
+                    if (mReceivers.ContainsKey(name) && name != "") // Null attendee, cannot be removed
+                    {
+                        mReceivers.Remove(name);
+                    }
                 }
                 System.Diagnostics.Trace.WriteLine(string.Format("{0} released control over {1}", name, dlg.Device));
             }
@@ -435,9 +447,8 @@ namespace Apex.Remoting
                                         "- Communication Error: Forced Release", 0, "",
                                         "");
                     NotifyAttendeeOnLostControl(attendee.Dialog);
-                    // Releases by the name passed in, which need not be the attendee found for the
-                    // device.
-                    ReleaseControl(name, true);
+                    // Releases the attendee found for the device.
+                    ReleaseControl(attendee.AttendeeID, true);
                     System.Diagnostics.Trace.WriteLine("ReleaseInstrument() " + dev);
                 }
             }
@@ -569,19 +580,24 @@ namespace Apex.Remoting
                 string listenerID;
                 // A busy device that this attendee controls is asked through its open dialog;
                 // otherwise the port is probed directly with this attendee's receiver.
-                if (device.IsBusy && mAttendees[attID].Dialog != null)
+                if (device.IsBusy && mAttendees[attID].Dialog != null && mAttendees[attID].Dialog.Device == device)
                 {
                     listenerID = mAttendees[attID].Dialog.CheckForListener();
                 }
                 else
                 {
-                    if (!mReceivers.ContainsKey(attID))
+                    IInstrumentEventReceiver receiver;
+                    lock (mReceivers)
                     {
-                        mReceivers[attID] = new InstrumentEventReceiver();
+                        if (!mReceivers.ContainsKey(attID))
+                        {
+                            mReceivers[attID] = new InstrumentEventReceiver();
+                        }
+                        receiver = mReceivers[attID];
                     }
                     listenerID = DeviceDetector.CheckForListener(port, false,
                                                                  mActorServiceAndReceiver.ActorService,
-                                                                 mReceivers[attID]);
+                                                                 receiver);
                 }
 
                 // A null or empty id is returned unchanged, with no skin name appended.
