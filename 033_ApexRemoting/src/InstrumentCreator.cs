@@ -70,14 +70,16 @@ namespace Apex.Remoting
 		/// <returns></returns>
 		public InstrumentSkin GetSkinWithName (string deviceName)
 		{
-			// Per skin, an exact name or one containing the text before the first '-' returns at
-			// once. "BL-601HA" matches any skin whose name contains "BL", so an earlier skin can
-			// win over a later exact match.
+			// An exact name wins; otherwise the first skin whose name contains the text before
+			// the first '-' is returned.
 			foreach (InstrumentSkin skin in _skins)
 			{
 				if (skin.Name == deviceName)
 					return skin;
+			}
 
+			foreach (InstrumentSkin skin in _skins)
+			{
 				if (skin.Name.Contains(deviceName.Split('-')[0]))
 					return skin;
 			}
