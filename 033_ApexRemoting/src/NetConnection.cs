@@ -51,7 +51,7 @@ namespace Apex.Remoting
         ~NetConnection()
         {
             Trace.WriteLine("~NetConnection()");
-            Dispose();
+            Dispose(false);
         }
 
         public void Open()
@@ -277,7 +277,7 @@ namespace Apex.Remoting
             lock (this)
             {
                 Trace.WriteLine("NetConnection::Dispose()");
-                if (mIsCmdStateReady)
+                if (disposing && mIsCmdStateReady)
                     Close(true);
 
                 mReceiver = null;
