@@ -47,9 +47,9 @@ namespace Apex.Remoting
             string resp = "";
             resp = SendCommandAndGetResponse(line, 15000);
             
-            // Rejects a framed negative reply and an empty reply. Send failures arrive here as "-
+            // Rejects a framed negative reply, a send failure and an empty reply. Send failures arrive here as "-
             // ..." text, not as exceptions.
-            if (resp.StartsWith("\x02-") || resp == string.Empty)
+            if (resp.StartsWith("\x02-") || resp.StartsWith("- ") || resp == string.Empty)
 			    throw new InvalidOperationException("Error in download. Reason: " + resp);
 			Trace.WriteLine(resp);
             return resp;
@@ -125,10 +125,9 @@ namespace Apex.Remoting
 						percent++;
 						donePercentBytes = 0;
 					}
-					else if (sr.EndOfStream)
+					if (sr.EndOfStream)
 					{
-					    // Sends the end command when the file runs out, unless the last line just
-					    // finished a progress step.
+					    // Sends the end command when the file runs out.
 					    FinishSession();
 					}
 				}
