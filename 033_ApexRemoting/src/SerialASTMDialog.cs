@@ -415,6 +415,7 @@ namespace Apex.Remoting
             Stream sFile = info as System.IO.Stream;
             if (sFile == null)
                 return;
+            long startPos = sFile.Position;
             Trace.WriteLine("UploadPicFWHlp started!");
             bool sent2old = false;
             for (int i = 0; i < 3; i++)
@@ -446,6 +447,7 @@ namespace Apex.Remoting
                 {
                     Trace.WriteLine("Sending PICUP");
                     SendLineAndWaitForResponse("PICUP");
+                    sFile.Position = startPos;
                     ParseHEXFile(sFile);
                     sent2old = true;
                 }
@@ -465,6 +467,7 @@ namespace Apex.Remoting
             }
             catch { }
 
+            sFile.Dispose();
             Trace.WriteLine("UploadPicFWHlp exiting!");
         }
 
@@ -476,7 +479,7 @@ namespace Apex.Remoting
             // Progress is counted in 10% steps. A file under 10 bytes gives 0, so every line
             // reports progress.
             int statblkSize = (int)loc.Length / 10;
-            using (StreamReader sr = new StreamReader(loc))
+            using (StreamReader sr = new StreamReader(loc, System.Text.Encoding.UTF8, true, 1024, true))
             {
                 string line;
                 int statPercent = 1;
@@ -503,7 +506,7 @@ namespace Apex.Remoting
                         statPercent++;
                         readBytes = 0;
                     }
-                    else if (sr.EndOfStream)
+                    if (sr.EndOfStream)
                         FinishSession();
                 }
             }
