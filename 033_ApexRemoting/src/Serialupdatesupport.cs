@@ -111,7 +111,7 @@ namespace Apex.Remoting
          public void Stop()
          {
              if (Active)
-                 _cancel.Set();
+                 ToReceive = 0;
          }
 
          #endregion
@@ -125,8 +125,8 @@ namespace Apex.Remoting
              get
              {
                  // A count of zero or below means idle. A NACK sets it to zero, and extra replies
-                 // can push it below zero.
-                 if (ToReceive <= 0)
+                 // can push it below zero. A send older than its timeout also counts as idle.
+                 if (ToReceive <= 0 || TimeOuted())
                      return false;
                  return true;
              }
@@ -698,14 +698,13 @@ namespace Apex.Remoting
                     GetAck(500);
                     readBytes += line.Length;
                     // Line lengths leave out line ends, so the percentage falls behind the real
-                    // file position. The "else" also means a final line that crosses the threshold
-                    // never reports 100.
+                    // file position. The final line always reports 100.
                     if (readBytes >= statblkSize)
                     {
                         OnUpdateInProgress("", statPercent++, null);
                         readBytes = 0;
                     }
-                    else if (sr.EndOfStream)
+                    if (sr.EndOfStream)
                         OnUpdateInProgress("", 100, null);
                 }
             }
