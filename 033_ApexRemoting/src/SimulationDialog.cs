@@ -61,6 +61,7 @@ namespace Apex.Remoting
 		#region private stuff
 
 		private DataSet _ds;
+		private readonly object _tableLock = new object();
         private MessageReceiverHandler _recHnd;
         /// <summary>
         /// Start at -1, so the first lookup accepts any row whose index is at least -1.
@@ -82,17 +83,20 @@ namespace Apex.Remoting
             if (_ds.Tables.Count < 2)
                 return string.Empty;
 
-			foreach (DataRow row in _ds.Tables[1].Rows)
+			lock (_tableLock)
 			{
-				if ((int)row[0] >= count && (MessageType) row[1] == type)
+				foreach (DataRow row in _ds.Tables[1].Rows)
 				{
-					// count is a by-value copy, so the increment never reaches _sendCount or
-					// _receiveCount.
-					count++;
-					string retString = row[2].ToString();
-					row.Delete();
-					_ds.Tables[1].AcceptChanges();
-					return retString;
+					if ((int)row[0] >= count && (MessageType) row[1] == type)
+					{
+						// count is a by-value copy, so the increment never reaches _sendCount or
+						// _receiveCount.
+						count++;
+						string retString = row[2].ToString();
+						row.Delete();
+						_ds.Tables[1].AcceptChanges();
+						return retString;
+					}
 				}
 			}
 			return string.Empty;
@@ -184,7 +188,8 @@ namespace Apex.Remoting
                         System.Diagnostics.Trace.WriteLine(nrLines.ToString());
                         nrLines++;
                         progress = 0;
-                    } else if (readFile.EndOfStream)
+                    }
+                    if (readFile.EndOfStream)
                     {
                         OnFWUpdateInProgress(this, "", 100, null);
                     }
