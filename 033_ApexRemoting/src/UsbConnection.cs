@@ -31,7 +31,7 @@ namespace Apex.Remoting
 		private readonly object _transportLock = new object ();
         private string mSentMessage;
         private IAsyncUploader _uploader;
-        private string mUndeliveredResponse;
+        private string mUndeliveredResponse = string.Empty;
 
         private int _nrOfStopsSent;
         /// <summary>
@@ -246,6 +246,12 @@ namespace Apex.Remoting
                 return;
 
 			_stop.Set ();
+			// The receive thread cannot wait for itself; it exits on its own once the stop is seen.
+			if (_thr == Thread.CurrentThread)
+			{
+				_thr = null;
+				return;
+			}
 			// The thread gets one second to exit before it is aborted.
 			if (_stop != null && ! _thr.Join (1000))
 				_thr.Abort ();
@@ -437,14 +443,14 @@ namespace Apex.Remoting
         {
             var sb = new StringBuilder();
             DateTime start = DateTime.Now;
+            int totalTimeOut = msTimeOut;
             do
             {
                 _port.WaitOnReceive.WaitOne(msTimeOut, false);
                 sb.Append(_port.Read());
-                // Subtracts total elapsed time, not the time of this round. After 40 ms and then
-                // 70 ms in all, a 100 ms budget becomes 60 and then -10. The budget can therefore
-                // run out faster than the wall clock.
-                msTimeOut -= (int)(DateTime.Now - start).TotalMilliseconds;
+                // The remaining budget is the original timeout minus the total elapsed time, so it
+                // follows the wall clock.
+                msTimeOut = totalTimeOut - (int)(DateTime.Now - start).TotalMilliseconds;
 
                 // Stops as soon as the buffer ends with the end character, so a frame split across
                 // reads is joined.
