@@ -49,9 +49,9 @@ namespace Apex.Remoting.Utilities
                 return;
             }
 
-            // A line that ends right at ']' makes Substring throw, because pos + 2 is then past
+            // A line that ends right at ']' gets empty text, because pos + 2 is then past
             // the end.
-            text = lineFromLogFile.Substring(pos + 2);
+            text = lineFromLogFile.Substring(Math.Min(pos + 2, lineFromLogFile.Length));
         }
 
         private LogLineTypes type;
