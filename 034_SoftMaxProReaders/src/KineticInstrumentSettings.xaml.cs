@@ -129,7 +129,7 @@ namespace SoftMaxPro.Readers
             runTimeControl.Minute = minuteValue;
             runTimeControl.Second = secondValue;
 
-            intervalControl.Hour = intervalTimeSpan.Hours.ToString("D2", CultureInfo.InvariantCulture);
+            intervalControl.Hour = ((int)intervalTimeSpan.TotalHours).ToString("D2", CultureInfo.InvariantCulture);
             intervalControl.Minute = intervalTimeSpan.Minutes.ToString("D2", CultureInfo.InvariantCulture);
             intervalControl.Second = intervalTimeSpan.Seconds.ToString("D2", CultureInfo.InvariantCulture);
             intervalControl.Millisecond = intervalTimeSpan.Milliseconds.ToString("D3", CultureInfo.InvariantCulture);
