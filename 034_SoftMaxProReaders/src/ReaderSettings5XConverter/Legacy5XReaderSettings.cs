@@ -1267,10 +1267,14 @@ namespace SoftMaxPro.Readers.ReaderSettings5XConverter
 
          public override object Clone()
          {
-             // Calls the constructor of the runtime type that takes this instance's type as its
-             // argument. This type declares no such constructor, so cloning a plain instance fails
-             // at run time.
-             return Activator.CreateInstance(this.GetType(), this);
+             // Copies every field of the runtime type, then gives the copy its own arrays and well
+             // list so that changes made through one instance do not show up in the other.
+             var clone = (Legacy5XReaderSettings)this.MemberwiseClone();
+             clone.mWavesRead = mWavesRead == null ? null : (SoftMaxPro.ReaderInterface.WavelengthRec[])mWavesRead.Clone();
+             clone.mWellStatus = mWellStatus == null ? null : (bool[])mWellStatus.Clone();
+             clone.mExWavesRead = mExWavesRead == null ? null : (SoftMaxPro.ReaderInterface.ExWavelengthRec[])mExWavesRead.Clone();
+             clone.mWellsToRead = mWellsToRead == null ? null : new Collection<RowColumnBase>(new List<RowColumnBase>(mWellsToRead));
+             return clone;
          }
 
          #endregion
