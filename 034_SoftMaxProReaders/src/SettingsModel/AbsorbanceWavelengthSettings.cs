@@ -167,7 +167,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 if (wavelength.IsFilter)
                 {
                     // If this is a filter wavelength, make sure the filter is installed.
-                    if (!testSettings.SupportedWavelengthRanges.InstalledFilterWavelengths.Contains(wavelength.Wavelength))
+                    if (!SupportedWavelengthRanges.InstalledFilterWavelengths.Contains(wavelength.Wavelength))
                     {
                         return false;
                     }
