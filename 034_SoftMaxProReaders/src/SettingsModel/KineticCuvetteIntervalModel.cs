@@ -96,6 +96,8 @@ namespace SoftMaxPro.Readers.SettingsModel
             if (readerSettings == null)
                 return lMinimumInterval;
 
+            mExcitationWavelengths.Clear();
+            mEmissionWavelengths.Clear();
             // This call appends to the shared wavelength lists and overwrites mReaderHasAFilter
             // through the out parameter.
             if (!KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, mExcitationWavelengths, mEmissionWavelengths, out mReaderHasAFilter))
@@ -151,7 +153,9 @@ namespace SoftMaxPro.Readers.SettingsModel
             if( mEmissionWavelengths.Count == 0 )
             {
                 bool bReaderHasFilter = false;
+                mExcitationWavelengths.Clear();
                 KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, mExcitationWavelengths, mEmissionWavelengths, out bReaderHasFilter);
+                mReaderHasAFilter = bReaderHasFilter;
             }
             // Filter times are added only through ReaderHasAFilter. Passing false means the
             // unit-based filter move time is used instead of the wheel estimate.
@@ -163,6 +167,11 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             // Flash time is the flash count divided by the rate of 100. For example, 10 flashes
             // give 0.1.
+            if( mExcitationWavelengths.Count == 0 )
+            {
+                mEmissionWavelengths.Clear();
+                KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, mExcitationWavelengths, mEmissionWavelengths, out mReaderHasAFilter);
+            }
             double dAcquireTime = TimeToAcquireCuvetteData * mExcitationWavelengths.Count;
             double dFlashTime = KineticMeasurements.ComputeNumberOfFlashes(readerSettings, mExcitationWavelengths) / cFlashRate;
             double dAcquireTimeCorrected = dFlashTime;
@@ -221,6 +230,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             // ReadList reads into the existing collections, so what they held before deserializing
             // affects the result.
+            this.SwitchPoints.Clear();
             SerializableObjectUtilities.ReadList(sectionReader.GetNext(), this.ExcitationWavelengths);
 			SerializableObjectUtilities.ReadList(sectionReader.GetNext(), this.EmissionWavelengths);
 			SerializableObjectUtilities.ReadList(sectionReader.GetNext(), this.SwitchPoints);
