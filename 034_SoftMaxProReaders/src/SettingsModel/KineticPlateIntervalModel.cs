@@ -354,9 +354,10 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             double plateReadTime = 0;
 
-            if (mCurrentReaderSettings == null)
+            if (readerSettings is MaxlineSettings || mCurrentReaderSettings == null)
             {
                 mCurrentReaderSettings = readerSettings as MaxlineSettings;
+                SetStageAndCarriageRateData(readerSettings);
             }
 
             RowColumnBase startingwell = mCurrentReaderSettings.ReadAreaSettings.StartingWell;
@@ -547,6 +548,10 @@ namespace SoftMaxPro.Readers.SettingsModel
         // So the subclasses can change whats done 
         private double CalculateBasePlateCalibrationTime(ISMPReaderSettings readerSettings)
         {
+            if (readerSettings is MaxlineSettings)
+            {
+                mCurrentReaderSettings = readerSettings as MaxlineSettings;
+            }
             SetStageAndCarriageRateData(readerSettings);
 
             // for calibraion time (takes time only in the begining of the run)
