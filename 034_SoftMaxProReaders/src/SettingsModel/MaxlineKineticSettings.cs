@@ -305,11 +305,20 @@ namespace SoftMaxPro.Readers.SettingsModel
                 return false;
             }
 
-            // This check attaches the incoming reader settings to this instance as a side effect,
-            // and they stay in place after the call.
-            this.mReaderSettings = inMaxlineSettings;
-            // The minimum is cut to whole seconds before the comparison.
-            long minInterval = (long)GetMinimumIntervalCalibrateBeginning();
+            // This check attaches the incoming reader settings to this instance while the minimum
+            // is computed, and the previous settings are put back afterwards.
+            IMaxlineSettings previousReaderSettings = this.mReaderSettings;
+            long minInterval;
+            try
+            {
+                this.mReaderSettings = inMaxlineSettings;
+                // The minimum is cut to whole seconds before the comparison.
+                minInterval = (long)GetMinimumIntervalCalibrateBeginning();
+            }
+            finally
+            {
+                this.mReaderSettings = previousReaderSettings;
+            }
             if (incomingKineticSettings.mTimeIntervalInSeconds < minInterval)
             {
                 return false;
