@@ -2097,7 +2097,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 		{
 			if (mMoreSettings != null)
 			{
-				mMoreSettings.CanPreRead = settings5X.UsePreReadData;
+				mMoreSettings.PreRead = settings5X.UsePreReadData;
 				mMoreSettings.CarriageSpeed = ReaderSettings5XConverter.ReaderSettings5XEnumConverter.CarriageSpeed(settings5X.CarriageSpeed);
 				// Both Standard and On turn calibration on; other values turn it off.
 				mMoreSettings.Calibrate = settings5X.AutoCalibrate == AutoCalType.AutoCalStandard || settings5X.AutoCalibrate == AutoCalType.AutoCalCarRatio;
