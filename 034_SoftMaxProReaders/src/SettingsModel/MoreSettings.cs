@@ -195,6 +195,8 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             IsReadOrderDisplayed = obj.IsReadOrderDisplayed;
 
+            IsSpeedReadEnabled = obj.IsSpeedReadEnabled;
+
             IsSettlingTimeDisplayed = obj.IsSettlingTimeDisplayed;
             IsCarriageSpeedDisplayed = obj.IsCarriageSpeedDisplayed;
             
