@@ -254,16 +254,14 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// <param name="microplateGroup">Microplate group.</param>
         private void LoadPlateDescriptor(int plateSize, string microplateGroup)
         {
-            // Only the plate size is passed to the library; the group argument does not narrow
-            // this lookup.
-            var plates = MaxlineSettings.PlateLibrary.GetPlates(plateSize);
+            // Plates of the requested size are looked up in the given group.
+            var plates = MaxlineSettings.PlateLibrary.GetPlates(plateSize, microplateGroup);
 
-            if (plates == null)
+            if (plates == null || plates.Count == 0)
             {
-                // A null result throws, but an empty list would fail at the index below instead.
                 throw new InvalidOperationException("Plate of this Group not found");
             }
-            // The first plate of the requested size becomes the current plate.
+            // The first plate of the requested size in the group becomes the current plate.
             Microplate = plates[0];
         }
         #endregion
