@@ -236,12 +236,13 @@ namespace SoftMaxPro.Readers.SettingsViewController
             if (index == 1)
             {
                 // Position 1 is always the no-cut-off entry at list index 0. For any other
-                // position, the list index is used as it stands.
+                // position, the entry with that wheel position is used, else the list index.
                 return filters[0].filterName;
             }
-            else if (index < filters.Count)
+            else if (index < filters.Count || filters.Exists(filter => filter.filterPosition == index))
             {
-                return filters[index].filterName;
+                int listIndex = filters.FindIndex(filter => filter.filterPosition == index);
+                return filters[listIndex >= 0 ? listIndex : index].filterName;
             }
             else
             {
