@@ -407,8 +407,8 @@ namespace SoftMaxPro.Readers.SettingsViewController
             if ((IsReadFromBottom && !mSensitivitySettings.IsReadFromBottomSupported) ||
                     (!IsReadFromBottom && !mSensitivitySettings.IsReadFromTopSupported))
             {
-                //defaults to read from top.
-                IsReadFromBottom = IsReadFromBottom && mSensitivitySettings.IsReadFromBottomSupported;
+                //switches to the supported direction, defaults to read from top.
+                IsReadFromBottom = !IsReadFromBottom && mSensitivitySettings.IsReadFromBottomSupported;
 
                 correctedInfo = Resources.IsReadFromBottom;
             }
