@@ -207,7 +207,7 @@ namespace BelleRo.Data.Sqlite
 
             foreach (DataColumn column in table.Columns)
             {
-                command.AppendFormat("[{0}] {1}", column.ColumnName, _SQLGetType(column.DataType, column.MaxLength));
+                command.AppendFormat("[{0}] {1}", column.ColumnName, column.AutoIncrement ? "INTEGER" : _SQLGetType(column.DataType, column.MaxLength));
                 if (column.AutoIncrement)
                 {
                     // Only auto-increment columns become the primary key. They are also left out
