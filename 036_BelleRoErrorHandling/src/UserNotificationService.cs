@@ -268,11 +268,21 @@ namespace BelleRo.ErrorHandling
 
     public static void AcknowledgeAll()
     {
-      // Marks entries without locking and casts each one to Notification, so any other
-      // INotification in the list makes this throw.
-      foreach (Notification notification in s_notifications)
+      // Marks a copy of the entries taken under the lock. Entries that are not Notification
+      // objects are not marked but are still cleared.
+      INotification[] snapshot;
+      lock (s_lock)
       {
-        notification.Acknowledge();
+        snapshot = new INotification[s_notifications.Count];
+        s_notifications.CopyTo(snapshot, 0);
+      }
+      foreach (INotification entry in snapshot)
+      {
+        Notification notification = entry as Notification;
+        if (notification != null)
+        {
+          notification.Acknowledge();
+        }
       }
       Action acknowledgeNotification = delegate { lock (s_lock) { s_notifications.Clear(); } };
       AppContext.Invoke(acknowledgeNotification);
