@@ -111,7 +111,8 @@ namespace BelleRo.Utilities.Core
             // before the tracking call and the job run, so an abort issued during the job finds a
             // thread to abort.
             _asyncThread = Thread.CurrentThread;
-            _asyncThread.Name = "Job" + JobId;
+            if (_asyncThread.Name == null)
+                _asyncThread.Name = "Job" + JobId;
             object result = null;
             Exception error = null;
             bool cancelled = false;
