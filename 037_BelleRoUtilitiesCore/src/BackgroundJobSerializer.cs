@@ -84,6 +84,10 @@ namespace BelleRo.Utilities.Core
                 {
                     _RunJob(item);
                 }
+                catch (OperationCanceledException)
+                {
+                    // Already reported in _RunJob; the consumer keeps running the remaining jobs.
+                }
                 finally
                 {
                     // The count is decremented even when _RunJob throws, so only jobs that were
