@@ -266,7 +266,7 @@ namespace SoftMaxPro.MultiModeRead
 		}
 
 		/// <summary>
-		/// Only firmware newer than V1.2 b32 gets its bootloader version read from the instrument;
+		/// Only firmware older than V1.2 b32 gets its bootloader version read from the instrument;
 		/// others are treated as "2_1_1".
 		/// </summary>
 		private bool NeedsBootCheck()
@@ -543,11 +543,13 @@ namespace SoftMaxPro.MultiModeRead
 			{
 				_Reader.ShowError(dEx);
 				ExceptionLogger.LogException(dEx);
+				throw;
 			}
 			catch (Exception ex)
 			{
 				MessageBox.Show(ex.Message, MultiModeResources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
 				ExceptionLogger.LogException(ex);
+				throw;
 			}
 			finally
 			{
