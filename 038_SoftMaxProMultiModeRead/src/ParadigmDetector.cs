@@ -133,6 +133,8 @@ namespace SoftMaxPro.MultiModeRead
             if (!communicationPort1)
                 return CreateOfflineReader(version);
 
+            _reader = null;
+
             try
             {
                 ServerJoin();
@@ -155,8 +157,7 @@ namespace SoftMaxPro.MultiModeRead
                 ExceptionLogger.LogException(e);
             }
 
-            // Returns the field, so if no device matches, a reader from an earlier call, or null,
-            // is returned.
+            // Returns the field, so if no device matches, null is returned.
             return _reader;
         }
 
