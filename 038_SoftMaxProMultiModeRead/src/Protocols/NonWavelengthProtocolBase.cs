@@ -75,8 +75,10 @@ namespace SoftMaxPro.MultiModeRead.Protocols
                         para.Value = pmtSettings.OnTheFlyDetectionMode;
                         break;
                     case "Attenuation":
-                        // moreSettings is not null-checked before this access, unlike the PMT
+                        // moreSettings is null-checked before this access, like the PMT
                         // settings.
+                        if (moreSettings == null)
+                            continue;
                         para.Value = moreSettings.Attenuation;
                         break;
                     case "IntegrationTime2":
@@ -103,9 +105,13 @@ namespace SoftMaxPro.MultiModeRead.Protocols
                         ProtocolUtility.VerifyAndAssign(para, pmtSettings.NrOfPulses);
                         break;
                     case "Normalization":
+                        if (moreSettings == null)
+                            continue;
                         para.Value = moreSettings.Normalization;
                         break;
                     case "CrosstalkSuppr":
+                        if (moreSettings == null)
+                            continue;
                         para.Value = moreSettings.InterlacedReading;
                         break;
                 }
