@@ -120,10 +120,15 @@ namespace SoftMaxPro.ViewController
                 {
                     var formulaValue = value as GraphAxisDataSource;
                     // The mode is set before the data source, so with a label selected the data
-                    // source setter clears the plot's source and formula after the formula was
-                    // applied.
+                    // source setter clears the plot's source and formula; the formula is then
+                    // applied again.
                     this.IsCustomFormula = formulaValue == null;
                     this.DataSource = formulaValue;
+                    if (this.IsCustomFormula)
+                    {
+                        SetAxisWithCustomFormula();
+                        this.OnPropertyChanged("CustomFormula");
+                    }
 
                     this.OnPropertyChanged("SelectedValue");
                 }
