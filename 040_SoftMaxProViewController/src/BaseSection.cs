@@ -595,7 +595,7 @@ namespace SoftMaxPro.ViewController
                 this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.YesNo,Properties.Resources.NoPermissionToRenameMessage));
                 return false;
             }
-            else if (!this.DocumentController.CommandController.CanRenameSelectedSection)
+            else if (this.DocumentController.CommandController != null && !this.DocumentController.CommandController.CanRenameSelectedSection)
             {
                 return false;
             }
