@@ -555,9 +555,9 @@ namespace SoftMaxPro.ViewController
                 {
                     InitializeMeasurementStruct(numberOfCuvettes, wavelengths, timepoints);
                     mWellMeasurements[0, 0][0] = newMeasurementValue;
-                    // The method reports false even when the value was parsed and stored in the
+                    // The method reports true once the value was parsed and stored in the
                     // buffer.
-                    success = false;
+                    success = true;
                 }
             }
             return success;
