@@ -1015,7 +1015,8 @@ namespace SoftMaxPro.ViewController
                 {
                     // A plain save keeps the parent GUID of the previous selection so the lineage
                     // is not lost on every save.
-                    fileSelection.ParentGuid = previousFileSelection.ParentGuid;
+                    if (previousFileSelection != null)
+                        fileSelection.ParentGuid = previousFileSelection.ParentGuid;
                     DocumentStorageInfo = fileSelection;
                 }
 
