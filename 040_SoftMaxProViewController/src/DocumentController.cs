@@ -1206,6 +1206,7 @@ namespace SoftMaxPro.ViewController
                 if (generatorResult != null && generatorResult.HasError)
                 {
                     document = null;
+                    SetSuspendCalculation(isSuspendedCalculation);
                     return generatorResult.Result;
                 }
 
@@ -2665,7 +2666,12 @@ namespace SoftMaxPro.ViewController
             {
                 FileOperationResult resultCreateDocument = CreateDocument(serializableDocumentData, fileSelection, out newDocument);
                 if (resultCreateDocument != DocumentFactory.NoError)
+                {
+                    OpenSavePersistence.AutoSelect.UnlockDocument(fileSelection.FileName);
+                    if (stream != null)
+                        stream.Close();
                     return resultCreateDocument;
+                }
 
                 //Covers scenario where document imported from other SMP plugin is the same as previously imported
                 //Also covers scenario where everytime SMP starts new file is created but the name is not "Untitled"
