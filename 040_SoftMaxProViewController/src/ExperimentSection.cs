@@ -1365,7 +1365,7 @@ namespace SoftMaxPro.ViewController
             // above it were deleted or added.
             graphSettingsEditVm.OriginalGraphSection.IsSelected = true;
 
-            GraphSectionCurveFitChangedAuditMessage auditMessage = new GraphSectionCurveFitChangedAuditMessage(AuditObjectIdentifier, graphSettingsEditVm.EditedGraphSection, graphSettingsEditVm.OriginalGraphSection.SelectedCurveFit.ToString());
+            GraphSectionCurveFitChangedAuditMessage auditMessage = new GraphSectionCurveFitChangedAuditMessage(AuditObjectIdentifier, graphSettingsEditVm.OriginalGraphSection, graphSettingsEditVm.OriginalGraphSection.SelectedCurveFit.ToString());
             AuditLog.Audit(auditMessage);
         }
 
