@@ -306,7 +306,7 @@ namespace SoftMaxPro.ViewController
                         {
                             // Fluorescence and Luminescence will not have sub values and therefore need to be handled uniquely
                             // Additionally, the Emission keyword was used in place of waveValue in the old file format.
-                            if (mode.StartsWith("Lumi"))
+                            if (mode != null && mode.StartsWith("Lumi"))
                             {
                                 // For luminescence, a value of "All" is written as "0".
                                 wave.Add(new XElement("emWaveValue", wavelength.Value == "All" ? "0" : wavelength.Value));
