@@ -1910,15 +1910,25 @@ namespace GALRARIX.Printing
         {
             /*We need to change the pixel format in case of printing images which may have semitransparent pixels(png with alpha) to pschannel with alpha*/
             System.Drawing.Bitmap bi = image as System.Drawing.Bitmap;
-            // GetHbitmap creates a GDI bitmap handle. The shown code never deletes it.
+            // GetHbitmap creates a GDI bitmap handle, deleted once its pixels are copied.
             IntPtr ip = bi.GetHbitmap();
 #pragma warning disable CC0021 // Call GC.SuppressFinalize for objects whose destructor is being suppressed.
             Int32Rect rect = new Int32Rect(0, 0, bi.Width, bi.Height);
 #pragma warning restore CC0021 // Call GC.SuppressFinalize for objects whose destructor is being suppressed.
             // The pixels are copied into a WPF BitmapSource scaled to the size of the target
             // rectangle, truncated to whole units.
-            return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(ip, IntPtr.Zero, rect, BitmapSizeOptions.FromWidthAndHeight((int)graphImageRect.Width, (int)graphImageRect.Height));
+            try
+            {
+                return System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(ip, IntPtr.Zero, rect, BitmapSizeOptions.FromWidthAndHeight((int)graphImageRect.Width, (int)graphImageRect.Height));
+            }
+            finally
+            {
+                DeleteObject(ip);
+            }
         }
+
+        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         /// <summary>
         /// This method converts a render target bitmap to a bitmap encoder and returns a bytearray
