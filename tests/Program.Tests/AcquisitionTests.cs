@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Threading;
 using BelleRo.Acquisition;
 using BelleRo.Globals;
 using BelleRo.Utilities.BaseTypes;
@@ -84,6 +88,45 @@ namespace Program.Tests
 
             segment.Duration.Value = 2000.0;
             Assert.Equal(21, segment.NumberOfTimePoints.GetValue());
+        }
+
+        [Fact]
+        public void PeriodicActionWithRateZeroRunsOnceAtTheInitialTimePoint()
+        {
+            var runner = new AcquisitionActionRunner();
+
+            Assert.True(runner.IsActionAtTimeStep(new PlaneLocation(0, 2, 0, 0), TimeFrequency.Periodic, 2, 0));
+            Assert.False(runner.IsActionAtTimeStep(new PlaneLocation(0, 3, 0, 0), TimeFrequency.Periodic, 2, 0));
+        }
+
+        [Fact]
+        public void MagnificationImportReadsPeriodDecimalsOnACommaDecimalMachine()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllLines(path, new[]
+            {
+                "\"Magnification Settings\", 1",
+                "\"nStateSettings\", 1",
+                "1, 1, \"stSettingName^10x*dXOffset^1.5*dObjectiveNA^0.25*EndMagSetting\"",
+                "\"EndFile\"",
+            });
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            IList<MagnificationSetting> settings;
+            try
+            {
+                settings = ConfigurationImporter.ProcessMagnificationSettings(path);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+
+            Assert.Single(settings);
+            Assert.Equal("10x", settings[0].Name.GetValue());
+            Assert.Equal(1.5, settings[0].XOffset.GetValue());
+            Assert.Equal(0.25, settings[0].ManualNumericalAperture.GetValue());
         }
     }
 }
