@@ -60,10 +60,11 @@ namespace BelleRo.Acquisition
 
         private void _ImportHardwareSettingsFromDisk(string path)
         {
-            bool importSucceed = true;
+            bool importSucceed = false;
             try
             {
                 UemStorage.ImportParameterFromDisk(this, path);
+                importSucceed = true;
             }
             catch (UemFailureException exception)
             {
