@@ -140,8 +140,6 @@ using System;
             else if (attempts[index - 1].Saturated)
             {
             #region Normal Scenario Interpolle additional calculation to go up to save useful time
-                // Only this interpolation branch is clamped to the limits; the saturated and
-                // scaled branches are not clamped here.
                 if (attempts[index].RankIntensity > 0)
                 {
                     newExposure = (attempts[index].Exposure * targetIntensity) / attempts[index].RankIntensity;
@@ -171,6 +169,7 @@ using System;
             // Flooring makes the result a whole number of milliseconds, which keeps the integer
             // comparisons in _CheckPreviousAttempts consistent.
             newExposure = Math.Floor(newExposure);
+            newExposure = _LimitExposure(newExposure, minExposure, maxExposure);
 
             if (result.SuccessCode == ExposureErrors.Valid)
             {
