@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.IO;
 using System.Threading;
+using System.Windows;
 using BelleRo.Acquisition;
 using BelleRo.Globals;
 using BelleRo.Utilities.BaseTypes;
@@ -56,6 +57,34 @@ namespace Program.Tests
             Assert.Equal(ExposureCalculationSuccessCode.ExceedsExposureMax, atMax.SuccessCode);
             Assert.Equal(ExposureCalculationSuccessCode.RepeatIntensities, repeated.SuccessCode);
             Assert.Throws<AcquisitionFailureException>(() => ExposureCalculator.CalculateNextExposure(Attempts(Attempt(10, 1000)), 3000, 100, 10));
+        }
+
+        [Fact]
+        public void AutoExposeKeepsTheNextExposureAtTheMinimumAfterTwoSaturatedSnaps()
+        {
+            ExposureCalculationReturn result = ExposureCalculator.CalculateNextExposure(Attempts(Attempt(20, 4095, true), Attempt(15, 4095, true)), 3000, 10, 10000);
+
+            Assert.Equal(ExposureCalculationSuccessCode.Valid, result.SuccessCode);
+            Assert.Equal(10, result.Exposure);
+        }
+
+        private static CalibrationPointPair Spot(double deviceX, double deviceY, double imageX, double imageY)
+        {
+            return new CalibrationPointPair { DevicePositionAsFraction = new Point(deviceX, deviceY), ImagePosition = new Point(imageX, imageY) };
+        }
+
+        [Fact]
+        public void FrapCalibrationFailsWhenTheSpotsLieOnOneImageLine()
+        {
+            // A stuck Y mirror puts every spot on one image row.
+            var spots = new Dictionary<FrapCalibrationPointId, CalibrationPointPair>
+            {
+                { FrapCalibrationPointId.UpperLeft, Spot(0, 0, 101.3, 250.7) },
+                { FrapCalibrationPointId.MidCenter, Spot(0.5, 0.5, 301.9, 250.7) },
+                { FrapCalibrationPointId.LowerRight, Spot(1, 1, 611.1, 250.7) },
+            };
+
+            Assert.Throws<AcquisitionFailureException>(() => FrapLaserCalibration.CreateLaserCalibration(spots));
         }
 
         [Fact]
