@@ -324,10 +324,24 @@ namespace Program.Tests
             var grid = new Platemap(1, 3);
             grid.SelectAll(true);
 
-            map.DiluteGroup(grid, 2, true, true, false);
+            map.DiluteGroup(grid, 2, true, true, true);
 
             Assert.Equal(new[] { 1.0, 2.0, 4.0 }, new[] { map[1, 1].DilutionFactor, map[1, 2].DilutionFactor, map[1, 3].DilutionFactor });
             Assert.True(map.HasDilution());
+        }
+
+        [Fact]
+        public void WellIdentifierMap_DiluteGroupWithIncrementWithoutPower_DividesTheFactorStepByStep()
+        {
+            var map = new WellIdentifierMap(3, 1);
+            for (int r = 1; r <= 3; r++)
+                map.Add(r, 1, "S", r);
+            var grid = new Platemap(3, 1);
+            grid.SelectAll(true);
+
+            map.DiluteGroup(grid, 2, false, true, false);
+
+            Assert.Equal(new[] { 2.0, 1.0, 2.0 / 3 }, new[] { map[1, 1].DilutionFactor, map[2, 1].DilutionFactor, map[3, 1].DilutionFactor });
         }
 
         [Fact]
@@ -342,6 +356,23 @@ namespace Program.Tests
             Assert.IsType<Blank>(b);
             Assert.Equal(1, b.ID);
             Assert.Throws<ArgumentException>(() => new WellIdentifier("S", 0));
+        }
+
+        #endregion
+
+        #region Application settings
+
+        [Fact]
+        public void ApplicationSettings_TemplateWithoutSample_GetsTheSampleControlOnce()
+        {
+            string name = "NoSample" + Guid.NewGuid().ToString("N");
+            var template = new ApplicationSettingsDataSet();
+            template.Controls.AddControlsRow("Blank", "B", "White", (int)IdentifierCategories.Blank, "B", 0, false, false, false, string.Empty);
+            template.WriteXml(Nordanix.ResourceReader.DirectoryLookup.GetTemplateDir + name + ".XML");
+
+            var settings = new ApplicationSettings(name);
+
+            Assert.Equal(new[] { "B", "S" }, Array.ConvertAll(settings.WellIdentifiers, w => w.Acronym));
         }
 
         #endregion

@@ -204,6 +204,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void SpectrumFileWithARowShorterThanThePlateIsRejected()
+        {
+            var header = Header23("Spectrum", "Raw", "96\t1\t12\t1\t8", "1", "", "400\t440\t20");
+            var shortRow = Block(1).ToList();
+            shortRow[2] = "\t201\t202\t203\t204\t205\t206";
+
+            Assert.Equal("The timepoint data in the TFT file contains errors. Unable to load the data.",
+                ImportError(WriteFile(header, shortRow.Concat(Block(2)).Concat(Block(3)))));
+        }
+
+        [Fact]
         public void WellScanFileLaysPointsOutByPattern()
         {
             var header = Header23("WellScan", "Raw", "96\t1\t12\t1\t8", "1", "600", lastFields: "Cross\t3");
