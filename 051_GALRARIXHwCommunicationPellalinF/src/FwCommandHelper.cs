@@ -128,8 +128,8 @@ namespace GALRARIX.Hw.Communication.PellalinFwProtocol
             // in case we were handed a stream of huge size (ex: max Pellalin number of wells)
             var enumeratedWellMap = wellReadMap as bool[] ?? wellReadMap.ToArray();
 
-            // Trailing wells that do not fill a whole sweep are dropped from the word count.
-            var numDataPairs = numSweeps*(enumeratedWellMap.Count()/nWellsPerSweep);
+            // Every sweep gets words, including a trailing partial sweep.
+            var numDataPairs = numSweeps*((enumeratedWellMap.Count() + nWellsPerSweep - 1)/nWellsPerSweep);
 
             var wellMap = new uint[numDataPairs];
 
@@ -162,7 +162,7 @@ namespace GALRARIX.Hw.Communication.PellalinFwProtocol
                 // No bits left or new sweep: new uint starting at the right
                 if (bitNum < 0 || sweepWellNum > nWellsPerSweep)
                 {
-                    sweepWellNum = 1;
+                    if (sweepWellNum > nWellsPerSweep) sweepWellNum = 1;
                     bitNum = numBits - 1;
                     wordNum++;
                 }
