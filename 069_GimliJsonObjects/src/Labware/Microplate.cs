@@ -671,8 +671,8 @@ namespace Gimli.JsonObjects.Labware
     }
 
     /// <summary>
-    /// Not a consistent ordering when both names contain "STANDARD": x always sorts first, so the
-    /// relative order of such names depends on the sort.
+    /// "STANDARD CLR" names come before other "STANDARD" names, which come before the rest;
+    /// within a tier, names sort case-insensitively.
     /// </summary>
     public class CompareMicroplateName : IComparer<string>
     {
@@ -681,20 +681,20 @@ namespace Gimli.JsonObjects.Labware
             if (x == y)
                 return 0;
 
-            if (x.ToUpperInvariant().Contains("STANDARD CLR"))
+            if (x.ToUpperInvariant().Contains("STANDARD CLR") && !y.ToUpperInvariant().Contains("STANDARD CLR"))
             {
                 return -1;
             }
-            if (y.ToUpperInvariant().Contains("STANDARD CLR"))
+            if (y.ToUpperInvariant().Contains("STANDARD CLR") && !x.ToUpperInvariant().Contains("STANDARD CLR"))
             {
                 return 1;
             }
 
-            if (x.ToUpperInvariant().Contains("STANDARD"))
+            if (x.ToUpperInvariant().Contains("STANDARD") && !y.ToUpperInvariant().Contains("STANDARD"))
             {
                 return -1;
             }
-            if (y.ToUpperInvariant().Contains("STANDARD"))
+            if (y.ToUpperInvariant().Contains("STANDARD") && !x.ToUpperInvariant().Contains("STANDARD"))
             {
                 return 1;
             }

@@ -126,8 +126,7 @@ namespace Gimli.JsonObjects.Labware
 
 
         /// <summary>
-        /// Hashes fields that Equals ignores, such as volume and reading height, so equal
-        /// specifications may hash differently.
+        /// Hashes only fields that Equals always compares, so equal specifications hash alike.
         /// </summary>
         public override int GetHashCode()
         {
@@ -140,22 +139,8 @@ namespace Gimli.JsonObjects.Labware
             hash ^= DistanceBetweenWellsX.GetHashCode();
             hash ^= DistanceBetweenWellsY.GetHashCode();
             hash ^= WellDiameter.GetHashCode();
-            hash ^= WellDepth.GetHashCode();
-            hash ^= PlateHeight.GetHashCode();
-            hash ^= WellVolume.GetHashCode();
             hash ^= WellBottomThickness.GetHashCode();
             hash ^= IsClearBottom.GetHashCode();
-            hash ^= PlateLength_X.GetHashCode();
-            hash ^= PlateLength_Y.GetHashCode();
-            hash ^= ReadingHeight.GetHashCode();
-            hash ^= PlateHeightWithLid.GetHashCode();
-            if (WellShape != null) hash ^= WellShape.GetHashCode();
-            if (WellBottomShape != null) hash ^= WellBottomShape.GetHashCode();
-            if (Label != null) hash ^= Label.GetHashCode();
-            hash ^= WellLength.GetHashCode();
-            hash ^= WellWidth.GetHashCode();
-            hash ^= OptimizationTechnique.GetHashCode();
-            hash ^= PlateOrientation.GetHashCode();
             return hash;
         }
 
