@@ -277,5 +277,18 @@ namespace Program.Tests
             Assert.Equal("80000000.0.40000000", FwCommandHelper.ConvertWellReadMapToString(map, 4));
             Assert.Equal("40000000", FwCommandHelper.ConvertWellReadMapToString(map.Skip(4).Concat(new bool[4]), 4));
         }
+
+        [Fact]
+        public void WellReadMapOfWideSweepsKeepsEachSweepInItsOwnWordsUpToAPartialLastSweep()
+        {
+            // Sweeps of 40 wells take two words each; the map ends 10 wells into the third sweep.
+            var map = new bool[90];
+            map[0] = true;
+            map[33] = true;
+            map[40] = true;
+            map[85] = true;
+
+            Assert.Equal("8000000040000000.800000000.040000000", FwCommandHelper.ConvertWellReadMapToString(map, 40));
+        }
     }
 }

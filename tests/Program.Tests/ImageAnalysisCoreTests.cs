@@ -114,8 +114,8 @@ namespace Program.Tests
         }
 
         /// <summary>
-        /// A source of named planes that, unlike SimpleDataSource, says when a name is missing and
-        /// gives each plane a location, as a custom transform needs.
+        /// A source of named planes that, unlike SimpleDataSource, gives each plane a location, as a
+        /// custom transform needs.
         /// </summary>
         private class NamedPlanesSource : IDataSource
         {

@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using BelleRo.Globals;
 using BelleRo.Measurement;
 using BelleRo.Utilities;
@@ -130,6 +132,29 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void RunQuery_FiltersOnAFractionalBoundUnderACommaDecimalCulture()
+        {
+            int setId;
+            using (DatasetMeasurementManager manager = _OpenWithOneMeasurementSet(out setId))
+            {
+                CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+                Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+                try
+                {
+                    MeasurementSetQuery query = manager.GetMeasurementSetQuery(setId);
+                    query.AddMinFilter("Area", 10.75, false);
+                    query.AddMaxFilter("Area", 20.5, true);
+                    DataTable result = manager.RunQuery(query);
+                    Assert.Equal(new[] { 20.25 }, result.Rows.Cast<DataRow>().Select(row => (double)row["Area"]).ToArray());
+                }
+                finally
+                {
+                    Thread.CurrentThread.CurrentCulture = culture;
+                }
+            }
+        }
+
+        [Fact]
         public void DeleteMeasurementSet_RemovesTheSetButRefusesThePlaneInformationSet()
         {
             int setId;
@@ -190,6 +215,37 @@ namespace Program.Tests
                 Assert.Equal("ObjectID,Area", lines[0]);
                 Assert.Equal("2,20.25", lines[2]);
             }
+        }
+
+        [Fact]
+        public void FileMeasurementExporter_QuotesCsvValuesHoldingACommaOrAQuote()
+        {
+            var table = new DataTable("Objects") { Locale = CultureInfo.InvariantCulture };
+            table.Columns.Add("ObjectID", typeof(int));
+            table.Columns.Add("Class", typeof(string));
+            table.Rows.Add(1, "round, bright");
+            table.Rows.Add(2, "\"dim\" cell");
+
+            Directory.CreateDirectory(_folder);
+            string csvPath = Path.Combine(_folder, "classes.csv");
+            var parameters = new FileMeasurementExportParameters();
+            parameters.Path.SetValue(csvPath);
+            parameters.FileType.EnumValue = DataExportFileType.Csv;
+
+            ThreadManager.Initialize();
+            try
+            {
+                var exporter = new FileMeasurementExporter();
+                exporter.AsynchronousExportToFile(parameters, new[] { table });
+                _WaitFor(() => !exporter.IsBusy);
+                Assert.Null(exporter.Error);
+            }
+            finally
+            {
+                ThreadManager.Shutdown();
+            }
+
+            Assert.Equal(new[] { "ObjectID,Class", "1,\"round, bright\"", "2,\"\"\"dim\"\" cell\"" }, File.ReadAllLines(csvPath));
         }
     }
 }

@@ -137,6 +137,21 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void WellMapOfWideSweepsKeepsEachSweepInItsOwnWordsUpToAPartialLastSweep()
+        {
+            // Sweeps of 40 wells take two words each: well 33 of the first sweep sits in its second
+            // word, and well 0 of the second sweep starts the third word. The map ends 10 wells
+            // into the third sweep, whose well 5 is read.
+            var map = new bool[90];
+            map[0] = true;
+            map[33] = true;
+            map[40] = true;
+            map[85] = true;
+
+            Assert.Equal("8000000040000000.800000000.040000000", MiniMaxCommandUtils.ConvertWellReadMapToString(map, 40));
+        }
+
+        [Fact]
         public void SwitchAndMotionCommandsSendTheirWords()
         {
             Assert.Equal("LMB 1", MiniMaxCommandFactory.CreateSimulateLMBCommand(true).Parameters);
