@@ -40,14 +40,14 @@ namespace GALRARIX.PlateControl
             double height = (finalSize.Height > (LabelHeight + 1)) ? (finalSize.Height - LabelHeight - 1) : 0;
             Size finalVisualSize = new Size(width, height);
 
-            // The circle is rebuilt only on first arrange or after a selection change; plain
-            // resizes reuse it and only rescale.
-            if (MainContentVisual == null || mVisualIsDirty)
+            // The circle is rebuilt only on first arrange, while it is empty, or after a selection
+            // change; plain resizes reuse it and only rescale.
+            if (MainContentVisual == null || mVisualIsDirty || mDiameter <= 0)
             {
                 _RecreateCircle(finalVisualSize);
             }
 
-            if (MainContentVisual != null)
+            if (MainContentVisual != null && mDiameter > 0)
             {
                 // Scale the cached circle to fit: a 40x30 area gives size 28, drawn by a
                 // 20-diameter circle at scale 1.4, centred with offsets 6 and 1.
@@ -103,7 +103,7 @@ namespace GALRARIX.PlateControl
                 double width = size.Width;
                 // The radius fits the smaller side minus the margin, and mDiameter records the
                 // drawn size so ArrangeOverride can rescale it later.
-                double radius = Math.Min(size.Height, width) / 2 - mMargin;
+                double radius = Math.Max(0, Math.Min(size.Height, width) / 2 - mMargin);
                 Point center = new Point(radius, radius);
                 mDiameter = 2 * radius;
 
