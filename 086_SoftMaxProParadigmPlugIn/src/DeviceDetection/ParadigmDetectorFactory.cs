@@ -234,7 +234,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DeviceDetection
         /// <summary>
         /// Any empty value, or a value holding the localized "offline" text, gives an offline
         /// reader. So does a port that is not among the connected readers. Otherwise it returns the
-        /// online reader for that port, or the previous mReader if none matches.
+        /// online reader for that port, or null if none matches.
         /// </summary>
         public object GetReaderObject(string communication, int version)
         {
@@ -251,6 +251,8 @@ namespace SoftMaxPro.ParadigmPlugIn.DeviceDetection
             }
 
             if (!isconnected) return CreateOfflineReader(version);
+
+            mReader = null;
 
             try
             {
