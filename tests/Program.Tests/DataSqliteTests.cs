@@ -141,6 +141,29 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void InsertDataTable_CreatesATableWhoseAutoIncrementColumnIsAnInt()
+        {
+            IDatabaseFacade facade = _ImportFacade();
+
+            using (DbConnection connection = facade.OpenDatabase(Path.Combine(_folder, "int.db")))
+            {
+                var table = new DataTable("Wells");
+                table.Columns.Add("Id", typeof(int)).AutoIncrement = true;
+                table.Columns.Add("Name", typeof(string));
+                table.Rows.Add(null, "A1");
+                table.Rows.Add(null, "A2");
+
+                facade.InsertDataTable(connection, "Wells", table);
+
+                using (DbCommand select = connection.CreateCommand())
+                {
+                    select.CommandText = "SELECT Id FROM Wells WHERE Name = 'A2'";
+                    Assert.Equal(2L, select.ExecuteScalar());
+                }
+            }
+        }
+
+        [Fact]
         public void InsertDataTable_RefusesBadTablesAndWrapsWhatTheDatabaseRejects()
         {
             IDatabaseFacade facade = _ImportFacade();

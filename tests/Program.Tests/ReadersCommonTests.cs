@@ -191,6 +191,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LegacySettingsWithPreReadKeepThePreReadChoice()
+        {
+            var legacy = new Legacy5XReaderSettings(CreateLegacySettings(ReadMode.Absorbance, ReadType.Endpoint)
+                .Answer("PrereadOn", true)
+                .Answer("UsePrereadData", true).Object);
+            Assert.True(legacy.IsPreReadUsed);
+
+            var settings = new AbsorbancePlateSettings();
+            Assert.True(settings.ConvertFrom5XReaderSettings(legacy));
+
+            Assert.True(settings.IsPreReadUsed);
+        }
+
+        [Fact]
         public void LegacyEnumsPlatesAndCompoundSourcesMapToCurrentValues()
         {
             Assert.Equal(SoftMaxPro.Readers.SettingsModel.ReadOrder.Wavelength, ReaderSettings5XEnumConverter.ReadOrder(ColWavePriorityType.Auto, ReadType.WellScan));

@@ -91,6 +91,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void BackgroundJobSerializer_RunsTheJobsQueuedAfterACancelledJob()
+        {
+            var serializer = new BackgroundJobSerializer();
+            bool laterJobRan = false;
+
+            serializer.QueueJob(state => { throw new OperationCanceledException("job cancelled"); }, null);
+            serializer.QueueJob(state => laterJobRan = true, null);
+
+            Assert.True(serializer.RunToCompletion(5000));
+            Assert.True(laterJobRan);
+        }
+
+        [Fact]
         public void ThreadManager_CreatesNoRunnerBeforeInitialize()
         {
             Assert.False(ThreadManager.IsInitialized);
