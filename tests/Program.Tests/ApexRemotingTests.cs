@@ -183,6 +183,32 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void UsbPicUploadSendsTheEndCommandAndReportsCompletionAfterTheLastLine()
+        {
+            var factory = new FakeUsbPortFactory();
+            factory.Port.Answer = m => new[] { "\x02+\x03" };
+            var conn = new UsbConnection("SN1", factory);
+            var progress = new List<int>();
+            conn.UpdateInProgress += (status, percent, error) => { lock (progress) progress.Add(error == null ? percent : -1); };
+            conn.Open();
+            try
+            {
+                // A tenth of this file is two bytes, so every line, the last one too, finishes a
+                // progress step.
+                conn.UploadFile(FWTypes.PIC, new MemoryStream(Encoding.ASCII.GetBytes(":10000000FF\r\n:00000001FF\r\n")));
+                WaitFor(() => { lock (progress) return progress.Contains(100) || progress.Contains(-1); });
+
+                Assert.Equal(new[] { "\x02PICUP2\x03", "\x02:10000000FF\x03", "\x02:00000001FF\x03", "\x02\rend\x03" }, factory.Port.Written);
+                lock (progress)
+                    Assert.Equal(new[] { 10, 20, 100 }, progress);
+            }
+            finally
+            {
+                conn.Close();
+            }
+        }
+
+        [Fact]
         public void MessageStitcherJoinsFragmentsAndSplitsSeveralFrames()
         {
             var messages = new List<string>();

@@ -120,6 +120,27 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void Import_WithoutNameValuePairsFormulaValuesOrWavelengthsCanBeClonedAndSaved()
+        {
+            // Only the read metadata is given; every other metadata getter returns null.
+            var read = new Fake<IReadMetaData>().Answer("IsEndPointData", true).Answer("GetReadMode", "Absorbance")
+                .Answer("GetMeasurementUnit", "OD").Answer("GetVariantUnit", "");
+            var plate = new Fake<IImportPlateData>().Answer("GetNumRows", 8).Answer("GetNumCols", 12).Answer("GetNumTimePoints", 1);
+            var metaData = new Fake<IImportMetaData>().Answer("GetReadMetaData", read.Object);
+            var import = new Fake<IImportData>().Answer("GetMetaData", metaData.Object).Answer("GetImportedPlateData", plate.Object);
+
+            var settings = new ImportedPlateDataSettings(import.Object);
+            var copy = (ImportedPlateDataSettings)settings.Clone();
+            var restored = new ImportedPlateDataSettings();
+            restored.SetSerializedSettings(settings.GetSerializedSettings(false));
+
+            Assert.Equal(ReadType.Endpoint, copy.ReadType);
+            Assert.Equal(96, copy.GetWellsToRead().Count);
+            Assert.Equal(ReadType.Endpoint, restored.ReadType);
+            Assert.Equal(96, restored.GetWellsToRead().Count);
+        }
+
+        [Fact]
         public void TextExportHeader_ListsTheKineticReadOfTheWholePlate()
         {
             var settings = CreateKinetic();
