@@ -334,6 +334,8 @@ namespace Nordanix.QueueEngine.Viewer
         /// <param name="Levels">How many levels of steps in the gradient</param>
         public void DrawGradientShadow(Graphics g, RectangleF r, Edges edges, Color LightColor, Color DarkColor, bool Inverted, int Levels)
         {
+            // Zero levels means no shadow to draw
+            if (Levels == 0) return;
             // Rebuilds the colours and bitmaps only when the colours, levels or inversion differ
             // from the previous call.
             InitializeGradient(LightColor, DarkColor, Levels, Inverted);
