@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.Data;
 using System.IO;
+using System.Linq;
 using System.Xml;
 using Nordanix.Analysis;
 using Nordanix.Security.Cryptography.XML;
+using Nordanix.Utilities;
 using Xunit;
 
 namespace Program.Tests
@@ -110,6 +114,17 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LinearRegression_OnLogXAxis_KeepsStandardsBelowOneInsideTheLimits()
+        {
+            var curve = new LinearRegression();
+            curve.CalculateCurve(new double[] { 1, 1.30103, 1.60206 }, new double[] { 0.1, 0.2, 0.4 }, 3, AxisType.linear, AxisType.logarithmic, 10);
+            AnalysisStatus state;
+
+            Assert.Equal(0.11, curve.GetXFromY(1.04139, out state));
+            Assert.Equal(AnalysisStatus.OK, state);
+        }
+
+        [Fact]
         public void GetXFromY_ClampsToTheExtrapolationLimit()
         {
             var curve = new LinearRegression();
@@ -167,6 +182,28 @@ namespace Program.Tests
 
             Assert.Equal(4.0, curve.GetXFromY(0.5, out state));
             Assert.Equal(0.5, curve.GetYFromX(4, out state));
+        }
+
+        #endregion
+
+        #region data view
+
+        [Fact]
+        public void ApexDataView_SortsAKeyedIntegerColumnAscending()
+        {
+            var table = new DataTable("Wells");
+            table.Columns.Add("Well", typeof(int));
+            table.Columns.Add("Name", typeof(string));
+            table.PrimaryKey = new[] { table.Columns["Well"] };
+            table.Rows.Add(3, "C");
+            table.Rows.Add(1, "A");
+            table.Rows.Add(2, "B");
+            var view = new ApexDataView { Table = table };
+
+            ((IBindingList)view).ApplySort(((ITypedList)view).GetItemProperties(null)["Well"], ListSortDirection.Ascending);
+
+            Assert.Equal(new object[] { 1, 2, 3 }, table.Rows.Cast<DataRow>().Select(r => r["Well"]).ToArray());
+            Assert.Equal(new object[] { "A", "B", "C" }, table.Rows.Cast<DataRow>().Select(r => r["Name"]).ToArray());
         }
 
         #endregion
