@@ -1,5 +1,10 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using System.Windows;
 using BelleRo.Acquisition;
 using BelleRo.Globals;
 using BelleRo.Utilities.BaseTypes;
@@ -55,6 +60,34 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AutoExposeKeepsTheNextExposureAtTheMinimumAfterTwoSaturatedSnaps()
+        {
+            ExposureCalculationReturn result = ExposureCalculator.CalculateNextExposure(Attempts(Attempt(20, 4095, true), Attempt(15, 4095, true)), 3000, 10, 10000);
+
+            Assert.Equal(ExposureCalculationSuccessCode.Valid, result.SuccessCode);
+            Assert.Equal(10, result.Exposure);
+        }
+
+        private static CalibrationPointPair Spot(double deviceX, double deviceY, double imageX, double imageY)
+        {
+            return new CalibrationPointPair { DevicePositionAsFraction = new Point(deviceX, deviceY), ImagePosition = new Point(imageX, imageY) };
+        }
+
+        [Fact]
+        public void FrapCalibrationFailsWhenTheSpotsLieOnOneImageLine()
+        {
+            // A stuck Y mirror puts every spot on one image row.
+            var spots = new Dictionary<FrapCalibrationPointId, CalibrationPointPair>
+            {
+                { FrapCalibrationPointId.UpperLeft, Spot(0, 0, 101.3, 250.7) },
+                { FrapCalibrationPointId.MidCenter, Spot(0.5, 0.5, 301.9, 250.7) },
+                { FrapCalibrationPointId.LowerRight, Spot(1, 1, 611.1, 250.7) },
+            };
+
+            Assert.Throws<AcquisitionFailureException>(() => FrapLaserCalibration.CreateLaserCalibration(spots));
+        }
+
+        [Fact]
         public void ActionSpecificationsFireAtTheirStepsAndCombineWithAnd()
         {
             var repeating = new RepeatingTimeSpecification(AcquisitionActionTriggerStep.AllCaptureFinished, 2, 3);
@@ -84,6 +117,45 @@ namespace Program.Tests
 
             segment.Duration.Value = 2000.0;
             Assert.Equal(21, segment.NumberOfTimePoints.GetValue());
+        }
+
+        [Fact]
+        public void PeriodicActionWithRateZeroRunsOnceAtTheInitialTimePoint()
+        {
+            var runner = new AcquisitionActionRunner();
+
+            Assert.True(runner.IsActionAtTimeStep(new PlaneLocation(0, 2, 0, 0), TimeFrequency.Periodic, 2, 0));
+            Assert.False(runner.IsActionAtTimeStep(new PlaneLocation(0, 3, 0, 0), TimeFrequency.Periodic, 2, 0));
+        }
+
+        [Fact]
+        public void MagnificationImportReadsPeriodDecimalsOnACommaDecimalMachine()
+        {
+            string path = Path.GetTempFileName();
+            File.WriteAllLines(path, new[]
+            {
+                "\"Magnification Settings\", 1",
+                "\"nStateSettings\", 1",
+                "1, 1, \"stSettingName^10x*dXOffset^1.5*dObjectiveNA^0.25*EndMagSetting\"",
+                "\"EndFile\"",
+            });
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            IList<MagnificationSetting> settings;
+            try
+            {
+                settings = ConfigurationImporter.ProcessMagnificationSettings(path);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+                File.Delete(path);
+            }
+
+            Assert.Single(settings);
+            Assert.Equal("10x", settings[0].Name.GetValue());
+            Assert.Equal(1.5, settings[0].XOffset.GetValue());
+            Assert.Equal(0.25, settings[0].ManualNumericalAperture.GetValue());
         }
     }
 }
