@@ -96,11 +96,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             if (readerSettings == null)
                 return lMinimumInterval;
 
-            mExcitationWavelengths.Clear();
-            mEmissionWavelengths.Clear();
-            // This call appends to the shared wavelength lists and overwrites mReaderHasAFilter
-            // through the out parameter.
-            if (!KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, mExcitationWavelengths, mEmissionWavelengths, out mReaderHasAFilter))
+            if (!FetchWavelengths(readerSettings))
             {
                 return lMinimumInterval;
             }
@@ -119,6 +115,17 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             return lMinimumInterval;
 
+        }
+
+        /// <summary>
+        /// Refills the shared wavelength lists from the reader settings and overwrites
+        /// mReaderHasAFilter; false when the settings are not kinetic.
+        /// </summary>
+        private bool FetchWavelengths(ISMPReaderSettings readerSettings)
+        {
+            mExcitationWavelengths.Clear();
+            mEmissionWavelengths.Clear();
+            return KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, mExcitationWavelengths, mEmissionWavelengths, out mReaderHasAFilter);
         }
 
         private void SetBaseConstants()
@@ -148,14 +155,10 @@ namespace SoftMaxPro.Readers.SettingsModel
         private double CalculateBaseCuvetteMonochromatorMoveTime(ISMPReaderSettings readerSettings)
         {
             // The lists are fetched again only when they are empty, for example when this is
-            // called outside GetCuvetteMinimumInterval. A second fetch into non-empty lists would
-            // duplicate the entries.
+            // called outside GetCuvetteMinimumInterval.
             if( mEmissionWavelengths.Count == 0 )
             {
-                bool bReaderHasFilter = false;
-                mExcitationWavelengths.Clear();
-                KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, mExcitationWavelengths, mEmissionWavelengths, out bReaderHasFilter);
-                mReaderHasAFilter = bReaderHasFilter;
+                FetchWavelengths(readerSettings);
             }
             // Filter times are added only through ReaderHasAFilter. Passing false means the
             // unit-based filter move time is used instead of the wheel estimate.
@@ -169,8 +172,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             // give 0.1.
             if( mExcitationWavelengths.Count == 0 )
             {
-                mEmissionWavelengths.Clear();
-                KineticMeasurements.CheckForKineticSettingsAndGetReaderDataIfOk(readerSettings, mExcitationWavelengths, mEmissionWavelengths, out mReaderHasAFilter);
+                FetchWavelengths(readerSettings);
             }
             double dAcquireTime = TimeToAcquireCuvetteData * mExcitationWavelengths.Count;
             double dFlashTime = KineticMeasurements.ComputeNumberOfFlashes(readerSettings, mExcitationWavelengths) / cFlashRate;
