@@ -118,9 +118,6 @@ namespace SoftMaxProApp.Legend
     /// </summary>
     public class ImageConverter : IValueConverter
     {
-        [System.Runtime.InteropServices.DllImport("gdi32.dll")]
-        private static extern bool DeleteObject(IntPtr hObject);
-
         /// <summary>
         /// Takes the value passed into the binding and converts it to the type needed at the
         /// presentation level.
@@ -141,22 +138,8 @@ namespace SoftMaxProApp.Legend
 
             if(bitmap != null)
             {
-                // GetHbitmap creates a GDI bitmap handle that the returned BitmapSource does not
-                // own, so it is deleted once the source is built.
-                IntPtr bitmapImageHandle = bitmap.GetHbitmap();
-                // The source rectangle covers the whole bitmap, e.g. a 7 by 7 legend symbol gives
-                // (0, 0, 7, 7).
-                Int32Rect bitmapSourceRect = new Int32Rect(0, 0, bitmap.Width, bitmap.Height);
-                try
-                {
-                    returnValue = Imaging.CreateBitmapSourceFromHBitmap(
-                        bitmapImageHandle, new IntPtr(0),
-                        bitmapSourceRect, BitmapSizeOptions.FromEmptyOptions());
-                }
-                finally
-                {
-                    DeleteObject(bitmapImageHandle);
-                }
+                // The whole bitmap is copied, and the GDI handle made for the copy is deleted.
+                returnValue = bitmap.ToBitmapSource();
             }
 
             return returnValue;
