@@ -969,6 +969,9 @@ namespace SoftMaxPro.ViewController
                 {
                     mSelectedGraphType = value;
                     OnPropertyChanged("SelectedGraphType");
+                    OnPropertyChanged("ShowBarGraphSettings");
+                    OnPropertyChanged("ShowScatterPlotSettings");
+                    OnPropertyChanged("IsBarGraphSelected");
                 }
             }
         }
