@@ -3,7 +3,7 @@ using System;
 namespace SoftMaxPro.ViewController
 {
     /// <summary>
-    /// Key for grouping plots by fit. Equality ignores other's FitModel, and hashing uses only
+    /// Key for grouping plots by fit. Equality compares FitModel and FitID, and hashing uses only
     /// FitModel, so keys with different FitIDs share a hash bucket.
     /// </summary>
     public class GraphPlotGroupByKey : IEquatable<GraphPlotGroupByKey>
@@ -30,9 +30,8 @@ namespace SoftMaxPro.ViewController
 
         public bool Equals(GraphPlotGroupByKey other)
         {
-            // When this key's FitModel is not NoFit, any other key counts as equal; only NoFit
-            // keys compare FitID, ignoring case.
-            return FitModel != DocumentModelWrapper.FitModel.NoFit ? true : 
+            // Keys are equal when their FitModels match and their FitIDs match, ignoring case.
+            return FitModel == other.FitModel &&
                 String.Equals(FitID, other.FitID, StringComparison.OrdinalIgnoreCase);
         }
 
