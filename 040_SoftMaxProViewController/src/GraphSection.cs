@@ -1472,9 +1472,10 @@ namespace SoftMaxPro.ViewController
         /// <param name="editedGraphSection"></param>
         public bool AxisUpdateRequiredByEdit(GraphSection editedGraphSection)
         {
-            // Only the fit Id is compared. Two built-in fits can share an Id, so this may return
-            // false even when the fit models differ.
-            if (SelectedCurveFit.Id != editedGraphSection.SelectedCurveFit.Id)
+            // Both the fit model and the fit Id are compared, since two built-in fits can share
+            // an Id while their fit models differ.
+            if (SelectedCurveFit.Option != editedGraphSection.SelectedCurveFit.Option
+                || SelectedCurveFit.Id != editedGraphSection.SelectedCurveFit.Id)
                 return true;
 
             return false;
