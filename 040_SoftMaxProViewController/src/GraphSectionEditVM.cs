@@ -259,7 +259,7 @@ namespace SoftMaxPro.ViewController
         {
             // Re-selects the current group's tree node when custom formulas are in use and at
             // least one formula is not empty; otherwise the group follows the plot's own group.
-            if (SelectedPlot.XAxis.IsCustomFormula && SelectedPlot.XAxis.IsCustomFormula && SelectedSourceGroup != null && (SelectedPlot.XAxis.CustomFormula != string.Empty || SelectedPlot.YAxis.CustomFormula != string.Empty))
+            if (SelectedPlot.XAxis.IsCustomFormula && SelectedPlot.YAxis.IsCustomFormula && SelectedSourceGroup != null && (SelectedPlot.XAxis.CustomFormula != string.Empty || SelectedPlot.YAxis.CustomFormula != string.Empty))
             {
                 SelectedGroupNode = mSourceGroupsViewModel.FindNodeOfSection(SelectedSourceGroup);
             }
