@@ -123,6 +123,8 @@ using System.Collections;
 				OnPropertyChanged("SelectedPlotIsWeightingFormula");
 				OnPropertyChanged("SelectedPlotWeightsAreInverseVariances");
 				OnPropertyChanged("GraphFormulaUri");
+				OnPropertyChanged("IsParameterPaneEnabled");
+				OnPropertyChanged("IsGlobalFitApplicable");
 			}
 		}
 
