@@ -35,9 +35,8 @@ namespace SoftMaxPro.ViewController
                     // throws.
                     var value = record.FieldToValueMap[field.Name].ToString();
 
-                    // colNo is added to the row, not to tableCol, so each row holds alternating
-                    // tableCol and colNo elements.
-                    xElementTableRow.Add(new XElement("colNo", field.HeaderLabel));
+                    // colNo is added to tableCol, so each column carries its header.
+                    xElementTableCol.Add(new XElement("colNo", field.HeaderLabel));
 
                     XElement xElement = new XElement("value") { Value = value };
                     xElementTableCol.Add(xElement);
