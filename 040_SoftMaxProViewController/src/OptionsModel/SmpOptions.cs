@@ -280,7 +280,7 @@ namespace SoftMaxPro.ViewController.OptionsModel
 
     /// <summary>
     /// Only IsAutoSaveTurnedOn is persisted. The other two properties live only in memory, and this
-    /// constructor does not read the stored setting.
+    /// constructor reads the stored setting, defaulting to on.
     /// </summary>
     public class AutoSaveOptions : ICloneable
     {
@@ -288,9 +288,10 @@ namespace SoftMaxPro.ViewController.OptionsModel
 
         public AutoSaveOptions()
         {
-            // Auto-save starts on for every new instance regardless of what UpdateConfig stored
-            // earlier.
-            IsAutoSaveTurnedOn = true;
+            // Auto-save starts on unless UpdateConfig stored a different value earlier.
+            var val = true;
+            if (bool.TryParse(SettingsUtility.GetAppSetting(IsAutoSaveTurnedOnSettingsString, val.ToString()), out val)) { IsAutoSaveTurnedOn = val; }
+            else { IsAutoSaveTurnedOn = true; }
             IsDataReadyAutoSaveTurnedOn = false;
         }
 
