@@ -2648,7 +2648,7 @@ namespace SoftMaxPro.ViewController
                 WellPointsVM wellPointsVM = vm as WellPointsVM;
                 Color colorToUse = Colors.White;
                 double points;
-                var ddataPresent = Double.TryParse(GetReducedNumber(vm.RowNumber, vm.ColumnNumber), System.Globalization.NumberStyles.Float, CultureInfo.CurrentCulture, out points);
+                var ddataPresent = Double.TryParse(GetReducedNumber(vm.RowNumber, vm.ColumnNumber), System.Globalization.NumberStyles.Float, CultureInfo.InvariantCulture, out points);
 
                 if (ddataPresent)
                 {
@@ -2815,9 +2815,8 @@ namespace SoftMaxPro.ViewController
         {
             const int minYPrecision = 0;
             double parsedData;
-            // The current culture is used here, while GetReducedData formats with the invariant
-            // culture. The two agree only where the decimal separators match.
-            if (double.TryParse(reducedData, NumberStyles.Float, CultureInfo.CurrentCulture, out parsedData))
+            // GetReducedData formats with the invariant culture, so the value is parsed with it.
+            if (double.TryParse(reducedData, NumberStyles.Float, CultureInfo.InvariantCulture, out parsedData))
             {
                 double maxYValue = (double)ZoomControlViewModel.RoundToNearestDecimalPlace(graphWellVM.YMax, true);
                 double minYValue = (double)ZoomControlViewModel.RoundToNearestDecimalPlace(graphWellVM.YMin, false);
@@ -3608,10 +3607,9 @@ namespace SoftMaxPro.ViewController
                     continue;
                 }
 
-                // The current culture is used to parse values stored in invariant format. Where
-                // the two cultures use different decimal separators, the parse fails or gives a
-                // different number.
-                if (!Double.TryParse(mRefreshedReducedData[vm.RowNumber][vm.ColumnNumber], NumberStyles.Float, CultureInfo.CurrentCulture, out point))
+                // The values are stored in invariant format, so they are parsed with the
+                // invariant culture.
+                if (!Double.TryParse(mRefreshedReducedData[vm.RowNumber][vm.ColumnNumber], NumberStyles.Float, CultureInfo.InvariantCulture, out point))
                     point = 0;
 
                 reducedData.Add(point);
