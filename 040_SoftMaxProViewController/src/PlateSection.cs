@@ -50,6 +50,8 @@ namespace SoftMaxPro.ViewController
 
         private PlateCloneViewModel mReadingPlateClone = null;
 
+        private readonly object mReadDataLock = new object();
+
         private bool mAutoRead = false;
 
         const int MaximumNumberOfPlateClonesAllowed = 21;
@@ -1529,9 +1531,9 @@ namespace SoftMaxPro.ViewController
         #region On notification from reader
         public override void OnReadCompleted(ReadCompletedEventArgs args)
         {
-            // The selected clone is the lock object here and in PushReadDataToAllViews. Completing
+            // The same lock object is taken here and in PushReadDataToAllViews. Completing
             // a read therefore cannot interleave with a data push that is still running.
-            lock (this.mSelectedPlateClone)
+            lock (this.mReadDataLock)
             {
                 // Only a read that was not cancelled counts as finished successfully. An
                 // interrupted read still counts, which lets CanAppendData offer an append
@@ -1783,7 +1785,7 @@ namespace SoftMaxPro.ViewController
         /// <param name="rowColumns"></param>
         public override void PushReadDataToAllViews(int dataSetIndex, RowColumnBase[] rowColumns, int startWavelength, int numberOfWavelengths)
         {
-            lock (this.mSelectedPlateClone)
+            lock (this.mReadDataLock)
             {
                 /*In this case the user has changed contents of the externally displayed window such that data can no longer be pushed from the current read
                  */
@@ -1841,7 +1843,7 @@ namespace SoftMaxPro.ViewController
                 return;
 
             // Pushes from the UI lock the section itself, which is a different lock from the one
-            // read pushes take on the selected clone.
+            // read pushes take.
             lock (this)
             {
                 this.mSelectedPlateClone.PushAllDataToAllViews();
