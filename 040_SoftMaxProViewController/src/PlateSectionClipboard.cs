@@ -268,6 +268,7 @@ namespace SoftMaxPro.ViewController
                     plateParams.Wavelengths, plateParams.TimePoints))
             {
                 mWellMeasurements = utility.GetWellMeasurements();
+                mWavelengths = plateParams.Wavelengths;
 
                 // Initially, all clones are set from info on the selected plate clone.
                 foreach (var cloneViewModel in plate.PlateClones)
@@ -312,6 +313,7 @@ namespace SoftMaxPro.ViewController
                     // count, but only the first time point is written back.
                     plateParams.TimePoints = 1;
                     mWellMeasurements = utility.GetWellMeasurements();
+                    mWavelengths = plateParams.Wavelengths;
 
                     // Initially, all clones are set from info on the selected plate clone.
                     foreach (var cloneViewModel in plate.PlateClones)
