@@ -880,6 +880,8 @@ namespace SoftMaxPro.ViewController
 
         private void ProcessChangeNameMessage(ChangeNameEventMessage message)
         {
+            if (mReadingPlate == null)
+                return;
             // The suffix is added only once, tested case-insensitively, so repeated messages with
             // the same name do not stack.
             if (message.AppendToSectionName)
