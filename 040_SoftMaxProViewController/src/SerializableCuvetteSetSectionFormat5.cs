@@ -215,7 +215,10 @@ namespace SoftMaxPro.ViewController
             else
             {
                 wellDataToXml.Add(new XElement("perpRawData", rawAndTimeData[0]));
-                wellDataToXml.Add(new XElement("paraRawData", rawAndTimeData[2]));
+                if (rawAndTimeData.Length > 2)
+                {
+                    wellDataToXml.Add(new XElement("paraRawData", rawAndTimeData[2]));
+                }
             }
         }
 
