@@ -35,9 +35,8 @@ namespace SoftMaxPro.ViewController
             // their one based wellID values.
             var microplateData = new XElement("microplateData");
 
-            // Wave count comes from the section settings while read count comes from the clone
-            // settings.
-            var numOfWaves = Data.CurrentReaderSettings.NumberOfSpectralSamples;
+            // Wave count and read count both come from the clone settings.
+            var numOfWaves = selectedPlateCloneData.CurrentReaderSettings.NumberOfSpectralSamples;
             var numOfReads = selectedPlateCloneData.CurrentReaderSettings.NumberOfTimeSamples;
             var readType = selectedPlateCloneData.CurrentReaderSettings.ReadType;
 
