@@ -403,13 +403,16 @@ namespace SoftMaxPro.ViewController
             protocolFileSelection.FileName = Path.Combine(SMPConstants.GetSmpApplicationTempFolder(), ChangeFileType(dataFileNameOpen, "spr"));
             protocolFileSelection.FileType = SMPFileType.Protocol;
             DeleteTempFile(protocolFileSelection.FileName);
-            var currentExperiment = noteSection.Parent as ExperimentSection;
-            var currentDoc = currentExperiment.ParentDocument;
-            var protocolFileStream = new System.IO.FileStream(protocolFileSelection.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
-            SerializeDocument(currentDoc, protocolFileSelection, protocolFileStream);
-            protocolFileStream.Close();
-            AddFileToZip(zipFileName, protocolFileSelection.FileName);
-            DeleteTempFile(protocolFileSelection.FileName);
+            if (noteSection != null)
+            {
+                var currentExperiment = noteSection.Parent as ExperimentSection;
+                var currentDoc = currentExperiment.ParentDocument;
+                var protocolFileStream = new System.IO.FileStream(protocolFileSelection.FileName, System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
+                SerializeDocument(currentDoc, protocolFileSelection, protocolFileStream);
+                protocolFileStream.Close();
+                AddFileToZip(zipFileName, protocolFileSelection.FileName);
+                DeleteTempFile(protocolFileSelection.FileName);
+            }
 
             password = CreatePassword(dataFileNameOpen);
 
