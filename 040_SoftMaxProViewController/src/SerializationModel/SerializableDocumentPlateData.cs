@@ -767,9 +767,8 @@ namespace SoftMaxPro.ViewController.SerializationModel {
         }
 
         /// <summary>
-        /// Time-layout export for spectrum reads. Raw values always come from time point 0, so each
-        /// time point block repeats the same values; the loop only sets how many blocks are
-        /// written.
+        /// Time-layout export for spectrum reads. Each time point block holds the raw values of
+        /// that time point.
         /// </summary>
         internal string ExportSpectrumDataAsTimeFormat(string[] wavelengths, SerializablePlateCloneData plateClone, ExportOption exportOption) {
             StringBuilder plateSectionList = new StringBuilder();
@@ -789,7 +788,7 @@ namespace SoftMaxPro.ViewController.SerializationModel {
                         plateSectionList.Append(col1And2);
                         for (int i = rowFrom; i < rowTo; i++) {
                             string rowData = string.Empty;
-                            rowData = GetSingleRowDataAsString(i, colFrom, colTo, spectralIndex, 0, ValueOrTime.Value);
+                            rowData = GetSingleRowDataAsString(i, colFrom, colTo, spectralIndex, timePoint, ValueOrTime.Value);
                             plateSectionList.Append(rowData);
                         }
                         plateSectionList.Append(Environment.NewLine);
