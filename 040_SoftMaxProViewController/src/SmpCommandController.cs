@@ -618,6 +618,9 @@ namespace SoftMaxPro.ViewController
                 if (IsSelectedSectionLocked)
                     return false;
 
+                if (!IsGroupColumnOperationsPossible)
+                    return false;
+
                 return IsDeleteOrHideColumnPossible();
             }
         }
@@ -901,9 +904,8 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                // This dereferences SelectedDocument and SelectedExperiment without null checks.
-                // The result is null when no single section is selected.
-                ISection selectedSection = this.SelectedDocument.SelectedExperiment.SingleSelectedSection;
+                // The result is null when no document, experiment or single section is selected.
+                ISection selectedSection = this.SelectedDocument?.SelectedExperiment?.SingleSelectedSection;
                 return selectedSection != null ? selectedSection.ExternalOperations() : null;
             }
         }
@@ -2596,9 +2598,8 @@ namespace SoftMaxPro.ViewController
                     return false;
 
                 bool canRenameSection = false;
-                // This reads SelectedExperiment without a document null check. After the lock
-                // check, a missing document throws here.
-                IExperimentSection selectedExperiment = this.SelectedDocument.SelectedExperiment;
+                // With no document open, there is no experiment and rename stays disallowed.
+                IExperimentSection selectedExperiment = this.SelectedDocument?.SelectedExperiment;
                 if (selectedExperiment != null && (selectedExperiment.IsSelected || selectedExperiment.IsSingleSectionSelected))
                 {
                     if (selectedExperiment.SingleSelectedSection == null)
@@ -2691,9 +2692,8 @@ namespace SoftMaxPro.ViewController
             get
             {
                 bool canExecute = false;
-                // SelectedDocument is not null-checked, so this getter throws when no document is
-                // open.
-                IExperimentSection selectedExperiment = this.SelectedDocument.SelectedExperiment;
+                // With no document open, there is no experiment and this getter returns false.
+                IExperimentSection selectedExperiment = this.SelectedDocument?.SelectedExperiment;
                 if (selectedExperiment != null && (selectedExperiment.IsSelected || selectedExperiment.IsSingleSectionSelected))
                 {
 
