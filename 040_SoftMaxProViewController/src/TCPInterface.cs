@@ -442,9 +442,14 @@ namespace SoftMaxPro.ViewController
 
         public void SendMessage(string message)
         {
-            // Iterates the live list without the lock; a connection added or removed by another
-            // thread meanwhile can make the enumeration throw.
-            foreach (TCPConnection connection in mConnections)
+            // Iterates a copy taken under the lock, so a connection added or removed by another
+            // thread meanwhile does not disturb the enumeration.
+            List<TCPConnection> connections;
+            lock (mConnectionListLock)
+            {
+                connections = new List<TCPConnection>(mConnections);
+            }
+            foreach (TCPConnection connection in connections)
                 connection.SendMessage(message);
         }
 
