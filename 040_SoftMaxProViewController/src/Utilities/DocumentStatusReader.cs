@@ -121,6 +121,8 @@ namespace SoftMaxPro.ViewController.Utilities
             catch (Exception ex)
             {
                 Trace.WriteLine($"Error loading StatusConfig: {ex.Message}");
+                if (mStatusRoles == null)
+                    mStatusRoles = new DocumentStatusFlows();
                 DeleteConfigFile();
             }
             finally
