@@ -340,11 +340,13 @@ namespace SoftMaxPro.ViewController.Utilities
             if (string.IsNullOrEmpty(newFile))
             {
                 error = Resources.ImportLegacyDocumentAlreadyExists;
+                this.DocumentController.CloseDocument(document);
             }
             else if (!saveData.GetValidationRule().Validate(newFile, CultureInfo.CurrentUICulture).IsValid)
             {
                 error = Resources.ImportLegacyDocumentNameNotAllowed;
                 error = $"{error} {saveData.GetValidationRule().Validate(newFile, CultureInfo.CurrentUICulture).ErrorContent}";
+                this.DocumentController.CloseDocument(document);
             }
             else
             {
