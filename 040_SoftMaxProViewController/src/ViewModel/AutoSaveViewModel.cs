@@ -1503,9 +1503,13 @@ namespace SoftMaxPro.ViewController.ViewModel
 			if (!IsAssignedNameSelected && !IsProtocolNameSelected && !IsAssignedFolderSelected && !IsProtocolFolderSelected && !IsSaveDataAfterReadChecked)
 				return;
 			// The entry being edited is removed before the permission check in
-			// AddCurrentAutoSaveSettings. If that check fails, the removed entry is not put back.
+			// AddCurrentAutoSaveSettings. If that check fails, the removed entry is put back.
+			AutoSaveSettingsForLocation editedLocation = SelectedAutoSaveLocation;
+			int editedIndex = this.AutoSaveLocationsSettings.IndexOf(editedLocation);
 			this.AutoSaveLocationsSettings.Remove(SelectedAutoSaveLocation);
 			this.AddCurrentAutoSaveSettings();
+			if (this.IsSettingsDialogClose == null && editedIndex >= 0 && !this.AutoSaveLocationsSettings.Contains(editedLocation))
+				this.AutoSaveLocationsSettings.Insert(Math.Min(editedIndex, this.AutoSaveLocationsSettings.Count), editedLocation);
 		}
 		////////////////////////////////////////////////////////////////////////////////////////////////////
 		/// <summary>
@@ -1719,7 +1723,7 @@ namespace SoftMaxPro.ViewController.ViewModel
             // ToArray takes a snapshot so entries can be removed while iterating. Removing from
             // the live collection inside foreach would throw.
             foreach (AutoSaveSettingsForLocation location in mAutoSaveLocationsSettings.ToArray())
-                if (!CheckAutoSaveDirectory(location.FileLocation, false, false))
+                if (location.PathGuid == Guid.Empty && !CheckAutoSaveDirectory(location.FileLocation, false, false))
                     mAutoSaveLocationsSettings.Remove(location);
         }
 
