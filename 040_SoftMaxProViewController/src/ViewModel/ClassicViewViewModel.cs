@@ -102,6 +102,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                     // Handlers are detached before the entries are removed so events from the
                     // removed experiment no longer reach this view.
                     experimentSection.SectionList.CollectionChanged -= OnSectionsListModified;
+                    var removedIndex = mAllSectionList.IndexOf(experimentSection);
 
                     foreach (var baseSection in experimentSection.SectionList)
                     {
@@ -114,10 +115,10 @@ namespace SoftMaxPro.ViewController.ViewModel
 
                     RefreshIndicesOfSections();
 
-                    // Shows the entry just before the removed experiment; the OldStartingIndex
-                    // refers to the experiment list but is used as a flat-list position.
-                    var index2 = Math.Max(e.OldStartingIndex - 1, 0);
-                    BringNewSetIntoView(mAllSectionList[index2]);
+                    // Shows the entry just before the removed experiment's former flat-list
+                    // position.
+                    var index2 = Math.Max(removedIndex - 1, 0);
+                    BringNewSetIntoView(mAllSectionList.Count > 0 ? mAllSectionList[index2] : null);
 
                 break;
                 
@@ -135,8 +136,7 @@ namespace SoftMaxPro.ViewController.ViewModel
         /// </summary>
         private void RefreshView()
         {
-            // This rebuild does not refresh mSubSectionIndices or the displayed window, and it
-            // does not change any subscriptions.
+            // This rebuild does not change any subscriptions.
             mAllSectionList.Clear();
 
             foreach (var exp in mControllerDocument.ExperimentList)
@@ -148,6 +148,9 @@ namespace SoftMaxPro.ViewController.ViewModel
                     mAllSectionList.Add(sect);
                 }
             }
+
+            RefreshIndicesOfSections();
+            BringNewSetIntoView(mSectionList.Count > 0 ? mSectionList[mSectionList.Count / 2] : null);
         }
 
         void section_KnownSizeUpdated(object sender, System.EventArgs e)
@@ -194,11 +197,12 @@ namespace SoftMaxPro.ViewController.ViewModel
 
                     oldData.KnownSizeUpdated -= section_KnownSizeUpdated;
 
+                    var removedIndex = mAllSectionList.IndexOf(oldData);
                     mAllSectionList.Remove(oldData);
 
                     RefreshIndicesOfSections(); // maintain indices to know about actual experiment section in the collection
 
-                    var index2 = Math.Max(e.OldStartingIndex - 1, 0);
+                    var index2 = Math.Max(removedIndex - 1, 0);
 
                     BringNewSetIntoView(mAllSectionList[index2]);
 
