@@ -538,7 +538,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                 RefTimestamp = refViewModel.RefTimestamp;
 
                 // Special processing for graph display
-                if (mWellType == WellTypes.GraphWell)
+                if (mRefWellType == WellTypes.GraphWell && refViewModel.RefWellType == WellTypes.GraphWell)
                 {
                     // Copy over the ranges
                     GraphWellVM graphVM = (GraphWellVM)refViewModel.RefWellVM;
@@ -650,9 +650,8 @@ namespace SoftMaxPro.ViewController.ViewModel
             // Display a valid count of read points if needed
             string pointsRead = string.Empty;
 
-            // Checks the non-reference type even on a reference read, while DataSetIndex uses the
-            // reference view model then.
-            if (mWellType == WellTypes.GraphWell)
+            // Checks the type of the side being read, matching the view model DataSetIndex uses.
+            if ((IsRefRead ? mRefWellType : mWellType) == WellTypes.GraphWell)
             {
                 // Adjust cycle number for display
                 int cycle = DataSetIndex + 1;
