@@ -479,6 +479,7 @@ namespace SoftMaxPro.ViewController.ViewModel
             // in the same pass that creates these entries.
             return (from section in mPopulateTreeViewModel.DocumentContent.Where(section => section.UniqueID != null)
                                 .Where(section => section.UniqueID.StartsWith(DocumentExtendedExportIdPreFix))
+                                .Where(section => section.IsSectionSelected)
                     select Exportables[section.UniqueID]);
         }
 
@@ -565,6 +566,7 @@ namespace SoftMaxPro.ViewController.ViewModel
                 // entries apart from experiment nodes.
                 string exportId = $"{DocumentExtendedExportIdPreFix}{counter}{exportItem.Name}";
                 Exportables.Add(exportId, exportItem);
+                counter++;
 
                 string formatExportPostFix;
                 if (exportItem.CanExportAsString && !exportItem.CanExportAsXElement)
