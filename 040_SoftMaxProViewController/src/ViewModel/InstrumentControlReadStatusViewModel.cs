@@ -131,10 +131,10 @@ namespace SoftMaxPro.ViewController.ViewModel
                 }
             }
 
-            // Sending is skipped when the new joined list contains the previous one as a
-            // substring. The first call always sends, because the old list is empty and joins to
-            // "", which every string contains.
-            var exists = string.Join(" ", info.ToArray()).Contains(string.Join(" ", mInfoOld.ToArray()));
+            // Sending is skipped when the new joined list equals the previous one. The first call
+            // always sends, because the old list is empty while the new one holds at least the
+            // header.
+            var exists = string.Join(" ", info.ToArray()) == string.Join(" ", mInfoOld.ToArray());
 
             if (DocumentController.ReadController?.Reader != null && !exists)
                 DocumentController.ReadController.Reader.ExecuteCommand(DeviceCommand.StatusChanged, info);
