@@ -617,6 +617,7 @@ namespace SoftMaxPro.ViewController.ViewModel
             OnPropertyChanged("Formula");
             OnPropertyChanged("Width");
             OnPropertyChanged("IsFormulaEmpty");
+            OnPropertyChanged("Comments");
         }
 
         /// <summary>
