@@ -245,9 +245,9 @@ namespace SoftMaxPro.ViewController.ViewModel
                 // runs.
                 mPlateOrCuvetteSetSection.GetXAxisRange(out minXValue, out maxXValue);
                 mPlateOrCuvetteSetSection.GetYAxisRawDataRange(out minYValueForRaw, out maxYValueForRaw);
-                // The raw minimum is rounded with toCeil true here, so it moves upward.
-                // GetRawAndReducedValues floors it instead and caps it at zero.
-                minYValueForRaw = (double)RoundToNearestDecimalPlace(minYValueForRaw, toCeil: true);
+                // The raw minimum is rounded with toCeil false here, so it moves downward.
+                // GetRawAndReducedValues floors it too and also caps it at zero.
+                minYValueForRaw = (double)RoundToNearestDecimalPlace(minYValueForRaw, toCeil: false);
                 maxYValueForRaw = (double)RoundToNearestDecimalPlace(maxYValueForRaw, toCeil: true);
             }
         }
