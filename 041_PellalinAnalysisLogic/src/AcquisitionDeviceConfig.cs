@@ -42,9 +42,9 @@ namespace Pellalin.Analysis.Logic
                 // One tag per description, holding the description itself as assigned data for
                 // later lookups.
                 _imageTags = _imageDescription.Select(x => new ImageTag(x.ExposureTime, x)).ToList();
-                // This reads SiteInfo without a null check, unlike the count lines above. Distinct
+                // Like the count lines above, this skips descriptions without SiteInfo. Distinct
                 // keeps one dataset per well in first-seen order.
-                _datasets = _imageDescription.Select(x => WellHelper.WellNameFromIndex(x.SiteInfo.WellY, x.SiteInfo.WellX)).Distinct().ToList();
+                _datasets = _imageDescription.Where(x => x.SiteInfo != null).Select(x => WellHelper.WellNameFromIndex(x.SiteInfo.WellY, x.SiteInfo.WellX)).Distinct().ToList();
             }
             else
             {
