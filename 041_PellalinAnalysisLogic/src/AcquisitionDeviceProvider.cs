@@ -18,7 +18,7 @@ namespace Pellalin.Analysis.Logic
     {
         /// <summary>
         /// This flag is static while the config field belongs to each instance. A second instance
-        /// therefore skips loading and leaves its own config null.
+        /// therefore also loads when its own config is still null.
         /// </summary>
         private static bool s_configLoaded;
         private PellalinDeviceConfig _deviceConfig;
@@ -26,7 +26,7 @@ namespace Pellalin.Analysis.Logic
 
         private void _LoadConfig()
         {
-            if (!s_configLoaded)
+            if (!s_configLoaded || _deviceConfig == null)
             {
                 DeviceConfigSerializer.Load(ProjectConfigFile.GetConfigFile().GetConfigPath(), ref _deviceConfig);
                 s_configLoaded = true;
