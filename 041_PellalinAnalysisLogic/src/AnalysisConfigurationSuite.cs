@@ -321,8 +321,16 @@ namespace Pellalin.Analysis.Logic
           XElement outputParameters;
              try
             {
-                outputParameters = AnalysisHelper.FindDescendantElement(xmlElement, "inputImageNames");
-                FromXml(outputParameters);
+                // The suite's own element is stored as XML text in the application parameters
+                // item, found under the same two ids as in GetAnalysisFromConfiguration; when that
+                // item is missing or empty, nothing is loaded.
+                var applicationParameters = AnalysisHelper.FindDescendantElement(xmlElement, _ApplicationParametersId) ??
+                                            AnalysisHelper.FindDescendantElement(xmlElement, "ApplicationParametersId");
+                if (applicationParameters != null && !string.IsNullOrEmpty(applicationParameters.Value))
+                {
+                    outputParameters = XElement.Parse(applicationParameters.Value);
+                    FromXml(outputParameters);
+                }
             }
             catch (FileFormatException ex)
             {
