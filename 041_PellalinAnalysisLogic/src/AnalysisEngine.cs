@@ -262,7 +262,14 @@ namespace Pellalin.Analysis.Logic
                     // Overwritten on each channel, so the value from the last channel is the one
                     // reported.
                     totalPixelCount = _GetTotalPixelCount(jobData.Well, metadata, pellalinParameters, pixels, out calibratedPixelArea);
-                    if (hasRois && !_tokenSource.IsCancellationRequested)
+                    if (!(hasRois && !_tokenSource.IsCancellationRequested))
+                    {
+                        if (pixels != null)
+                        {
+                            pixels.Release();
+                        }
+                    }
+                    else
                     {
                         var wavelength = Math.Floor(jobData.Well.Wavelength[channel]);
                         ImageMetadata.AddPellalinMetadata(metadata, jobData.SiteX, jobData.SiteY, wavelength);
@@ -359,7 +366,7 @@ namespace Pellalin.Analysis.Logic
             {
                 return;
             }
-            using (ThreadSafeDataInserter inserter = well.GetInserter(transformFunction.Properties.DisplayName))
+            ThreadSafeDataInserter inserter = well.GetInserter(transformFunction.Properties.DisplayName);
             {
                 inserter.AddPlaneMeasurements(location,
                                                        planeMeasurementData.InputParameters.InputParameters,
@@ -419,9 +426,9 @@ namespace Pellalin.Analysis.Logic
                 _jobQueue.CompleteAdding();
                 // Best effort to signal all tasks when cancel does not happen fast, which it really should
                 var maxAnalysisTasks = _maxAnalysisTasks;
-                // Takes up to max-1 slots, waiting up to 3 s for each. The first wait that times
+                // Takes up to max slots, waiting up to 3 s for each. The first wait that times
                 // out cancels all workers.
-                for (int i = 0; i < maxAnalysisTasks - 1; i++)
+                for (int i = 0; i < maxAnalysisTasks; i++)
                 {
                     if (!_concurrentTasks.Wait(_ShutdownTaskCompletionTimeoutMs))
                     {
