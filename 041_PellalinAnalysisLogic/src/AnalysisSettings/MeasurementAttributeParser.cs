@@ -138,9 +138,9 @@ namespace Pellalin.Analysis.Logic.AnalysisSettings
             IEnumerable<MeasurementAttributeProperty> convertedMeasurements = analysis.OutputParameters.Where(p => p != null).Select(p => new MeasurementAttributeProperty(p.DisplayName, p.ID, p.GetValue()));
             attributes.AddRange(convertedMeasurements);
 
-            // Unlike the line above, this does not skip null entries. Here the "No Measurements"
+            // Like the line above, this skips null entries. Here the "No Measurements"
             // id is the plain text, without brackets.
-            var anySelected = analysis.OutputParameters.Any(p => p.GetValue());
+            var anySelected = analysis.OutputParameters.Any(p => p != null && p.GetValue());
             attributes.Add(new MeasurementAttributeProperty("No Measurements", "No Measurements", anySelected));
             return attributes;
         }
