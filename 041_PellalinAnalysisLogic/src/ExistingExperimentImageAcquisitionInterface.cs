@@ -49,21 +49,30 @@ namespace Pellalin.Analysis.Logic
         #region IImageAcquisitionInterface members
 
         /// <summary>
-        /// Returns at once and always reports true; images are read on a thread-pool thread through
-        /// the delegate's BeginInvoke, and failures arrive only through DeviceErrorEvent.
+        /// Returns once any previous run has stopped and always reports true; images are read on a
+        /// thread-pool thread through the delegate's BeginInvoke, and failures arrive only through
+        /// DeviceErrorEvent.
         /// </summary>
         public bool StartListeningMode(IAcquisitionDeviceConfig acquisitionDeviceConfig)
         {
-            lock (_lockFiles)
+            lock (_lockStart)
             {
-                // Clears a cancel left over from the previous run; otherwise the new loop would
-                // stop before reading its first image.
-                _cancelEvent.Reset();
+                // Stops a run still in progress and waits for its worker to finish first.
+                _TriggerCancelEvent();
+                _idleEvent.Wait();
 
-                _acquisitionDeviceConfig = acquisitionDeviceConfig;
-                _imageTags = acquisitionDeviceConfig.GetImageTags();
+                lock (_lockFiles)
+                {
+                    // Clears a cancel left over from the previous run; otherwise the new loop would
+                    // stop before reading its first image.
+                    _cancelEvent.Reset();
 
-                _GenerateImagesEventHandler.BeginInvoke(this, null, null, null);
+                    _acquisitionDeviceConfig = acquisitionDeviceConfig;
+                    _imageTags = acquisitionDeviceConfig.GetImageTags();
+
+                    _idleEvent.Reset();
+                    _GenerateImagesEventHandler.BeginInvoke(this, null, null, null);
+                }
             }
 
             return true;
@@ -169,6 +178,8 @@ namespace Pellalin.Analysis.Logic
 
         private readonly object _lockFiles = new object();
         private readonly ManualResetEventSlim _cancelEvent = new ManualResetEventSlim(false);
+        private readonly ManualResetEventSlim _idleEvent = new ManualResetEventSlim(true);
+        private readonly object _lockStart = new object();
         private bool _IsCancelled()
         {
             lock (_lockFiles)
@@ -216,6 +227,10 @@ namespace Pellalin.Analysis.Logic
             {
                 _ProcessException(exception);
             }
+            finally
+            {
+                _idleEvent.Set();
+            }
         }
 
         private string _GetPath { get; set; }
@@ -262,6 +277,8 @@ namespace Pellalin.Analysis.Logic
             {
                 if (_cancelEvent != null)
                     _cancelEvent.Dispose();
+                if (_idleEvent != null)
+                    _idleEvent.Dispose();
             }
 
             _alreadyDisposed = true;
