@@ -89,14 +89,18 @@ namespace Pellalin.Analysis.Logic
                 throw new PellalinAnalysisAppLogicFailureException("Invalid datasets");
             }
 
+            //Note: Obtain the machine learning transform
+            IMachineLearningTransform transform = _GetTransform(transformId);
+            if (transform == null)
+            {
+                throw new ArgumentException("Invalid transform ID", "transformId");
+            }
+
             List<SegmentationTrainingInputData> trainingInput;
             double pixelAreaCalibration;
             int totalPixelCount;
             //Note: Get the input data first
             _ObtainTrainingInputData(datasets, segmentationWavelength, null, out trainingInput, out pixelAreaCalibration, out totalPixelCount);
-
-            //Note: Obtain the machine learning transform
-            IMachineLearningTransform transform = _GetTransform(transformId);
 
             //Note: Create segmentation
             _CreateSegmentation(transform, preparedConfiguration, trainingInput);
@@ -152,8 +156,8 @@ namespace Pellalin.Analysis.Logic
                 throw new PellalinAnalysisAppLogicFailureException("Should not contain null element in the datasets and drawingMask");
             }
             
-            // Train checks the transform for null here, while RunSegmentation uses its result
-            // without this check.
+            // Train checks the transform for null here, as RunSegmentation does, before any
+            // input data is collected.
             var transform = _GetTransform(transformId);
             if (transform == null)
             {
