@@ -142,7 +142,7 @@ namespace Pellalin.Analysis.Logic
             get
             {
                 DateTime timestamp;
-                bool IsParseSuccess = DateTime.TryParse(_parentAnalysis.SegmentationSettingDateTime.GetValue(), out timestamp);
+                bool IsParseSuccess = DateTime.TryParse(_parentAnalysis.SegmentationSettingDateTime.GetValue(), CultureInfo.InvariantCulture, DateTimeStyles.None, out timestamp);
                 if (!IsParseSuccess)
                 {
                     return DateTime.Now;
