@@ -316,10 +316,13 @@ namespace Pellalin.Analysis.Logic
       var stageStep = StageFromSite(x, y);
 
       // Only ExperimentManagerFailureException is wrapped; InvalidDataException from an empty path
-      // escapes unwrapped, after StartAddStageStep has run without EndAddStageStep.
+      // escapes unwrapped, after the open stage step has been ended without raising the dataset
+      // changed event.
+      var stageStepOpen = false;
       try
       {
         StartAddStageStep(stageStep);
+        stageStepOpen = true;
 
         for (var channelNumber = 0; channelNumber < channelFileNames.Count; channelNumber++)
         {
@@ -338,12 +341,20 @@ namespace Pellalin.Analysis.Logic
           ((DatasetInfoFile)InfoFile).LinkLocation(planeLocation.ToTuple(), channelFilePath);
         }
 
+        stageStepOpen = false;
         EndAddStageStep(true);
       }
       catch (ExperimentManagerFailureException e)
       {
         ExceptionReporter.Reporter.HandleException(e);
         throw new PellalinAnalysisAppLogicFailureException(UserStrings.Error_AddSiteImage, e);
+      }
+      finally
+      {
+        if (stageStepOpen)
+        {
+          EndAddStageStep(false);
+        }
       }
     }
 
