@@ -112,10 +112,11 @@ namespace Pellalin.Analysis.Logic
       var channelFilenames = _siteChannelFilenames[siteY][siteX];
       // A repeated channel overwrites the earlier file name without changing Count, so duplicates
       // never trigger processing on their own.
+      var siteAlreadyComplete = channelFilenames.Count == _dataset.Channels.Count;
       channelFilenames[channelStep] = fileName;
 
       // Check to see if the site is finished - if so, proceed with analysis.
-      if (channelFilenames.Count == _dataset.Channels.Count)
+      if (!siteAlreadyComplete && channelFilenames.Count == _dataset.Channels.Count)
       {
         _ProcessWellSite(siteX, siteY, wellCompleteCallback, channelFilenames);
       }
