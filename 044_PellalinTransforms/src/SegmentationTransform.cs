@@ -257,6 +257,7 @@ namespace Pellalin.Transforms
 
             sourcePixels.Release();
             rawPlane.Release();
+            thresholdOutput.Dispose();
         }
 
         /// <summary>
