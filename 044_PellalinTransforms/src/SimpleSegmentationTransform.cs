@@ -177,10 +177,10 @@ namespace Pellalin.Transforms
             // skips _IsPixelInRoi.
             var roiMinX = doesRoiExist ? roi.OriginX.GetValue() : 0;
             var roiMinY = doesRoiExist ? roi.OriginY.GetValue() : 0;
-            // Max is origin plus size and the test below uses <=, so the ROI takes one extra row
-            // and column; origin 10, width 5 admits columns 10 through 15.
-            var roiMaxX = doesRoiExist ? roiMinX + roi.Width.GetValue() : 0;
-            var roiMaxY = doesRoiExist ? roiMinY + roi.Height.GetValue() : 0;
+            // Max is origin plus size minus one and the test below uses <=, so the ROI spans
+            // exactly its size; origin 10, width 5 admits columns 10 through 14.
+            var roiMaxX = doesRoiExist ? roiMinX + roi.Width.GetValue() - 1 : 0;
+            var roiMaxY = doesRoiExist ? roiMinY + roi.Height.GetValue() - 1 : 0;
 
             for (var row = 0; row < height; row++)
             {
