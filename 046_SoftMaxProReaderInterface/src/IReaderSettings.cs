@@ -156,8 +156,12 @@ namespace SoftMaxPro.ReaderInterface
         /// <returns>True if the specified point instance is equal to the current instance</returns>
         public bool Equals(WavelengthObject other)
         {
-            // Both operands must be non-null: a null argument throws when its fields are read.
+            // A null argument compares unequal.
             // Wavelengths are compared as exact doubles, so 500.0 and 500.0000001 differ.
+            if (ReferenceEquals(other, null))
+            {
+                return false;
+            }
             if (this.Wavelength != other.Wavelength)
             {
                 return false;
@@ -177,8 +181,12 @@ namespace SoftMaxPro.ReaderInterface
         ///<returns>True if first point is equal to second point</returns>
         public static bool operator ==(WavelengthObject point1, WavelengthObject point2)
         {
-            // A null left operand throws NullReferenceException, because Equals is called on it.
+            // Two null operands are equal; a null and a non-null operand are not.
             // This also covers comparing a reference with null using == or !=.
+            if (ReferenceEquals(point1, null))
+            {
+                return ReferenceEquals(point2, null);
+            }
             return point1.Equals(point2);
         }
 
@@ -190,7 +198,7 @@ namespace SoftMaxPro.ReaderInterface
         ///<returns>True if first point is NOT equal to second point</returns>
         public static bool operator !=(WavelengthObject point1, WavelengthObject point2)
         {
-            return !point1.Equals(point2);
+            return !(point1 == point2);
         }
 
 
