@@ -611,10 +611,10 @@ namespace SoftMaxPro.ReaderInterface
             if (TemperatureChanged != null)
             {
                 // BeginInvoke runs the handler on a thread-pool thread, so the raiser does not
-                // wait and WPF handlers must marshal to the UI thread. On a delegate with more
-                // than one subscriber, BeginInvoke throws ArgumentException, so this event allows
-                // only one handler.
-                TemperatureChanged.BeginInvoke(this, e, null, null);
+                // wait and WPF handlers must marshal to the UI thread. Each subscriber is started
+                // separately, so any number of handlers may subscribe.
+                foreach (EventHandler<TemperatureChangedEventArgs> handler in TemperatureChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
@@ -631,9 +631,10 @@ namespace SoftMaxPro.ReaderInterface
         {
             if (ReaderModelChanged != null)
             {
-                // Raised asynchronously through BeginInvoke, with the same single-subscriber limit
-                // and thread-pool threading as OnTemperatureChanged.
-                ReaderModelChanged.BeginInvoke(this, e, null, null);
+                // Raised asynchronously through BeginInvoke for each subscriber, with the same
+                // thread-pool threading as OnTemperatureChanged.
+                foreach (EventHandler<ReaderModelChangedEventArgs> handler in ReaderModelChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
@@ -650,9 +651,10 @@ namespace SoftMaxPro.ReaderInterface
         {
             if (CalibrationCompleteEvent != null)
             {
-                // Raised asynchronously on a thread-pool thread, and only one subscriber is
-                // allowed. The message array is shared with the handler.
-                CalibrationCompleteEvent.BeginInvoke(this, e, null, null);
+                // Raised asynchronously on a thread-pool thread for each subscriber. The message
+                // array is shared with the handlers.
+                foreach (EventHandler<CalibrationCompleteEventArgs> handler in CalibrationCompleteEvent.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
