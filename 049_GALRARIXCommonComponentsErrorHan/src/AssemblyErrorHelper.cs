@@ -93,6 +93,7 @@ namespace GALRARIX.CommonComponents.ErrorHandling
         {
             //Find all the component names from enum attribute can return null
             var componentIDLst = assembly.ErrorComponentID();
+            if (componentIDLst is null) return;
             foreach (var componentID in componentIDLst)
             {
                 assembly.RegisterErrorFile(componentID);
