@@ -610,8 +610,9 @@ namespace GALRARIX.Hw.Communication.PellalinFwProtocol
                 return;
             }
 
-            // Aborts without failing active commands, so a caller blocked in ExecuteCommand is not
+            // Fails active commands before aborting, so a caller blocked in ExecuteCommand is
             // released by disposal.
+            ClearActiveCommandListWithError("Communication disposed.", null);
             if (_thr != null)
             {
                 try
