@@ -183,7 +183,8 @@ namespace GALRARIX.Hw.Communication.PellalinFwProtocol
             }
             if (disposing)
             {
-                // Disposes the communication object without closing the transport connection.
+                // Closes the transport connection, then disposes the communication object.
+                CleanUp();
                 if (_fwCommunication != null)
                 {
                     ((IDisposable)_fwCommunication).Dispose();
