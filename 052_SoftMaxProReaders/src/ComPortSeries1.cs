@@ -113,10 +113,10 @@ mCommandEchoEvent.Set();
 // Read any remaining data
 var numBytesAvailable = SerialPortBytesToRead;
 // The read is not limited to the buffer size; the 1024-byte buffer must hold the whole response.
-SerialPort.Read(mBytesBuffer, mBytesReceived, numBytesAvailable);
-mBytesReceived += numBytesAvailable;
+var numBytesRead = SerialPort.Read(mBytesBuffer, mBytesReceived, numBytesAvailable);
+mBytesReceived += numBytesRead;
 int errorCode;
-if (CheckForErrorPattern(mBytesBuffer, mBytesReceived, numBytesAvailable, out errorCode))
+if (CheckForErrorPattern(mBytesBuffer, mBytesReceived, numBytesRead, out errorCode))
 {
 SmpLogger.Trace(TraceEventId.ComPortErrors, "[ComPortS1.ReadDataIntoBuffer] Received error string pattern");
 mErrorPatternReceived = true;
@@ -136,7 +136,7 @@ if (startIndexRead < 10)
 // Error pattern may have been split between two reads
 var scanAdjust = 2;
 var endIndex = totalReceived - scanAdjust;
-for (var i = startIndexRead; i < endIndex; ++i)
+for (var i = Math.Max(0, startIndexRead - 3); i < endIndex; ++i)
 {
 // FYI, decimal 7 is ASCII Bell
 if (buffer[i] == 7)
