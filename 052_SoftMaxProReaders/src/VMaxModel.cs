@@ -1242,7 +1242,7 @@ namespace SoftMaxPro.Readers
             // the index of the data-returning command.
             var finalReadCommand = readCommands[commandsListCountBeforeReading];
             var readData = this.ComPortSendCommandEx(finalReadCommand) as Series1SerialCommandResponse;
-            if (!this.IsCommandTimeoutOrFail(readData) && readData != null)
+            if (readData != null && !this.IsCommandTimeoutOrFail(readData))
             {
                 string echo = readData.GetEchoedChars(finalReadCommand.CommandString.Length);
                 if (!finalReadCommand.CommandString.Equals(echo))
