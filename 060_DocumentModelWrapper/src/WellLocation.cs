@@ -36,6 +36,11 @@ namespace DocumentModelWrapper
             }
             return (byte)result != 0;
         }
+
+        public override int GetHashCode()
+        {
+            return (mRowIndex << 16) | mColIndex;
+        }
         public UInt16 mRowIndex;
         public UInt16 mColIndex;
     }
