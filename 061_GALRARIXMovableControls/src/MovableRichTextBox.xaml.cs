@@ -120,10 +120,11 @@ namespace GALRARIX.MovableControls
             // Only the nearest UserControl ancestor is examined, so a "Formatting" tag on an outer
             // container further up is not seen.
             var formattingControl = FindVisualParent<UserControl>(sourceControl);
+            // The flag is a field; it is cleared first so that with no UserControl ancestor the
+            // value left by the previous call is not reused.
+            this.mIsFormatting = false;
             if (formattingControl != null)
             {
-                // The flag is a field and is only rewritten when a UserControl ancestor exists;
-                // with no such ancestor the value left by the previous call is reused.
                 this.mIsFormatting = formattingControl.Tag != null && formattingControl.Tag.ToString() == "Formatting";
             }
 
@@ -191,9 +192,12 @@ namespace GALRARIX.MovableControls
                 return;
             }
 
-            // Turning the script off always adds 2 with no matching check, so size returns from 12
-            // to 14 only if it was shrunk from 14 earlier.
-            this.FontSize += 2;
+            // Turning the script off adds 2 only when the text is currently sub- or superscript,
+            // so size returns from 12 to 14 only if it was shrunk from 14 earlier.
+            if (this.IsTextSuperscript().Value || this.IsTextSubscript().Value)
+            {
+                this.FontSize += 2;
+            }
         }
 
         /// <summary>
