@@ -42,24 +42,24 @@ namespace GALRARIX.MovableControls
             bool enableIntellisense, string result, string fontWeight, string fontStyle, string fontFamily, string foreground,
             string textDecorationCollection, double fontSize)
         {
-            string sanitiziedName = Regex.Replace(name, "[\0-\u0005]", "X");
+            string sanitiziedName = Regex.Replace(name, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X");
             // Null or empty comments become an empty string so the attribute is always written.
-            string sanitiziedComments = String.IsNullOrEmpty(comments) ? "" : Regex.Replace(comments, "[\0-\u0005]", "X");
-            string sanitiziedDescription = String.IsNullOrEmpty(description) ? "" : Regex.Replace(description, "[\0-\u0005]", "X");
+            string sanitiziedComments = String.IsNullOrEmpty(comments) ? "" : Regex.Replace(comments, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X");
+            string sanitiziedDescription = String.IsNullOrEmpty(description) ? "" : Regex.Replace(description, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X");
 
             string formulaContent = new XElement(FormulaLabel,
                                     new XAttribute(FormulaName, sanitiziedName), 
                                     new XAttribute(DescriptionText, sanitiziedDescription ?? string.Empty),
                                     new XAttribute(CommentText, sanitiziedComments ?? string.Empty), 
                                     new XAttribute(HideNameLabel, hideName),
-                                    new XAttribute(FormulaString, formula),
+                                    new XAttribute(FormulaString, Regex.Replace(formula, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X")),
                                     new XElement(UseSignificantDigits, isSignificantFigures),
                                     new XElement(NumberOfSignificatnDigits, significantFigure), 
                                     new XElement(UseDecimalPlaces, isDecimalPlaces),
                                     new XElement(NumbeOfDecimalPlaces, decimalPlaces), 
                                     new XElement(UseScientificNotation, isScientificNotation),
                                     new XElement(UseIntellisense, enableIntellisense), 
-                                    new XElement(FormulaResult, result),
+                                    new XElement(FormulaResult, result == null ? null : Regex.Replace(result, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X")),
                                     new XElement(FontWeight, fontWeight),
                                     new XElement(FontStyle, fontStyle),
                                     new XElement(FontFamily, fontFamily),
