@@ -60,9 +60,9 @@ namespace GALRARIX.MovableControls.ViewModel
                 }
 
                 _left = value;
-                // Raises "TopLeft", not "Left", so bindings to Left itself are not refreshed by
+                // Raises "Left", so bindings to Left itself are refreshed by
                 // this setter.
-                this.OnPropertyChanged("TopLeft");
+                this.OnPropertyChanged("Left");
             }
         }
 
