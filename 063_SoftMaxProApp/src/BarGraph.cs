@@ -397,10 +397,9 @@ namespace SoftMaxProApp
 
                 // Only the first matching error point is drawn for each bar.
                 var errorPoint = errorDataPoints.First();
-                // The Y span is |RangeMin| + RangeMax, which treats the axis as crossing zero. For
-                // a range of -10..40 and a 200-pixel border box, this gives 4 pixels per unit, so
-                // an error of 2.5 draws 10 pixels high.
-                double yAxisScale = Math.Abs(Chart.Axis.Y.RangeMin) + Chart.Axis.Y.RangeMax;
+                // The Y span is RangeMax - RangeMin. For a range of -10..40 and a 200-pixel border
+                // box, this gives 4 pixels per unit, so an error of 2.5 draws 10 pixels high.
+                double yAxisScale = Chart.Axis.Y.RangeMax - Chart.Axis.Y.RangeMin;
                 var pixelsPerUnit = borderBox.Height / yAxisScale;
                 var value = bar.Value;
                 bool isPositiveValue = (double)value >= 0;
