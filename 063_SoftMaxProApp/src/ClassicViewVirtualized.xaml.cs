@@ -124,11 +124,11 @@ namespace SoftMaxProApp
                 }
                 // Zero-height sections add nothing, not even a margin. Every other section adds
                 // its height plus one margin, and the margin after the last section is taken off
-                // again. Example: heights 100, 0, 200 give 110 + 0 + 210 - 10 = 310. Throws when
-                // ViewModel is set but the list is empty, because Last() has no element to return.
+                // again. Example: heights 100, 0, 200 give 110 + 0 + 210 - 10 = 310. An empty
+                // list gives zero.
                 return ViewModel.AllSectionList.Select(section => section.KnownHeight == 0 ? section.KnownHeight : section.KnownHeight + SectionMargin).Aggregate(0.0,
                                                              (totalHeight, sectionHeight) => totalHeight + sectionHeight)
-                                                            - ((ViewModel.AllSectionList.Last().KnownHeight != 0) ? SectionMargin : 0);
+                                                            - (((ViewModel.AllSectionList.LastOrDefault()?.KnownHeight ?? 0) != 0) ? SectionMargin : 0);
             }
         }
 
