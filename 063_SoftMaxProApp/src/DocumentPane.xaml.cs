@@ -113,8 +113,9 @@ namespace SoftMaxProApp
             // Replaces the AllowDrop set by the parameterless constructor; drops are only accepted
             // when the document allows editing read section settings.
             AllowDrop = document.IsEditReadSectionSettingsAllowed;
-            // OnDrop is also attached by the parameterless constructor, so with this line it runs
-            // twice per drop. Dispose removes one subscription only.
+            // OnDrop is also attached by the parameterless constructor, so it is detached first and
+            // stays attached once. Dispose removes that subscription.
+            Drop -= OnDrop;
             Drop += OnDrop;
 
             // Marks that document events are attached, so disposal knows to detach them; a pane
@@ -514,11 +515,14 @@ namespace SoftMaxProApp
                 }
             }
 
-            // Whatever width results, including the collapsed MinWidth, is saved to memory and to
+            // The resulting width, unless collapsed to MinWidth, is saved to memory and to
             // app settings as a whole number, though the constructor raises a stored width below
             // 250.
-            mTabWidth = (int)mTabControl.Width;
-            SettingsUtility.AddOrUpdateAppSetting("MainViewTabWidth", mTabControl.Width.ToString("0"));
+            if (mTabControl.Width > mTabControl.MinWidth)
+            {
+                mTabWidth = (int)mTabControl.Width;
+                SettingsUtility.AddOrUpdateAppSetting("MainViewTabWidth", mTabControl.Width.ToString("0"));
+            }
         }
 
 
@@ -990,8 +994,9 @@ namespace SoftMaxProApp
         private void StartTimerForDoubleClickDelay()
         {
             // The timer object passes no state, so the callback's Dispose receives null and does
-            // nothing; the timer is left to the garbage collector.
+            // nothing; the field keeps the timer alive until it fires.
             var myTimer = new System.Threading.Timer(DoubleClickDoneProc);
+            mDoubleClickTimer = myTimer;
 
             // Set the Timer delay to 1000ms
             myTimer.Change(1000,0);
@@ -1007,6 +1012,8 @@ namespace SoftMaxProApp
 
         //after 1000 milliseconds doubleclick handled flag gets disabled
         private bool mDoubleClickHandled = false;
+
+        private System.Threading.Timer mDoubleClickTimer;
 
         /// <summary>
         /// LeftClickEventHandle for Section: editing of the selected section name
