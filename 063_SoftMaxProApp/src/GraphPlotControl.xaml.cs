@@ -127,6 +127,7 @@ namespace SoftMaxProApp
         /// </summary>
         private void GraphPlotControlLoaded(object sender, RoutedEventArgs e)
         {
+            _control.MouseDown -= ControlMouseDown;
             _control.MouseDown += ControlMouseDown;
         }
 
