@@ -56,10 +56,13 @@ namespace SoftMaxProApp.Instrument
 
             SetInstrumentConnectionResult result = mInstrumentConnectionControl.SaveValues();
 
-            // On failure the control and OK button stay disabled and the dialog remains open; only
-            // Cancel or closing the window leaves it.
+            // On failure the control and OK button are enabled again and the dialog remains open so
+            // the settings can be corrected and saved again.
             if(result != SetInstrumentConnectionResult.Ok)
             {
+                mInstrumentConnectionControl.IsEnabled = true;
+                mDoneButton.IsEnabled = true;
+                Cursor = mPrevCursor;
                 string messageCaption = Properties.Resources.SoftMaxProOptionsHeader;
                 string messageBoxText;
                 switch(result)
