@@ -70,9 +70,17 @@ namespace SoftMaxProApp
         // Serialize the selected document as it would be saved, then write those bytes under the
         // chosen export name and file type.
         var stream = OpenSaveDialogHelper.DataPersistence.AutoSelect.GetData(ApplicationController.ApplicationController.DocumentController.SelectedDocument.GetSaveDocumentFileInfo(false));
-        OpenSaveDialogHelper.DataPersistence.Filebased.SaveData(new FileSelection { FileName = fileName, FileType = fileType }, stream);
+        var saveResult = OpenSaveDialogHelper.DataPersistence.Filebased.SaveData(new FileSelection { FileName = fileName, FileType = fileType }, stream);
 
-        // The audit entry is written only after SaveData returns, so an export that throws leaves
+        // A locked, read-only or unreachable target does not throw: the save reports it in its
+        // result, which is shown to the user like a thrown error.
+        if (saveResult != FileOperationResult.Success)
+        {
+          System.Windows.MessageBox.Show(saveResult.ToString(), "Export Document", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
+          return;
+        }
+
+        // The audit entry is written only after SaveData succeeds, so an export that fails leaves
         // no audit record.
         ApplicationController.ApplicationController.DocumentController.AuditLog.Audit(new DocumentGenericAuditMessage("ExportDocument", fileName,
             fileType == SMPFileType.Protocol ? Properties.Resources.ExportTypeProtocolDocument : Properties.Resources.ExportTypeDataDocument,
@@ -81,9 +89,10 @@ namespace SoftMaxProApp
       }
       catch (Exception ex)
       {
-        // Export failures are only traced, not shown to the user; the message text is all that is
+        // Export failures are traced and shown to the user; the message text is all that is
         // kept.
         SmpLogger.Trace(TraceEventId.ExportFile, "[SMP Export] Export file", ex.Message);
+        System.Windows.MessageBox.Show(ex.Message, "Export Document", System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Error);
       }
     }
 
