@@ -121,7 +121,16 @@ namespace SoftMaxProApp
             mPlateTabHider.DataContext = mControllerPlateSection;
 
             this.Unloaded += PlateSectionUserControl_Unloaded;
+            this.Loaded += PlateSectionUserControl_Loaded;
             unloadedSubcribed = true;
+        }
+
+        private void PlateSectionUserControl_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (mPlateCloneUI == null)
+            {
+                OnApplyTemplate();
+            }
         }
 
         private void PlateSectionUserControl_Unloaded(object sender, RoutedEventArgs e)
@@ -303,6 +312,7 @@ namespace SoftMaxProApp
                     if (unloadedSubcribed)
                     {
                         Unloaded -= PlateSectionUserControl_Unloaded;
+                        Loaded -= PlateSectionUserControl_Loaded;
                     }
                     mControllerPlateSection = null;
                     DataContext = null;
