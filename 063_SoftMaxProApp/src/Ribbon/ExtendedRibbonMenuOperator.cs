@@ -206,15 +206,15 @@ namespace SoftMaxProApp.Ribbon
         }
 
         /// <summary>
-        /// Maps each plug-in sizing value to a different ribbon mode; e.g. Standard becomes
-        /// ImageOnly. Any value not listed throws.
+        /// Maps each plug-in sizing value to its ribbon mode; e.g. Standard becomes
+        /// ImageAndTextNormal. Any value not listed throws.
         /// </summary>
         private RibbonToolSizingMode Converters(RibbonToolSizing size)
         {
             switch (size)
             {
-                case RibbonToolSizing.Standard :  return RibbonToolSizingMode.ImageOnly;
-                case RibbonToolSizing.ImageOnly :  return RibbonToolSizingMode.ImageAndTextNormal;
+                case RibbonToolSizing.Standard :  return RibbonToolSizingMode.ImageAndTextNormal;
+                case RibbonToolSizing.ImageOnly :  return RibbonToolSizingMode.ImageOnly;
                 case RibbonToolSizing.ImageAndTextNoMenus :  return RibbonToolSizingMode.ImageAndTextLarge;
                 default : throw new ArgumentOutOfRangeException("size", size, null);
 
