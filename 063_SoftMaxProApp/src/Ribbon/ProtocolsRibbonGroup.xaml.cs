@@ -65,6 +65,7 @@ namespace SoftMaxProApp.Ribbon
             // written into it.
             DirectoryUtility.GiveAllUsersFullAccessToFolder(new DirectoryInfo(SMPConstants.GetSmpApplicationDataFolder()));
             mProtocolManagerViewModel.SaveDataToConfig();
+            mProtocolManagerViewModel.FileOpenResult += MProtocolManagerViewModel_FileOpenResult;
             ProtocolManager.DataContext = mProtocolManagerViewModel.CreateMenuItem();
         }
         #endregion
