@@ -442,10 +442,11 @@ namespace SoftMaxProApp
         {
             if (mGraphOpenedForFirstTime)
             {
-                // The first time, the X limits are seeded from the chart and cut to 10 characters
-                // to fit the dialog field. Later openings keep whatever the user typed.
-                GraphOptions.MinimumXValue = Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Length > 10 ? Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Substring(0, 10) : Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture);
-                GraphOptions.MaximumXValue = Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Length > 10 ? Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Substring(0, 10) : Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture);
+                // The first time, the X limits are seeded from the chart and, unless in exponent
+                // form, cut to 10 characters to fit the dialog field. Later openings keep whatever
+                // the user typed.
+                GraphOptions.MinimumXValue = Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Length > 10 && !Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Contains("E") ? Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Substring(0, 10) : Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture);
+                GraphOptions.MaximumXValue = Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Length > 10 && !Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Contains("E") ? Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Substring(0, 10) : Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture);
                 mGraphOpenedForFirstTime = false;
             }
             GraphOptions.ShowXAxisMajorGridlines = Chart.Axis.X.MajorGridLines.Visible;
