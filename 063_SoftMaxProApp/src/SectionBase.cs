@@ -20,7 +20,7 @@ namespace SoftMaxProApp
 {
 	public abstract class SectionBase : MovableContentControl, ISectionBaseUi, ISnapshotSourceControl, IDisposable, IComponentConnector, IStyleConnector
 	{
-		public static readonly DependencyProperty IsErrorProperty = DependencyProperty.Register("ControllerBasection", typeof(BaseSection), typeof(SectionBase), new FrameworkPropertyMetadata(null));
+		public static readonly DependencyProperty IsErrorProperty = DependencyProperty.Register("ControllerBasection", typeof(bool), typeof(SectionBase), new FrameworkPropertyMetadata(false));
 
 		private BaseSection mBaseSection;
 
