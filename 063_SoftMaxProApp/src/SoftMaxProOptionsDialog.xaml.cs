@@ -150,9 +150,8 @@ namespace SoftMaxProApp
 
             if (mEditedCalculationTabOptions != null)
             {
-                // Unlike the other panels, this object was not cloned, so the control has already
-                // edited the live options. The setters below apply those values to the running
-                // controller.
+                // The edited clone replaces the stored options. The setters below apply those
+                // values to the running controller.
                 ApplicationController.ApplicationController.DocumentController.SmpOptions.CalculationTabOptions = mEditedCalculationTabOptions;
                 ApplicationController.ApplicationController.DocumentController.SetCalculationDuringAcquisitionEnabled(mEditedCalculationTabOptions.DuringAcquisition);
                 ApplicationController.ApplicationController.DocumentController.SetCalculationCycleInterval(mEditedCalculationTabOptions.CycleInterval);
@@ -341,9 +340,8 @@ namespace SoftMaxProApp
         {
             if (mCalculationTabOptionsControl == null)
             {
-                // The live CalculationTabOptions object is used here with no clone, so edits reach
-                // the stored options while the control is edited, whether or not Done is pressed.
-                mEditedCalculationTabOptions = ApplicationController.ApplicationController.DocumentController.SmpOptions.CalculationTabOptions;
+                // A clone is edited so that calculation edits stay pending until Done assigns them.
+                mEditedCalculationTabOptions = ApplicationController.ApplicationController.DocumentController.SmpOptions.CalculationTabOptions.Clone() as CalculationOptions;
                 var viewModel = new CalculationOptionsViewModel(mEditedCalculationTabOptions);
                 mCalculationTabOptionsControl = new CalculationTabOptionsControl(viewModel);
             }
