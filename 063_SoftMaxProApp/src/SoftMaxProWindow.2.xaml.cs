@@ -605,7 +605,7 @@ namespace SoftMaxProApp
         private void CommandBinding_AuditTrail(object sender, ExecutedRoutedEventArgs e)
         {
             // This assumes a document is selected. AuditTrail_CanExecute checks the document count
-            // but not SelectedDocument.
+            // and SelectedDocument.
             mGxPPlugin.DisplayAuditTrail(ApplicationController.ApplicationController.DocumentController.SelectedDocument.GetAuditId(), ApplicationController.ApplicationController.DocumentController.SelectedDocument.Name);
         }
 
@@ -614,6 +614,7 @@ namespace SoftMaxProApp
             var sessionId = mGxPPlugin.GetSessionId();
             e.CanExecute = (!ApplicationController.ApplicationController.DocumentController.BrowserSelected) &&
                            (ApplicationController.ApplicationController.DocumentController.Documents.Count != 0) &&
+                           (ApplicationController.ApplicationController.DocumentController.SelectedDocument != null) &&
                            this.GxPIsOnline() &&
                            (!string.IsNullOrEmpty(sessionId));
         }
