@@ -58,6 +58,8 @@ namespace SoftMaxProApp.Splashscreen
             {
                 //wait until the splash screen had all the transitions completed
                 _splashSync.WaitOne();
+                //keep the completion signalled so Close does not wait for a signal already taken
+                _splashSync.Set();
 
                 //marshal the call to the thread created by the splash screen to update its art
                 _mainSpashScreenView.Dispatcher.BeginInvoke(DispatcherPriority.Background, new System.Action(() =>
