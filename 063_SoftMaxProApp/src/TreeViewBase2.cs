@@ -355,9 +355,17 @@ namespace SoftMaxProApp
                 return;
             }
 
-            // Clears the whole subtree first. The loop below then disposes any items that
-            // implement IDisposable, since TreeViewItem itself does not.
-            DisposeTreeViewItems(Tree);
+            // Clears the whole subtree first; a caller-supplied root item keeps its own header,
+            // data context and bindings, and only its children are cleared. The loop below then
+            // disposes any items that implement IDisposable, since TreeViewItem itself does not.
+            if (RootNodeTreeViewItem != null && Tree.Items.Contains(RootNodeTreeViewItem))
+            {
+                DisposeTreeViewItems(RootNodeTreeViewItem);
+            }
+            else
+            {
+                DisposeTreeViewItems(Tree);
+            }
 
             foreach (var item in Tree.Items)
             {
@@ -699,9 +707,9 @@ namespace SoftMaxProApp
         {
             // Sources that are direct children of the TreeView (no parent node) accept any target;
             // otherwise the target must share the source's parent, so drag-and-drop only reorders
-            // siblings. Called with a null mDraggedItem (a drag started outside this tree) this
-            // throws.
-            return sourceItem.Parent.Equals(Tree) || sourceItem.Parent.Equals(targetItem.Parent);
+            // siblings. A null mDraggedItem (a drag started outside this tree) is never a valid
+            // source.
+            return sourceItem != null && (sourceItem.Parent.Equals(Tree) || sourceItem.Parent.Equals(targetItem.Parent));
         }
 
         private void OnDrop(object sender, DragEventArgs e)
