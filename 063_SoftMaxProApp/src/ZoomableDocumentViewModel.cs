@@ -43,8 +43,9 @@ namespace SoftMaxProApp
             // disabled until a document is selected.
             if (_documentController.SelectedDocument != null)
             {
-                var documentViews = _documentController.ApplicationServiceProvider.GetDocumentServices(_documentController.SelectedDocument).Views;
-                SetNewCurrentZoomableView(documentViews.CurrentView as IZoomableView);
+                _currentDocumentViews = _documentController.ApplicationServiceProvider.GetDocumentServices(_documentController.SelectedDocument).Views;
+                _currentDocumentViews.CurrentViewChanged += CurrentDocumentViewsOnCurrentViewChanged;
+                SetNewCurrentZoomableView(_currentDocumentViews.CurrentView as IZoomableView);
             }
         }
 
