@@ -128,6 +128,10 @@ namespace SoftMaxProApp
         /// 2 to 4.
         /// </summary>
         void OnDataReady(int dataSetIndex, RowColumnBase[] rowColumns, int StartWavelength, int NumberOfWavelengths, bool dataLost) {
+            if (!Dispatcher.CheckAccess()) {
+                Dispatcher.BeginInvoke(DispatcherPriority.Normal, new Action(() => OnDataReady(dataSetIndex, rowColumns, StartWavelength, NumberOfWavelengths, dataLost)));
+                return;
+            }
             for (int wavelength = StartWavelength; wavelength < (StartWavelength + NumberOfWavelengths); wavelength++) {
                 if (wavelength == mWellScanWindowVC.SelectedWavelength) {
                     if (rowColumns == null) {
