@@ -139,7 +139,7 @@ namespace GALRARIX.Licensing.Hasp.ActivationHistory
                 {
                     existingKey,
                     notRemoved = existingKey.GetEntitlements().Where(entitlement => !entitlements.Contains(entitlement)) 
-                }).Select(e => new EntitlementSource(e.existingKey.GetSourceName(), e.existingKey.GetActivatedDate(), e.notRemoved));
+                }).Select(e => new EntitlementSource(e.existingKey.GetSourceName(), e.existingKey.GetActivatedDate(), e.notRemoved, e.existingKey.IsUnidentifiedSource));
                 // A key left with no entitlements is removed from the history entirely.
                 var nonEmptyKeys               = existingKeysWithoutRemoved.Where(key => key.GetEntitlements().Any()).ToList();
                 SaveAllKeys(nonEmptyKeys);
