@@ -527,7 +527,7 @@ namespace BelleRo.ImageAnalysis.Transforms
                 }
 
                 double[] measurements = new double[MeasureDataLogCount];
-                double[] averageAll = new double[_FeaturesCount];
+                double[] averageAll = new double[MeasureDataLogCount];
                 // An object with no features reports NaN for every average and sum, but a feature
                 // count of 0.
                 if (objectFeatures.Count < 1)
