@@ -101,7 +101,15 @@ namespace BelleRo.CacheManager
         /// <summary>
         /// Returns the current memory usage of the cache.
         /// </summary>
-        public static Int64 CurrentCacheMemoryUsage { get; private set; }
+        public static Int64 CurrentCacheMemoryUsage
+        {
+            get { return Interlocked.Read(ref s_currentCacheMemoryUsage); }
+        }
+
+        /// <summary>
+        /// Changed only through Interlocked, so a size report from any thread is never lost.
+        /// </summary>
+        static long s_currentCacheMemoryUsage;
 
         /// <summary>
         /// Maximum memory usage of the cache
@@ -200,7 +208,7 @@ namespace BelleRo.CacheManager
                 s_enableLoading = true;
                 s_itemsDictionary = new Dictionary<long, CacheableObjectBase>();
                 s_accessLogDictionary = new SortedDictionary<int, long>();
-                CurrentCacheMemoryUsage = 0;
+                Interlocked.Exchange(ref s_currentCacheMemoryUsage, 0);
                 // Starts at 1; items created but never requested still carry stamp 0, which is
                 // never in the log.
                 s_lastAccessIndicator = 1;
@@ -320,12 +328,13 @@ namespace BelleRo.CacheManager
         {
             long idOfItemToLoad;
             object hint;
+            CacheableObjectBase pendingItem;
             do
             {
                 // Skips keys the strategy still holds for items no longer in the dictionary, such
                 // as removed ones, until it finds a live key or InvalidKey.
                 idOfItemToLoad = s_prioritizationStrategy.GetIdOfNextItemToLoad(out hint);
-            } while (idOfItemToLoad != InvalidKey && s_itemsDictionary.ContainsKey(idOfItemToLoad) == false);
+            } while (idOfItemToLoad != InvalidKey && _TryGetItem(idOfItemToLoad, out pendingItem) == false);
 
             if (idOfItemToLoad != InvalidKey)
             {
@@ -350,7 +359,7 @@ namespace BelleRo.CacheManager
                                 // next may still be 0.
                                 item.ForceDataLoad(hint);
                                 long memoryConsumption = item.GetMemoryConsumptionInBytes();
-                                CurrentCacheMemoryUsage += memoryConsumption;
+                                Interlocked.Add(ref s_currentCacheMemoryUsage, memoryConsumption);
                             }
 
                             // The strategy is told even when the item was already Loaded, so it
@@ -380,6 +389,12 @@ namespace BelleRo.CacheManager
         {
             // 1L<<20 is 1,048,576; the long operand keeps the product from overflowing int.
             return numberOfMegabytes * (1L<<20);
+        }
+
+        static bool _TryGetItem(long key, out CacheableObjectBase item)
+        {
+            lock (s_usingItemsDictionaryLock)
+                return s_itemsDictionary.TryGetValue(key, out item);
         }
 
         static bool _IsCacheSizeOverLimit
@@ -415,6 +430,7 @@ namespace BelleRo.CacheManager
                     if (idOfItemToFlush == InvalidKey)
                     {
                         CacheableObjectBase itemToFlush;
+                        lock (s_usingItemsDictionaryLock)
                         lock (s_usingAccessLogDictionaryLock)
                         {
                             if (s_accessLogDictionary.Count > 0)
@@ -456,7 +472,7 @@ namespace BelleRo.CacheManager
                                 {
                                     // The size is subtracted before FlushData, because once the
                                     // data is null the item reports 0 bytes.
-                                    CurrentCacheMemoryUsage -= item.GetMemoryConsumptionInBytes();
+                                    Interlocked.Add(ref s_currentCacheMemoryUsage, -item.GetMemoryConsumptionInBytes());
                                     
                                     item.FlushData();
                                 }
@@ -512,7 +528,7 @@ namespace BelleRo.CacheManager
 
                 // Usage is reset outright rather than adjusted per item, so any drift from async
                 // size reports is discarded.
-                CurrentCacheMemoryUsage = 0;
+                Interlocked.Exchange(ref s_currentCacheMemoryUsage, 0);
             }
         }
 
@@ -570,7 +586,7 @@ namespace BelleRo.CacheManager
                 {
                     // Counts whatever the item reports now, usually 0 for a new item; later loads
                     // add to it through their own paths.
-                    CurrentCacheMemoryUsage += cacheItem.GetMemoryConsumptionInBytes();
+                    Interlocked.Add(ref s_currentCacheMemoryUsage, cacheItem.GetMemoryConsumptionInBytes());
                     // Add throws on a duplicate key, in which case the item is already keyed and
                     // counted but not stored.
                     s_itemsDictionary.Add(key, cacheItem);
@@ -598,13 +614,12 @@ namespace BelleRo.CacheManager
                 // Keys are copied first because RemoveCacheItem changes the dictionary; iterating
                 // Values directly would throw.
                 cacheKeys = s_itemsDictionary.Values.Select(v => v.CacheKey).ToList();
+            }
 
-                foreach (var key in cacheKeys)
-                {
-                    // The items lock is re-entered here; Monitor locks are re-entrant, so the same
-                    // thread does not deadlock.
-                    RemoveCacheItem(key);
-                }
+            foreach (var key in cacheKeys)
+            {
+                // Each removal takes the locks itself, in the documented order.
+                RemoveCacheItem(key);
             }
         }
 
@@ -636,7 +651,7 @@ namespace BelleRo.CacheManager
                     if (succeeded)
                     {
                         // Subtracted before FlushData, for the same reason as in the flush loop.
-                        CurrentCacheMemoryUsage -= itemBeingRemoved.GetMemoryConsumptionInBytes();
+                        Interlocked.Add(ref s_currentCacheMemoryUsage, -itemBeingRemoved.GetMemoryConsumptionInBytes());
                         itemBeingRemoved.FlushData();
                         // Closed tells the worker's load path to skip this instance if it still
                         // gets the key.
@@ -680,9 +695,10 @@ namespace BelleRo.CacheManager
             if (IsInitialized == false)
                 return;
 
-            // Dictionary read without the items lock; items not in the cache do not affect usage.
+            // Items not in the cache do not affect usage. No cache lock is taken: the caller may
+            // hold the item's own lock, which the cache's lock holders take after theirs.
             if(s_itemsDictionary.ContainsKey(origin.CacheKey))
-                CurrentCacheMemoryUsage += origin.GetMemoryConsumptionInBytes() - previousMemoryConsumption;
+                Interlocked.Add(ref s_currentCacheMemoryUsage, origin.GetMemoryConsumptionInBytes() - previousMemoryConsumption);
         }
 
         #region license event handling
