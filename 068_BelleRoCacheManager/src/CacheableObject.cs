@@ -160,6 +160,7 @@ namespace BelleRo.CacheManager
         {
             // The override runs under the data lock, so it cannot interleave with RequestData or
             // ReportLoadCompleted.
+            lock (this)
             lock (_dataAndStateLock)
             {
                 InvalidateDataOverride();
@@ -521,7 +522,10 @@ namespace BelleRo.CacheManager
         /// </summary>
         protected sealed override void ReportLoadCompleted(T data, Exception exception)
         {
-            // Not locked; it relies on completion and invalidation not racing.
+            // Locked on the item, as InvalidateData is, so an invalidation cannot land between the
+            // check and the publish.
+            lock (this)
+            {
             if(_isDataInvalid)
             {
                 _isDataInvalid = false;
@@ -535,6 +539,7 @@ namespace BelleRo.CacheManager
                 // A previous size of 0 means the full new size is added to cache usage.
                 _reportMemoryConsumptionChangeCallback(this, 0);
             }
+            }
         }
 
         /// <summary>
@@ -544,6 +549,12 @@ namespace BelleRo.CacheManager
         {
             // Goes through the completion path, so the invalid flag may turn this into a reload
             // instead of a cancel.
+            if (State == CacheItemState.Loaded)
+            {
+                long oldMemoryConsumption = GetMemoryConsumptionInBytes();
+                FlushData();
+                _reportMemoryConsumptionChangeCallback(this, oldMemoryConsumption);
+            }
             this.ReportLoadCompleted(null, new CacheableItemLoadCanceledException());
         }
         #endregion
