@@ -92,15 +92,17 @@ namespace Gimli.JsonObjects.Load
                 // The microplate is set when PlateSettings is created, before the other plate
                 // settings are filled in from the first settings row.
                 plate.Settings = new PlateSettings { Plate = this.GetMicroplateInformation(pltRow) };
-                plate.Settings.IsLidded = this.DeserializeParameter(pltRow.GetSettingsRows()[0], "IsLidded") as Gimli.JsonObjects.Parameter.GimliParameterBool;
-                plate.Settings.Orientation = this.DeserializeParameter(pltRow.GetSettingsRows()[0], "Orientation") as Gimli.JsonObjects.Parameter.GimliParameterString;
-                plate.Settings.MicroplateName = this.DeserializeString(pltRow.GetSettingsRows()[0], "MicroplateName");
-                plate.Settings.WellCount = this.DeserializeString(pltRow.GetSettingsRows()[0], "WellCount");
-                plate.Settings.Barcode = this.DeserializeString(pltRow.GetSettingsRows()[0], "Barcode");
-                plate.Settings.UserName = this.DeserializeString(pltRow.GetSettingsRows()[0], "UserName");
-                plate.Settings.InstrumentSerial = this.DeserializeString(pltRow.GetSettingsRows()[0], "InstrumentSerial");
-                plate.Settings.InstrumentName = this.DeserializeString(pltRow.GetSettingsRows()[0], "InstrumentName");
-                plate.Settings.MeasureDate = this.DeserializeDateTime(pltRow.GetSettingsRows()[0], "MeasureDate");
+                DocumentDs.SettingsRow[] settingsRows = pltRow.GetSettingsRows();
+                DocumentDs.SettingsRow firstSettingsRow = settingsRows.Length > 0 ? settingsRows[0] : null;
+                plate.Settings.IsLidded = this.DeserializeParameter(firstSettingsRow, "IsLidded") as Gimli.JsonObjects.Parameter.GimliParameterBool;
+                plate.Settings.Orientation = this.DeserializeParameter(firstSettingsRow, "Orientation") as Gimli.JsonObjects.Parameter.GimliParameterString;
+                plate.Settings.MicroplateName = this.DeserializeString(firstSettingsRow, "MicroplateName");
+                plate.Settings.WellCount = this.DeserializeString(firstSettingsRow, "WellCount");
+                plate.Settings.Barcode = this.DeserializeString(firstSettingsRow, "Barcode");
+                plate.Settings.UserName = this.DeserializeString(firstSettingsRow, "UserName");
+                plate.Settings.InstrumentSerial = this.DeserializeString(firstSettingsRow, "InstrumentSerial");
+                plate.Settings.InstrumentName = this.DeserializeString(firstSettingsRow, "InstrumentName");
+                plate.Settings.MeasureDate = this.DeserializeDateTime(firstSettingsRow, "MeasureDate");
                 experiment.Plates.Add(plate);
                 this.CreateAndAddSnapShot(pltRow, plate, version);
             }
