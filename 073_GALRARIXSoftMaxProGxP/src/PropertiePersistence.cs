@@ -37,9 +37,10 @@ namespace GALRARIX.SoftMaxProGxP
     {
       // ReadDataSetFromFile returns null when the file is missing; that reaches the catch below,
       // and the default value is returned.
-      DataSets.ConnectionDataSet userdata = ReadDataSetFromFile();
+      DataSets.ConnectionDataSet userdata = null;
       try
       {
+        userdata = ReadDataSetFromFile();
         foreach (DataSets.ConnectionDataSet.PropertiesTableRow row in userdata.PropertiesTable.Rows)
         {
           // Keys compare case-insensitively, and the first match wins.
@@ -63,8 +64,7 @@ namespace GALRARIX.SoftMaxProGxP
       ConnectionDataSet userdata = new ConnectionDataSet();
       try
       {
-        // A missing file gives null, but an unreadable file gives an empty or partly filled data
-        // set, with the error only traced.
+        // A missing file gives null, but an unreadable file traces the error and throws it on.
         if (!File.Exists(GetConfigFileName))
           return null;
         userdata.ReadXml(GetConfigFileName);
@@ -72,6 +72,8 @@ namespace GALRARIX.SoftMaxProGxP
       catch (Exception exp)
       {
         Trace.WriteLine("Exception read Configuration: " + exp.Message);
+        userdata.Dispose();
+        throw;
       }
 
       return userdata;
@@ -79,14 +81,15 @@ namespace GALRARIX.SoftMaxProGxP
 
     internal static void SaveProperty(string key, string newValue)
     {
-      DataSets.ConnectionDataSet userdata = ReadDataSetFromFile();
-      if (userdata == null)
-      {
-        userdata = new DataSets.ConnectionDataSet();
-      }
+      DataSets.ConnectionDataSet userdata = null;
       bool projectNameFound = false;
       try
       {
+        userdata = ReadDataSetFromFile();
+        if (userdata == null)
+        {
+          userdata = new DataSets.ConnectionDataSet();
+        }
         // Every row with a matching key is updated, so duplicate keys all receive the new value.
         foreach (DataSets.ConnectionDataSet.PropertiesTableRow row in userdata.PropertiesTable.Rows)
         {
