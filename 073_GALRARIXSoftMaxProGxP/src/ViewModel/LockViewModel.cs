@@ -37,7 +37,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
         #region Class Constructors
 
         /// <summary>
-        /// With suppressDialog set, cancel never asks for confirmation, and so it never closes.
+        /// With suppressDialog set, cancel closes without asking for confirmation.
         /// </summary>
         public LockViewModel(ISoftMaxProGxP softMaxProGxP, IGxPInterface pluginGxP, string sessionId, ILogOnRequestHandler requestHandler, bool instrumentReadInProgress, bool suppressDialog = false)
         {
@@ -200,9 +200,9 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
 
         private void OnCancelUnlock()
         {
-            // Cancel acts only after an explicit Yes. No, or a suppressed dialog, leaves the
-            // session locked and the dialog open.
-            if (!mSuppressDialog && MessageBox.Show(Resources.CloseSMPConfirmationMessage, Resources.CloseSMPConfirmationTitle, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+            // Cancel acts after an explicit Yes, or at once when the dialog is suppressed. No
+            // leaves the session locked and the dialog open.
+            if (mSuppressDialog || MessageBox.Show(Resources.CloseSMPConfirmationMessage, Resources.CloseSMPConfirmationTitle, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
             {
                 // IsSuccess is set true even on cancel. It marks that the dialog was resolved, not
                 // that authentication succeeded.
