@@ -1,5 +1,6 @@
 using System;
 using Apex.Extensibility.Interfaces;
+using GALRARIX.ExceptionLogging;
 using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.ParadigmPlugIn;
 using SoftMaxPro.ParadigmPlugIn.Settings;
@@ -50,8 +51,9 @@ namespace SoftMaxPro.LMBPlugIn
                         break;
                 }
             }
-            catch (Exception)
+            catch (Exception exception)
             {
+                ExceptionLogger.LogException(exception);
             }
         }
     }
