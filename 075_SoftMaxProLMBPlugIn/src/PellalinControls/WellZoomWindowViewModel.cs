@@ -92,9 +92,11 @@ namespace SoftMaxPro.LMBPlugIn.PellalinControls
 
             if (disposing)
             {
-                // Dereferences the facade without a null check, so this runs only if construction
-                // produced one.
-                WellZoomFacadeViewModel.WellZoomWindowViewModel.Close();
+                // Closes the facade only if construction produced one.
+                if (WellZoomFacadeViewModel != null)
+                {
+                    WellZoomFacadeViewModel.WellZoomWindowViewModel.Close();
+                }
                 WellZoomFacadeViewModel = null;
             }
 
