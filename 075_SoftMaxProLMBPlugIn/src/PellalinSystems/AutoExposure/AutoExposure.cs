@@ -95,10 +95,10 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure
                     Pixels pixels = _imageCaptureCallBack.AcquireImage(currentExposureMs);
                     if (pixels == null)
                     {
-                        // This return skips the EventResults call at the bottom, so a null image
-                        // leaves subscribers with no result at all.
+                        // A null image ends the loop; the results event below still reports it.
                         SetLastError(ExposureErrors.ErrorBadPixelData);
-                        return;
+                        exposureErrors = ExposureErrors.ErrorBadPixelData;
+                        break;
                     }
 
                     // The image index is never incremented, so files differ only by exposure; a
@@ -148,8 +148,11 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure
                                                                                               _autoExposeSettings.
                                                                                                  MaximumExposureMS);
                     // Copied before the checks below so that the last calculator code is what gets
-                    // reported if the loop then ends by count or by cancellation.
-                    exposureErrors = exposureCalculationResult.SuccessCode;
+                    // reported if the loop then ends by count or by cancellation; a Valid next
+                    // exposure is not yet tried, so it is held as Error.
+                    exposureErrors = exposureCalculationResult.SuccessCode == ExposureErrors.Valid
+                                         ? ExposureErrors.Error
+                                         : exposureCalculationResult.SuccessCode;
                     currentExposureMs = exposureCalculationResult.Exposure;
 
                     if (exposureCalculationResult.SuccessCode == ExposureErrors.ValidRepeatExposure)
@@ -179,8 +182,9 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.AutoExposure
             catch (Exception ex)
             {
                 // Errors are recorded, not rethrown, so the results event below still fires with
-                // whatever exposure and code were reached.
+                // whatever exposure was reached and the Error code.
                 SetLastError(new ComponentError(ExposureErrors.Error, ex));
+                exposureErrors = ExposureErrors.Error;
             }
             if (EventResults != null)
             {
