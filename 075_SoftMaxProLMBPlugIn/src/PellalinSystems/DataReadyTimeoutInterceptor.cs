@@ -185,9 +185,10 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 
 			try
 			{
-				if (_timeoutHandler != null)
+				var handler = _timeoutHandler;
+				if (handler != null)
 				{
-					_timeoutHandler();
+					handler();
 				}
 			}
 			catch (Exception ex)
