@@ -62,12 +62,12 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
         }
 
         /// <summary>
-        /// This is the parent directory of ExperimentPath, i.e. three levels above the result set
-        /// path, not a bare name.
+        /// This is the last segment of ExperimentPath, i.e. the name of the directory two levels
+        /// above the result set path, not a full path.
         /// </summary>
         public string ExperimentName
         {
-            get { return Path.GetDirectoryName(ExperimentPath); }
+            get { return Path.GetFileName(ExperimentPath); }
         }
 
         public string ImagesPath
