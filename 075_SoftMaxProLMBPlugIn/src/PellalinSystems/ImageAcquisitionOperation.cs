@@ -184,6 +184,10 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                     String.Format(CultureInfo.CurrentCulture, LogMessageResources.ImageAcuisitionTimeOut,
                                   LMBPlugInSettings.Default.AcquireSettingsRequestImageTimeOut), true);
                 SetLastError(AcquisitionErrors.ImageAcquisitionTimeOutError, false);
+                if (null != AquisitionDone)
+                {
+                    AquisitionDone.Invoke(this, null);
+                }
             }
             else
             {
@@ -245,7 +249,10 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                 if (imageCaptured != null)
                 {
                     _logger.Debug("xxx ImageAcquisitionOperation.ImageCaptured.BeginInvoke");
-                    imageCaptured.BeginInvoke(capturedImageInfo, null, null);
+                    foreach (ImageResultsHandler handler in imageCaptured.GetInvocationList())
+                    {
+                        handler.BeginInvoke(capturedImageInfo, null, null);
+                    }
                 }
                 // Once Stop or CleanUp has set the count to 0, late images drive it negative. The
                 // event is still set then.
