@@ -48,9 +48,10 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             if (ImageCaptured != null)
             {
                 // Listeners run asynchronously on the thread pool, so SetData doesn't wait for
-                // them to finish. BeginInvoke on a delegate with several subscribers throws
-                // ArgumentException.
-                ImageCaptured.BeginInvoke(capturedImageInfo, null, null);
+                // them to finish. Each subscriber is started separately, because BeginInvoke on a
+                // delegate with several subscribers throws ArgumentException.
+                foreach (ImageResultsHandler listener in ImageCaptured.GetInvocationList())
+                    listener.BeginInvoke(capturedImageInfo, null, null);
             }
         }
 
