@@ -263,10 +263,11 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
         protected virtual void OnDoneEvent()
         {
             // The event is raised with BeginInvoke so subscribers run on a thread-pool thread and
-            // do not block the device callback; this requires a single subscriber.
+            // do not block the device callback; each subscriber is started separately.
             if (OnDone != null)
             {
-                OnDone.BeginInvoke(null, null);
+                foreach (VoidCommand handler in OnDone.GetInvocationList())
+                    handler.BeginInvoke(null, null);
             }
             //always unhook from events
             UnhookEvents();
