@@ -64,7 +64,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                 UnhookEvents();
                 foreach (IImagingOperation op in _operationsToExecute)
                 {
-                    op.Dispose();
+                    if (op != null) op.Dispose();
                 }
                 _operationsToExecute.Clear();
             }
