@@ -184,7 +184,9 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                                                 "Unable to find Version element"));
                     return updateItems;
                 }
-                version = reader.ReadElementContentAsString();
+                // ReadString stops on the end tag, so an Nvram element right after it is still
+                // found by the search below.
+                version = reader.ReadString();
 
                 while (reader.ReadToFollowing("Nvram"))
                 {
@@ -202,7 +204,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                             if (productId.Length >= 1)
                             {
                                 var nvramList = new List<Tuple<string, string>>();
-                                while (subtreeReader.Read())
+                                while (true)
                                 {
                                     if (!subtreeReader.ReadToFollowing("Item"))
                                         break;
