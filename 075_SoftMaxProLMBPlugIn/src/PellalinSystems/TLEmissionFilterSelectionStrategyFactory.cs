@@ -50,7 +50,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                 if (emissionFiltersArray.Count() == 1)
                 {
                     // if there is one filter, use it's wavelength
-                    return SmmCalibrationFactory.Instance.GetMiniMaxCal().GetEmissionWavelengths(emissionFiltersArray.FirstOrDefault()).FirstOrDefault();
+                    return this._calibrationFactory.GetMiniMaxCal().GetEmissionWavelengths(emissionFiltersArray.FirstOrDefault()).FirstOrDefault();
                 }
                 else
                 {
