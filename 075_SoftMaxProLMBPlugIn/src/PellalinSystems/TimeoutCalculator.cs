@@ -12,8 +12,8 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 
         /// <summary>
         /// Bounded estimate in ms: init + wells × sites × (move time + exposure) + a fixed measured
-        /// read time. The exposure is added to seconds as a raw number, e.g. 2 wells, 1 site, 100
-        /// ms gives 40 + 2×(1.4+100) + 193 = 435.8 s = 435800 ms.
+        /// read time. The exposure is converted from ms to seconds, e.g. 2 wells, 1 site, 100
+        /// ms gives 40 + 2×(1.4+0.1) + 193 = 236 s = 236000 ms.
         /// </summary>
         public static int GetWorstCaseTotalAcquisitionTimeMs(
             int nWellsToRead,
@@ -27,7 +27,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                                              + nWellsToRead
                                              * nSitesPerWell
                                              * (AverageSiteMoveAndLAFTimeSec
-                                                + totalExposureTimePerSiteMs)
+                                                + totalExposureTimePerSiteMs / 1000.0)
                                              + MeasuredAcquisitionTimeDiagonalWellsIn384X4ReadAreaSec)
                                                 .TotalMilliseconds;
         }
