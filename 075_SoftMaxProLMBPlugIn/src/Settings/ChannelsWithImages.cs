@@ -369,9 +369,12 @@ namespace SoftMaxPro.LMBPlugIn.Settings
                 return false;
             }
 
-            // Clear disposes every old channel, including reused ones that are now in newList, and
-            // then adds them back.
-            Clear();
+            // Old channels that are not reused in newList are disposed before the list is replaced.
+            foreach (var channel in _channelAcquisitionSettings.Where(c => !newList.Any(n => ReferenceEquals(n, c))))
+            {
+                channel.Dispose();
+            }
+            _channelAcquisitionSettings.Clear();
             _channelAcquisitionSettings.AddRange(newList);
             return true;
         }
@@ -541,9 +544,8 @@ namespace SoftMaxPro.LMBPlugIn.Settings
 
         public IChannelsWithImages Clone()
         {
-            // The clone gets no temp folder, so path-generating calls on it fail until one is
-            // assigned.
-            var clonedChannelWithImage = new ChannelsWithImages();
+            // The clone shares this instance's temp folder, so path-generating calls on it work.
+            var clonedChannelWithImage = new ChannelsWithImages {_tempfolder = _tempfolder};
             try
             {
                 foreach (var channel in _channelAcquisitionSettings)
