@@ -140,8 +140,8 @@ namespace SoftMaxPro.LMBPlugIn.Settings
 
         public bool IntegrationTimeSecondIsHidden
         {
-            get { return mIntegrationTimeIsHidden; }
-            set { mIntegrationTimeIsHidden = value; }
+            get { return mIntegrationTimeSecondIsHidden; }
+            set { mIntegrationTimeSecondIsHidden = value; }
         }
 
         public double ExcitationTime
