@@ -18,8 +18,8 @@ namespace SoftMaxPro.LMBPlugIn.Settings
     {
         #region private fields
         /// <summary>
-        /// Null until a non-null pair is set; the default constructor leaves it unset, so Equals on
-        /// two default instances dereferences null here.
+        /// Null until a non-null pair is set; the default constructor leaves it unset, so Equals
+        /// compares it in a null-safe way.
         /// </summary>
         private ExcitationEmissionWavelengthPair _wavelengthPair;
         private CapturedImageInfo _minImage;
@@ -272,7 +272,7 @@ namespace SoftMaxPro.LMBPlugIn.Settings
             }
             // Image equality uses CapturedImageInfo.Equals, so two settings with separately
             // captured images may compare unequal even with identical settings.
-            return other._wavelengthPair.Equals(_wavelengthPair) &&
+            return Equals(other._wavelengthPair, _wavelengthPair) &&
                    Equals(other.MaxImageName, MaxImageName) &&
                    Equals(other.MinImageName, MinImageName) &&
                    other.ChannelAcquisitionInfo.Equals(ChannelAcquisitionInfo) &&
