@@ -239,10 +239,9 @@ namespace SoftMaxPro.LMBPlugIn.Settings
         [ExcludeFromCodeCoverage]
         public override int GetHashCode()
         {
-            // 397 is a multiplier that spreads the combined fields; the list contributes by
-            // reference hash while Equals compares its contents, and the corrected flag is hashed
-            // but not compared.
-            return (((base.GetHashCode() * 397) ^ (_selectedWavelengthPairs != null ? _selectedWavelengthPairs.GetHashCode() : 0)) * 397) ^ _isSelectedWavelengthPairsCorrected.GetHashCode();
+            // 397 is a multiplier that spreads the combined fields; the list contributes its
+            // count, which agrees with the content comparison made by Equals.
+            return (base.GetHashCode() * 397) ^ (_selectedWavelengthPairs != null ? _selectedWavelengthPairs.Count : 0);
         }
 
         /// <summary>
