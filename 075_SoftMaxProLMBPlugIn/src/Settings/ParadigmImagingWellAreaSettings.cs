@@ -287,7 +287,7 @@ namespace SoftMaxPro.LMBPlugIn.Settings
 
         /// <summary>
         /// Serpentine order: the direction of each pass alternates between ascending and descending
-        /// well columns to shorten stage travel. Here the outer site loop steps over site columns
+        /// well columns to shorten stage travel. Here the outer site loop steps over site rows
         /// and passes them as the row argument of GenerateWellSite.
         /// </summary>
         internal static List<WellSite> GenerateRowReverseReadOrder(Sites site, IEnumerable<GALRARIX.CommonComponents.PlateUtility.RowColumnBase> wells)
@@ -301,20 +301,20 @@ namespace SoftMaxPro.LMBPlugIn.Settings
                 // Every well in a group shares RowIndex, so the first well gives the plate row.
                 // Groups produced by GroupBy are never empty.
                 var wellItem = wellGroup.FirstOrDefault();// for the wellRow.
-                for (int siteColIndex = 0; siteColIndex < siteColCount; siteColIndex++)
+                for (int siteRowIndex = 0; siteRowIndex < map.GetRowCount(); siteRowIndex++)
                 {
-                    // The site-column index is used as the pass number, while the count passed is
+                    // The site-row index is used as the pass number, and the count passed is
                     // the site-row count. Both set the alternation only, so keep them consistent
                     // if this changes.
-                    var reverse = IsReverse(wellItem.RowIndex, siteColIndex, map.GetRowCount());
+                    var reverse = IsReverse(wellItem.RowIndex, siteRowIndex, map.GetRowCount());
                     foreach (var well in GetWellSites(wellGroup, reverse))
                     {
-                        for (int siteRowIndex = 0; siteRowIndex < map.GetRowCount(); siteRowIndex++)
+                        for (int siteColIndex = 0; siteColIndex < siteColCount; siteColIndex++)
                         {
-                            // Arguments are passed in column-then-row order into the
+                            // Arguments are passed in row-then-column order into the
                             // rowIndex/colIndex parameters; with reverse set, SiteX is mirrored
                             // against siteColCount.
-                            var wellSite = GenerateWellSite(well, siteColIndex, siteRowIndex, siteColCount, reverse);
+                            var wellSite = GenerateWellSite(well, siteRowIndex, siteColIndex, siteColCount, reverse);
                             wellSites.Add(wellSite);
                         }
                     }
