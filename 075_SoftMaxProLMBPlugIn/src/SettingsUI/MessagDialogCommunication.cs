@@ -61,7 +61,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         {
             if (null != Hide)
             {
-                Hide.BeginInvoke(null,null);
+                Hide();
             }
         }
     }
@@ -75,7 +75,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
 
         MessageDialog _messageDialog;
         /// <summary>
-        /// The cancel handler's return value, cast to bool, is read from the AsyncState in
+        /// The cancel handler's return value is read through EndInvoke in
         /// ProcessCancellResults.
         /// </summary>
         public event CommandNotification CancelRequest;
@@ -92,19 +92,20 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
                 var asyncCallback = new AsyncCallback(ProcessCancellResults);
                 // The handler runs on a thread-pool thread, so the cancel button does not block
                 // the UI.
-                CancelRequest.BeginInvoke(asyncCallback, null);
+                var handler = CancelRequest;
+                handler.BeginInvoke(asyncCallback, handler);
             }
         }
 
         private void ProcessCancellResults(IAsyncResult resultAsync)
         {
-            // AsyncState is null when it is passed through BeginInvoke as null here, and unboxing
-            // null to bool throws.
-            if ((bool)resultAsync.AsyncState)
+            // AsyncState holds the handler that was started, so its result is read with EndInvoke.
+            if (((CommandNotification)resultAsync.AsyncState).EndInvoke(resultAsync))
             {
-                if (null != _messageDialog)
+                var dialog = _messageDialog;
+                if (null != dialog)
                 {
-                    _messageDialog.HideHandlerDialog();
+                    dialog.Dispatcher.BeginInvoke(new Action(dialog.HideHandlerDialog));
 
                 }
             }
