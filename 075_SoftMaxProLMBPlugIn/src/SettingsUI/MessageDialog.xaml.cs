@@ -1,3 +1,4 @@
+using System.ComponentModel;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
@@ -8,7 +9,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
     /// <summary>
     /// Interaction logic for MessageDialog.xaml
     /// </summary>
-    public partial class MessageDialog : Window
+    public partial class MessageDialog : Window, INotifyPropertyChanged
     {
         bool _hideRequest = false;
 
@@ -75,9 +76,9 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         /// <param name="message"></param>
         void _notificationToDialog_Show(string message)
         {
-            // Notifications arrive on a thread-pool thread through BeginInvoke, and this handler
-            // calls into the window directly from that thread.
-            this.ShowDialog();            
+            // Notifications arrive on a thread-pool thread through BeginInvoke, so this handler
+            // passes the call to the window's dispatcher thread.
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)delegate() { this.ShowDialog(); });
         }
 
         /// <summary>
@@ -129,10 +130,26 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         }
 
         /// <summary>
-        /// This is a plain auto-property, so changes after the binding first reads it do not
+        /// This raises PropertyChanged, so changes after the binding first reads it
         /// refresh the text box.
         /// </summary>
-        public string MessageText { get; set;}
+        public string MessageText
+        {
+            get { return _messageText; }
+            set
+            {
+                _messageText = value;
+                PropertyChangedEventHandler handler = PropertyChanged;
+                if (handler != null)
+                {
+                    handler(this, new PropertyChangedEventArgs("MessageText"));
+                }
+            }
+        }
+
+        private string _messageText;
+
+        public event PropertyChangedEventHandler PropertyChanged;
 
         public void SetMessage(string message)
         {
