@@ -52,7 +52,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
 
         /// <summary>
         /// Any pane model that is not an LMBSettingsPaneViewModel leaves the analysis view model
-        /// null; the help setter and GetHelpInformation still dereference the pane model.
+        /// null and no help suite is set.
         /// </summary>
         public ParadigmImageAnalysisSettingsUI(MaxlineSettingsPaneViewModel settingsModel)
         {
@@ -74,7 +74,10 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
             AnalysisSetupWizardViewModel.ErrorHandler.OnError += this._HandlePellalinErrors;
             // Must run after the pane model is assigned, because the setter pushes the help suite
             // into it.
-            this.HelpInformationParameterSuite = this.GetHelpInformation();
+            if (_maxLineSettingViewModel != null)
+            {
+                this.HelpInformationParameterSuite = this.GetHelpInformation();
+            }
             this.Loaded += OnLoaded;
         }
 
