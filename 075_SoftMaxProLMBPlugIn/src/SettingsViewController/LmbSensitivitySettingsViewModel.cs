@@ -389,9 +389,9 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
                      value <= PmtSettingType.Manual;
                      value++)
                 {
-                    // Manual is left out for wavelength scans. Note that this line dereferences
-                    // DetectMethod without a null check.
-                    if (value == PmtSettingType.Manual && mMultimodeSettings.DetectMethod.IsWavelengthScan)
+                    // Manual is left out for wavelength scans; with no detect method selected it
+                    // is listed.
+                    if (value == PmtSettingType.Manual && mMultimodeSettings.DetectMethod != null && mMultimodeSettings.DetectMethod.IsWavelengthScan)
                     {
                         //Manual gain is not available if wavelength scan is selected
                         continue;
@@ -566,6 +566,10 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
                 {
                     mExcitationTimeString = value;
                     ExcitationTime = temp;
+                    if (ExcitationTime != temp)
+                    {
+                        mExcitationTimeString = null;
+                    }
                 }
                 // If the ToString didn't work, just set the last string
                 // If the setting didn't take, it will be rewritten
