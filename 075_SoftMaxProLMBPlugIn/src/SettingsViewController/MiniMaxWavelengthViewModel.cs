@@ -32,8 +32,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             if (_lmbSettings != null)
             {
                 // If WavelengthSettings is not an IParadigmImagingWavelengthSettings, this stays
-                // null, and SetSelectedWavelengthChoices, GetWarningText and
-                // OnWavelengthSelectionModified all dereference it.
+                // null, and OnWavelengthSelectionModified dereferences it.
                 mImagingWavelengthSettings = _lmbSettings.WavelengthSettings as IParadigmImagingWavelengthSettings;
             }
             // Choices must exist before the texts are computed, because GetErrorText checks
@@ -79,6 +78,10 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 
         void SetSelectedWavelengthChoices()
         {
+            if (mImagingWavelengthSettings == null)
+            {
+                return;
+            }
             foreach (var selectedWavelengthChoice in mImagingWavelengthSettings.SelectedWavelengthPairs)
             {
                 foreach (var wavelengthChoice in mWavelengthChoices)
@@ -192,7 +195,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         public string GetWarningText()
         {
             string warning = string.Empty;
-            warning += (!mImagingWavelengthSettings.IsSelectedWavelengthPairsCorrected)
+            warning += (mImagingWavelengthSettings == null || !mImagingWavelengthSettings.IsSelectedWavelengthPairsCorrected)
                     ? string.Empty
                     : Properties.Resources.WavelengthPairsVerifiedAndCorrected + EndOfLine;
             return warning.Trim(EndOfLine);
