@@ -59,11 +59,12 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             {
                 return;
             }
-            _lmbSettings = settings as IMiniMaxSettings;
-            if (_lmbSettings == null)
+            IMiniMaxSettings lmbSettings = settings as IMiniMaxSettings;
+            if (lmbSettings == null)
             {
                 return;
             }
+            _lmbSettings = lmbSettings;
             // Passed by ref, so the factory may replace _lmbSettings; everything below uses
             // whatever it leaves there.
             _imageSettings = SettingsImagesFactory.CreateSettingImages(ref _lmbSettings);
