@@ -133,6 +133,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             // before Execute, or the wait could return at once.
             UnhookOperationEvents();
             _currentOperationEvent.Reset();
+            AutoExposureResult = null;
             _currentOperation = GetAutoExposureOperation(wavelengthPair, well);
 
             HookupOperationEvents();
@@ -188,7 +189,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             }
             // AutoExposureResult is set from the DataResults event during the wait, so it must be
             // copied before the second run overwrites it. A run that raises no exposure event
-            // leaves the previous value in place.
+            // leaves it null.
             var exposureResultMin = AutoExposureResult;
             
             DoAutoExposure(wavelengthPair, new GetMaxWell(this), MaxWellName);
@@ -200,7 +201,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             var exposureResultMax = AutoExposureResult;
             
             // Failure is reported only when both wells fail or return no result. If one well
-            // succeeds, the run continues and the failed well's exposure still takes part in the
+            // succeeds, the run continues and only the successful well's exposure takes part in the
             // comparison below.
             if (((exposureResultMin == null) || (exposureResultMin.SuccessCode != ExposureErrors.Valid)) && 
                 ((exposureResultMax == null) || (exposureResultMax.SuccessCode != ExposureErrors.Valid)))
@@ -213,13 +214,14 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             // so if both are available we use the smaller value;
             // MaxValue is used as a default.
             double exposureTimeMs = Double.MaxValue;
-            if (exposureResultMin != null)
+            if (exposureResultMin != null && exposureResultMin.SuccessCode == ExposureErrors.Valid)
             {
                 exposureTimeMs = exposureResultMin.ExposureMs;
             }
 
             // be careful not to compare NaN as the result will always be false.
-            if ((exposureResultMax != null) && (exposureResultMax.ExposureMs < exposureTimeMs))
+            if ((exposureResultMax != null) && (exposureResultMax.SuccessCode == ExposureErrors.Valid) &&
+                (exposureResultMax.ExposureMs < exposureTimeMs))
             {
                 exposureTimeMs = exposureResultMax.ExposureMs;
             }
