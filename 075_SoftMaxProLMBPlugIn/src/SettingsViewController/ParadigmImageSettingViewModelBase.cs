@@ -609,6 +609,14 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         void AssignMaxImage(CapturedImageInfo capturedImageInfo)
         {
             if (capturedImageInfo == null || capturedImageInfo.Well == null) return;
+            if (MaxSelectedWellRowColumn == null) return;
+
+            // An image from any other well than the max selection is dropped, so a min-well
+            // acquisition cannot overwrite max images.
+            if (MaxSelectedWellRowColumn.ColumnIndex != capturedImageInfo.Well.ColumnIndex ||
+                MaxSelectedWellRowColumn.RowIndex != capturedImageInfo.Well.RowIndex)
+                return;
+
             mImageSetupSettings.SetMaxImage(capturedImageInfo);
         }
 
@@ -836,8 +844,8 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         }
 
         /// <summary>
-        /// Every capture is offered to both the max and the min slot. AssignMinImage keeps it only
-        /// when the image's well matches the selected min well.
+        /// Every capture is offered to both the max and the min slot. Each slot keeps it only
+        /// when the image's well matches its selected well.
         /// </summary>
         protected virtual void OnImageCaptured(CapturedImageInfo capturedImageInfo)
         {
