@@ -18,8 +18,8 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             this._tempFolder = tempFolder;
             System.Guid guid;
-            // new Guid() is the all-zero Guid, not a random one.
-            guid = new System.Guid();
+            // NewGuid() gives a random Guid, so each instance has its own file.
+            guid = System.Guid.NewGuid();
             _guid = guid.ToString();
         }
 
