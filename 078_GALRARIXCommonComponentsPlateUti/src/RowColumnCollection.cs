@@ -66,7 +66,7 @@ namespace GALRARIX.CommonComponents.PlateUtility
                 int i;
                 for (i = 0; i < sortedClone.Count - 1; i++)
                 {
-                    if ((sortedClone[i].RowIndex != currentRowIndex) ||
+                    if ((sortedClone[i + 1].RowIndex != currentRowIndex) ||
                         (sortedClone[i].ColumnIndex != (sortedClone[i + 1].ColumnIndex - 1)))
                     {
                         break;
