@@ -13,7 +13,7 @@ namespace BelleRo.Controls
 		{
 			// evaluates Boolean.And function outside of a XAML - used for multiple binding of Button.IsEnabled. Found originally at http://wpftutorial.net/HowTo.html
 
-			return values.Cast<bool>().Aggregate(true, (current, b) => current && b);
+			return values.Select(v => v is bool && (bool)v).Aggregate(true, (current, b) => current && b);
 		}
 
 		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, System.Globalization.CultureInfo culture)
