@@ -13,10 +13,10 @@ namespace BelleRo.Controls
 	{
 		public CheckableRadioButton()
 		{
-			// Only the Checked event is handled; unchecking is pushed through IsChecked alone, so
-			// IsCheckedExtended does not follow the button being cleared by another radio button
-			// in its group.
+			// Both the Checked and Unchecked events are handled, so IsCheckedExtended follows the
+			// button being cleared by another radio button in its group.
 			AddHandler(System.Windows.Controls.Primitives.ToggleButton.CheckedEvent, new RoutedEventHandler(_IsCheckedExtendedEvent));
+			AddHandler(System.Windows.Controls.Primitives.ToggleButton.UncheckedEvent, new RoutedEventHandler(_IsCheckedExtendedEvent));
 		}
 	
 		/// <summary>
