@@ -42,8 +42,12 @@ namespace BelleRo.Controls
 				return DependencyProperty.UnsetValue;
 			}
 
-			// Only called for the matching control, so it returns the parameter's member whatever
-			// the boolean value is.
+			// Only the checked control writes its member back; an unchecked one leaves the source as it is.
+			if (value is bool && !(bool)value)
+			{
+				return Binding.DoNothing;
+			}
+
 			return Enum.Parse(targetType, enumString);
 		}
 	}
