@@ -281,7 +281,7 @@ namespace BelleRo.Controls
 			if (ValueType == typeof (double))
 			{
 				// Rounding to the step's decimals removes floating drift; a step of 0.25 gives
-				// ceil(|log10 0.25|) = 1 digit, 0.05 gives 2.
+				// 2 digits, 0.05 gives 2.
 				int significantDigits = _GetSignificantDigits(SpinStep);
 				_SetValueConstrainedDouble(Math.Round((double) Value + SpinStep, significantDigits));
 			}
@@ -312,7 +312,13 @@ namespace BelleRo.Controls
 			}
 			else
 			{
-				significantDigits = (int)Math.Ceiling(Math.Abs(Math.Log10(spinStep - integerPart)));
+				var fraction = (decimal)(spinStep - integerPart);
+				significantDigits = 0;
+				while (fraction != decimal.Truncate(fraction))
+				{
+					fraction *= 10;
+					significantDigits++;
+				}
 			}
 			return significantDigits;
 		}
