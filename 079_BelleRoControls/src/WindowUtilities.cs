@@ -182,10 +182,10 @@ namespace BelleRo.Controls
             // This produces the left, top, width, height and maximized order that
             // ParseLayoutFromString expects.
             return string.Join(",",
-                               window.Left,
-                               window.Top,
-                               window.Width,
-                               window.Height,
+                               System.Math.Round(window.Left).ToString(CultureInfo.InvariantCulture),
+                               System.Math.Round(window.Top).ToString(CultureInfo.InvariantCulture),
+                               System.Math.Round(window.Width).ToString(CultureInfo.InvariantCulture),
+                               System.Math.Round(window.Height).ToString(CultureInfo.InvariantCulture),
                                (window.WindowState == WindowState.Maximized));
         }        
     }
