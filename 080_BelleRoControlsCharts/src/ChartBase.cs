@@ -191,13 +191,13 @@ namespace BelleRo.Controls.Charts
       var series = new XyDataSeries<double, double>();
       List<DataRow> rows = sortedRows.ToList();
 
-      var xValues = rows.Where(r => r[XDataColumnIndex] != DBNull.Value)
+      var xValues = rows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
         .Select(r => Convert.ToDouble(r[XDataColumnIndex], culture)).ToList();
-      var yValues = rows.Where(r => r[YDataColumnIndex] != DBNull.Value)
+      var yValues = rows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
         .Select(r => Convert.ToDouble(r[YDataColumnIndex], culture)).ToList();
 
-      // Points are paired by position in the two lists, so this relies on every row having both
-      // values present.
+      // Points are paired by position in the two lists, so only rows having both values present
+      // are taken.
       series.Append(xValues, yValues);
       return series;
     }
@@ -212,9 +212,9 @@ namespace BelleRo.Controls.Charts
       var firstDataRow = dataRows.FirstOrDefault();
       if (firstDataRow != null)
       {
-        List<double> xValues = dataRows.Where(r => r[XDataColumnIndex] != DBNull.Value)
+        List<double> xValues = dataRows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
           .Select(r => Convert.ToDouble(r[XDataColumnIndex], CultureInfo.InvariantCulture)).ToList();
-        IEnumerable<double> yValues = dataRows.Where(r => r[YDataColumnIndex] != DBNull.Value)
+        IEnumerable<double> yValues = dataRows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
           .Select(r => Convert.ToDouble(r[YDataColumnIndex], CultureInfo.InvariantCulture));
         // When no row has an x value, a placeholder series is added instead of an empty one, so
         // the data set still holds one series for each group of rows.
