@@ -287,9 +287,9 @@ namespace BelleRo.Controls.Charts
 			{
 				// Determine the bin in which this value should fall and add this value to the count.
 				double rangeValue = Convert.ToDouble(row[XColumnIndex], CultureInfo.InvariantCulture) - _xRangeMinimum;
-				// The maximum value gives exactly NumberOfDataBins and is clamped into the last
-				// bin; negative values cannot occur but are clamped to 0.
-				int bin = (int)Math.Min(rangeValue / dataBinSize, NumberOfDataBins - 1);
+				// A value on a bin's upper edge counts in that bin, as in _FindRowsInRange; the
+				// minimum value gives -1 and is clamped to 0.
+				int bin = (int)Math.Min(Math.Ceiling(rangeValue / dataBinSize) - 1, NumberOfDataBins - 1);
 				bin = Math.Max(bin, 0);
 				// Shifted by the leading spacer, so spacer bins keep a count of 0.
 				binnedDataValues[bin + NumberOfBeginningSpacerBins]++;
