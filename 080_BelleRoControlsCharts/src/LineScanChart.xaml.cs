@@ -71,6 +71,7 @@ namespace BelleRo.Controls.Charts
                 {
                     newColors.CollectionChanged += userControl._HandleCollectionColorChanged;
                 }
+                userControl.UpdateRenderSeries();
             }
         }
 
