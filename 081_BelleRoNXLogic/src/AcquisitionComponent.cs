@@ -663,6 +663,7 @@ namespace BelleRo.NX.Logic {
             // Release has to run on every path, including after a write failure, or the producer
             // may wait on the plane.
             e.Hold();
+            try {
             IDataset dataset;
             // After the first write failure, every later plane of the run is skipped. The flag is
             // reset only when the next acquisition begins.
@@ -690,7 +691,9 @@ namespace BelleRo.NX.Logic {
                     dataset.EndAddTimeStep(e.IsForDisplay);
                 }
             }
-            e.Release();
+            } finally {
+                e.Release();
+            }
         }
 
         private void _HandleAcquisitionCompleteEvent(object sender, AcquisitionCompleteEventArgs e) {
