@@ -214,11 +214,13 @@ namespace BelleRo.NX.Logic
 
             if (reset)
             {
-                // Unlike the check above, this reads the metadata without a null test, so a reset
-                // needs metadata present.
-                CameraChipOffsetX = Convert.ToInt32(data.Metadata["CameraChipOffsetX"], CultureInfo.InvariantCulture);
-                CameraChipOffsetY = Convert.ToInt32(data.Metadata["CameraChipOffsetY"], CultureInfo.InvariantCulture);
-                CameraBinning = Convert.ToInt32(data.Metadata["CameraBinningX"], CultureInfo.InvariantCulture);
+                // Like the check above, the camera settings are only read when metadata is present.
+                if (data.Metadata != null)
+                {
+                    CameraChipOffsetX = Convert.ToInt32(data.Metadata["CameraChipOffsetX"], CultureInfo.InvariantCulture);
+                    CameraChipOffsetY = Convert.ToInt32(data.Metadata["CameraChipOffsetY"], CultureInfo.InvariantCulture);
+                    CameraBinning = Convert.ToInt32(data.Metadata["CameraBinningX"], CultureInfo.InvariantCulture);
+                }
 
                 Width = data.Width;
                 Height = data.Height;
