@@ -114,6 +114,7 @@ namespace BelleRo.NX.Logic
         int _numberOfNeededDataItems;
         readonly List<InputData> _neededInputData;
         readonly bool _forceDatasetReset;
+        bool _loadFailed;
 
         class InputData
         {
@@ -197,10 +198,21 @@ namespace BelleRo.NX.Logic
             }
         }
 
+        void _ReleaseQueueAfterFailure()
+        {
+            if (_loadFailed)
+                return;
+            _loadFailed = true;
+            lock (s_queueLock)
+                s_isIdle = true;
+            _StartNextRequestIfIdle();
+        }
+
         void _HandleDatasetPixelsLoaded(IPlane plane, Pixels pixels, Exception exception)
         {
             if (exception != null)
             {
+                _ReleaseQueueAfterFailure();
                 throw new LogicFailureException("Error occurred loading source image", exception);
             }
             pixels.Hold();
@@ -213,6 +225,7 @@ namespace BelleRo.NX.Logic
         {
             if (exception != null)
             {
+                _ReleaseQueueAfterFailure();
                 throw new LogicFailureException("Error occurred loading source metadata", exception);
             }
             _SetInputMetadata(plane, metadata);
