@@ -175,6 +175,7 @@ namespace BelleRo.NX.Logic
                         {
                             ExceptionReporter.Reporter.HandleException(e);
                             this.ReportLoadCompleted(null, e);
+                            return;
                         }
                         finally
                         {
