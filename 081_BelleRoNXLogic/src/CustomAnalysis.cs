@@ -619,11 +619,11 @@ namespace BelleRo.NX.Logic
 		private int _InsertStepCard(CustomTransformStep stepParameters, string displayName)
 		{
 			// The new step goes right after the active one, clamped to the range 0 to
-			// NumberOfSteps - 1. With card 0 active it goes in at 0. With the last card of a
-			// 4-step chain active (card 4, index 3), 4 is clamped to 3.
+			// NumberOfSteps. With card 0 active it goes in at 0. With the last card of a
+			// 4-step chain active (card 4, index 3), it goes in at 4.
 			var curTransformIndex = StepCardIndexToTransformStepIndex(ActiveCardIndex.GetValue());
 			var stepIndex = curTransformIndex + 1;
-			stepIndex = Math.Min(stepIndex, _transform.NumberOfSteps - 1);
+			stepIndex = Math.Min(stepIndex, _transform.NumberOfSteps);
 			stepIndex = Math.Max(stepIndex, 0);
 			_transform.Definition.AddStep(stepParameters, stepIndex);
 
@@ -1075,9 +1075,8 @@ namespace BelleRo.NX.Logic
                     var plane = _templateDataset.GetPlaneByLocation(zStep, timeStep, 
                         /*wavelength channel index*/ requiredInputChannelIndex, stageStep);
 
-                    // The input name is looked up by the acquired channel's Step, not by
-                    // inputPlaneIndex.
-                    var requiredInputImageName = _transform.Definition.TransformInputImageNames[acquiredChannel.Step].GetValue();
+                    // The input name is looked up by inputPlaneIndex.
+                    var requiredInputImageName = _transform.Definition.TransformInputImageNames[inputPlaneIndex].GetValue();
                     requiredDataMonitor.AddDataRequest(requiredInputImageName, 
                         new Channel(inputPlaneIndex, requiredInputImageName), plane);
                 }
