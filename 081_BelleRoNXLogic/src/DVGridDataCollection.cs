@@ -183,7 +183,7 @@ namespace BelleRo.NX.Logic
                         GridItemCollection[row].Add(null);
                     }
                 }
-                _RaisePropertyChangedEvent("GridDataCollection");
+                _RaisePropertyChangedEvent("GridItemCollection");
             };
             AppContext.Invoke(action, new object[] { xSize, ySize });
         }
@@ -199,7 +199,7 @@ namespace BelleRo.NX.Logic
             {
                 DataTable table = _GetDataTableCallback();
                 DVGridItem gridItem = parameters.Sender as DVGridItem;
-                if(table != null && parameters.Data == table)
+                if(table != null && parameters.Data == table && GridItemCollection != null)
                 {
                     foreach(Action<DataTable, ICollection<int>, ICollection<int>, bool> action in GridItemCollection.SelectMany(row => row, (row, item) => new { row, item }).Where(a => a.item != null && a.item != gridItem).Select(a => new Action<DataTable, ICollection<int>, ICollection<int>, bool>(a.item.UpdateGridItemSelectionDisplay)))
                     {
@@ -280,7 +280,7 @@ namespace BelleRo.NX.Logic
                             // An item is only created for a slot that is missing or null. With a
                             // partial update, positions that already hold an item keep it, along
                             // with its loaded pixels.
-                            if(GridItemCollection.Count == y || GridItemCollection[y].Count == x || GridItemCollection[y][x] == null)
+                            if(GridItemCollection.Count <= y || GridItemCollection[y].Count <= x || GridItemCollection[y][x] == null)
                             {
                                 var gridItem = new DVGridItem(loc, _planePlaneRenderEngine.RequestRenderedPixels
                                                                  , _planePlaneRenderEngine.RequestThresholdPixels
@@ -293,9 +293,13 @@ namespace BelleRo.NX.Logic
                                 // These branches grow the lists when the slot does not exist yet.
                                 // This can happen with a partial update, because no new grid of
                                 // nulls is created then.
-                                if(GridItemCollection.Count <= y)
+                                while(GridItemCollection.Count <= y)
                                 {
                                     GridItemCollection.Add(new List<DVGridItem>());
+                                }
+                                while(GridItemCollection[y].Count < x)
+                                {
+                                    GridItemCollection[y].Add(null);
                                 }
                                 if (GridItemCollection[y].Count <= x)
                                 {
