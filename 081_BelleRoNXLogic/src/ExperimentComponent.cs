@@ -80,10 +80,10 @@ namespace BelleRo.NX.Logic
         {
             if (obj == Facets.Value)
             {
-                // The settings prefix is overwritten with its legal form before it reaches the
-                // experiment, so an illegal prefix typed through the direct access parameter never
-                // reaches Experiment.DatasetNamePrefix.
-                string legalPrefix = PathParameter.GetLegalFileName(Settings.DatasetNamePrefix.GetValue());
+                // The direct access prefix is written to the settings in its legal form before it
+                // reaches the experiment, so an illegal prefix typed through the direct access
+                // parameter never reaches Experiment.DatasetNamePrefix.
+                string legalPrefix = PathParameter.GetLegalFileName((string)((ValueParameter)DirectAccessDatasetNamePrefix).Value);
                 ((ValueParameter)Settings.DatasetNamePrefix).Value = legalPrefix;
                 // This writes to Experiment directly and skips the checks in ApplyConfiguration,
                 // so the prefix applies at once without the other paths being compared.
