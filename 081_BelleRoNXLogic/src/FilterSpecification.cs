@@ -88,15 +88,15 @@ namespace BelleRo.NX.Logic
             set
             {
                 // The first two tests catch a change between null and non-null. When both are
-                // null, value.Name throws a NullReferenceException, and so does setting null over
-                // a non-null value if a later test is reached. A new FilterData is built only when
+                // null nothing changes, and setting null over a non-null value clears the filter.
+                // A new FilterData is built only when
                 // the name, source or column type differs, so re-assigning an equal column keeps
                 // the user's values.
                 if ((((value == null) && (_columnInfo != null))) || 
                     ((value != null) && (_columnInfo == null)) || 
-                    (value.Name != _columnInfo.Name) || 
+                    ((value != null) && (_columnInfo != null) && ((value.Name != _columnInfo.Name) || 
                     (value.Source != _columnInfo.Source) || 
-                    (value.ColumnType != _columnInfo.ColumnType))
+                    (value.ColumnType != _columnInfo.ColumnType))))
                 {
                     var parmSuite = Filter as ParameterSuite;
                     if (parmSuite != null)
@@ -109,7 +109,7 @@ namespace BelleRo.NX.Logic
                     _columnInfo = value;
                     // Replacing the column resets every filter value, such as the type, limits and
                     // match value, to the defaults.
-                    Filter = _CreateFilterData(_columnInfo);
+                    Filter = (_columnInfo == null) ? null : _CreateFilterData(_columnInfo);
 
                     _RaiseNotifyPropertyChanged("ColumnInfo");
                     _RaiseNotifyPropertyChanged("Filter");
