@@ -167,8 +167,8 @@ namespace BelleRo.NX.Logic
             // masks, result images, result masks. allPixels, datasetMetadataList and allChannels
             // are filled in that same order and must stay aligned index by index.
             int currentChannelIndex = 0;
-            // Input images hidden in the UI are skipped, but their names still go to
-            // SetSourcePlanes below, so the name list can be longer than the pixel list.
+            // Input images hidden in the UI are skipped, and their names are left out of
+            // SetSourcePlanes below as well, so the name list matches the pixel list.
             foreach (var image in uiInputImageNames
                 .Cast<ValueParameter<string>>()
                 .Where(image => image.UiIsAvailable))
@@ -200,7 +200,7 @@ namespace BelleRo.NX.Logic
             // Set the source planes information for this new measurement (content of UI controls).
             if (uiInputImageNames.Count > 0)
             {
-                var imageNames = uiInputImageNames.OfType<ValueParameter<string>>().Select(x => x.GetValue()).ToList();
+                var imageNames = uiInputImageNames.OfType<ValueParameter<string>>().Where(x => x.UiIsAvailable).Select(x => x.GetValue()).ToList();
                 planeMeasurementData.SetSourcePlanes(imageNames, stepPixels, allMetadata, allLocations);
             }
 
