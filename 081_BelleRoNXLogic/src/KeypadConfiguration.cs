@@ -147,10 +147,10 @@ namespace BelleRo.NX.Logic
 			RawInputManager.InitializeRawInputDevices(_AvailableKeyboardDevices, _AvailableMouseDevices);
 			RaisePropertyChangedEvent(_AvailableKeyboardDevicesId);
 			RaisePropertyChangedEvent(_AvailableMouseDevicesId);
-			// Passing false refreshes only the availability flags and leaves the RawInputManager
-			// selection as it was, since the selected names themselves did not change.
-			_UpdateFromSelectedKeyboardDeviceChange(false);
-			_UpdateFromSelectedMouseDeviceChange(false);
+			// Passing true also re-resolves the RawInputManager selection, since the refresh may
+			// have added, removed or replaced the devices behind the selected names.
+			_UpdateFromSelectedKeyboardDeviceChange(true);
+			_UpdateFromSelectedMouseDeviceChange(true);
 		}
 
 		/// <summary>Gets an available keyboard input device for a given device name (the friendly name provided by the device).  Returns null if the requested device was not found or is no longer available.</summary>
