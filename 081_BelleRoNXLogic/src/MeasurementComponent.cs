@@ -835,10 +835,16 @@ public class MeasurementComponent : ParameterSuite
 										sourceSegmentation.Hold();
 									// Hold and Release bracket each plane, so the segmentation
 									// stays held while the transform uses it. If Function throws,
-									// the Release below is skipped.
-									loopFunction.Function(z, time, stage, channelNumbers, sourceSegmentation);
-									if ( sourceSegmentation != null )
-										sourceSegmentation.Release();
+									// the Release below still runs.
+									try
+										{
+										loopFunction.Function(z, time, stage, channelNumbers, sourceSegmentation);
+										}
+									finally
+										{
+										if ( sourceSegmentation != null )
+											sourceSegmentation.Release();
+										}
 									}
 								}
 							}
@@ -987,6 +993,8 @@ public class MeasurementComponent : ParameterSuite
 			{
 			if ( sourceSegmentation != null )
 				sourceSegmentation.Hold();
+			try
+			{
 			var sourcePixelsList = new List<Pixels>();
 			var sourceMetadataList = new List<PlaneMetadata>();
 			var sourceLocationList = new List<SinglePlaneLocation>();
@@ -1041,8 +1049,12 @@ public class MeasurementComponent : ParameterSuite
 			// we have to call CleanUp or a memory leak will pop up after 
 			// we are done accumulating segmentation results
 			_planeMeasurementData.CleanUp();
+			}
+			finally
+			{
 			if (sourceSegmentation != null)
 				sourceSegmentation.Release();
+			}
 			}
 		#endregion // Function()
 
@@ -1165,13 +1177,13 @@ public class MeasurementComponent : ParameterSuite
 			_ExceptionHandlingMethod = method;
 			}
 
-		_RaiseOperationStateChanged();
-
 		// A new job runner is made for each call. The field points to the latest one, which
 		// IsOperationRunning reports on.
 		_measurePlanesJob = Utilities.Core.ThreadManager.CreateJobRunner("MeasurePlanes");
 		
 		_measurePlanesJob.BeginJob(_DoMeasurementWork, null, measurementArguments);
+
+		_RaiseOperationStateChanged();
 		}
 	#endregion // RunMeasurementsAsync()
 
