@@ -307,7 +307,7 @@ namespace BelleRo.NX.Logic
             // a maximum id of 5.
             if (columnName == "Row ID")
             {
-                var count = _GetSummaryDataByColumnName(summary, summary.Columns[1].ColumnName, _SummaryDataCount);
+                var count = _GetSummaryDataByColumnName(summary, summary == null ? null : summary.Columns[1].ColumnName, _SummaryDataCount);
                 // A count of 0 means an empty table, so there is no defined range.
                 if (!count.Equals(0.0d))
                 {
@@ -331,8 +331,8 @@ namespace BelleRo.NX.Logic
             // Row ids always start at 1, so the minimum is 1 whenever the table has rows.
             if (columnName == "Row ID")
             {
-                var count = _GetSummaryDataByColumnName(summary, summary.Columns[1].ColumnName, _SummaryDataCount);
-                if (!count.Equals(0.0d))
+                var count = _GetSummaryDataByColumnName(summary, summary == null ? null : summary.Columns[1].ColumnName, _SummaryDataCount);
+                if (!count.Equals(0.0d) && !double.IsNaN(count))
                 {
                     return 1.0d;
                 }
