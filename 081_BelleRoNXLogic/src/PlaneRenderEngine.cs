@@ -37,7 +37,7 @@ namespace BelleRo.NX.Logic
         private readonly Hashtable _compositeRenderOperations;
         /// <summary>
         /// Keyed by channel index; each value is a Hashtable from PlaneLocation to that channel's
-        /// operation. Only indices present when the constructor ran have a table.
+        /// operation. Indices added after the constructor ran get a table on their first request.
         /// </summary>
         private readonly Hashtable _intermediateChannelRenderOperationsLists; // Dictionary<int, Dictionary<PlaneLocation, AsyncCacheableObject<Pixels>>>
         private readonly Hashtable _thresholdDisplayRenderOperations;
@@ -71,9 +71,8 @@ namespace BelleRo.NX.Logic
             _thresholdDisplayRenderOperations = new Hashtable();
             _resultChannelsRenderOperations = new Hashtable();
 
-            // Channel tables are created once here, so a channel added to the render settings
-            // later has no table and a single-plane request for it fails on the cast-and-Add
-            // further down.
+            // Channel tables are created here for the current channels; a channel added to the
+            // render settings later gets its table on its first single-plane request.
             for (int i = 0; i < _renderSettings.Count; i++)
             {
                 _intermediateChannelRenderOperationsLists[i] = new Hashtable();
@@ -148,6 +147,8 @@ namespace BelleRo.NX.Logic
                     else
                     {
                         operation = new SingleRenderOperation(_source, location.ToSingle(), _renderSettingsForAll, _renderSettings[location.ChannelStep]);
+                        if (!_intermediateChannelRenderOperationsLists.Contains(location.ChannelStep))
+                            _intermediateChannelRenderOperationsLists[location.ChannelStep] = new Hashtable();
                         ((Hashtable)_intermediateChannelRenderOperationsLists[location.ChannelStep]).Add(location.Clone(), operation);
                     }
                     Cache.InsertCacheItem(operation);
@@ -435,7 +436,7 @@ namespace BelleRo.NX.Logic
 
                 if (propertyName != "IsDisplayed" && propertyName != "DisplayedChannelCount")
                 {
-                    if (channelIndex != -1)
+                    if (channelIndex != -1 && _intermediateChannelRenderOperationsLists.Contains(channelIndex))
                     {
                         var channelOperations = (Hashtable)_intermediateChannelRenderOperationsLists[channelIndex];
                         foreach (CacheableObjectBase<Pixels> operation in channelOperations.Values)
