@@ -648,9 +648,9 @@ namespace BelleRo.NX.Logic
          //mouse wheel 
          if ((buttonFlags & NativeMethods.MouseButtonFlags.MouseWheel) == NativeMethods.MouseButtonFlags.MouseWheel)
          {
-            // Bit 0x0080 of the wheel data is read as downward, so e.g. 0xFF88 gives -1 and 0x0078
+            // Bit 0x8000 of the wheel data is read as downward, so e.g. 0xFF88 gives -1 and 0x0078
             // gives 1; zero data gives 0.
-            if ((buttonData & 0x0080) == 0x0080)
+            if ((buttonData & 0x8000) == 0x8000)
             {
                return -1;
             }
