@@ -674,6 +674,7 @@ namespace BelleRo.NX.Logic
                 List<SingleImageChannelSeriesData> list = new List<SingleImageChannelSeriesData>();
                 list.AddRange(this.SeriesData);
                 this.SeriesData.Clear();
+                this._multiDimensionalAcquisitionData = null;
                 
                 // Dispose of all data in the clear
                 list.ForEach( i => i.Dispose() );
