@@ -251,8 +251,11 @@ namespace BelleRo.NX.Logic
                 {
                     for (int index = 0; index < ChannelData.Count; ++index)
                     {
-                        // Slots are set to null without Dispose, so planes and deletable files of
-                        // the dropped channels are not cleaned up here.
+                        // Each stored channel is disposed before its slot is cleared.
+                        if (ChannelData[index] != null)
+                        {
+                            ChannelData[index].Dispose();
+                        }
                         ChannelData[index] = null;
                     }
                 }
