@@ -168,11 +168,12 @@ namespace BelleRo.NX.Logic
             // this method returning. That hold is what the caller must release.
             Action<IPlane, Pixels, Exception> handlePlanePixelDataReady = delegate(IPlane callbackPlane, Pixels callbackPixels, Exception callbackException)
                 {
-                    pixels = callbackPixels;
-                    if (pixels != null)
+                    if (callbackPixels != null)
                     {
-                        pixels.Hold();
+                        callbackPixels.Hold();
                     }
+
+                    pixels = callbackPixels;
 
                     error = callbackException;
                 };
