@@ -122,6 +122,7 @@ namespace BelleRo.NX.Logic
             IsHardwareAccelerationEnabled = ValueParameter<bool>.Create(this, IsHardwareAccelerationEnabledId,
                 UserStrings.IsHardwareAccelerationEnabledDisplayName,
                 UserStrings.IsHardwareAccelerationEnabledDescription, true);
+            IsHardwareAccelerationEnabled.SetIsPersistent(true);
 
             DoNotDisplayLicenseOnStartup = ValueParameter<bool>.Create(this, DoNotDisplayLicenseOnStartupId,
                 UserStrings.DoNotDisplayLicenseOnStartupDisplayName,
