@@ -169,6 +169,8 @@ namespace BelleRo.NX.Logic
 
             if (dynamicEnumParam != null)
             {
+                ZallevelSetProcessingModeToConfocal.ClearAllDependencies();
+                ZallevelSetProcessingModeToWidefield.ClearAllDependencies();
                 ZallevelSetProcessingModeToConfocal.AddModifiableDependencyOn(dynamicEnumParam);
                 ZallevelSetProcessingModeToWidefield.AddModifiableDependencyOn(dynamicEnumParam);
             }
