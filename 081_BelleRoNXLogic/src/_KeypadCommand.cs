@@ -560,6 +560,11 @@ namespace BelleRo.NX.Logic
             // command, so later wheel movements drive that device.
             KeypadMoveDevice moveCommand = ApplicationLogic.UniqueInstance.KeypadConfiguration.MouseWheelCommand;
 
+            if (MoveSettings == null)
+            {
+                return;
+            }
+
             var selectedParameter = MoveSettings.MouseControllableDevices.SelectedParameter;
 
             // Matching is done by device name, because the two settings objects hold separate item
