@@ -233,7 +233,7 @@ namespace BelleRo.NX.DataVisualizationControls
 				// sitting 30 units left of centre gains +30.
 				_splitterTranslation.X += TranslatePoint(new Point(ActualWidth / 2.0, 0.0), _splitterRectangle).X;
 				SplitPosition =
-					_splitterRectangle.TranslatePoint(new Point(_splitterTranslation.X, 0.0), PixelControl).X / PixelControl.ActualWidth;
+					_splitterRectangle.TranslatePoint(new Point(0.0, 0.0), PixelControl).X / PixelControl.ActualWidth;
 			}
 		}
 
