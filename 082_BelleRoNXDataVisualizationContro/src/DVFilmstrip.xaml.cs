@@ -176,8 +176,8 @@ namespace BelleRo.NX.DataVisualizationControls
 
 		public object SelectedIndex
 		{
-			get { return GetValue(SelectedThumbnailProperty); }
-			set { SetValue(SelectedThumbnailProperty, value); }
+			get { return GetValue(SelectedIndexProperty); }
+			set { SetValue(SelectedIndexProperty, value); }
 		}
 		#endregion SelectedIndex
 	}
