@@ -271,7 +271,7 @@ namespace BelleRo.NX.DataVisualizationControls
                 return value;
             }
 
-            System.Data.DataTable dataTable = _requestMeasurementCallback();
+            System.Data.DataTable dataTable = null != _requestMeasurementCallback ? _requestMeasurementCallback() : null;
 
             if (null == dataTable)
             {
