@@ -551,7 +551,7 @@ namespace BelleRo.NX.DataVisualizationControls
             }
             else
             {
-                FirstVisibleRow = Rows - VisibleRows;
+                FirstVisibleRow = Math.Max(0, Rows - VisibleRows);
             }
             UpdateOffset();
         }
@@ -588,7 +588,7 @@ namespace BelleRo.NX.DataVisualizationControls
             }
             else
             {
-                FirstVisibleColumn = Columns - VisibleColumns;
+                FirstVisibleColumn = Math.Max(0, Columns - VisibleColumns);
             }
             UpdateOffset();
         }
@@ -785,8 +785,8 @@ namespace BelleRo.NX.DataVisualizationControls
         private static void _HandleVisibleColumnsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // The visible column count sets the cell width, so the extent is recomputed from the
-            // current viewport and the horizontal offset is re-applied to snap to the new column
-            // width.
+            // current viewport and the horizontal offset is recomputed from the first visible
+            // column at the new column width.
             DiscreteVirtualizingGrid source = (DiscreteVirtualizingGrid)d;
 
             source.DetermineScrollBarVisibility();
@@ -803,7 +803,7 @@ namespace BelleRo.NX.DataVisualizationControls
                 }
             }
 
-            source.SetHorizontalOffset(source.HorizontalOffset);
+            source.UpdateOffset();
         }
 
         /// <summary>
@@ -841,7 +841,7 @@ namespace BelleRo.NX.DataVisualizationControls
         private static void _HandleVisibleRowsChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             // As with columns, a new visible row count resizes the rows, so the extent is
-            // recomputed and the vertical offset is snapped again.
+            // recomputed and the vertical offset is recomputed from the first visible row.
             DiscreteVirtualizingGrid source = (DiscreteVirtualizingGrid)d;
 
             source.DetermineScrollBarVisibility();
@@ -858,7 +858,7 @@ namespace BelleRo.NX.DataVisualizationControls
                 }
             }
 
-            source.SetVerticalOffset(source.VerticalOffset);
+            source.UpdateOffset();
         }
 
         /// <summary>
