@@ -802,9 +802,9 @@ namespace SoftMaxPro.ViewController
                     string valueString = GetReducedNumber(rIndex, cIndex);
                     float value;
                     // A reduced number that does not parse as a float becomes NaN, so the plot can
-                    // skip it instead of drawing it at zero. float.TryParse uses the current
-                    // culture here.
-                    var isValueNumber = float.TryParse(valueString, out value);
+                    // skip it instead of drawing it at zero. The reduced number is formatted with
+                    // the invariant culture, so it is parsed with it too.
+                    var isValueNumber = float.TryParse(valueString, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
                     if (isValueNumber)
                     {
                         values[index] = value;
