@@ -431,8 +431,16 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
                 return;
             }
             // Detaches handlers and bindings of all nodes before the items are dropped, so the old
-            // nodes no longer react to model changes.
-            DisposeTreeViewItems(Tree);
+            // nodes no longer react to model changes. A caller-supplied root item keeps its own
+            // header, data context and bindings; only its children are detached.
+            if (RootNodeTreeViewItem != null && Tree.Items.Contains(RootNodeTreeViewItem))
+            {
+                DisposeTreeViewItems(RootNodeTreeViewItem);
+            }
+            else
+            {
+                DisposeTreeViewItems(Tree);
+            }
 
             foreach (object node in Tree.Items)
             {
@@ -854,8 +862,9 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         private bool CheckDropTarget(TreeViewItem sourceItem, TreeViewItem targetItem)
         {
             // Items directly under the tree may be dropped on any item; other items only on items
-            // with the same parent.
-            return (sourceItem.Parent.Equals(Tree) || sourceItem.Parent.Equals(targetItem.Parent));
+            // with the same parent. A drag started outside this tree has no source item and is
+            // never valid.
+            return sourceItem != null && (sourceItem.Parent.Equals(Tree) || sourceItem.Parent.Equals(targetItem.Parent));
         }
 
         private void OnDrop(object sender, DragEventArgs e)
