@@ -437,9 +437,11 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
         private void OnDoneEvent()
         {
             // Subscribers are invoked asynchronously, so they may run after the command below has
-            // already been unhooked and disposed.
+            // already been unhooked and disposed. Each subscriber is started separately, because
+            // the shared device can have several controllers hooked.
             if (OnDone != null)
-                OnDone.BeginInvoke(null, null);
+                foreach (VoidCommand handler in OnDone.GetInvocationList())
+                    handler.BeginInvoke(null, null);
 
             this.UnhookCommandEvents();
         }
