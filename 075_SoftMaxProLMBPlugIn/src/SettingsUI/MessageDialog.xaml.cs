@@ -95,7 +95,9 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         /// </summary>
         void _notificationToDialog_Hide()
         {
-            Hide();
+            // HideDialog raises this on the caller's thread, so the call is passed to the
+            // window's dispatcher thread.
+            this.Dispatcher.BeginInvoke(DispatcherPriority.Normal, (ThreadStart)delegate() { Hide(); });
         }
 
         /// <summary>
