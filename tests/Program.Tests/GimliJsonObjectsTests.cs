@@ -122,6 +122,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LoadTakesAPlateThatHasNoSettingsRows()
+        {
+            Guid docId = Guid.NewGuid(), expId = Guid.NewGuid();
+            var ds = new DocumentDs();
+            AddRow(ds.DocumentGeneral, "Id", docId, "ProtoclName", "Proto", "DisplayName", "Display", "Timestamp", DateTime.Now,
+                   "IsSynchronized", true, "HasData", false, "NumberOfPlates", 1, "PercentMeasured", 0, "UserId", Guid.Empty,
+                   "Notes", "n", "IsProtected", false, "LastUsedDate", 0L, "IsPinned", false, "PinName", "pin",
+                   "Category", "General", "PinDate", 0L, "Version", "1.2.3");
+            AddRow(ds.Experiments, "ExperiemtnGuid", expId, "DocumentId", docId, "ExperimentName", "Exp1");
+            AddRow(ds.Plates, "PlateGuid", Guid.NewGuid(), "ExperimentGuid", expId, "PlateName", "Plate1");
+
+            var plate = LoadDocumentFromDataSet.Load(ds).Experiments.Single().Plates.Single();
+
+            Assert.Equal("Plate1", plate.PlateName);
+            Assert.Null(plate.Settings.Barcode);
+            Assert.Equal(DateTime.MinValue, plate.Settings.MeasureDate);
+        }
+
+        [Fact]
         public void MicroplateLibrarySavesRemovesAndListsPlates()
         {
             var fileName = "GimliPlates-" + Guid.NewGuid() + ".xml";

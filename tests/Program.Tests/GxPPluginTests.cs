@@ -172,5 +172,31 @@ namespace Program.Tests
                 configFile.SetValue(null, null);
             }
         }
+
+        [Fact]
+        public void SavingOverAnUnreadableSettingsFileKeepsTheStoredSettings()
+        {
+            var configFile = typeof(SoftMaxProGxP).Assembly.GetType("GALRARIX.SoftMaxProGxP.PropertiePersistence")
+                .GetField("mConfigFileName", BindingFlags.NonPublic | BindingFlags.Static);
+            string path = Path.Combine(mFolder, "SoftMaxGxPProExe.config");
+            configFile.SetValue(null, path);
+            try
+            {
+                PropertiePersistence.SaveProperty("Server", "db1");
+                PropertiePersistence.SaveProperty("ProjectName", "Assays");
+                // A write that was cut short leaves the file without its closing tags.
+                string stored = File.ReadAllText(path);
+                stored = stored.Substring(0, stored.LastIndexOf("<PropertiesTable>", StringComparison.Ordinal) + 20);
+                File.WriteAllText(path, stored);
+
+                PropertiePersistence.SaveProperty("Operator", "anna");
+
+                Assert.Equal(stored, File.ReadAllText(path));
+            }
+            finally
+            {
+                configFile.SetValue(null, null);
+            }
+        }
     }
 }

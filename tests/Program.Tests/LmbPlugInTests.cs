@@ -1,11 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.IO;
 using System.Linq;
+using System.Reflection;
 using Apex.Device;
 using Apex.Device.Methods;
 using Apex.Extensibility.Interfaces;
 using Apex.Remoting;
 using GALRARIX.CommonComponents.PlateUtility;
+using GALRARIX.ImagingDeviceInterface;
 using SoftMaxPro.LMBPlugIn;
 using SoftMaxPro.LMBPlugIn.Converter;
 using SoftMaxPro.LMBPlugIn.DeviceDetection;
@@ -119,8 +123,33 @@ namespace Program.Tests
         [Fact]
         public void AcquisitionTimeoutAddsEveryWellAndSiteToTheFixedTimes()
         {
-            // 40 s start + 2 wells x 1 site x (1.4 s move + 100) + 193 s measured read.
-            Assert.Equal(435800, TimeoutCalculator.GetWorstCaseTotalAcquisitionTimeMs(2, 1, 100));
+            // 40 s start + 2 wells x 1 site x (1.4 s move + 100 ms exposure) + 193 s measured read.
+            Assert.Equal(236000, TimeoutCalculator.GetWorstCaseTotalAcquisitionTimeMs(2, 1, 100));
+        }
+
+        [Fact]
+        public void ExistingExperimentIsNamedAfterTheFolderAboveItsPlate()
+        {
+            var resultSet = Path.Combine("Documents", "Assay", "Exp1", "Plate1", "RESULTS");
+
+            var experiment = new ExistingExperiment(new ProcessDatasetParams { ExperimentInfo = new ExperimentInfo { BaseDirectory = resultSet } });
+
+            Assert.Equal("Exp1", experiment.ExperimentName);
+        }
+
+        [Fact]
+        public void NvramFileWithoutWhitespaceKeepsEveryItemOfTheProduct()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, "<NvramUpdate><Version>2</Version><Nvram><Product>SMM</Product>"
+                + "<Item name=\"a\">1</Item><Item name=\"b\">2</Item><Item name=\"c\">3</Item></Nvram></NvramUpdate>");
+            var updater = Activator.CreateInstance(typeof(PellalinNVRAMUpdater), BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { null, file, null }, null);
+
+            var items = (Dictionary<string, List<Tuple<string, string>>>)typeof(PellalinNVRAMUpdater)
+                .GetMethod("GetNvramUpdateParams", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(updater, new object[1]);
+            File.Delete(file);
+
+            Assert.Equal(new[] { "a", "b", "c" }, items["SMM"].Select(item => item.Item1));
         }
 
         [Fact]
@@ -131,6 +160,12 @@ namespace Program.Tests
             Assert.True(WavelengthCalculator.AreWavelengthPairSequencesEquivalent(pairs, new[] { new ExcitationEmissionWavelengthPair(470, 521, string.Empty) }));
             Assert.False(WavelengthCalculator.AreWavelengthPairSequencesEquivalent(pairs, new[] { new ExcitationEmissionWavelengthPair(485, 530, string.Empty) }));
             Assert.False(WavelengthCalculator.AreWavelengthPairSequencesEquivalent(pairs, pairs.Concat(pairs)));
+        }
+
+        [Fact]
+        public void ChannelSettingsWithoutAWavelengthPairCompareEqual()
+        {
+            Assert.True(MiniMaxImagingChannelAcquisitionSettings.Create().Equals(MiniMaxImagingChannelAcquisitionSettings.Create()));
         }
 
         private static ReadAreaSettings ReadArea(params RowColumnBase[] wells)

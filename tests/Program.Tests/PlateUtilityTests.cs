@@ -98,5 +98,13 @@ namespace Program.Tests
             Assert.Equal(new RowColumn(1, 0), selection[0]);
             Assert.Null(new RowColumnCollection().GetTopLeftRowColumn());
         }
+
+        [Fact]
+        public void FirstRowRunEndsAtTheRowEndEvenWhenTheNextRowGoesOnAtTheNextColumn()
+        {
+            var selection = new RowColumnCollection { new RowColumn(0, 0), new RowColumn(0, 1), new RowColumn(1, 2) };
+
+            Assert.Equal(2, selection.GetNumberOfAdjacentWellsInFirstRow());
+        }
     }
 }

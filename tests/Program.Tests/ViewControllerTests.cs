@@ -5,10 +5,13 @@ using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using GALRARIX.Utilities;
+using SoftMaxPro.DataPersistence;
 using SoftMaxPro.Services;
 using SoftMaxPro.Services.AutomationCommand;
 using SoftMaxPro.ViewController;
+using SoftMaxPro.ViewController.SerializationModel;
 using SoftMaxPro.ViewController.Services;
+using SoftMaxPro.ViewController.ViewModel;
 using Xunit;
 
 namespace Program.Tests
@@ -123,6 +126,34 @@ namespace Program.Tests
 
             Assert.Equal("1.13", ExportXmlLegacyFormat.GetValueFromParameter("Read Height", suite, "0"));
             Assert.Equal("0", ExportXmlLegacyFormat.GetValueFromParameter("Gain", suite, "0"));
+        }
+
+        [Fact]
+        public void PlotsGroupByCurveFitOnlyWithTheSameFitModelAndFitId()
+        {
+            var linear = new GraphPlotGroupByKey(DocumentModelWrapper.FitModel.Linear, "all,Linear");
+
+            Assert.True(linear.Equals(new GraphPlotGroupByKey(DocumentModelWrapper.FitModel.Linear, "ALL,LINEAR")));
+            Assert.False(linear.Equals(new GraphPlotGroupByKey(DocumentModelWrapper.FitModel.FourP, "all,4PL")));
+            Assert.False(new GraphPlotGroupByKey(DocumentModelWrapper.FitModel.FormulaFunction, "MyFit")
+                .Equals(new GraphPlotGroupByKey(DocumentModelWrapper.FitModel.FormulaFunction, "OtherFit")));
+        }
+
+        [Fact]
+        public void SpectrumTimeExportWritesTheValuesOfEachTimePoint()
+        {
+            var info = new SerializableDocumentPlateDataInfo { NumberOfRows = 1, NumberOfColumns = 2, NumberOfWavelengths = 1, AvailableTimePoints = 2 };
+            foreach (var values in new[] { new[] { 1.5, 2.5 }, new[] { 3.5, 4.5 } })
+            {
+                var timePoint = new SerializableDocumentTimePointDataInfo();
+                timePoint.WavelengthsData.Add(new SerializableDocumentWavelengthDataInfo { MeasurementValues = values });
+                info.TimePointData.Add(timePoint);
+            }
+
+            string export = new SerializableDocumentPlateData(info).ExportSpectrumDataAsTimeFormat(new[] { "400" }, null, ExportOption.Raw);
+
+            Assert.Contains(1.5.ToString() + "\t" + 2.5.ToString(), export);
+            Assert.Contains(3.5.ToString() + "\t" + 4.5.ToString(), export);
         }
     }
 }
