@@ -216,6 +216,8 @@ namespace SoftMaxProApp.Ribbon
                 case RibbonToolSizing.Standard :  return RibbonToolSizingMode.ImageAndTextNormal;
                 case RibbonToolSizing.ImageOnly :  return RibbonToolSizingMode.ImageOnly;
                 case RibbonToolSizing.ImageAndTextNoMenus :  return RibbonToolSizingMode.ImageAndTextLarge;
+                case RibbonToolSizing.ImageAndTextNormal :  return RibbonToolSizingMode.ImageAndTextNormal;
+                case RibbonToolSizing.ImageAndTextLarge :  return RibbonToolSizingMode.ImageAndTextLarge;
                 default : throw new ArgumentOutOfRangeException("size", size, null);
 
             }
