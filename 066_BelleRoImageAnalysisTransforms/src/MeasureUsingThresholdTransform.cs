@@ -211,6 +211,7 @@ namespace BelleRo.ImageAnalysis.Transforms
 
             sourcePixels.Release();
             objectSegmentation.Release();
+            thresholdDataSink.Dispose();
         }
     }
 }
