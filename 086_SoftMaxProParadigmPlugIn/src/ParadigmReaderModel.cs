@@ -2787,10 +2787,10 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             if (this.TemperatureChanged != null)
             {
-                // BeginInvoke on a multicast delegate throws when more than one handler is
-                // attached, and it runs handlers on the thread pool, so only a single subscriber
-                // works here.
-                this.TemperatureChanged.BeginInvoke(this, e, null, null);
+                // BeginInvoke runs the handlers on the thread pool; each subscriber is started
+                // separately, so any number of handlers may subscribe.
+                foreach (EventHandler<TemperatureChangedEventArgs> handler in this.TemperatureChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
@@ -2814,7 +2814,8 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             if (this.ReaderModelChanged != null)
             {
-                this.ReaderModelChanged.BeginInvoke(this, e, null, null);
+                foreach (EventHandler<ReaderModelChangedEventArgs> handler in this.ReaderModelChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
@@ -2826,7 +2827,8 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             if (this.CalibrationCompleteEvent != null)
             {
-                this.CalibrationCompleteEvent.BeginInvoke(this, e, null, null);
+                foreach (EventHandler<CalibrationCompleteEventArgs> handler in this.CalibrationCompleteEvent.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 

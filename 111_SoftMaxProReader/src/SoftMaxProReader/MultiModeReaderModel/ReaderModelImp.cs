@@ -230,9 +230,10 @@ namespace SoftMaxProReader.MultiModeReaderModel
             if (null != CalibrationCompleteEvent)
             {
                 // BeginInvoke runs the handlers on a thread-pool thread and returns without
-                // waiting, so subscribers must not assume the driver's thread. BeginInvoke on a
-                // delegate needs exactly one target, so more than one subscriber makes it throw.
-                CalibrationCompleteEvent.BeginInvoke(this, e, null, null);
+                // waiting, so subscribers must not assume the driver's thread. Each subscriber is
+                // started separately, so any number of handlers may subscribe.
+                foreach (EventHandler<ReaderInterface.CalibrationCompleteEventArgs> handler in CalibrationCompleteEvent.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
@@ -240,7 +241,8 @@ namespace SoftMaxProReader.MultiModeReaderModel
         {
             if (null != ReaderModelChanged)
             {
-                ReaderModelChanged.BeginInvoke(this, e, null, null);
+                foreach (EventHandler<ReaderInterface.ReaderModelChangedEventArgs> handler in ReaderModelChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
@@ -266,7 +268,8 @@ namespace SoftMaxProReader.MultiModeReaderModel
         {
             if (null != TemperatureChanged)
             {
-                TemperatureChanged.BeginInvoke(this, e, null, null);
+                foreach (EventHandler<ReaderInterface.TemperatureChangedEventArgs> handler in TemperatureChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
