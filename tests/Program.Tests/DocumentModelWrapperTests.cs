@@ -352,6 +352,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void EqualWellLocationsAreOneKeyInAHashSet()
+        {
+            var wells = new HashSet<WellLocation> { new WellLocation(2, 5), new WellLocation(2, 5), new WellLocation(5, 2) };
+
+            Assert.Equal(2, wells.Count);
+            Assert.Contains(new WellLocation(5, 2), wells);
+        }
+
+        [Fact]
         public void DifferentialDescriptorResizesItsComponentsAndKeepsTheirFormulas()
         {
             var descriptor = new DifferentialFunctionDescriptor("Decay", 2);

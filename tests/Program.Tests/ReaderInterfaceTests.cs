@@ -116,7 +116,7 @@ namespace Program.Tests
 
             Assert.NotEqual(new AutomixRec { preMixLevel = 1, preMixDuration = 2 }, new AutomixRec { preMixLevel = 2, preMixDuration = 1 });
             Assert.NotEqual(new TempControlRec { tempSetPoint = double.NaN }, new TempControlRec { tempSetPoint = double.NaN });
-            Assert.Throws<NullReferenceException>(() => null == new WavelengthObject());
+            Assert.False(null == new WavelengthObject());
         }
 
         [Fact]

@@ -102,6 +102,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ErrorPatternSplitBetweenTwoReadsIsFound()
+        {
+            // the echo and the Bell come in one read, the digit, CR and LF in the next
+            var buffer = new byte[] { (byte)'r', 7, (byte)'3', 13, 10 };
+            int errorCode;
+
+            Assert.False(ComPortSeries1.CheckForErrorPattern(buffer, 2, 2, out errorCode));
+            Assert.True(ComPortSeries1.CheckForErrorPattern(buffer, 5, 3, out errorCode));
+            Assert.Equal(3, errorCode);
+        }
+
+        [Fact]
         public void FilterConfigurationIsKeptInItsFile()
         {
             var file = Path.Combine(Path.GetTempPath(), "Series1ReaderTests-" + Guid.NewGuid() + ".xml");
