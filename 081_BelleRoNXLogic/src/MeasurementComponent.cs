@@ -1015,7 +1015,7 @@ public class MeasurementComponent : ParameterSuite
 				}
 
 			var sourceNames = _planeMeasurementData.InputParameters.InputImageNames
-				.OfType<ValueParameter<string>>().Select(n => n.GetValue()).ToList();
+				.OfType<ValueParameter<string>>().Where(n => n.UiIsAvailable).Select(n => n.GetValue()).ToList();
 			
 			// this sets up source planes for maximum speed during the Run call below
 			_planeMeasurementData.SetSourcePlanes(sourceNames, sourcePixelsList,
