@@ -103,11 +103,11 @@ namespace Pellalin.Analysis.Logic
                 {
                     // Pixels are held inside the callback, so the caller owns one hold and must
                     // release it.
-                    returnValue = callbackPixels;
-                    if (returnValue != null)
+                    if (callbackPixels != null)
                     {
-                        returnValue.Hold();
+                        callbackPixels.Hold();
                     }
+                    returnValue = callbackPixels;
 
                     exception = callbackException;
                 },
