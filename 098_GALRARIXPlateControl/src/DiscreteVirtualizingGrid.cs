@@ -744,7 +744,7 @@ namespace GALRARIX.PlateControl
 
         /// <summary>
         /// Changing the visible count changes the cell size, so the extent is rebuilt and the
-        /// offset is re-snapped to whole columns.
+        /// offset is recomputed from the first visible column at the new column width.
         /// </summary>
         private void _HandleVisibleColumnsChanged()
         {
@@ -759,7 +759,7 @@ namespace GALRARIX.PlateControl
                 Owner.InvalidateScrollInfo();
             } // end if
 
-            SetHorizontalOffset(HorizontalOffset);
+            _UpdateOffset();
         }
 
 
@@ -799,7 +799,7 @@ namespace GALRARIX.PlateControl
             {
                 Owner.InvalidateScrollInfo();
             }
-            SetVerticalOffset(VerticalOffset);
+            _UpdateOffset();
         }
 
         /// <summary>
