@@ -8,6 +8,7 @@ using BelleRo.FileEngine;
 using BelleRo.Globals;
 using BelleRo.NX.Logic;
 using BelleRo.Utilities;
+using BelleRo.Utilities.Image;
 using Xunit;
 
 namespace Program.Tests
@@ -176,6 +177,46 @@ namespace Program.Tests
             Assert.Equal("2 days 3 hours", TimeSpanAsText.GetTimeSpanAsDuration(new TimeSpan(2, 3, 40, 0)));
             Assert.Equal("1 hour", TimeSpanAsText.GetTimeSpanAsDuration(TimeSpan.FromHours(1)));
             Assert.Equal("0 minutes", TimeSpanAsText.GetTimeSpanAsDuration(TimeSpan.FromSeconds(20)));
+        }
+
+        [Fact]
+        public void AFailedLoadLetsTheNextQueuedRequestRun()
+        {
+            ApplicationLogic.ResponsivenessLogic.Initialize(null);
+            try
+            {
+                var plane = new Fake<IPlane>().Answer("RequestPixelData", args =>
+                {
+                    ((Action<IPlane, Pixels, Exception>)args[0])(null, null, new IOException("unreadable"));
+                    return null;
+                });
+                var failing = new AsyncRequiredDataMonitor((monitor, reset) => { });
+                failing.AddDataRequest("DAPI", new Channel(0, "DAPI", 460), plane.Object);
+                Assert.Throws<LogicFailureException>(() => failing.LoadRequestedData());
+
+                bool loaded = false;
+                new AsyncRequiredDataMonitor((monitor, reset) => loaded = true).LoadRequestedData();
+                Assert.True(loaded);
+            }
+            finally
+            {
+                ApplicationLogic.ResponsivenessLogic.Shutdown();
+            }
+        }
+
+        [Fact]
+        public void TheRowIdRangeOfAMissingSummaryIsNaN()
+        {
+            Assert.True(double.IsNaN(MeasurementQueryData.GetMinimumByColumnName(null, "Row ID")));
+            Assert.True(double.IsNaN(MeasurementQueryData.GetMaximumByColumnName(null, "Row ID")));
+        }
+
+        [Fact]
+        public void ASeriesWithoutMetadataResetsTheDisplay()
+        {
+            var display = new AcquisitionDisplaySeriesData(-1);
+            display.UpdateFromData(new SingleImageChannelSeriesData(2, -1, true, false));
+            Assert.Equal(2, display.ChannelData.Count);
         }
     }
 }
