@@ -262,14 +262,7 @@ namespace Pellalin.Analysis.Logic
                     // Overwritten on each channel, so the value from the last channel is the one
                     // reported.
                     totalPixelCount = _GetTotalPixelCount(jobData.Well, metadata, pellalinParameters, pixels, out calibratedPixelArea);
-                    if (!(hasRois && !_tokenSource.IsCancellationRequested))
-                    {
-                        if (pixels != null)
-                        {
-                            pixels.Release();
-                        }
-                    }
-                    else
+                    if (hasRois && !_tokenSource.IsCancellationRequested)
                     {
                         var wavelength = Math.Floor(jobData.Well.Wavelength[channel]);
                         ImageMetadata.AddPellalinMetadata(metadata, jobData.SiteX, jobData.SiteY, wavelength);
@@ -297,6 +290,10 @@ namespace Pellalin.Analysis.Logic
                         {
                             return;
                         }
+                    }
+                    else if (pixels != null)
+                    {
+                        pixels.Release();
                     }
                 }
                 // Measurement runs only when at least one channel was collected. It uses the first

@@ -36,30 +36,32 @@ namespace GALRARIX.MovableControls
         private const string TextDecoration = "TextDecoration";
         private const string FontSize = "FontSize";
         private const string FormulaResult = "FormulaResult";
+        // The control characters XML refuses: all of C0 but tab, LF and CR.
+        private const string ControlCharacters = "[\0-\u0008\u000B\u000C\u000E-\u001F]";
 
         public static string GetFormulaAsSerializableContent(string name, string description, string comments, bool hideName, string formula,
             bool isSignificantFigures, byte significantFigure, bool isDecimalPlaces, byte decimalPlaces, bool isScientificNotation,
             bool enableIntellisense, string result, string fontWeight, string fontStyle, string fontFamily, string foreground,
             string textDecorationCollection, double fontSize)
         {
-            string sanitiziedName = Regex.Replace(name, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X");
+            string sanitiziedName = Regex.Replace(name, ControlCharacters, "X");
             // Null or empty comments become an empty string so the attribute is always written.
-            string sanitiziedComments = String.IsNullOrEmpty(comments) ? "" : Regex.Replace(comments, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X");
-            string sanitiziedDescription = String.IsNullOrEmpty(description) ? "" : Regex.Replace(description, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X");
+            string sanitiziedComments = String.IsNullOrEmpty(comments) ? "" : Regex.Replace(comments, ControlCharacters, "X");
+            string sanitiziedDescription = String.IsNullOrEmpty(description) ? "" : Regex.Replace(description, ControlCharacters, "X");
 
             string formulaContent = new XElement(FormulaLabel,
                                     new XAttribute(FormulaName, sanitiziedName), 
                                     new XAttribute(DescriptionText, sanitiziedDescription ?? string.Empty),
                                     new XAttribute(CommentText, sanitiziedComments ?? string.Empty), 
                                     new XAttribute(HideNameLabel, hideName),
-                                    new XAttribute(FormulaString, Regex.Replace(formula, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X")),
+                                    new XAttribute(FormulaString, Regex.Replace(formula, ControlCharacters, "X")),
                                     new XElement(UseSignificantDigits, isSignificantFigures),
                                     new XElement(NumberOfSignificatnDigits, significantFigure), 
                                     new XElement(UseDecimalPlaces, isDecimalPlaces),
                                     new XElement(NumbeOfDecimalPlaces, decimalPlaces), 
                                     new XElement(UseScientificNotation, isScientificNotation),
                                     new XElement(UseIntellisense, enableIntellisense), 
-                                    new XElement(FormulaResult, result == null ? null : Regex.Replace(result, "[\0-\u0008\u000B\u000C\u000E-\u001F]", "X")),
+                                    new XElement(FormulaResult, result == null ? null : Regex.Replace(result, ControlCharacters, "X")),
                                     new XElement(FontWeight, fontWeight),
                                     new XElement(FontStyle, fontStyle),
                                     new XElement(FontFamily, fontFamily),
