@@ -192,25 +192,7 @@ namespace Program.Tests
                 query.SetColumnEnableState("Area", true);
                 DataTable result = manager.RunQuery(query);
 
-                string csvPath = Path.Combine(_folder, "export.csv");
-                var parameters = new FileMeasurementExportParameters();
-                parameters.Path.SetValue(csvPath);
-                parameters.FileType.EnumValue = DataExportFileType.Csv;
-
-                ThreadManager.Initialize();
-                try
-                {
-                    var exporter = new FileMeasurementExporter();
-                    exporter.AsynchronousExportToFile(parameters, new[] { result });
-                    _WaitFor(() => !exporter.IsBusy);
-                    Assert.Null(exporter.Error);
-                }
-                finally
-                {
-                    ThreadManager.Shutdown();
-                }
-
-                string[] lines = File.ReadAllLines(csvPath);
+                string[] lines = _ExportToCsv("export.csv", result);
                 Assert.Equal(3, lines.Length);
                 Assert.Equal("ObjectID,Area", lines[0]);
                 Assert.Equal("2,20.25", lines[2]);
@@ -227,7 +209,17 @@ namespace Program.Tests
             table.Rows.Add(2, "\"dim\" cell");
 
             Directory.CreateDirectory(_folder);
-            string csvPath = Path.Combine(_folder, "classes.csv");
+
+            Assert.Equal(new[] { "ObjectID,Class", "1,\"round, bright\"", "2,\"\"\"dim\"\" cell\"" }, _ExportToCsv("classes.csv", table));
+        }
+
+        /// <summary>
+        /// Exports the table to a CSV file of that name in the test folder through the file
+        /// exporter's worker, and returns the file's lines.
+        /// </summary>
+        private string[] _ExportToCsv(string fileName, DataTable table)
+        {
+            string csvPath = Path.Combine(_folder, fileName);
             var parameters = new FileMeasurementExportParameters();
             parameters.Path.SetValue(csvPath);
             parameters.FileType.EnumValue = DataExportFileType.Csv;
@@ -244,8 +236,7 @@ namespace Program.Tests
             {
                 ThreadManager.Shutdown();
             }
-
-            Assert.Equal(new[] { "ObjectID,Class", "1,\"round, bright\"", "2,\"\"\"dim\"\" cell\"" }, File.ReadAllLines(csvPath));
+            return File.ReadAllLines(csvPath);
         }
     }
 }
