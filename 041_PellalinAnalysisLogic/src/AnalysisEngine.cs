@@ -363,14 +363,14 @@ namespace Pellalin.Analysis.Logic
             {
                 return;
             }
+            // The well's one shared inserter is ended and disposed by ReportSiteProcessed after the
+            // last site, so it is not disposed here.
             ThreadSafeDataInserter inserter = well.GetInserter(transformFunction.Properties.DisplayName);
-            {
-                inserter.AddPlaneMeasurements(location,
+            inserter.AddPlaneMeasurements(location,
                                                        planeMeasurementData.InputParameters.InputParameters,
                                                        planeMeasurementData.ObjectMeasurementLabels,
                                                        planeMeasurementData.ObjectMeasurementResults,
                                                        planeMeasurementData.ResultSegmentations);
-            }
         }
 
         private double _GetTotalPixelCount(WellData well, PlaneMetadata metadata,
