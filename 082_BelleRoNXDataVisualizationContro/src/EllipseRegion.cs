@@ -117,10 +117,11 @@ namespace BelleRo.NX.DataVisualizationControls
                 // bounds X of 3.6 gives a first column of 3.
                 var x = Math.Floor(geometryBounds.X); // NOTE: Intentionally round down here; we do want to include partial pixels that the region touches
                 var y = Math.Floor(geometryBounds.Y); // NOTE: Intentionally round down here; we do want to include partial pixels that the region touches
-                // Ceiling rounds a fractional extent up, and Max keeps at least one pixel for a
-                // zero-radius ellipse. A width of 4.2 gives 5, and a width of 0 gives 1.
-                var width = Math.Max(1, Math.Ceiling(geometryBounds.Width));
-                var height = Math.Max(1, Math.Ceiling(geometryBounds.Height));
+                // Ceiling rounds the far edge up, the extent is measured from the floored origin, and
+                // Max keeps at least one pixel for a zero-radius ellipse. An X of 3.6 with a width of
+                // 4.2 gives 5, and a width of 0 gives 1.
+                var width = Math.Max(1, Math.Ceiling(geometryBounds.Right) - x);
+                var height = Math.Max(1, Math.Ceiling(geometryBounds.Bottom) - y);
                 return new Rect(x, y, width, height);
             }
         }
