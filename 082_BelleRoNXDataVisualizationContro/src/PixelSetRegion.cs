@@ -287,6 +287,7 @@ namespace BelleRo.NX.DataVisualizationControls
         {
             var width = croppingRect.X2 - croppingRect.X1;
             var height = croppingRect.Y2 - croppingRect.Y1;
+            if (width <= 0 || height <= 0) return null;
 
             var tempPixels = new Pixels16(width, height);
             PixelOperations.ZeroPixels(tempPixels);
