@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -76,6 +77,7 @@ namespace BelleRo.NX.DataVisualizationControls
         public int PixelsHeight { get; private set; }
 
         private int _pixelsBitDepth;
+        private BitmapPalette _pixelsPalette;
         private long _previousMemoryUsage;
 
         public PixelsDisplay()
@@ -151,12 +153,16 @@ namespace BelleRo.NX.DataVisualizationControls
                 {
                     // Reuse existing writeableBitmap in many cases because creating a writeable bitmap is expensive 
                     WriteableBitmap writeableBitmap = Source as WriteableBitmap;
-                    // A new bitmap is allocated only when none exists or the size or depth has
-                    // changed. Otherwise the pixels are written into the existing one.
+                    // A new bitmap is allocated only when none exists or the size, depth, format or
+                    // palette colours have changed; each colour-mapped frame brings a new palette
+                    // object, so the colours are compared. Otherwise the pixels are written into
+                    // the existing one.
                     if ((writeableBitmap == null) ||
                         (pixels.Width != PixelsWidth) ||
                         (pixels.Height != PixelsHeight) ||
-                        (pixels.BitDepth != _pixelsBitDepth))
+                        (pixels.BitDepth != _pixelsBitDepth) ||
+                        (writeableBitmap.Format != pixelFormat) ||
+                        !indexedPalette.Colors.SequenceEqual(_pixelsPalette.Colors))
                     {
                         long newMemoryUsage = _GetMemoryUsage(pixels.Width, pixels.Height, pixels.BitDepth);
                         // The previous reservation is released before the new request, so the old
@@ -182,6 +188,7 @@ namespace BelleRo.NX.DataVisualizationControls
                             PixelsWidth = pixels.Width;
                             PixelsHeight = pixels.Height;
                             _pixelsBitDepth = pixels.BitDepth;
+                            _pixelsPalette = indexedPalette;
                             writeableBitmap = new WriteableBitmap(PixelsWidth,
                                                 PixelsHeight,
                                                 96,
