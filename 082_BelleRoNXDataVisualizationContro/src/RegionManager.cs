@@ -455,7 +455,7 @@ namespace BelleRo.NX.DataVisualizationControls
                 this._editingVertices.Delete();
             }
 
-            this._drawingMode = DrawingMode.None;
+            this._drawingMode = DrawingMode.Select;
 
             if (RegionList.Count <= 0)
             {
@@ -1187,7 +1187,7 @@ namespace BelleRo.NX.DataVisualizationControls
                     {
                         this._UpdateRegionList(_activeRegion);
                         _drawingMode = IsInContinuousCreationMode ? DrawingMode.Create : DrawingMode.Select;
-                        this._RaiseRegionsUpdatedEvent(RegionUpdatedType.Selected, _activeRegion);
+                        this._RaiseRegionsUpdatedEvent(RegionUpdatedType.Created, _activeRegion);
                         if (_usePixelDrawing && _pixelSetImageDrawing != null)
                         {
                             UndoAndRedoItemHistory.AddItem(_pixelUndoAndRedoItem);
