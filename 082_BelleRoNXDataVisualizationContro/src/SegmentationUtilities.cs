@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
 using BelleRo.Globals;
@@ -32,18 +33,20 @@ namespace BelleRo.NX.DataVisualizationControls
         private static ObjectSegmentation _PathFigureToObjectSegmentation(IRegionManager regionManager,
             PathFigure pathFigure, int objectNumber, TranslateTransform transform)
         {
-            IList<Point> lineSegmentPointList = RunListUtilities.SamplePointsAlongPathFigure(regionManager.SourcePixelsWidth,
-                                                        regionManager.SourcePixelsHeight,  pathFigure);
             // Sampling takes the figure's own coordinates, so a translation left by a drag is
-            // added to each sampled point afterwards.
+            // applied to the figure before it is sampled and clipped to the image.
             if (transform != null)
             {
-                for (int i = 0; i < lineSegmentPointList.Count; i++)
+                var translatedFigure = new PathFigure { StartPoint = RunListUtilities.ApplyOffset(pathFigure.StartPoint, transform.X, transform.Y) };
+                foreach (LineSegment lineSegment in pathFigure.Segments.OfType<LineSegment>())
                 {
-                    lineSegmentPointList[i] = RunListUtilities.ApplyOffset(lineSegmentPointList[i], transform.X,
-                                                                            transform.Y);
+                    translatedFigure.Segments.Add(new LineSegment(RunListUtilities.ApplyOffset(lineSegment.Point, transform.X,
+                                                                                               transform.Y), true));
                 }
+                pathFigure = translatedFigure;
             }
+            IList<Point> lineSegmentPointList = RunListUtilities.SamplePointsAlongPathFigure(regionManager.SourcePixelsWidth,
+                                                        regionManager.SourcePixelsHeight,  pathFigure);
             return _PointListToSegmentation(lineSegmentPointList, objectNumber);
         }
 
