@@ -115,9 +115,17 @@ namespace BelleRo.NX.DataVisualizationControls
                 // Only the first child is measured, on the assumption that all cells share its
                 // size.
                 var element = children[0];
+                double numRows = Rows;
                 double numCols = System.Math.Ceiling((double)children.Count / Rows);
+                if (Rows == 0)
+                {
+                    // Automatic rows, as the base grid lays them out: from Columns, or else a square
+                    // grid for the child count, so 5 children give 3 by 3.
+                    numCols = Columns > 0 ? Columns : System.Math.Ceiling(System.Math.Sqrt(children.Count));
+                    numRows = Columns > 0 ? System.Math.Ceiling((children.Count + FirstColumn) / numCols) : numCols;
+                }
                 double itemWidth = finalSize.Width / numCols;
-                double itemHeight = finalSize.Height / Rows;
+                double itemHeight = finalSize.Height / numRows;
 
                 this._UpdateAspectRatio(element, itemWidth, itemHeight);
             }
