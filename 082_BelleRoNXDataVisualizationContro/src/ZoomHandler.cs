@@ -52,6 +52,8 @@ namespace BelleRo.NX.DataVisualizationControls
             // panning.
             _isPanable = false;
             Mouse.OverrideCursor = null;
+            if (!_zoomControl.MouseIsDown)
+                _zoomControl.WeAreDragging = false;
         }
 
         /// <summary>
@@ -160,6 +162,8 @@ namespace BelleRo.NX.DataVisualizationControls
                     _zoomControl.WeAreDragging = true;
                     _zoomControl.InitialPan = _zoomControl.Pan;
                     _zoomControl.InitialScroll = _zoomControl.Scroll;
+                    if (!_zoomControl.MouseIsDown)
+                        _zoomControl.InitialClickPosition = Mouse.GetPosition(canvas);
                     e.Handled = true;
 
                     return; // first time through, just record where we are.
