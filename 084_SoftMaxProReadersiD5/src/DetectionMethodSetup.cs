@@ -110,8 +110,8 @@ namespace SoftMaxPro.ReadersiD5
                     }
 
                     // The second emission channel reads one slot ahead; for example index 1 uses
-                    // Emission2 and index 4 indexes past the end of the four-entry array.
-                    if (param.Name == $"Emission2Filter{postFix}" && settings.NrOfWavelengthPairs >= index && wavelengthSettings.UseEmissionFilter == WavelengthSource.Filter)
+                    // Emission2, and index 4 has no slot ahead in the four-entry array so it is skipped.
+                    if (param.Name == $"Emission2Filter{postFix}" && index < emissiontWavelengths.Length && settings.NrOfWavelengthPairs >= index && wavelengthSettings.UseEmissionFilter == WavelengthSource.Filter)
                     {
                         if (selector.SelectedEmissionSource != WavelengthSource.Filter)
                             selector.ChangeEmissionSource(WavelengthSource.Filter);                        
