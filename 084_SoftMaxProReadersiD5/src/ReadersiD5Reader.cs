@@ -33,8 +33,15 @@ namespace SoftMaxPro.ReadersiD5
         /// </summary>
         ~ReadersiD5Reader()
         { 
-            FluoroGimli fl= Reader as FluoroGimli;
-            fl?.GeTransportController()?.CameraFunctions.StopCamera();
+            try
+            {
+                FluoroGimli fl= Reader as FluoroGimli;
+                fl?.GeTransportController()?.CameraFunctions.StopCamera();
+            }
+            catch (Exception e)
+            {
+                SmpLogger.Error("Error stopping camera during reader cleanup. " + e.Message);
+            }
         }
         public override ReaderStatus Initialize(string communicationName, int version)
         {
