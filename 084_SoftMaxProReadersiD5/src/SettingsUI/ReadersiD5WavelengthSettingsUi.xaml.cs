@@ -508,6 +508,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
             // A new filter selection changes the allowed min and max values. The view model limits
             // are updated first, and then the texts are revalidated against them.
             mTuneWlSettingsViewModel.UpdateMinMaxValues();
+            UpdateValidationLimits();
             UpdateWavelengthTextBoxesText();
         }
 
