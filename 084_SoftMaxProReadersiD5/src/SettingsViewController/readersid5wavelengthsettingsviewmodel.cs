@@ -633,19 +633,20 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
       /// </summary>
       public bool IsEmission2InError
       {
-         // Checks pair 1's emission filter against parameter 1, not pair 2's value; the same
-         // applies to the pair 3 and pair 4 getters below.
-         get { return !mMethod.Parameters[1].IsValueLegal(SelectedEmFilter1); }
+         // Checks pair 2's emission filter against parameter 1, whose legal values are the
+         // emission filters that every emission box lists. The TR-FRET and FP pane uses this
+         // getter for its second emission, and those methods hold no emission at index 3.
+         get { return !mMethod.Parameters[1].IsValueLegal(SelectedEmFilter2); }
       }
 
       public bool IsEmission3InError
       {
-         get { return !mMethod.Parameters[5].IsValueLegal(SelectedEmFilter1); }
+         get { return !mMethod.Parameters[5].IsValueLegal(SelectedEmFilter3); }
       }
 
       public bool IsEmission4InError
       {
-         get { return !mMethod.Parameters[7].IsValueLegal(SelectedEmFilter1); }
+         get { return !mMethod.Parameters[7].IsValueLegal(SelectedEmFilter4); }
       }
 
       /// <summary>
