@@ -146,11 +146,12 @@ namespace Pellalin.SegmentationTraining.Application
             string inputFileName = args[0];
             string outputFileName = args[1];
 
-            // A missing input file logs and returns without calling Shutdown, so with explicit
-            // shutdown mode the process keeps running.
+            // A missing input file logs and calls Shutdown, since with explicit shutdown mode
+            // the process would otherwise keep running.
             if (!File.Exists(inputFileName))
             {
                 LoggerFactory.Logger.Error(UserStrings.Error_InputFileDoesNotExist);
+                Current.Shutdown();
                 return;
             }
 
