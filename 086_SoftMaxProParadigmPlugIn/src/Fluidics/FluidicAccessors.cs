@@ -16,11 +16,12 @@ namespace SoftMaxPro.ParadigmPlugIn.Fluidics
 
         public static void UpdateCustomerParameters(IFluidicsSettings fluidics, IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess)
         {
-            // Both injectors are always accessed, so Settings must hold at least two entries when
-            // fluidics is used.
+            // The first injector is always accessed; the second one only when Settings holds a
+            // second entry.
             if (fluidics == null || !fluidics.IsSupported || !fluidics.IsUsed || plateOrCuvetteDataAccess == null) return;
             UpdateCustomerParameter(fluidics.Settings.ElementAt(0), plateOrCuvetteDataAccess, 1);
-            UpdateCustomerParameter(fluidics.Settings.ElementAt(1), plateOrCuvetteDataAccess, 2);
+            if (fluidics.Settings.Count() > 1)
+                UpdateCustomerParameter(fluidics.Settings.ElementAt(1), plateOrCuvetteDataAccess, 2);
         }
 
         internal static void UpdateCustomerParameter(IFluidicSettings fluidic, IPlateOrCuvetteDataAccess plateOrCuvetteDataAccess, int number)
@@ -43,7 +44,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Fluidics
         {
             if (fluidics == null || !fluidics.IsSupported || !fluidics.IsUsed || list == null) return;
             GetReaderAccessorParameter(fluidics.Settings.ElementAt(0), list, 1);
-            GetReaderAccessorParameter(fluidics.Settings.ElementAt(1), list, 2);
+            if (fluidics.Settings.Count() > 1)
+                GetReaderAccessorParameter(fluidics.Settings.ElementAt(1), list, 2);
         }
 
         internal static void GetReaderAccessorParameter(IFluidicSettings fluidic, IDictionary<string, object> list, int number)
