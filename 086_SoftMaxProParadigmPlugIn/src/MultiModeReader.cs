@@ -220,9 +220,8 @@ namespace SoftMaxPro.ParadigmPlugIn
 		/// </summary>
 		public bool IsShaking()
 		{
-			// Falls through to DirectAccess.Shaker when only one of DirectAccess or Shaker is
-			// null.
-			if ( DirectAccess == null && Shaker == null)
+			// Returns false when either DirectAccess or Shaker is null.
+			if ( DirectAccess == null || Shaker == null)
 				return false;
 			else
          return DirectAccess.Shaker.IsShaking;
