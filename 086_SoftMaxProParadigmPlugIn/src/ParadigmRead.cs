@@ -293,8 +293,8 @@ namespace  SoftMaxPro.ParadigmPlugIn
                     layout.StartingReadingHeight = mSettings.ReadingHeight;                 
                 }
                 
-                // readArgs is dereferenced here, although StartRead allows it to be null.
-                mRunPlateInfo = readArgs.PlateInfo;
+                // readArgs may be null, as StartRead allows; then no plate info is kept.
+                mRunPlateInfo = readArgs != null ? readArgs.PlateInfo : null;
                 mMethodController.Start(readLabware, true);
 
                 return true;
