@@ -53,13 +53,13 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
         public override bool Equals(object obj)
         {
-            // The base comparison runs first; a null ReadModeTitle on this side throws.
+            // The base comparison runs first; a null ReadModeTitle on either side is compared as a value.
             if (!base.Equals(obj))
                 return false;
 
             ParadigmAbsorbanceWavelengthSettings obj2 = obj as ParadigmAbsorbanceWavelengthSettings;
 
-            if (obj2 == null || !ReadModeTitle.Equals(obj2.ReadModeTitle))
+            if (obj2 == null || !string.Equals(ReadModeTitle, obj2.ReadModeTitle))
                 return false;
 
             return true;
@@ -79,8 +79,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
         public override int GetHashCode()
         {
-            // A null ReadModeTitle throws here.
-            return base.GetHashCode() ^ ReadModeTitle.GetHashCode();
+            // A null ReadModeTitle contributes zero.
+            return base.GetHashCode() ^ (ReadModeTitle == null ? 0 : ReadModeTitle.GetHashCode());
         }
 
         public override void Serialize(ISectionWriter sectionWriter)
