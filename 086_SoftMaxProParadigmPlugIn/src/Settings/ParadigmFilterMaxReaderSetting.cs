@@ -153,8 +153,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 {
                     // Well scan needs a process mode. A method still at the enum default takes the
                     // current read order, or Standard if there are no more settings. A null
-                    // DetectMethod here throws.
-                    if (DetectMethod.ProcessMode == default(ProcModes))
+                    // DetectMethod skips this step.
+                    if (DetectMethod != null && DetectMethod.ProcessMode == default(ProcModes))
                         DetectMethod.ProcessMode = MoreSettings != null
                             ? (MoreSettings as ParadigmMoreSettings).ReadOrder
                             : ProcModes.Standard;
