@@ -99,7 +99,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             }
         }
         /// <summary>
-        /// Unlike ParadigmAutomixSettings, AutomixAvailable is not compared here although it feeds
+        /// As in ParadigmAutomixSettings, AutomixAvailable is compared here as well, matching
         /// GetHashCode.
         /// </summary>
         public override bool Equals(object obj)
@@ -116,6 +116,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             if (BetweenReadsShakeIntensity != thatSetting.BetweenReadsShakeIntensity)
                 return false;
             if (BetweenReadsShakeMode != thatSetting.BetweenReadsShakeMode)
+                return false;
+            if (AutomixAvailable != thatSetting.AutomixAvailable)
                 return false;
 
             return true;
