@@ -330,9 +330,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
         /// <returns>Number of Reads</returns>
         public int CalculateNumberOfReads(double runtimeInSeconds, double readInterval)
         {
-            // The base count is taken from the RunTimeInSeconds property, not from the
-            // runtimeInSeconds argument, so the first parameter never changes the result.
-            int numberOfReads = TimeBasedSettings.CalculateNumberOfReads(RunTimeInSeconds, readInterval);
+            // The base count is taken from the runtimeInSeconds argument.
+            int numberOfReads = TimeBasedSettings.CalculateNumberOfReads(runtimeInSeconds, readInterval);
 
             // Computing the count also pushes the interval and the count into the instrument
             // method, but only when each lies inside the method's Min..Max range; an out-of-range
