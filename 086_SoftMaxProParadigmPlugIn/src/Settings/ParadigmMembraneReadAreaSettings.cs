@@ -84,6 +84,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             SetupMembraneList();
             mPointSpacing = PointSpacing;
             mPlate = new ParadigmPlateDescriptorSettings(1);
+            SelectDefaultMembrane();
         }
         #endregion
 
