@@ -41,6 +41,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             IntegrationTime = originalObject.IntegrationTime;
             IntegrationTimeMax = originalObject.IntegrationTimeMax;
             IntegrationTimeMin = originalObject.IntegrationTimeMin;
+            IntegrationTimeIsHidden = originalObject.IntegrationTimeIsHidden;
 
             IntegrationTimeSecond = originalObject.IntegrationTimeSecond;
             IntegrationTimeSecondMax = originalObject.IntegrationTimeSecondMax;
