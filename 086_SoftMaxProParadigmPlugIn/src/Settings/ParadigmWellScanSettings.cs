@@ -55,6 +55,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             Plate = originalObject.Plate;
             mPointSpacing = originalObject.mPointSpacing;
             mPointSpacingVertical = originalObject.mPointSpacingVertical;
+            mHandleSquareWell = originalObject.mHandleSquareWell;
             // Copies loaded from old files that treated every well as square rebuild their point
             // list so the copy matches the original.
             if (originalObject.mHandleSquareWell)
@@ -255,6 +256,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             else
             {
                 double center = (mSelectedDensity - 1) / 2.0;
+                double centerVertical = (SelectedDensityVertical - 1) / 2.0;
                 double gridSize = PointSpacing * mSelectedDensity;
                 // The circle is the smaller of grid extent and well diameter, e.g. spacing 0.5
                 // with density 10 gives 5 mm, so a 6.5 mm well is clipped to 5 mm.
@@ -262,7 +264,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 double R = size / 2;
               // Squared distance in millimetres from the grid centre; centre of density 5 is index
               // 2.
-              double distFormCenter = Math.Pow((col - center) * PointSpacing, 2) + Math.Pow((row - center) * PointSpacing, 2);
+              double distFormCenter = Math.Pow((col - center) * PointSpacing, 2) + Math.Pow((row - centerVertical) * PointSpacingVertical, 2);
                 double RSq = Math.Pow(R, 2);
 
                 // Comparing squares avoids a square root; points exactly on the circle are
@@ -322,7 +324,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             GALRARIX.CommonComponents.ReaderWriter.SerializableObjectUtilities.WriteItem(sectionWriter, PointSpacing, "PointSpacing");
                              
             //Add user selection density to total points to WellShape round for backward compatibility with square wells
-              GALRARIX.CommonComponents.ReaderWriter.SerializableObjectUtilities.WriteItem(sectionWriter, String.Equals(Plate.Microplate.PlateSpecification.WellShape, "Square", StringComparison.InvariantCultureIgnoreCase) || (this.SelectedDensity * this.SelectedDensityVertical) == NumberOfScanPoints, "WellShapeRound");    
+              GALRARIX.CommonComponents.ReaderWriter.SerializableObjectUtilities.WriteItem(sectionWriter, (Plate != null && String.Equals(Plate.Microplate.PlateSpecification.WellShape, "Square", StringComparison.InvariantCultureIgnoreCase)) || (this.SelectedDensity * this.SelectedDensityVertical) == NumberOfScanPoints, "WellShapeRound");    
                                            
             GALRARIX.CommonComponents.ReaderWriter.SerializableObjectUtilities.WriteItem(sectionWriter, PointSpacingVertical, "PointSpacingVertical");
         }
