@@ -490,7 +490,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
         public override bool Deserialize(ISectionReader sectionReader)
         {
             // Whatever element follows the base data is read first; when it is not the single-read
-            // block, it is skipped and the kinetic block is taken from the element after it.
+            // block, it is read as the kinetic block.
             IElement element = base.Deserialize(sectionReader) ? sectionReader.GetNext() : sectionReader.GetFirst();
             if (element.Name == "mAutomixSettings")
             {
@@ -500,7 +500,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
             else
             {
                 mKineticAutomixSettings =
-                           SerializableObjectUtilities.ReadItem<ParadigmKineticAutomixSettings>(sectionReader.GetNext());
+                           SerializableObjectUtilities.ReadItem<ParadigmKineticAutomixSettings>(element);
                 mIsPreShake = SerializableObjectUtilities.ReadItem<bool>(sectionReader.GetNext());
             }
 
