@@ -678,10 +678,10 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                     DisplayName = ReadModeTitle
                 };
 
-                // For an emission sweep, the rows show the excitation start, stop and step with a
-                // fixed emission value. Otherwise they show the general start, stop and step with
-                // a fixed excitation value.
-                if (mExcitationEmissionType == ExcitationEmission.EmissionSweep)
+                // For an excitation sweep with fixed emission, the rows show the excitation start,
+                // stop and step with a fixed emission value. Otherwise they show the general start,
+                // stop and step with a fixed excitation value.
+                if (mExcitationEmissionType == ExcitationEmission.ExcitationSweep || mExcitationEmissionType == ExcitationEmission.EmExFixedEx)
                 {
                     summary.AddParameter(new ValueParameter(null, ReadersCommonResourceHelper.GetString("SweepTypeID"), ReadersCommonResourceHelper.GetString("Excite"), "", ""));
                     summary.AddParameter(new ValueParameter(null, ReadersCommonResourceHelper.GetString("SweepStartID"), ReadersCommonResourceHelper.GetString("Start"), ExcitationStart.ToString(CultureInfo.CurrentCulture), ""));
