@@ -340,11 +340,10 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 
         private void UpdateStartEndBoxes()
         {
-            // Reassigning the same text is meant to fire TextChanged again, and the excitation
-            // handler is called directly for the same purpose, so validators and parameters are
-            // refreshed from the current values.
-            mStart.Text = mStart.Text;
-            mStop.Text = mStop.Text;
+            // The start, stop and excitation handlers are called directly, so validators and
+            // parameters are refreshed from the current values.
+            textBoxStart_TextChanged(null, null);
+            textBoxStop_TextChanged(null, null);
             textBoxExcitation_TextChanged(null, null);
         }
 
