@@ -189,7 +189,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
                             SelectedPlateName = oldPlateStr;
                         }
                     }
-                    if (PlateNames.Count > 0 && SelectedPlateName == null)
+                    if (PlateNames.Count > 0 && !PlateNames.Contains(SelectedPlateName))
                     {
                         SelectedPlateName = PlateNames[0];
                     }
