@@ -683,7 +683,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 
         #region Internal Properties
 
-        internal SoftMaxPro.ReaderInterface.ReaderSettingsBase ReaderSettings { get { return mEditReaderSettings; } }
+        internal SoftMaxPro.ReaderInterface.ReaderSettingsBase ReaderSettings { get { return (SoftMaxPro.ReaderInterface.ReaderSettingsBase)mEditReaderSettings; } }
 
         #endregion // Internal Members def
 
