@@ -453,15 +453,15 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
         {
             get
             {             
-                // Index 2 is only valid when the list has three entries. If the mode is neither
-                // "Performance" nor the flag is off, the list needs the speed choice.
+                // Index 2 is only valid when the list has three entries; a list without the speed
+                // choice shows the performance choice.
                 if (OnTheFlyDetectionNotSupported)
                 {
                     return GetFlyEnum[0];                    
                 }
                 else 
                 {
-                    if (mSettings.OnTheFlyDetectionMode == "Performance")
+                    if (mSettings.OnTheFlyDetectionMode == "Performance" || GetFlyEnum.Length < 3)
                         return GetFlyEnum[1];
                     else
                         return GetFlyEnum[2];
