@@ -49,13 +49,13 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
         {
             get
             {
-                // Scan modes are compared by enum name against the localized names in the list. If
+                // Scan modes are compared by localized name against the localized names in the list. If
                 // no name matches, the getter resets the mode to Normal. Reading this property can
                 // therefore write the settings.
                 bool found = false;
                 foreach (string text in AllScanModes)
                 {
-                    if (text == mSettings.ScanMode.ToString())
+                    if (text == MembraneScanModeUtil.GetLocilizedName(mSettings.ScanMode))
                     {
                         found = true;
                     }
