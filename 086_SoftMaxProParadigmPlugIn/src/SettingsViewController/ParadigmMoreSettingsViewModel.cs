@@ -113,7 +113,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
             get
             {
                 // Interlaced reading is hidden for scan methods even when the settings support it.
-                return mMoreSettings.InterlacedReadingIsSupported && !GetDetectionMethod.IsScan ? Visibility.Visible : Visibility.Collapsed;
+                return mMoreSettings.InterlacedReadingIsSupported && !(GetDetectionMethod?.IsScan ?? false) ? Visibility.Visible : Visibility.Collapsed;
             }
         }
 
