@@ -1669,7 +1669,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 
                 // Well scan settings are refreshed before the pattern is checked against the read
                 // order.
-                settings.UpdateWellScanSettings();
+                settings?.UpdateWellScanSettings();
                 if (settings != null && more != null)
                 {
                     // Serpentine column is paired with well-first read order and serpentine row
