@@ -316,7 +316,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                 OnPropertyChanged("IsStandardViewAvailable");
                 OnPropertyChanged("IsAcquisitionViewAvailable");
                 // In standard view the user is only informed. The view is not switched here.
-                if (mPaneViewModel.SelectedCartridge.CartridgeType == Apex.Device.Cartridges.CartridgeType.Injector
+                if (mPaneViewModel.SelectedCartridge?.CartridgeType == Apex.Device.Cartridges.CartridgeType.Injector
                     && IsStandardViewSelected)
                 {
                     MInteractionService.NotifyUser(
