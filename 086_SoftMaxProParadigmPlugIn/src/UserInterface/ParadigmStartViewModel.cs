@@ -169,8 +169,8 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
         /// </summary>
         public bool StartOptimization()
         {
-            // labwareOptimized is reset to true here, so a failed or cancelled microplate run does
-            // not block the read-height run.
+            // labwareOptimized is reset to true here, so it turns false only when a requested
+            // microplate run fails or is cancelled.
             labwareOptimized = true;
             if (OptimizeSpectrum)
             {
@@ -180,7 +180,8 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
 
             if (OptimizeMicroplate)
             {
-                if (RunMicroplateOptimizer())
+                labwareOptimized = RunMicroplateOptimizer();
+                if (labwareOptimized)
                 {
                     labwareOptimized = true;
                     // Copies the microplate group onto the plate before the plate is rebuilt from
