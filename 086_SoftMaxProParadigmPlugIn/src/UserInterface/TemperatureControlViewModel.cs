@@ -27,7 +27,7 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
             RefreshMaximumAndMinimumTemperaturesFromReader();
             // Reading the target also sets the on/off flag, since the reader reports "off" as a
             // target of 0.
-            mTargetTemperature = GetTargetTemperatureFromReader();
+            TargetTemperature = GetTargetTemperatureFromReader();
         }
 
         #endregion Constructor
