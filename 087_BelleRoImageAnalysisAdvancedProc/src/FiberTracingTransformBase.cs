@@ -108,7 +108,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             {
                 // Need to create calibrated values from the uncalibrated ones returned
                 // These need to be done in-place, to avoid making a copy
-                Calibration.ConvertToCalibratedDistance(metadata, blobResults, 3, 8, 9, 10, 11);
+                Calibration.ConvertToCalibratedDistance(metadata, blobResults, 3, 6, 8, 9, 10, 11);
 
                 AddCellDataResults(resultData, blobResults);
                 // The tracing map is passed as the feature result and the result map as the cell
