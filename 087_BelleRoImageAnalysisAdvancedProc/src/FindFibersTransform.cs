@@ -139,6 +139,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // and writes through raw pointers; each Hold is paired with a Release at the end of
             // Run.
             destinationPixels.Hold();
+            try
+            {
             // Width, height and depth come from the possibly converted pixels, so the native call
             // sees the 16-bit layout and not the original depth.
             if (!_Run(parameters, sourceData, sourcePixels.PixelData, sourcePixels.Width, sourcePixels.Height, sourcePixels.BitDepth, destinationPixels.PixelData, destinationPixels.Width, destinationPixels.Height, destinationPixels.BitDepth))
@@ -173,10 +175,14 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // Create the result masks
             AnalysisHelperFunctions.CreateResultMasks(destinationPixels, planes, resultData, names, sourceMetadata);
 
-            // These releases run only when no exception was thrown after the holds; a failed
-            // native call leaves both buffers held.
+            }
+            finally
+            {
+            // These releases run whether or not an exception was thrown after the holds, so a
+            // failed native call does not leave either buffer held.
             sourcePixels.Release();
             destinationPixels.Release();
+            }
         }
 
         #endregion
