@@ -139,10 +139,11 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             // result image.
             var wav2Image = new Pixels16(stainedCellData.Width, stainedCellData.Height);
 
-            // These blocks dispose the source buffers when the run ends, whether it succeeds or
-            // throws.
+            // These blocks dispose the source buffers and the channel 2 mask when the run ends,
+            // whether it succeeds or throws.
             using (Pixels16 wMask = stainedCellData)
             using (Pixels16 cytoMask = cytoplasmData)
+            using (wav2Image)
             {
                 // Two extra output masks are passed, one per channel, plus the cell map.
                 if (ApplicationModules.LiveDead(wMask.PixelData.ToPointer(), stainedCellData.Width, stainedCellData.Height, stainedCellData.BitDepth,
@@ -167,9 +168,17 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                     // The bitwise OR keeps both levels; where live (1) and dead (2) overlap, the
                     // pixel becomes 3, which has no colour in the mapping.
                     ProcessAndAddResultSegmentationData(resultData, stainedCellMetadata, resultImage, cellMap, parameters.OutputMaskNames);
+                    // The result segmentation holds the maps it keeps, so releasing this run's
+                    // reference frees only what it does not keep.
+                    resultImage.Release();
+                    cellMap.Release();
                 }
                 else
+                {
+                    resultImage.Release();
+                    cellMap.Release();
                     throw new TransformFunctionException("An error occurred while running transform");
+                }
             }
         }
     }
