@@ -83,9 +83,9 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
         private TransformParameters _CreateInputMaskParameters(InputMaskNames inputMasks, InputParametersBase inputParameters, string transformDisplayName)
         {
-            // Calls the virtual CreateDefaultParameterList, so a subclass override must not call
-            // this helper again or the calls will recurse.
-            CreateDefaultParameterList();
+            // Calls the base CreateDefaultParameterList for its initialization check, not the
+            // subclass override that called this helper, so the calls do not recurse.
+            base.CreateDefaultParameterList();
             var outputMaskNames = new SingleOutputMaskName(transformDisplayName);
             return new TransformParameters(
                     Properties.DisplayName,
