@@ -180,9 +180,15 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                         AddCellDataResults(resultData, classificationColumns);
                         
                         ProcessAndAddResultSegmentationData(resultData, metadata, microtubuleMapPixels, cellMapPixels, parameters.OutputMaskNames);
+                        // The result segmentation holds the maps it keeps, so releasing this run's
+                        // reference frees only what it does not keep.
+                        microtubuleMapPixels.Release();
+                        cellMapPixels.Release();
                     }
                     else
                     {
+                        microtubuleMapPixels.Release();
+                        cellMapPixels.Release();
                         throw new TransformFunctionException("An error occurred while running transform");
                     }
                 }
