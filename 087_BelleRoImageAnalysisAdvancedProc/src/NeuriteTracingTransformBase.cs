@@ -228,7 +228,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			// already calibrated. The Sholl radius is the exception and stays in pixels for
 			// drawing.
 			AddCellDataResults(resultData, outputArray);
-			ProcessAndAddResultSegmentationData(shollAnalysisUse, shollAnalysisRadiusIncrementInUncalibratedUnits, shollAnalysisNumberOfRings, outputArray, resultData, metadata, cellMap16, featureResult, parameters.OutputMaskNames);
+			ProcessAndAddResultSegmentationData(shollAnalysisUse, shollAnalysisRadiusIncrementInUncalibratedUnits, shollAnalysisNumberOfRings, outputArray, resultData, metadata, featureResult, cellMap16, parameters.OutputMaskNames);
 			// The sources are released only on success. If the native call throws, the method
 			// leaves before reaching these lines.
 			source1.Release();
