@@ -113,11 +113,11 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 			int compartmentMinimumArea = Calibration.ConvertToUncalibratedArea(trinucMetadata, inputParams.CompartmentsMinimumArea.GetValue());
 			int compartmentMaximumArea = Calibration.ConvertToUncalibratedArea(trinucMetadata, inputParams.CompartmentsMaximumArea.GetValue());
 			bool compartmentAutoSeparate = inputParams.CompartmentsAutoSeparate.GetValue();
-			// These distances are converted with the area conversion, the same call used for the
-			// true areas above.
-			int regionInnerDistance = Calibration.ConvertToUncalibratedArea(trinucMetadata, inputParams.RegionInnerDistance.GetValue());
-			int regionOuterDistance = Calibration.ConvertToUncalibratedArea(trinucMetadata, inputParams.RegionOuterDistance.GetValue());
-			int regionOuterWidth = Calibration.ConvertToUncalibratedArea(trinucMetadata, inputParams.RegionOuterWidth.GetValue());
+			// These distances are converted with the distance conversion, unlike the true areas
+			// above.
+			int regionInnerDistance = Calibration.ConvertToUncalibratedDistance(trinucMetadata, inputParams.RegionInnerDistance.GetValue());
+			int regionOuterDistance = Calibration.ConvertToUncalibratedDistance(trinucMetadata, inputParams.RegionOuterDistance.GetValue());
+			int regionOuterWidth = Calibration.ConvertToUncalibratedDistance(trinucMetadata, inputParams.RegionOuterWidth.GetValue());
 			Translocation.BackgroundMethod probeBackgroundMethod = inputParams.ProbeBackgroundMethod.EnumValue;
 			double probeBackgroundValue = inputParams.ProbeGrayLevel.GetValue();
 			Translocation.ClassifyMethod probeClassifyMethod = inputParams.ProbeClassifyMethod.EnumValue;
@@ -167,8 +167,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 				Calibration.ConvertToCalibratedArea(trinucMetadata, borderData, new[] { 4, 5, 1, 18 });
 				// Rows are stored in native column order; this class does no remapping.
 				this.AddCellDataResults(resultData, borderData);
-				this.ProcessAndAddResultSegmentationData(resultData, trinucMetadata, cellMap,
-					   classificationResult, parameters.OutputMaskNames);
+				this.ProcessAndAddResultSegmentationData(resultData, trinucMetadata, classificationResult,
+					   cellMap, parameters.OutputMaskNames);
 			}
 			else
 			{
