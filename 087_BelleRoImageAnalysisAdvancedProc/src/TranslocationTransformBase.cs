@@ -172,8 +172,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 Calibration.ConvertToCalibratedArea(trinucMetadata, adjustedBorderData,
                     new[] { (int)TranslocationDataLogElement.InnerArea, (int)TranslocationDataLogElement.OuterArea });
                 this.AddCellDataResults(resultData, adjustedBorderData);
-                this.ProcessAndAddResultSegmentationData(resultData, trinucMetadata, cellMap,
-                       classificationResult, parameters.OutputMaskNames);
+                this.ProcessAndAddResultSegmentationData(resultData, trinucMetadata, classificationResult,
+                       cellMap, parameters.OutputMaskNames);
             }
             else
             {
