@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using GALRARIX.AutomationClient;
 using GALRARIX.AutomationUtility;
 using GALRARIX.ImageProcessingExtensions;
@@ -221,10 +222,10 @@ namespace GALRARIX.ImageProcessingClient
             try
             {
                 // A new host or port forces Initialize to build a new client. The old client is
-                // not closed or unhooked here, so it stays subscribed until it is released
-                // elsewhere.
+                // closed and unhooked here first.
                 if ((hostName != _hostName) || (port != _port))
                 {
+                    CloseConnection();
                     _initialized = false; //we need to re configure
                 }
                 _hostName = hostName;
@@ -265,12 +266,10 @@ namespace GALRARIX.ImageProcessingClient
             var handler = EventError;
             if (handler != null)
             {
-                // BeginInvoke runs the handlers on a thread-pool thread and returns at once, so a
-                // slow subscriber does not hold up the automation client. No EndInvoke is called,
-                // so exceptions from handlers never reach this class. On .NET Framework,
-                // BeginInvoke throws if more than one handler is subscribed, so each of these
-                // events supports a single subscriber.
-                handler.BeginInvoke(this, args, null, null);
+                // Task.Run runs the handlers on a thread-pool thread and returns at once, so a
+                // slow subscriber does not hold up the automation client. The task is not
+                // awaited, so exceptions from handlers never reach this class.
+                Task.Run(() => handler(this, args));
             }
         }
 
@@ -288,7 +287,7 @@ namespace GALRARIX.ImageProcessingClient
             var handler = EventServerCommandResponse;
             if (handler != null)
             {
-                handler.BeginInvoke(this, args, null, null);
+                Task.Run(() => handler(this, args));
             }
         }
 
@@ -306,7 +305,7 @@ namespace GALRARIX.ImageProcessingClient
             var handler = EventServerRequest;
             if (handler != null)
             {
-                handler.BeginInvoke(this, args, null, null);
+                Task.Run(() => handler(this, args));
             }
         }
 
@@ -324,7 +323,7 @@ namespace GALRARIX.ImageProcessingClient
             var handler = EventServerNotification;
             if (handler != null)
             {
-                handler.BeginInvoke(this, args, null, null);
+                Task.Run(() => handler(this, args));
             }
         }
 
@@ -417,8 +416,8 @@ namespace GALRARIX.ImageProcessingClient
             var handler = EventExperimentRequest;
             if (handler != null)
             {
-                // Raised the same way as the other events: asynchronously and with no EndInvoke.
-                handler.BeginInvoke(this, command, null, null);
+                // Raised the same way as the other events: asynchronously and without awaiting.
+                Task.Run(() => handler(this, command));
             }
         }
 
