@@ -14,7 +14,7 @@ namespace GALRARIX.AutomationServer
         public static readonly ServerStatus NotConnected = new ServerStatus (ConnectionStatus.NotConnected);
         public static readonly ServerStatus Error = new ServerStatus (ConnectionStatus.Error);
         public static readonly ServerStatus Connecting = new ServerStatus (ConnectionStatus.Connecting);
-        public static readonly ServerStatus Disconnecting = new ServerStatus (ConnectionStatus.Connecting);
+        public static readonly ServerStatus Disconnecting = new ServerStatus (ConnectionStatus.Disconnecting);
     }
     #endregion
 
