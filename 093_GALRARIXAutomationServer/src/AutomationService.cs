@@ -379,9 +379,9 @@ namespace GALRARIX.AutomationServer
                 // any exception from the handler.
                 caller.EndInvoke(ar);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                throw;
+                LogMessage("Error broadcasting status: " + e.Message);
             }
         }
         /// <summary>
