@@ -260,7 +260,7 @@ namespace BelleRo.DeviceWrapper
             // Unload is skipped unless the driver is loaded, so calling it twice is harmless.
             if (_isLoaded)
             {
-                _Unload(false);
+                _Unload(true);
             }
         }
 
