@@ -86,6 +86,7 @@ namespace BelleRo.DeviceWrapper
             {
                 IntPtr strPtr = new IntPtr(_wrappedString);
                 Marshal.FreeBSTR(strPtr);
+                _wrappedString = null;
             }
             else
             {
