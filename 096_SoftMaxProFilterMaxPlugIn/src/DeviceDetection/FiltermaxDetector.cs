@@ -128,6 +128,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
             if (!deviceExists)
                 return CreateOfflineReader(desiredVersion);
 
+            Fluoro found = null;
             try
             {
                 bool multiModeTechInstalled;
@@ -149,8 +150,9 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                         server.ReleaseControl(sink.AttendeeID, true);
                         // The reader is built from the requested model, not from the alias found
                         // on the server.
-                        reader = CreateNewReader(desiredVersion);
-                        ((Apex.Device.InstrumentBase)reader).CommDevice = device;
+                        found = CreateNewReader(desiredVersion);
+                        ((Apex.Device.InstrumentBase)found).CommDevice = device;
+                        reader = found;
                         break;
                     }
                 }
@@ -158,10 +160,11 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
             }
             catch (Exception ex)
             {
-                // After a logged failure the previous static reader, possibly null, is returned.
+                // After a logged failure null is returned, never an earlier reader, so the
+                // caller can try again.
                 GALRARIX.ExceptionLogging.ExceptionLogger.LogException(ex);
             }
-            return reader;
+            return found;
         }
 
         static Fluoro CreateNewReader(FilterMaxVersion version)
