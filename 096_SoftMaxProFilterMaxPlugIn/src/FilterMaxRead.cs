@@ -547,11 +547,13 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         private void UnHookEvents()
         {
+            if (mMethodController == null)
+                return;
             mMethodController.DataReceived -= mMethodController_DataReceived;
             mMethodController.Error -= mMethodController_Error;
             mMethodController.MethodPending -= mMethodController_MethodPending;
             // The pause lets handlers already in flight finish before the controller reference is
-            // cleared; UnHookEvents must not be called when mMethodController is already null.
+            // cleared; a call when mMethodController is already null does nothing.
             Thread.Sleep(1000);
             mMethodController = null;
         }
