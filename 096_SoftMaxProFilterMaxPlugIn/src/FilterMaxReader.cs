@@ -337,6 +337,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     if (MethodForOptimizationTrf(ref ooptMethod, out detectMethod))
                         return detectMethod;
 
+                    ooptMethod = detectMethod;
                     break;
 
                 // Polarization is replaced by Fluorescence, keeping the first two parameter
@@ -957,9 +958,12 @@ namespace SoftMaxPro.FilterMaxPlugIn
             }
             finally
             {
-                LoadFilterSliders();
-                LoadDetectedSlider(false);
-                SetTargetTemperature();
+                if (FilterMax != null)
+                {
+                    LoadFilterSliders();
+                    LoadDetectedSlider(false);
+                    SetTargetTemperature();
+                }
             }
 
             // Also reached when the reader could not be created or the port was not Idle.
