@@ -502,7 +502,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                         // 37 + 5 / 10 = 37.5.
                         var splitTemp = parameters.ToString().Split(new[] { ",", "."}, StringSplitOptions.None);
                         float targetTemperature = float.Parse(splitTemp[0]);
-                        if (splitTemp.Length > 1) targetTemperature += float.Parse(splitTemp[1])/10.0f;
+                        if (splitTemp.Length > 1) targetTemperature += float.Parse(splitTemp[1]) / (float)Math.Pow(10, splitTemp[1].Length);
                         _mFilterMax.SetTargetTemperature(targetTemperature);
                         tReturnValue.Response = targetTemperature;
                     }
