@@ -377,7 +377,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 CheckWavelengthsCompatible(clone.WavelengthSettings);
                 CheckSensitivitySettingsCompatible(((FilterMaxSettings)clone).SensitivitySettings as ParadigmPMTSettings);
                 
-                return !CheckReadTypeAndPlateSettingsCompatible(clone as FilterMaxSettings) ? null : clone;
+                return !CheckReadTypeAndPlateSettingsCompatible(clone as FilterMaxSettings) ? null : (ReaderSettingsBase)clone;
             }
 
             if (!(settingsToClone is IMaxlineSettings && !settingsToClone.GetType().Name.Contains("LMB")) ||
