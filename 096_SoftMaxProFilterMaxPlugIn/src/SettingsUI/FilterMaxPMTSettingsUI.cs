@@ -84,6 +84,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
         {
             ((NumericRangeValidationRule)mReadHeightValidator).MaximumValue = mPMTSettingsVC.MaxReadingHeight.ToString
                 ("0.0############", CultureInfo.CurrentCulture);
+            txtReadingHeight.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             CheckForError();
         }
 
