@@ -120,7 +120,10 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
                     // The previous page must be deselected and its error state recorded before the
                     // current control is replaced, because the error check runs against
                     // mUserControl.
-                    mSelectedNavigationObject.IsSelected = false;
+                    if (mSelectedNavigationObject != null)
+                    {
+                        mSelectedNavigationObject.IsSelected = false;
+                    }
                     AddOrRemoveUserControlFromErrorControlList();
                     DisposeCurrentUserControl();
                     // The page kept in the error list is reused as-is, so its invalid input stays
@@ -568,7 +571,10 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
             {
                 if (CheckUserControlInErrorControlList(mSelectedNavigationObject.DisplayName))
                 {
-                    DisposeUserControl(mErrorControlList[mSelectedNavigationObject.DisplayName]);
+                    if (!ReferenceEquals(mErrorControlList[mSelectedNavigationObject.DisplayName], mUserControl))
+                    {
+                        DisposeUserControl(mErrorControlList[mSelectedNavigationObject.DisplayName]);
+                    }
                     mErrorControlList.Remove(mSelectedNavigationObject.DisplayName);
                 }
                 mSelectedNavigationObject.IsVisible = false;
