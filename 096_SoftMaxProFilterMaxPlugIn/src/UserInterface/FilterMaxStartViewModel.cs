@@ -164,7 +164,8 @@ namespace SoftMaxPro.FilterMaxPlugIn.UserInterface
 
                 // On success the optimized lot is copied back into the plate's microplate
                 // definition, carrying the settings' microplate group along with it.
-                if (RunMicroplateOptimizer())
+                labwareOptimized = RunMicroplateOptimizer();
+                if (labwareOptimized)
                 {
                     labwareOptimized = true;
                     //Save information in MicroplatePattern
