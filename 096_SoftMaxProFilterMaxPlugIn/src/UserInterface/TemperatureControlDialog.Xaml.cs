@@ -110,7 +110,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.UserInterface
             }
             else
             {
-                mViewModel.TargetTemperature = Double.Parse("0.0", CultureInfo.CurrentCulture);
+                mViewModel.TargetTemperature = Double.Parse("0.0", CultureInfo.InvariantCulture);
             }
         }
 
