@@ -575,7 +575,7 @@ namespace GALRARIX.PlateControl
         public static readonly DependencyProperty GridlinesThicknessProperty =
           DependencyProperty.Register
           (
-            "GridLinesThickness",
+            "GridlinesThickness",
             typeof(double), typeof(DiscreteVirtualizingGrid),
             new FrameworkPropertyMetadata
             (
@@ -601,7 +601,7 @@ namespace GALRARIX.PlateControl
         public static readonly DependencyProperty GridlinesBrushProperty =
           DependencyProperty.Register
           (
-            "GridLinesBrush",
+            "GridlinesBrush",
             typeof(Brush), typeof(DiscreteVirtualizingGrid),
             new FrameworkPropertyMetadata
             (
