@@ -18,10 +18,8 @@ namespace GALRARIX.PlateControl
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            Size finalVisualSize = new Size(finalSize.Width - BorderThickness.Left, finalSize.Height - (-BorderThickness.Bottom));
-            // Height is replaced by the fixed measured height, so the membrane always arranges at
-            // 323 tall.
-            finalVisualSize = new Size(finalVisualSize.Width, MeasureOverride(finalVisualSize).Height);
+            // Width and height are the final size less the border, so the content fits the membrane.
+            Size finalVisualSize = new Size(finalSize.Width - BorderThickness.Left, finalSize.Height - BorderThickness.Bottom);
 
             return base.ArrangeOverride(finalVisualSize);
         }
@@ -60,24 +58,23 @@ namespace GALRARIX.PlateControl
         /// </summary>
         protected virtual void OnMembraneUIElementChanged(UIElement oldMembraneUIElement, UIElement newMembraneUIElement)
         {
-            // Setting the property to null leaves the previously hosted element in place.
-            if (newMembraneUIElement == null)
-                return;
             // This will clear the list first.  In WPF, a UIElement can only have one parent, and it will throw an exception if we try to set the element to a new parent if it already had a parent.
             UIElementHolder.Children.Clear();
+            // Setting the property to null leaves the holder empty.
+            if (newMembraneUIElement == null)
+                return;
 
             // The post-March 07 beta releases of WPF throw an exception if a valid visual element doesn't already have a "valid" parent.  
             // Otherwise it throws an Object Reference error instead of the horrendously vague "General Error" exception.  We need to force a valid parent.
             FrameworkElement syntheticMembraneUIElement = newMembraneUIElement as FrameworkElement;
             if (syntheticMembraneUIElement != null)
             {
-                // An element still held by a Grid is detached by clearing that Grid's children
+                // An element still held by a Grid is detached by removing it from that Grid's children
                 // before it is re-parented here.
                 Grid emptyGrid = syntheticMembraneUIElement.Parent as Grid;
                 if (emptyGrid != null)
                 {
-                    for (int i = emptyGrid.Children.Count - 1; i >= 0; --i)
-                        emptyGrid.Children.RemoveAt(i);
+                    emptyGrid.Children.Remove(syntheticMembraneUIElement);
                 }
             }
 
