@@ -45,10 +45,10 @@ namespace GALRARIX.PlateControl
         {
             // One pixel is taken off each side, and the label height off the height, so the graph
             // sits inside the well border and above the label.
-            var newVisSize = new Size(finalSize.Width - 1, finalSize.Height - LabelHeight - 1);
-            // A full rebuild happens only when there is no visual yet or data changed; a plain
-            // resize reuses the built geometry.
-            if (MainContentVisual == null || mVisualIsDirty)
+            var newVisSize = new Size(Math.Max(0, finalSize.Width - 1), Math.Max(0, finalSize.Height - LabelHeight - 1));
+            // A full rebuild happens only when there is no visual yet, data changed or the visual
+            // was built at zero size; a plain resize reuses the built geometry.
+            if (MainContentVisual == null || mVisualIsDirty || mVisualSize.Width <= 0 || mVisualSize.Height <= 0)
             {
                 _RecreateGeometries(newVisSize);
             }
