@@ -1589,7 +1589,7 @@ namespace GALRARIX.PlateControl
                 Control.SelectedItems.Clear();
 
                 // The Ctrl base selection comes first and then the new selection. A well in both
-                // appears twice in SelectedItems.
+                // is listed once in SelectedItems.
                 if ( mOriginalSelection != null )
                 {
                     foreach ( var well in mOriginalSelection )
@@ -1607,7 +1607,7 @@ namespace GALRARIX.PlateControl
                 {
                     foreach ( var well in mNewSelection )
                     {
-                        if ( well   != null && well.IsVisible )
+                        if ( well   != null && well.IsVisible && !Control.SelectedItems.Contains( well ) )
                         { 
                             Control.SelectedItems.Add( well );
                         }
@@ -1642,6 +1642,8 @@ namespace GALRARIX.PlateControl
             [SuppressMessage ( "Microsoft.Usage", "CA2213:DisposableFieldsShouldBeDisposed" )]
             public void Dispose()
             {
+                StopDoubleClickTimer();
+
                 // Also unsubscribes from the wells. Every item must be a WellControlViewModel, or
                 // the Cast throws.
                 if (mControl != null)
