@@ -87,10 +87,13 @@ namespace GALRARIX.PlateControl
         }
 
         /// <summary>
-        /// Font size changes rely on AffectsMeasure to lay out again, but the visual is not marked
-        /// dirty, so text already built keeps its old size.
+        /// Font size changes rely on AffectsMeasure to lay out again, and mark the visual dirty so
+        /// the text is rebuilt at the new size.
         /// </summary>
-        protected virtual void OnFontSizePropertyChanged(double oldFontSize, double newFontSize) {}
+        protected virtual void OnFontSizePropertyChanged(double oldFontSize, double newFontSize)
+        {
+            mVisualIsDirty = true;
+        }
 
         public bool IsSizingToContent
         {
@@ -222,7 +225,8 @@ namespace GALRARIX.PlateControl
                     foreach (var txt in Items)
                     {
                         var line = new FormattedText(txt, CultureInfo.CurrentCulture,
-                            FlowDirection.LeftToRight, mFontFamily, FontSize, foregroundBrush)
+                            FlowDirection.LeftToRight, mFontFamily,
+                            FontSize > 0 ? FontSize : TextElement.GetFontSize(this), foregroundBrush)
                         {
                             Trimming = TextTrimming.CharacterEllipsis,
                             MaxTextWidth = mVisualSize.Width,
