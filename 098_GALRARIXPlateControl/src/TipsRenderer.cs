@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Media;
 using GALRARIX.CommonComponents.ThreadSynchronization;
@@ -34,9 +35,9 @@ namespace GALRARIX.PlateControl
 
         protected override Size ArrangeOverride(Size finalSize)
         {
-            // Unlike CircleWellRenderer, this size is not clamped at 0 and is drawn at its final
+            // Like CircleWellRenderer, this size is clamped at 0; it is drawn at its final
             // size with no scaling transform.
-            Size finalVisualSize = new Size(finalSize.Width - mMargin, finalSize.Height - LabelHeight - mMargin);
+            Size finalVisualSize = new Size(Math.Max(0, finalSize.Width - mMargin), Math.Max(0, finalSize.Height - LabelHeight - mMargin));
             if (MainContentVisual == null || mVisualIsDirty)
             {
                 _RecreateVisual(finalVisualSize);
