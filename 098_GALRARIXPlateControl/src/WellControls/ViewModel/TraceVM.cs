@@ -20,8 +20,7 @@ namespace GALRARIX.PlateControl.WellControls.ViewModel
 		private object mLockObject = new object();
 		private List<Point> mPoints = new List<Point>();
 		/// <summary>
-		/// Reused by every GetPoints call, so each call overwrites the list handed out by the
-		/// previous one.
+		/// Not handed out by GetPoints, which returns a new list on each call.
 		/// </summary>
 		private List<Point> mTempPoints = new List<Point>(); // Used when just a copy of mPoints is needed
 		private string mColorString;
@@ -107,13 +106,11 @@ namespace GALRARIX.PlateControl.WellControls.ViewModel
 		public IEnumerable<Point> GetPoints()
 		{
 			// The copy is made under the lock, so enumerating it does not race with AddPoint or
-			// RemovePoint. The same list instance comes back each time, so a later call changes
+			// RemovePoint. A new list comes back each time, so a later call does not change
 			// what an earlier caller is enumerating.
 			lock (LockObject)
 			{
-				mTempPoints.Clear();
-				mTempPoints.AddRange(mPoints);
-				return mTempPoints;
+				return new List<Point>(mPoints);
 			}
 		}
 
