@@ -135,7 +135,7 @@ namespace GALRARIX.PlateControl.WellControls.ViewModel
 		public void AddWellPoint(int xPosition, int yPosition, double value, Color color)
 		{
 			// bHasData becomes true only if some point added here had a real value. Points given
-			// through UpdateWellPointsArray never set it.
+			// through UpdateWellPointsArray set it from their own values.
 			if (!double.IsNaN(value))
 				bHasData = true;
 
@@ -166,6 +166,7 @@ namespace GALRARIX.PlateControl.WellControls.ViewModel
 		{
 			Density = density;
 			WellPoints =  new List<WellPoint>(wellPoints);
+			bHasData = wellPoints.Any(wellPoint => !double.IsNaN(wellPoint.Value));
 		}
 
 		public override void Clear()
