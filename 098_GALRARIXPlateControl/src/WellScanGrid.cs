@@ -144,7 +144,7 @@ namespace GALRARIX.PlateControl
         /// <summary>
         /// Returns true with nothing to do for a null or empty cluster. Otherwise it merges when
         /// any well of the other cluster touches a well of the same group here, by edge and not by
-        /// diagonal. Merged wells are appended directly, so the top row and column span are not
+        /// diagonal. Merged wells are added one by one, so the top row and column span are
         /// updated.
         /// </summary>
         public bool Merge(Cluster cluster)
@@ -165,7 +165,10 @@ namespace GALRARIX.PlateControl
 
             if (shouldMerge)
             {
-                mItems.AddRange(cluster.mItems);
+                foreach (ClusterTuple merged in cluster.mItems.ToList())
+                {
+                    AddItem(merged);
+                }
             }
 
             return shouldMerge;
