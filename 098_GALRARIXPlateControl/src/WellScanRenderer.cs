@@ -66,6 +66,7 @@ namespace GALRARIX.PlateControl
         protected virtual void OnDensityChanged(double oldDensity, double newDensity)
         {
             SetMinHeight();
+            _InvalidateScans();
         }
 
 
@@ -108,6 +109,7 @@ namespace GALRARIX.PlateControl
         protected virtual void OnPointMarginChanged(double oldPointsMargin, double newPointsMargin)
         {
             SetMinHeight();
+            _InvalidateScans();
         }
 
         #endregion
@@ -137,7 +139,7 @@ namespace GALRARIX.PlateControl
 
         protected override Size MeasureOverride(Size availableSize)
         {
-            var sL = availableSize.Width;
+            var sL = double.IsInfinity(availableSize.Width) ? 0.0 : availableSize.Width;
             // Asks for the full available width but only the minimum height plus label and margin,
             // so the parent decides the real height.
             var size = new Size(sL, MinHeight + LabelHeight + mMargin);
@@ -154,17 +156,17 @@ namespace GALRARIX.PlateControl
 
             // Rebuilds only when there is no visual or the points changed; a plain resize just
             // updates the transform below.
-            if (MainContentVisual == null || mVisualIsDirty)
+            if (MainContentVisual == null || mVisualIsDirty || mVisualSideLength <= 0)
             {
                 _RecreateScans(adjustedSize);
             }
 
-            if (MainContentVisual != null)
+            if (MainContentVisual != null && mVisualSideLength > 0)
             {
                 var sideLength = Math.Min(adjustedSize.Width, adjustedSize.Height) - (2.0 * mMargin);
                 // Scales the cached drawing to the new square side. Example: built at 100 and now
-                // 50 wide gives scale 0.5. If the visual was built at side 0, this divides by
-                // zero.
+                // 50 wide gives scale 0.5. A visual built at side 0 is rebuilt above and skipped
+                // here.
                 var scale = sideLength / mVisualSideLength;
                 // Centers the square drawing inside the non-square area.
                 var offsetX = (adjustedSize.Width - sideLength) / 2;
