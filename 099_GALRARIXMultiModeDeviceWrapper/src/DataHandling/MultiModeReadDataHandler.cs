@@ -30,6 +30,7 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
         private const short BadOrNoDataReason = 108;
 
         private readonly ReadType mReadType;
+        private int mCurrentCycle;
  
         private MultiModeReadDataHandler(ReadType readType)
         {
@@ -101,6 +102,7 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
             // index cycles 0 to 2.
             for(int i = args.StartCycle - 1; i < args.EndCycle; i++)
             {
+                mCurrentCycle = i;
                 ProcessCycle(args, rawData.CycleDataArray[i]);
             }
         }
@@ -153,9 +155,8 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
                 return;
             }
 
-            // The cycle index given here is the 0-based StartCycle, even when several cycles were
-            // processed.
-            var newData = new ReadAcquiredData(readData, args.StartCycle - 1,  0f, rowColumnsRead, curWavelength, lineOfMacroConsole);
+            // The cycle index given here is the 0-based index of the cycle being processed.
+            var newData = new ReadAcquiredData(readData, mCurrentCycle,  0f, rowColumnsRead, curWavelength, lineOfMacroConsole);
             var args1 = new DataReadyEventArgs(newData);
             OnDataReady(args1);
         }
