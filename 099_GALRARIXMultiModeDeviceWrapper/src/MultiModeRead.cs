@@ -26,12 +26,18 @@ namespace GALRARIX.MultiModeDeviceWrapper
             mIsRunning = true;
             try
             {
-                // If Start throws, mIsRunning stays true and later StartRead calls fail.
+                // If Start throws, mIsRunning is reset so later StartRead calls can proceed.
                 mController.Start(null, true);
             }
             catch (ArgumentException e)
             {
+                mIsRunning = false;
                 throw new ArgumentException(Properties.Resources.ReadFailedToStart, e);
+            }
+            catch
+            {
+                mIsRunning = false;
+                throw;
             }
         }
 
