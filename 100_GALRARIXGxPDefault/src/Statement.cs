@@ -18,10 +18,9 @@ namespace GALRARIX.GxPDefault
 		public string SignatureUserName { get; set; }
 
 		/// <summary>
-		/// Left out of XML serialization, so the signer's guid is not kept after a save and reload
-		/// and reads back as Guid.Empty.
+		/// Included in XML serialization, so the signer's guid is kept after a save and reload.
 		/// </summary>
-		[XmlIgnore]
+		[XmlElement]
 		public Guid SignatureUserGuid { get; set; }
 
 		/// <summary>
