@@ -35,7 +35,7 @@ namespace DalsaDex.Shared.Messages.ExperimentTemplate
         }
 
         /// <summary>
-        /// Json.NET uses this overload, so a deserialized message always has a null Acquisition.
+        /// Json.NET uses this overload; Acquisition is then filled in from its own property.
         /// </summary>
         [Newtonsoft.Json.JsonConstructor]
         public SaveExperimentTemplate(string tokenId, ExperimentTemplateBase template, bool overwrite)
@@ -60,7 +60,8 @@ namespace DalsaDex.Shared.Messages.ExperimentTemplate
 
         public ExperimentTemplateBase Template { get; }
 
-        public AcquisitionRep Acquisition { get; }
+        [Newtonsoft.Json.JsonProperty]
+        public AcquisitionRep Acquisition { get; private set; }
 
         public bool Overwrite { get; set; }
 
