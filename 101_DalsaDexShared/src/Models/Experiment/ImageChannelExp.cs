@@ -16,7 +16,7 @@ namespace DalsaDex.Shared.Models.Experiment
         }
 
         /// <summary>
-        /// Copy constructor; IsTl is not copied, so copies always start with it false.
+        /// Copy constructor; IsTl is copied along with the other settings.
         /// </summary>
         public ImageChannelExp(ImageChannelExp ic)
         {
@@ -24,6 +24,7 @@ namespace DalsaDex.Shared.Models.Experiment
             Name = ic.Name;
             Filter = ic.Filter;
             Dye = ic.Dye;
+            IsTl = ic.IsTl;
             Color = ic.Color;
             Excitation = ic.Excitation;
             Emission = ic.Emission;
