@@ -280,15 +280,14 @@ namespace DalsaDex.Shared.Models.ExperimentTemplate
                     LabwareData.SlideFrostArea = labwareDataExp.SlideFrostArea;
                 }
 
-                // .Value on Objective, SensorPixelSizeUm and PixelSizeUm throws
-                // InvalidOperationException when any of them is null. This happens before the
-                // fallback below, so the 3.1 default is never reached for a null PixelSizeUm.
+                // .Value on Objective throws InvalidOperationException when it is null. A null
+                // SensorPixelSizeUm gives 0 and a null PixelSizeUm gives the 3.1 default.
                 ObjectiveDefault = new ObjectiveModel
                 {
                     Magnification = acquisitionExp.Objective.Value,
-                    PhotoSizeXMm = acquisitionExp.SensorPixelSizeUm.Value,
-                    PhotoSizeYMm = acquisitionExp.SensorPixelSizeUm.Value,
-                    PixelSizeUm = acquisitionExp.PixelSizeUm.Value
+                    PhotoSizeXMm = acquisitionExp.SensorPixelSizeUm.GetValueOrDefault(),
+                    PhotoSizeYMm = acquisitionExp.SensorPixelSizeUm.GetValueOrDefault(),
+                    PixelSizeUm = acquisitionExp.PixelSizeUm ?? 3.1m
                 };
 
 
@@ -305,8 +304,8 @@ namespace DalsaDex.Shared.Models.ExperimentTemplate
                 {
                     CapturingMode = acquisitionExp.CapturingMode
                 };
-                // Falls back to 3.1 micrometers when no pixel size is stored, though the
-                // ObjectiveModel built above has already read PixelSizeUm.Value.
+                // Falls back to 3.1 micrometers when no pixel size is stored, as the
+                // ObjectiveModel built above does.
                 PixelSizeUm = acquisitionExp.PixelSizeUm ?? 3.1m;
                 // Both sensor sizes are required; a null in either throws.
                 SensorSizeXPixels = acquisitionExp.SensorSizeXPixels.Value;
