@@ -464,6 +464,7 @@ namespace DalsaDex.Shared.Models.Labware
             ReadOnly = src.ReadOnly;
             TypeId = src.TypeId;
             Name = src.Name;
+            MaterialId = src.MaterialId;
             Height = src.Height;
             Width = src.Width;
             Length = src.Length;
