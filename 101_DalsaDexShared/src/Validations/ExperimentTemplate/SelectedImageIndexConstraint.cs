@@ -44,11 +44,11 @@ namespace DalsaDex.Shared.Validations.ExperimentTemplate
         {
             var acquisition = (AcquisitionRep)value;
 
-            // A null image list skips the check. Index == Count is accepted here, so 3 passes with
-            // three images.
+            // A null image list skips the check. Index must be below Count, so 3 fails with
+            // three images; an empty list still accepts the default index 0.
             if (acquisition.AcquisitionCapture.Images != null
                 && (acquisition.AcquisitionCapture.SelectedImageIndex < 0
-                || acquisition.AcquisitionCapture.SelectedImageIndex > acquisition.AcquisitionCapture.Images.Count))
+                || acquisition.AcquisitionCapture.SelectedImageIndex >= System.Math.Max(1, acquisition.AcquisitionCapture.Images.Count)))
             {
                 // The message is localized per call into instance state and read back by
                 // FormatErrorMessage.
