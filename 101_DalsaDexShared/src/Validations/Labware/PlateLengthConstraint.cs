@@ -53,21 +53,19 @@ namespace DalsaDex.Shared.Validations.Labware
 
             var labwareType = (LabwareType)validationContext.Items[labwareModel.TypeId];
             // Plates use the cavity width for this distance, because plate cavities have equal
-            // length and width; other categories use the cavity length.
+            // length and width; other categories use the cavity length, or the width without one.
             var distanceBetweenOpticalAxis = labwareType.Type == LabwareCategory.Plate
                 ? labwareModel.CavitySizeWidth
-                : labwareModel.CavitySizeLength;
+                : labwareModel.CavitySizeLength ?? labwareModel.CavitySizeWidth;
 
             // check against 24 URF
             if (length >= 127.51M && length <= 128.01M)
             {
-                // ?? binds loosest, so this is (first + distance) ?? (0 + axis / 2): when both are
-                // set, the sum alone is compared; when either is null, the bound is half the axis
-                // size. Example: 14.38 + 9 gives 23.38.
-                var crossSectionSize = labwareModel.CavityFirstLength + labwareModel.CavityDistanceLength
-                                       ?? (0 * (labwareType.SectionX - 1))
+                // The bound is the first offset, plus the distance for each further section,
+                // plus half the axis size; a missing distance counts as zero.
+                var crossSectionSize = labwareModel.CavityFirstLength
+                                       + ((labwareModel.CavityDistanceLength ?? 0) * (labwareType.SectionX - 1))
                                        + (distanceBetweenOpticalAxis / squareOpticalRadius);
-                // A null bound makes this comparison false, which leads to the error.
                 if (length >= crossSectionSize)
                 {
                     return ValidationResult.Success;
