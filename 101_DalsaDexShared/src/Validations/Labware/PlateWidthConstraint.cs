@@ -52,10 +52,10 @@ namespace DalsaDex.Shared.Validations.Labware
             // check against 24 URF
             if (width >= 085.23M && width <= 085.73M)
             {
-                // As in the length check, ?? applies to the whole sum: first + distance when both
-                // are set, otherwise half the cavity width. A null bound fails the comparison.
-                if (width >= (labwareModel.CavityFirstWidth + labwareModel.CavityDistanceWidth
-                              ?? (0 * (labwareType.SectionY - 1)) + (labwareModel.CavitySizeWidth / 2)))
+                // As in the length check, the bound is the first offset, plus the distance for each
+                // further section, plus half the cavity width; a missing distance counts as zero.
+                if (width >= (labwareModel.CavityFirstWidth + ((labwareModel.CavityDistanceWidth ?? 0) * (labwareType.SectionY - 1))
+                              + (labwareModel.CavitySizeWidth / 2)))
                 {
                     return ValidationResult.Success;
                 }
