@@ -87,12 +87,19 @@ namespace DalsaDex.Shared.Validations
             }
 
             // For the Languages dictionary the value itself is a culture name, so the message is
-            // produced in that culture. GetCultureInfo throws when the value is not a string or
-            // names an unknown culture, before the membership check runs.
+            // produced in that culture. GetCultureInfo throws when the value is not a string,
+            // before the membership check runs; an unknown culture name uses the default message.
             if (dictionaryName == "Languages")
             {
-                var culture = CultureInfo.GetCultureInfo(value as string);
-                _errorMessage = UserMessagesEx.GetString("PossibleValuesValidationError", culture);
+                try
+                {
+                    var culture = CultureInfo.GetCultureInfo(value as string);
+                    _errorMessage = UserMessagesEx.GetString("PossibleValuesValidationError", culture);
+                }
+                catch (CultureNotFoundException)
+                {
+                    _errorMessage = UserMessages.PossibleValuesValidationError;
+                }
             }
             else
             {
