@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
@@ -34,13 +35,14 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
             {
                 return true;
             }
-            // Passbands is compared by reference through object.Equals, so two filters with equal
-            // but separate passband lists are not equal.
+            // Passbands is compared element by element, so two filters with equal but separate
+            // passband lists are equal.
             return Equals(other.PartNumber, PartNumber) &&
                    Equals(other.Position, Position) &&
                    (other.PixelShiftX == PixelShiftX) &&
                    (other.PixelShiftY == PixelShiftY) &&
-                   Equals(other.Passbands, Passbands);
+                   (ReferenceEquals(other.Passbands, Passbands) ||
+                    (other.Passbands != null && Passbands != null && other.Passbands.SequenceEqual(Passbands)));
         }
 
         public override bool Equals(object obj)
@@ -68,8 +70,8 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
                 result = (result*397) ^ (Position != null ? Position.GetHashCode() : 0);
                 result = (result*397) ^ PixelShiftX;
                 result = (result*397) ^ PixelShiftY;
-                // Uses the list's reference hash, matching the reference comparison in Equals.
-                result = (result*397) ^ (Passbands != null ? Passbands.GetHashCode() : 0);
+                // Combines the element hashes, matching the element comparison in Equals.
+                result = (result*397) ^ (Passbands != null ? Passbands.Aggregate(0, (h, p) => (h*397) ^ (p != null ? p.GetHashCode() : 0)) : 0);
                 return result;
             }
         }
