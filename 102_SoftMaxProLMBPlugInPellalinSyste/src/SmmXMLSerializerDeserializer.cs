@@ -109,15 +109,15 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
           {
             Logger.Warning(string.Format(@"Unable to serialize MiniMax calibration file {0}: {1}", calFileInfo.FullName,
                 ex.Message));
+            return false;
           }
           finally
           {
             textWriter.Close();
           }
 
-          // Reached even when the inner catch logged a serialization failure, so a true result
-          // does not prove the file holds complete data; FileMode.Create has already truncated any
-          // earlier copy.
+          // Reached only when serialization completed; on a failure the inner catch returns false,
+          // though FileMode.Create has already truncated any earlier copy.
           return true;
         }
       }
