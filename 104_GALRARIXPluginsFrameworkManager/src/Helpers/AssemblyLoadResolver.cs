@@ -82,6 +82,9 @@ namespace GALRARIX.PluginsFrameworkManager.Helpers
 
                 foreach (var directoryInfo in assemblyResolveDirectoryInfos)
                 {
+                    if (!directoryInfo.Exists)
+                        continue;
+
                     // Only the simple name plus ".dll" is matched, across the whole subtree.
                     // Version, culture and key are ignored, and the first file found wins.
                     FileInfo[] fileInfos = directoryInfo.GetFiles(assemblyName.Name + ".dll", SearchOption.AllDirectories);
