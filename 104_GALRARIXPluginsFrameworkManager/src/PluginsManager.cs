@@ -120,7 +120,18 @@ namespace GALRARIX.PluginsFrameworkManager
         {
             // GetAssembliesGivenPath rejects a null or empty path, so this overload has no
             // calling-assembly fallback.
-            var i = GetAssembliesGivenPath(pathIn, namePattern, searchRecursive);
+            var path = pathIn;
+            if (!string.IsNullOrEmpty(path) && !Path.IsPathRooted(path))
+            {
+                //Get the directory location of the assembly that is calling 
+                var callingassemblypath = Path.GetDirectoryName(Assembly.GetCallingAssembly().Location);
+                if (callingassemblypath != null)
+                {
+                    path = Path.Combine(callingassemblypath, path);
+                }
+            }
+
+            var i = GetAssembliesGivenPath(path, namePattern, searchRecursive);
             return FindAllPlugins(i, Enumerable.Empty<string>());
         }
 
