@@ -141,6 +141,14 @@ namespace BelleRo.ExperimentManager
             // one takes index 0 and existing steps keep their order behind it.
             if (SourceDataset != null)
             {
+                var sourceName = SourceDataset.Name;
+                var keysToRemove = _sourceNameToDatasetAndChannelMapping.Where(
+                    item => item.Value.DatasetName.Equals(sourceName)).Select(item => item.Key).ToList();
+                foreach (var key in keysToRemove)
+                {
+                    _sourceNameToDatasetAndChannelMapping.Remove(key);
+                }
+
                 DeleteDataset(SourceDataset);
             }
 
@@ -325,15 +333,15 @@ namespace BelleRo.ExperimentManager
             {
                 var planePixel = pixelsList[index];
                 var metaData = metadataList[index].Data;
-                var filePath = _WritePixelsToFile(index, dataset, planePixel, metaData);
-                // The plane is located by the Step of the incoming channel, while the channel name
-                // and wavelength are written into Channels[index]; both must refer to the same
-                // channel for the replacement to line up.
+                var filePath = _WritePixelsToFile(channelsToUpdate[index].Step, dataset, planePixel, metaData);
+                // The plane is located by the Step of the incoming channel, and the channel name
+                // and wavelength are written into the channel with that same Step; both must refer
+                // to the same channel for the replacement to line up.
                 var location = new SinglePlaneLocation(0, 0, channelsToUpdate[index].Step, 0);
 
                 // Update the channel name and wave length.
-                dataset.Channels[index].Name = channelsToUpdate[index].Name;
-                dataset.Channels[index].Wavelength = channelsToUpdate[index].Wavelength;
+                dataset.Channels[channelsToUpdate[index].Step].Name = channelsToUpdate[index].Name;
+                dataset.Channels[channelsToUpdate[index].Step].Wavelength = channelsToUpdate[index].Wavelength;
                 dataset.ReplacePlaneData(location, filePath);
             }
         }
