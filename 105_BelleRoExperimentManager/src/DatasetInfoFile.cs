@@ -414,6 +414,8 @@ namespace BelleRo.ExperimentManager
                 }
             }
 
+            _stageStepCount = Math.Max(_stageStepCount, location.StageIndex + 1);
+
             // Expansion copies the planes of the last known time point (or stage step) into every
             // newly opened index. Later planes then have a file to point at until their own image
             // arrives. With T expansion, growing time from 2 to 4 points copies the planes at time
@@ -648,7 +650,7 @@ namespace BelleRo.ExperimentManager
 
             // Width and height are the largest over all channels. Reads use one common plane size
             // even when channels differ.
-            for (int j = 0; j < _channelStepCount; j++)
+            for (int j = 0; j < _pixelWidths.Count; j++)
             {
                 width = Math.Max(width, _pixelWidths[j]);
                 height = Math.Max(height, _pixelHeights[j]);
@@ -1009,7 +1011,7 @@ namespace BelleRo.ExperimentManager
                     {
                         // A clone is stored because initialFileLocation is changed in place by the
                         // increment that follows.
-                        infoFile._locations[new PlaneTuple { StageIndex = s, TimeIndex = t, ZIndex = z, ChannelIndex = currentChannelNumber }] = new FileInfo { FileName = imageFilePath, IsLinked = true, OnePlanePerFile = counter == 0, SetNumber = 0, LocationInFile = initialFileLocation.Clone().ToSingle() };
+                        infoFile._locations[new PlaneTuple { StageIndex = s, TimeIndex = t, ZIndex = z, ChannelIndex = currentChannelNumber }] = new FileInfo { FileName = imageFilePath, IsLinked = true, OnePlanePerFile = counter == 1, SetNumber = 0, LocationInFile = initialFileLocation.Clone().ToSingle() };
                         _IncrementFileLocation(initialFileLocation, datasetSizes[currentIndex]);
 
                         // Only the axis named by the series type advances across all planes of all
