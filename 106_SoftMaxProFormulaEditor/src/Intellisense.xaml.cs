@@ -804,6 +804,7 @@ namespace SoftMaxPro.FormulaEditor
 			TextRange rtbTextRange = new TextRange(mTextBox.Document.ContentStart, mTextBox.Document.ContentEnd);
 			lock(mMemoryStreamLock)
 			{
+				mMemoryStream.Position = 0;
 				rtbTextRange.Load(mMemoryStream, DataFormats.Xaml);
 			}
 			TextPointer textPointer = ConvertCharacterIndexToTextPointer(charIndex, mTextBox.Document.ContentStart, 0);
@@ -824,6 +825,7 @@ namespace SoftMaxPro.FormulaEditor
 			TextRange docRange = new TextRange(doc.ContentStart, doc.ContentEnd);
 			lock(mMemoryStreamLock)
 			{
+				mMemoryStream.Position = 0;
 				docRange.Load(mMemoryStream, DataFormats.Xaml);
 			}
 			TextPointer navigator = doc.ContentStart;
