@@ -148,9 +148,9 @@ namespace Apex.LabwareLib.Graph
                 { GraphModes.gr3DLine, GraphModes.gr3DLineLine },  //Multi Wavelength Single Cut Point Kinetic False
                 { GraphModes.gr3DLine, GraphModes.gr3DLineLine },  //Multi Wavelength Scan Point Kinetic False
                 { GraphModes.gr3DArea, GraphModes.gr3DArea },      //Multi Wavelength Kinetic Whole Plate False
-                { GraphModes.gr3DLineArea, GraphModes.grNone },    //Multi Wavelength Kinetic Single Cut Point False
-                { GraphModes.gr3DLineArea, GraphModes.grNone },    //Multi Wavelength Kinetic Single Point Point False
-                { GraphModes.gr3DLineArea, GraphModes.grNone }     //Multi Wavelength Kinetic Multi Point True
+                { GraphModes.gr3DLineArea, GraphModes.gr3DLineArea },    //Multi Wavelength Kinetic Single Cut Point False
+                { GraphModes.gr3DLineArea, GraphModes.gr3DLineArea },    //Multi Wavelength Kinetic Single Point Point False
+                { GraphModes.gr3DLineArea, GraphModes.gr3DLineArea }     //Multi Wavelength Kinetic Multi Point True
             };
 
             Trace.WriteLine(
