@@ -241,25 +241,30 @@ namespace Apex.LabwareLib.Graph
             // End_X drops the last value.
             if ((_rawData.MeasType & MeasurementType.DualWavelength) != 0) subsets = 2;
 
-            canvas.PeData.Subsets = subsets;
-            if (canvas.PeData.Points < ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X / subsets + 1)) canvas.PeData.Points = ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X / subsets + 1);
+            canvas.PeData.Subsets = _subset * subsets;
+            if (canvas.PeData.Points < ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X + 1)) canvas.PeData.Points = ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X + 1);
 
             for (int j = 0; j < subsets; j++)
             {
+                int s = (_subset - 1) * subsets + j;
                 int stack = (j == 0) ? 0 : _well.Data.End_X / subsets;
                 for (int wx = 0; wx < _well.Data.End_X / subsets; wx++)
                 {
-                    canvas.PeData.X[j, xLinear(wx, dp(x))] = (float)(canvas.PeData.Points - xLinear(wx, dp(x)));
-                    canvas.PeData.Y[j, xLinear(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, wx + stack);
-                    canvas.PeData.Z[j, xLinear(wx, dp(x))] = (float)_subset;
+                    canvas.PeData.X[s, xLinear(wx, dp(x))] = (float)(canvas.PeData.Points - xLinear(wx, dp(x)));
+                    canvas.PeData.Y[s, xLinear(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, wx + stack);
+                    canvas.PeData.Z[s, xLinear(wx, dp(x))] = (float)_subset;
                 }
             }
 
             // A -9999 value equals NullDataValue, so this slot is drawn as a gap. It keeps the
             // line of one well from joining the next well's line.
-            canvas.PeData.X[_subset - 1, xLinear(_well.Data.End_X, dp(x))] = xLinear(_well.Data.End_X, dp(x)) + 1;
-            canvas.PeData.Y[_subset - 1, xLinear(_well.Data.End_X, dp(x))] = -9999;
-            canvas.PeData.Z[_subset - 1, xLinear(_well.Data.End_X, dp(x))] = (float)_subset;
+            for (int j = 0; j < subsets; j++)
+            {
+                int s = (_subset - 1) * subsets + j;
+                canvas.PeData.X[s, xLinear(_well.Data.End_X, dp(x))] = xLinear(_well.Data.End_X, dp(x)) + 1;
+                canvas.PeData.Y[s, xLinear(_well.Data.End_X, dp(x))] = -9999;
+                canvas.PeData.Z[s, xLinear(_well.Data.End_X, dp(x))] = (float)_subset;
+            }
 
             return true;
         }
@@ -269,24 +274,29 @@ namespace Apex.LabwareLib.Graph
             int subsets = 1;
 
             if ((_rawData.MeasType & MeasurementType.DualWavelength) != 0) subsets = 2;
-            canvas.PeData.Subsets = subsets;
+            canvas.PeData.Subsets = _subset * subsets;
             if (canvas.PeData.Points < ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X / subsets + 1)) canvas.PeData.Points = ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X / subsets + 1);
 
             for (int j = 0; j < subsets; j++)
             {
+                int s = (_subset - 1) * subsets + j;
                 int stack = (j == 0) ? 0 : _well.Data.End_X / subsets;
                 for (int wx = 0; wx < _well.Data.End_X / subsets; wx++)
                 {
-                    canvas.PeData.X[j, xLinear(wx, dp(x))] = (float)(canvas.PeData.Points - xLinear(wx, dp(x)));
-                    canvas.PeData.Y[j, xLinear(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, wx + stack);
-                    canvas.PeData.Z[j, xLinear(wx, dp(x))] = (float)_subset;
+                    canvas.PeData.X[s, xLinear(wx, dp(x))] = (float)(canvas.PeData.Points - xLinear(wx, dp(x)));
+                    canvas.PeData.Y[s, xLinear(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, wx + stack);
+                    canvas.PeData.Z[s, xLinear(wx, dp(x))] = (float)_subset;
                 }
             }
 
             // This null slot separates neighbouring wells, in the same way as the linear scan.
-            canvas.PeData.X[_subset - 1, xLinear(_well.Data.End_X, dp(x))] = xLinear(_well.Data.End_X, dp(x)) + 1;
-            canvas.PeData.Y[_subset - 1, xLinear(_well.Data.End_X, dp(x))] = -9999;
-            canvas.PeData.Z[_subset - 1, xLinear(_well.Data.End_X, dp(x))] = (float)_subset;
+            for (int j = 0; j < subsets; j++)
+            {
+                int s = (_subset - 1) * subsets + j;
+                canvas.PeData.X[s, xLinear(_well.Data.End_X, dp(x))] = xLinear(_well.Data.End_X, dp(x)) + 1;
+                canvas.PeData.Y[s, xLinear(_well.Data.End_X, dp(x))] = -9999;
+                canvas.PeData.Z[s, xLinear(_well.Data.End_X, dp(x))] = (float)_subset;
+            }
 
             return true;
         }
@@ -374,10 +384,10 @@ namespace Apex.LabwareLib.Graph
             {
                 for (int wx = 0; wx < _well.Data.End_X; wx++)
                 {
-                    canvas.PeData.X[_subset * wy, xArea(wx, dp(x))] = (float)(_well.Data.End_X - wx + 1);
-                    canvas.PeData.Y[_subset * wy, xArea(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(wy, wx);
+                    canvas.PeData.X[(_subset - 1) * _well.Data.End_Y + wy, xArea(wx, dp(x))] = (float)(_well.Data.End_X - wx + 1);
+                    canvas.PeData.Y[(_subset - 1) * _well.Data.End_Y + wy, xArea(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(wy, wx);
                     // Z is the 1-based grid row inside the well, not the plate row.
-                    canvas.PeData.Z[_subset * wy, xArea(wx, dp(x))] = (float)wy + 1;
+                    canvas.PeData.Z[(_subset - 1) * _well.Data.End_Y + wy, xArea(wx, dp(x))] = (float)wy + 1;
                 }
             }
             return true;
