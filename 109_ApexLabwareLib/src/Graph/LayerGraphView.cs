@@ -73,6 +73,7 @@ namespace Apex.LabwareLib.Graph
 					}
 				}
 
+					canvas2D.PeFunction.ReinitializeResetImage();
 					// Blocks until the user closes the window.
 					ShowDialog();
 			
@@ -133,7 +134,7 @@ namespace Apex.LabwareLib.Graph
 			{
 				for (int x = 0;x < layer.Columns;x++)
 				{
-					if (layer[y + 1, x + 1].Value != 0 && layer[y + 1, x + 1].Text != string.Empty)
+					if (layer[y + 1, x + 1] != null && layer[y + 1, x + 1].Value != 0 && layer[y + 1, x + 1].Text != string.Empty)
 						return true;
 				}
 			}
