@@ -1140,7 +1140,7 @@ namespace Apex.LabwareLib.Graph
                 // Called first with tooltip set to true, so the error flag and the numbers used
                 // for shading come from unshortened values. It is then called again below with
                 // tooltip false to get the shortened text that is drawn.
-                var text = GetText ( wi, true, out error, true );
+                var text = GetText ( wi, false, out error, true );
 
                 // Wells whose status is neither valid nor empty are hatched red over the well
                 // colour.
