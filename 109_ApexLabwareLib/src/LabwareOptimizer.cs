@@ -1882,9 +1882,8 @@ namespace Apex.LabwareLib
 			}
 			if (multiWizard1.ActivePage == wpgOptimization &&
 			    this.DialogResult == DialogResult.Cancel) {
-				if (!timer1.Enabled)
-					return;
-				if (MessageBox.Show(PropertieClass.GetText("LabwareOptimizationCancelDialogText"), PropertieClass.GetText("Message"),
+				if (timer1.Enabled &&
+				    MessageBox.Show(PropertieClass.GetText("LabwareOptimizationCancelDialogText"), PropertieClass.GetText("Message"),
 				                    MessageBoxButtons.OKCancel) != DialogResult.OK) {
 					e.Cancel = true;
 					return;
@@ -1956,7 +1955,7 @@ namespace Apex.LabwareLib
 		
 		private void LabwareOptimizerKeyDown(object sender, KeyEventArgs e)
 		{
-			if (e.KeyCode == Keys.C && e.Control) {
+			if (e.KeyCode == Keys.C && e.Control && _methodController != null) {
 				string[] retStrings = (string[])_methodController.Data.SaveToText("\t", "Optimization",0).ToArray(typeof(string));
 				System.Text.StringBuilder sb = new System.Text.StringBuilder();
 				foreach (string line in retStrings) {
