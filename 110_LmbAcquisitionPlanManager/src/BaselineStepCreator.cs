@@ -70,12 +70,12 @@ namespace LmbAcquisitionPlanManager
                 {
                     if (property.Name == "Reads")
                     {
-                        // The count is always written to the first fluidics entry, whatever mIndex
-                        // is.
-                        var fluidicsSettings = mPaneViewModel.Settings.Fluidics.Settings.ElementAt(0);
+                        // The count is written to the fluidics entry at mIndex, if there is one.
+                        var fluidicsSettings = mPaneViewModel.Settings.Fluidics.Settings.ElementAtOrDefault(mIndex);
                         // Convert.ToInt32 with the invariant culture throws on text that does not
                         // parse or on a value outside the int range.
-                        fluidicsSettings.NumberOfBaselineReads = Convert.ToInt32(property.ObjectValue, CultureInfo.InvariantCulture);
+                        if (fluidicsSettings != null)
+                            fluidicsSettings.NumberOfBaselineReads = Convert.ToInt32(property.ObjectValue, CultureInfo.InvariantCulture);
                     }
                 }
             }
