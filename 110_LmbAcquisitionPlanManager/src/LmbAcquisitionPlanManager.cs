@@ -233,12 +233,15 @@ namespace LmbAcquisitionPlanManager
                 {
                     steps = CreateStepsFromSettings();
                 }
-                // Reads the backing field, not the lazy property, so PlateTypeSettings must have
-                // been read once before this runs.
+                // Reads the backing field, not the lazy property; if PlateTypeSettings has not been
+                // read yet, its getter sets the container on first access.
                 var plateTypeSettings = mPlateTypeSettings;
                 mAcquisitionPlanContainer = AcquisitionPlanContainer.Generate(steps,
                    ToolboxFactory.CreateToolboxItems(mIncludeInjectorRelated, mReadModesCartridgesTypes));
-                plateTypeSettings.Container = mAcquisitionPlanContainer;
+                if (plateTypeSettings != null)
+                {
+                    plateTypeSettings.Container = mAcquisitionPlanContainer;
+                }
                 return mAcquisitionPlanContainer;
             }
         }
