@@ -251,14 +251,18 @@ namespace LmbAcquisitionPlanManager
                     RestorePropertiesOnMethodChange();
                 }
 
-                // For optical density, bottom read is forced on after the restore, but only in the
-                // field; the sensitivity settings take it at the next restore.
+                // For optical density, bottom read is forced on after the restore, in both the
+                // field and the sensitivity settings.
                 if (readMode != MeasureTech.MEASURE_TECH_OPTICAL_DENSITY)
                 {
                     break;
                 }
 
                 mBottomRead = true;
+                if (Settings.SensitivitySettings != null)
+                {
+                    Settings.SensitivitySettings.IsReadFromBottom = true;
+                }
                 return;
             }
         }
