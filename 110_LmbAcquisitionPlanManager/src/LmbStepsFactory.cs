@@ -93,7 +93,7 @@ namespace LmbAcquisitionPlanManager
 
             CheckReadTypeSettings();
             var acquisitionStep = AcquisitionStepCreator.Generate(SettingsPaneViewModel,
-                ShakeStepCreator.Generate(SettingsPaneViewModel, 0, true), index);
+                ShakeStepCreator.Generate(SettingsPaneViewModel, index, true), index);
             CreateStepAndAddToList(acquisitionStep, list, true);
         }
 
