@@ -73,8 +73,8 @@ namespace LmbAcquisitionPlanManager.SettingsViewModel
 				{
 					mShakeSettings.Duration = i;
 				}
-				// Notifies without a timing check, unlike the Duration setter.
-				OnPropertyChanged("DurationString");
+				// Notifies with a timing check, like the Duration setter.
+				PropertyHasChanged("DurationString");
 			}
 		}
 
