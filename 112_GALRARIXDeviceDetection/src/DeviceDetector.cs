@@ -124,9 +124,11 @@ namespace GALRARIX.DeviceDetection
             {
                 SmpLogger.Trace(TraceEventId.DeviceDetection, "DeviceDetector.AutoDetect exception: ", e.ToString());
 
-                // Rethrown on the worker thread with no handler there, so the event is never set
-                // and the caller waits out the full timeout.
-                throw;
+                // Signal the waiter so it reads whatever was mapped before the failure.
+                if (!_mAutoDetectCompletedEvent.SafeWaitHandle.IsClosed)
+                {
+                    _mAutoDetectCompletedEvent.Set();
+                }
             }
         }
 
