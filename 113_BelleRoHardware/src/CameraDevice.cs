@@ -285,7 +285,7 @@ namespace BelleRo.Hardware
         public int GetFrameSeed(int frame)
         {
             _CheckVInputExists();
-            return (int)_wrapper.GetFrameSeed((int)DataFrame.Current);
+            return (int)_wrapper.GetFrameSeed(frame);
         }
 
         /// <summary>

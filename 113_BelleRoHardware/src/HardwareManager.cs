@@ -1208,7 +1208,7 @@ namespace BelleRo.Hardware
                 return;
             }
 
-            int frameId = ActiveCamera.GetFrameSeed(-1);
+            int frameId = ActiveCamera.GetFrameSeed((int)DataFrame.Current);
             Pixels pixels = ActiveCamera.LivePixels;
             // Holding the live pixels keeps them valid while they are copied. Every path that
             // reaches the copy releases them again.
