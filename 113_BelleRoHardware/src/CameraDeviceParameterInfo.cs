@@ -490,10 +490,15 @@ namespace BelleRo.Hardware
             try
             {
                 // ResourceManager.GetString returns null for a key that is absent from the bundle
-                // rather than throwing. The wrapping and fallbacks below therefore apply only when
-                // one of the caught exception types is raised, and a null result passes straight
-                // through to the callers.
-                return DeviceParameterStrings.ResourceManager.GetString(lookupString, DeviceParameterStrings.Culture);
+                // rather than throwing. A null result is therefore raised as HardwareFailureException
+                // so that the callers apply their fallbacks.
+                string result = DeviceParameterStrings.ResourceManager.GetString(lookupString, DeviceParameterStrings.Culture);
+                if (result == null)
+                {
+                    throw new HardwareFailureException(string.Format(CultureInfo.InvariantCulture, "Could not load string resource '{0}'", lookupString), new KeyNotFoundException(lookupString));
+                }
+
+                return result;
             }
             catch (ArgumentNullException e)
             {
