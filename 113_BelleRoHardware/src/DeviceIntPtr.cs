@@ -21,16 +21,16 @@ namespace BelleRo.Hardware
     /// </summary>
     public int CompareTo(Object obj)
     {
-      // Anything not a boxed IntPtr, including null, is compared as a zero pointer.
-      IntPtr objImageBytes = obj as IntPtr? ?? new IntPtr();
+      // Anything not a DeviceIntPtr or a boxed IntPtr, including null, is compared as a zero pointer.
+      DeviceIntPtr other = obj as DeviceIntPtr;
+      IntPtr objImageBytes = (object)other != null ? other.Pointer : (obj as IntPtr? ?? new IntPtr());
 
       if (objImageBytes == Pointer)
       {
         return 0;
       }
-      // Never returns -1, so the < operator is always false and > is true whenever the pointers
-      // differ.
-      return 1;
+      // Orders by the numeric value of the pointers.
+      return Pointer.ToInt64() < objImageBytes.ToInt64() ? -1 : 1;
     }
     #endregion
 
@@ -85,8 +85,7 @@ namespace BelleRo.Hardware
     /// </summary>
     public static bool operator >(DeviceIntPtr pointer1, DeviceIntPtr pointer2)
     {
-      // The argument is a DeviceIntPtr, not an IntPtr, so CompareTo sees a zero pointer; the
-      // result depends only on whether Pointer is zero.
+      // CompareTo reads the Pointer of the DeviceIntPtr argument.
       return pointer1.CompareTo(pointer2) == 1;
     }
 
@@ -100,7 +99,7 @@ namespace BelleRo.Hardware
 
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      return Pointer.GetHashCode();
     }
     #endregion
   }
