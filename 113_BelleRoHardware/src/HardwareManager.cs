@@ -468,15 +468,20 @@ namespace BelleRo.Hardware
                 DeviceQueueManager.SuspendDeviceQueue();
 
                 // Run other specific shutdown logic
-                _UnloadDmsSessionComponents();
-
-                s_loadedDevices.Clear();
-                s_installedDevices.Clear();
-
-                // Close the device
-                if (s_dmsSession != null)
+                try
                 {
-                    s_dmsSession.Close();
+                    _UnloadDmsSessionComponents();
+                }
+                finally
+                {
+                    s_loadedDevices.Clear();
+                    s_installedDevices.Clear();
+
+                    // Close the device
+                    if (s_dmsSession != null)
+                    {
+                        s_dmsSession.Close();
+                    }
                 }
             }
             catch (ExternalException e)
@@ -745,11 +750,17 @@ namespace BelleRo.Hardware
 
                 // The profile is closed before the camera is unloaded, and the device queue and
                 // synchronizer are shut down only after both.
-                CloseHardwareProfile();
-                UnloadCamera();
-                DeviceQueueManager.Shutdown();
-                s_synchronizer.Close();
-                VInputCallbackWrapper.Shutdown();
+                try
+                {
+                    CloseHardwareProfile();
+                }
+                finally
+                {
+                    UnloadCamera();
+                    DeviceQueueManager.Shutdown();
+                    s_synchronizer.Close();
+                    VInputCallbackWrapper.Shutdown();
+                }
             }
             finally
             {
@@ -1145,17 +1156,17 @@ namespace BelleRo.Hardware
                     s_log.Info("Suspending the queue");
                 }
 
-                // unload the active camera before loading a new one
-                if (ActiveCamera != null)
-                {
-                    ActiveCamera.Close();
-                }
-
-                // ActiveCamera is set before Open, so if Open throws, the catch below sets it back
-                // to null. After such a failure there is no active camera, not the old one.
-                ActiveCamera = camera;
                 try
                 {
+                    // unload the active camera before loading a new one
+                    if (ActiveCamera != null)
+                    {
+                        ActiveCamera.Close();
+                    }
+
+                    // ActiveCamera is set before Open, so if Open throws, the catch below sets it
+                    // back to null. After such a failure there is no active camera, not the old one.
+                    ActiveCamera = camera;
                     if (ActiveCamera != null)
                     {
                         ActiveCamera.SetDefaultCameraChannel(channelIndex);
