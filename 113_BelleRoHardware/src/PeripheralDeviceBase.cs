@@ -97,11 +97,13 @@ namespace BelleRo.Hardware
                 // PeripheralDeviceException. The original exception is not attached as the inner
                 // exception, so callers see only the message and the device name.
                 ExceptionReporter.Reporter.HandleException(ex, ExceptionStatus.Recoverable);
+                SetWrapper(null);
                 throw new PeripheralDeviceException("Component type error while opening the device", Name );
             }
             catch (DeviceWrapperFailureException ex)
             {
                 ExceptionReporter.Reporter.HandleException(ex, ExceptionStatus.Recoverable);
+                SetWrapper(null);
                 throw new PeripheralDeviceException("Component type error while opening the device", Name );
             }
             finally
@@ -113,6 +115,7 @@ namespace BelleRo.Hardware
             //test the interface was opened successfully
             if (null == Wrapper || null == SyledorComponent)
             {
+                SetWrapper(null);
                 throw new PeripheralDeviceException("Component type error while opening the device", Name );
             }
 
