@@ -47,7 +47,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.Definitions
             // Users who can't administer files and folders never see inactive paths.
             if (!dataStore.User.HasPermission(FileFolderPermissions.AdministerFilesAndFolders))
             {
-                pathList = pathList.Where(p => p.inactive == false).ToList();
+                pathList = pathList?.Where(p => p.inactive == false).ToList();
             }
 
             pathList?.Sort(new AlphabeticalSort());
