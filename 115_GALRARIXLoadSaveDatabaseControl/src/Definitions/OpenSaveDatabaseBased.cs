@@ -71,10 +71,10 @@ namespace GALRARIX.LoadSaveDatabaseControl.Definitions
 			// Resets the timing base so TraceTime reports milliseconds elapsed since this call.
 			mStart = DateTime.Now;
 			string path = FormatFolder(resolvedPathName);
-			// For a name with a '.', the document part is cut off at the last slash and
-			// FormatFolder's result is discarded, so this form has no trailing slash and only
-			// forward slashes are searched for.
-			if (resolvedPathName.Contains('.')) path = resolvedPathName.Substring(0, resolvedPathName.LastIndexOf(mSlash));
+			string trimmed = path.TrimEnd(Convert.ToChar(mSlash));
+			// For a name whose last part has a '.' and that matches no folder, the document part is
+			// cut off at the last slash of the formatted path, keeping the trailing slash.
+			if (trimmed.Substring(trimmed.LastIndexOf(mSlash) + 1).Contains('.') && trimmed.Contains(mSlash) && !vlist.Any(item => PathTreeControlViewModel.GetFullPathName(item, vlist, User.ProjectName).Equals(path, StringComparison.CurrentCultureIgnoreCase))) path = trimmed.Substring(0, trimmed.LastIndexOf(mSlash) + 1);
 			TraceTime("LoadSaveControl GetFolderGuid: ");
 			// A case-insensitive match against every full path name in the project; the first
 			// match wins, and no match gives Guid.Empty.
@@ -92,8 +92,9 @@ namespace GALRARIX.LoadSaveDatabaseControl.Definitions
 
 		public void ReInitializeDatastore()
 		{
+			SoftMaxPro.IOpenSaveUser user = User;
 			mDataStore = new DataStore(SoftMaxPro.ServicesImpl.WebServiceUri) {BaseUri = SoftMaxPro.ServicesImpl.DataServiceUri};
-			mDataStore.SetUser(User);
+			mDataStore.SetUser(user);
 		}
 
 		/// <summary>
@@ -361,15 +362,16 @@ namespace GALRARIX.LoadSaveDatabaseControl.Definitions
 				newDatabaseItem.statementsProtocolSigned = 0;
 
 				// A false result from SetDocument turns into the datastore error code in the catch
-				// block. WriteError is returned only when there is no datastore.
+				// block. WriteError is returned when the datastore reports no error code.
 				if (!mDataStore.SetDocument(newDatabaseItem, selection.FileType == SoftMaxPro.Enums.SMPFileType.TemplateFile)) throw new Exception();
 
 				return SoftMaxPro.FileOperationResult.Ok;
 			}
 			catch (Exception)
 			{
-				// ErrorCode is returned even when it is Ok, so a failed save can report Ok.
-				return mDataStore?.ErrorCode ?? SoftMaxPro.FileOperationResult.WriteError;
+				// ErrorCode is returned only when it is not Ok; otherwise WriteError is returned.
+				if (mDataStore != null && mDataStore.ErrorCode != SoftMaxPro.FileOperationResult.Ok) return mDataStore.ErrorCode;
+				return SoftMaxPro.FileOperationResult.WriteError;
 			}
 		}
 
