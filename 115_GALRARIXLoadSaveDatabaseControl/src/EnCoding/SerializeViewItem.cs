@@ -75,7 +75,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.EnCoding
                             {
                                 AddProperty(property.Name, (long)value, ref mStream);
                             }
-                            else if (value.GetType() == typeof(Stream))
+                            else if (value is Stream)
                             {
                             }
                             else if (value.GetType() == typeof(List<tagItem>))
@@ -175,9 +175,9 @@ namespace GALRARIX.LoadSaveDatabaseControl.EnCoding
 
         private static void AddField(string name, ref string stream)
         {
-            // The text is wrapped in quotes with no escaping, so a quote or backslash inside a
-            // name or value makes the output invalid.
-            stream = stream + string.Format("{0}{1}{0}", mQuotationmark, name);
+            // The text is wrapped in quotes, and a quote or backslash inside a name or value is
+            // escaped with a backslash.
+            stream = stream + string.Format("{0}{1}{0}", mQuotationmark, name.Replace("\\", "\\\\").Replace("\"", "\\\""));
         }
 
         private static void AddProperty(string name, string value, ref string stream)
