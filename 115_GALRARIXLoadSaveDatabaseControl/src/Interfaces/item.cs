@@ -76,7 +76,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.Interfaces
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return this.guid.GetHashCode();
         }
 
         internal string GetNameWithAllGuids()
