@@ -246,7 +246,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.ViewModels
 				item.pathGuid = path.PathGuid;
 				success = mDataStore.SetDocument(item, false);
 				string oldPath = PathTreeControlViewModel.GetFullPathName(CopyPasteItem.Path, mDataStore);
-				WriteAuditLog("MoveDocument", mDataStore.User.ProjectName, path.GetFullPathName() + item.name, oldPath + CopyPasteItem.DisplayName, item.guid.ToString());
+				WriteAuditLog("MoveDocument", mDataStore.User.ProjectName, oldPath + CopyPasteItem.DisplayName, path.GetFullPathName() + item.name, item.guid.ToString());
 			}
 			CopyPasteItem = null;
 			return success;
