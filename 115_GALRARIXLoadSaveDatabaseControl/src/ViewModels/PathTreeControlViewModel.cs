@@ -813,7 +813,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.ViewModels
                 item.name = dialog.NewPathHeader;
                 item.description = dialog.DescriptionEntered;
                 mDataStore.SetPath(item);
-                WriteAuditLog("RenamePath", mDataStore.User.ProjectName, GetFullPathName(item), tvi.GetFullPathName());
+                WriteAuditLog("RenamePath", mDataStore.User.ProjectName, tvi.GetFullPathName(), GetFullPathName(item));
             }
 
             CreateTreeViewList(item == null ? Guid.Empty : item.guid);
