@@ -123,10 +123,10 @@ namespace GALRARIX.LoadSaveDatabaseControl.WebServices
             lock (Client)
                 {
                     var response = Client.Execute(request);
-                    CreateLogEntry(response);
+                    CreateLogEntry(response, false);
                     if (string.IsNullOrEmpty(traceName))
                         TraceTime(traceName);
-                    return response.Content;
+                    return response.IsSuccessful ? response.Content : null;
                 }
         }
 
@@ -200,7 +200,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.WebServices
                 }
         }
 
-        private void CreateLogEntry(IRestResponse response)
+        private void CreateLogEntry(IRestResponse response, bool withContent = true)
         {
             if (!ServicesImpl.ActivateDatabaseLogging)
                 return;
@@ -227,12 +227,12 @@ namespace GALRARIX.LoadSaveDatabaseControl.WebServices
 
             // Log lines are tab-separated: timestamp, method, resource, parameters, root element,
             // document properties and status. The body is left out for getItem responses, which
-            // carry the document data.
+            // carry the document data, and for string responses such as tickets.
             var line = DateTime.Now.ToString("O") + "\t" + response.Request.Method + "\t" +
                     response.Request.Resource + "\tParams: \t" + parameters + "\t" + rootElement + "\t"
                     + docprops + "\t";
             line += "R: " + response.StatusCode;
-            if (!response.Request.Resource.Contains("getItem"))
+            if (withContent && !response.Request.Resource.Contains("getItem"))
                 line += "\t" + response.Content;
             line += "\n";
             // Logging failures are swallowed so a file problem never breaks a service call.
