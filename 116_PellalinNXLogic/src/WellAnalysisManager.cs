@@ -67,8 +67,8 @@ namespace Pellalin.NX.Logic
 
 			_callback = resultsCallback;
 
-			// The handler is never removed, so the engine keeps this manager alive and a later
-			// error from the same engine still reaches its callback.
+			// The handler is removed once the analysis completes or fails, so the engine does not
+			// keep this manager alive after its well is finished.
 			engine.ErrorEvent += _HandleAnalysisError;
 		}
 
@@ -77,6 +77,7 @@ namespace Pellalin.NX.Logic
 			// Once set, later completion results are dropped, so the callback sees at most one
 			// error and no results after it.
 			_isInFailureState = true;
+			_engine.ErrorEvent -= _HandleAnalysisError;
             
 			if (_callback != null)
 			{
@@ -104,6 +105,7 @@ namespace Pellalin.NX.Logic
 
 		private void _HandleAnalysisCompleted(DataTable results, int measurementId)
 		{
+			_engine.ErrorEvent -= _HandleAnalysisError;
 			if (_isInFailureState == false)
 			{
 				if (_callback != null)

@@ -89,6 +89,8 @@ namespace Program.Tests
 
                 Assert.Equal(new[] { "start 6", "0,0", "0,1", "0,2", "1,0", "1,1", "1,2" }, engine.Calls);
                 engine.Completed(new DataTable("results"), 7);
+                // An error of the engine's next well reaches that well only, not the finished one.
+                WellAnalysisManager.AnalyzeWell(engine, well, (table, dataset, id, error) => reports.Add((table == null ? "error" : table.TableName) + " " + id));
                 engine.RaiseError();
                 engine.Completed(new DataTable("late"), 8);
                 Assert.Equal(new[] { "results 7", "error 0" }, reports);
