@@ -11,8 +11,8 @@ namespace GALRARIX.Licensing.Presentation.Wpf
     public partial class ActivateOfflineControl : ActivateControlBase
     {
         /// <summary>
-        /// Changes reach the view model only when one exists. A view model created later does not
-        /// get the current value from this callback.
+        /// Changes reach the view model only when one exists. A view model created later takes the
+        /// current value when OnLicenseServerChanged builds it.
         /// </summary>
         public static readonly DependencyProperty OfflineActivationUrlProperty = DependencyProperty.Register(nameof(OfflineActivationUrl),
                                                                                                              typeof( string ),
@@ -66,6 +66,10 @@ namespace GALRARIX.Licensing.Presentation.Wpf
                 // A new view model is built for every non-null service, with its completion
                 // handler attached before it becomes the grid's data context.
                 this.Vm = new ActivateOfflineVm( newService );
+                if(this.OfflineActivationUrl != null)
+                {
+                    this.Vm.ActivationWebSiteUrl = this.OfflineActivationUrl;
+                }
                 this.Vm.ActivationComplete += this.VmOnActivationComplete;
                 MainGrid.DataContext = this.Vm;
             }
