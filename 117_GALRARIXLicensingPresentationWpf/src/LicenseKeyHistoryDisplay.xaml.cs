@@ -13,7 +13,7 @@ namespace GALRARIX.Licensing.Presentation.Wpf
                                                                                                           typeof( ILicensing ),
                                                                                                           typeof( LicenseKeyHistoryDisplay ),
                                                                                                           new PropertyMetadata( LicensingServiceChanged ) );
-        public static readonly DependencyProperty IsAvailableDisplayedProperty = DependencyProperty.Register("IsNotActivatedEntitlementDisplayed",
+        public static readonly DependencyProperty IsAvailableDisplayedProperty = DependencyProperty.Register(nameof(IsAvailableDisplayed),
                                                                                                              typeof( bool ),
                                                                                                              typeof( LicenseKeyHistoryDisplay ),
                                                                                                              new PropertyMetadata(false,IsAvailableDisplayedChanged)
