@@ -105,8 +105,7 @@ namespace Apex.Device.Camera
         }
 
         /// <summary>
-        /// ReadAll does not set mBarcode, so this getter runs ReadAll again on every call while the
-        /// field stays null.
+        /// The first call triggers ReadAll, which sets mBarcode. Later calls return the cached value.
         /// </summary>
         public string Barcode()
         {
@@ -259,10 +258,13 @@ namespace Apex.Device.Camera
             var reader = InstrumentControl.Generate(mCmdConnector);
 
             var insert = ReadPlateInserted(reader);
+            mIsPlateInserted = insert;
             FWUtils.USBTrace($"IsInserted:\t{insert:F1}");
 
             mPlateHeight = ReadPlateHeight(reader);
             FWUtils.USBTrace($"Plateheight:\t{mPlateHeight:F1}");
+
+            mBarcode = ReadBarcode(reader) ?? string.Empty;
 
             // The reader is moved to its temporary position after the measurements.
             reader?.MoveToTempPosition();
