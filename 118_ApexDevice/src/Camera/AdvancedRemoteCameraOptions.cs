@@ -42,7 +42,7 @@ namespace Apex.Device.Camera
 		{
 			string response = mCmdConnector.Send(new InstrCmd("REMOTE_ISPLATEINSERTED", 1, 25), true);
 			// An unparsable reply leaves mIsInserted false.
-			Boolean.TryParse(response, out mIsInserted);
+			Boolean.TryParse(response.Replace("+ ", ""), out mIsInserted);
 			return mIsInserted;
 		}
 
