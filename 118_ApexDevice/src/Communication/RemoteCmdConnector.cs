@@ -327,6 +327,8 @@ namespace Apex.Device.Communication
 			object[] args = info as object[];
 			string file = (string)args[0];
 
+			try
+			{
 			using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read))
 			{
 				_upDlg.SafeUpdateInProgress(Text.GetText("CommClient_PreparingfilesforUpload"), 0, null);
@@ -363,6 +365,11 @@ namespace Apex.Device.Communication
 					// thread.
 					_upDlg.SafeUpdateInProgress("", 0, re1);
 				}
+			}
+			}
+			catch (Exception ex)
+			{
+				_upDlg.SafeUpdateInProgress("", 0, ex);
 			}
 
 		}
@@ -489,7 +496,11 @@ namespace Apex.Device.Communication
 			{
 				// Listeners are invoked asynchronously, so the server callback thread is not
 				// blocked by them.
-				InstrumentRequestReceived.BeginInvoke(this, new InstrumentRequestArgs(msg), null, null);
+				InstrumentRequestArgs args = new InstrumentRequestArgs(msg);
+				foreach (Delegate d in InstrumentRequestReceived.GetInvocationList())
+				{
+					((EventHandler<InstrumentRequestArgs>)d).BeginInvoke(this, args, null, null);
+				}
 			}
 		}
 		private delegate void OnResponseDelegate(string s, int n, string s1, string s2);
