@@ -157,8 +157,8 @@ namespace Apex.Device
             // Returns 0 when the string has no "V", or no space after it, to take a version number
             // from.
             if ((idxV = _fwver.IndexOf("V")) == -1) return 0; // no comparable version
-            if ((idxSpace = _fwver.IndexOf(" ")) == -1) return 0; // no comparable version
-			// Takes the text between the first "V" and the first space, e.g. "V2.15 25.10.02"
+            if ((idxSpace = _fwver.IndexOf(" ", idxV)) == -1) return 0; // no comparable version
+			// Takes the text between the first "V" and the next space after it, e.g. "V2.15 25.10.02"
 			// gives "2.15".
 			string strVer = _fwver.Substring(idxV+1, idxSpace-idxV-1);
 
