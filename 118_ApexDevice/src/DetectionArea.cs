@@ -66,7 +66,7 @@ namespace Apex.Device
         protected int _maxPointsY = 30;
         public DetectionArea(int xMin, int xMax, int x, int yMin, int yMax, int y, IDetectMethod parent)
         {
-            _x = new MethodParameter("X", Text.GetText("MethodAreaX"), x, xMin, xMax, 1);
+            _x = new MethodParameter("X", Text.GetText("MethodAreaX"), x, xMin, xMax, 1.0, new ParameterChangedEventHandler(Param_OnChange));
 
             _y = new MethodParameter("Y", Text.GetText("MethodAreaY"), y, yMin, yMax, 1.0, new ParameterChangedEventHandler(Param_OnChange));
 
