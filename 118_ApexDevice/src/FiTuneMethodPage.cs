@@ -4,6 +4,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.Windows.Forms;
 using Nordanix.Controls;
 using Nordanix.ResourceReader;
@@ -60,8 +61,8 @@ namespace Apex.Device
             //Try to get default value from instrument settings
             double defReadHeight = _defReadHeight;
             // The setting is read with "2.50" as fallback, so 8.0 applies only when the stored
-            // value fails to parse as a double under the current culture.
-            if (Double.TryParse(AppSetting.All.Instrument["DefaultReadingHeightTuneCart", "2.50"].ToString(), out defReadHeight))
+            // value fails to parse as a double under the invariant culture.
+            if (Double.TryParse(AppSetting.All.Instrument["DefaultReadingHeightTuneCart", "2.50"].ToString(), NumberStyles.Float, CultureInfo.InvariantCulture, out defReadHeight))
             {
                 _defReadHeight = defReadHeight;
             }
