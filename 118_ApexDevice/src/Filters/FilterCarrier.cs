@@ -395,8 +395,9 @@ namespace Apex.Device.Filters
 			// wavelength, bandwidth and technique bits for each position.
 			strResult.AppendFormat( "{0}", this.ID );			
 			
-			foreach( MeasFilter filter in this.Filters )
-				strResult.AppendFormat( " {0} {1} {2}", filter.Wavelength, filter.BandWidth, (int) filter.ApplyTo );
+			if ( this.Filters != null )
+				foreach( MeasFilter filter in this.Filters )
+					strResult.AppendFormat( " {0} {1} {2}", filter.Wavelength, filter.BandWidth, (int) filter.ApplyTo );
 
 			return strResult.ToString();
 
@@ -416,7 +417,7 @@ namespace Apex.Device.Filters
 			// TRUE means an excitation slider and FALSE means emission.
 			strResult.AppendFormat( "ExEm={0}{1}", ( this.Type == FilterType.Excitation ? "TRUE" : "FALSE" ), Environment.NewLine);
 
-			for( int ii=0; ii<this.Filters.Length; ii++ )
+			for( int ii=0; this.Filters != null && ii<this.Filters.Length; ii++ )
 			{
 				MeasFilter filter = this.Filters[ ii ];
 			
@@ -444,7 +445,8 @@ namespace Apex.Device.Filters
 		{
 			// The new carrier starts with Absorbance filters named after nothing. Each field is
 			// then overwritten below.
-			FilterCarrier fcNew = new FilterCarrier( this._name, this._id, this._type, this._maxCount );
+			FilterCarrier fcNew = new FilterCarrier( this._name, this._id, this._type, this._maxCount, this._useWLSuffix );
+			fcNew._inserted = this._inserted;
 			for ( int mi = 0 ;mi < _maxCount ; mi++ )
 			{
 				fcNew.Filters[mi].ApplyTo	= this.Filters[mi].ApplyTo;
