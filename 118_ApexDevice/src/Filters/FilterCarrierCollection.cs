@@ -32,6 +32,8 @@ namespace Apex.Device.Filters
 		protected string[] _filtersTRF;
 		[NonSerialized]
 		protected string[] _filtersPol;
+		[NonSerialized]
+		protected string[] _filtersAbsFlu;
 
 		protected uint _maxFilterCount = 6;
 
@@ -305,12 +307,12 @@ namespace Apex.Device.Filters
 						_filtersTRF = RefreshFilterList( tech );
 					return _filtersTRF;
 
-				// The Absorbance cache is shared by Absorbance, Absorbance|Fluorescence and any
-				// unlisted mask. Whichever is asked first fills it for all of them.
+				// The Absorbance cache is shared by Absorbance and any unlisted mask. Whichever
+				// is asked first fills it for both. Absorbance|Fluorescence has its own cache.
 				case FilterMeasureTech.Fluorescence | FilterMeasureTech.Absorbance:
-					if ( _filtersAbs == null )
-						_filtersAbs = RefreshFilterList( tech );
-					return _filtersAbs;
+					if ( _filtersAbsFlu == null )
+						_filtersAbsFlu = RefreshFilterList( tech );
+					return _filtersAbsFlu;
 
 				default:
 					if ( _filtersAbs == null )
@@ -337,6 +339,7 @@ namespace Apex.Device.Filters
 			_filtersLum = null;
 			_filtersPol = null;
 			_filtersTRF = null;
+			_filtersAbsFlu = null;
 		}
 
 		/// <summary>
