@@ -67,7 +67,7 @@ namespace Apex.Device.Filters
 
         private static bool IsStandardFilter(DSFilterSlider.FilterRow row)
         {
-            return row.IsStandard;
+            return !row.IsIsStandardNull() && row.IsStandard;
         }
 
         private static bool AreEqvivalent(DSFilterSlider.FilterRow fRow, DSFilterSlider.FilterRow row)
@@ -141,7 +141,7 @@ namespace Apex.Device.Filters
                                     filterRow.Bandwidth,
                                     newRow,
                                     (!filterRow.IsIsStandardNull() && filterRow.IsStandard),
-                                    filterRow.FixPosition,
+                                    (!filterRow.IsFixPositionNull() && filterRow.FixPosition),
                                     filterRow.MDNumber
                                     );
                             }
