@@ -1479,12 +1479,10 @@ namespace Apex.Device
         }
         public IDetectMethod[] GetMethodsForRHOptimization(IProtocol p)
         {
-            IApplicationMgr appMgr = null;
-
-            // This branch dereferences appMgr, which is null, so old firmware on a non-FluoroNG
-            // instrument would throw.
+            // Old firmware on a non-FluoroNG instrument takes the FI Top methods from the
+            // application manager.
             if ((this.GetConfig() as FluoroConfig).GetComparableFWVersion() < 1.1 && !(this is FluoroNG))
-                return appMgr.Methods.GetMethods(MeasureTech.FluorescenceIntensityTop).ToArray(typeof(IDetectMethod)) as IDetectMethod[];
+                return ((IInstruments)this._parent).AppMgr.Methods.GetMethods(MeasureTech.FluorescenceIntensityTop).ToArray(typeof(IDetectMethod)) as IDetectMethod[];
             else
             {
                 ArrayList methods = new ArrayList();
@@ -1588,8 +1586,9 @@ namespace Apex.Device
             }
             // This applies to absorbance methods, or when neither the layout nor the labware gives
             // a non-negative height. It is MaxReadHeight divided by 10 less the plate height, with
-            // or without the lid as the layout says; lab and lay must be non-null here.
-            return this.MaxReadHeight / 10 - (lay.Lidded ? lab.PlateHeightWithLid_Z : lab.PlateHeight_Z);
+            // or without the lid as the layout says; lab must be non-null here, and a null layout
+            // counts as unlidded.
+            return this.MaxReadHeight / 10 - (lay != null && lay.Lidded ? lab.PlateHeightWithLid_Z : lab.PlateHeight_Z);
         }
         public override void SetCurrentLabware(ILabware lab, ILayout lay, MethodBase mth)
         {
@@ -1618,7 +1617,7 @@ namespace Apex.Device
             // follows the layout's Lidded flag, and the field after the well volume is the reading
             // height in thousandths. Example: rh 1.25 is sent as 1250.
             string plateSetup = $"PLATE {"Temp"} {(int) (lab.PlateLength_X*1000):d} {(int) (lab.PlateLength_Y*1000)} " +
-                                $"{(lay.Lidded ? (int)(lab.PlateHeightWithLid_Z * 1000) : (int)(lab.PlateHeight_Z * 1000))} " +
+                                $"{(lay != null && lay.Lidded ? (int)(lab.PlateHeightWithLid_Z * 1000) : (int)(lab.PlateHeight_Z * 1000))} " +
                                 $"{(int) (lt.WellDepth_Z*1000)} {(int) (lt.Well1_X*1000)} {(int) (lt.Well1_Y*1000)} " +
                                 $"{lab.Wells_X} {lab.Wells_Y} {wdx} {wdy} {(int) (lt.WellLength_X * 1000)} {(int) (lt.WellWidth_Y * 1000)} " +
                                 $"{(lab.WellShape == eWellShape.Round ? 0 : 1)} {lab.WellVolume} 0 {(int) (rh * 1000)} 1 1";
