@@ -250,7 +250,7 @@ namespace Apex.Device
             catch (Exception ex)
             {
                 //More measurements cycles in the queue, do not produce any message
-                if (ex is DeviceException && (ex as DeviceException).DeviceCode != "46")
+                if (!(ex is DeviceException) || (ex as DeviceException).DeviceCode != "46")
                 {
                     throw ex;
                 }
