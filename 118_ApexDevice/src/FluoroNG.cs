@@ -220,7 +220,7 @@ namespace Apex.Device
       Exception err =  CheckIfCartridgeDefined(mthd, out cart, exceptionOnError);
 
       //for non-connected instruments we have no information about the real instrument configuration -> do not check any further
-      if (onlyDefined || !Connected)
+      if (onlyDefined || !Connected || cart == null)
         return err;
 
       // The definition error in err is overwritten here by the position check result.
@@ -1323,8 +1323,8 @@ namespace Apex.Device
         height = Int32.Parse(att[1]);
 
         // Non-short-circuit AND: both operands are evaluated, and a plate only counts as inserted
-        // when the height is zero or more and the orientation was reported.
-        return (height >= 0) & picReady;
+        // when the height is greater than zero and the orientation was reported.
+        return (height > 0) & picReady;
       }
       catch (Exception)
       {
