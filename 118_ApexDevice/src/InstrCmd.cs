@@ -72,7 +72,7 @@ namespace Apex.Device
     {
       // A reply that starts with '-' once trimmed is passed to the static handler, and a non-null
       // result ends the command early. An empty reply is skipped.
-      if (strResp.Length > 0 && strResp.Trim()[0] == '-' && ErrorMsgHandler != null)
+      if (strResp.Trim().Length > 0 && strResp.Trim()[0] == '-' && ErrorMsgHandler != null)
         _err = ErrorMsgHandler(strResp);
       lock (this)
       {
