@@ -78,9 +78,9 @@ namespace Apex.Device
 
             mConnection.Send(new InstrCmd("PORT 7 " + ((int)LED).ToString() + " 0", 1, 3, null), true);
             mLED = Leds.Off;
-            // Power is reset to 75 on the device but mPower is not updated, so a later request for
-            // the cached power sends no command.
+            // Power is reset to 75 on the device and the cached power follows it.
             mConnection.Send(new InstrCmd("PIC DS 75", 1, 10, null), true);
+            mPower = 75;
         }
 
         public enum Leds
@@ -105,7 +105,10 @@ namespace Apex.Device
 
             try
             {
-                GoTo(x, y);
+                if (!GoTo(x, y))
+                {
+                    return null;
+                }
 
                 TurnOnLED(led, power);
 
