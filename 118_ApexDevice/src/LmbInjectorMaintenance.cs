@@ -13,7 +13,7 @@ using ApexCommunication = Apex.Device.Communication;
 namespace Apex.Device
 {
 
-    internal class GimliInjectorMaintenance : LmbInjectorMaintenance
+    internal class GimliInjectorMaintenance : LmbInjectorMaintenance, IInjectorMaintenance
     {
         /// <summary>
         /// The real cartridge is wrapped so injector counters are fetched by instrument commands.
