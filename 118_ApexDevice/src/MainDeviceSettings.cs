@@ -1585,7 +1585,10 @@ namespace Apex.Device
                 FileInfo f = new FileInfo(dlg.FileName);
                 DirectoryLookup.GetFiltersDir = f.DirectoryName;  // Remeber new base directory
 
-                ((FluoroConfig)_instr.Config).WriteSlidersXml(dlg.FileName);
+                // The working pools are written, so unapplied edits shown in the dialog are
+                // included.
+                DSFilterSlider fs = _EmCollection.Save(_ExCollection.Save(null));
+                fs.WriteXml(dlg.FileName);
             }
         }
 
@@ -1605,15 +1608,22 @@ namespace Apex.Device
                 DirectoryLookup.GetFiltersDir = f.DirectoryName;  // Remeber new base directory
 
                 DSFilterSlider fs = new DSFilterSlider();
-                fs.ReadXml(dlg.FileName);
-                // Both pools are replaced by what the file holds, and any unapplied edits are
-                // dropped.
-                _ExCollection = _instr.Config.ExCarrierPool.Load(fs);
-                _EmCollection = _instr.Config.EmCarrierPool.Load(fs);
-                // Re-runs the radio handler to point _selectedCollection at the new pool for the
-                // checked type and to rebuild the tree.
-                rbExEm_CheckedChanged(rbEx.Checked ? rbEx : rbEm, null);
-                btnApply.Enabled = true;
+                try
+                {
+                    fs.ReadXml(dlg.FileName);
+                    // Both pools are replaced by what the file holds, and any unapplied edits are
+                    // dropped.
+                    _ExCollection = _instr.Config.ExCarrierPool.Load(fs);
+                    _EmCollection = _instr.Config.EmCarrierPool.Load(fs);
+                    // Re-runs the radio handler to point _selectedCollection at the new pool for the
+                    // checked type and to rebuild the tree.
+                    rbExEm_CheckedChanged(rbEx.Checked ? rbEx : rbEm, null);
+                    btnApply.Enabled = true;
+                }
+                catch (Exception exc)
+                {
+                    MessageBox.Show(exc.Message);
+                }
             }
         }
 
