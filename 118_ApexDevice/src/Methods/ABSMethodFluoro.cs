@@ -84,9 +84,9 @@ namespace Apex.Device.Methods
                 {
                     case MeasureTypes.Absorbance:
                     default:
-                        // This casts _instr to Fluoro without a null check, so a null instrument
-                        // fails here even though filtersarray was guarded above.
-                        if (((Fluoro)_instr).CanDoPathCheck)
+                        // Path check parameters are offered only when an instrument exists and
+                        // supports it.
+                        if (_instr != null && ((Fluoro)_instr).CanDoPathCheck)
                         {
                             // Path check layout is fixed by index: [0] filter, [1] PathCheck, [2]
                             // PlateBackgroundConstant. FilterParam_OnChange and
@@ -694,9 +694,9 @@ namespace Apex.Device.Methods
         private void DetectArea_Changed(object o, EventArgs e)
         {
             Trace.WriteLine("ABSMethodFluoro::DetectArea_Changed");
-            // Kinetic is allowed only for a single-point detection area; this handler can
-            // re-enable it even while path check is selected.
-            if (_detectArea.X == 1 && _detectArea.Y == 1)
+            // Kinetic is allowed only for a single-point detection area, and never while path
+            // check is selected.
+            if (_detectArea.X == 1 && _detectArea.Y == 1 && !IsPathCheckSelected)
             {
                 _bCanKinetic = true;
             }
