@@ -45,6 +45,7 @@ namespace Apex.Device.Methods
       {
         DependingCartridges[0].GetCustomParameter("SpeedReadFlashCount").Value = mTempFlashParameter;
       }
+      mTempFlashParameter = 0;
       return ret;
     }
 
