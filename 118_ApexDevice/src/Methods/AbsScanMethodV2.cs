@@ -35,7 +35,7 @@ namespace Apex.Device.Methods
 
     public AbsScanMethodV2(string name, FluoroNG instr, Cartridges.Cartridge[] dependingCartridges, string methodLabel)
       : base(name, instr, Interfaces.MeasureTypes.Absorbance, 
-          new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535),
+          new Kinetic(1, (dependingCartridges != null && dependingCartridges.Length > 0) ? (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1) : -1, 0, 65535),
           new DetectionAreaV2(), dependingCartridges, methodLabel)
     {
 
