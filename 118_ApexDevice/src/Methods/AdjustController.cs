@@ -644,9 +644,8 @@ namespace Apex.Device.Methods
             {
                 GALRARIX.CommonComponents.Logging.LoggerFactory.Logger.Info("Exception: AdjustController::GetHeightFromFluoroNG 2: " + e.Message);
                 Trace.WriteLine("AdjustController::GetHeightFromFluoroNG 2: " + e.Message);
-                // The container is dropped on failure, so OnResponse's write of the height is
-                // absorbed by its catch.
-                _rdc = null;
+                // The container is kept on failure, so OnResponse can still record the returned
+                // height.
                 return forwardReady;
             }
         }
@@ -777,7 +776,7 @@ namespace Apex.Device.Methods
                 for (int i = 0; i < dX.Count; i++)
                 {
                     retVal.Add(pol.GetYFromX(dX[i], out _stat));
-                    _rdc.CycleDataArray[2].WellArray[_ypos - 1, _xpos - 1].put(0, i, Math.Round(retVal[i], 2));
+                    _rdc.CycleDataArray[3].WellArray[_ypos - 1, _xpos - 1].put(0, i, Math.Round(retVal[i], 2));
                 }
 
                 maxPos = 0;
