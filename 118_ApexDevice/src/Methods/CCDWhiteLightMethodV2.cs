@@ -29,11 +29,11 @@ namespace Apex.Device.Methods
         private int mYSteps = 32;
 
         /// <summary>
-        /// The kinetic cycle maximum is read from the first depending cartridge, so this
-        /// constructor expects a non-empty cartridge array. The two-argument overload passes null
-        /// and would fail here.
+        /// The kinetic cycle maximum is read from the first depending cartridge. When the
+        /// cartridge array is null, as the two-argument overload passes, the default of -1 is
+        /// used.
         /// </summary>
-        public CCDWhiteLightMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) : base(name, instr, MeasureTypes.Fluorescence, new Kinetic(1, (int) dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535), new DetectionAreaV2(), dependingCartridges, methodLabel)
+        public CCDWhiteLightMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) : base(name, instr, MeasureTypes.Fluorescence, new Kinetic(1, dependingCartridges == null ? -1 : (int) dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535), new DetectionAreaV2(), dependingCartridges, methodLabel)
         {
             // Replaces the detection area given to the base with a 28 x 28 one tied to this
             // method, before the AreaChanged handler is attached to it.
