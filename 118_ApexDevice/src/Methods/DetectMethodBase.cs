@@ -287,7 +287,10 @@ namespace Apex.Device.Methods
 
         public virtual void SetLWOptimizationParams(string parameters)
         {
-            parameters = "0 0 50000 0 0 0 0";
+            if (string.IsNullOrEmpty(parameters))
+            {
+                parameters = "0 0 50000 0 0 0 0";
+            }
             string[] strArray = parameters.Split(new char[] {' '});
             // The third field is taken in microseconds and turned into seconds; 50000 becomes 0.05
             // s of integration time.
