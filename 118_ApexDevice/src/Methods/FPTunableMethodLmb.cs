@@ -158,6 +158,7 @@ namespace Apex.Device.Methods
                     // Each scan point costs overhead, integration and tuning per nm of emission
                     // step. Points in the protected area are not measured and are subtracted.
                     wellTime = (TuningOverheadTimePerPoint + IntegrationTime + FilterTuningTimePerNM * EmissionIncrement) * (EmissionPoints.Length * ExcitationPoints.Length - NrOfPointInProtectedArea);
+                    return (float)wellTime;
                 }
                 else
                 {
