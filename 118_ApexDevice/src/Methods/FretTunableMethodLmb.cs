@@ -5,6 +5,7 @@ using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using System;
+using System.Linq;
 
 namespace Apex.Device.Methods
 {
@@ -208,13 +209,19 @@ namespace Apex.Device.Methods
 
         public override MethodParameter ExcitationBandwidth
         {
-            // A fixed index, which holds for the single-type list layout.
-            get { return Parameters[7]; }
+            // A fixed index in the single-type list layout; otherwise the pair sits last in the list.
+            get { return IsSingle ? Parameters[7] : ParameterFromEnd(2); }
         }
 
         public override MethodParameter EmissionBandwidth
         {
-            get { return Parameters[8]; }
+            get { return IsSingle ? Parameters[8] : ParameterFromEnd(1); }
+        }
+
+        private MethodParameter ParameterFromEnd(int offset)
+        {
+            var list = Parameters.ToList();
+            return list[list.Count - offset];
         }
 
         protected override void OnFlyModeChanged(bool enabled)
