@@ -43,7 +43,7 @@ namespace Apex.Device.Methods
                 _bCanShake = false;
 
                 _AllTypes = MeasureTypes.InjectOnly | MeasureTypes.Injectors | MeasureTypes.Fluorescence;
-                _allmodes = ProcModes.Well | ProcModes.Scan | ProcModes.Kinetic;
+                _allmodes = ProcModes.Well;
             }
         }
 
