@@ -122,6 +122,7 @@ namespace Apex.Device.Methods
 			if (connectionStatusChangedArgs.Status == ConnectionStatus.AsyncMessageReceived
 				&& !IsCompleted
 				&& _mthd.IsKinetic
+				&& _queueTimer != null
 				&& _queueTimer.Enabled)
 			{
 				_queueTimer.Stop();
