@@ -66,9 +66,14 @@ namespace Apex.Device.Methods {
 		}
 
 		public bool IsCompleted {
-			// A zero-timeout wait on an AutoResetEvent consumes the signal, so IsCompleted reports
-			// true only once per Set.
-			get { return _doneEvent.WaitOne(0, false); }
+			// A zero-timeout wait on an AutoResetEvent consumes the signal, so it is set again
+			// after a successful check.
+			get {
+				if (!_doneEvent.WaitOne(0, false))
+					return false;
+				_doneEvent.Set();
+				return true;
+			}
 		}
 		#endregion
 		#region event handlers
