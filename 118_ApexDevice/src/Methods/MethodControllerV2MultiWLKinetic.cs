@@ -441,9 +441,9 @@ namespace Apex.Device.Methods
 
                             case ProcModes.EndPoint:
                                 _ptRow = ptRow;
-                                // ptCol is already the last slot of the block, so stepping back by
-                                // multiplier gives its first column.
-                                _ptCol = ptCol - multiplier + detOfs + 1;
+                                // ptCol is the value slot, so its block starts after the blocks of
+                                // earlier slots.
+                                _ptCol = (ptCol - 1) * multiplier + detOfs + 1;
                                 break;
                         }
 
