@@ -384,10 +384,10 @@ namespace Apex.Device.Methods
                         {
                             doFinish = reqDataUpdate = true;
                         }
-                        // While pending args exist and no error has occurred, this returns early.
+                        // While pending args exist and an error has occurred, this returns early.
                         // That skips OnFinished and never restarts the timer, so temperature
-                        // polling stops after the first tick.
-                        if (_pendingArgs != null && this.State != Apex.Extensibility.Interfaces.ControllerState.Error)
+                        // polling stops after an error.
+                        if (_pendingArgs != null && this.State == Apex.Extensibility.Interfaces.ControllerState.Error)
                             return;
                         break;
                     case PreparationTypes.Pause:
