@@ -33,8 +33,15 @@ namespace SoftMaxPro.GimliPlugin
                 return;
             }
 
-            var transportController = fluoroGimli.GeTransportController();
-            transportController?.CameraFunctions.StopCamera();
+            try
+            {
+                var transportController = fluoroGimli.GeTransportController();
+                transportController?.CameraFunctions.StopCamera();
+            }
+            catch (Exception e)
+            {
+                SmpLogger.Error("GimliReader exception on stopping the camera during reader cleanup: " + e.Message);
+            }
         }
         public override ReaderStatus Initialize(string communicationName, int version)
         {
