@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Collections.Generic;
 
 using GALRARIX.AutomationInterface;
@@ -505,11 +506,10 @@ namespace GALRARIX.ImageProcessingClient
                     // Ends a synchronous wait with a common error, but only when an error listener
                     // is attached.
                     _eventMap.IsAborted = true;
-                    // Listeners are invoked with BeginInvoke on a thread pool thread, so the
-                    // communication thread does not wait for handler code. The same applies to
-                    // every event raised below.
-                    ImagingSystemEventError.BeginInvoke(this, ConvertAutomationError(e.Error),
-                         null, null);
+                    // Listeners are invoked with Task.Run on a thread pool thread, so the
+                    // communication thread does not wait for handler code, and every attached
+                    // listener is called. The same applies to every event raised below.
+                    Task.Run(() => ImagingSystemEventError?.Invoke(this, ConvertAutomationError(e.Error)));
                 }
             }
         }
@@ -533,14 +533,14 @@ namespace GALRARIX.ImageProcessingClient
                     if ((EventDatasetResults != null)
                         && (datasetCreated != null))
                     {
-                        EventDatasetResults.BeginInvoke(this, new DatasetProcessingResultsEventArgs(datasetCreated.CommandParams), null, null);
+                        Task.Run(() => EventDatasetResults?.Invoke(this, new DatasetProcessingResultsEventArgs(datasetCreated.CommandParams)));
                     }
                     break;
                 case ImagingServerCommandType.ImageResults:
                     ImageResult cmdData = e.Command as ImageResult;  
                     if ((this.ImageResults != null) && (cmdData != null))
                         {      
-                            ImageResults.BeginInvoke(this, new ImageResultsArgs(cmdData.CommandParams), null, null);
+                            Task.Run(() => ImageResults?.Invoke(this, new ImageResultsArgs(cmdData.CommandParams)));
                         }
                     break;
                 // Error and Unknown messages are ignored here. Client errors reach listeners
@@ -553,7 +553,7 @@ namespace GALRARIX.ImageProcessingClient
                     if ((EventExperimentDone != null)
                         && (experimentDone != null))
                     {
-                        EventExperimentDone.BeginInvoke(this, new ExperimentDoneEventArgs(experimentDone.CommandParams), null, null);
+                        Task.Run(() => EventExperimentDone?.Invoke(this, new ExperimentDoneEventArgs(experimentDone.CommandParams)));
                     }
                     break;
             }            
@@ -603,7 +603,7 @@ namespace GALRARIX.ImageProcessingClient
 
             if(this.EventCommandResponse != null)
             {
-                this.EventCommandResponse.BeginInvoke(this, new ImagingCommandResponseEventArgs(imagingResponse.CommandParams), null, null);
+                Task.Run(() => this.EventCommandResponse?.Invoke(this, new ImagingCommandResponseEventArgs(imagingResponse.CommandParams)));
             }
             
         }
@@ -654,7 +654,7 @@ namespace GALRARIX.ImageProcessingClient
 
             if(this.EventInstrumentStatusChanged != null)
             {
-                EventInstrumentStatusChanged.BeginInvoke(this, new ImagingSystemStatusArgs(state), null, null);
+                Task.Run(() => EventInstrumentStatusChanged?.Invoke(this, new ImagingSystemStatusArgs(state)));
             }
         }
 
@@ -662,7 +662,7 @@ namespace GALRARIX.ImageProcessingClient
         {
             if (EventInfoNotification != null)
             {
-                EventInfoNotification.BeginInvoke(this, new NotificationArgs(warningMsg), null, null);
+                Task.Run(() => EventInfoNotification?.Invoke(this, new NotificationArgs(warningMsg)));
             }
         }
 
