@@ -49,6 +49,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void MaskTransformDefaultsListTheirInputMasks()
+        {
+            var transform = new LogicalProcessingTransform();
+            transform.Initialize(null, null);
+
+            var parameters = transform.CreateDefaultParameterList();
+
+            Assert.IsType<MultipleInputMaskNames>(parameters.InputMaskNames);
+            Assert.Equal(2, parameters.InputMaskNames.Count);
+        }
+
+        [Fact]
         public void EnhancedTranslocationLabelsItsClassifyChoices()
         {
             var input = new TranslocationEnhancedInputParameters();

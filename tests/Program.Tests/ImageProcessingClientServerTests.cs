@@ -173,6 +173,35 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ImagesReachEveryListenerOfTheClientAndOfTheSystem()
+        {
+            var engine = new Engine();
+            var server = new ImageProcessingServer();
+            AutomationServerClientTests.OnOwnThread(() => Assert.True(server.StartAutomationServer("127.0.0.1", AutomationServerClientTests.FreePort(), engine)));
+            try
+            {
+                var client = new ImageProcessingClient(new InProcessAccessor(server));
+                var system = client.ConnectToInstrument("127.0.0.1", AutomationServerClientTests.FreePort());
+                var processing = system.GetImageProcessing();
+
+                // The system listens to the client, beside one listener of its own; the system's
+                // own images have two listeners.
+                var arrived = new CountdownEvent(3);
+                client.EventExperimentRequest += (sender, args) => arrived.Signal();
+                processing.ImageResults += (sender, args) => arrived.Signal();
+                processing.ImageResults += (sender, args) => arrived.Signal();
+                engine.RaiseImage(new ProcessImageParams(new byte[] { 1 }, null, null));
+                Assert.True(arrived.Wait(10000));
+
+                system.Disconnect();
+            }
+            finally
+            {
+                server.Shutdown();
+            }
+        }
+
+        [Fact]
         public void ARefusedConnectionIsThrownAsAnImagingException()
         {
             AutomationServerClientTests.OnOwnThread(() =>
