@@ -202,6 +202,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
          // Limits are recomputed in the view model before the text boxes are re-assigned, so
          // revalidation uses the new ranges.
          mTuneWlSettingsViewModel.UpdateMinMaxValues();
+         UpdateValidationLimits();
          UpdateWavelengthTextBoxesText();
       }
 
