@@ -193,9 +193,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 hashcode ^= lf.GetHashCode();
             }
 
-            // ReadModeTitle must not be null here, or GetHashCode throws. BandwidthSettings must
-            // not be null either.
-            hashcode ^= ReadModeTitle.GetHashCode() ^ IsAllWavelengths.GetHashCode() ^ BandwidthSettings.GetHashCode();
+            // A null ReadModeTitle contributes zero. BandwidthSettings must not be null.
+            hashcode ^= (ReadModeTitle == null ? 0 : ReadModeTitle.GetHashCode()) ^ IsAllWavelengths.GetHashCode() ^ BandwidthSettings.GetHashCode();
             return hashcode;
         }
 
