@@ -206,6 +206,9 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             mParadigm = ParadigmReader.CreateReader(mAutomated, ParadigmDetectorFactory.GenerateDefaultInstrumentDetector());
             mAllowEditOnMissingCartridge = false;
+            _tempTime.Elapsed += TempTimeTick;
+            _tempTime.Disposed += TempTimeDisposed;
+            _tempTime.Interval = 60000;
         }
 
         protected ParadigmReaderModel(IParadigmReader reader)
@@ -505,10 +508,9 @@ namespace SoftMaxPro.ParadigmPlugIn
         internal CommandResponse GetTargetTemperature(object parameters)
         {
             CommandResponse commandResponse = new CommandResponse();
-            // The value is formatted with the current culture. GetTargetTemperature parses it with
-            // the invariant culture, so on a culture that uses a comma separator, "37,0" is read
-            // back as 370.
-            commandResponse.Response = Paradigm.TempControlSetTemperature.ToString("0.0");
+            // The value is formatted with the invariant culture, which GetTargetTemperature also
+            // uses to parse it.
+            commandResponse.Response = Paradigm.TempControlSetTemperature.ToString("0.0", CultureInfo.InvariantCulture);
             return commandResponse;
         }
 
@@ -831,14 +833,13 @@ namespace SoftMaxPro.ParadigmPlugIn
                     else
                     {
                         // The temperature text is split on both "," and "." so both decimal
-                        // separators are accepted. The first digit after the separator is treated
-                        // as tenths; for example, "37.5" gives 37 + 5/10 = 37.5. Any further
-                        // digits make the fraction larger, so "37.25" gives 37 + 25/10 = 39.5.
+                        // separators are accepted. The digits after the separator are scaled by
+                        // their count; for example, "37.5" gives 37.5 and "37.25" gives 37.25.
                         var lparameters = parameters.ToString().Split(new[] { ",", "." }, StringSplitOptions.None);
                         float ltemperature = float.Parse(lparameters[0]);
                         if (lparameters.Length > 1)
                         {
-                            ltemperature += (float.Parse(lparameters[1]) / 10);
+                            ltemperature += (float.Parse(lparameters[1]) / (float)Math.Pow(10, lparameters[1].Length));
                         }
 
                         // After setting the target, the response carries the current temperature,
