@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Resources;
 using SoftMaxPro.ParadigmPlugIn;
+using SoftMaxPro.ParadigmPlugIn.Settings;
 using SoftMaxPro.ParadigmPlugIn.Utilities;
 using Xunit;
 
@@ -11,8 +12,9 @@ namespace Program.Tests
 {
     /// <summary>
     /// The Paradigm plug-in's firmware version rules (which decide whether an instrument is
-    /// updated) and its filter legal-value strings. The reader, its settings window and the
-    /// instrument need WPF or hardware, so they are not run here.
+    /// updated), its filter legal-value strings, its kinetic read count and the saving of its
+    /// shake settings. The reader, its settings window and the instrument need WPF or hardware,
+    /// so they are not run here.
     /// </summary>
     public class ParadigmPlugInTests
     {
@@ -94,6 +96,28 @@ namespace Program.Tests
                     }
                 }
             }
+        }
+
+        [Fact]
+        public void KineticReadCount_ComesFromTheRunTimeAskedFor()
+        {
+            var kinetic = new ParadigmKineticSettings { RunTimeInSeconds = 600 };
+
+            Assert.Equal(11, kinetic.CalculateNumberOfReads(TimeSpan.FromMinutes(5), TimeSpan.FromSeconds(30)));
+        }
+
+        [Fact]
+        public void KineticShakeWrittenThroughTheSectionWriterReadsBackTheSame()
+        {
+            var kinetic = new ParadigmKineticAutomixSettings { BetweenReadsSelected = true, BetweenReadsDuration = 12 };
+            var written = new ShakeSettingsWrapper(kinetic, false) { IsSmartShakeSelected = true };
+
+            var read = new ShakeSettingsWrapper();
+            Assert.True(read.Deserialize(DataPersistenceTests.Read(DataPersistenceTests.Write(written, 70000))));
+
+            Assert.True(read.IsSelected);
+            Assert.Equal(12, read.Duration);
+            Assert.True(read.IsSmartShakeSelected);
         }
     }
 }
