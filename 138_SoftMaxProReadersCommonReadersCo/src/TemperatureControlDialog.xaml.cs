@@ -153,7 +153,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             }
             else
             {
-                mViewModel.TargetTemperature = Double.Parse("0.0", CultureInfo.CurrentCulture);
+                mViewModel.TargetTemperature = Double.Parse("0.0", CultureInfo.InvariantCulture);
             }
         }
 
