@@ -105,7 +105,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
             }
             else
             {
-                mViewModel.TargetTemperature = Double.Parse("0.0", CultureInfo.CurrentCulture);
+                mViewModel.TargetTemperature = Double.Parse("0.0", CultureInfo.InvariantCulture);
             }
         }
 
