@@ -1512,6 +1512,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.PlateControl2
 
             public void Dispose()
             {
+                StopDoubleClickTimer();
                 if (Control != null)
                 {
                     Control.PreviewMouseLeftButtonDown -= Control_PreviewMouseLeftButtonDown;
