@@ -293,7 +293,7 @@ namespace SoftMaxPro.Readers.SettingsUI
         }
 
         /// <summary>
-        /// Disposes the cached editor even when it is the one now on screen.
+        /// Disposes the cached editor unless it is the one now on screen, which stays open.
         /// </summary>
         void RemoveUserControlFromErrorControlList()
         {
@@ -301,7 +301,8 @@ namespace SoftMaxPro.Readers.SettingsUI
             {
                 if (CheckUserControlInErrorControlList(mSelectedNavigationObject.DisplayName))
                 {
-                    DisposeUserControl(mErrorControlList[mSelectedNavigationObject.DisplayName]);
+                    if (mErrorControlList[mSelectedNavigationObject.DisplayName] != mUserControl)
+                        DisposeUserControl(mErrorControlList[mSelectedNavigationObject.DisplayName]);
                 mErrorControlList.Remove(mSelectedNavigationObject.DisplayName);
             }
             mSelectedNavigationObject.IsVisible                 = false;
