@@ -232,7 +232,8 @@ namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
             {
                 if (CheckUserControlInErrorControlList(mSelectedNavigationObject.DisplayName))
                 {
-                    DisposeUserControl(mErrorControlList[mSelectedNavigationObject.DisplayName]);
+                    if (mErrorControlList[mSelectedNavigationObject.DisplayName] != mUserControl)
+                        DisposeUserControl(mErrorControlList[mSelectedNavigationObject.DisplayName]);
                     mErrorControlList.Remove(mSelectedNavigationObject.DisplayName);
                 }
                 // The marker is cleared even when the page had no entry.
