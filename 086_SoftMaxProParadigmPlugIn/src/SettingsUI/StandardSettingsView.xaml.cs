@@ -368,7 +368,8 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
             {
                 if (IsUserControlInErrorControlList(mSelectedNavigationObject))
                 {
-                    DisposeUserControl(GetErrorControlForNavigation(mSelectedNavigationObject));
+                    if (GetErrorControlForNavigation(mSelectedNavigationObject) != mUserControl)
+                        DisposeUserControl(GetErrorControlForNavigation(mSelectedNavigationObject));
                     RemoveUserControlOfThisNavigationObject(mSelectedNavigationObject);
                 }
                 mSelectedNavigationObject.IsVisible = false;
