@@ -39,5 +39,16 @@ namespace Program.Tests
             Assert.True(cluster.HasSameGroupAdjacentToCell(null, 2, 1));
             Assert.True(cluster.Merge(null));
         }
+
+        [Fact]
+        public void MergingAClusterAboveMovesTheTopRowAndItsColumnSpan()
+        {
+            var cluster = ClusterOf(3, 4, 3, 5);
+
+            Assert.True(cluster.Merge(ClusterOf(1, 4, 2, 4)));
+            Assert.Equal(1, cluster.TopRow);
+            Assert.Equal(4, cluster.TopColLeft);
+            Assert.Equal(4, cluster.TopColRight);
+        }
     }
 }
