@@ -34,7 +34,7 @@ namespace GALRARIX.PlateControl
 
         protected override Size MeasureOverride(Size availableSize)
         {
-            var width = availableSize.Width;
+            var width = double.IsInfinity(availableSize.Width) ? 0.0 : availableSize.Width;
             // Height does not depend on the available height: the content area is MinHeight, plus
             // the label strip, plus one pixel.
             var height = MinHeight + LabelHeight + 1;

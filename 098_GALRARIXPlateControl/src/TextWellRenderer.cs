@@ -159,7 +159,7 @@ namespace GALRARIX.PlateControl
             // lines and a 20 label give 69.
             var x = mCurrentVisualHeight + LabelHeight + 1;
             
-            return new Size(availableSize.Width, x);
+            return new Size(double.IsInfinity(availableSize.Width) ? 0.0 : availableSize.Width, x);
         }
 
         protected override Size ArrangeOverride(Size finalSize)

@@ -27,7 +27,7 @@ namespace GALRARIX.PlateControl
 
         protected override Size MeasureOverride(Size availableSize)
         {
-            double width = availableSize.Width;
+            double width = double.IsInfinity(availableSize.Width) ? 0.0 : availableSize.Width;
             double height = MinHeight + LabelHeight + mMargin;
 
             return new Size(width, height);
