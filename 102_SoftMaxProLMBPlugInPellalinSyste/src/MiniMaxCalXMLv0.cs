@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
+using System.Linq;
 using System.Xml.Serialization;
 
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
@@ -242,10 +243,10 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
             {
                 return true;
             }
-            // Lists compare by reference; FocusOffsetWellBottomThicknessUM is left out here
+            // Lists compare element by element; FocusOffsetWellBottomThicknessUM is left out here
             // although the hash uses it.
-            return Equals(other.ExcitationLEDs, ExcitationLEDs) &&
-                   Equals(other.EmissionFilters, EmissionFilters) &&
+            return other.ExcitationLEDs.SequenceEqual(ExcitationLEDs) &&
+                   other.EmissionFilters.SequenceEqual(EmissionFilters) &&
                    Equals(other.Version, Version) &&
                    other.A1XOffsetUM.Equals(A1XOffsetUM) &&
                    other.A1YOffsetUM.Equals(A1YOffsetUM) &&
@@ -274,8 +275,8 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
         {
             unchecked // allows arithmetic operations and conversions to overflow without errors
             {
-                int result = (ExcitationLEDs != null ? ExcitationLEDs.GetHashCode() : 0);
-                result = (result*397) ^ (EmissionFilters != null ? EmissionFilters.GetHashCode() : 0);
+                int result = ExcitationLEDs.Aggregate(0, (h, l) => (h*397) ^ (l != null ? l.GetHashCode() : 0));
+                result = (result*397) ^ EmissionFilters.Aggregate(0, (h, f) => (h*397) ^ (f != null ? f.GetHashCode() : 0));
                 result = (result*397) ^ (Version != null ? Version.GetHashCode() : 0);
                 result = (result*397) ^ A1XOffsetUM.GetHashCode();
                 result = (result*397) ^ A1YOffsetUM.GetHashCode();
