@@ -275,7 +275,7 @@ namespace Apex.LabwareLib.Graph
 
             if ((_rawData.MeasType & MeasurementType.DualWavelength) != 0) subsets = 2;
             canvas.PeData.Subsets = _subset * subsets;
-            if (canvas.PeData.Points < ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X / subsets + 1)) canvas.PeData.Points = ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X / subsets + 1);
+            if (canvas.PeData.Points < ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X + 1)) canvas.PeData.Points = ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X + 1);
 
             for (int j = 0; j < subsets; j++)
             {
