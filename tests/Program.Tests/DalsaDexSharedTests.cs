@@ -235,6 +235,46 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LabwareModel_GridLongerOrWiderThanThePlateIsRefused()
+        {
+            var type = new LabwareType("t96", "96 wells", LabwareCategory.Plate) { SectionX = 12, SectionY = 8 };
+            var model = new LabwareModel("id", "plate", false, "t96")
+            {
+                MaterialId = "ps",
+                Length = 127.76m,
+                Width = 85.48m,
+                Height = 14.35m,
+                CavityFirstLength = 14.38m,
+                CavityFirstWidth = 11.24m,
+                CavityDistanceLength = 11m,
+                CavityDistanceWidth = 11m,
+                CavitySizeWidth = 6.4m,
+                CavityBottomThickness = 1m,
+                CavityDepth = 10.9m
+            };
+            var items = new Dictionary<object, object> { { "userCulture", CultureInfo.InvariantCulture }, { "t96", type } };
+            var results = new List<ValidationResult>();
+
+            // Twelve columns 11 mm apart end at 14.38 + 121 + 3.2 = 138.58 mm, past the 127.76 mm
+            // plate; eight rows end at 11.24 + 77 + 3.2 = 91.44 mm, past its 85.48 mm width.
+            Assert.False(Validator.TryValidateObject(model, new ValidationContext(model, null, items), results, true));
+            Assert.Equal(2, results.Count);
+        }
+
+        [Fact]
+        public void AcquisitionRep_FromExperimentWithoutPixelSizes_TakesTheDefaults()
+        {
+            var experiment = new AcquisitionExp { Objective = 10m, SensorSizeXPixels = 2048, SensorSizeYPixels = 2048, TubeLensMagnification = 1m };
+
+            var acquisition = new AcquisitionRep(experiment, new LabwareData { Type = LabwareCategory.Plate }, null);
+
+            Assert.Equal(3.1m, acquisition.PixelSizeUm);
+            Assert.Equal(3.1m, acquisition.ObjectiveDefault.PixelSizeUm);
+            Assert.Equal(10m, acquisition.ObjectiveDefault.Magnification);
+            Assert.Equal(0m, acquisition.SensorSizeXMm);
+        }
+
+        [Fact]
         public void ErrorHelper_AppendsToExistingErrorAndKeepsItsMessage()
         {
             var error = new ErrorInfo { Message = "kept" };

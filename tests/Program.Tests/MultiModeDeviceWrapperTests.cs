@@ -44,6 +44,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void SeveralCyclesInOneCall_EachCycleKeepsItsOwnIndex()
+        {
+            var raw = new RawDataContainer(2, 1, 1, 1, 1, false, MeasureTypes.Monochromatic, MeasureTech.Absorbance);
+            for (int cycle = 0; cycle < 2; cycle++)
+            {
+                raw.CycleDataArray[cycle].WellArray[0, 0].put(0, 0, 0.5 + cycle);
+                raw.CycleDataArray[cycle].WellArray[0, 0].putStatus(0, 0, WellStatus.OK);
+            }
+
+            var events = Process(ReadType.Endpoint, new RunMethodEventArgs(0, false, 1, 2, 1, 1, 1, 1, 1, 1, false), raw);
+
+            Assert.Equal(2, events.Count);
+            var first = (AcquiredData)events[0].AcquiredData;
+            var second = (AcquiredData)events[1].AcquiredData;
+            Assert.Equal(new[] { 0, 1 }, new[] { first.GetDataSetIndex(), second.GetDataSetIndex() });
+            Assert.Equal(1.5, second.GetValue(0, 0, 0).Value);
+        }
+
+        [Fact]
         public void ColumnWithoutMeasuredWells_RaisesOnlyStatusUpdate()
         {
             var raw = Plate(1, 1);
