@@ -260,7 +260,8 @@ namespace SoftMaxProReader.MultiModeReaderModel
         {
             if (null != DiagnosticsModeChanged)
             {
-                DiagnosticsModeChanged.BeginInvoke(this, e, null, null);
+                foreach (EventHandler<ReaderInterface.DiagnosticsModeEventArgs> handler in DiagnosticsModeChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
@@ -322,7 +323,8 @@ namespace SoftMaxProReader.MultiModeReaderModel
         {
             if (null != ReadCompleted)
             {
-                ReadCompleted.BeginInvoke(this, e, null, null);
+                foreach (EventHandler handler in ReadCompleted.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
