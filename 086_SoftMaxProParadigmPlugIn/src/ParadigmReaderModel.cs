@@ -2803,7 +2803,8 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             if (this.DiagnosticsModeChanged != null)
             {
-                this.DiagnosticsModeChanged.BeginInvoke(this, e, null, null);
+                foreach (EventHandler<DiagnosticsModeEventArgs> handler in this.DiagnosticsModeChanged.GetInvocationList())
+                    handler.BeginInvoke(this, e, null, null);
             }
         }
 
