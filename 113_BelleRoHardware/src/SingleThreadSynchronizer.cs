@@ -165,7 +165,10 @@ namespace BelleRo.Hardware
             // Unit test proved this number to work well.  Release a bunch of times
             // so the thread can see the signal and call the work function to close
             // itself out.
-            CallQueued.Release(int.MaxValue);
+            lock (_workItemQueue)
+            {
+                CallQueued.Release(int.MaxValue - _workItemQueue.Count);
+            }
 
             // Kill the thread with call to abort
             // No need to join the thread here because if we want someone to wait
