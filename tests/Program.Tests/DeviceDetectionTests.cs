@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using GALRARIX.CommonComponents.PluginFramework;
@@ -176,6 +177,66 @@ namespace DeviceDetectionTests
             {
                 Directory.Delete(folder, true);
             }
+        }
+    }
+
+    /// <summary>
+    /// The detector over models given directly, without plug-ins: family "Good" reports itself on
+    /// COM3, and the probe of family "Broken", asked next, fails.
+    /// </summary>
+    public class DeviceDetectorTests
+    {
+        private class Connection : ConnectedDevice
+        {
+            private readonly string _model;
+            private readonly string _port;
+
+            public Connection(string model, string port) { _model = model; _port = port; }
+
+            public override string ReaderModel { get { return _model; } }
+            public override string Communication { get { return _port; } }
+        }
+
+        private class ProbeModel : DeviceModelBase
+        {
+            private readonly string _name;
+            private readonly string _port;
+
+            public ProbeModel(string name, string port) { _name = name; _port = port; }
+
+            public override string GetName() { return _name; }
+            public override string GetFamilyName() { return _name; }
+            public override string DisplayName() { return _name; }
+            public override string Uninitialize() { return string.Empty; }
+
+            public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+            {
+                if (_port == null)
+                {
+                    throw new InvalidOperationException("The probe of " + _name + " failed.");
+                }
+                connectedDevices = new ConnectedDevice[] { new Connection(_name, _port) };
+                return true;
+            }
+        }
+
+        [Fact]
+        public void AFailingProbeEndsDetectionWithTheDevicesFoundBeforeIt()
+        {
+            var models = new[] { new ProbeModel("Good", "COM3"), new ProbeModel("Broken", null) };
+            var modelManager = new Fake<IDeviceModelManager>()
+                .Answer("get_DeviceNames", models.Select(m => m.GetName()).ToList())
+                .Answer("NewDeviceModel", args => models.Single(m => m.GetName() == (string)args[0]));
+            var deviceManager = new DeviceManager(modelManager.Object);
+
+            var stopwatch = Stopwatch.StartNew();
+            deviceManager.AutoDetect();
+
+            // The failure ends the wait at once, not after the detector's two-minute timeout.
+            Assert.True(stopwatch.Elapsed < TimeSpan.FromSeconds(60));
+            var detected = Assert.Single(deviceManager.ValtaRelionNames.ToList());
+            Assert.Equal("COM3", detected.CommunicationName);
+            Assert.Equal("Good", detected.Device.GetName());
         }
     }
 }

@@ -144,6 +144,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void DeviceIntPtr_OrdersByItsHandleAndHashesEqualHandlesAlike()
+        {
+            var low = new DeviceIntPtr { Pointer = new IntPtr(1) };
+            var high = new DeviceIntPtr { Pointer = new IntPtr(2) };
+
+            Assert.True(low < high);
+            Assert.False(low > high);
+            Assert.True(high > low);
+            Assert.Equal(0, low.CompareTo(new DeviceIntPtr { Pointer = new IntPtr(1) }));
+            Assert.Single(new HashSet<DeviceIntPtr> { low, new DeviceIntPtr { Pointer = new IntPtr(1) } });
+        }
+
+        [Fact]
         public void PeripheralParameter_WritesThenResendsItsLinkedParameterThenActivates()
         {
             var log = new List<string>();

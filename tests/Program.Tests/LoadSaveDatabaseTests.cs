@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using GALRARIX.LoadSaveDatabaseControl.Definitions;
 using GALRARIX.LoadSaveDatabaseControl.EnCoding;
@@ -51,6 +52,15 @@ namespace Program.Tests
             Assert.DoesNotContain("tags", json);
             Assert.DoesNotContain("lastChangeData", json);
             Assert.DoesNotContain(",}", json);
+        }
+
+        [Fact]
+        public void Serialize_LeavesOutTheDocumentStream()
+        {
+            var json = SerializeViewItem.Serialize(new item { guid = DocGuid, name = "Assay", data = new MemoryStream(new byte[] { 1, 2 }) });
+
+            Assert.Contains("\"name\":\"Assay\"", json);
+            Assert.DoesNotContain("\"data\"", json);
         }
 
         [Fact]
