@@ -655,10 +655,9 @@ namespace Apex.Device
 			}
 			catch(Exception ex)
 			{
-				// Device code "46" from INIT counts as already initialised and is ignored. Any
-				// exception that is not a DeviceException is swallowed as well, and Refresh still
-				// runs.
-				if (ex is DeviceException && ((DeviceException)ex).DeviceCode != "46") //already initialized
+				// Device code "46" from INIT counts as already initialised and is ignored; any
+				// other exception is thrown on.
+				if (!(ex is DeviceException) || ((DeviceException)ex).DeviceCode != "46") //already initialized
 					throw ex;
 			}
 			Refresh();
