@@ -130,6 +130,28 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void InstrCmdRecordsAReplyThatIsOnlyALineEnding()
+        {
+            var cmd = new InstrCmd("STAT", 1, 5);
+
+            cmd.AddResponse("\r\n");
+
+            Assert.True(cmd.IsDone());
+            Assert.Null(cmd.Error);
+        }
+
+        [Fact]
+        public void ComparableFirmwareVersionIsReadAfterTheProductName()
+        {
+            var config = new FluoroConfig(new InstrumentIdentity(InstrumentFamily.Fluoro, InstrumentVersion.V1), 8, 6);
+
+            config.Init("Status\rDevice type: Fluoro\rGIMLI V1.2.9 12.7.2005 15:12\r7\r1234\rExcitation: 1\rEmission: 1\r" +
+                "Barcode: not installed\rTemperature: not installed\rFeatures: 0\rPlate control: TRUE\rPIC + 1.0");
+
+            Assert.Equal(1.2, config.GetComparableFWVersion());
+        }
+
+        [Fact]
         public void FluoroCommandParametersFollowOrientationAndMode()
         {
             Assert.Equal("O e", Fluoro.GetCommandParameter(ResultTypes.StDev));
@@ -203,6 +225,32 @@ namespace Program.Tests
             var filter = Assert.Single(slide.GetFilterRows());
             Assert.Equal(485, filter.WL);
             Assert.Equal("MD-1", filter.MDNumber);
+        }
+
+        [Fact]
+        public void MergeKeepsAStandardFilterThatHasNoFixedPositionValue()
+        {
+            DSFilterSlider source = StandardSlides();
+            source.Filter.Rows[0]["FixPosition"] = DBNull.Value;
+            var target = new DSFilterSlider();
+
+            new FilterUtil().MergeDataSet(source, ref target);
+
+            var filter = Assert.Single(target.Filter.Rows) as DSFilterSlider.FilterRow;
+            Assert.Equal(485, filter.WL);
+            Assert.False(filter.FixPosition);
+        }
+
+        [Fact]
+        public void AbsorbanceAndFluorescenceFilterListIsNotTheAbsorbanceList()
+        {
+            var slide = new FilterCarrier("1", 1, FilterType.Excitation, 2, "405", "485");
+            slide.Filters[1].ApplyTo = FilterMeasureTech.Fluorescence;
+            var pool = new FilterCarrierCollection(FilterType.Excitation, 8, 2);
+            pool.Add(slide);
+
+            Assert.Equal(2, pool.GetFilterArray(FilterMeasureTech.Absorbance | FilterMeasureTech.Fluorescence).Length);
+            Assert.Single(pool.GetFilterArray(FilterMeasureTech.Absorbance));
         }
 
         [Fact]
