@@ -34,10 +34,9 @@ namespace Apex.Device.Methods
         {
             dependCarts = dependingCartridges;
             this.label = methodLabel;            
-            // Only the first cartridge decides the plate formats. PlateFormats.None keeps the
-            // formats set by the base class. An empty or null array throws here, so callers must
-            // pass at least one cartridge.
-            if (this.dependCarts[0].PlateFormats != PlateFormats.None)
+            // Only the first cartridge decides the plate formats. PlateFormats.None, or no
+            // cartridge at all, keeps the formats set by the base class.
+            if (this.dependCarts != null && this.dependCarts.Length > 0 && this.dependCarts[0].PlateFormats != PlateFormats.None)
             {
                 _AllFormats = this.dependCarts[0].PlateFormats;
             }                        
