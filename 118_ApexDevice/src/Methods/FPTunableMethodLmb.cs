@@ -94,8 +94,7 @@ namespace Apex.Device.Methods
                         break;
                 }
                 // Always rebuilt last, so the bandwidth pair follows whatever list the switch
-                // produced; ExcitationBandwidth and EmissionBandwidth rely on it being at indexes
-                // 6 and 7.
+                // produced; ExcitationBandwidth and EmissionBandwidth read it from the list's end.
                 _params = new LmbParameterList().CreateParametersList(this);
             }
         }
@@ -245,12 +244,11 @@ namespace Apex.Device.Methods
         }
 
         /// <summary>
-        /// These indexes are valid only while the parameter list built in MeasType has the
-        /// bandwidth pair at 6 and 7.
+        /// The parameter list built in MeasType ends with the bandwidth pair, whatever its layout.
         /// </summary>
-        public override MethodParameter ExcitationBandwidth { get { return Parameters[6]; } }
+        public override MethodParameter ExcitationBandwidth { get { return Parameters[Parameters.Length - 2]; } }
 
-        public override MethodParameter EmissionBandwidth { get { return Parameters[7]; } }
+        public override MethodParameter EmissionBandwidth { get { return Parameters[Parameters.Length - 1]; } }
         public override FilterMeasureTech FilterTech { get { return FilterMeasureTech.Polarization; } }
 
         public override MeasureTech MeasTech

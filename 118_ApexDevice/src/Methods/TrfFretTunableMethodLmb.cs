@@ -360,16 +360,15 @@ namespace Apex.Device.Methods
         }
 
         /// <summary>
-        /// Index 11 here is shared with EmissionBandwidth's index 12 and with the multichrom
-        /// layout, so it only holds for one of the two lists.
+        /// The bandwidth pair ends the list, in the single and the multichrom layout.
         /// </summary>
         public override MethodParameter ExcitationBandwidth
         {
-            get { return this.Parameters[11]; }
+            get { return this.Parameters[this.Parameters.Length - 2]; }
         }
         public override MethodParameter EmissionBandwidth
         {
-            get { return this.Parameters[12]; }
+            get { return this.Parameters[this.Parameters.Length - 1]; }
         }
 
         #endregion
