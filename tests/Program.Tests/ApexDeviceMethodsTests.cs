@@ -4,6 +4,7 @@ using System.Data;
 using System.Linq;
 using Apex.Device.Filters;
 using Apex.Device.Methods;
+using Apex.Extensibility.Data;
 using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
@@ -171,6 +172,34 @@ namespace Program.Tests
             Assert.Equal("1 0", lumi.GetCommandPartForFilterValues(1));
             Assert.Equal(" 1", CommandParameterBandwidthGimli.GetCommandPartForBandwidth(lumi, MeasureTech.Luminescence));
             Assert.Equal(" 0", CommandParameterBandwidthGimli.GetCommandPartForBandwidth(lumi, MeasureTech.Luminescence, true));
+        }
+
+        private class FinishingController : MethodControllerBase
+        {
+            public void Finish()
+            {
+                OnFinished();
+            }
+
+            public override RawDataContainer Data => null;
+            public override float SequenceAfterMethodTime => 0;
+            public override float EstimTime => 0;
+            public override float RealEstimTime => 0;
+            public override int EventCount => 1;
+            public override IMethod Method => null;
+        }
+
+        [Fact]
+        public void FinishedControllerStaysCompletedForEveryPollAndWait()
+        {
+            var controller = new FinishingController();
+            Assert.False(controller.IsCompleted);
+
+            controller.Finish();
+
+            Assert.True(controller.IsCompleted);
+            Assert.True(controller.IsCompleted);
+            Assert.True(controller.AsyncWaitHandle.WaitOne(0));
         }
     }
 }
