@@ -193,9 +193,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 hashcode ^= lf.GetHashCode();
             }
 
-            // ReadModeTitle must not be null here, or GetHashCode throws. BandwidthSettings must
-            // not be null either.
-            hashcode ^= ReadModeTitle.GetHashCode() ^ IsAllWavelengths.GetHashCode() ^ BandwidthSettings.GetHashCode();
+            // A null ReadModeTitle contributes zero. BandwidthSettings must not be null.
+            hashcode ^= (ReadModeTitle == null ? 0 : ReadModeTitle.GetHashCode()) ^ IsAllWavelengths.GetHashCode() ^ BandwidthSettings.GetHashCode();
             return hashcode;
         }
 
@@ -678,10 +677,10 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                     DisplayName = ReadModeTitle
                 };
 
-                // For an emission sweep, the rows show the excitation start, stop and step with a
-                // fixed emission value. Otherwise they show the general start, stop and step with
-                // a fixed excitation value.
-                if (mExcitationEmissionType == ExcitationEmission.EmissionSweep)
+                // For an excitation sweep with fixed emission, the rows show the excitation start,
+                // stop and step with a fixed emission value. Otherwise they show the general start,
+                // stop and step with a fixed excitation value.
+                if (mExcitationEmissionType == ExcitationEmission.ExcitationSweep || mExcitationEmissionType == ExcitationEmission.EmExFixedEx)
                 {
                     summary.AddParameter(new ValueParameter(null, ReadersCommonResourceHelper.GetString("SweepTypeID"), ReadersCommonResourceHelper.GetString("Excite"), "", ""));
                     summary.AddParameter(new ValueParameter(null, ReadersCommonResourceHelper.GetString("SweepStartID"), ReadersCommonResourceHelper.GetString("Start"), ExcitationStart.ToString(CultureInfo.CurrentCulture), ""));

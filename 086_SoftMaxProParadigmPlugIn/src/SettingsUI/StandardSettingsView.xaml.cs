@@ -368,7 +368,8 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
             {
                 if (IsUserControlInErrorControlList(mSelectedNavigationObject))
                 {
-                    DisposeUserControl(GetErrorControlForNavigation(mSelectedNavigationObject));
+                    if (GetErrorControlForNavigation(mSelectedNavigationObject) != mUserControl)
+                        DisposeUserControl(GetErrorControlForNavigation(mSelectedNavigationObject));
                     RemoveUserControlOfThisNavigationObject(mSelectedNavigationObject);
                 }
                 mSelectedNavigationObject.IsVisible = false;
@@ -683,7 +684,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 
         #region Internal Properties
 
-        internal SoftMaxPro.ReaderInterface.ReaderSettingsBase ReaderSettings { get { return mEditReaderSettings; } }
+        internal SoftMaxPro.ReaderInterface.ReaderSettingsBase ReaderSettings { get { return (SoftMaxPro.ReaderInterface.ReaderSettingsBase)mEditReaderSettings; } }
 
         #endregion // Internal Members def
 
