@@ -212,33 +212,27 @@ namespace Program.Tests
         [Fact]
         public void LabwareModel_ValidPlatePassesEveryConstraint()
         {
-            var type = new LabwareType("t96", "96 wells", LabwareCategory.Plate) { SectionX = 12, SectionY = 8 };
-            var model = new LabwareModel("id", "plate", false, "t96")
-            {
-                MaterialId = "ps",
-                Length = 127.76m,
-                Width = 85.48m,
-                Height = 14.35m,
-                CavityFirstLength = 14.38m,
-                CavityFirstWidth = 11.24m,
-                CavityDistanceLength = 9m,
-                CavityDistanceWidth = 9m,
-                CavitySizeWidth = 6.4m,
-                CavityBottomThickness = 1m,
-                CavityDepth = 10.9m
-            };
-            var items = new Dictionary<object, object> { { "userCulture", CultureInfo.InvariantCulture }, { "t96", type } };
+            var model = _Plate96(9m);
             var results = new List<ValidationResult>();
 
-            Assert.True(Validator.TryValidateObject(model, new ValidationContext(model, null, items), results, true));
+            Assert.True(_Validate(model, results));
             Assert.Equal(2.45m, model.PlateClearance);
         }
 
         [Fact]
         public void LabwareModel_GridLongerOrWiderThanThePlateIsRefused()
         {
-            var type = new LabwareType("t96", "96 wells", LabwareCategory.Plate) { SectionX = 12, SectionY = 8 };
-            var model = new LabwareModel("id", "plate", false, "t96")
+            var results = new List<ValidationResult>();
+
+            // Twelve columns 11 mm apart end at 14.38 + 121 + 3.2 = 138.58 mm, past the 127.76 mm
+            // plate; eight rows end at 11.24 + 77 + 3.2 = 91.44 mm, past its 85.48 mm width.
+            Assert.False(_Validate(_Plate96(11m), results));
+            Assert.Equal(2, results.Count);
+        }
+
+        private static LabwareModel _Plate96(decimal cavityDistance)
+        {
+            return new LabwareModel("id", "plate", false, "t96")
             {
                 MaterialId = "ps",
                 Length = 127.76m,
@@ -246,19 +240,19 @@ namespace Program.Tests
                 Height = 14.35m,
                 CavityFirstLength = 14.38m,
                 CavityFirstWidth = 11.24m,
-                CavityDistanceLength = 11m,
-                CavityDistanceWidth = 11m,
+                CavityDistanceLength = cavityDistance,
+                CavityDistanceWidth = cavityDistance,
                 CavitySizeWidth = 6.4m,
                 CavityBottomThickness = 1m,
                 CavityDepth = 10.9m
             };
-            var items = new Dictionary<object, object> { { "userCulture", CultureInfo.InvariantCulture }, { "t96", type } };
-            var results = new List<ValidationResult>();
+        }
 
-            // Twelve columns 11 mm apart end at 14.38 + 121 + 3.2 = 138.58 mm, past the 127.76 mm
-            // plate; eight rows end at 11.24 + 77 + 3.2 = 91.44 mm, past its 85.48 mm width.
-            Assert.False(Validator.TryValidateObject(model, new ValidationContext(model, null, items), results, true));
-            Assert.Equal(2, results.Count);
+        private static bool _Validate(LabwareModel model, List<ValidationResult> results)
+        {
+            var type = new LabwareType("t96", "96 wells", LabwareCategory.Plate) { SectionX = 12, SectionY = 8 };
+            var items = new Dictionary<object, object> { { "userCulture", CultureInfo.InvariantCulture }, { "t96", type } };
+            return Validator.TryValidateObject(model, new ValidationContext(model, null, items), results, true);
         }
 
         [Fact]

@@ -152,10 +152,7 @@ namespace Program.Tests
         [Fact]
         public void SettingsAreSavedAndReadByKeyWithoutCase()
         {
-            var configFile = typeof(SoftMaxProGxP).Assembly.GetType("GALRARIX.SoftMaxProGxP.PropertiePersistence")
-                .GetField("mConfigFileName", BindingFlags.NonPublic | BindingFlags.Static);
-            configFile.SetValue(null, Path.Combine(mFolder, "SoftMaxGxPProExe.config"));
-            try
+            _WithSettingsFile(path =>
             {
                 Assert.Equal("none", PropertiePersistence.GetProperty("ProjectName", "none"));
 
@@ -165,22 +162,14 @@ namespace Program.Tests
 
                 Assert.Equal("Stability", PropertiePersistence.GetProperty("PROJECTNAME", "none"));
                 Assert.Equal("db1", PropertiePersistence.GetProperty("server", "none"));
-                Assert.Equal(2, File.ReadAllText(Path.Combine(mFolder, "SoftMaxGxPProExe.config")).Split(new[] { "<PropertiesTable>" }, StringSplitOptions.None).Length - 1);
-            }
-            finally
-            {
-                configFile.SetValue(null, null);
-            }
+                Assert.Equal(2, File.ReadAllText(path).Split(new[] { "<PropertiesTable>" }, StringSplitOptions.None).Length - 1);
+            });
         }
 
         [Fact]
         public void SavingOverAnUnreadableSettingsFileKeepsTheStoredSettings()
         {
-            var configFile = typeof(SoftMaxProGxP).Assembly.GetType("GALRARIX.SoftMaxProGxP.PropertiePersistence")
-                .GetField("mConfigFileName", BindingFlags.NonPublic | BindingFlags.Static);
-            string path = Path.Combine(mFolder, "SoftMaxGxPProExe.config");
-            configFile.SetValue(null, path);
-            try
+            _WithSettingsFile(path =>
             {
                 PropertiePersistence.SaveProperty("Server", "db1");
                 PropertiePersistence.SaveProperty("ProjectName", "Assays");
@@ -192,6 +181,21 @@ namespace Program.Tests
                 PropertiePersistence.SaveProperty("Operator", "anna");
 
                 Assert.Equal(stored, File.ReadAllText(path));
+            });
+        }
+
+        /// <summary>
+        /// Points the settings store at a file in this test's folder while the test runs.
+        /// </summary>
+        private void _WithSettingsFile(Action<string> test)
+        {
+            var configFile = typeof(SoftMaxProGxP).Assembly.GetType("GALRARIX.SoftMaxProGxP.PropertiePersistence")
+                .GetField("mConfigFileName", BindingFlags.NonPublic | BindingFlags.Static);
+            string path = Path.Combine(mFolder, "SoftMaxGxPProExe.config");
+            configFile.SetValue(null, path);
+            try
+            {
+                test(path);
             }
             finally
             {

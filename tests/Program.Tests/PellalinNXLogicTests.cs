@@ -7,6 +7,7 @@ using System.Windows;
 using BelleRo.CacheManager;
 using BelleRo.Measurement;
 using BelleRo.Utilities;
+using GALRARIX.CommonComponents.ErrorHandling;
 using Pellalin.Analysis.Logic;
 using ErrorEventArgs = Pellalin.Analysis.Logic.ErrorEventArgs;
 using Pellalin.NX.Logic;
@@ -84,13 +85,14 @@ namespace Program.Tests
                     new List<Channel> { new Channel(0, "DAPI", 460) }, 1, 6, 2, 3);
                 var engine = new RecordingEngine();
                 var reports = new List<string>();
+                Action<DataTable, WellDataset, int, IComponentError> report = (table, dataset, id, error) => reports.Add((table == null ? "error" : table.TableName) + " " + id);
 
-                WellAnalysisManager.AnalyzeWell(engine, well, (table, dataset, id, error) => reports.Add((table == null ? "error" : table.TableName) + " " + id));
+                WellAnalysisManager.AnalyzeWell(engine, well, report);
 
                 Assert.Equal(new[] { "start 6", "0,0", "0,1", "0,2", "1,0", "1,1", "1,2" }, engine.Calls);
                 engine.Completed(new DataTable("results"), 7);
                 // An error of the engine's next well reaches that well only, not the finished one.
-                WellAnalysisManager.AnalyzeWell(engine, well, (table, dataset, id, error) => reports.Add((table == null ? "error" : table.TableName) + " " + id));
+                WellAnalysisManager.AnalyzeWell(engine, well, report);
                 engine.RaiseError();
                 engine.Completed(new DataTable("late"), 8);
                 Assert.Equal(new[] { "results 7", "error 0" }, reports);

@@ -5,7 +5,6 @@ using Apex.Extensibility.Device;
 using Apex.Extensibility.Interfaces;
 using Apex.Extensibility.Layouts;
 using System;
-using System.Linq;
 
 namespace Apex.Device.Methods
 {
@@ -210,18 +209,12 @@ namespace Apex.Device.Methods
         public override MethodParameter ExcitationBandwidth
         {
             // A fixed index in the single-type list layout; otherwise the pair sits last in the list.
-            get { return IsSingle ? Parameters[7] : ParameterFromEnd(2); }
+            get { return IsSingle ? Parameters[7] : Parameters[Parameters.Length - 2]; }
         }
 
         public override MethodParameter EmissionBandwidth
         {
-            get { return IsSingle ? Parameters[8] : ParameterFromEnd(1); }
-        }
-
-        private MethodParameter ParameterFromEnd(int offset)
-        {
-            var list = Parameters.ToList();
-            return list[list.Count - offset];
+            get { return IsSingle ? Parameters[8] : Parameters[Parameters.Length - 1]; }
         }
 
         protected override void OnFlyModeChanged(bool enabled)
