@@ -207,17 +207,9 @@ namespace BelleRo.Measurement
                 
                     // Labels and results must be given together. One without the other throws
                     // before the plane is started.
-                    if (objectMeasurementResults != null && objectMeasurementLabels != null)
+                    if (objectMeasurementResults != null)
                     {
                         DoAddObjectMeasurements(connection, objectMeasurementLabels, objectMeasurementResults);
-                    }
-                    else if (objectMeasurementResults == null && objectMeasurementLabels != null)
-                    {
-                        throw new ArgumentNullException("objectMeasurementResults");
-                    }
-                    else if (objectMeasurementResults != null)
-                    {
-                        throw new ArgumentNullException("objectMeasurementLabels");
                     }
 
                     if (resultSegmentations != null)

@@ -15,26 +15,20 @@ namespace SoftMaxPro.PlateLibrary
 
             // Tiers: "STANDARD CLR" names come before other "STANDARD" names, which come before
             // the rest; within a tier, names sort case-insensitively.
-            if (x.ToUpperInvariant().Contains("STANDARD CLR") && !y.ToUpperInvariant().Contains("STANDARD CLR"))
+            int tier = Tier(x).CompareTo(Tier(y));
+            if (tier != 0)
             {
-                return -1;
-            }
-            if (y.ToUpperInvariant().Contains("STANDARD CLR") && !x.ToUpperInvariant().Contains("STANDARD CLR"))
-            {
-                return 1;
-            }
-
-            if (x.ToUpperInvariant().Contains("STANDARD") && !y.ToUpperInvariant().Contains("STANDARD"))
-            {
-                return -1;
-            }
-
-            if (y.ToUpperInvariant().Contains("STANDARD") && !x.ToUpperInvariant().Contains("STANDARD"))
-            {
-                return 1;
+                return tier;
             }
 
             return string.Compare(x, y, true, CultureInfo.CurrentCulture);
+        }
+
+        // 0 for "STANDARD CLR" names, 1 for other "STANDARD" names, 2 for the rest.
+        private static int Tier(string name)
+        {
+            var upper = name.ToUpperInvariant();
+            return upper.Contains("STANDARD CLR") ? 0 : upper.Contains("STANDARD") ? 1 : 2;
         }
     }
 }

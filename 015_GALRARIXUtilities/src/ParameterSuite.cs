@@ -174,14 +174,7 @@ namespace GALRARIX.Utilities
                 {
                     var ip = parameterCollection[MyIndex];
 
-                    ip.PropertyChanged -= _InnerPropertyChanged;
-
-                    var listener = (ip as INotifyCollectionChanged);
-
-                    if (listener != null)
-                    {
-                        listener.CollectionChanged -= _InnerCollectionChanged;
-                    }
+                    _DetachParameter(ip);
 
                     parameterCollection.Remove(ip);
 

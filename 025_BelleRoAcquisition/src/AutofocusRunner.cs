@@ -240,11 +240,6 @@ namespace BelleRo.Acquisition
                             acqSnap.SaveAndDisplaySnapImage(savedData, UserStrings.AutofocusFunctionName);
                         }
                     }
-
-                    // The last snap is released here; earlier snaps are released in the loop
-                    // before the next snap.
-                    savedData.Release();
-                    savedData = null;
                 }
             }
             catch (AcquisitionFailureException e)
@@ -257,6 +252,8 @@ namespace BelleRo.Acquisition
             }
             finally
             {
+                // The last snap is released here, also when a step throws; earlier snaps are
+                // released in the loop before the next snap.
                 if (savedData != null)
                 {
                     savedData.Release();

@@ -92,11 +92,6 @@ namespace Nordanix.Controls
             OnChanged(null);
         }
 
-        protected override void OnClear()
-        {
-            base.OnClear();
-        }
-
         protected override void OnClearComplete()
         {
             base.OnClearComplete();

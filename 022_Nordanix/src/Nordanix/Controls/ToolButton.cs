@@ -405,7 +405,6 @@ namespace Nordanix.Controls
                             e.Graphics, Image, imgLoc.X, imgLoc.Y, BackColor);
                     }
                 }
-                fgBrush.Color = ForeColor;
 
                 StringFormat format = new StringFormat();
                 // The nine ContentAlignment values map to a vertical LineAlignment and a

@@ -181,11 +181,10 @@ namespace Nordanix.Utilities
 			if(text.ToLower().IndexOf("date")>-1 ||text.ToLower().IndexOf("version")>-1 ||text.ToLower().IndexOf("name")>-1 || text.ToLower().IndexOf("height")>-1 )
 				return text;
 
-			int j=0;	
 			try
 			{				
-				// The loop stops when no further separator is found; j only counts iterations.
-				for(int i=text.IndexOf(sepchange);i>-1;j++, i=text.IndexOf(sepchange,i+1))
+				// The loop stops when no further separator is found.
+				for(int i=text.IndexOf(sepchange);i>-1;i=text.IndexOf(sepchange,i+1))
 				{
 					// A separator in the last position has no digit after it, so the rest of the
 					// text is left as it is.
@@ -217,10 +216,9 @@ namespace Nordanix.Utilities
 			if(text.ToLower().IndexOf("date")>-1 || text.ToLower().IndexOf("version")>-1 ||text.ToLower().IndexOf("name")>-1 || text.ToLower().IndexOf("height")>-1)
 				return text;
 
-			int j=0;	
 			try
 			{				
-				for(int i=text.IndexOf(",");i>-1;j++, i=text.IndexOf(",",i+1))
+				for(int i=text.IndexOf(",");i>-1;i=text.IndexOf(",",i+1))
 				{
 					if(text.Length-1==i) 
 						return text;

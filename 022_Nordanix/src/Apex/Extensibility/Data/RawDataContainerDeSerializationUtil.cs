@@ -84,9 +84,9 @@ namespace Apex.Extensibility.Data
         /// </summary>
         /// <param name="data">the RawDataContainer to be serialized</param>
         /// <returns>Returns the serialized Memory Stream. Can be 0 in case of an error</returns>
-        private static MemoryStream SerializeContainer(RawDataContainer data, out MemoryStream stream)
+        private static MemoryStream SerializeContainer(RawDataContainer data)
         {
-            stream = new MemoryStream();
+            var stream = new MemoryStream();
             var bFormatter = new BinaryFormatter();
             try
             {
@@ -107,8 +107,7 @@ namespace Apex.Extensibility.Data
         /// <returns>The serialized RawDataContainer or null in case of an error.</returns>
         public static byte[] SerializeRawDataContainer(RawDataContainer data)
         {
-            MemoryStream stream;
-            stream = SerializeContainer(data, out stream);
+            MemoryStream stream = SerializeContainer(data);
             if (stream != null)
             {
                 stream.Close();
@@ -125,8 +124,7 @@ namespace Apex.Extensibility.Data
         /// <returns>Returns True if successful. False otherwise</returns>
         public static bool SerializeAndSaveRawDataContainer(RawDataContainer data, string fileName)
         {
-            MemoryStream str;
-            str = SerializeContainer(data, out str);
+            MemoryStream str = SerializeContainer(data);
             if (str == null)
             {
                 return false;
