@@ -16,7 +16,7 @@ namespace Apex.Remoting
 	public class SerialUpdateSupport:IDisposable,IUpdateSupport
 	{
          private Thread _thr,_upldThr;
-         private AutoResetEvent _stop, _cancel;
+         private AutoResetEvent _stop;
          private string _sn;
          private SerialPort _port;
          private DateTime _start;
@@ -253,7 +253,6 @@ namespace Apex.Remoting
             
              _thr = new Thread(ReceivingProc);
              _stop = new AutoResetEvent(false);
-             _cancel = new AutoResetEvent(false);
              _thr.Start();
          }
         

@@ -32,7 +32,6 @@ namespace BelleRo.Utilities.Core
         private static void _RunJob(JobItem job)
         {
             Exception jobException = null;
-            Exception operationCanceledException = null;
             if (job._doWorkCallback != null)
             {
                 try
@@ -41,8 +40,8 @@ namespace BelleRo.Utilities.Core
                 }
                 catch (OperationCanceledException exception)
                 {
+                    // A cancelled job is not an error: the completion gets null and the queue goes on.
                     ExceptionReporter.Reporter.HandleException(exception, ExceptionStatus.Ignore);
-                    operationCanceledException = exception;
                 }
                 catch (Exception exception)
                 {
@@ -66,9 +65,6 @@ namespace BelleRo.Utilities.Core
                     s_log.Error("Failed to post a callback");    
                 }
             }
-
-            if (operationCanceledException != null)
-                throw operationCanceledException;
         }
 
         /// <summary>
@@ -83,10 +79,6 @@ namespace BelleRo.Utilities.Core
                 try
                 {
                     _RunJob(item);
-                }
-                catch (OperationCanceledException)
-                {
-                    // Already reported in _RunJob; the consumer keeps running the remaining jobs.
                 }
                 finally
                 {

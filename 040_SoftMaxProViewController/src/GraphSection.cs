@@ -1472,13 +1472,8 @@ namespace SoftMaxPro.ViewController
         /// <param name="editedGraphSection"></param>
         public bool AxisUpdateRequiredByEdit(GraphSection editedGraphSection)
         {
-            // Both the fit model and the fit Id are compared, since two built-in fits can share
-            // an Id while their fit models differ.
-            if (SelectedCurveFit.Option != editedGraphSection.SelectedCurveFit.Option
-                || SelectedCurveFit.Id != editedGraphSection.SelectedCurveFit.Id)
-                return true;
-
-            return false;
+            // Equals compares both the fit Id and the fit model, since two built-in fits can share an Id.
+            return !SelectedCurveFit.Equals(editedGraphSection.SelectedCurveFit);
         }
 
         /// <summary>

@@ -600,8 +600,9 @@ namespace SoftMaxPro.ViewController
         {
             // Flat per-well index with wavelength varying fastest: slot = mWavelengths * timeIndex
             // + spectralIndex. With 3 wavelengths, time point 2 at wavelength 1 gives 3 * 2 + 1 =
-            // 7. It depends on mWavelengths from the last InitializeMeasurementStruct, so reads
-            // and writes must use the same plate shape that filled the buffer.
+            // 7. mWavelengths is set wherever the buffer is filled (InitializeMeasurementStruct and
+            // the two text-paste paths), so reads and writes must use the same plate shape that
+            // filled the buffer.
             int measurementIndex = (mWavelengths * timeIndex) + spectralIndex;
             return measurementIndex;
         }

@@ -16,20 +16,14 @@ namespace Pellalin.Analysis.Logic
     /// </summary>
     internal class AcquisitionDeviceProvider : IAcquisitionDeviceProvider
     {
-        /// <summary>
-        /// This flag is static while the config field belongs to each instance. A second instance
-        /// therefore also loads when its own config is still null.
-        /// </summary>
-        private static bool s_configLoaded;
         private PellalinDeviceConfig _deviceConfig;
         internal static string PluginToBeUsed = string.Empty;
 
         private void _LoadConfig()
         {
-            if (!s_configLoaded || _deviceConfig == null)
+            if (_deviceConfig == null)
             {
                 DeviceConfigSerializer.Load(ProjectConfigFile.GetConfigFile().GetConfigPath(), ref _deviceConfig);
-                s_configLoaded = true;
             }
         }
 

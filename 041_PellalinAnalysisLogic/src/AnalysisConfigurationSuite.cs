@@ -282,26 +282,29 @@ namespace Pellalin.Analysis.Logic
             return clone;
         }
 
+        /// <summary>
+        /// The suite's own element is stored as XML text in the application parameters item. The
+        /// id "ApplicationParameters" is tried first, and "ApplicationParametersId" only when no
+        /// element carries the first id. Returns null when that item is missing or empty.
+        /// </summary>
+        private static XElement _ParseApplicationParameters(XContainer container)
+        {
+            var item = AnalysisHelper.FindDescendantElement(container, _ApplicationParametersId) ??
+                       AnalysisHelper.FindDescendantElement(container, "ApplicationParametersId");
+            return item != null && !string.IsNullOrEmpty(item.Value) ? XElement.Parse(item.Value) : null;
+        }
+
         public static AnalysisConfigurationSuite GetAnalysisFromConfiguration(string fullConfiguration)
         {
             // FogBugz 39226 [Changing output value doesn't affect repopulation]
             var xelement = XElement.Parse(fullConfiguration);
-            // The id "ApplicationParameters" is tried first, and "ApplicationParametersId" only
-            // when no element carries the first id.
-            var applicationParameterXElement = xelement.Descendants("parameterItem").FirstOrDefault(e => e.Attribute("id").Value == _ApplicationParametersId);
-            if (applicationParameterXElement == null)
-            {
-                applicationParameterXElement = xelement.Descendants("parameterItem").FirstOrDefault(e => e.Attribute("id").Value == "ApplicationParametersId"); 
-            }
 
-            var elem = applicationParameterXElement;
-            
             AnalysisConfigurationSuite returnValue = new AnalysisConfigurationSuite();
             // When the application parameters element is missing or empty, the constructor
             // defaults are used and no error is raised.
-            if (elem != null && !string.IsNullOrEmpty(elem.Value))
+            var xElement = _ParseApplicationParameters(xelement);
+            if (xElement != null)
             {
-                var xElement = XElement.Parse(elem.Value);
                 returnValue.FromXml(xElement);
             }
 
@@ -321,14 +324,10 @@ namespace Pellalin.Analysis.Logic
           XElement outputParameters;
              try
             {
-                // The suite's own element is stored as XML text in the application parameters
-                // item, found under the same two ids as in GetAnalysisFromConfiguration; when that
-                // item is missing or empty, nothing is loaded.
-                var applicationParameters = AnalysisHelper.FindDescendantElement(xmlElement, _ApplicationParametersId) ??
-                                            AnalysisHelper.FindDescendantElement(xmlElement, "ApplicationParametersId");
-                if (applicationParameters != null && !string.IsNullOrEmpty(applicationParameters.Value))
+                // When the application parameters item is missing or empty, nothing is loaded.
+                outputParameters = _ParseApplicationParameters(xmlElement);
+                if (outputParameters != null)
                 {
-                    outputParameters = XElement.Parse(applicationParameters.Value);
                     FromXml(outputParameters);
                 }
             }

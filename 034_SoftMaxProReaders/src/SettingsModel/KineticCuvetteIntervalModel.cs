@@ -108,8 +108,8 @@ namespace SoftMaxPro.Readers.SettingsModel
             // whole number. For example, 2500 ms becomes 2, and 3500 ms becomes 4.
             lMinimumInterval = Convert.ToInt64(Math.Round(((dMoveTime + dAcquireTime) / 1000.0), 2));
 
-            // Clearing here keeps the next call from appending to old wavelengths. The early
-            // returns above skip this clear.
+            // Clearing here makes a later Calculate* call on its own refetch the lists through its
+            // Count == 0 check instead of using these. The early returns above skip this clear.
             mExcitationWavelengths.Clear();
             mEmissionWavelengths.Clear();
 

@@ -356,7 +356,6 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             if (readerSettings is MaxlineSettings || mCurrentReaderSettings == null)
             {
-                mCurrentReaderSettings = readerSettings as MaxlineSettings;
                 SetStageAndCarriageRateData(readerSettings);
             }
 
@@ -483,11 +482,12 @@ namespace SoftMaxPro.Readers.SettingsModel
 
         /// <summary>
         /// Rates chosen: bottom read, or no sensitivity settings, uses the slower bottom stage
-        /// rate. The carriage speed comes from the cached mCurrentReaderSettings, not from the
-        /// argument, so set the cache first.
+        /// rate. A MaxlineSettings argument replaces the cached mCurrentReaderSettings first; the
+        /// carriage speed comes from that cache.
         /// </summary>
         private void SetStageAndCarriageRateData(ISMPReaderSettings readerSettingsIn)
         {
+            if (readerSettingsIn is MaxlineSettings m) mCurrentReaderSettings = m;
             IMaxlineSettings maxlineSettings = readerSettingsIn as IMaxlineSettings;
             if (maxlineSettings == null) { return; }
     
@@ -548,19 +548,10 @@ namespace SoftMaxPro.Readers.SettingsModel
         // So the subclasses can change whats done 
         private double CalculateBasePlateCalibrationTime(ISMPReaderSettings readerSettings)
         {
-            if (readerSettings is MaxlineSettings)
-            {
-                mCurrentReaderSettings = readerSettings as MaxlineSettings;
-            }
             SetStageAndCarriageRateData(readerSettings);
 
             // for calibraion time (takes time only in the begining of the run)
             double calibrationTime = 0;
-
-            if (mCurrentReaderSettings == null)
-            {
-                mCurrentReaderSettings = readerSettings as MaxlineSettings;
-            }
 
             if (mCurrentReaderSettings.MoreSettings == null)
             {
