@@ -113,10 +113,7 @@ namespace SoftMaxProApp
             // Replaces the AllowDrop set by the parameterless constructor; drops are only accepted
             // when the document allows editing read section settings.
             AllowDrop = document.IsEditReadSectionSettingsAllowed;
-            // OnDrop is also attached by the parameterless constructor, so it is detached first and
-            // stays attached once. Dispose removes that subscription.
-            Drop -= OnDrop;
-            Drop += OnDrop;
+            // OnDrop is attached once, by the parameterless constructor; Dispose removes it.
 
             // Marks that document events are attached, so disposal knows to detach them; a pane
             // made by the parameterless constructor never sets it.

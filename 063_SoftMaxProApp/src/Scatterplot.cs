@@ -445,14 +445,24 @@ namespace SoftMaxProApp
                 // The first time, the X limits are seeded from the chart and, unless in exponent
                 // form, cut to 10 characters to fit the dialog field. Later openings keep whatever
                 // the user typed.
-                GraphOptions.MinimumXValue = Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Length > 10 && !Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Contains("E") ? Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture).Substring(0, 10) : Chart.Axis.X.RangeMin.ToString(CultureInfo.CurrentCulture);
-                GraphOptions.MaximumXValue = Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Length > 10 && !Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Contains("E") ? Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture).Substring(0, 10) : Chart.Axis.X.RangeMax.ToString(CultureInfo.CurrentCulture);
+                GraphOptions.MinimumXValue = ToDialogLimit(Chart.Axis.X.RangeMin);
+                GraphOptions.MaximumXValue = ToDialogLimit(Chart.Axis.X.RangeMax);
                 mGraphOpenedForFirstTime = false;
             }
             GraphOptions.ShowXAxisMajorGridlines = Chart.Axis.X.MajorGridLines.Visible;
             GraphOptions.ShowYAxisMajorGridlines = Chart.Axis.Y.MajorGridLines.Visible;
             GraphOptions.ShowXAxisMinorGridlines = Chart.Axis.X.MinorGridLines.Visible;
             GraphOptions.ShowYAxisMinorGridlines = Chart.Axis.Y.MinorGridLines.Visible;
+        }
+
+        /// <summary>
+        /// Formats an axis limit for the graph options dialog, cut to 10 characters unless in exponent form.
+        /// </summary>
+        /// <param name="value">The axis limit.</param>
+        private static string ToDialogLimit(double value)
+        {
+            var text = value.ToString(CultureInfo.CurrentCulture);
+            return text.Length > 10 && !text.Contains("E") ? text.Substring(0, 10) : text;
         }
 
         private void SetSeriesVisibility(bool isVisible)

@@ -43,9 +43,7 @@ namespace SoftMaxProApp
             // disabled until a document is selected.
             if (_documentController.SelectedDocument != null)
             {
-                _currentDocumentViews = _documentController.ApplicationServiceProvider.GetDocumentServices(_documentController.SelectedDocument).Views;
-                _currentDocumentViews.CurrentViewChanged += CurrentDocumentViewsOnCurrentViewChanged;
-                SetNewCurrentZoomableView(_currentDocumentViews.CurrentView as IZoomableView);
+                AttachToDocument(_documentController.SelectedDocument);
             }
         }
 
@@ -66,7 +64,16 @@ namespace SoftMaxProApp
                 return;
             }
 
-            _currentDocumentViews = _documentController.ApplicationServiceProvider.GetDocumentServices(currentDocument).Views;
+            AttachToDocument(currentDocument);
+        }
+
+        /// <summary>
+        /// Subscribes to the views of the given document and takes its current view as the zoomable view.
+        /// </summary>
+        /// <param name="document">The document now in context.</param>
+        private void AttachToDocument(IDocumentPublic document)
+        {
+            _currentDocumentViews = _documentController.ApplicationServiceProvider.GetDocumentServices(document).Views;
             _currentDocumentViews.CurrentViewChanged += CurrentDocumentViewsOnCurrentViewChanged;
             SetNewCurrentZoomableView(_currentDocumentViews.CurrentView as IZoomableView);
         }

@@ -328,13 +328,12 @@ namespace BelleRo.CacheManager
         {
             long idOfItemToLoad;
             object hint;
-            CacheableObjectBase pendingItem;
             do
             {
                 // Skips keys the strategy still holds for items no longer in the dictionary, such
                 // as removed ones, until it finds a live key or InvalidKey.
                 idOfItemToLoad = s_prioritizationStrategy.GetIdOfNextItemToLoad(out hint);
-            } while (idOfItemToLoad != InvalidKey && _TryGetItem(idOfItemToLoad, out pendingItem) == false);
+            } while (idOfItemToLoad != InvalidKey && _TryGetItem(idOfItemToLoad, out _) == false);
 
             if (idOfItemToLoad != InvalidKey)
             {
@@ -346,8 +345,7 @@ namespace BelleRo.CacheManager
                     // so an item cannot be closed in the middle of a load.
                     lock (s_cacheItemAccessLock)
                     {
-                        lock (s_usingItemsDictionaryLock)
-                            haveData = s_itemsDictionary.TryGetValue(idOfItemToLoad, out item);
+                        haveData = _TryGetItem(idOfItemToLoad, out item);
                         // Closed items are removed items; loading them would count memory the
                         // cache no longer tracks.
                         if (haveData && item.State != CacheItemState.Closed)

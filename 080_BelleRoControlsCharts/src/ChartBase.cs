@@ -189,12 +189,10 @@ namespace BelleRo.Controls.Charts
     {
       CultureInfo culture = CultureInfo.InvariantCulture;
       var series = new XyDataSeries<double, double>();
-      List<DataRow> rows = sortedRows.ToList();
+      List<DataRow> rows = _RowsWithXAndY(sortedRows);
 
-      var xValues = rows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
-        .Select(r => Convert.ToDouble(r[XDataColumnIndex], culture)).ToList();
-      var yValues = rows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
-        .Select(r => Convert.ToDouble(r[YDataColumnIndex], culture)).ToList();
+      var xValues = rows.Select(r => Convert.ToDouble(r[XDataColumnIndex], culture)).ToList();
+      var yValues = rows.Select(r => Convert.ToDouble(r[YDataColumnIndex], culture)).ToList();
 
       // Points are paired by position in the two lists, so only rows having both values present
       // are taken.
@@ -212,12 +210,13 @@ namespace BelleRo.Controls.Charts
       var firstDataRow = dataRows.FirstOrDefault();
       if (firstDataRow != null)
       {
-        List<double> xValues = dataRows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
+        List<DataRow> rowsWithXAndY = _RowsWithXAndY(dataRows);
+        List<double> xValues = rowsWithXAndY
           .Select(r => Convert.ToDouble(r[XDataColumnIndex], CultureInfo.InvariantCulture)).ToList();
-        IEnumerable<double> yValues = dataRows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value)
+        IEnumerable<double> yValues = rowsWithXAndY
           .Select(r => Convert.ToDouble(r[YDataColumnIndex], CultureInfo.InvariantCulture));
-        // When no row has an x value, a placeholder series is added instead of an empty one, so
-        // the data set still holds one series for each group of rows.
+        // When no row has both an x and a y value, a placeholder series is added instead of an
+        // empty one, so the data set still holds one series for each group of rows.
         if (xValues.Any())
         {
           dataSeries.Append(xValues, yValues);
@@ -232,6 +231,14 @@ namespace BelleRo.Controls.Charts
       // A series is added even when there are no rows, so each call adds exactly one data series
       // to the chart.
       Chart.DataSet.Add(dataSeries);
+    }
+
+    /// <summary>
+    /// Returns, in their order, the rows having both an x and a y value.
+    /// </summary>
+    private List<DataRow> _RowsWithXAndY(IEnumerable<DataRow> rows)
+    {
+      return rows.Where(r => r[XDataColumnIndex] != DBNull.Value && r[YDataColumnIndex] != DBNull.Value).ToList();
     }
 
     /// <summary>

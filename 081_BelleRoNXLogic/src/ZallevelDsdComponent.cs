@@ -167,19 +167,14 @@ namespace BelleRo.NX.Logic
             if (processingModeParam != null && processingModeParam.Value != null)
                 dynamicEnumParam = processingModeParam.Value as DynamicEnumParameter;
 
+            // Stale dependencies from the previous camera are removed; with no dynamic enum value
+            // there is nothing new to follow.
+            ZallevelSetProcessingModeToConfocal.ClearAllDependencies();
+            ZallevelSetProcessingModeToWidefield.ClearAllDependencies();
             if (dynamicEnumParam != null)
             {
-                ZallevelSetProcessingModeToConfocal.ClearAllDependencies();
-                ZallevelSetProcessingModeToWidefield.ClearAllDependencies();
                 ZallevelSetProcessingModeToConfocal.AddModifiableDependencyOn(dynamicEnumParam);
                 ZallevelSetProcessingModeToWidefield.AddModifiableDependencyOn(dynamicEnumParam);
-            }
-            else
-            {
-                // With no dynamic enum value there is nothing to follow, so stale dependencies
-                // from the previous camera are removed.
-                ZallevelSetProcessingModeToConfocal.ClearAllDependencies();
-                ZallevelSetProcessingModeToWidefield.ClearAllDependencies();
             }
 
             _SubscribeToProcessingModeEnumParameter();

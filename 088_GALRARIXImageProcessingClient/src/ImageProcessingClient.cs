@@ -125,8 +125,8 @@ namespace GALRARIX.ImageProcessingClient
         /// <returns>True if the client is initialized.</returns>
         private bool Initialize()
         {
-            // Both checks are needed: _initialized may still be true after the client was dropped,
-            // and a client may exist after the host or port changed.
+            // A client released by CloseConnection or Dispose is null, and _initialized stays false
+            // when a created client's handlers failed to attach; either way a new client is built.
             if (_initialized && (_automationClient != null))
             {
                 return true;
@@ -226,7 +226,6 @@ namespace GALRARIX.ImageProcessingClient
                 if ((hostName != _hostName) || (port != _port))
                 {
                     CloseConnection();
-                    _initialized = false; //we need to re configure
                 }
                 _hostName = hostName;
                 _port = port;

@@ -334,10 +334,9 @@ namespace SoftMaxPro.FilterMaxPlugIn
                     if (!microplate)
                         return ooptMethod;
                     IDetectMethod detectMethod;
-                    if (MethodForOptimizationTrf(ref ooptMethod, out detectMethod))
+                    if (MethodForOptimizationTrf(ooptMethod, out detectMethod))
                         return detectMethod;
 
-                    ooptMethod = detectMethod;
                     break;
 
                 // Polarization is replaced by Fluorescence, keeping the first two parameter
@@ -397,7 +396,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
         /// Converts a TRF method into a Fluorescence one. Returns false, leaving detectMethod as
         /// the original, when no usable emission or integration value exists.
         /// </summary>
-        private bool MethodForOptimizationTrf(ref IDetectMethod ooptMethod, out IDetectMethod detectMethod)
+        private bool MethodForOptimizationTrf(IDetectMethod ooptMethod, out IDetectMethod detectMethod)
         {
             string emission = ooptMethod.Parameters[0].Value.ToString();
             string integration = ooptMethod.Parameters[1].Value.ToString();

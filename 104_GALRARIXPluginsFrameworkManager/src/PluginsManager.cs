@@ -119,19 +119,9 @@ namespace GALRARIX.PluginsFrameworkManager
         public IEnumerable<IPluginFactory<T>> LoadPlugins(string pathIn, string namePattern, bool searchRecursive = false)
         {
             // GetAssembliesGivenPath rejects a null or empty path, so this overload has no
-            // calling-assembly fallback.
-            var path = pathIn;
-            if (!string.IsNullOrEmpty(path) && !Path.IsPathRooted(path))
-            {
-                //Get the directory location of the assembly that is calling 
-                var callingassemblypath = Path.GetDirectoryName(Assembly.GetCallingAssembly().Location);
-                if (callingassemblypath != null)
-                {
-                    path = Path.Combine(callingassemblypath, path);
-                }
-            }
-
-            var i = GetAssembliesGivenPath(path, namePattern, searchRecursive);
+            // calling-assembly fallback; a relative path is resolved against the folder of the
+            // assembly that called this method.
+            var i = GetAssembliesGivenPath(pathIn, Assembly.GetCallingAssembly(), namePattern, searchRecursive);
             return FindAllPlugins(i, Enumerable.Empty<string>());
         }
 
@@ -172,10 +162,10 @@ namespace GALRARIX.PluginsFrameworkManager
         }
 
         /// <summary>
-        /// Relative paths are resolved against the directory of the assembly that called into this
-        /// manager, and the folder must exist before any search runs.
+        /// Relative paths are resolved against the directory of the given calling assembly, and the
+        /// folder must exist before any search runs.
         /// </summary>
-        private IEnumerable<Assembly> GetAssembliesGivenPath(string pathIn, string namePattern, bool searchRecursive)
+        private IEnumerable<Assembly> GetAssembliesGivenPath(string pathIn, Assembly callingAssembly, string namePattern, bool searchRecursive)
         {
             if (string.IsNullOrEmpty(pathIn))
             {
@@ -186,7 +176,7 @@ namespace GALRARIX.PluginsFrameworkManager
             if (!Path.IsPathRooted(path)) // if not rooted, make it based on the calling assembly path
             {
                 //Get the directory location of the assembly that is calling 
-                var callingassemblypath = Path.GetDirectoryName(Assembly.GetCallingAssembly().Location);
+                var callingassemblypath = Path.GetDirectoryName(callingAssembly.Location);
                 if (callingassemblypath == null)
                 {
                     throw new InvalidOperationException("Could not generate full location from relative location, given current assembly");

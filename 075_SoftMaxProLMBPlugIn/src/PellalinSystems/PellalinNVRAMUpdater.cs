@@ -204,11 +204,8 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                             if (productId.Length >= 1)
                             {
                                 var nvramList = new List<Tuple<string, string>>();
-                                while (true)
+                                while (subtreeReader.ReadToFollowing("Item"))
                                 {
-                                    if (!subtreeReader.ReadToFollowing("Item"))
-                                        break;
-
                                     // The reader is moved onto an attribute. ReadString is then
                                     // expected to return the element's text from there.
                                     subtreeReader.MoveToFirstAttribute();

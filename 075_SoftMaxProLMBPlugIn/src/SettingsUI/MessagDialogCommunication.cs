@@ -34,9 +34,9 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         {
             if (null != Show)
             {
-                // Show is started asynchronously, so ShowDialog returns without waiting for the
-                // handler, which may block in a modal window. BeginInvoke on a delegate needs a
-                // single subscriber.
+                // Show is started asynchronously, as Error and Info are; the dialog's handler only
+                // posts ShowDialog to the window's Dispatcher, so it does not block. BeginInvoke on
+                // a delegate needs a single subscriber.
                 Show.BeginInvoke(message, null, null);
             }
         }

@@ -183,7 +183,6 @@ namespace SoftMaxPro.ParadigmPlugIn.UserInterface
                 labwareOptimized = RunMicroplateOptimizer();
                 if (labwareOptimized)
                 {
-                    labwareOptimized = true;
                     // Copies the microplate group onto the plate before the plate is rebuilt from
                     // the optimized labware.
                     mSettings.Plate.Microplate.MicroplateGroup = mSettings.MicroplateGroup;

@@ -167,7 +167,6 @@ namespace SoftMaxPro.FilterMaxPlugIn.UserInterface
                 labwareOptimized = RunMicroplateOptimizer();
                 if (labwareOptimized)
                 {
-                    labwareOptimized = true;
                     //Save information in MicroplatePattern
                     mSettings.Plate.Microplate.MicroplateGroup = mSettings.MicroplateGroup;
                     LabwareUtil.UpdateMicroplateFromOptimizedLabware(mLabware, mSettings.Plate, ParadigmFilterMaxReaderSetting.PlateLibrary, string.Empty);

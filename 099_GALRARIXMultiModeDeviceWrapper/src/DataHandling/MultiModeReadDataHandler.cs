@@ -30,7 +30,6 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
         private const short BadOrNoDataReason = 108;
 
         private readonly ReadType mReadType;
-        private int mCurrentCycle;
  
         private MultiModeReadDataHandler(ReadType readType)
         {
@@ -102,20 +101,19 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
             // index cycles 0 to 2.
             for(int i = args.StartCycle - 1; i < args.EndCycle; i++)
             {
-                mCurrentCycle = i;
-                ProcessCycle(args, rawData.CycleDataArray[i]);
+                ProcessCycle(args, rawData.CycleDataArray[i], i);
             }
         }
 
-        private void ProcessCycle(RunMethodEventArgs args, PlateData rawPlate)
+        private void ProcessCycle(RunMethodEventArgs args, PlateData rawPlate, int cycle)
         {
             for (int column = args.StartColumn - 1; column < args.EndColumn; column++)
             {
-                ProcessColumn(args, rawPlate, column);
+                ProcessColumn(args, rawPlate, column, cycle);
             }
         }
 
-        private void ProcessColumn(RunMethodEventArgs args, PlateData rawPlate, int column)
+        private void ProcessColumn(RunMethodEventArgs args, PlateData rawPlate, int column, int cycle)
         {
             var rowColumnsRead = new Collection<RowColumnBase>();
             // One outer slot; ProcessRow allocates the row and column arrays on the first measured
@@ -156,7 +154,7 @@ namespace GALRARIX.MultiModeDeviceWrapper.DataHandling
             }
 
             // The cycle index given here is the 0-based index of the cycle being processed.
-            var newData = new ReadAcquiredData(readData, mCurrentCycle,  0f, rowColumnsRead, curWavelength, lineOfMacroConsole);
+            var newData = new ReadAcquiredData(readData, cycle,  0f, rowColumnsRead, curWavelength, lineOfMacroConsole);
             var args1 = new DataReadyEventArgs(newData);
             OnDataReady(args1);
         }

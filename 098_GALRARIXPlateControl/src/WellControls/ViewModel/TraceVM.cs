@@ -19,10 +19,6 @@ namespace GALRARIX.PlateControl.WellControls.ViewModel
 
 		private object mLockObject = new object();
 		private List<Point> mPoints = new List<Point>();
-		/// <summary>
-		/// Not handed out by GetPoints, which returns a new list on each call.
-		/// </summary>
-		private List<Point> mTempPoints = new List<Point>(); // Used when just a copy of mPoints is needed
 		private string mColorString;
 		private const float DefaultLineSize = 2.0f;
 		private const int DefaultSymbolsSize = 8;
@@ -417,7 +413,7 @@ namespace GALRARIX.PlateControl.WellControls.ViewModel
 		/// <param name="disposing">Disposing</param>
 		private void Dispose(bool disposing)
 		{
-			// After Dispose the lists are null, so any later call to the point methods throws
+			// After Dispose the list is null, so any later call to the point methods throws
 			// NullReferenceException.
 			if (!disposed)
 				if (disposing)
@@ -426,12 +422,6 @@ namespace GALRARIX.PlateControl.WellControls.ViewModel
 					{
 						mPoints.Clear();
 						mPoints = null;
-					}
-
-					if (mTempPoints != null)
-					{
-						mTempPoints.Clear();
-						mTempPoints = null;
 					}
 				}
 
