@@ -141,14 +141,7 @@ namespace BelleRo.ExperimentManager
             // one takes index 0 and existing steps keep their order behind it.
             if (SourceDataset != null)
             {
-                var sourceName = SourceDataset.Name;
-                var keysToRemove = _sourceNameToDatasetAndChannelMapping.Where(
-                    item => item.Value.DatasetName.Equals(sourceName)).Select(item => item.Key).ToList();
-                foreach (var key in keysToRemove)
-                {
-                    _sourceNameToDatasetAndChannelMapping.Remove(key);
-                }
-
+                _RemoveSourceMappings(SourceDataset.Name);
                 DeleteDataset(SourceDataset);
             }
 
@@ -717,12 +710,7 @@ namespace BelleRo.ExperimentManager
 
             // Mappings owned by the dataset are removed before it leaves the list; the lookup
             // reads StepDatasets while the step is still present.
-            var keysToRemove = _sourceNameToDatasetAndChannelMapping.Where(
-                item => item.Value.DatasetName.Equals(StepDatasets[stepNumber].Name)).Select(item => item.Key).ToList();
-            foreach (var key in keysToRemove)
-            {
-                _sourceNameToDatasetAndChannelMapping.Remove(key);
-            }
+            _RemoveSourceMappings(StepDatasets[stepNumber].Name);
 
             // Uses the move variant of delete, so the dataset can be inserted again straight
             // afterwards.
@@ -743,16 +731,24 @@ namespace BelleRo.ExperimentManager
                 throw new ArgumentOutOfRangeException("stepNumber");
             }
 
+            _RemoveSourceMappings(StepDatasets[stepNumber].Name);
+            DeleteDataset(StepDatasets[stepNumber]);
+        }
+
+        /// <summary>
+        ///     Removes every source name mapping that points to the dataset named <paramref name="datasetName" />.
+        /// </summary>
+        /// <param name="datasetName">name of the dataset whose mappings are removed</param>
+        private void _RemoveSourceMappings(string datasetName)
+        {
             // The key list is built with ToList first, because removing entries while enumerating
             // the dictionary would throw.
             var keysToRemove = _sourceNameToDatasetAndChannelMapping.Where(
-                item => item.Value.DatasetName.Equals(StepDatasets[stepNumber].Name)).Select(item => item.Key).ToList();
+                item => item.Value.DatasetName.Equals(datasetName)).Select(item => item.Key).ToList();
             foreach (var key in keysToRemove)
             {
                 _sourceNameToDatasetAndChannelMapping.Remove(key);
             }
-
-            DeleteDataset(StepDatasets[stepNumber]);
         }
 
         /// <summary>

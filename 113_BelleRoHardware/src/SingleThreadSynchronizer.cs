@@ -137,13 +137,7 @@ namespace BelleRo.Hardware
             }
 
             // Make the thread ready to wakeup, and then exit the queue loop.
-            // Unit test proved this number to work well.  Release a bunch of times
-            // so the thread can see the signal and call the work function to close
-            // itself out.
-            lock (_workItemQueue)
-            {
-                CallQueued.Release(int.MaxValue - _workItemQueue.Count);
-            }
+            _WakeWorkerForExit();
 
             // Shutdown the worker thread
             _workerThread.Shutdown();
@@ -162,13 +156,7 @@ namespace BelleRo.Hardware
         {
             // Make the thread ready to wakeup, and then exit the queue loop...
             // with the thread's abort mechanism.
-            // Unit test proved this number to work well.  Release a bunch of times
-            // so the thread can see the signal and call the work function to close
-            // itself out.
-            lock (_workItemQueue)
-            {
-                CallQueued.Release(int.MaxValue - _workItemQueue.Count);
-            }
+            _WakeWorkerForExit();
 
             // Kill the thread with call to abort
             // No need to join the thread here because if we want someone to wait
@@ -177,6 +165,20 @@ namespace BelleRo.Hardware
 
             // Give the system back the memory used by the semaphore.
             CallQueued.Close();
+        }
+
+        /// <summary>
+        /// Releases the semaphore so the worker thread wakes up and can end, for Close and Abort.
+        /// </summary>
+        private void _WakeWorkerForExit()
+        {
+            // Unit test proved this number to work well.  Release a bunch of times
+            // so the thread can see the signal and call the work function to close
+            // itself out.
+            lock (_workItemQueue)
+            {
+                CallQueued.Release(int.MaxValue - _workItemQueue.Count);
+            }
         }
 
         /// <summary>

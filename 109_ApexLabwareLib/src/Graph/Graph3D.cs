@@ -254,13 +254,9 @@ namespace Apex.LabwareLib.Graph
                     canvas.PeData.Y[s, xLinear(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, wx + stack);
                     canvas.PeData.Z[s, xLinear(wx, dp(x))] = (float)_subset;
                 }
-            }
 
-            // A -9999 value equals NullDataValue, so this slot is drawn as a gap. It keeps the
-            // line of one well from joining the next well's line.
-            for (int j = 0; j < subsets; j++)
-            {
-                int s = (_subset - 1) * subsets + j;
+                // A -9999 value equals NullDataValue, so this slot is drawn as a gap. It keeps the
+                // line of one well from joining the next well's line.
                 canvas.PeData.X[s, xLinear(_well.Data.End_X, dp(x))] = xLinear(_well.Data.End_X, dp(x)) + 1;
                 canvas.PeData.Y[s, xLinear(_well.Data.End_X, dp(x))] = -9999;
                 canvas.PeData.Z[s, xLinear(_well.Data.End_X, dp(x))] = (float)_subset;
@@ -271,34 +267,9 @@ namespace Apex.LabwareLib.Graph
 
         private bool DrawWavelengthScan(int y, int x)
         {
-            int subsets = 1;
-
-            if ((_rawData.MeasType & MeasurementType.DualWavelength) != 0) subsets = 2;
-            canvas.PeData.Subsets = _subset * subsets;
-            if (canvas.PeData.Points < ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X + 1)) canvas.PeData.Points = ((_well.Well.End_X - _well.Well.Start_X) + 1) * (_well.Data.End_X + 1);
-
-            for (int j = 0; j < subsets; j++)
-            {
-                int s = (_subset - 1) * subsets + j;
-                int stack = (j == 0) ? 0 : _well.Data.End_X / subsets;
-                for (int wx = 0; wx < _well.Data.End_X / subsets; wx++)
-                {
-                    canvas.PeData.X[s, xLinear(wx, dp(x))] = (float)(canvas.PeData.Points - xLinear(wx, dp(x)));
-                    canvas.PeData.Y[s, xLinear(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, wx + stack);
-                    canvas.PeData.Z[s, xLinear(wx, dp(x))] = (float)_subset;
-                }
-            }
-
-            // This null slot separates neighbouring wells, in the same way as the linear scan.
-            for (int j = 0; j < subsets; j++)
-            {
-                int s = (_subset - 1) * subsets + j;
-                canvas.PeData.X[s, xLinear(_well.Data.End_X, dp(x))] = xLinear(_well.Data.End_X, dp(x)) + 1;
-                canvas.PeData.Y[s, xLinear(_well.Data.End_X, dp(x))] = -9999;
-                canvas.PeData.Z[s, xLinear(_well.Data.End_X, dp(x))] = (float)_subset;
-            }
-
-            return true;
+            // A wavelength scan is drawn exactly like a linear scan, including the null slot that
+            // separates neighbouring wells.
+            return DrawLinear(y, x);
         }
 
         private bool DrawVertLinear(int y, int x)

@@ -72,15 +72,16 @@ namespace GALRARIX.LoadSaveDatabaseControl.Definitions
 			mStart = DateTime.Now;
 			string path = FormatFolder(resolvedPathName);
 			string trimmed = path.TrimEnd(Convert.ToChar(mSlash));
-			// For a name whose last part has a '.' and that matches no folder, the document part is
-			// cut off at the last slash of the formatted path, keeping the trailing slash.
-			if (trimmed.Substring(trimmed.LastIndexOf(mSlash) + 1).Contains('.') && trimmed.Contains(mSlash) && !vlist.Any(item => PathTreeControlViewModel.GetFullPathName(item, vlist, User.ProjectName).Equals(path, StringComparison.CurrentCultureIgnoreCase))) path = trimmed.Substring(0, trimmed.LastIndexOf(mSlash) + 1);
-			TraceTime("LoadSaveControl GetFolderGuid: ");
 			// A case-insensitive match against every full path name in the project; the first
 			// match wins, and no match gives Guid.Empty.
-			IEnumerable<VirtualPathItem> x = vlist.Where(item => PathTreeControlViewModel.GetFullPathName(item, vlist, User.ProjectName).Equals(path, StringComparison.CurrentCultureIgnoreCase));
+			Func<string, VirtualPathItem> find = p => vlist.FirstOrDefault(item => PathTreeControlViewModel.GetFullPathName(item, vlist, User.ProjectName).Equals(p, StringComparison.CurrentCultureIgnoreCase));
+			VirtualPathItem hit = find(path);
+			TraceTime("LoadSaveControl GetFolderGuid: ");
+			// For a name whose last part has a '.' and that matches no folder, the document part is
+			// cut off at the last slash of the formatted path, keeping the trailing slash.
+			if (hit == null && trimmed.Substring(trimmed.LastIndexOf(mSlash) + 1).Contains('.') && trimmed.Contains(mSlash)) hit = find(trimmed.Substring(0, trimmed.LastIndexOf(mSlash) + 1));
 			TraceTime("LoadSaveControl GetFolderGuid - Empty: ");
-			return x.Count() > 0 ? x.First().guid : Guid.Empty;
+			return hit?.guid ?? Guid.Empty;
 		}
 
 		private void TraceTime(string description)

@@ -19,7 +19,7 @@ using GALRARIX.CommonComponents.Logging;
 namespace Apex.Device.Methods {
 	public abstract class MethodControllerBase : IMethodController {
 		public MethodControllerBase() {
-			_doneEvent = new AutoResetEvent(false);
+			_doneEvent = new ManualResetEvent(false);
 		}
 
 		#region IMethodController
@@ -66,14 +66,9 @@ namespace Apex.Device.Methods {
 		}
 
 		public bool IsCompleted {
-			// A zero-timeout wait on an AutoResetEvent consumes the signal, so it is set again
-			// after a successful check.
-			get {
-				if (!_doneEvent.WaitOne(0, false))
-					return false;
-				_doneEvent.Set();
-				return true;
-			}
+			// The event is a ManualResetEvent that is never reset, so once set every check
+			// reports true.
+			get { return _doneEvent.WaitOne(0, false); }
 		}
 		#endregion
 		#region event handlers
@@ -115,7 +110,7 @@ namespace Apex.Device.Methods {
 
 		#region members
 		ControllerState _state;
-		AutoResetEvent _doneEvent;
+		ManualResetEvent _doneEvent;
 		#endregion
 	}
 
