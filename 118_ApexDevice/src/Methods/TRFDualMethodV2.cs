@@ -40,7 +40,7 @@ namespace Apex.Device.Methods
         /// <param name="methodLabel"></param>
         public TRFDualMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
 			: base(name, instr, MeasureTypes.Fluorescence, new
-			Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum",-1), 0, 65535),
+			Kinetic(1, dependingCartridges == null ? -1 : (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum",-1), 0, 65535),
 				new DetectionAreaV2(), dependingCartridges, methodLabel)
 		{
 			// Assigning MeasType runs the setter below, which builds the whole parameter list, so
