@@ -35,7 +35,7 @@ namespace Apex.Device.Methods
             : base(  name
                     , instr
                     , MeasureTypes.Time
-                    , new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, UInt16.MaxValue)
+                    , new Kinetic(1, (dependingCartridges != null && dependingCartridges[0] != null) ? (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1) : -1, 0, UInt16.MaxValue)
                     , new DetectionAreaV2()
                     , dependingCartridges
                     , methodLabel)
