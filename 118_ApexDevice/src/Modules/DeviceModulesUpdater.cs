@@ -103,7 +103,7 @@ namespace Apex.Device.Modules
             FileInfo updateFileInfo = new FileInfo(updateFile);
             DSModuleUpdate updateInfo = new DSModuleUpdate();
             updateInfo.ReadXml(updateFile);
-            if (this.mNrOfModulesToUpdate == -1)
+            if (this.mNrOfModulesToUpdate <= 0)
             {
                 this.mNrOfModulesToUpdate = this.UpdateNeeded(deviceType, updateFile);
             }
@@ -125,11 +125,16 @@ namespace Apex.Device.Modules
                     IModuleUpdate moduleUpdate = this.mModuleUpdates[unit.Type];
                     foreach (DSModuleUpdate.UpdateModuleRow row in unit.GetUpdateModuleRows())
                     {
+                        if (!row.IsParametersNull())
+                        {
+                            moduleUpdate.SetParameters(row.Parameters);
+                        }
+
                         if (moduleUpdate.NeedsUpdate(row.Type, row.FwVersion, row.HwVersion))
                         {
                             if (row.IsFileNameNull() || row.FileName == string.Empty)
                             {
-                                return; 
+                                continue; 
                             }
 
                             LoggerFactory.Logger.Info(string.Format("ModuleUpdater: starting update for unit {0} / module {1}", unit.Name, row.Name));
@@ -204,7 +209,7 @@ namespace Apex.Device.Modules
                 this.mCurentModulePercentageDone = downloadInProgressArgs.PercentageDone;
             }
 
-            int percentageDone = (this.mCurentModulePercentageDone + this.mTotalNrOfModulesCompleted * 100) / this.mNrOfModulesToUpdate;
+            int percentageDone = (this.mCurentModulePercentageDone + this.mTotalNrOfModulesCompleted * 100) / Math.Max(1, this.mNrOfModulesToUpdate);
             this.mBackgroundTaskCallback.ReportProgress(percentageDone > 100 ? 100 : percentageDone);
         }
     }
