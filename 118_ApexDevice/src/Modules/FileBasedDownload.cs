@@ -54,6 +54,11 @@ namespace Apex.Device.Modules
                 {
                     if (line.Length == 0)
                     {
+                        if (sr.EndOfStream)
+                        {
+                            this.FinishSession(communication, bytesRead, fileLength, noError);
+                        }
+
                         continue;
                     }
 
