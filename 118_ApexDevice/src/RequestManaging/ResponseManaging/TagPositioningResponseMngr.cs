@@ -69,6 +69,7 @@ namespace Apex.Device.RequestManaging.ResponseManaging
 
             mGimliTagMapper = GimliAntennaSlideMapperFactory.GenerateGimliAntennaSlideMapper();
             if (mNfcAccessor.StrTagManipulator == null) mNfcAccessor.StrTagManipulator = StrTagManipulatorFactory.GenerateStrTagManip(null);
+            mStrTagManipulator = mNfcAccessor.StrTagManipulator;
             mSlideIntegrityChecker = SliderIntegrityCheckerFactory.GenerateSliderIntegrityChecker();
             mFilterStrTagConverter = FilterStrTagConverterFactory.GenerateFilterStrTagConverter();
             mSlideStrTagConverter = SliderStrTagConverterFactory.GenerateSliderStrTagConverter();
@@ -152,8 +153,9 @@ namespace Apex.Device.RequestManaging.ResponseManaging
             if (FilterPos != null)
             {
                 // Raised asynchronously with BeginInvoke, so handlers run on a thread-pool thread;
-                // this works only when a single handler is attached.
-                FilterPos.BeginInvoke(this, new GimliFilterTagReadEventArgs(slide, filter, strTag), a => { }, new object());
+                // each attached handler is invoked separately.
+                foreach (EventHandler<GimliFilterTagReadEventArgs> handler in FilterPos.GetInvocationList())
+                    handler.BeginInvoke(this, new GimliFilterTagReadEventArgs(slide, filter, strTag), a => { }, new object());
             }
         }
 
@@ -161,7 +163,8 @@ namespace Apex.Device.RequestManaging.ResponseManaging
         {
             if (SlidePos != null)
             {
-                SlidePos.BeginInvoke(this, new GimliSlideTagReadEventArgs(slide, strTag), a => { }, new object());
+                foreach (EventHandler<GimliSlideTagReadEventArgs> handler in SlidePos.GetInvocationList())
+                    handler.BeginInvoke(this, new GimliSlideTagReadEventArgs(slide, strTag), a => { }, new object());
             }
         }
 
