@@ -162,6 +162,12 @@ namespace Apex.Device
 
 	    }
         
+        else
+        {
+            Trace.WriteLine($"InstrumentRequestReceivedHandler(): unrecognised msg ignored: {msg}");
+            return;
+        }
+
         // Parameters are set and the response handled only after the branch above has chosen
         // ResponseMngr for this message.
         CopyRequestParameters(msgParts,out reqParameters);
