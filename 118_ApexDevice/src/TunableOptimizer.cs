@@ -1469,8 +1469,11 @@ namespace Apex.Device
                 AppSetting.All.System["FiTuneSizeMode"] = PictureBoxSizeMode.StretchImage;
                 // The excitation points are read as descending, so the last point is the minimum
                 // and the first is the maximum. Emission points are read as ascending.
-                numCustomEx.Minimum = (decimal)m.ExcitationPoints[m.ExcitationPoints.Length - 1];
-                numCustomEx.Maximum = (decimal)m.ExcitationPoints[0];
+                if (m.ExcitationPoints.Length > 0)
+                {
+                    numCustomEx.Minimum = (decimal)m.ExcitationPoints[m.ExcitationPoints.Length - 1];
+                    numCustomEx.Maximum = (decimal)m.ExcitationPoints[0];
+                }
                 numCustomEm.Minimum = (decimal)m.EmissionPoints[0];
                 numCustomEm.Maximum = (decimal)m.EmissionPoints[m.EmissionPoints.Length - 1];
 
