@@ -138,7 +138,7 @@ namespace SoftMaxPro.CompoundSourceLibrary
 					var binaryWriter = new BinaryDataWriter();
 					var decimalErr = binaryWriter.CreateWriter( filestream );
 					// Only a result of 0 writes the section; on other results the file is left
-					// empty and true is still returned.
+					// empty and false is returned.
 					if ( decimalErr == 0 )
 					{
 						//Create a new section object and add it to writer
@@ -149,6 +149,11 @@ namespace SoftMaxPro.CompoundSourceLibrary
 						sectionWriter.Done();
 
 						binaryWriter.Done();
+					}
+					else
+					{
+						filestream.Close();
+						return false;
 					}
 
 					filestream.Close();
