@@ -1627,6 +1627,10 @@ namespace GALRARIX.PlateMapModel
             }
 
             isCommitChangesInProgress = false;
+            if (!isClearGroupColumn)
+            {
+                this.ColumnsModified(mGroupColumns, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            }
         }
 
         public TemplatePlate GetTemplate(int index)
