@@ -16,16 +16,25 @@ namespace GALRARIX.PlateMapModel
         private int mColumnReplicate;
 
         /// <summary>
-        /// Bounding box from the first and last wells of the sorted selection; assumes a non-empty
+        /// Bounding box of all wells in the selection; assumes a non-empty
         /// selection.
         /// </summary>
         private Rect GetSelectedWellRect()
         {
+            int minColumn = mSelectedWells[0].ColumnIndex, maxColumn = minColumn;
+            int minRow = mSelectedWells[0].RowIndex, maxRow = minRow;
+            foreach (RowColumn well in mSelectedWells)
+            {
+                minColumn = System.Math.Min(minColumn, well.ColumnIndex);
+                maxColumn = System.Math.Max(maxColumn, well.ColumnIndex);
+                minRow = System.Math.Min(minRow, well.RowIndex);
+                maxRow = System.Math.Max(maxRow, well.RowIndex);
+            }
             Rect selectedWellRect = new Rect();
-            selectedWellRect.X = mSelectedWells[0].ColumnIndex;
-            selectedWellRect.Y = mSelectedWells[0].RowIndex;
-            selectedWellRect.Width = mSelectedWells[mSelectedWells.Count - 1].ColumnIndex - selectedWellRect.X + 1;
-            selectedWellRect.Height = mSelectedWells[mSelectedWells.Count - 1].RowIndex - selectedWellRect.Y + 1;
+            selectedWellRect.X = minColumn;
+            selectedWellRect.Y = minRow;
+            selectedWellRect.Width = maxColumn - selectedWellRect.X + 1;
+            selectedWellRect.Height = maxRow - selectedWellRect.Y + 1;
 
             return selectedWellRect;
         }
@@ -67,25 +76,26 @@ namespace GALRARIX.PlateMapModel
         private void ReplicateSeries(AssignSeriesParameters assignSeriesParameters)
         {
             SetRowAndColumnReplicate(assignSeriesParameters);
+            Rect selectedWellRect = GetSelectedWellRect();
             switch (assignSeriesParameters.Direction)
             {
                 case AssignSeriesDirection.Left:
                     // Begin at the top-left well; rows advance by mRowReplicate IDs, columns by
                     // one.
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, mRowReplicate, 1, new Point(mSelectedWells[0].ColumnIndex, mSelectedWells[0].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, mRowReplicate, 1, new Point(selectedWellRect.X, selectedWellRect.Y));
                     break;
                 case AssignSeriesDirection.Top:
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, 1, mColumnReplicate, new Point(mSelectedWells[0].ColumnIndex, mSelectedWells[0].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, 1, mColumnReplicate, new Point(selectedWellRect.X, selectedWellRect.Y));
                     break;
                 case AssignSeriesDirection.Bottom:
                     // Bottom counts rows upward from the last row, giving negative row steps that
                     // xStep -1 turns positive.
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -1, mColumnReplicate, new Point(mSelectedWells[0].ColumnIndex, mSelectedWells[mSelectedWells.Count - 1].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -1, mColumnReplicate, new Point(selectedWellRect.X, selectedWellRect.Bottom - 1));
                     break;
                 case AssignSeriesDirection.Right:
                     // Right starts at the last column and counts leftward, using yStep -1 for the
                     // same sign flip.
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, mRowReplicate, -1, new Point(mSelectedWells[mSelectedWells.Count - 1].ColumnIndex, mSelectedWells[0].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, mRowReplicate, -1, new Point(selectedWellRect.Right - 1, selectedWellRect.Y));
                     break;
             }
         }
@@ -97,19 +107,20 @@ namespace GALRARIX.PlateMapModel
         private void ReverseReplicateSeries(AssignSeriesParameters assignSeriesParameters)
         {
             SetRowAndColumnReplicate(assignSeriesParameters);
+            Rect selectedWellRect = GetSelectedWellRect();
             switch (assignSeriesParameters.Direction)
             {
                 case AssignSeriesDirection.Left:
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -mRowReplicate, 1, new Point(mSelectedWells[0].ColumnIndex, mSelectedWells[mSelectedWells.Count - 1].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -mRowReplicate, 1, new Point(selectedWellRect.X, selectedWellRect.Bottom - 1));
                     break;
                 case AssignSeriesDirection.Top:
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, 1, -mColumnReplicate, new Point(mSelectedWells[mSelectedWells.Count - 1].ColumnIndex, mSelectedWells[0].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, 1, -mColumnReplicate, new Point(selectedWellRect.Right - 1, selectedWellRect.Y));
                     break;
                 case AssignSeriesDirection.Right:
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -mRowReplicate, -1, new Point(mSelectedWells[mSelectedWells.Count - 1].ColumnIndex, mSelectedWells[mSelectedWells.Count - 1].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -mRowReplicate, -1, new Point(selectedWellRect.Right - 1, selectedWellRect.Bottom - 1));
                     break;
                 case AssignSeriesDirection.Bottom:
-                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -1, -mColumnReplicate, new Point(mSelectedWells[mSelectedWells.Count - 1].ColumnIndex, mSelectedWells[mSelectedWells.Count - 1].RowIndex));
+                    ReplicateWells(assignSeriesParameters.XDirection, assignSeriesParameters.YDirection, -1, -mColumnReplicate, new Point(selectedWellRect.Right - 1, selectedWellRect.Bottom - 1));
                     break;
             }
         }
