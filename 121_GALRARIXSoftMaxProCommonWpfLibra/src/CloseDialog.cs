@@ -7,7 +7,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
     /// <summary>
     /// This attached property class sets the DialogResult to a value bound to the VM. It also closes the window.
     /// 
-    /// If the thread is modal and the window is active the DialogResult is set, which closes the dialog;
+    /// If the thread is modal and the window accepts a DialogResult, it is set, which closes the dialog;
     /// otherwise the window is closed directly.
     /// </summary>
     public static class CloseDialog
@@ -33,11 +33,18 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
             bool isModal = ComponentDispatcher.IsThreadModal;
             if (window != null)
             {
-                if (isModal && window.IsActive)
+                if (isModal)
                 {
-                    // Assigning DialogResult closes the modal window. Setting it to null does not.
-                    window.DialogResult = e.NewValue as bool?; 
-                    return;               
+                    try
+                    {
+                        // Assigning DialogResult closes the modal window. Setting it to null does not.
+                        window.DialogResult = e.NewValue as bool?; 
+                        return;               
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        // The window was not shown with ShowDialog; close it directly below.
+                    }
                 }
                 
                 window.Close();
