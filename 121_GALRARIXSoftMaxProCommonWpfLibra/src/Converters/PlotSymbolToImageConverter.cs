@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Windows.Data;
 using System.Windows.Media.Imaging;
 using System.Windows.Interop;
+using System.Runtime.InteropServices;
 using System.Drawing.Drawing2D;
 using System.Collections.Generic;
 using System.Drawing;
@@ -124,8 +125,21 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary.Converters
             
             // Convert to a bitmap source
             var convertHandle = theBitmap.GetHbitmap();
-            var imageBounds = new System.Windows.Int32Rect(0, 0, theBitmap.Width, theBitmap.Height);
-            returnImageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(convertHandle, System.IntPtr.Zero, imageBounds, BitmapSizeOptions.FromEmptyOptions());
+            try
+            {
+                var imageBounds = new System.Windows.Int32Rect(0, 0, theBitmap.Width, theBitmap.Height);
+                returnImageSource = System.Windows.Interop.Imaging.CreateBitmapSourceFromHBitmap(convertHandle, System.IntPtr.Zero, imageBounds, BitmapSizeOptions.FromEmptyOptions());
+            }
+            finally
+            {
+                DeleteObject(convertHandle);
+                // Symbol and size images belong to ImageFactory's shared cache; only the line
+                // image is this converter's own.
+                if (parameter.ToString() == "GraphPlotLineStyle")
+                {
+                    theBitmap.Dispose();
+                }
+            }
 
             // Add to the bitmap dictionary
             bitmapSourceDictionary.Add(theKey, returnImageSource);
@@ -143,6 +157,10 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary.Converters
         /// style adds one entry.
         /// </summary>
         private Dictionary<string, BitmapSource> bitmapSourceDictionary = new Dictionary<string, BitmapSource>();
+
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
 
         private void FindImage(string symbolKey, out BitmapSource theImage)
         {
