@@ -201,6 +201,10 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 
 		private void DynamicXamDataGrid_PreviewMouseDown(object sender, MouseButtonEventArgs e)
 		{
+			if (e.ClickCount == 1)
+			{
+				mDoubleClick = false;
+			}
 			if (e.LeftButton == MouseButtonState.Pressed || e.RightButton == MouseButtonState.Pressed)
 			{
 				if (IsInHeaderLabelArea(e.OriginalSource))
