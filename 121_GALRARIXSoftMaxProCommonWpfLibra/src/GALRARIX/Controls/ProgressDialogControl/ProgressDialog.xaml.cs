@@ -181,7 +181,13 @@ namespace GALRARIX.Controls.ProgressDialogControl
                     // cancelling and is not reported.
                     if (!Current.CheckCancellationPending())
                     {
-                        // Otherwise report that there was an error
+                        // Otherwise report that there was an error, or let the worker fail when
+                        // nothing listens for it
+                        if (ErrorEvent == null)
+                        {
+                            throw;
+                        }
+
                         SetLastError(ex);
                     }
                 }
