@@ -27,9 +27,8 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         public static Image GetImage(ChartSymbol symbolName, Color foregroundColor,
             int imageSize, int symbolSize, float penWidth = 1f)
         {
-            // The key omits penWidth, so a second call differing only in pen width returns the
-            // first image drawn.
-            string symbolKey = GetSymbolKey(symbolName, ref foregroundColor, imageSize, symbolSize);
+            // The key includes penWidth, so calls differing only in pen width get separate images.
+            string symbolKey = GetSymbolKey(symbolName, ref foregroundColor, imageSize, symbolSize) + "PEN" + penWidth;
 
             Image theImage;
             ImageFactory.FindImage(symbolKey, out theImage);
@@ -362,23 +361,22 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
             Pen myPen = new Pen(brushColor, penWidth);
             myPen.DashStyle = lineStyle;
 
-            // PageScale multiplies all coordinates by penWidth; penWidth 2 places a horizontal
-            // line at 2 * imageSize/2 and makes it 140 long, so it may fall outside the
-            // symbolSize-high bitmap.
+            // PageScale multiplies all coordinates by penWidth, so the coordinates below are
+            // divided by penWidth to keep the line at the same place in the bitmap.
             imageGraphics.PageScale = penWidth;
 
-            Point pointToDrawFrom;
-            Point pointToDrawTo;
+            PointF pointToDrawFrom;
+            PointF pointToDrawTo;
             
             if (isHorizontal)
             {
-                pointToDrawFrom = new Point(0, imageSize / 2);
-                pointToDrawTo = new Point(lineLength, imageSize / 2);
+                pointToDrawFrom = new PointF(0, imageSize / 2 / penWidth);
+                pointToDrawTo = new PointF(lineLength / penWidth, imageSize / 2 / penWidth);
             }
             else
             {
-                pointToDrawFrom = new Point(imageSize / 2, 0);
-                pointToDrawTo = new Point(imageSize / 2, lineLength);
+                pointToDrawFrom = new PointF(imageSize / 2 / penWidth, 0);
+                pointToDrawTo = new PointF(imageSize / 2 / penWidth, lineLength / penWidth);
             }
 
             imageGraphics.DrawLine(myPen, pointToDrawFrom, pointToDrawTo);
