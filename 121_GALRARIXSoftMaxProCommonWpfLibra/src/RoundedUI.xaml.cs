@@ -58,7 +58,10 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
             }
             // Adds the content even when it is already the current child. WPF throws when the same
             // element is added twice, so a change back to the current content can fail.
-            mContentHolder.Children.Add(this.RoundedUIContent);
+            if (this.RoundedUIContent != null)
+            {
+                mContentHolder.Children.Add(this.RoundedUIContent);
+            }
         }
         #endregion
     }
