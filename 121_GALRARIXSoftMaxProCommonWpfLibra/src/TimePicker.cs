@@ -453,6 +453,11 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         {
             // Key events on the editor drive the focused segment; the segment comes from the
             // editor that last got focus, not from the sender.
+            if (e.RoutedEvent == Keyboard.KeyDownEvent)
+            {
+                return;
+            }
+
             if (e.Key == Key.Up)
             {
                 IncrementOrDecrement(true);
