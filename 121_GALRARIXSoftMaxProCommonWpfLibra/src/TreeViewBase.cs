@@ -912,7 +912,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 
             if (e.ChangedButton == MouseButton.Left)
             {
-                mLastMouseDown = e.GetPosition(currentTreeViewNode);
+                mLastMouseDown = e.GetPosition(Tree);
             }
         }
 
