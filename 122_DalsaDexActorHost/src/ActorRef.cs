@@ -85,7 +85,7 @@ namespace DalsaDex.ActorHost
             {
                 var bytes = (byte[])info.GetValue("IActorRef", typeof(byte[]));
 
-                IActorRef = (IActorRef)system.Serialization.FindSerializerForType(typeof(ActorIdentity)).FromBinary(bytes, typeof(byte[]));
+                IActorRef = (IActorRef)system.Serialization.FindSerializerForType(typeof(ActorIdentity)).FromBinary(bytes, typeof(IActorRef));
             }
             else
             {
