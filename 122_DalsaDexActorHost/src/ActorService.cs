@@ -66,7 +66,7 @@ namespace DalsaDex.ActorHost
                 {
                     var overrides = ConfigurationFactory.ParseString(
                         $"akka.remote.helios.tcp.port = {_serviceName.Substring(index + 1)}");
-                    masterConfig = masterConfig.WithFallback(overrides);
+                    masterConfig = overrides.WithFallback(masterConfig);
                     var newPortFromConfig = masterConfig.GetString("akka.remote.helios.tcp.port");
 
                 }
@@ -90,7 +90,7 @@ namespace DalsaDex.ActorHost
                 {
                     var overrides = ConfigurationFactory.ParseString(
                         $"akka.remote.helios.tcp.port = {_serviceName.Substring(index + 1)}");
-                    masterConfig = masterConfig.WithFallback(overrides);
+                    masterConfig = overrides.WithFallback(masterConfig);
                     var newPortFromConfig = masterConfig.GetString("akka.remote.helios.tcp.port");
                 }
                 _actorSystem = ActorSystem.Create(SettingsHelper.ReadSetting(_actorServiceConfigFileName, "moldevhost:ActorSystemName"), masterConfig);
@@ -185,7 +185,8 @@ namespace DalsaDex.ActorHost
         }
         public Common.Akka.Interfaces.IActor Get(string name, string path)
         {
-            return new ActorRef(GetRef(name, path));
+            var actorRef = GetRef(name, path);
+            return actorRef == null ? null : new ActorRef(actorRef);
         }
 
         IActorRef IActorServiceInternal.Get<TActor>(string path)
