@@ -183,6 +183,7 @@ namespace ReadersFlex3SampleApp
         return true;
       }
 
+      _mModel.IsSimulated = false;
       FindComPortWithReader();
       if (string.IsNullOrEmpty(mComPortString))
         return false;
