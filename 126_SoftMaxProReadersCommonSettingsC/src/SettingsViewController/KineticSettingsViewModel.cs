@@ -114,7 +114,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
                 GetTimeString((int)_mSettings.TimeIntervalInSeconds));
             string totalTimeString =
                 string.Format(Resources.KineticTotalTimeFormat,
-                    GetTimeString((int)_mSettings.GetMinimumInterval()));
+                    GetTimeString((int)((_mSettings.NumberOfTimeSamples - 1) * _mSettings.TimeIntervalInSeconds)));
             // The summary has four CRLF-separated lines: the label, the integration time, the
             // sample count with interval, and the total time.
             ScheduleInformation = Resources.ScheduleLabel + _nextline + integrationTimeString + _nextline + timeIntervalString + _nextline + totalTimeString;
