@@ -172,8 +172,8 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         {
             UpdateMicroPlatesForTheSelectedWell();
             // The first plate is picked only on a real change of well size; with no plates for the
-            // new size, index 0 throws.
-            if (!string.IsNullOrEmpty(oldValue) && !oldValue.Equals(newValue))
+            // new size, the selection stays as it is.
+            if (!string.IsNullOrEmpty(oldValue) && !oldValue.Equals(newValue) && PlateNames.Count > 0)
             {
                 SelectedPlateName = PlateNames[0];
             }
