@@ -54,9 +54,8 @@ namespace GALRARIX.Nfc.Operation
 
 
         /// <summary>
-        /// Blocks until the loop sees cancellation and sets mStopped. It then resets mStopped for
-        /// the next run. If the loop already ended through an exception, mStopped is never set and
-        /// this wait does not return.
+        /// Blocks until the loop sees cancellation or ends through an exception and sets mStopped.
+        /// It then resets mStopped for the next run.
         /// </summary>
         public void Stop()
         {
@@ -78,7 +77,7 @@ namespace GALRARIX.Nfc.Operation
         {
             DateTime timeStart = DateTime.Now;
             Trace.WriteLine($"Start reading on {timeStart}.");
-            // Marks the worker as running; only the cancellation exit sets this again.
+            // Marks the worker as running; the cancellation exit or an exception exit sets this again.
             mStopped.Reset();
             mWorkingRunning = true;
 
@@ -91,10 +90,10 @@ namespace GALRARIX.Nfc.Operation
                     if (Await(waitTime, ct) == false)
                     {
                         Trace.WriteLine($"WorkOnWorkLoadCatched(): mStopped is going to be set started on {timeStart}.");
+                        mWorkingRunning = false;
                         mStopped.Set();
                         
                         Trace.WriteLine("WorkOnWorkLoadCatched(): Exiting as Stop() (cancel) has been triggerred.");
-                        mWorkingRunning = false;
                         return;
                     }
 
@@ -108,6 +107,7 @@ namespace GALRARIX.Nfc.Operation
             catch (Exception e)
             {
                 mWorkingRunning = false;
+                mStopped.Set();
 
                 if (mCatchExceptions)
                 {
@@ -122,8 +122,7 @@ namespace GALRARIX.Nfc.Operation
         }
 
         /// <summary>
-        /// With mCatchExceptions false, the exception passes to the outer handler and ends the loop
-        /// without setting mStopped.
+        /// With mCatchExceptions false, the exception passes to the outer handler and ends the loop.
         /// </summary>
         private int DoWorkCatched(int waitTime)
         {
