@@ -69,26 +69,30 @@ namespace GALRARIX.Nfc.Operation.FilterPosMngmnt
         }
 
         /// <summary>
-        /// Only the mapper is injected here; the filter and slide converters are left null, so a
-        /// tag read with status RESP_OK through this constructor fails at FromString.
+        /// Only the mapper is injected here; the filter and slide converters come from their
+        /// factories.
         /// </summary>
         protected FilterPosMngr(IStrTagManipulator strTagManipulator, IGimliAntennaSlideMapper tagMapper, System.Action stopNfcTerminal)
         {
             InitStrTagManip(strTagManipulator, stopNfcTerminal);
             MIntegChecker = SliderIntegrityCheckerFactory.GenerateSliderIntegrityChecker();
             MTagMapper = tagMapper;
+            MFilterStrTagConverter = FilterStrTagConverterFactory.GenerateFilterStrTagConverter();
+            MSliderStrTagConverter = SliderStrTagConverterFactory.GenerateSliderStrTagConverter();
 
             InitFilterTagDataAndEvents();
         }
 
         /// <summary>
-        /// Like the constructor above, the converters stay null on this path.
+        /// Like the constructor above, the converters come from their factories on this path.
         /// </summary>
         protected FilterPosMngr(IStrTagManipulator strTagManipulator, ISliderIntegChecker integChecker, IGimliAntennaSlideMapper tagMapper, System.Action stopNfcTerminal)
         {
             InitStrTagManip(strTagManipulator, stopNfcTerminal);
             MIntegChecker = integChecker;
             MTagMapper = tagMapper;
+            MFilterStrTagConverter = FilterStrTagConverterFactory.GenerateFilterStrTagConverter();
+            MSliderStrTagConverter = SliderStrTagConverterFactory.GenerateSliderStrTagConverter();
 
             InitFilterTagDataAndEvents();
         }
