@@ -250,7 +250,8 @@ namespace Gimli.Instrument
 
         /// <summary>
         /// Handlers run asynchronously on the thread pool through BeginInvoke. BeginInvoke throws
-        /// if more than one handler is subscribed, so each event here supports a single subscriber.
+        /// if more than one handler is subscribed, so FilterPos and SlidePos support a single
+        /// subscriber; Pos begins each of its handlers separately.
         /// </summary>
         public void OnFilterPos(InstrumentRequestSlide slide, int filter)
         {
@@ -272,11 +273,20 @@ namespace Gimli.Instrument
 
         public void OnPos(int pos)
         {
-            Pos?.BeginInvoke(this, new PosEventArgs(pos),
-                ar =>
-                {
-                    return;
-                }, new Object());
+            EventHandler<PosEventArgs> handlers = Pos;
+            if (handlers == null)
+            {
+                return;
+            }
+
+            foreach (EventHandler<PosEventArgs> handler in handlers.GetInvocationList())
+            {
+                handler.BeginInvoke(this, new PosEventArgs(pos),
+                    ar =>
+                    {
+                        return;
+                    }, new Object());
+            }
         }
         #endregion
 
