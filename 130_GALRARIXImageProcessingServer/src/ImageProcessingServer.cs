@@ -319,6 +319,11 @@ namespace GALRARIX.ImageProcessingServer
             // The created server is kept in a static field, so it is shared by every instance of
             // this class; this instance is passed in as the notification sink.
             s_server = AutomationServer.AutomationServer.CreateAutomationServer(s, InterfacePath(), out err, this);
+            if (s_server == null)
+            {
+                LoggerFactory.Logger.Debug("ImageProcessingServer.StartAutomationServer - Failed: " + (err != null ? err.ErrorMsg : string.Empty));
+                return false;
+            }
             // hook up to all notifications
             _remoteImageEngine = entryPoint;
             _remoteImageEngine.CommandDone += _communicationInterface_CommandDone;
