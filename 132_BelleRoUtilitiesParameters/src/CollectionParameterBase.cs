@@ -92,10 +92,8 @@ namespace BelleRo.Utilities.Parameters
                     // Each native value becomes one valueItem element; ItemsFromXmlOverride reads
                     // back exactly these element names, so both sides must change together.
                     xmlWriter.WriteStartElement("valueItem");
-                    // ToString uses the current culture, while reading parses with the invariant
-                    // culture, so a double such as 1.5 written under a comma-decimal culture reads
-                    // back differently or fails.
-                    xmlWriter.WriteValue(value.ToString());
+                    // Written with the invariant culture, matching the invariant parsing on read.
+                    xmlWriter.WriteValue(Convert.ToString(value, CultureInfo.InvariantCulture));
                     xmlWriter.WriteEndElement();
                 }
             }
@@ -423,8 +421,8 @@ namespace BelleRo.Utilities.Parameters
                 // item.
                 var newItem = _Add(false);
                 
-                //This notice will probably have the wrong index
-                _SendNotifyAdd(newItem, IndexOf(newItem));
+                //The item was appended, so its index is the last one
+                _SendNotifyAdd(newItem, Count - 1);
             }
 
             //We add (and remove) in turn to allow for the UI trapping all notices
@@ -448,10 +446,10 @@ namespace BelleRo.Utilities.Parameters
         {
             if (item == null) throw new ArgumentNullException("item");
 
-            // Insert does not link item notifications as Add does, so property changes in an
-            // inserted parameter are not forwarded, and Remove later unlinks handlers that were
-            // never attached.
+            // Insert links item notifications as Add does, so changes in an inserted parameter
+            // are forwarded.
             _items.Insert(index, item);
+            _LinkItemNotifications(item);
             _SendNotifyAdd(item, index);
         }
 
@@ -521,9 +519,9 @@ namespace BelleRo.Utilities.Parameters
         /// </summary>
         public bool IsReadOnly
         {
-            // Returns UiIsModifiable directly, so the value is true exactly when the UI may modify
-            // the parameter.
-            get { return UiIsModifiable; }
+            // Returns the inverse of UiIsModifiable, so the value is true exactly when the UI may
+            // not modify the parameter.
+            get { return !UiIsModifiable; }
         }
 
         #endregion
@@ -540,10 +538,12 @@ namespace BelleRo.Utilities.Parameters
             get { return _items[index]; }
             set 
             { 
-                // The setter swaps the item without unlinking the old one or linking the new one,
-                // and does not reject null.
+                // The setter rejects null, unlinks the old item and links the new one.
+                if (value == null) throw new ArgumentNullException("value");
                 var oldValue = _items[index];
+                _UnlinkItemNotifications(oldValue);
                 _items[index] = value;
+                _LinkItemNotifications(value);
 
                 _SendNotifyReplace(value, oldValue);
             }
