@@ -240,10 +240,13 @@ namespace BelleRo.Utilities.Parameters
         return;
       }
 
-      // Unlike the dependent notices, this loop runs without the lock.
-      foreach (T value in subjects)
+      // Like the dependent notices, this loop runs under the lock.
+      lock (s_lock)
       {
-        callback(dependentItem, value);
+        foreach (T value in subjects)
+        {
+          callback(dependentItem, value);
+        }
       }
     }
   }
