@@ -74,9 +74,9 @@ namespace BelleRo.Utilities.Parameters
                 return string.Empty;
             }
 
-            // Encoding.Default is the machine's ANSI code page. Any character outside it is lost
-            // on save, and a file written on one machine may decode differently on another.
-            byte[] data = Encoding.Default.GetBytes(valueNeedsToBeCompressed);
+            // The text is written as UTF-8 with its byte order mark, so every character survives and
+            // the reader detects the encoding on any machine.
+            byte[] data = Encoding.UTF8.GetPreamble().Concat(Encoding.UTF8.GetBytes(valueNeedsToBeCompressed)).ToArray();
             MemoryStream memoryStream = new MemoryStream();
             // leaveOpen is true so the memory stream can still be read after disposing the GZip
             // stream, and disposing is what flushes the final compressed block. ToArray must come
@@ -103,8 +103,8 @@ namespace BelleRo.Utilities.Parameters
             {
                 using (GZipStream gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
-                    // The decoding must use the same Encoding.Default as the compressor, or the
-                    // text comes back garbled.
+                    // A byte order mark selects UTF-8; text stored without one is read with
+                    // Encoding.Default, as older files were written.
                     using (StreamReader reader = new StreamReader(gZipStream, Encoding.Default))
                     {
                         return reader.ReadToEnd();
