@@ -791,7 +791,7 @@ namespace BelleRo.Utilities.Parameters
             {
                 // Only the link lists are changed under the lock; the update that follows takes
                 // the lock again, so it runs after the lock has been released.
-                Monitor.Enter(s_changeLock, ref lockTaken);
+                lockTaken = s_changeLock.WaitOne();
 
                 foreach (var pb in _dependedOnList)
                 {
@@ -811,7 +811,7 @@ namespace BelleRo.Utilities.Parameters
             {
                 if (lockTaken)
                 {
-                    Monitor.Exit(s_changeLock);
+                    s_changeLock.ReleaseMutex();
                 }
             }
 
