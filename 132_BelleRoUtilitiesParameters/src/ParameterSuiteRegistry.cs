@@ -2,6 +2,7 @@ namespace BelleRo.Utilities.Parameters
 {
   using System;
   using System.Collections.Generic;
+  using System.ComponentModel;
   using System.Globalization;
   using System.IO;
   using System.Security;
@@ -234,9 +235,9 @@ namespace BelleRo.Utilities.Parameters
               "The 'id' attribute is missing from the parameter item.");
           }
 
-          // This cast works only when TKey is string; any other key type throws
-          // InvalidCastException here.
-          TKey key = (TKey)(object)(xmlAttribute.Value);
+          // The id text is converted to TKey with the type's converter, so non-string keys
+          // such as integers or enums are supported.
+          TKey key = (TKey)TypeDescriptor.GetConverter(typeof(TKey)).ConvertFromInvariantString(xmlAttribute.Value);
           ParameterSuite parameterSuite;
           // Items whose id is not registered are skipped silently, and registered suites missing
           // from the file keep their values.
