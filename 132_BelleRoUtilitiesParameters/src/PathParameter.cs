@@ -122,7 +122,7 @@ namespace BelleRo.Utilities.Parameters {
 
                 // Wildcards are legal in path strings for some platform APIs, so they are rejected
                 // here on their own.
-                if ((path.IndexOfAny(Path.GetInvalidPathChars()) >= 0) || (path.IndexOfAny(s_wildCards) >= 0))
+                if ((path == null) || (path.IndexOfAny(Path.GetInvalidPathChars()) >= 0) || (path.IndexOfAny(s_wildCards) >= 0))
                 {
                     return false;
                 }
