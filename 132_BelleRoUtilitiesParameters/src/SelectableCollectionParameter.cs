@@ -296,10 +296,9 @@ namespace BelleRo.Utilities.Parameters
             var initialCount = Count;
             base.Resize(newSize);
 
-            // Only a collection that was empty before the resize gets a default selection; growing
-            // or shrinking a non-empty collection leaves the selection alone, even if the selected
-            // item was cut off.
-            if (0 == initialCount)
+            // A collection that was empty before the resize gets a default selection, as does one
+            // whose selected item was cut off; otherwise the selection is left alone.
+            if (0 == initialCount || (_selectedParameter != null && !Contains(_selectedParameter)))
             {
                 _SetDefaultSelected();
             }
