@@ -637,9 +637,9 @@ namespace BelleRo.Utilities.Parameters
 
             // Old parameter files that used singles should treat this as a single, not a double,
             // but users won't see the difference because toString handles this properly.
-            string toBeWritten = GetValue().ToString();
-            // ToString uses the current culture, but parsing uses the invariant culture. On a
-            // comma-decimal machine, a double written here may fail to read back.
+            string toBeWritten = Convert.ToString(GetValue(), CultureInfo.InvariantCulture);
+            // The value is written in the invariant culture, matching the culture used for parsing.
+            // A null value is written as an empty string.
             xmlWriter.WriteValue(SerializeTransform(toBeWritten));
 
             ToXmlEpilogue(xmlWriter);
