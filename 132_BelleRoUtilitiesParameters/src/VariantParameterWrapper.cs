@@ -82,11 +82,12 @@ namespace BelleRo.Utilities.Parameters
         public override void FromXml(XElement xmlElement)
         {
             Clear();
+            Content = null;
             FromXmlPrologue(xmlElement, _VariantParameterWrapperXmlTag);
 
             var wrapperElement = xmlElement.Element(_VariantParameterContentXmlTag);
-            // Content is not reset before reading, so if the element gives no usable item, Content
-            // keeps its old object even though the suite was cleared.
+            // Content is reset before reading, so if the element gives no usable item, the
+            // wrapper is left empty along with the cleared suite.
             var item = VariantParameterElement.FromXml(wrapperElement) as IParameterBase;
             if (item != null 
                 && !(item is EmptyContent))
