@@ -148,7 +148,8 @@ namespace Pellalin.NX.ViewModels
             {
                 // An index past the list end, as with an empty list, yields 0 rather than
                 // throwing.
-                return _availableChannelWavelengths.Count > _selectedWavelengthForFindIndex
+                return _selectedWavelengthForFindIndex >= 0 &&
+                       _availableChannelWavelengths.Count > _selectedWavelengthForFindIndex
                            ? _availableChannelWavelengths[_selectedWavelengthForFindIndex]
                            : 0;
             }
