@@ -605,9 +605,9 @@ namespace Pellalin.NX.ViewModels
 
                 try
                 {
-                    // A finished run clears the warning; the worker already rebuilt it, but the UI
-                    // shows the new result without it.
-                    ClassificationWarning.SetValue(string.Empty);
+                    // A finished run refreshes the warning so the UI shows it with the new
+                    // result.
+                    _UpdateClassificationWarning();
                     _UpdateSegmentation();
                 }
                 catch (Exception ex)
