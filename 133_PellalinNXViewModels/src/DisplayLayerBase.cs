@@ -29,6 +29,7 @@ namespace Pellalin.NX.ViewModels
             AddParameter(Layer);
             // When no colour function is given, a new one is made with its default values.
             ColorFunction = layerColors ?? new Gray8ToRgb(_ColorFunction);
+            AddParameter(ColorFunction);
             // A layer with zero wavelength gets no plane colour mode, which matches the black bar
             // used for zero wavelength.
             if (ColorFunction.Wavelength.GetValue().Equals(_ZeroWavelength))
