@@ -240,13 +240,10 @@ namespace Pellalin.NX.ViewModels
             MaximumScalingValueList.Clear();
             for (int i = 0; i < length; i++)
             {
-                min = Math.Min(min, PositiveImageDisplay.MinimumPixelValueList[i]);
-                max = Math.Max(max, PositiveImageDisplay.MaximumPixelValueList[i]);
+                min = PositiveImageDisplay.MinimumPixelValueList[i];
+                max = PositiveImageDisplay.MaximumPixelValueList[i];
 
-                // Min and max accumulate across channels, so channel i is scaled from the widest
-                // range of channels 0..i, not its own range alone. For example, channels spanning
-                // 100..900 then 200..4000 give the second channel 100..4000 before auto-scale
-                // adjustment.
+                // Each channel i is scaled from its own range alone before auto-scale adjustment.
                 ScaleRange adjustedValues = WellImageDisplayViewModel.CalculateAutoScaleAdjustment(min, max);
                 MinimumScalingValueList.Add(adjustedValues.Min);
                 MaximumScalingValueList.Add(adjustedValues.Max);
