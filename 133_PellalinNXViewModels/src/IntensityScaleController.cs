@@ -116,7 +116,16 @@ namespace Pellalin.NX.ViewModels
             ((ParameterSuite)settings).PropertyChanged -= _HandleRenderSettingsChanged;
             ((ParameterSuite)settings.FixedRangeScaleFunction).PropertyChanged -=
                 _HandleScalingLimitsChanged;
+            bool wasFirst = RenderSettings.Count > 0 && ReferenceEquals(RenderSettings[0], settings);
             RenderSettings.Remove(settings);
+            // If the first setting was removed, hook up the handlers on the new first setting.
+            if (wasFirst && RenderSettings.Count > 0)
+            {
+                ((ParameterSuite)RenderSettings[0]).PropertyChanged += _HandleRenderSettingsChanged;
+                ((ParameterSuite)RenderSettings[0].FixedRangeScaleFunction).PropertyChanged +=
+                    _HandleScalingLimitsChanged;
+                _HandleRenderSettingsChanged(null, null);
+            }
         }
 
         /// <summary>
