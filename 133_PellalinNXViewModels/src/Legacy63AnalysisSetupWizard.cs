@@ -174,6 +174,7 @@ namespace Pellalin.NX.ViewModels
 		private const int _ObjectSizeBinCount = 100;
 
 		private int _analyzed;
+		private int _positiveMeasurementId;
 
 		private DataTable _positiveResults;
 		private DataTable _negativeResults;
@@ -686,8 +687,8 @@ namespace Pellalin.NX.ViewModels
 
 		private void _Analyze(object obj)
 		{
-			// Disables Analyze and AutoThreshold until _UpdateMeasurementResults enables them
-			// again; if either well reports an error, that step is never reached.
+			// Disables Analyze and AutoThreshold until _UpdateMeasurementResults, or the error
+			// path in _UpdateResults, enables them again.
 			_analysisRunningStateAccess.SetIsModifiable(false);
 
 			_engine = _CreateAnalysisEngine();
@@ -767,7 +768,7 @@ namespace Pellalin.NX.ViewModels
 			{
 				// The exception is thrown on the dispatcher so that it surfaces on the UI thread
 				// rather than on the analysis callback thread.
-				Action<IComponentError> showError = (e) => { throw new PellalinNXViewModelsFailureException(UserStrings.Error_AnalysisGeneral, e.ErrorException); };
+				Action<IComponentError> showError = (e) => { _analysisRunningStateAccess.SetIsModifiable(true); throw new PellalinNXViewModelsFailureException(UserStrings.Error_AnalysisGeneral, e.ErrorException); };
 				AppContext.BeginInvoke(showError, error);
 				return;
 			}
@@ -787,6 +788,7 @@ namespace Pellalin.NX.ViewModels
 			{
 				PositiveImageDisplay.GridDisplayController.UpdateSegmentation(measurementId);
 				_positiveResults = dataTable;
+				_positiveMeasurementId = measurementId;
 			}
 			else
 			{
@@ -817,9 +819,8 @@ namespace Pellalin.NX.ViewModels
 
 				AnalysisOutputBarChartData = results;
 				Action<int> updateMeasurements = _UpdateMeasurementResults;
-				// The size histogram is built from the measurement id of whichever well finished
-				// second.
-				AppContext.BeginInvoke(updateMeasurements, measurementId);
+				// The size histogram is built from the measurement id of the positive well.
+				AppContext.BeginInvoke(updateMeasurements, _positiveMeasurementId);
 			}
 		}
 
