@@ -332,11 +332,12 @@ namespace Pellalin.NX.ViewModels
         [SuppressMessage("Microsoft.Naming", "CA1702:CompoundWordsShouldBeCasedCorrectly", MessageId = "Datasets")]
         private void _SetWellsFromDatasets(IEnumerable<IDataset> wellDatasets, IEnumerable<string> wellNames)
         {
+            var existingDatasets = _GetWellDatasets().ToList();
+
             // Cleanup the old well image displays.
             _CleanupWellImageDisplays();
 
             // Create new well image displays.
-            var existingDatasets = _GetWellDatasets();
             // Only the first four datasets are displayed, and the rest are dropped. The array
             // keeps the Take from re-enumerating the caller's sequence.
             var incomingDatasets = (wellDatasets as IDataset[] ?? wellDatasets.ToArray()).Take(_MaximumNumberOfWellsToDisplay);
