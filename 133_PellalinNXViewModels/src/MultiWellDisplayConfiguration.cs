@@ -291,6 +291,10 @@ namespace Pellalin.NX.ViewModels
             this._yColumnNamesView = System.Windows.Data.CollectionViewSource.GetDefaultView(this.YColumnNames);
             _yColumnNamesView.CurrentChanged += _HandleCurrentYColumnChanged;
             _yColumnNamesView.MoveCurrentTo(yColumnName);
+            RaisePropertyChangedEvent("XColumnComboBoxLabel");
+            RaisePropertyChangedEvent("XColumnNames");
+            RaisePropertyChangedEvent("YColumnComboBoxLabel");
+            RaisePropertyChangedEvent("YColumnNames");
         }
 
         private void _HandleCurrentXColumnChanged(object sender, EventArgs e)
