@@ -417,6 +417,10 @@ namespace Pellalin.NX.ViewModels
             if (task.IsFaulted)
             {
                AnalysisSetupWizardViewModel.ErrorHandler.SetLastError(new PellalinComponentError("MiniMax Segmentation", task.Exception.InnerException, 1001));
+               if (!IsClosed)
+               {
+                  _UpdateRegionsChangedState();
+               }
                return;
             }
             // Closing while the task was running leaves ImagePairDisplay null, so the display
