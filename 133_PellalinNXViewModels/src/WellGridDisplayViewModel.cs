@@ -458,12 +458,13 @@ namespace Pellalin.NX.ViewModels
 
             SinglePlaneLocation siteLocation = Dataset.GetSitePlaneLocation(x, y, 0);
 
-            // unhook
+            // unhook and dispose
             if (GridDataCollection != null)
             {
                 foreach (DVGridItem item in GridDataCollection.SelectMany(collection => collection))
                 {
                     item.PropertyChanged -= _HandleItemPropertyChanged;
+                    item.Dispose();
                 }
             }
 
@@ -482,6 +483,10 @@ namespace Pellalin.NX.ViewModels
             var gridPlaneLocation = new List<PlaneLocation> { siteLocation }.AsReadOnly();
             _gridPlaneLocations = new List<ReadOnlyCollection<PlaneLocation > > { gridPlaneLocation }.AsReadOnly();
             GridDataCollection = new List<List<DVGridItem>> { new List<DVGridItem> { gridItem } };
+            Rows.SetValue(1);
+            Columns.SetValue(1);
+            _gridSettings.DisplayedRows.SetValue(1);
+            _gridSettings.DisplayedColumns.SetValue(1);
             RepresentativeItem = gridItem;
             _ConfigureSourcePixelsSize(_defaultImageWidth, _defaultImageHeight);
         }
@@ -534,6 +539,7 @@ namespace Pellalin.NX.ViewModels
                 foreach (DVGridItem item in GridDataCollection.SelectMany(collection => collection))
                 {
                     item.PropertyChanged -= _HandleItemPropertyChanged;
+                    item.Dispose();
                 }
             }
 
@@ -888,9 +894,9 @@ namespace Pellalin.NX.ViewModels
             // a source width of 2048, X=1500 gives floor(2*1500/2048)=1, the second column.
             int activeColumn = (int)Math.Floor(((double)Columns.GetValue()) * position.X / ((double)_sourcePixelsWidth));
             int activeRow = (int)Math.Floor(((double)Rows.GetValue()) * position.Y / ((double)_sourcePixelsHeight));
-            // Only negative indices are rejected here. A click at or past the right or bottom edge
-            // yields an index equal to the count.
-            if (activeColumn < 0 || activeRow < 0)
+            // Indices outside the grid are rejected here. A click at or past the right or bottom
+            // edge yields an index equal to the count.
+            if (activeColumn < 0 || activeRow < 0 || activeRow >= _gridDataCollection.Count || activeColumn >= _gridDataCollection[activeRow].Count)
             {
                 return;
             }
