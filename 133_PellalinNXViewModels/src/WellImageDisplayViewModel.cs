@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
+using Microsoft.Practices.Composite.Events;
 using Pellalin.Analysis.Logic;
 using BelleRo.Controls;
 using BelleRo.Controls.Charts;
@@ -67,6 +68,7 @@ namespace Pellalin.NX.ViewModels
 		MultiWellDisplayConfiguration _configuration;
 		bool _autoScaleImages;
 		ApplicationHint _pixelHint;
+		SubscriptionToken _dataTableSelectionChangedToken;
 
 		private void _Initialize(MeasurementQueryData query, IScaleController scaleController, bool autoScaleImages, MultiWellDisplayConfiguration configuration)
 		{
@@ -99,7 +101,7 @@ namespace Pellalin.NX.ViewModels
 
 			//event subscription must not reference lambda (see parameterchange.md)
 			//unsubscribe in Close
-			GlobalEvents.Subscribe<DataTableSelectionChanged, DataTableSelectionChangedParameters>(_HandleDataTableSelectionChanged);
+			_dataTableSelectionChangedToken = GlobalEvents.Subscribe<DataTableSelectionChanged, DataTableSelectionChangedParameters>(_HandleDataTableSelectionChanged);
 		}
 
 		private void _SetWellGridDisplay(MeasurementQueryData query, Int32 defaultImageWidth, Int32 defaultImageHeight, bool usePixelDrawing, bool isThumbTabToggleVisible, ImageDisplayLayersViewModel imageDisplayLayers)
@@ -699,6 +701,8 @@ namespace Pellalin.NX.ViewModels
 			//subscribe in constructor
 			if (_configuration != null)
 				_configuration.PropertyChanged -= _HandlePropertyChanged;
+			//subscribe in _Initialize
+			GlobalEvents.Unsubscribe<DataTableSelectionChanged>(_dataTableSelectionChangedToken);
 			_scaleController = null;
 
 			if (_cachedRepresentativeItem != null)
