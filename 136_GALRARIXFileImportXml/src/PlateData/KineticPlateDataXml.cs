@@ -62,8 +62,7 @@ namespace GALRARIX.FileImport.Xml.PlateData
                     dataRow.rawDataValue.Add(new {data=double.NaN, index=dataRow.rawDataValue.Count});
                 }
             }
-            // More RawData values than temperatures would index past the temperature list and
-            // throw.
+            // RawData values beyond the temperature or time lists get NaN for those fields.
             var allRows =  rawData.SelectMany(dataRow => dataRow.rawDataValue, 
                 (dataRow, data) => new RawDataPoint
                 {
@@ -71,9 +70,9 @@ namespace GALRARIX.FileImport.Xml.PlateData
                     ColIndex = dataRow.col,
                     RowIndex = dataRow.row,
                     RawValue = data.data,
-                    Temperature = temperature[data.index],
+                    Temperature = data.index < temperature.Count ? temperature[data.index] : double.NaN,
                     TimePointIndex = (data.index + 1),
-                    Time = dataRow.timeData[data.index]
+                    Time = data.index < dataRow.timeData.Count ? dataRow.timeData[data.index] : double.NaN
                 });
             _rawDataContainer = allRows.ToList();
         }
