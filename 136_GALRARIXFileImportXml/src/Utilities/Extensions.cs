@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -32,8 +33,8 @@ namespace GALRARIX.FileImport.Xml.Utilities
 		}
 
 		/// <summary>
-		/// Conversion uses the current culture through Convert.ChangeType, so decimal separators
-		/// depend on the locale.
+		/// Conversion uses the invariant culture through Convert.ChangeType, so decimal separators
+		/// do not depend on the locale.
 		/// </summary>
 		public static T TryGetValue<T>(this XElement element) where T : IConvertible
 		{
@@ -139,7 +140,7 @@ namespace GALRARIX.FileImport.Xml.Utilities
 			// exception types propagate unchanged.
 			try
 			{
-				return (T)Convert.ChangeType(value, typeof(T));
+				return (T)Convert.ChangeType(value, typeof(T), CultureInfo.InvariantCulture);
 			}
 			// Rewrapping these exceptions (without popping up a window by default since in internal)
 			catch (InvalidCastException e)
