@@ -214,7 +214,7 @@ namespace SoftMaxPro.ReadersSpecL.Parsers
             hardwareInfo = new SpecLHardwareInfo();
 
             // Remove the "INSTRUMENTID: " initial header if exist
-            hardwareInfo.InstrumentIdString = GetParameter(responseArray, "INSTRUMENTID", 2).Substring(12).Trim();
+            hardwareInfo.InstrumentIdString = GetParameter(responseArray, "INSTRUMENTID", 2).Substring(12).TrimStart(':').Trim();
             // Each search starts at a minimum row index. The line is found on that row or any
             // later one, so extra rows inserted before it are tolerated.
             hardwareInfo.HasBarcodeReader = GetBoolParameter(responseArray, "BARCODEREADER", 7);
