@@ -288,7 +288,7 @@ namespace SoftMaxPro.ReadersSpecL.Parsers
                 // non-P read.
                 if (actionNo == firstP && !isLum)
                     firstIsP = true;
-                else if (actionNo > firstP)
+                else if (actionNo >= firstP)
                     firstIsP = false;
                 else
                     firstIsP = true;
