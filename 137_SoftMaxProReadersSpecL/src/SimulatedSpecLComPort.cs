@@ -416,7 +416,7 @@ namespace SoftMaxPro.ReadersSpecL
             _availableDataSets.Clear();
             _numberOfValuesTransferred = 0;
             // The status query compares the transferred count with this total to end the read.
-            _totalNumberOfReads = _totalTimePoints * _numberOfWellsToRead;
+            _totalNumberOfReads = _totalTimePoints * _numberOfWellsToRead * Math.Max(1, _numberOfWavelengths);
         }
 
         private string GetQueueResponseString()
