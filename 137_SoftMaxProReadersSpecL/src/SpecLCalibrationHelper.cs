@@ -122,12 +122,12 @@ namespace SoftMaxPro.ReadersSpecL
                 }
             }
 
-            // The message reports tokens.Length rather than parsedReads. Accepting the warning
-            // continues averaging by numberOfReads even though fewer readings were summed.
+            // The message reports parsedReads. Accepting the warning continues averaging by the
+            // number of readings actually summed.
             if (parsedReads != numberOfReads)
             {
-                errMessage = string.Format(Resources.CustomCalibrationExpectedAndReceivedDatasets, maxReads, tokens.Length);
-                if (!DisplayWarningTooFewDataSets(errMessage, tokens.Length))
+                errMessage = string.Format(Resources.CustomCalibrationExpectedAndReceivedDatasets, maxReads, parsedReads);
+                if (!DisplayWarningTooFewDataSets(errMessage, parsedReads))
                 {
                     return false;
                 }
@@ -143,7 +143,7 @@ namespace SoftMaxPro.ReadersSpecL
 
                     for (int j = 0; j < 4; j++)
                     {
-                        double tmp = _mLumiReadValues[index, j]/numberOfReads;
+                        double tmp = _mLumiReadValues[index, j]/parsedReads;
                         // Dead-time correction of the averaged count rate: rate / (1 - rate *
                         // deadTime). With 2,000,000 cps and 20 ns, 2e6 / (1 - 0.04) gives about
                         // 2,083,333 cps, and the stored dark counts are then subtracted. If rate *
