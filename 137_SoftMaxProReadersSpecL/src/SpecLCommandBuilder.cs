@@ -954,8 +954,8 @@ namespace SoftMaxPro.ReadersSpecL
 			}
 
 			var injectionVolume = Settings.InjectionSettings.MInjectorSettings.InjectorVolume;
-			// The shake decision here reads the P injector's shake time, just as for P.
-			var shakeAfterInjection = configNo == 1 && injectionSettings.PInjectorSettings.ShakeTime > 0 ? "YES" : "NO";
+			// The shake decision here reads the M injector's shake time.
+			var shakeAfterInjection = injectionSettings.MInjectorSettings.ShakeTime > 0 ? "YES" : "NO";
 
 			const string SimultaneousReads = "NO";
 			var commandParam = string.Format(" {0} {1} {2} {3} {4} {5} 0 {6}", actionSeq, "INJECT", configNo, injectionDelay, injectionVolume, shakeAfterInjection, SimultaneousReads);
@@ -1034,7 +1034,7 @@ namespace SoftMaxPro.ReadersSpecL
 				{
 					if (Settings.DoPreInject)
 					{
-						injectionDelay = injectionSettings.MInjectorSettings.InjectionDelay;
+						injectionDelay = injectionSettings.PInjectorSettings.InjectionDelay;
 					}
 				}
 				else if (configNo == 1)
@@ -1053,9 +1053,9 @@ namespace SoftMaxPro.ReadersSpecL
 				}
 			}
 
-			// The delay is truncated to whole seconds before scaling. For example, 1.56 becomes
-			// 1000 ms, not 1560.
-			var injDelay = 1000 * (int)injectionDelay;
+			// The delay is scaled to milliseconds before truncating. For example, 1.56 becomes
+			// 1560 ms.
+			var injDelay = (int)(1000 * injectionDelay);
 
 			int injectionVolume;
 			if (Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && actionSeq == 1)
@@ -1141,7 +1141,7 @@ namespace SoftMaxPro.ReadersSpecL
 				injectionDelay = injectionSettings.MInjectorSettings.InjectionDelay;
 			}
 
-			var injDelay = 1000 * (int)injectionDelay;
+			var injDelay = (int)(1000 * injectionDelay);
 
 			int injectionVolume;
 
