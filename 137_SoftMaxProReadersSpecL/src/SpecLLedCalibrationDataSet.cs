@@ -294,11 +294,10 @@ namespace SoftMaxPro.ReadersSpecL
 
         public static double RoundTo(double dblValue, int decimalPlaces)
         {
-            // Adds half a unit of the last kept place, then rounds to 10 places only. For 2
-            // places, 1.234 becomes 1.239, so it does not truncate to the requested places. The
-            // decimal cast throws OverflowException for values beyond about 7.9e28.
-            double getalIndicator = Math.Pow(10.0, -decimalPlaces) / 2.0;
-            var inProwess = (double)Decimal.Round((decimal)(dblValue + getalIndicator), 10, MidpointRounding.AwayFromZero);
+            // Rounds to the requested places, with midpoints away from zero. For 2 places,
+            // 1.234 becomes 1.23. The decimal cast throws OverflowException for values beyond
+            // about 7.9e28.
+            var inProwess = (double)Decimal.Round((decimal)dblValue, decimalPlaces, MidpointRounding.AwayFromZero);
             return (double)inProwess;
         }
     }
