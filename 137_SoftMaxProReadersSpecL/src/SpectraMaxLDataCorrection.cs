@@ -42,7 +42,7 @@ namespace SoftMaxPro.ReadersSpecL
                     _mLastCorrectionMode = DataCorrectionMethod.None;
                     break;
                 case PmtModes.Autorange:
-                    result = DoAutoRangeDataCorrection(actionNo, sigAnalog, sigDigital, pmtIndex, SpecLApertureType.LumiAper96);
+                    result = DoAutoRangeDataCorrection(actionNo, sigAnalog, sigDigital, pmtIndex, SpecLApertureType.LumiAperUnknown);
                     _mLastCorrectionMode = DataCorrectionMethod.AnalogPlat;
                     break;
                 default:
