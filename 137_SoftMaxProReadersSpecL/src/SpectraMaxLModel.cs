@@ -1643,6 +1643,7 @@ namespace SoftMaxPro.ReadersSpecL
 
 			_calNumberOfReads = installedPmts * calledNumReads * 4;
 			_mExpectedNumberOfReadValues = _calNumberOfReads;
+			_mReceivedNumberOfReadValues = 0;
 			if (!SendCommandsToReaderAndExecute(commands, callerId))
 				SmpLogger.Trace(TraceEventId.SpectraMaxLPlugin, callerId);
 		}
@@ -1655,6 +1656,7 @@ namespace SoftMaxPro.ReadersSpecL
 		{
 			_calCurrentPmtNumber = 0;
 			_calBadKinstLedRetries = 0;
+			_mReceivedNumberOfReadValues = 0;
 			SendCalibrationCommands();
 		}
 
@@ -2631,7 +2633,8 @@ namespace SoftMaxPro.ReadersSpecL
 			if (GetSpecLInstrumentStatus() != CommunicationResult.Ok)
 				return new SoftMaxPro.ReaderInterface.CommandResponse {Result = CommandResult.Failed};
 			var plateIsInDrawer = _specLStatusItems.DrawerStatus == DrawerOrientation.Open;
-            DrawerShake(AutomixType.Orbital, plateIsInDrawer, null, 30, 10, 30, false);
+            if (DrawerShake(AutomixType.Orbital, plateIsInDrawer, null, 30, 10, 30, false).Result != CommandResult.Success)
+				ShakeOperationRunning = false;
 			_trackedClicks.MouseButtonDown(TrackingItem.ShakeStart);
 			return new SoftMaxPro.ReaderInterface.CommandResponse { Result = CommandResult.Success };
 		}
@@ -3630,9 +3633,9 @@ namespace SoftMaxPro.ReadersSpecL
 				rowIndex = dataset.RowIndex;
 				colIndex = dataset.ColumnIndex;
 
-				// Indexes the list by WaveIndex although the list holds a single entry, so this
-				// path expects WaveIndex 0.
-				WavelengthData currentWavelengthData = wavelengthDataList[dataset.WaveIndex];
+				// The list holds a single entry for the current wavelength. The event carries the
+				// wavelength index as its starting index.
+				WavelengthData currentWavelengthData = wavelengthDataList[0];
 				
 				// Saturated readings become the #SAT NaN code instead of a corrected value.
 				double correctedValue = dataset.IsSaturated ? GetNanValue("#SAT") :
@@ -3881,7 +3884,7 @@ namespace SoftMaxPro.ReadersSpecL
 				return false; 
 
 			string readerModelName = DetectDeviceOnPort(mComPort);
-			if (readerModelName.Equals(GetName()))
+			if (GetName().Equals(readerModelName))
 				return true; //reconnected to the same reader;
 			var modelChangedEventArgs = new ReaderModelChangedEventArgs(readerModelName, mComPort.Name);
 			OnReaderModelChanged(modelChangedEventArgs);
