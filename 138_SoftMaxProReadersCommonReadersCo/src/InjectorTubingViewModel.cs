@@ -130,7 +130,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
                 _pInjectorStepsPerMicroLiter = value;
                 OnPropertyChanged();
                 // Update the underlying data of InjectorTubeInfo[][] array with data.
-                _mInjectorTubingInfos[_mPmtIndex, InjPIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
+                _mInjectorTubingInfos[_mPmtIndex, InjPIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.CurrentCulture);
             }
         }
 
@@ -184,7 +184,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
                 _mInjectorStepsPerMicroLiter = value;
                 OnPropertyChanged();
                 // Update the underlying data of InjectorTubeInfo[][] array with data.
-                _mInjectorTubingInfos[_mPmtIndex, InjMIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.InvariantCulture);
+                _mInjectorTubingInfos[_mPmtIndex, InjMIndex].TubeStepPerMicroLiter = double.Parse(value, NumberStyles.Float, CultureInfo.CurrentCulture);
             }
         }
         #endregion
@@ -254,7 +254,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
           // volume gives a negative percent.
           lifeLeft /= _mInjectorTubingInfos[_mPmtIndex, injIndex].TubeChangeInMicroLiter;
           lifeLeft *= 100;
-          // Formatted in the current culture, unlike the invariant parse of the steps fields.
+          // Formatted in the current culture, like the parse of the steps fields.
           return lifeLeft.ToString("#0.0##");
         }
 
