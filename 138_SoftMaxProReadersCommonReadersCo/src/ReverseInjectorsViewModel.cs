@@ -43,13 +43,15 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             // check if previous operation is not completed yet.
             if (IsOperationRunning) return;
 
+            // A reader without injector control cannot reverse, so nothing is started.
+            if (!(Reader is IReaderInjectorControl)) return;
+
             // Set before IsReverseEnabled so its setter keeps the button disabled.
             IsOperationRunning = true;
             // to ensure no Reverse button click while operation is running
             IsReverseEnabled = false;
 
-            // Without injector control on the reader the callback never fires and Reverse stays
-            // disabled.
+            // Injector control is checked above, so the callback fires and re-enables Reverse.
             OperationCallback reverseCompletedCallback = ReverseCompleted;
             (Reader as IReaderInjectorControl)
                 ?.PerformInjectorOperation(
