@@ -34,13 +34,15 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
         }
 
         /// <summary>
-        /// Returns false if a selected group has no injectors on the hardware. missingInjs lists
+        /// In auto mode, returns false if a selected group has no injectors on the hardware. missingInjs lists
         /// the groups: "P", "M" or "P,M". It is "" when nothing is missing.
         /// </summary>
         public bool SelectedInjectorsAreAllAvailable(out string missingInjs)
         {
             var missingInj = true;
             missingInjs = "";
+            if (!IsAutoSelection)
+                return missingInj;
 
 
             if (IsPInjectorsSelected && (NumberPInjectors == 0))
