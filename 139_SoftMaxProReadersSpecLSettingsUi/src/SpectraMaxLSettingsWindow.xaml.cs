@@ -449,7 +449,8 @@ namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
                             // is next shown.
                             if (mErrorControlList.ContainsKey(nO.DisplayName))
                             {
-                                DisposeUserControl(mErrorControlList[nO.DisplayName]);
+                                if (mErrorControlList[nO.DisplayName] != mUserControl)
+                                    DisposeUserControl(mErrorControlList[nO.DisplayName]);
                                 mErrorControlList.Remove(nO.DisplayName);
                             }
                             UserControl userControl = (UserControl)Activator.CreateInstance(type, mViewModel);
@@ -460,7 +461,8 @@ namespace SoftMaxPro.ReadersSpecLSettings.UiComponents
                     {
                         if (mErrorControlList.ContainsKey(nO.DisplayName))
                         {
-                            DisposeUserControl(mErrorControlList[nO.DisplayName]);
+                            if (mErrorControlList[nO.DisplayName] != mUserControl)
+                                DisposeUserControl(mErrorControlList[nO.DisplayName]);
                             mErrorControlList.Remove(nO.DisplayName);
                         }
                     }
