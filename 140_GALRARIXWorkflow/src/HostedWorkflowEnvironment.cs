@@ -13,8 +13,8 @@ namespace GALRARIX.Workflow
 
         public HostedWorkflowEnvironment(Activity root)
         {
-            // Root is left null whatever activity is passed in.
-            _root = null;
+            // Root is the activity passed in.
+            _root = root;
         }
 
         public override bool IsVisible(LocationReference locationReference)
