@@ -547,11 +547,18 @@ namespace GALRARIX.Workflow
             }
 
             OnStartingPreview();
-            // The instance is reloaded from storage, since it is expected to have been unloaded
-            // while waiting.
-            var prepareTuple = LoadAndReadyToRunWorkflowApp(null);
-            _workflowApp = prepareTuple.Item1;
-            OnWorkflowStarting(prepareTuple.Item2, InstanceId);
+            // The instance is reloaded from storage only if it was unloaded while waiting;
+            // otherwise the instance still in memory is resumed.
+            if (_workflowApp == null)
+            {
+                var prepareTuple = LoadAndReadyToRunWorkflowApp(null);
+                _workflowApp = prepareTuple.Item1;
+                OnWorkflowStarting(prepareTuple.Item2, InstanceId);
+            }
+            else
+            {
+                OnWorkflowStarting(GetAllActivities(), InstanceId);
+            }
             _workflowApp.ResumeBookmark(bookmarkResumingEventArgs.BookmarkName, bookmarkResumingEventArgs.ResumeObject);
             InstanceId = _workflowApp.Id;
 
