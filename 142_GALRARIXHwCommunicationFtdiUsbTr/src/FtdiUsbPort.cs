@@ -150,7 +150,7 @@ namespace GALRARIX.Hw.Communication.FtdiUsbTransport
             _sn = ss.ToString();
             _desc = sd.ToString();
 
-            var h = handle.ToInt32();
+            var h = handle.ToInt64();
         }
 
         /// <summary>
