@@ -100,7 +100,7 @@ namespace GALRARIX.Hw.Communication.FtdiUsbTransport
                 _usbPort = FtdiUsbPort.OpenWithSN(deviceId);
 
                 // parameters from Pellalin appnote
-                _usbPort.SetSerialUSBSettings(115200);
+                _usbPort.SetSerialUSBSettings((uint)baudRate);
             }
         }
 
