@@ -44,7 +44,7 @@ namespace SoftMaxPro.ReadersFlex3
          // Save for the same file.
          XmlSerializer xmlser = new XmlSerializer(type);
 
-         using (FileStream fs = new FileStream(filePath, FileMode.Open))
+         using (FileStream fs = new FileStream(filePath, FileMode.Open, FileAccess.Read))
             {
             using (XmlTextReader xt = new XmlTextReader(fs))
                {
