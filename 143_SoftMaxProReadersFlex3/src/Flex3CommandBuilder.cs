@@ -560,7 +560,7 @@ namespace SoftMaxPro.ReadersFlex3
             var xPositionDelta = compPlate.DistanceBetweenWellsXMm;
             var result = new ReaderCommand("!RXPOS ", 10000, _terminatingChar, 2)
                 {
-                    CommandString = "!RXPOS " + string.Format("{0:#0.000} {1:#0.000} {2}",
+                    CommandString = "!RXPOS " + string.Format(CultureInfo.InvariantCulture, "{0:#0.000} {1:#0.000} {2}",
                                                xCoordFirstWellCenter,
                                                xPositionDelta,
                                                compPlate.NumberOfColumns)
@@ -579,7 +579,7 @@ namespace SoftMaxPro.ReadersFlex3
             // Unlike the assay plate, the compound plate values are used as stored with no
             // scaling; a 14.35 mm plate with 10.67 mm wells sends "3.680".
             var wellZPosBottom = compPlate.PlateHeightMm - compPlate.WellDepthMm;
-            result.CommandString = "!RWELLBOTHT " + string.Format("{0:#0.000}", wellZPosBottom);
+            result.CommandString = "!RWELLBOTHT " + string.Format(CultureInfo.InvariantCulture, "{0:#0.000}", wellZPosBottom);
             return result;
         }
 
@@ -614,7 +614,7 @@ namespace SoftMaxPro.ReadersFlex3
             }
 
             var result = new ReaderCommand("!RWELLXSECTION ", 10000, _terminatingChar, 2);
-            result.CommandString = "!RWELLXSECTION " + string.Format("{0:#0.000}", crossSectionArea);
+            result.CommandString = "!RWELLXSECTION " + string.Format(CultureInfo.InvariantCulture, "{0:#0.000}", crossSectionArea);
             return result;
         }
 
@@ -644,7 +644,7 @@ namespace SoftMaxPro.ReadersFlex3
             // depth sends "3.680".
             var heightToBottom = (plSpec.PlateHeight - plSpec.WellDepth) / 1000;
             var result = new ReaderCommand("!AWELLBOTHT ", 10000, _terminatingChar, 2);
-            result.CommandString = "!AWELLBOTHT " + string.Format("{0:#0.000}", heightToBottom);
+            result.CommandString = "!AWELLBOTHT " + string.Format(CultureInfo.InvariantCulture, "{0:#0.000}", heightToBottom);
             return result;
         }
 
@@ -670,7 +670,7 @@ namespace SoftMaxPro.ReadersFlex3
             }
 
             var result = new ReaderCommand("!AWELLXSECTION ", 10000, _terminatingChar, 2);
-            result.CommandString = "!AWELLXSECTION " + string.Format("{0:#0.000}", areaOfCircle);
+            result.CommandString = "!AWELLXSECTION " + string.Format(CultureInfo.InvariantCulture, "{0:#0.000}", areaOfCircle);
             return result;
         }
 
@@ -730,7 +730,7 @@ namespace SoftMaxPro.ReadersFlex3
             // The assay column is zero-based internally and one-based on the wire, so starting
             // column index 2 with relative column 1 sends "A 4".
             parameters.Append(string.Format("A {0} ", assayColumn + 1));
-            parameters.Append(string.Format("{0:#0.0} ", transfer.TransferVolume));
+            parameters.Append(string.Format(CultureInfo.InvariantCulture, "{0:#0.0} ", transfer.TransferVolume));
             // The same rate is written twice, filling both rate positions with one value.
             parameters.Append(string.Format("{0} ", transfer.TransferRate));
             parameters.Append(string.Format("{0} ", transfer.TransferRate));
@@ -738,11 +738,11 @@ namespace SoftMaxPro.ReadersFlex3
             // Wash cycle
             var defaultWashCycle = fluidic.CompoundPlate.NumberOfColumns == 24 ? 10 : 20;
             parameters.Append(string.Format("{0} ", defaultWashCycle));
-            parameters.Append(string.Format("{0} ", transfer.PipetteHeight));
+            parameters.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", transfer.PipetteHeight));
             if (transfer.TriturateCompound)
             {
                 parameters.Append(string.Format("{0} ", transfer.TriturateCompoundCycles));
-                parameters.Append(string.Format("{0} ", transfer.TriturateCompoundVolume));
+                parameters.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", transfer.TriturateCompoundVolume));
             }
             else
             {
@@ -755,8 +755,8 @@ namespace SoftMaxPro.ReadersFlex3
             if (transfer.TriturateAssay)
             {
                 parameters.Append(string.Format("{0} ", transfer.TriturateAssayCycles));
-                parameters.Append(string.Format("{0} ", transfer.TriturateAssayVolume));
-                parameters.Append(string.Format("{0}", transfer.TriturateAssayHeight));
+                parameters.Append(string.Format(CultureInfo.InvariantCulture, "{0} ", transfer.TriturateAssayVolume));
+                parameters.Append(string.Format(CultureInfo.InvariantCulture, "{0}", transfer.TriturateAssayHeight));
             }
             else
             {
