@@ -1358,7 +1358,24 @@ namespace SoftMaxPro.ReadersFlex3
 
         private bool WaitForIdleBeforeNextSendCommands()
         {
-            var returnFromWaitEvent = WaitForIdle(ConstFlexReadPollingInterval, (int)_maxTimeToWaitForSendingReadCommands);
+            // Called from the polling thread, so the status is queried here while waiting.
+            var returnFromWaitEvent = WaitResult.NotIdle;
+            int numberOfQueries = _maxTimeToWaitForSendingReadCommands / ConstFlexReadPollingInterval;
+            for (int waitIntervals = 0; waitIntervals < numberOfQueries; waitIntervals++)
+            {
+                if (mSyncEvents.DisposeReaderModelEvent.WaitOne(ConstFlexReadPollingInterval))
+                {
+                    returnFromWaitEvent = WaitResult.Disposed;
+                    break;
+                }
+
+                GetFlex3InstrumentStatus();
+                if (_maxlineReadStatus == MaxlineReaderStatus.Idle)
+                {
+                    returnFromWaitEvent = WaitResult.IsIdle;
+                    break;
+                }
+            }
 
             if (returnFromWaitEvent == WaitResult.Disposed || returnFromWaitEvent == WaitResult.Error)
             {
@@ -1565,10 +1582,11 @@ namespace SoftMaxPro.ReadersFlex3
 
             ClearCommandGroupQueue();
 
-            // This failure result is placed in Response, not Result.
+            // This failure result is placed in Result.
             if (!base.PerformPreReadOperation())
             {
-                return new CommandResponse { Response = CommandResult.Error };
+                this.Status = ReaderStatus.Idle;
+                return new CommandResponse { Result = CommandResult.Error };
             }
 
             EnqueueStartReadCommands();
