@@ -93,9 +93,9 @@ namespace SoftMaxPro.ReadersFlex3
                         if (currentWavelengthData.Count >= 1)
                         {
                             mUnmappedParsedData.Add(currentWavelengthData);
-                            //need to set up a new current
-                            currentWavelengthData = new WavelengthData(currentWaveLengthString);
                         }
+                        //need to set up a new current
+                        currentWavelengthData = new WavelengthData(currentWaveLengthString);
                     }
                 }
 
@@ -104,7 +104,7 @@ namespace SoftMaxPro.ReadersFlex3
                     ColumnIndex = i;
                     if (currentWavelengthData != null)
                     {
-                        var columnList = ConvertRowStringToData(s, _mFirstWellRowIndex, _mLastWellRowIndex, mDefaultTime);
+                        var columnList = ConvertRowStringToData(s, _mFirstWellRowIndex, _mLastWellRowIndex, mDefaultTime) ?? new Dictionary<int, ReadData>();
                         if (!currentWavelengthData.ContainsKey(i))
                         {
                             currentWavelengthData.Add(i, columnList);
