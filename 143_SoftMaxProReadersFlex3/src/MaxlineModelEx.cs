@@ -1678,7 +1678,12 @@ namespace SoftMaxPro.ReadersFlex3
                         if(rspProbe.CommandResult == CommunicationResult.Ok)
                         {
                             string modelName = DetectDeviceOnPort(mComPort);
-                            if (modelName.Equals(GetName()))
+                            if (modelName == null)
+                            {
+                                serialCommandResponse.ResponseString = string.Empty;
+                                serialCommandResponse.CommandResult = CommunicationResult.Timeout;
+                            }
+                            else if (modelName.Equals(GetName()))
                             {
                                 // Still the same instrument.
                                 serialCommandResponse = mComPort.SendCommand(command) as SerialCommandResponse;
