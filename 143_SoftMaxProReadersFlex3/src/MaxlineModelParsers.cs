@@ -256,18 +256,18 @@ namespace SoftMaxPro.ReadersFlex3
             //   29
             //   >
 
-            var lines = response.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            var lines = response.Trim().Split('\n');
 
-            // The value sits on the third non-empty line; the current culture decides the decimal
+            // The value sits on the third line and is read with the invariant decimal
             // separator.
             return lines.Length > 2
-                ? double.Parse(lines[2], NumberStyles.AllowLeadingWhite | NumberStyles.AllowTrailingWhite)
+                ? double.Parse(lines[2], NumberStyles.Float, CultureInfo.InvariantCulture)
                 : 0;
         }
 
         public static long ParseCommonResponseForLong(string response)
         {
-            var lines = response.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries);
+            var lines = response.Trim().Split('\n');
             const int lineIndexForValue = 2;
 
             return lines.Length > lineIndexForValue
