@@ -173,8 +173,8 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
         #endregion
 
         /// <summary>
-        /// Locks the checkboxes and button for the run; they are unlocked only by
-        /// EnableCheckBoxesAndCalibrateNowButton after a success.
+        /// Locks the checkboxes and button for the run; they are unlocked by
+        /// EnableCheckBoxesAndCalibrateNowButton after a success, or after an error.
         /// </summary>
         private void Calibrate(CalibrationType type)
         {
@@ -257,6 +257,13 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
             }
         }
 
+        private void UnlockCheckBoxesAndCalibrateNowButton()
+        {
+            mPlateCheck.IsEnabled = true;
+            mCuvetteCheck.IsEnabled = true;
+            EnableOrDisableCalibrateNowButton();
+        }
+
         private void CalibrationStatusChanged(object sender, EventArgs args)
         {
             var calibratorEventArgs = args as CalibrationStatusEventArgs;
@@ -308,7 +315,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
                     }
                     break;
                 // Error branches clear the persisted cuvette request so no further pass starts,
-                // and leave the checkboxes locked.
+                // and unlock the checkboxes and button so calibration can be retried.
                 case CalibrationStatus.Timeout:
                     mCalibrateCuvettePersist = false;
                     CurrentCalibrationStatus = SoftMaxPro.Readers.Properties.Resources.CalibrationTimeOut;
@@ -323,6 +330,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
                     mProgressBarStatus.Foreground = Brushes.Red;
                     // The font grows by 5 on every timeout and is never reset in this control.
                     mProgressBarStatus.FontSize = mProgressBarStatus.FontSize + 5;
+                    UnlockCheckBoxesAndCalibrateNowButton();
                     break;
                 case CalibrationStatus.CommandError:
                     mCalibrateCuvettePersist = false;
@@ -335,6 +343,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
                     {
                         mCuvetteCalibrationDate.Text = SoftMaxPro.Readers.Properties.Resources.CommunicationError;
                     }
+                    UnlockCheckBoxesAndCalibrateNowButton();
                     break;
                 case CalibrationStatus.ErrorCount:
                     CurrentCalibrationStatus = SoftMaxPro.Readers.Properties.Resources.CalibrationError2;
@@ -347,6 +356,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
                     {
                         mCuvetteCalibrationDate.Text = SoftMaxPro.Readers.Properties.Resources.ErrorCount;
                     }
+                    UnlockCheckBoxesAndCalibrateNowButton();
                     break;
                 case CalibrationStatus.Wavelength:
                     // Clamped so the bar always shows some progress once a wavelength arrives, and
@@ -373,6 +383,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
                     {
                         mCuvetteCalibrationDate.Text = SoftMaxPro.Readers.Properties.Resources.UnknownError;
                     }
+                    UnlockCheckBoxesAndCalibrateNowButton();
                     break;
 
             }
