@@ -107,7 +107,10 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
             {
                 if (disposing)
                 {
-                    ((MaxlineCalibrationUI)readerCalibration).Dispose();
+                    if (readerCalibration is MaxlineCalibrationUI)
+                    {
+                        ((MaxlineCalibrationUI)readerCalibration).Dispose();
+                    }
                     // free managed resources
                     UnsubscribeEvents();
                 }
