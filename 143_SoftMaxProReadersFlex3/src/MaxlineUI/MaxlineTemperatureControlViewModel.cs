@@ -82,15 +82,16 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
 
         public void SetTemperature()
         {
+            var temperature = mTargetTemperature;
             if (!IsTemperatureControlOn)
             {
                 // Zero is the value sent to the reader to turn temperature control off.
-                mTargetTemperature = 0.0;
+                temperature = 0.0;
             }
 
-            if (mReader.ValidateSetTemperatureParameters(mTargetTemperature))
+            if (mReader.ValidateSetTemperatureParameters(temperature))
             {
-                mReader.SetTemperature(mTargetTemperature);
+                mReader.SetTemperature(temperature);
             }
         }
 
