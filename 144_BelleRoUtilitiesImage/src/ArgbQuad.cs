@@ -43,9 +43,8 @@ namespace BelleRo.Utilities.Image
     }
     public override int GetHashCode()
     {
-      // Additive operators bind tighter than shifts, so this evaluates as ((R + B) << (8 + G)) <<
-      // (16 + A), not a packed ARGB value; equal quads still hash equally.
-      return R + B << 8 + G << 16 + A << 24;
+      // Packs the four bytes into one 32-bit value; equal quads still hash equally.
+      return R + (B << 8) + (G << 16) + (A << 24);
     }
 
 		public static bool operator ==(ArgbQuad first, ArgbQuad second)
