@@ -1201,14 +1201,13 @@ namespace BelleRo.Utilities.Image
             double calibrationX;
             if (orientation == 0)
             {
-                calibrationX = 1.0;
+                calibrationX = 1.0 * _CalibrationY;
             }
             else
             {
                 // One pixel of width is added to the spread, scaled from the Y calibration by the
                 // sine or cosine of the orientation, depending on whether the angle is steeper
-                // than 45 degrees. At orientation 0 the added width is exactly 1.0, whatever the
-                // calibration.
+                // than 45 degrees. At orientation 0 the added width is one Y-calibrated pixel.
                 if (Math.Abs(orientation) > 45)
                 {
                     calibrationX = 1.0 * _CalibrationY / Math.Abs(Math.Sin(orientation * Math.PI / 180.0));
