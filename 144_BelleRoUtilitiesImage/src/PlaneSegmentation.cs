@@ -1329,6 +1329,12 @@ namespace BelleRo.Utilities.Image
 
                     // The setter releases this instance's hold on the cell map.
                     _CellMap = null;
+
+                    if (_featureMap != null)
+                    {
+                        _featureMap.Release();
+                        _featureMap = null;
+                    }
                 }
 
                 _alreadyDisposed = true;
