@@ -506,17 +506,16 @@ namespace BelleRo.Utilities.Image
             {
                 int y = run.Y - normalizedYOffset;
 
-                // Rows past the bitmap are skipped, but rows above its top would give a negative y
-                // and are not checked.
-                if (y >= height) { continue; }
+                // Rows outside the bitmap are skipped.
+                if (y < 0 || y >= height) { continue; }
 
                 int rowOffset = y * stride;
 
                 for (int x = run.X; x < run.X + run.Length; x++)
                 {
                     int xOffset = x - normalizedXOffset;
-                    // Columns past the bitmap are skipped; columns left of it are not checked.
-                    if (xOffset >= width) { continue; }
+                    // Columns outside the bitmap are skipped.
+                    if (xOffset < 0 || xOffset >= width) { continue; }
                     int bitmapIndex = rowOffset + (xOffset * bytesPerPixel);
                     // Only the first byte of each pixel is set; with Pbgra32 that is blue, which
                     // is the channel read back below.
