@@ -157,7 +157,7 @@ namespace SoftMaxPro.Readers.ConfigUI
 
         /// <summary>
         /// Locks both check boxes and the button for the length of one calibration. The status
-        /// handler unlocks them again, but only on Success; a failure leaves them locked.
+        /// handler unlocks them again when the run succeeds or reports a failure.
         /// </summary>
         private void Calibrate(CalibrationType type)
         {
@@ -359,6 +359,13 @@ namespace SoftMaxPro.Readers.ConfigUI
                     }
 
                     break;
+            }
+
+            if (e.Status != CalibrationStatus.Success && e.Status != CalibrationStatus.Wavelength)
+            {
+                this.mPlateCheck.IsEnabled = true;
+                this.mCuvetteCheck.IsEnabled = true;
+                EnableOrDisableCalibrateNowButton();
             }
 
             // Restores the cursor after every status, including Wavelength progress reports, even
