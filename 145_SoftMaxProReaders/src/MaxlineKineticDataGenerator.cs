@@ -40,9 +40,13 @@ namespace SoftMaxPro.Readers
             ValidateParameterInput(rowIndex, "rowIndex");
             ValidateParameterInput(columnIndex, "colIndex");
             ValidateParameterInput(timeIndex, "timeIndex");
-            // spectralIndex is validated after adding one, so an index of -1 can pass the same
-            // check that a row index of -1 would fail.
-            ValidateParameterInput(spectralIndex + 1, "spectralIndex");
+            // spectralIndex is validated like the row index; as that check lets any int pass and
+            // -1 would divide by zero below, a negative index is rejected here.
+            ValidateParameterInput(spectralIndex, "spectralIndex");
+            if (spectralIndex < 0)
+            {
+                throw new ArgumentOutOfRangeException("spectralIndex", "spectralIndex must not be negative");
+            }
 
             // Limit to smallest plate size to prevent array bounds error.
             rowIndex %= 8;
