@@ -3433,7 +3433,7 @@ namespace SoftMaxPro.Readers
                     bRet = false;
                     return bRet;
                 }
-                ParseWaterConstantResponse(response.ResponseString, out wavelength900, out wavelength998);
+                bRet = ParseWaterConstantResponse(response.ResponseString, out wavelength900, out wavelength998);
             }
             
             return bRet;
