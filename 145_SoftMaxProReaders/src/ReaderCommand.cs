@@ -43,9 +43,12 @@ namespace SoftMaxPro.Readers
 
         public object Clone()
         {
-            // The clone uses the four-argument constructor, so ReadUntilEndOfData and
-            // EndOfDataTimeout are not carried over.
-            return new ReaderCommand(CommandString, CommandTimeout, TerminatingCharacter(), NumberOfTerminatingCharacters);
+            // The clone uses the four-argument constructor, then carries over ReadUntilEndOfData and
+            // EndOfDataTimeout.
+            ReaderCommand clone = new ReaderCommand(CommandString, CommandTimeout, TerminatingCharacter(), NumberOfTerminatingCharacters);
+            clone.ReadUntilEndOfData = ReadUntilEndOfData;
+            clone.EndOfDataTimeout = EndOfDataTimeout;
+            return clone;
         }
     }
 }

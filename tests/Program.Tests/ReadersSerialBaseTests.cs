@@ -132,7 +132,7 @@ namespace Program.Tests
         }
 
         [Fact]
-        public void ClonedCommandKeepsTheCommandButNotTheWaitForEndOfData()
+        public void ClonedCommandKeepsTheCommandAndTheWaitForEndOfData()
         {
             var command = new ReaderCommand("!NVRAM", 500);
             var clone = (ReaderCommand)command.Clone();
@@ -142,8 +142,8 @@ namespace Program.Tests
             Assert.Equal(new[] { '>' }, command.TerminatingCharacter());
             Assert.Equal("!NVRAM", clone.CommandString);
             Assert.Equal(-1, clone.CommandTimeout);
-            Assert.False(clone.ReadUntilEndOfData);
-            Assert.Equal(0, clone.EndOfDataTimeout);
+            Assert.True(clone.ReadUntilEndOfData);
+            Assert.Equal(500, clone.EndOfDataTimeout);
         }
 
         // settings of a plate or a cuvette set; every other member answers its default
