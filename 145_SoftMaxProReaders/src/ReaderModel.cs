@@ -120,6 +120,15 @@ namespace SoftMaxPro.Readers
 			}
 			set
 			{
+				// Stop the polling loop started by an earlier initialization before starting a new one
+				if (mInstrumentPollingThread != null && mInstrumentPollingThread.ThreadState != ThreadState.Unstarted &&
+					mInstrumentPollingThread != Thread.CurrentThread)
+				{
+					mSyncEvents.DisposeReaderModelEvent.Set();
+					mInstrumentPollingThread.Join();
+					mInstrumentPollingThread = null;
+				}
+
 				mIsSimulated = value;
 				if (mIsSimulated)
 				{
