@@ -274,6 +274,12 @@ namespace SoftMaxPro.Readers
                 // twice would throw.
                 if (!updatedCommunicationNameMap.ContainsKey(name))
                 {
+                    if (mSupportedCommunications.ContainsKey(name))
+                    {
+                        updatedCommunicationNameMap.Add(name, null);
+                        continue;
+                    }
+
                     var comPort = GetComPort(name);
 
                     if (comPort != null)
