@@ -1939,7 +1939,11 @@ namespace SoftMaxPro.Readers
         private void ProcessSetDataPointsCommand(string[] parameters)
         {
             int dataPoints;
-            if (int.TryParse(parameters[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dataPoints))
+            if (parameters.Length == 0)
+            {
+                mUseOverrideNumberOfDataSets = false;
+            }
+            else if (int.TryParse(parameters[0], NumberStyles.Float, CultureInfo.InvariantCulture, out dataPoints))
             {
                 // This writes the field directly to bypass the guarded setter. After that, the
                 // setter ignores further changes.
