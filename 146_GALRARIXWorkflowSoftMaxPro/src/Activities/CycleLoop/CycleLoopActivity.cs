@@ -351,12 +351,24 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.CycleLoop
         /// <param name="completedInstance">The activity instance completed.</param>
         private void OnDelayComplete(NativeActivityContext context, ActivityInstance completedInstance)
         {
+            if (context.IsCancellationRequested)
+            {
+                context.MarkCanceled();
+                return;
+            }
+
             context.GetExtension<ILogger>()?.Debug(string.Format("[{0}] OnDelayComplete.", nameof(CycleLoopActivity)));
             ScheduleBody(context);
         }
 
         private void OnBodyComplete(NativeActivityContext context, ActivityInstance completedInstance)
         {
+            if (context.IsCancellationRequested)
+            {
+                context.MarkCanceled();
+                return;
+            }
+
             // This message says OnDelayComplete but is logged from the body callback.
             context.GetExtension<ILogger>()?.Debug(string.Format("[{0}] OnDelayComplete.", nameof(CycleLoopActivity)));
 
