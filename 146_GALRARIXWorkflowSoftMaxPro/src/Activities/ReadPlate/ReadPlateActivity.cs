@@ -143,6 +143,14 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
                 throw new TimeoutException(Resources.ReadPlateActivity_FailedToStartInstrumentBusyMessage);
             }
 
+            // The section may have been left unset because the instrument was busy when execution
+            // began; now that it is idle, look the section up again.
+            if (sectionToRead == null)
+            {
+                sectionToRead = GetAvailablePlateSections().FirstOrDefault(obj =>
+                    obj.Name == SectionNameToRead && obj.GetExperimentName() == ExperimentNameToRead);
+            }
+
             // Create a merged token source that merges both processes that can cancel a read - user and pause
             var linkedTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancelToken, pauseToken);
 
