@@ -85,8 +85,8 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
         {
             var document = GetDocument();
             
-            // When there is no document, this is null.
-            IEnumerable<IPlateSectionPublic> plateSections = document?.AllSections?.OfType<IPlateSectionPublic>(); 
+            // When there is no document, this is empty.
+            IEnumerable<IPlateSectionPublic> plateSections = document?.AllSections?.OfType<IPlateSectionPublic>() ?? Enumerable.Empty<IPlateSectionPublic>(); 
             
             // Rebuilt from scratch each time, so plates that were renamed or removed drop out of
             // the lists.
