@@ -171,9 +171,9 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.SetTemperature
                 return !localTokenSource.IsCancellationRequested;
             }
 
-            // Reached when control is off or the instrument rejects the setting; it returns the
-            // cancellation state, not a success flag.
-            return localTokenSource.IsCancellationRequested;
+            // Reached when control is off or the instrument rejects the setting; the off path
+            // succeeds unless cancelled, a rejected setting returns false.
+            return !IsTemperatureControlOn && !localTokenSource.IsCancellationRequested;
         }
 
         private void SafeWaitForSetTemperatureToFinish(CancellationToken cancellationToken)
@@ -191,7 +191,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.SetTemperature
         {
             if (IsTemperatureControlOn)
             {
-                _waitForSetTemperatureToFinishEvent.Set(); //need to signal so that no one is stuck
+                _waitForSetTemperatureToFinishEvent?.Set(); //need to signal so that no one is stuck
             }
             base.Cancel(context);
         }
@@ -225,7 +225,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.SetTemperature
 
             if (IsTemperatureControlOn)
             {
-                _waitForSetTemperatureToFinishEvent.Set();
+                _waitForSetTemperatureToFinishEvent?.Set();
             }
 
             return base.EndExecute(context, result);
