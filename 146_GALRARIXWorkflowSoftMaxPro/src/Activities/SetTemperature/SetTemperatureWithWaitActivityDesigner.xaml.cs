@@ -217,9 +217,9 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.SetTemperature
 
                 var respValues = StringFormatter.RemoveFormattingCharactersFromResponseString(resp);
 
-                // A response with fewer than 2 parts is parsed whole, and a parse failure leaves
+                // A response with fewer than 3 parts is parsed whole, and a parse failure leaves
                 // temp at 0. Note that index 2 needs at least 3 parts.
-                if (respValues.Length < 2)
+                if (respValues.Length < 3)
                 {
                     double.TryParse(resp, out temp);
                 }
