@@ -101,9 +101,12 @@ namespace GALRARIX.Workflow.SoftMaxPro
                     {
                         // Only the first descendant of RootActivity.Activities is taken; its
                         // siblings are reached through ElementsAfterSelf inside the recursive
-                        // conversion. An empty Activities element makes First throw
-                        // InvalidOperationException, which is not caught.
-                        result = ConvertXMLToAuditLogString(((XElement)XNode.ReadFrom(reader)).Descendants().First(), "-");
+                        // conversion. An empty Activities element leaves the result empty.
+                        var firstActivity = ((XElement)XNode.ReadFrom(reader)).Descendants().FirstOrDefault();
+                        if (firstActivity != null)
+                        {
+                            result = ConvertXMLToAuditLogString(firstActivity, "-");
+                        }
                     }
                 }
             }
@@ -287,9 +290,9 @@ namespace GALRARIX.Workflow.SoftMaxPro
                     // Else copy the attribute over
                     if (attribute.Name.ToString().Equals("DisplayName"))
                     {
-                        // The DisplayName value becomes an XML name, so a display name with spaces
-                        // or other characters invalid in names throws XmlException here.
-                        convertedElement.Name = attribute.Value.ToString(); 
+                        // The DisplayName value becomes an XML name, so characters invalid in names
+                        // such as spaces are encoded first.
+                        convertedElement.Name = XmlConvert.EncodeLocalName(attribute.Value.ToString()); 
                     }
                     else
                     {
