@@ -80,7 +80,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.PrintSection
 			System.Windows.Application.Current.Dispatcher?.Invoke(() =>
 			{
 				var outputWorkflowContainer = new Label();
-				outputWorkflowContainer.Content = WorkflowGxPAudit.ConvertWorkflowActivitiesToString(GetCurrentWorkflowExtension().Host.WorkflowXml);
+				outputWorkflowContainer.Content = new TextBlock { Text = WorkflowGxPAudit.ConvertWorkflowActivitiesToString(GetCurrentWorkflowExtension().Host.WorkflowXml) };
 
 				// Layout has to finish before the snapshot, otherwise ActualWidth and ActualHeight
 				// are zero and the bitmap is empty.
