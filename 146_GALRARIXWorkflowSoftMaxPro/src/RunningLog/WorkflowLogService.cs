@@ -66,9 +66,10 @@ namespace GALRARIX.Workflow.SoftMaxPro.RunningLog
         private void WorkflowHostOnStopped(object sender, StopedEventArgs stopedEventArgs)
         {
             // A termination exception takes precedence over cancellation: the error is logged and
-            // IsCanceled is left at its previous value.
+            // IsCanceled is cleared.
             if (stopedEventArgs.TerminationException != null)
             {
+                IsCanceled = false;
                 IsCompletedSuccessfully = false;
                 OnNewEvent(new NewEventArgs(new LogEvent()
                 {
