@@ -226,8 +226,8 @@ namespace GALRARIX.Workflow.SoftMaxPro.WorkflowCommands
             {
                 return new WorkflowCommandResult(Resources.AutomationCommand_NoHost);
             }
-            // A paused host passes this check, and Execute then skips Start for it.
-            if (host.IsRunning || host.IsPausing)
+            // A paused host is refused here as well, since Execute skips Start for it.
+            if (host.IsRunning || host.IsPausing || host.IsPaused)
             {
                 return new WorkflowCommandResult(Resources.AutomationCommand_IsRunning);
             }
