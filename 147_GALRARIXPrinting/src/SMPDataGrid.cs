@@ -222,6 +222,7 @@ namespace GALRARIX.Printing
 			foreach (var oldLabel in oldLabels)
 			{
 				Children.Remove(oldLabel);
+				mLabelsList.Remove(oldLabel);
 			}
 			oldLabels.Clear();
 		}
