@@ -381,6 +381,7 @@ namespace GALRARIX.Printing
 				var totalLinesOfRecord = GetCellDataLines(record, maxWidthField, 0, -1).Split('\n').Count();
 
 				toLineInRecord = fromLineInRecord + (int)(remainingHeight / SMPLabel.AveragePerLineHeightNeeded);
+				var steppedBack = false;
 				for (; ; )
 				{
 					var newRowHeight = SMPLabel.GetRenderSize(GetCellDataLines(record, maxWidthField, fromLineInRecord, toLineInRecord)).Height;
@@ -392,12 +393,13 @@ namespace GALRARIX.Printing
 							break;
 						}
 						toLineInRecord--;
+						steppedBack = true;
 					}
 					else if (newRowHeight < remainingHeight && toLineInRecord < totalLinesOfRecord)
 					{
-						// Stops once the gap left is smaller than one average line, as no further
-						// line would fit.
-						if (Math.Abs(newRowHeight - remainingHeight) < SMPLabel.AveragePerLineHeightNeeded && toLineInRecord < totalLinesOfRecord) // To print 1 more line at the bottom of the page
+						// Stops once the gap left is smaller than one average line, or once a step
+						// back has shown that the next line does not fit.
+						if (steppedBack || Math.Abs(newRowHeight - remainingHeight) < SMPLabel.AveragePerLineHeightNeeded && toLineInRecord < totalLinesOfRecord) // To print 1 more line at the bottom of the page
 						{
 							break;
 						}
