@@ -339,6 +339,7 @@ namespace GALRARIX.LoadSaveFilebasedControl
 
             var fileName = Path.Combine(autoSaveItem.DocumentAutoSaveFolder, documentName);
 
+            if (Directory.Exists(autoSaveItem.DocumentAutoSaveFolder))
             foreach (var dataRecoveryFile in GetUnhandledDataRecoveryAutoSaveFiles(autoSaveItem.DocumentExtension, autoSaveItem.DocumentAutoSaveFolder))
             {
                 // Another "~" is added for each clash with an existing copy, e.g. "~a.sda" becomes
