@@ -22,7 +22,7 @@ namespace SoftMaxPro.DataPersistence
             for (int i = 0; i < split.Count(); i++)
             {
                 double result;
-                if (double.TryParse(split[i],NumberStyles.Float, CultureInfo.CurrentCulture,out result))
+                if (double.TryParse(split[i],NumberStyles.Float, CultureInfo.InvariantCulture,out result))
                 {
                     data.Add(result);
                 }
