@@ -51,6 +51,9 @@ namespace SoftMaxPro.DataPersistence
             // Hash the input.
             var hashOfInput = CreateCheckSumArray(md5Hash, input, targetArrayLength);
 
+            if (hash == null || hash.Length < hashOfInput.Length)
+                return false;
+
             int iniIdx = 0;
             for (int i = 0; i < Math.Min(hashOfInput.Length, hash.Length); i++)
             {
