@@ -125,7 +125,7 @@ namespace SoftMaxPro.DataPersistence
                 docSectionWriter.WriteItem(IsClassicView, string.Empty);
                 docSectionWriter.WriteItem(IsComparisonView, string.Empty);
                 docSectionWriter.WriteItem(SelectedExtendedViewId, string.Empty);
-                int contentFactor = (int) (ContentFactor*100);
+                int contentFactor = (int) Math.Round(ContentFactor*100);
                 docSectionWriter.WriteItem(contentFactor, string.Empty);
                 docSectionWriter.WriteItem(DocumentGuid.ToString(), "DocumentGuid");
 
