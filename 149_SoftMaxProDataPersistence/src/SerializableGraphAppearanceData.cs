@@ -273,8 +273,8 @@ namespace SoftMaxPro.DataPersistence
             // The label style and axis type are written as flat fields; LabelStyleData and
             // AxisTypeData are never written, only read from older files.
             sectionWriter.WriteItem(SelectedAxisLabelStyle);
-            // InclinationAngle, XInterval and SignificantDigit are nullable here but are read back
-            // as int or double, so a null written here comes back as a plain value on load.
+            // InclinationAngle, XInterval and SignificantDigit are nullable here and are read back
+            // as nullable values, so a null written here stays null on load.
             sectionWriter.WriteItem(InclinationAngle);
             sectionWriter.WriteItem(SelectedAxisType);
             sectionWriter.WriteItem(ShowAllIntervalLabels);
@@ -347,10 +347,10 @@ namespace SoftMaxPro.DataPersistence
                 if(sectionVersion >= Constants.SERIAL_VERSION_60504)
                 {
                     SelectedAxisLabelStyle = sectionReader.GetNext().ReadItem<string>();
-                    InclinationAngle = sectionReader.GetNext().ReadItem<int>();
+                    InclinationAngle = ReadNullableItem<int>(sectionReader.GetNext());
                     SelectedAxisType = sectionReader.GetNext().ReadItem<string>();
                     ShowAllIntervalLabels = sectionReader.GetNext().ReadItem<bool>();
-                    XInterval = sectionReader.GetNext().ReadItem<double>();
+                    XInterval = ReadNullableItem<double>(sectionReader.GetNext());
                 }
                 else
                 {
@@ -376,7 +376,7 @@ namespace SoftMaxPro.DataPersistence
                 }
 
                 ShowChartLabel = sectionReader.GetNext().ReadItem<bool>();
-                SignificantDigit = sectionReader.GetNext().ReadItem<int>();
+                SignificantDigit = ReadNullableItem<int>(sectionReader.GetNext());
 
                 ShowVerticalBarValue = sectionReader.GetNext().ReadItem<bool>();
                 EnableCustomXAxisLabels = sectionReader.GetNext().ReadItem<bool>();  
@@ -387,6 +387,20 @@ namespace SoftMaxPro.DataPersistence
 
             // Always reports success; an item missing from the file is not detected here.
             return true;
+        }
+
+        /// <summary>
+        /// A null value is written as the null marker, which ReadItem of the plain value type reads
+        /// as zero, so the marker is read back as null here.
+        /// </summary>
+        private static T? ReadNullableItem<T>(IElement element) where T : struct
+        {
+            if (element != null && element.Name.Equals(SerializableObjectUtilities.s_ValueNull))
+            {
+                return null;
+            }
+
+            return element.ReadItem<T>();
         }
 
         #endregion
