@@ -217,10 +217,11 @@ namespace Pellalin.CameraDevice
                         // BeginInvoke raises the event on a thread-pool thread, so a slow
                         // subscriber does not hold up the camera; subscriber exceptions are not
                         // seen here.
-                        ImageReadyEvent.BeginInvoke(
-                            this,
-                            new ImageReadyEventArgs(_deviceConfig.GetSettings(), _currentImageTag, copyOfArgs),
-                            null, null);
+                        var readyArgs = new ImageReadyEventArgs(_deviceConfig.GetSettings(), _currentImageTag, copyOfArgs);
+                        foreach (ImageReady handler in ImageReadyEvent.GetInvocationList())
+                        {
+                            handler.BeginInvoke(this, readyArgs, null, null);
+                        }
 
                         // The tag advances only when the event has a subscriber, so without one
                         // the same tag and a 0 exposure stay in effect.
@@ -269,7 +270,11 @@ namespace Pellalin.CameraDevice
             {
                 // Raised asynchronously, like the image event, so the error path never blocks on a
                 // subscriber.
-                DeviceErrorEvent.BeginInvoke(this, new CommunicationErrorEventArgs(error), null, null);
+                var errorArgs = new CommunicationErrorEventArgs(error);
+                foreach (CommunicationError handler in DeviceErrorEvent.GetInvocationList())
+                {
+                    handler.BeginInvoke(this, errorArgs, null, null);
+                }
             }
         }
     }
