@@ -232,16 +232,17 @@ namespace Pellalin.CameraDevice
 
         public bool StopCapturing()
         {
+            //Set variables to stop image capture.
+            // Cleared before taking the lock so the capture loop, which holds the lock, sees the
+            // stop and stops retrying or reporting.
+            var wasCaptureStarted = _isCaptureStarted;
+            _isCaptureStarted = false;
             lock (_cameraLock)
             {
                 try
                 {
-                    //Set variables to stop image capture.
-                    if (_isCaptureStarted)
+                    if (wasCaptureStarted)
                     {
-                        // Cleared before stopping so the capture loop sees the stop and stops
-                        // retrying or reporting.
-                        _isCaptureStarted = false;
                         _managedCamera.StopCapture();
                     }
                     return true;
@@ -385,11 +386,15 @@ namespace Pellalin.CameraDevice
         {
             var componentError = new ComponentError(errorCode, new object[] { error }, null);
             _logger.Error(string.Format("{0} {1}: {2}", componentError.ErrorID, errorCode, error));
-            if (_camErrorEvent != null)
+            var handler = _camErrorEvent;
+            if (handler != null)
             {
                 // Subscribers are called asynchronously so a handler cannot block the thread
                 // holding the camera lock.
-                _camErrorEvent.BeginInvoke(this, new CameraErrorEventArgs(componentError), null, null);
+                foreach (CameraError subscriber in handler.GetInvocationList())
+                {
+                    subscriber.BeginInvoke(this, new CameraErrorEventArgs(componentError), null, null);
+                }
             }
             Dispose();
         }
@@ -398,9 +403,13 @@ namespace Pellalin.CameraDevice
         {
             var componentError = new ComponentError(errorCode, (Exception)null);
             _logger.Error(string.Format("{0} {1}", componentError.ErrorID, errorCode));
-            if (_camErrorEvent != null)
+            var handler = _camErrorEvent;
+            if (handler != null)
             {
-                _camErrorEvent.BeginInvoke(this, new CameraErrorEventArgs(componentError), null, null);
+                foreach (CameraError subscriber in handler.GetInvocationList())
+                {
+                    subscriber.BeginInvoke(this, new CameraErrorEventArgs(componentError), null, null);
+                }
             }
             Dispose();
         }
