@@ -26,8 +26,8 @@ namespace BelleRo.Utilities
 			desiredNumberOfDigits = Math.Max(desiredNumberOfDigits, 1) - 1;
 
 			// Zero is special-cased since Log10(0) is negative infinity. For 123.456 the exponent
-			// is 2; the cast truncates toward zero, so 0.0456 gives -1, not -2.
-			var wholeDigitCount = value.Equals(0.0) ? 0 : (int)(Math.Log10(Math.Abs(value)));
+			// is 2; the floor rounds toward negative infinity, so 0.0456 gives -2.
+			var wholeDigitCount = value.Equals(0.0) ? 0 : (int)Math.Floor(Math.Log10(Math.Abs(value)));
 			var decimalDigitsGreaterThanSelection = wholeDigitCount - desiredNumberOfDigits;
 
 			// For 123.456 with 2 digits the step is 10^(2-1)=10, so Round(12.3456)*10 = 120.

@@ -26,8 +26,8 @@ namespace Program.Tests
         public void MathUtilities_RoundToSignificantDigits()
         {
             Assert.Equal(120.0, MathUtilities.RoundToSignificantDigits(123.456, 2));
-            // Below 1 the digit count is taken from the truncated logarithm, so one digit fewer is kept.
-            Assert.Equal(0.05, MathUtilities.RoundToSignificantDigits(0.04567, 2), 12);
+            // Below 1 the digit count is taken from the floored logarithm, so both digits are kept.
+            Assert.Equal(0.046, MathUtilities.RoundToSignificantDigits(0.04567, 2), 12);
             Assert.Equal(0.0, MathUtilities.RoundToSignificantDigits(0.0, 3));
             Assert.Equal(-100.0, MathUtilities.RoundToSignificantDigits(-123.0, 0));
         }
