@@ -107,7 +107,7 @@ namespace SoftMaxPro.AutomationServer
 					try
 					{
 						CommandTemplate();
-                        if (!mCommandSuccessful)
+                        if (!mCommandSuccessful && mCommandObject.mDialog != null)
                         {
                             mCommandObject.mDialog.AppendMessage(mErrorString);
                         }
@@ -115,7 +115,7 @@ namespace SoftMaxPro.AutomationServer
 					catch (Exception e)
 					{
 						mErrorString = e.Message;
-                        mCommandObject.mDialog.AppendMessage(mErrorString);
+                        if (mCommandObject.mDialog != null) mCommandObject.mDialog.AppendMessage(mErrorString);
 						mCommandSuccessful = false;
 						ExceptionLogger.LogException(e);
 						// make sure the calling thread isn't hanging
@@ -4686,7 +4686,7 @@ namespace SoftMaxPro.AutomationServer
 
 		public void SelectDatabaseFromTcpIP(string portNumber, string ipAddress)
 		{
-			mLastCommand = new SelectDatabaseFromTcpIpGUI(portNumber, ipAddress) { dispatcher = mDispatcher, documentController = mDocumentController, mCommandObject = this };
+			mLastCommand = new SelectDatabaseFromTcpIpGUI(ipAddress, portNumber) { dispatcher = mDispatcher, documentController = mDocumentController, mCommandObject = this };
 			mLastCommand.RunCommand();
 		}
 
