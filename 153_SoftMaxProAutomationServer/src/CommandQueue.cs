@@ -55,11 +55,11 @@ namespace SoftMaxPro.AutomationServer
                 this.SendCommand(command);
                 SmpLogger.Trace(TraceEventId.Automation, "Automation Server - Command Result CommandQueue.AddCommand",
                             string.Format("Command {0} :{1}---{2}---{3}",
-                            Enum.GetName(typeof(Command), this.mPreviousCommand),
+                            Enum.GetName(typeof(Command), command.Command),
                             (this.mInstrumentData != null ? this.mInstrumentData.stringData : string.Empty),
                             (this.mInstrumentData != null ? this.mInstrumentData.intData : -1),
                             (this.mInstrumentData != null ? this.mInstrumentData.doubleData : -1d)));
-                this.mClientCallback.CommandComplete(-1, this.Size() == 0, (int)this.mPreviousCommand, this.mInstrumentData);
+                this.mClientCallback.CommandComplete(-1, this.Size() == 0, command.Command, this.mInstrumentData);
 
                 return -1;
             }
@@ -94,6 +94,7 @@ namespace SoftMaxPro.AutomationServer
         {
             lock (this.mLock)
             {
+                this.mQueued -= this.mQueue.Count;
                 this.mQueue.Clear();
 
                 LoggerFactory.Logger.Debug("CommandQueue : Queue cleared");

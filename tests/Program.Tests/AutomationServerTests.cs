@@ -155,7 +155,7 @@ namespace Program.Tests
 
             Assert.Equal(-1, id);
             Assert.Equal(new[] { "GetInstrumentStatus" }, _commands.Calls);
-            Assert.Equal(new[] { "-1 False NoCommand" }, _client.Completed);
+            Assert.Equal(new[] { "-1 False GetInstrumentStatus" }, _client.Completed);
             Assert.Equal(1, _queue.Size());
         }
 
