@@ -51,8 +51,7 @@ namespace GALRARIX.AutomationClient
     /// <summary>
     /// Each event is raised with BeginInvoke on a thread-pool thread, so the WCF callback thread
     /// never waits for handlers. Handler exceptions are lost because EndInvoke is never called.
-    /// BeginInvoke works only when exactly one handler is subscribed; with two or more it throws
-    /// ArgumentException.
+    /// Each subscribed handler is started separately with its own BeginInvoke.
     /// </summary>
     class InstrumentNotification : IInstrumentNotification, IClientNotification
     {
@@ -64,13 +63,15 @@ namespace GALRARIX.AutomationClient
         public void Error(ErrorInfo error)
         {
             if (EventServerError != null) 
-                EventServerError.BeginInvoke(this, new ErrorInfoEventArgs(error), null,null);
+                foreach (EventHandler<ErrorInfoEventArgs> handler in EventServerError.GetInvocationList())
+                    handler.BeginInvoke(this, new ErrorInfoEventArgs(error), null, null);
         }
 
         public bool CommandResponse(CommandResponseParams response)
         {
             if (EventClientNotificationServerCommandResponse != null)
-                EventClientNotificationServerCommandResponse.BeginInvoke(this, new CommandResponseEventArgs(response), null,null);
+                foreach (EventHandler<CommandResponseEventArgs> handler in EventClientNotificationServerCommandResponse.GetInvocationList())
+                    handler.BeginInvoke(this, new CommandResponseEventArgs(response), null, null);
             // True is returned whether or not a handler is attached, so the server sees the
             // response as accepted either way.
             return true;
@@ -79,7 +80,8 @@ namespace GALRARIX.AutomationClient
         public bool ServerRequest(AutomationCommand command)
         {
             if (EventServerRequest != null)
-                EventServerRequest.BeginInvoke(this, new CommandEventArgs(command), null,null);
+                foreach (EventHandler<CommandEventArgs> handler in EventServerRequest.GetInvocationList())
+                    handler.BeginInvoke(this, new CommandEventArgs(command), null, null);
             // Here too true is returned even with no subscriber.
             return true;
         }
@@ -87,7 +89,8 @@ namespace GALRARIX.AutomationClient
         public void Notification(NotificationInfo notification)
         {
             if (EventServerNotification != null)
-                EventServerNotification.BeginInvoke(this, new NotificationInfoEventArgs(notification), null, null);
+                foreach (EventHandler<NotificationInfoEventArgs> handler in EventServerNotification.GetInvocationList())
+                    handler.BeginInvoke(this, new NotificationInfoEventArgs(notification), null, null);
         }
     }
 
