@@ -68,8 +68,9 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             try
             {
                 errorOut = null;
+                var throwException = SetThrowException;
                 var objectReader = new BinaryDataReader();
-                objectReader.IsThrowException = SetThrowException;
+                objectReader.IsThrowException = throwException;
                 var error = objectReader.CreateReader(filepath);
                 if (error != 0)
                 {
@@ -95,8 +96,9 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             try
             {
+                var throwException = SetThrowException;
                 var objectReader = new BinaryDataReader();
-                objectReader.IsThrowException = SetThrowException;
+                objectReader.IsThrowException = throwException;
                 var error = objectReader.CreateReader(fileStream, validateStream);
                 if (error != 0)
                 {
@@ -297,11 +299,12 @@ namespace GALRARIX.CommonComponents.ReaderWriter
 
             for (; _currentSectionIndex < _sectionsLookup.Count;_currentSectionIndex++)
             {
-                // The match is left as the current index, so a repeat call with the same name
-                // returns that same section again rather than moving on.
+                // The index moves past the match, so a repeat call with the same name
+                // continues with the next section of that name.
                 if (sectionName.CompareTo(_sectionsLookup.GetAtFirst(_currentSectionIndex)) == 0)
                 {
-                    return GetSectionReaderByIndex(_currentSectionIndex);
+                    var matchIndex = _currentSectionIndex++;
+                    return GetSectionReaderByIndex(matchIndex);
                 }
             }
             return null;
