@@ -284,8 +284,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 returnValue = ReadNextBytes(maxBytesToRead, out error);
                 if (remainingBytes != null)
                 {
-                    returnValue = remainingBytes.Concat(returnValue) as byte[];
-                    maxBytesToRead += remainingBytes.Count();
+                    returnValue = remainingBytes.Concat(returnValue).ToArray();
                 }
                 if (typeof(T) == typeof(string))
                 {
