@@ -172,16 +172,16 @@ namespace GALRARIX.CommonComponents.ReaderWriter
 
                 //now find this end of the physical file, size of the file.
                     long len = _writer.Seek(0,SeekOrigin.End);
-                    // tempposition is a buffer-relative length plus offset, yet it is compared
-                    // against an absolute offset below.
-                    long tempposition = len + offset;
+                    // tempposition is the absolute target: buffer start plus buffer length plus
+                    // offset.
+                    long tempposition = _offset + len + offset;
 
                     // A target before the buffer start is handed to the backing store.
                     if (tempposition < _offset)
                     {
                         // The buffer is rewound whenever a seek lands in the backing store.
                         _writer.Seek(0,SeekOrigin.Begin);
-                        return _writerIn.Seek(tempposition, SeekOrigin.End);
+                        return _writerIn.Seek(tempposition, SeekOrigin.Begin);
                     }
                     // The buffer's own seek returns a position relative to the buffer, so _offset
                     // is added to make it absolute.
@@ -233,9 +233,8 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                     {
                         // The buffer is rewound when the seek lands in the backing store.
                         _writer.Seek(0,SeekOrigin.Begin);
-                       // The target is already absolute, yet it is passed with SeekOrigin.Current,
-                       // so the backing store adds its current position to it.
-                       return _writerIn.Seek(tempputCurrent, SeekOrigin.Current);
+                       // The target is already absolute, so it is passed with SeekOrigin.Begin.
+                       return _writerIn.Seek(tempputCurrent, SeekOrigin.Begin);
                     }
 
                     // The backing store is parked at its end so Close appends after its last byte.
@@ -265,7 +264,10 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
            //get the output stream in right position
             if (null != _writerIn)
+            {
+                _writerIn.Seek(_offset, SeekOrigin.Begin);
                 _memorywriter.WriteTo(_writerIn.GetStream());
+            }
             // Closing the BinaryWriter also closes the memory stream, so this writer cannot be
             // used after Close.
             _writer.Close();
