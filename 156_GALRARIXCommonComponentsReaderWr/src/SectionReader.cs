@@ -214,7 +214,9 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                 if(mSection.Length == long.MaxValue)
                 {
                     // This is the root section
+                    long headerEnd = mReader.Seek(0, SeekOrigin.Current);
                     mEndPosition = mReader.Seek(0, SeekOrigin.End);
+                    mReader.Seek(headerEnd, SeekOrigin.Begin);
                 }
                 else
                 {
