@@ -72,8 +72,10 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                     if(er != null)
                         mElementsLookup.Add(er.Name, er);
 
-                    // A failed element ends the loop without an error, so elements after a damaged
-                    // one are silently missing.
+                    // A failed element before the end position ends the loop with an error; the
+                    // elements read before it stay in the lookup.
+                    if (er == null && mReader.Seek(0, SeekOrigin.Current) < mEndPosition)
+                        return SetLastError(ErrorCommon.Corrupted_File, false);
                     someData = (er != null && mReader.Seek(0, SeekOrigin.Current) < mEndPosition);
 	            }while(someData);
             }
