@@ -28,7 +28,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         public void Write(byte[] bytearray, int offset, int count)
         {
             IEnumerable<byte> values = bytearray.Skip(offset).Take(count);
-            _writer.Write(values.ToString());
+            _writer.Write(string.Concat(values));
         }
 
         public void Write(short element)
@@ -76,9 +76,9 @@ namespace GALRARIX.CommonComponents.ReaderWriter
 
         public Int64 Seek(Int64 offset, SeekOrigin origin)
         {
-            // Offsets beyond int range are truncated by this cast. Positions past 2 GB seek to the
-            // wrong place.
-            return _writer.BaseStream.Seek((int)offset, origin);
+            // The offset is passed through at full 64-bit width, so positions past 2 GB seek
+            // correctly.
+            return _writer.BaseStream.Seek(offset, origin);
         }
 
         public void Close()
