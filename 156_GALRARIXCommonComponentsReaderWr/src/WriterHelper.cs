@@ -135,7 +135,10 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             // Convert to an byte array based on the number of T
             int totalBytes = srcArray.Count() * sizeT;
             byte[] returnArray = new byte[totalBytes];
-            Buffer.BlockCopy(srcArray.ToArray(), 0, returnArray, 0, totalBytes);
+            Array sourceArray = srcArray.ToArray();
+            if (typeof(T) == s_TypeDecimal)
+                sourceArray = (srcArray as IEnumerable<decimal>).SelectMany(d => decimal.GetBits(d)).ToArray();
+            Buffer.BlockCopy(sourceArray, 0, returnArray, 0, totalBytes);
 
             // Convert to bytes and write to file through the writer
             streamWriter.Write(returnArray, 0, totalBytes);
