@@ -78,11 +78,16 @@ namespace Pellalin.ImageProcessingClientTestApp
                 // the new dataset even without results.
                 _NotifyPropertyChanged("SelectedDataset");
 
-                // When the new dataset is null or has no summary results, SelectedDataTable keeps
-                // the previous dataset's table.
+                // When the new dataset is null or has no summary results, SelectedDataTable is
+                // cleared.
                 if (_selectedDataset != null && _selectedDataset.SummaryResults != null)
                 {
                     SelectedDataTable = value.SummaryResults;
+                    _NotifyPropertyChanged("SelectedDataTable");
+                }
+                else
+                {
+                    SelectedDataTable = null;
                     _NotifyPropertyChanged("SelectedDataTable");
                 }
             }
