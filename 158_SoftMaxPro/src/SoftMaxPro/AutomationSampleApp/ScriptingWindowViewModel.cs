@@ -128,8 +128,8 @@ namespace SoftMaxPro.AutomationSampleApp
 				mTypeName = typeName;
 				script = GetFullscript(script, mLanguage);
 				mResults = mCompiler.CompileAssemblyFromSource(mParameters, script);
-				// Warnings also count in Errors, so any warning makes the compile fail here too.
-				if (mResults.Errors.Count == 0)
+				// Warnings also count in Errors, so HasErrors alone decides whether the compile failed.
+				if (!mResults.Errors.HasErrors)
 				{
 					return true;
 				}
