@@ -100,9 +100,8 @@ namespace BelleRo.SharedCode
             var properties = new Dictionary<string, string>();
             properties["name"] = channelName;
             properties["portName"] = channelName;
-            // Lets another process also open a pipe with the same port name instead of being
-            // refused.
-            properties["exclusiveAddressUse"] = "false";
+            // Refuses another process that tries to open a pipe with the same port name.
+            properties["exclusiveAddressUse"] = "true";
 
             // The security descriptor restricts who may open the pipe to the current user account.
             s_channel = new IpcServerChannel(properties, auth, _CreateCurrentUserSecurityDescriptor());
