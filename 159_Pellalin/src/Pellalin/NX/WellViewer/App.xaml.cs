@@ -220,8 +220,8 @@ namespace Pellalin.NX.WellViewer
 
         private static void _HandleApplicationErrorWithoutWpf(Exception exception, string message)
         {
-            // Requires s_reporter; an error before it is created would throw here.
-            s_reporter.HandleException(exception, ExceptionStatus.LogAndIgnore);
+            // Reporting is skipped when the error occurs before s_reporter is created.
+            s_reporter?.HandleException(exception, ExceptionStatus.LogAndIgnore);
 
             var dialogText = string.Format(
                 CultureInfo.CurrentUICulture,
