@@ -298,7 +298,7 @@ namespace Pellalin.NX.WellViewer
                 return string.Empty;
             }
 
-            return _GetViewerConfigurationString(window);
+            return (string)Dispatcher.Invoke(new Func<Window, string>(_GetViewerConfigurationString), window);
         }
 
         public void RequestShutdown()
