@@ -222,6 +222,7 @@ namespace BelleRo.FileEngine
 
             // Sort
             IOrderedEnumerable<IImageFormatWrapper> sortedPlugIns = s_loadedFormats.OrderBy(format => format.GetFormatProperty(ImageFormatProperty.LoadPriority));
+            s_loadedFormats = sortedPlugIns.ToList();
 
             // Preferences are applied after s_loadedFormats is filled because
             // _InitializeFormatPreferences walks that list.
