@@ -118,10 +118,10 @@ namespace SoftMaxPro.MembraneReadLibrary
             var start = DateTime.Now;            
 
             var left = (int) Math.Round((wrdc.Columns/100d)*displayOptions.CropRect.Left, 0);
-            var width = (int) Math.Round((wrdc.Columns/100d)*displayOptions.CropRect.Width, 0);
+            var width = Math.Min((int) Math.Round((wrdc.Columns/100d)*displayOptions.CropRect.Width, 0), wrdc.Columns - left);
 
             var top = (int) Math.Round((wrdc.Rows/100d)*displayOptions.CropRect.Top, 0);
-            var height = (int) Math.Round((wrdc.Rows/100d)*displayOptions.CropRect.Height, 0);
+            var height = Math.Min((int) Math.Round((wrdc.Rows/100d)*displayOptions.CropRect.Height, 0), wrdc.Rows - top);
 
             if (width == 0)
             {
