@@ -23,9 +23,10 @@ namespace SoftMaxPro.MembraneReadLibrary.ResolutionManipulation
                                   };
                 encoder.Frames.Add(BitmapFrame.Create(bitmapSource));
                 encoder.Save(ms);
+                ms.Position = 0;
 
-                // The decoder reads the scaled image back from the same stream; OnLoad makes it
-                // finish reading before the stream is disposed at the end of the using block.
+                // The decoder reads the scaled image from the stream returned below; OnLoad makes it
+                // finish reading at once rather than on demand.
                 bitmapSource = new TiffBitmapDecoder(
                     ManipulateResolutionOfImage(scaleX, scaleY, ms),
                     BitmapCreateOptions.PreservePixelFormat, BitmapCacheOption.OnLoad).Frames[0].To16BitGray();
@@ -62,10 +63,12 @@ namespace SoftMaxPro.MembraneReadLibrary.ResolutionManipulation
                         System.Drawing.Rectangle destRec = new System.Drawing.Rectangle(0, 0, newWidth, newHeight);
                         graphics.DrawImage(image, destRec, 0, 0, image.Width, image.Height, System.Drawing.GraphicsUnit.Pixel, attributes);
 
-                        // The scaled TIFF is appended after the original bytes in the same stream,
-                        // and the stream is returned without rewinding.
-                        bitmap.Save(stream, ImageFormat.Tiff); // here one can change the file type. (as example PNG)
-                        return stream;
+                        // The scaled TIFF is written to a new stream, which is rewound so the
+                        // decoder reads it from the start.
+                        var result = new MemoryStream();
+                        bitmap.Save(result, ImageFormat.Tiff); // here one can change the file type. (as example PNG)
+                        result.Position = 0;
+                        return result;
                     }
                 }
             }
