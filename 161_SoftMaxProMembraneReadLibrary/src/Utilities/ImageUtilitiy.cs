@@ -112,7 +112,7 @@ namespace SoftMaxPro.MembraneReadLibrary.Utilities
         /// </summary>
         public static BitmapImage GetBitmapForIconOfDefaultAppForExtension(FileExtension extension)
         {
-            var uriSource = new Uri(GetFullNameOfIconForSelectedFileExtensionAssociation(extension));
+            var uriSource = new Uri(GetFullNameOfIconForSelectedFileExtensionAssociation(extension), UriKind.RelativeOrAbsolute);
             var bitmap = new BitmapImage();
             bitmap.BeginInit();
             bitmap.CacheOption = BitmapCacheOption.OnLoad;
