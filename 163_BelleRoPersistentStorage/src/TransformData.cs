@@ -61,10 +61,11 @@ namespace BelleRo.PersistentStorage
 
             foreach (var attribute in attributes)
             {
-                // Namespace prefixes are rewritten before the specific names. Entries in
-                // s_map_specific that still use an old prefix, such as BelleRo.ParisLogic or
-                // BelleRo.AcquisitionSubsystem, can therefore only match if the namespace pass
-                // left that text unchanged.
+                // Specific names are rewritten both before and after the namespace prefixes, so
+                // entries in s_map_specific that still use an old prefix, such as BelleRo.ParisLogic
+                // or BelleRo.AcquisitionSubsystem, match before the namespace pass changes that text,
+                // and entries using a current prefix match afterwards.
+                _Mapping(attribute, s_map_specific);
                 _Mapping(attribute, s_map_namespace);
                 _Mapping(attribute, s_map_specific);
             }
