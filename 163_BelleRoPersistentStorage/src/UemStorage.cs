@@ -376,14 +376,14 @@ namespace BelleRo.PersistentStorage
         /// <exception cref="UemFailureException">Thrown if there is an exception during attempt to create the directory path.</exception>
         private static void _CreateDirectoryIfDoesNotExist(string parameterFilePath)
         {
-            // A path without a directory part makes GetDirectoryName return empty or null. Exists
-            // then gives false and CreateDirectory throws ArgumentException, which becomes
-            // UemFailureException.
+            // A path without a directory part makes GetDirectoryName return empty or null. Nothing
+            // is created then, and the file is written relative to the working directory.
             try
             {
-                if (!Directory.Exists(Path.GetDirectoryName(parameterFilePath)))
+                var directoryName = Path.GetDirectoryName(parameterFilePath);
+                if (!String.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))
                 {
-                    Directory.CreateDirectory(Path.GetDirectoryName(parameterFilePath));
+                    Directory.CreateDirectory(directoryName);
                 }
             }
             catch (IOException exception)
@@ -429,8 +429,8 @@ namespace BelleRo.PersistentStorage
             }
 
             // With a null path, for example when no save path was given to Initialize and
-            // SaveConfigurationToDisk is called directly, this throws ArgumentException, which is
-            // reported as UemFailureException.
+            // SaveConfigurationToDisk is called directly, opening the file stream below throws
+            // ArgumentException, which is reported as UemFailureException.
             _CreateDirectoryIfDoesNotExist(configurationFileSavePath);
             try
             {
