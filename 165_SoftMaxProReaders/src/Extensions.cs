@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 
 namespace SoftMaxPro.Readers
@@ -21,8 +22,8 @@ namespace SoftMaxPro.Readers
 		{
 			double value;
 			var validDigits = valueString.Trim().TakeWhile(IsValidDoubleChar).ToArray();
-			// TryParse uses the current culture, so the '.' decimal point depends on it.
-			if (!Double.TryParse(new string(validDigits), out value))
+			// TryParse uses the invariant culture, so '.' is always the decimal point.
+			if (!Double.TryParse(new string(validDigits), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out value))
 				return 0.0;
 
 			return value;
