@@ -250,9 +250,8 @@ namespace SoftMaxPro.Readers
 		protected ReaderCommand GetDefaultPlateCommand()
 		{
 			var defaultPlate = mReaderCommands[ReaderCommandEnum.Default].Clone() as ReaderCommand;
-            // No leading space is added, so the template string must already end in a separator
-            // before "PLATE".
-            defaultPlate.CommandString += "PLATE";
+            // A leading space separates the template string from "PLATE".
+            defaultPlate.CommandString += " PLATE";
 			defaultPlate.NumberOfTerminatingCharacters = 1;
 			return defaultPlate;
 		}

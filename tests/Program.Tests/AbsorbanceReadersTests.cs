@@ -21,7 +21,7 @@ namespace Program.Tests
         {
             var port = new SimulatedPlus384ComPort();
             // the plate sequence of the Plus384 model: the read type follows the mode
-            foreach (var command in new[] { "!CLEAR DATA", "!TIME", "!DEFAULTPLATE", "!STRIP 1 12", "!WAVELENGTH 405 F900 F1000", "!CALIBRATE ONCE", "!MODE ENDPOINT", "!ORDER COLUMN", "!SPEED OFF", "!READTYPE PLATE", "!READ", "!QUEUE", "!QUEUE" })
+            foreach (var command in new[] { "!CLEAR DATA", "!TIME", "!DEFAULT PLATE", "!STRIP 1 12", "!WAVELENGTH 405 F900 F1000", "!CALIBRATE ONCE", "!MODE ENDPOINT", "!ORDER COLUMN", "!SPEED OFF", "!READTYPE PLATE", "!READ", "!QUEUE", "!QUEUE" })
             {
                 SerialReplies.Reply(port, command);
             }
