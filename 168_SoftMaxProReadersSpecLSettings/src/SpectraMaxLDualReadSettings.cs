@@ -27,10 +27,12 @@ namespace SoftMaxPro.ReadersSpecLSettings
         public SpectraMaxLDualReadSettings(Readers.SettingsModel.TimeBasedSettings originalObject) :
             base(originalObject)
         {
-            // Runs after the base copy constructor, so the integrate time and pre-integration flag
-            // are always reset to defaults here and the source's own values are not carried over
-            // by this constructor.
+            // Runs after the base copy constructor: the integrate time and pre-integration settings
+            // are reset to defaults, then taken from the source when it is a dual read settings object.
             InitializeDefaultValues();
+            var dualOriginal = originalObject as SpectraMaxLDualReadSettings;
+            if (dualOriginal != null)
+                CopyFrom(dualOriginal);
         }
 
         #endregion
