@@ -30,9 +30,12 @@ namespace SoftMaxPro.ReadersSpecLSettings
         public SpectraMaxLFastKineticSettings(Readers.SettingsModel.TimeBasedSettings originalObject) :
             base(originalObject)
         {
-            // Runs after the base copy constructor, so the defaults replace any values the base
-            // copied.
+            // Runs after the base copy constructor; the defaults are set first, then a fast
+            // kinetic original passes on its own values.
             InitializeDefaultValues();
+            var fastKineticOriginal = originalObject as SpectraMaxLFastKineticSettings;
+            if (fastKineticOriginal != null)
+                CopyFrom(fastKineticOriginal);
         }
 
         #endregion
