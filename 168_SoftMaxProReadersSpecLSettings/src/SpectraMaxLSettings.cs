@@ -1401,6 +1401,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             (mWavelengthSettings as SpectraMaxLLuminescenceWavelengthSettings)?.SetNumberOfWavelengths(ReadModeSpecL == ReadModeSpecL.Luminescence ? 1 : 2);
 
             ((SpectraMaxLTimeBasedSettings)TimeBasedSettings).MinimumIntervalCalculator.Settings = this;
+            SpecLNumberOfPmts = originalSettings.SpecLNumberOfPmts;
         }
 
         /// <summary>
