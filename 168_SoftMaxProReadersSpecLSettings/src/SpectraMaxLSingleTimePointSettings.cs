@@ -28,6 +28,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 			// Runs after the base copy, so the integrate time starts at 1 second even when
 			// copying; CopyFrom is what carries it over.
 			InitializeDefaultValues();
+			CopyFrom(originalObject);
 		}
 
 		/// <summary>
