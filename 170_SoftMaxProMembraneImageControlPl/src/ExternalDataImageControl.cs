@@ -255,9 +255,13 @@ namespace SoftMaxPro.MembraneImageControlPlugIn
                 displayOptions.IsLog = mHeaderViewModel.IsLog;
                 displayOptions.Invert = mHeaderViewModel.IsInverted;
                 displayOptions.LookupTable = mHeaderViewModel.SelectedLut;
-                // Throws if SubtractValue is not an integer in the current culture; the header
+                // Keeps the default when SubtractValue is not an integer in the current culture; the header
                 // binding validates the range but does not stop the text reaching the view model.
-                displayOptions.SubtractValue = int.Parse(mHeaderViewModel.SubtractValue, CultureInfo.CurrentCulture);
+                int subtractValue;
+                if (int.TryParse(mHeaderViewModel.SubtractValue, NumberStyles.Integer, CultureInfo.CurrentCulture, out subtractValue))
+                {
+                    displayOptions.SubtractValue = subtractValue;
+                }
                 displayOptions.CropRect = cropRect;
                 displayOptions.SelectedImageResolution = mHeaderViewModel.SelectedImageResolution;
                 // Returns the options in their serialized text form; empty when there is no header
@@ -411,10 +415,10 @@ namespace SoftMaxPro.MembraneImageControlPlugIn
         /// <returns></returns>
         public void UpdateData(IExternalDataControlParam data)
         {
-            // Runs outside the lock, so the watcher is stopped before this update takes the lock.
-            ClearControl();
+            // Runs inside the lock, so the watcher is stopped as part of this update.
             lock (mLock)
             {
+                ClearControl();
                 mLastData = data;
                 if (mLastData == null || mLastData.GetExternalDataSource() == null)
                 {
@@ -463,9 +467,9 @@ namespace SoftMaxPro.MembraneImageControlPlugIn
         public void DisplayData(IExternalDataControlParam data)
         {
 
-            ClearControl();
             lock (mLock)
             {
+                ClearControl();
                 mLastData = data;
                 // no data to display
                 if (mLastData == null || mLastData.GetExternalDataSource() == null)
