@@ -37,6 +37,11 @@ namespace Microsoft.Office.Interop.Excel
         public Workbook ActiveWorkbook { get; }
         public string Version { get; }
 
+        public void Quit()
+        {
+            throw NotServed();
+        }
+
         internal static NotSupportedException NotServed()
         {
             return new NotSupportedException("The Excel stand-in serves only the imaging export's members.");

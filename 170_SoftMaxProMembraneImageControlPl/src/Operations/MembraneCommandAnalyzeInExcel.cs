@@ -316,8 +316,7 @@ namespace SoftMaxPro.MembraneImageControlPlugIn.Operations
     }
 
     /// <summary>
-    /// Creates a new Excel instance just to read its version, and that instance is not released
-    /// here.
+    /// Creates a new Excel instance just to read its version, then quits and releases it.
     /// </summary>
     public bool CanExecute(IExternalOperationParamVer1 operationParameters)
     {
@@ -337,7 +336,16 @@ namespace SoftMaxPro.MembraneImageControlPlugIn.Operations
 
       //must use version instead of excel version number, 
       //because maxplore can use x64 excel version
-      string maxploreVersion = excelApplication.Version;
+      string maxploreVersion;
+      try
+      {
+        maxploreVersion = excelApplication.Version;
+      }
+      finally
+      {
+        excelApplication.Quit();
+        Marshal.FinalReleaseComObject(excelApplication);
+      }
       // The listed versions are rejected. Any other version string, including newer ones, is
       // accepted.
       if (maxploreVersion != "7.0" && maxploreVersion != "8.0" && maxploreVersion != "9.0" && maxploreVersion != "10.0" && maxploreVersion != "11.0")
