@@ -106,9 +106,10 @@ namespace GALRARIX.ImageUtility.BitmapSources
 				}
 				catch (Exception ex)
 				{
-					// Failures are traced, not rethrown, so callers cannot tell whether the file
+					// Failures are traced and then rethrown, so callers can tell whether the file
 					// was written.
 					Trace.WriteLine("Error SaveAsTiffCompressed: " + ex.Message);
+					throw;
 				}
 			}
 		}
@@ -333,9 +334,8 @@ namespace GALRARIX.ImageUtility.BitmapSources
 		private static void SaveMetadata(this BitmapFrame frame, IEnumerable<KeyValuePair<string, object>> metadata)
 		{
 			InPlaceBitmapMetadataWriter metadataWriter = frame.CreateInPlaceBitmapMetadataWriter();
-			// TrySave is checked before any query is set. A false or null result means the keys
-			// are never written.
-			if (metadataWriter?.TrySave() != true)
+			// A null writer means the keys are never written.
+			if (metadataWriter == null)
 			{
 				return;
 			}
@@ -346,6 +346,8 @@ namespace GALRARIX.ImageUtility.BitmapSources
 				// TIFF layout.
 				metadataWriter.SetQuery(pair.Key, pair.Value);
 			}
+
+			metadataWriter.TrySave();
 		}
 
 		/// <summary>
