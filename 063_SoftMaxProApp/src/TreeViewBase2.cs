@@ -746,10 +746,8 @@ namespace SoftMaxProApp
             //Only handle left button presses on tree items, don't need a message when it's not a tree item.
             if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
             {
-                // Stored relative to the clicked item, while OnMouseMove and OnDragOver measure
-                // relative to the tree, so the 10-unit threshold compares points in different
-                // coordinate spaces unless the item sits at the tree's origin.
-                mLastMouseDown = e.GetPosition(treeViewItem);
+                // Stored relative to the tree, as OnMouseMove and OnDragOver measure.
+                mLastMouseDown = e.GetPosition(Tree);
             }
         }
 
