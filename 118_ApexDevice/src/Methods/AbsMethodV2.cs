@@ -22,7 +22,7 @@ namespace Apex.Device.Methods
             this(name, instr, null, "")
         { }
         public AbsMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) :
-            base(name, instr, MeasureTypes.Absorbance, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 16, 65535), new DetectionAreaV2(), dependingCartridges, methodLabel)
+            base(name, instr, MeasureTypes.Absorbance, new Kinetic(1, dependingCartridges == null ? -1 : (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 16, 65535), new DetectionAreaV2(), dependingCartridges, methodLabel)
         {
             StandardInitTime = 30.0f;
             _detectArea = new DetectionAreaV2(28, 28, this);
@@ -144,7 +144,7 @@ namespace Apex.Device.Methods
                 double wlMinFirst;
                 double wlMaxLast;
                 double wlResolution;
-                if (_instr != null && dependCarts.Length > 0)
+                if (_instr != null && dependCarts != null && dependCarts.Length > 0)
                 {
                     wlMinFirst = dependCarts[0].ExFilters[0].Wavelength;
                     wlMaxLast = dependCarts[0].ExFilters[1].Wavelength;
@@ -386,7 +386,7 @@ namespace Apex.Device.Methods
             double wlMaxLast;
             double wlResolution;
             string cartCode;
-            if (_instr != null && dependCarts.Length > 0)
+            if (_instr != null && dependCarts != null && dependCarts.Length > 0)
             {
                 wlMinFirst = dependCarts[0].ExFilters[0].Wavelength;
                 wlMaxLast = dependCarts[0].ExFilters[1].Wavelength;
