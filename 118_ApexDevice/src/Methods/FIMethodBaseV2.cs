@@ -22,11 +22,11 @@ namespace Apex.Device.Methods
     public abstract class FIMethodBaseV2 : DetectionMethodV2
     {
         /// <summary>
-        /// dependingCartridges[0] supplies the kinetic cycle maximum, so the array must not be null
-        /// or empty.
+        /// dependingCartridges[0] supplies the kinetic cycle maximum; a null array leaves it at its
+        /// default, and an empty one is not allowed.
         /// </summary>
         public FIMethodBaseV2(string Name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
-            : base(Name, instr, MeasureTypes.Fluorescence, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535),
+            : base(Name, instr, MeasureTypes.Fluorescence, new Kinetic(1, dependingCartridges == null ? -1 : (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum", -1), 0, 65535),
             null, dependingCartridges, methodLabel)
         {
             _detectArea = new DetectionAreaV2(28, 28, this);
