@@ -18,11 +18,11 @@ namespace Apex.Device.Methods
 		#region Konstuktor
 		protected NanoTRFMethodBaseV2(string name,FluoroNG instr):this(name,instr,null,string.Empty) { }
 		/// <summary>
-		/// dependingCartridges[0] is read when building the Kinetic, so passing null through the
-		/// shorter constructor throws at this point.
+		/// dependingCartridges[0] is read when building the Kinetic; the shorter constructor passes
+		/// null, which leaves the cycle maximum at its default.
 		/// </summary>
 		protected NanoTRFMethodBaseV2(string name,FluoroNG instr,Cartridge[] dependingCartridges,string methodLabel)
-			:base(name, instr, MeasureTypes.Fluorescence,new Kinetic(1,(int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum",-1),
+			:base(name, instr, MeasureTypes.Fluorescence,new Kinetic(1,dependingCartridges == null ? -1 : (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum",-1),
 																0,65535),new DetectionAreaV2(), dependingCartridges, methodLabel)
 		{
 			_currResType = _allResTypes = ResultTypes.RLU;
