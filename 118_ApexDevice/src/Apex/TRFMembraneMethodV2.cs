@@ -36,11 +36,11 @@ namespace Apex
                 public TRFMembraneMethodV2(string name, FluoroNG instr) : this(name, instr, null, "") { }
                 public TRFMembraneMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel) : this(name, instr, dependingCartridges, methodLabel, "") { }
                 /// <summary>
-                /// dependingCartridges[0] is dereferenced while building the base Kinetic, so the
-                /// shorter overload passing null throws before the body runs.
+                /// dependingCartridges[0] is dereferenced while building the base Kinetic; the
+                /// shorter overload passes null, which leaves the cycle maximum at its default.
                 /// </summary>
                 public TRFMembraneMethodV2(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel, string prefixDefValues = "")
-                    : base(name, instr, MeasureTypes.Fluorescence, new Kinetic(1, (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum"), 0, 65535), new DetectionAreaV2(), dependingCartridges, methodLabel)
+                    : base(name, instr, MeasureTypes.Fluorescence, new Kinetic(1, dependingCartridges == null ? -1 : (int)dependingCartridges[0].GetCustomParameterMaximum("KineticCycleMaximum"), 0, 65535), new DetectionAreaV2(), dependingCartridges, methodLabel)
                 {
                     mPrefixDefValues = prefixDefValues;
 
