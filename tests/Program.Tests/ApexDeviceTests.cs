@@ -78,6 +78,51 @@ namespace Program.Tests
             Assert.Empty(comm.Sent);
         }
 
+        /// <summary>
+        /// An update file for device 7, unit 1, holding the given module rows, with motor.bin beside it.
+        /// </summary>
+        private static string WriteModuleUpdateFolder(string modules, string motorBin)
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            File.WriteAllText(Path.Combine(folder, "motor.bin"), motorBin);
+            var ds = new DSModuleUpdate();
+            ds.ReadXml(new StringReader(
+                "<DSModuleUpdate><Device><Type>7</Type><UpdateUnit><Type>1</Type><Name>Actuator</Name>" + modules +
+                "</UpdateUnit></Device></DSModuleUpdate>"));
+            string file = Path.Combine(folder, "update.xml");
+            ds.WriteXml(file);
+            return file;
+        }
+
+        private static string Module(int type, string fileName)
+        {
+            return "<UpdateModule><Type>" + type + "</Type><Name>Motor</Name><FwVersion>V1.2 b3</FwVersion><HwVersion>A</HwVersion>" +
+                (fileName == null ? "" : "<FileName>" + fileName + "</FileName><CheckSum>00</CheckSum>") + "</UpdateModule>";
+        }
+
+        [Fact]
+        public void ModuleUpdateEndsTheDownloadOfAFileThatEndsWithBlankLines()
+        {
+            string file = WriteModuleUpdateFolder(Module(0, "motor.bin"), "S1 0102\r\n\r\n");
+            var comm = new FakeDirectCommunication(cmd => cmd.StartsWith("UPDATE ?") ? "V1.1 b9" : "");
+
+            DeviceModulesUpdater.Generate(comm, null).UpdateAllModules(7, file);
+
+            Assert.Equal(new[] { "UPDATE ? 1 0", "UPDATE ? 1 0", "UPDATE 1 0", "S1 0102", "\rend" }, comm.Sent);
+        }
+
+        [Fact]
+        public void ModuleUpdateSkipsAModuleWithoutAFileAndUpdatesTheNextOne()
+        {
+            string file = WriteModuleUpdateFolder(Module(0, null) + Module(1, "motor.bin"), "S1 0102\r\n");
+            var comm = new FakeDirectCommunication(cmd => cmd.StartsWith("UPDATE ?") ? "V1.1 b9" : "");
+
+            DeviceModulesUpdater.Generate(comm, null).UpdateAllModules(7, file);
+
+            Assert.Equal(new[] { "UPDATE 1 1", "S1 0102", "\rend" }, comm.Sent.FindAll(cmd => !cmd.StartsWith("UPDATE ?")));
+        }
+
         [Fact]
         public void PmtGainBuildsTheGainCommandForEachGainType()
         {

@@ -107,6 +107,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ReplicatesOfANonRectangularSelectionSpanItsWholeBox()
+        {
+            // Row 0 columns 1 and 2, and row 1 column 0: the last sorted well lies left of the first.
+            var result = Replicates(AssignSeriesDirection.Left, false, 1, Wells(0, 1, 0, 2, 1, 0));
+
+            Assert.Equal(new[] { new int[0], new[] { 1 }, new[] { 2 }, new[] { 10 } }, result);
+        }
+
+        [Fact]
         public void SeriesValuesStartAtTheStartingValueAndApplyTheOperator()
         {
             var multiply = new AssignSeriesMathOperatorValueGenerator(10, 2, MathOperator.Multiply);
