@@ -215,9 +215,9 @@ namespace SoftMaxPro.Readers.SettingsViewController
         protected void OnSelectedWellChanged(string oldValue, string newValue)
         {
             this.UpdateMicroPlatesForTheSelectedWell();
-            // The plate name is reset only on a real change after construction. Index 0 throws if
-            // the new well size has no plates.
-            if (!string.IsNullOrEmpty(oldValue) && !oldValue.Equals(newValue))
+            // The plate name is reset only on a real change after construction; with no plates for
+            // the new well size, the selection stays as it is.
+            if (!string.IsNullOrEmpty(oldValue) && !oldValue.Equals(newValue) && this.PlateNames.Count > 0)
             {
                 this.SelectedPlateName = this.PlateNames[0];    // Take the first item from "Plate Type" combo box.
             }
