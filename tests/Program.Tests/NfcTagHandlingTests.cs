@@ -201,6 +201,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ManagerGivenOnlyAMapperDecodesAFilterTag()
+        {
+            var reader = new FakeReader { Tags = a => (FilterTag(0x42), NfcResponseStatus.Ok, "04A1") };
+            var mngr = FilterPosMngrExEm.Generate(reader, GimliAntennaSlideMapperFactory.GenerateGimliAntennaSlideMapper(), null);
+
+            Assert.True(mngr.ReadFilterTag(SlideAntenna.Ex, 2));
+            Assert.Equal(0x42, mngr.GetFilter()[1].FilterId);
+        }
+
+        [Fact]
         public void SlideTagNotListingTheReadFiltersIsRewritten()
         {
             var reader = new FakeReader { Tags = a => (FilterTag(0x123), NfcResponseStatus.Ok, "04A1") };
@@ -283,6 +293,21 @@ namespace Program.Tests
 
             Assert.Throws<ArgumentException>(() => connector.TestEvent(InstrumentConnector.PosEvent.Filter, "A", "7"));
             Assert.Throws<ArgumentException>(() => connector.TestEvent(InstrumentConnector.PosEvent.Slide, "C", ""));
+        }
+
+        [Fact]
+        public void InstrumentConnectorRaisesPosToASubscriber()
+        {
+            var connector = (InstrumentConnector)InstrumentConnectorFactory.GenerateInstrumentConnector(new FakeServer().Server);
+            var raised = new ManualResetEventSlim();
+            var position = 0;
+            connector.Pos += (s, e) => { position = e.Position; raised.Set(); };
+
+            connector.OnPos(7);
+
+            Assert.True(raised.Wait(5000));
+            Assert.Equal(7, position);
+            Assert.True(SpinWait.SpinUntil(() => connector.IsResultReady, 5000));
         }
 
         [Fact]

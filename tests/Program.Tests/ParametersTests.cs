@@ -107,6 +107,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ParameterSerialization_SavesAStringParameterSetToNull()
+        {
+            var saved = _MakeSuite();
+            ((ValueParameter<string>)saved["name"]).SetValue(null);
+
+            var xml = ParameterSerialization.ExportParameterToStream(saved);
+            var loaded = _MakeSuite();
+            ParameterSerialization.ImportParameterFromStream(loaded, xml);
+
+            Assert.Equal(string.Empty, loaded.GetParameterValue<string>("name"));
+        }
+
+        [Fact]
         public void ParameterSerialization_RefusesXmlSavedFromAnotherParameterType()
         {
             var xml = ParameterSerialization.ExportParameterToStream(ValueParameter<int>.Create(null, "binning", string.Empty, string.Empty, 2));
@@ -147,6 +160,19 @@ namespace Program.Tests
             dependent.RemoveDependencyOn(source);
             source.SetValue(5);
             Assert.Equal(12, dependent.GetValue());
+        }
+
+        [Fact]
+        public void SelectableCollection_SelectsTheFirstItemWhenAResizeCutsOffTheSelection()
+        {
+            var channels = SelectableCollectionParameter<ValueParameter<int>>.Create(null, "channels", "Channels", string.Empty);
+            channels.Resize(3);
+            channels.SelectParameter(2);
+
+            channels.Resize(1);
+
+            Assert.Same(channels[0], channels.SelectedParameter);
+            Assert.Equal(0, channels.SelectedIndex);
         }
 
         [Fact]
