@@ -200,12 +200,10 @@ namespace Pellalin.NX.ViewModels
         /// </summary>
         private void _ResetScaling()
         {
-            // The running minimum and maximum start at the extremes and are never reset between
-            // channels or wells. Each channel's range therefore also covers every channel and well
-            // already visited. For example, channel 0 spanning 100..900 and channel 1 spanning
-            // 300..700 give channel 1 the range 100..900.
-            int minimumScalingValue = int.MaxValue;
-            int maximumScalingValue = int.MinValue;
+            // One running minimum and maximum per channel, so each channel's range covers that
+            // channel in every well already visited, not the other channels.
+            var minimumScalingValues = new List<int>();
+            var maximumScalingValues = new List<int>();
 
             foreach (var wellImageDisplay in WellImageDisplays)
             {
@@ -228,11 +226,16 @@ namespace Pellalin.NX.ViewModels
                 
                 for (int renderSettingsKey = 0; renderSettingsKey < renderSettingsCount; renderSettingsKey++)
                 {
-                    minimumScalingValue = Math.Min(minimumScalingValue, wellImageDisplay.MinimumPixelValueList[renderSettingsKey]);
-                    maximumScalingValue = Math.Max(maximumScalingValue, wellImageDisplay.MaximumPixelValueList[renderSettingsKey]);
+                    if (minimumScalingValues.Count <= renderSettingsKey)
+                    {
+                        minimumScalingValues.Add(int.MaxValue);
+                        maximumScalingValues.Add(int.MinValue);
+                    }
+                    minimumScalingValues[renderSettingsKey] = Math.Min(minimumScalingValues[renderSettingsKey], wellImageDisplay.MinimumPixelValueList[renderSettingsKey]);
+                    maximumScalingValues[renderSettingsKey] = Math.Max(maximumScalingValues[renderSettingsKey], wellImageDisplay.MaximumPixelValueList[renderSettingsKey]);
 
                     // Adjust the values to be appropriate for the intensity range of the images.
-                    var fixedRange = WellImageDisplayViewModel.CalculateAutoScaleAdjustment(minimumScalingValue, maximumScalingValue);
+                    var fixedRange = WellImageDisplayViewModel.CalculateAutoScaleAdjustment(minimumScalingValues[renderSettingsKey], maximumScalingValues[renderSettingsKey]);
                     
                     MinimumScalingValueList.Add(fixedRange.Min);
                     MaximumScalingValueList.Add(fixedRange.Max);
