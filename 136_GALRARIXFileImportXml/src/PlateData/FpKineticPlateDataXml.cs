@@ -69,8 +69,8 @@ namespace GALRARIX.FileImport.Xml.PlateData
                     dataRow.rawDataValue.Add(new {data=double.NaN, index=dataRow.rawDataValue.Count});
                 }
             }
-            // One point per perpendicular value. A well with more values than temperatures would
-            // index past the temperature list and throw.
+            // One point per perpendicular value. Values beyond the temperature, time or parallel
+            // lists get NaN for those fields.
             var allRows =  rawData.SelectMany(dataRow => dataRow.rawDataValue, 
                 (dataRow, data) => new RawDataPoint
                 {
@@ -78,10 +78,10 @@ namespace GALRARIX.FileImport.Xml.PlateData
                     ColIndex = dataRow.col,
                     RowIndex = dataRow.row,
                     RawValue = data.data,
-                    RawValueB = dataRow.parallelData[data.index],
-                    Temperature = temperature[data.index],
+                    RawValueB = data.index < dataRow.parallelData.Count ? dataRow.parallelData[data.index] : double.NaN,
+                    Temperature = data.index < temperature.Count ? temperature[data.index] : double.NaN,
                     TimePointIndex = (data.index + 1),
-                    Time = dataRow.timeData[data.index] 
+                    Time = data.index < dataRow.timeData.Count ? dataRow.timeData[data.index] : double.NaN
                 });
             _rawDataContainer = allRows.ToList();
         }
