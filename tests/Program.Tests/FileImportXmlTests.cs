@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using GALRARIX.FileImport.Xml;
 using GALRARIX.Import.Interfaces;
 using GALRARIX.Import.Interfaces.Utility;
@@ -179,6 +181,22 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void KineticWellsWithMoreReadingsThanTemperaturesImportWithoutTemperature()
+        {
+            var plate = Parse(WriteFile(Section(ExportProtocol,
+                "<InstrumentSettings ReadType=\"Kinetic\" ReadMode=\"Absorbance\">" + OneWavelength +
+                "<KineticSettings><RunTime>1:00</RunTime><KineticInterval>30</KineticInterval></KineticSettings></InstrumentSettings>",
+                "25",
+                Wavelength(1, Well(1, 1, "<RawData>100 200 300</RawData><TimeData>0 30 60</TimeData>"))))).GetImportedPlateData();
+
+            var last = plate.GetWellData(0, 0, 0, 2, 0);
+            Assert.Equal(300, last.GetRawValue());
+            Assert.Equal(60, last.GetTime());
+            Assert.True(double.IsNaN(last.GetTemperature()));
+            Assert.Equal(25, plate.GetWellData(0, 0, 0, 0, 0).GetTemperature());
+        }
+
+        [Fact]
         public void SpectrumSweepCountsStepsAndIndexesValuesByPosition()
         {
             var data = Parse(WriteFile(Section(ExportProtocol,
@@ -245,6 +263,27 @@ namespace Program.Tests
             Assert.True(plate.GetDataContainsNaNAndErrors());
             Assert.True(new[] { 0, 1, 2 }.All(col => double.IsNaN(plate.GetWellData(0, col, 0, 0, 0).GetRawValue())));
             Assert.Equal(7, plate.GetWellData(0, 3, 0, 0, 0).GetRawValue());
+        }
+
+        [Fact]
+        public void DecimalNumbersReadTheSameUnderACommaDecimalCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var plate = Parse(WriteFile(Section("",
+                    "<InstrumentSettings ReadType=\"Endpoint\" ReadMode=\"Absorbance\">" + OneWavelength + "</InstrumentSettings>",
+                    "25.5",
+                    Wavelength(1, Well(1, 1, "<RawData>0.125</RawData>"))))).GetImportedPlateData();
+
+                Assert.Equal(0.125, plate.GetWellData(0, 0, 0, 0, 0).GetRawValue());
+                Assert.Equal(25.5, plate.GetWellData(0, 0, 0, 0, 0).GetTemperature());
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]

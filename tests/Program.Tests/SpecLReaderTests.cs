@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using GALRARIX.DeviceInterface;
+using SoftMaxPro.Readers;
 using SoftMaxPro.ReadersSpecL;
 using SoftMaxPro.ReadersSpecL.Parsers;
 using Xunit;
@@ -36,6 +40,30 @@ namespace Program.Tests
             SpecLStatusItems status;
             Assert.False(SpecLModelParser.ParseSpecLStatusResponse("STATUS\r\nPortrait\r\n", out status));
             Assert.Null(status);
+        }
+
+        [Fact]
+        public void SimulatedTwoWavelengthReadHandsOverOneDatasetPerWellAndWavelength()
+        {
+            var port = new SimulatedSpecLComPort();
+            Func<string, string> send = command =>
+                ((SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }))).ResponseString;
+            send("!ACTION CLEAR");
+            send("!PLATEINFO 14.38 -11.24 2 4 9.00");
+            send("!MAP READ C 0");
+            send("!READORDER 2AL2WL");
+            send("!ACTION 1 READ 1 1 0 100");
+            send("!EXECUTE");
+
+            var datasets = 0;
+            for (var query = 0; query < 20 && send("!STATUS").Contains("BUSY"); query++)
+            {
+                send("!QUEUE");
+                datasets += send("!TRANSFER 10").Split('\r', '\n').Count(line => line.Contains("Lumi"));
+            }
+
+            // Two wells, each read at both wavelengths.
+            Assert.Equal(4, datasets);
         }
 
         [Fact]
