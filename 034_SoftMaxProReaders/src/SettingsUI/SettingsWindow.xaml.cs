@@ -522,7 +522,8 @@ namespace SoftMaxPro.Readers.SettingsUI
                         {
                             if (mErrorControlList.ContainsKey(navigationObject.DisplayName))
                             {
-                                DisposeUserControl(mErrorControlList[navigationObject.DisplayName]);
+                                if (mErrorControlList[navigationObject.DisplayName] != mUserControl)
+                                    DisposeUserControl(mErrorControlList[navigationObject.DisplayName]);
                                 mErrorControlList.Remove(navigationObject.DisplayName);
                             }
 
@@ -534,7 +535,8 @@ namespace SoftMaxPro.Readers.SettingsUI
                     {
                         if (mErrorControlList.ContainsKey(navigationObject.DisplayName))
                         {
-                            DisposeUserControl(mErrorControlList[navigationObject.DisplayName]);
+                            if (mErrorControlList[navigationObject.DisplayName] != mUserControl)
+                                DisposeUserControl(mErrorControlList[navigationObject.DisplayName]);
                             mErrorControlList.Remove(navigationObject.DisplayName);
                         }
                     }
