@@ -493,7 +493,10 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
                         {
                             if (mErrorControlList.ContainsKey(navigation.DisplayName))
                             {
-                                DisposeUserControl(mErrorControlList[navigation.DisplayName]);
+                                if (!ReferenceEquals(mErrorControlList[navigation.DisplayName], mUserControl))
+                                {
+                                    DisposeUserControl(mErrorControlList[navigation.DisplayName]);
+                                }
                                 mErrorControlList.Remove(navigation.DisplayName);
                             }
                             var uc = (UserControl)Activator.CreateInstance(type, new object[] { mPaneViewModel });
@@ -504,7 +507,10 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
                     {
                         if (mErrorControlList.ContainsKey(navigation.DisplayName))
                         {
-                            DisposeUserControl(mErrorControlList[navigation.DisplayName]);
+                            if (!ReferenceEquals(mErrorControlList[navigation.DisplayName], mUserControl))
+                            {
+                                DisposeUserControl(mErrorControlList[navigation.DisplayName]);
+                            }
                             mErrorControlList.Remove(navigation.DisplayName);
                         }
                     }
