@@ -55,6 +55,9 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             // check if previous operation is not completed yet.
             if(IsOperationRunning) return;
 
+            // A reader without injector control cannot prime, so nothing is started.
+            if (!(Reader is IReaderInjectorControl)) return;
+
 
             // Must be set before IsPrimeEnabled, whose setter forces false while an operation is
             // running.
@@ -62,8 +65,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             // to ensure no Prime button click while operation is running
             IsPrimeEnabled = false;
 
-            // If the reader has no injector control, nothing runs and the callback never fires,
-            // leaving Prime disabled.
+            // Injector control is checked above, so the callback fires and re-enables Prime.
             OperationCallback primeCompletedCallback = PrimeCompleted;
             (Reader as IReaderInjectorControl)
                 ?.PerformInjectorOperation(
