@@ -44,6 +44,10 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             if (IsOperationRunning)
                 return;
 
+            // A reader without injector control cannot wash, so nothing is started.
+            if (!(Reader is IReaderInjectorControl))
+                return;
+
             // Marked as running before the reader is called, so a second press returns early. It
             // is cleared only in WashCompleted.
             IsOperationRunning = true;
