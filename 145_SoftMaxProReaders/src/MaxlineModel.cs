@@ -3069,7 +3069,12 @@ namespace SoftMaxPro.Readers
 
                             // DetectDeviceOnPort returns the mapped model name, so the comparison
                             // is against this model's own name from GetName.
-                            if (!currentModelName.Equals(GetName()))
+                            if (currentModelName == null)
+                            {
+                                retval.ResponseString = string.Empty;
+                                retval.CommandResult = CommunicationResult.Timeout;
+                            }
+                            else if (!currentModelName.Equals(GetName()))
                             {
                                 var readerModelChangedEventArgs = new ReaderModelChangedEventArgs(currentModelName, mComPort.Name);
                                 OnReaderModelChanged(readerModelChangedEventArgs);
