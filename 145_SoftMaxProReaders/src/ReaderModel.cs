@@ -656,7 +656,7 @@ namespace SoftMaxPro.Readers
 			// processing thread starts. In that case the status has already been set to
 			// Initializing, and the start event has already been raised.
 			if (PerformPreReadOperation() == false)
-				return new CommandResponse {Response = CommandResult.Error};
+				return new CommandResponse {Result = CommandResult.Error};
 
 			EnqueueStartReadCommands();
 
