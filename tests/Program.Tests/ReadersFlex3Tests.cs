@@ -1,6 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
 using GALRARIX.CommonComponents.PlateUtility;
 using GALRARIX.DeviceInterface;
 using SoftMaxPro.ReaderInterface;
@@ -136,6 +138,36 @@ namespace Program.Tests
             // starting column 3 (index 2), relative column 1: assay column 4
             Assert.Contains("!STRIP 4 1", commands);
             Assert.Contains(commands, c => c.StartsWith("!MODE KINETIC ", StringComparison.Ordinal));
+        }
+
+        [Fact]
+        public void FluidicStartReadSendsPlateGeometryWithDotDecimalsUnderACommaCulture()
+        {
+            var settings = Settings();
+            settings.FluidicSettings.NumberOfTransfers = 1;
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var commands = new Flex3CommandBuilder(settings, new AirGapReader()).GetPlateStartReadCommands(0).Select(c => c.CommandString).ToList();
+
+                Assert.Contains("!RXPOS 14.380 9.000 12", commands);
+                Assert.Contains("!RWELLBOTHT 3.000", commands);
+                Assert.Contains("!RWELLXSECTION 50.265", commands);
+                Assert.Contains("!AWELLXSECTION 32.170", commands);
+                Assert.Contains("!AWELLBOTHT 3.550", commands);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
+        [Fact]
+        public void CommonReplyValueIsReadAfterTheBlankLine()
+        {
+            Assert.Equal(29.5, MaxlineModelParsers.ParseCommonResponseForDouble("OK\r\n\r\n29.5\r\n>"));
+            Assert.Equal(36992595, MaxlineModelParsers.ParseTickTimeResponse(SerialReplies.Reply(new SimulatedFlex3ComPort(), "!TICKTIME", expected: CommunicationResult.Ok)));
         }
     }
 }
