@@ -240,13 +240,13 @@ namespace GALRARIX.ImageAcquisitionDevice
                 if (ImageReadyEvent != null)
                 {
                     // BeginInvoke raises the event on a thread-pool thread, so listeners run
-                    // outside the lock and do not hold up the timer; with several listeners the
-                    // multicast BeginInvoke throws, and that lands in the catch below.
-                    ImageReadyEvent.BeginInvoke(
-                        this,
-                        new ImageReadyEventArgs(_deviceConfig.GetSettings(), imageTag, image),
-                        null,
-                        null);
+                    // outside the lock and do not hold up the timer; each listener is started with
+                    // its own BeginInvoke, since a multicast BeginInvoke throws.
+                    var readyArgs = new ImageReadyEventArgs(_deviceConfig.GetSettings(), imageTag, image);
+                    foreach (ImageReady handler in ImageReadyEvent.GetInvocationList())
+                    {
+                        handler.BeginInvoke(this, readyArgs, null, null);
+                    }
                 }
             }
             catch (Exception ex)
@@ -322,11 +322,11 @@ namespace GALRARIX.ImageAcquisitionDevice
             IComponentError err = new ComponentError(AssemblyErrorCodes.ImageReadingError, new object[] { error }, null);
             if (DeviceErrorEvent != null)
             {
-                DeviceErrorEvent.BeginInvoke(
-                    this,
-                    new CommunicationErrorEventArgs(err),
-                    null,
-                    null);
+                var errorArgs = new CommunicationErrorEventArgs(err);
+                foreach (CommunicationError handler in DeviceErrorEvent.GetInvocationList())
+                {
+                    handler.BeginInvoke(this, errorArgs, null, null);
+                }
             }
         }
         #endregion
