@@ -94,10 +94,11 @@ namespace Pellalin.Analysis.Logic
             lock (_lockFiles)
             {
                 if (DeviceErrorEvent != null)
-                    DeviceErrorEvent.BeginInvoke(this,
-                                                 new GALRARIX.ImageAcquisitionInterface.CommunicationErrorEventArgs(error),
-                                                 null,
-                                                 null);
+                    foreach (GALRARIX.ImageAcquisitionInterface.CommunicationError handler in DeviceErrorEvent.GetInvocationList())
+                        handler.BeginInvoke(this,
+                                            new GALRARIX.ImageAcquisitionInterface.CommunicationErrorEventArgs(error),
+                                            null,
+                                            null);
                 _cancelEvent.Set();
             }
         }
@@ -210,14 +211,13 @@ namespace Pellalin.Analysis.Logic
 
                     if (ImageReadyEvent != null && image != null)
                     {
-                        ImageReadyEvent.BeginInvoke(
-                            this,
-                            new ImageReadyEventArgs(_acquisitionDeviceConfig.GetSettings(),
-                                                    _imageTags.ElementAtOrDefault(i),
-                                                    image),
-                            null,
-                            null
-                            );
+                        var readyArgs = new ImageReadyEventArgs(_acquisitionDeviceConfig.GetSettings(),
+                                                                _imageTags.ElementAtOrDefault(i),
+                                                                image);
+                        foreach (ImageReady handler in ImageReadyEvent.GetInvocationList())
+                        {
+                            handler.BeginInvoke(this, readyArgs, null, null);
+                        }
                     }
                 }
 
