@@ -159,6 +159,25 @@ namespace Program.Tests
             Assert.Equal(1, _queue.Size());
         }
 
+        [Fact]
+        public void AfterTheQueueIsClearedCompletionIdsStillMatchTheQueuePositions()
+        {
+            _queue.AddCommand(new SMPAutomationCommand { Command = (int)Command.NewPlate });
+            _queue.AddCommand(new SMPAutomationCommand { Command = (int)Command.NewNotes });
+            _queue.AddCommand(new SMPAutomationCommand { Command = (int)Command.NewExperiment });
+            _queue.Poll();
+
+            // An error clears the commands still waiting, as AutomationCommands.ClearError does.
+            _queue.Clear();
+            _queue.Poll();
+            int id = _queue.AddCommand(new SMPAutomationCommand { Command = (int)Command.GetVersion });
+            _queue.Poll();
+            _queue.Poll();
+
+            Assert.Equal(new[] { "NewPlate", "GetVersion" }, _commands.Calls);
+            Assert.Equal(new[] { "0 True NewPlate", id + " True GetVersion" }, _client.Completed);
+        }
+
         [Theory]
         [InlineData(0, SMPFileType.Xml)]
         [InlineData(1, SMPFileType.PlateFormat)]

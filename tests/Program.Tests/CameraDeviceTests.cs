@@ -100,6 +100,31 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void EveryErrorSubscriberHearsOfAMissingCamera()
+        {
+            var device = new CameraDevice();
+            var root = Path.Combine(Path.GetTempPath(), "CameraDeviceTests-" + Guid.NewGuid());
+            Directory.CreateDirectory(Path.Combine(root, "MiniMax"));
+            SmmDirectoryFinder.InitializeWithApplicationDataFolder(root);
+            try
+            {
+                var first = new ManualResetEvent(false);
+                var second = new ManualResetEvent(false);
+                device.DeviceErrorEvent += (sender, e) => first.Set();
+                device.DeviceErrorEvent += (sender, e) => second.Set();
+
+                Assert.False(device.StartListeningMode(new DeviceConfig { Tags = new[] { new ImageTag(100, "A1") } }));
+
+                Assert.True(first.WaitOne(10000));
+                Assert.True(second.WaitOne(10000));
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
+        }
+
+        [Fact]
         public void CameraConfigIsCreatedWithDefaultsWhenMissingAndReadBackAfterSave()
         {
             var file = Path.Combine(Path.GetTempPath(), "CameraDeviceTests-" + Guid.NewGuid() + ".cfg");

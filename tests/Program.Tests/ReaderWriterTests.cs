@@ -133,6 +133,29 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void RepeatedLookupsByNameReturnEachSectionOfThatNameInTurn()
+        {
+            var writer = new BinaryDataWriter();
+            writer.CreateMemoryWriter();
+            string[] names = { "Plate", "Notes", "Plate" };
+            for (int i = 0; i < names.Length; i++)
+            {
+                ISectionWriter section = writer.GetSectionWriter(new SectionObject(names[i]));
+                section.WriteInt("index", i);
+                section.Done();
+            }
+            writer.Flush();
+            byte[] bytes = ((MemoryStream)writer.GetWriter().GetStream()).ToArray();
+            writer.Done();
+
+            IComponentError error;
+            IObjectReader reader = OpenStream(bytes, out error);
+            Assert.Equal(0, reader.GetSectionReader("Plate").GetFirst().ReadInt());
+            Assert.Equal(2, reader.GetSectionReader("Plate").GetFirst().ReadInt());
+            Assert.Null(reader.GetSectionReader("Plate"));
+        }
+
+        [Fact]
         public void MissingEmptyForeignOldOrTruncatedInputIsRefusedWithItsError()
         {
             IComponentError error;
