@@ -21,6 +21,9 @@ namespace SoftMaxPro.ReadersSpecLSettings
             : base(originalObject)
         {
             InitializeDefaultValues();
+            var kineticOriginal = originalObject as SpectraMaxLKineticSettings;
+            if (kineticOriginal != null)
+                CopyFrom(kineticOriginal);
         }
 
         public override double MainMeasurementTimeInSeconds
