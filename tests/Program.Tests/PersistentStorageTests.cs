@@ -110,6 +110,25 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void StoredTypeOfTheOldTransformSettingsCollection_IsReadAsTransformSettings()
+        {
+            var file = Path.Combine(_folder, "old.xml");
+            Directory.CreateDirectory(_folder);
+            File.WriteAllText(file, "<ParisUemConfiguration><TypeConfiguration Type=\"BelleRo.ParisLogic.TransformSettingsCollection\" /></ParisUemConfiguration>");
+            UemStorage.Initialize(file, null);
+            try
+            {
+                var saved = Path.Combine(_folder, "new.xml");
+                UemStorage.SaveConfigurationToSpecifiedLocation(saved);
+                Assert.Contains("Type=\"BelleRo.NX.Logic.TransformSettings\"", File.ReadAllText(saved));
+            }
+            finally
+            {
+                UemStorage.Shutdown();
+            }
+        }
+
+        [Fact]
         public void Import_OfAMissingOrForeignFile_FailsWithUemFailure()
         {
             Assert.Throws<UemFailureException>(() => UemStorage.ImportParameterFromDisk(_MakeSuite(1), Path.Combine(_folder, "none.xml")));

@@ -32,6 +32,33 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void CopyKeepsTheNumberOfPmts()
+        {
+            var original = KineticSettings(1);
+            original.SpecLNumberOfPmts = 1;
+
+            var copy = new SpectraMaxLSettings(original);
+
+            Assert.Equal(1, copy.SpecLNumberOfPmts);
+            Assert.False(copy.IsPmtSelectionAvailable);
+        }
+
+        [Fact]
+        public void ClonedTimeSettingsKeepTheirValues()
+        {
+            var endpoint = new SpectraMaxLSingleTimePointSettings { IntegrateTimeInSeconds = 2.5 };
+            var dualRead = new SpectraMaxLDualReadSettings { IntegrateTimeInSeconds = 2.5, UseDifferentPreIntegrationTime = true, PreIntegrateTimeInSeconds = 0.7 };
+            var fastKinetic = new SpectraMaxLFastKineticSettings { IntegrateTimeInSeconds = 0.2, NumberOfReadsPerWell = 50 };
+            var kinetic = new SpectraMaxLKineticSettings { IntegrateTimeInSeconds = 2.5, RunTimeInSeconds = 600, TimeIntervalInSeconds = 30 };
+
+            Assert.Equal(2.5, ((SpectraMaxLSingleTimePointSettings)endpoint.Clone()).IntegrateTimeInSeconds);
+            Assert.Equal(dualRead, dualRead.Clone());
+            Assert.Equal(0.7, ((SpectraMaxLDualReadSettings)dualRead.Clone()).PreMeasurementTimeInSeconds);
+            Assert.Equal(fastKinetic, fastKinetic.Clone());
+            Assert.Equal(kinetic, kinetic.Clone());
+        }
+
+        [Fact]
         public void SettingsWrittenThroughTheSectionWriterReadBackTheSame()
         {
             var reader = DataPersistenceTests.Read(DataPersistenceTests.Write(KineticSettings(2.5), 1));
