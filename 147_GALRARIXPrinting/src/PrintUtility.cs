@@ -355,6 +355,7 @@ namespace GALRARIX.Printing
         /// <param name="printSourceFeeder">print source object</param>
         public void Print(IPrintElementFeeder printSourceFeeder)
         {
+            mIsPreview = false;
             if (!CheckPrintQueueAndDoAction(
                                                 () => PrintUsingSelectedPrinter(printSourceFeeder),
                                                 true))
@@ -365,6 +366,7 @@ namespace GALRARIX.Printing
 
         public void Print2Pdf(IPrintElementFeeder printSourceFeeder)
         {
+            mIsPreview = false;
             PrintQueue pdfWriterPrintQueue = PdfWriterPrintQueue;
             this.mPrintDialog.PrintQueue = pdfWriterPrintQueue;
             // A null PDF queue makes CheckPrintQueueAndDoAction show the print dialog. The
@@ -432,8 +434,7 @@ namespace GALRARIX.Printing
         /// <returns>print result specifying whether preview document was initiated or not</returns>
         public PrintResult Preview(IPrintElementFeeder printElementFeeder)
         {
-            // This flag is never reset in the shown code, so an instance stays in preview mode
-            // after Preview has been called once.
+            // Print and Print2Pdf clear this flag again, so each call runs in its own mode.
             mIsPreview = true;
             if (!CheckPrintQueueAndDoAction(
                                                 () => PrintUsingSelectedPrinter(printElementFeeder),
@@ -452,6 +453,7 @@ namespace GALRARIX.Printing
         private void PrintUsingSelectedPrinter(IPrintElementFeeder printElementFeeder)
         {
             mPrintElementFeeder = printElementFeeder;
+            IsPrintOperationCanceled = false;
 
             // Print dimensions and header and footer values must be set before any element is
             // paginated, because pagination reads the content area sizes and the new StackPanel.
@@ -637,8 +639,10 @@ namespace GALRARIX.Printing
             mPrintElementFeeder.PrintElementCreatedEvent -= new PrintElementCreatedEventHandler(mPrintElementFeeder_PrintElementCreatedEvent);
             mPrintElementFeeder.AllPrintElementsCreatedEvent -= new EventHandler<AllPrintElementsCreatedEventArgs>(mPrintElementFeeder_AllPrintElementsCreatedEvent);
 
-            // These handlers are added every time a report is generated and are never removed in
-            // the shown code. Reusing the instance would raise each event once per earlier run.
+            // These handlers are detached and attached again every time a report is generated,
+            // so each event is raised once per run.
+            ReportSectionGenerationEvent -= new EventHandler<ReportSectionGenerationEventArgs>(PrintUtility_ReportSectionGenerationEvent);
+            ReportGenerationCompletedEvent -= new EventHandler(PrintUtility_ReportGenerationCompletedEvent);
             ReportSectionGenerationEvent += new EventHandler<ReportSectionGenerationEventArgs>(PrintUtility_ReportSectionGenerationEvent);
             ReportGenerationCompletedEvent += new EventHandler(PrintUtility_ReportGenerationCompletedEvent);
 
@@ -1073,6 +1077,11 @@ namespace GALRARIX.Printing
             else if (bitmapSourceElement != null)
             {
                 printElementBitmap = bitmapSourceElement;
+            }
+
+            if (printElementBitmap == null)
+            {
+                return;
             }
 
             // This is the height up to the first page-break candidate, plus the section title when
