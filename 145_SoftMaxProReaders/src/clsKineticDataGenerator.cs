@@ -48,9 +48,13 @@ namespace SoftMaxPro.Readers
         {
             ValidateParameterInput(wellIndex, "wellIndex");
             ValidateParameterInput(timeIndex, "timeIndex");
-            // spectralIndex + 1 is the divisor below; spectralIndex -1 gives a division by zero,
-            // which yields infinity rather than an exception.
+            // spectralIndex + 1 is the divisor below; spectralIndex -1 would divide by zero, so a
+            // negative index is rejected.
             ValidateParameterInput(spectralIndex + 1, "spectralIndex");
+            if (spectralIndex < 0)
+            {
+                throw new ArgumentOutOfRangeException("spectralIndex", "spectralIndex must not be negative");
+            }
             // A negative wellIndex stays negative after modulo and fails the array lookup.
             wellIndex %= 96; // restricting to possible well indexes within a plate
 
@@ -79,6 +83,10 @@ namespace SoftMaxPro.Readers
             ValidateParameterInput(wellIndex, "wellIndex");
             ValidateParameterInput(timeIndex, "timeIndex");
             ValidateParameterInput(spectralIndex + 1, "spectralIndex");
+            if (spectralIndex < 0)
+            {
+                throw new ArgumentOutOfRangeException("spectralIndex", "spectralIndex must not be negative");
+            }
             wellIndex %= 96; // restricting to possible well indexes within a plate
 
             // Same curve as absorbance without the 275 scale; well 0, time 10, spectral 0 gives 10
