@@ -1918,7 +1918,7 @@ namespace SoftMaxPro.ReadersFlex3
                 }
                 else
                 {
-                    MaxlineModelParsers.ParseWaterConstantResponse(response.ResponseString, out wavelength900, out wavelength998);
+                    success = MaxlineModelParsers.ParseWaterConstantResponse(response.ResponseString, out wavelength900, out wavelength998);
                 }
             }
 
