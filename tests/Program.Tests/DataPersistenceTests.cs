@@ -167,6 +167,22 @@ namespace Program.Tests
             Assert.True(double.IsNaN(v60002.KnownHeight));
         }
 
+        [Fact]
+        public void GraphAppearanceReadsBackUnsetAndSetIntervalAngleAndDigits()
+        {
+            var unset = new SerializableGraphAppearanceData();
+            unset.Deserialize(Read(Write(new SerializableGraphAppearanceData(), 70100)));
+            Assert.Null(unset.InclinationAngle);
+            Assert.Null(unset.XInterval);
+            Assert.Null(unset.SignificantDigit);
+
+            var set = new SerializableGraphAppearanceData();
+            set.Deserialize(Read(Write(new SerializableGraphAppearanceData { InclinationAngle = 45, XInterval = 2.5, SignificantDigit = 3 }, 70100)));
+            Assert.Equal(45, set.InclinationAngle);
+            Assert.Equal(2.5, set.XInterval);
+            Assert.Equal(3, set.SignificantDigit);
+        }
+
         /// <summary>
         /// The document's experiment with its note and plate sections, as the view controller's
         /// serialization model copies them: names, and the plate's raw values and times by time

@@ -77,6 +77,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void FirstRecoveryCopyIsNamedBeforeItsFolderExists()
+        {
+            var item = AutoSaveItem("Untitled1", "first");
+            item.DocumentAutoSaveFolder = Path.Combine(_folder, "AutoSave");
+
+            Assert.Equal(Path.Combine(_folder, "AutoSave", "~Untitled1.sda"), CreateRecovery().GetDataRecoveryAutoSaveFileName(item));
+        }
+
+        [Fact]
         public void RecoveryScanRestoresBackupsAndDropsEmptyCopies()
         {
             var recovery = CreateRecovery();

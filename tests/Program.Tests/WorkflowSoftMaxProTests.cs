@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Xml;
+using GALRARIX.Workflow.SoftMaxPro;
 using GALRARIX.Workflow.SoftMaxPro.RunningLog;
 using SoftMaxPro.Utilities;
 using Xunit;
@@ -64,6 +66,23 @@ namespace Program.Tests
             Assert.Equal("Read Plate", (string)exported[1].Attribute("activity"));
             Assert.True((bool)exported[1].Attribute("isError"));
             Assert.Equal("Read failed", exported[1].Value);
+        }
+
+        [Fact]
+        public void AuditSummary_WorkflowWithoutActivitiesIsEmpty()
+        {
+            Assert.Equal("", WorkflowGxPAudit.ConvertWorkflowActivitiesToString("<RootActivity><RootActivity.Activities /></RootActivity>"));
+        }
+
+        [Fact]
+        public void AuditExport_KeepsActivitiesWhoseDisplayNameHasSpaces()
+        {
+            var export = WorkflowGxPAudit.ConvertWorkflowActivitiesToXElement(
+                "<RootActivity><RootActivity.Activities><ReadPlateActivity DisplayName=\"Read Plate\" SectionNameToRead=\"Plate1\" /></RootActivity.Activities></RootActivity>");
+
+            var activity = Assert.Single(export.Elements());
+            Assert.Equal("Read Plate", XmlConvert.DecodeName(activity.Name.LocalName));
+            Assert.Equal("Plate1", (string)activity.Attribute("SectionNameToRead"));
         }
 
         private class Subscriber
