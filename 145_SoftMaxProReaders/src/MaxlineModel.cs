@@ -3069,7 +3069,12 @@ namespace SoftMaxPro.Readers
 
                             // DetectDeviceOnPort returns the mapped model name, so the comparison
                             // is against this model's own name from GetName.
-                            if (!currentModelName.Equals(GetName()))
+                            if (currentModelName == null)
+                            {
+                                retval.ResponseString = string.Empty;
+                                retval.CommandResult = CommunicationResult.Timeout;
+                            }
+                            else if (!currentModelName.Equals(GetName()))
                             {
                                 var readerModelChangedEventArgs = new ReaderModelChangedEventArgs(currentModelName, mComPort.Name);
                                 OnReaderModelChanged(readerModelChangedEventArgs);
@@ -3433,7 +3438,7 @@ namespace SoftMaxPro.Readers
                     bRet = false;
                     return bRet;
                 }
-                ParseWaterConstantResponse(response.ResponseString, out wavelength900, out wavelength998);
+                bRet = ParseWaterConstantResponse(response.ResponseString, out wavelength900, out wavelength998);
             }
             
             return bRet;

@@ -120,6 +120,15 @@ namespace SoftMaxPro.Readers
 			}
 			set
 			{
+				// Stop the polling loop started by an earlier initialization before starting a new one
+				if (mInstrumentPollingThread != null && mInstrumentPollingThread.ThreadState != ThreadState.Unstarted &&
+					mInstrumentPollingThread != Thread.CurrentThread)
+				{
+					mSyncEvents.DisposeReaderModelEvent.Set();
+					mInstrumentPollingThread.Join();
+					mInstrumentPollingThread = null;
+				}
+
 				mIsSimulated = value;
 				if (mIsSimulated)
 				{
@@ -647,7 +656,7 @@ namespace SoftMaxPro.Readers
 			// processing thread starts. In that case the status has already been set to
 			// Initializing, and the start event has already been raised.
 			if (PerformPreReadOperation() == false)
-				return new CommandResponse {Response = CommandResult.Error};
+				return new CommandResponse {Result = CommandResult.Error};
 
 			EnqueueStartReadCommands();
 
