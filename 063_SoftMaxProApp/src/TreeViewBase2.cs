@@ -742,7 +742,6 @@ namespace SoftMaxProApp
 
         private void OnLeftMouseButtonDown(object sender, System.Windows.Input.MouseButtonEventArgs e)
         {
-            TreeViewItem treeViewItem = TreeViewBase2<T>.GetTreeViewItem(e);
             //Only handle left button presses on tree items, don't need a message when it's not a tree item.
             if (e.ChangedButton == System.Windows.Input.MouseButton.Left)
             {
