@@ -151,7 +151,7 @@ namespace SoftMaxPro.CompoundSourceLibrary
 			if ( OtherSupportedReaderGroups != null && OtherSupportedReaderGroups.Count > 0 )
 			{
 				// Summing makes the result independent of the order of the other groups.
-				var hash = unchecked( 1 + OtherSupportedReaderGroups.Aggregate( 0, ( sum, t ) => unchecked( sum + t.GetHashCode() ) ) );
+				var hash = unchecked( 1 + OtherSupportedReaderGroups.Aggregate( 0, ( sum, t ) => sum + t.GetHashCode() ) );
 				key ^= hash;
 			}
 
