@@ -150,13 +150,12 @@ namespace SoftMaxPro.CompoundSourceLibrary
 
 						binaryWriter.Done();
 					}
-					else
-					{
-						filestream.Close();
-						return false;
-					}
 
 					filestream.Close();
+					if ( decimalErr != 0 )
+					{
+						return false;
+					}
 				}
 				catch ( IOException )
 				{
