@@ -75,8 +75,8 @@ namespace GALRARIX.PlateMapModel
 
         private void ReplicateSeries(AssignSeriesParameters assignSeriesParameters)
         {
-            SetRowAndColumnReplicate(assignSeriesParameters);
             Rect selectedWellRect = GetSelectedWellRect();
+            SetRowAndColumnReplicate(assignSeriesParameters, selectedWellRect);
             switch (assignSeriesParameters.Direction)
             {
                 case AssignSeriesDirection.Left:
@@ -106,8 +106,8 @@ namespace GALRARIX.PlateMapModel
         /// </summary>
         private void ReverseReplicateSeries(AssignSeriesParameters assignSeriesParameters)
         {
-            SetRowAndColumnReplicate(assignSeriesParameters);
             Rect selectedWellRect = GetSelectedWellRect();
+            SetRowAndColumnReplicate(assignSeriesParameters, selectedWellRect);
             switch (assignSeriesParameters.Direction)
             {
                 case AssignSeriesDirection.Left:
@@ -135,9 +135,8 @@ namespace GALRARIX.PlateMapModel
             public int ReplicateID { get; set; }
         }
 
-        private void SetRowAndColumnReplicate(AssignSeriesParameters assignSeriesParameters)
+        private void SetRowAndColumnReplicate(AssignSeriesParameters assignSeriesParameters, Rect selectedWellRect)
         {
-            Rect selectedWellRect = GetSelectedWellRect();
             // Number of XDirection-wide steps across the box, rounded up; e.g. width 5, XDirection
             // 2 gives 3.
             mRowReplicate = (int)System.Math.Ceiling(selectedWellRect.Width / assignSeriesParameters.XDirection);
