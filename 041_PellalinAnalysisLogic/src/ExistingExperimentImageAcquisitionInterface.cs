@@ -94,11 +94,13 @@ namespace Pellalin.Analysis.Logic
             lock (_lockFiles)
             {
                 if (DeviceErrorEvent != null)
+                {
+                    var errorArgs = new GALRARIX.ImageAcquisitionInterface.CommunicationErrorEventArgs(error);
                     foreach (GALRARIX.ImageAcquisitionInterface.CommunicationError handler in DeviceErrorEvent.GetInvocationList())
-                        handler.BeginInvoke(this,
-                                            new GALRARIX.ImageAcquisitionInterface.CommunicationErrorEventArgs(error),
-                                            null,
-                                            null);
+                    {
+                        handler.BeginInvoke(this, errorArgs, null, null);
+                    }
+                }
                 _cancelEvent.Set();
             }
         }
