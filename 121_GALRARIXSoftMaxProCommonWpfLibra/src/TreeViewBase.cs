@@ -908,8 +908,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// <param name="e">The <see cref="System.Windows.Input.MouseButtonEventArgs"/> instance containing the event data.</param>
         private void OnLeftMouseButtonDown(object sender, MouseButtonEventArgs e)
         {
-            var currentTreeViewNode = GetTreeViewItem(e);
-
             if (e.ChangedButton == MouseButton.Left)
             {
                 mLastMouseDown = e.GetPosition(Tree);
