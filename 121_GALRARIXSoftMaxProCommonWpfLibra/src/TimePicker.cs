@@ -269,11 +269,9 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 
 
             hourEditor.KeyUp += UpDownKey;
-            hourEditor.KeyDown += UpDownKey;
             hourEditor.TextChanged += hourEditor_TextChanged;
 
             minuteEditor.KeyUp += UpDownKey;
-            minuteEditor.KeyDown += UpDownKey;
             minuteEditor.TextChanged += minuteEditor_TextChanged;
 
 
@@ -297,7 +295,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
             dayEditor.LostFocus += TextLostFocus;
 
             dayEditor.KeyUp += UpDownKey;
-            dayEditor.KeyDown += UpDownKey;
             dayEditor.TextChanged += dayEditor_TextChanged;
 
         }
@@ -453,11 +450,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         {
             // Key events on the editor drive the focused segment; the segment comes from the
             // editor that last got focus, not from the sender.
-            if (e.RoutedEvent == Keyboard.KeyDownEvent)
-            {
-                return;
-            }
-
             if (e.Key == Key.Up)
             {
                 IncrementOrDecrement(true);
@@ -931,7 +923,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
                 dayEditor.LostFocus -= TextLostFocus;
 
                 dayEditor.KeyUp -= UpDownKey;
-                dayEditor.KeyDown -= UpDownKey;
                 dayEditor.TextChanged -= dayEditor_TextChanged;
             }
 
@@ -943,7 +934,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
                 hourEditor.LostFocus -= TextLostFocus;
 
                 hourEditor.KeyUp -= UpDownKey;
-                hourEditor.KeyDown -= UpDownKey;
                 hourEditor.TextChanged -= hourEditor_TextChanged;
             }
 
@@ -955,7 +945,6 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
                 minuteEditor.LostFocus -= TextLostFocus;
 
                 minuteEditor.KeyUp -= UpDownKey;
-                minuteEditor.KeyDown -= UpDownKey;
                 minuteEditor.TextChanged -= minuteEditor_TextChanged;
             }
 
