@@ -417,12 +417,8 @@ namespace BelleRo.Utilities.Parameters
 
             while (Count < newSize)
             {
-                // The item is added silently so the notice below can be sent separately for each
-                // item.
-                var newItem = _Add(false);
-                
-                //The item was appended, so its index is the last one
-                _SendNotifyAdd(newItem, Count - 1);
+                // Each appended item sends its own Add notice.
+                _Add(true);
             }
 
             //We add (and remove) in turn to allow for the UI trapping all notices
