@@ -785,14 +785,12 @@ namespace BelleRo.Utilities.Parameters
 
         public void ClearAllDependencies()
         {
-            bool lockTaken = false;
+            // Only the link lists are changed under the lock; the update that follows takes
+            // the lock again, so it runs after the lock has been released.
+            s_changeLock.WaitOne();
 
             try
             {
-                // Only the link lists are changed under the lock; the update that follows takes
-                // the lock again, so it runs after the lock has been released.
-                lockTaken = s_changeLock.WaitOne();
-
                 foreach (var pb in _dependedOnList)
                 {
                     pb._weakTieList.Remove(this);
@@ -809,10 +807,7 @@ namespace BelleRo.Utilities.Parameters
             }
             finally
             {
-                if (lockTaken)
-                {
-                    s_changeLock.ReleaseMutex();
-                }
+                s_changeLock.ReleaseMutex();
             }
 
             _UpdateModifiableValueUsingDependencies();
