@@ -81,8 +81,7 @@ namespace BelleRo.Utilities.Parameters
         /// <inheritdoc/>
         public override void FromXml(XElement xmlElement)
         {
-            Clear();
-            Content = null;
+            SetContent(null);
             FromXmlPrologue(xmlElement, _VariantParameterWrapperXmlTag);
 
             var wrapperElement = xmlElement.Element(_VariantParameterContentXmlTag);
