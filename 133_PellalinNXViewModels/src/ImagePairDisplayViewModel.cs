@@ -226,8 +226,6 @@ namespace Pellalin.NX.ViewModels
 
         private void _InitializeScaling()
         {
-            int min = Int32.MaxValue;
-            int max = Int32.MinValue;
             int length = PositiveImageDisplay.GridDisplayController.GridSettings.RenderSettings.Count;
             // Leave scaling untouched until both pixel value lists hold one entry per render
             // setting; a partly loaded plane would otherwise index past the end of a list.
@@ -240,8 +238,8 @@ namespace Pellalin.NX.ViewModels
             MaximumScalingValueList.Clear();
             for (int i = 0; i < length; i++)
             {
-                min = PositiveImageDisplay.MinimumPixelValueList[i];
-                max = PositiveImageDisplay.MaximumPixelValueList[i];
+                int min = PositiveImageDisplay.MinimumPixelValueList[i];
+                int max = PositiveImageDisplay.MaximumPixelValueList[i];
 
                 // Each channel i is scaled from its own range alone before auto-scale adjustment.
                 ScaleRange adjustedValues = WellImageDisplayViewModel.CalculateAutoScaleAdjustment(min, max);
