@@ -82,13 +82,18 @@ namespace Pellalin.NX.ViewModels
             // If this is the first setting added to the list, hook up some handlers.
             if (RenderSettings.Count == 1)
             {
-                ((ParameterSuite)settings).PropertyChanged += _HandleRenderSettingsChanged;
-                ((ParameterSuite) settings.FixedRangeScaleFunction).PropertyChanged +=
-                    _HandleScalingLimitsChanged;
-                // Raises the tooltip and colour notices at once, so views show the first channel
-                // without waiting for a change.
-                _HandleRenderSettingsChanged(null, null);
+                _HookUpFirstRenderSettings(settings);
             }
+        }
+
+        private void _HookUpFirstRenderSettings(ChannelRenderSettings settings)
+        {
+            ((ParameterSuite)settings).PropertyChanged += _HandleRenderSettingsChanged;
+            ((ParameterSuite) settings.FixedRangeScaleFunction).PropertyChanged +=
+                _HandleScalingLimitsChanged;
+            // Raises the tooltip and colour notices at once, so views show the first channel
+            // without waiting for a change.
+            _HandleRenderSettingsChanged(null, null);
         }
 
         /// <summary>
@@ -121,10 +126,7 @@ namespace Pellalin.NX.ViewModels
             // If the first setting was removed, hook up the handlers on the new first setting.
             if (wasFirst && RenderSettings.Count > 0)
             {
-                ((ParameterSuite)RenderSettings[0]).PropertyChanged += _HandleRenderSettingsChanged;
-                ((ParameterSuite)RenderSettings[0].FixedRangeScaleFunction).PropertyChanged +=
-                    _HandleScalingLimitsChanged;
-                _HandleRenderSettingsChanged(null, null);
+                _HookUpFirstRenderSettings(RenderSettings[0]);
             }
         }
 
