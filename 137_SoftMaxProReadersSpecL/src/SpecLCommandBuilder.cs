@@ -1030,14 +1030,7 @@ namespace SoftMaxPro.ReadersSpecL
 			}
 			else
 			{
-				if (Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && actionSeq == 1)
-				{
-					if (Settings.DoPreInject)
-					{
-						injectionDelay = injectionSettings.PInjectorSettings.InjectionDelay;
-					}
-				}
-				else if (configNo == 1)
+				if ((Settings.ReadTypeSpecL == ReadTypeSpecL.DualRead && actionSeq == 1) || configNo == 1)
 				{
 					if (Settings.DoPreInject)
 					{
