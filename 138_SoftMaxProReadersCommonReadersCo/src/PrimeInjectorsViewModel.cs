@@ -56,7 +56,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             if(IsOperationRunning) return;
 
             // A reader without injector control cannot prime, so nothing is started.
-            if (!(Reader is IReaderInjectorControl)) return;
+            if (!(Reader is IReaderInjectorControl injectorControl)) return;
 
 
             // Must be set before IsPrimeEnabled, whose setter forces false while an operation is
@@ -67,8 +67,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 
             // Injector control is checked above, so the callback fires and re-enables Prime.
             OperationCallback primeCompletedCallback = PrimeCompleted;
-            (Reader as IReaderInjectorControl)
-                ?.PerformInjectorOperation(
+            injectorControl.PerformInjectorOperation(
                         InjectorOperations.Prime,
                         InjectorsSelections.GetPInjectorSelections(),
                         InjectorsSelections.GetMInjectorSelections(),

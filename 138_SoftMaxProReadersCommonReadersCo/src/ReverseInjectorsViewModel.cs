@@ -44,7 +44,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             if (IsOperationRunning) return;
 
             // A reader without injector control cannot reverse, so nothing is started.
-            if (!(Reader is IReaderInjectorControl)) return;
+            if (!(Reader is IReaderInjectorControl injectorControl)) return;
 
             // Set before IsReverseEnabled so its setter keeps the button disabled.
             IsOperationRunning = true;
@@ -53,8 +53,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
 
             // Injector control is checked above, so the callback fires and re-enables Reverse.
             OperationCallback reverseCompletedCallback = ReverseCompleted;
-            (Reader as IReaderInjectorControl)
-                ?.PerformInjectorOperation(
+            injectorControl.PerformInjectorOperation(
                         InjectorOperations.Reverse,
                         InjectorsSelections.GetPInjectorSelections(),
                         InjectorsSelections.GetMInjectorSelections(),

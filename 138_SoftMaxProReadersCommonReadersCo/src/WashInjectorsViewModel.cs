@@ -45,7 +45,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
                 return;
 
             // A reader without injector control cannot wash, so nothing is started.
-            if (!(Reader is IReaderInjectorControl))
+            if (!(Reader is IReaderInjectorControl injectorControl))
                 return;
 
             // Marked as running before the reader is called, so a second press returns early. It
@@ -56,7 +56,7 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             IsWashEnabled = false;
 
             OperationCallback callback = WashCompleted;
-            (Reader as IReaderInjectorControl)?.PerformInjectorOperation(
+            injectorControl.PerformInjectorOperation(
                 InjectorOperations.Wash,
                 InjectorsSelections.GetPInjectorSelections(),
                 InjectorsSelections.GetMInjectorSelections(),
