@@ -149,8 +149,6 @@ namespace GALRARIX.Hw.Communication.FtdiUsbTransport
             // closes the handle.
             _sn = ss.ToString();
             _desc = sd.ToString();
-
-            var h = handle.ToInt64();
         }
 
         /// <summary>
