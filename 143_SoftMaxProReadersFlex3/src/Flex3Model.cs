@@ -902,12 +902,19 @@ namespace SoftMaxPro.ReadersFlex3
 
         protected override WaitResult WaitForIdle(int queryInterval, int timeout)
         {
+            return WaitForIdle(queryInterval, timeout, false);
+        }
+
+        // queryStatus asks the instrument for its status on every check; the polling thread sets
+        // it, as it is the one that otherwise keeps the status current.
+        private WaitResult WaitForIdle(int queryInterval, int timeout, bool queryStatus)
+        {
             SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.WaitForIdle] Start waiting", string.Empty);
 
             var result = WaitResult.NotIdle;
 
-            // With a 500 ms interval and a 5000 ms timeout, idle is checked up to 10 times. The
-            // status is taken from the last poll, not queried here.
+            // With a 500 ms interval and a 5000 ms timeout, idle is checked up to 10 times. Unless
+            // queryStatus is set, the status is taken from the last poll, not queried here.
             int numberOfQueries = timeout / queryInterval;
             for (int waitIntervals = 0; waitIntervals < numberOfQueries; waitIntervals++)
             {
@@ -915,6 +922,11 @@ namespace SoftMaxPro.ReadersFlex3
                 if (mSyncEvents.DisposeReaderModelEvent.WaitOne(queryInterval))
                 {
                     return WaitResult.Disposed;
+                }
+
+                if (queryStatus)
+                {
+                    GetFlex3InstrumentStatus();
                 }
 
                 if (_maxlineReadStatus == MaxlineReaderStatus.Idle)
@@ -1358,24 +1370,8 @@ namespace SoftMaxPro.ReadersFlex3
 
         private bool WaitForIdleBeforeNextSendCommands()
         {
-            // Called from the polling thread, so the status is queried here while waiting.
-            var returnFromWaitEvent = WaitResult.NotIdle;
-            int numberOfQueries = _maxTimeToWaitForSendingReadCommands / ConstFlexReadPollingInterval;
-            for (int waitIntervals = 0; waitIntervals < numberOfQueries; waitIntervals++)
-            {
-                if (mSyncEvents.DisposeReaderModelEvent.WaitOne(ConstFlexReadPollingInterval))
-                {
-                    returnFromWaitEvent = WaitResult.Disposed;
-                    break;
-                }
-
-                GetFlex3InstrumentStatus();
-                if (_maxlineReadStatus == MaxlineReaderStatus.Idle)
-                {
-                    returnFromWaitEvent = WaitResult.IsIdle;
-                    break;
-                }
-            }
+            // Called from the polling thread, so the status is queried while waiting.
+            var returnFromWaitEvent = WaitForIdle(ConstFlexReadPollingInterval, (int)_maxTimeToWaitForSendingReadCommands, true);
 
             if (returnFromWaitEvent == WaitResult.Disposed || returnFromWaitEvent == WaitResult.Error)
             {
