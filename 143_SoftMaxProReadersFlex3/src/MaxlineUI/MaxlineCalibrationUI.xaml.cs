@@ -174,7 +174,8 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
 
         /// <summary>
         /// Locks the checkboxes and button for the run; they are unlocked by
-        /// EnableCheckBoxesAndCalibrateNowButton after a success, or after an error.
+        /// EnableCheckBoxesAndCalibrateNowButton after a success, or by
+        /// UnlockCheckBoxesAndCalibrateNowButton after an error.
         /// </summary>
         private void Calibrate(CalibrationType type)
         {
