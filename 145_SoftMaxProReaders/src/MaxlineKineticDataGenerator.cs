@@ -43,10 +43,7 @@ namespace SoftMaxPro.Readers
             // spectralIndex is validated like the row index; as that check lets any int pass and
             // -1 would divide by zero below, a negative index is rejected here.
             ValidateParameterInput(spectralIndex, "spectralIndex");
-            if (spectralIndex < 0)
-            {
-                throw new ArgumentOutOfRangeException("spectralIndex", "spectralIndex must not be negative");
-            }
+            RejectNegativeSpectralIndex(spectralIndex);
 
             // Limit to smallest plate size to prevent array bounds error.
             rowIndex %= 8;

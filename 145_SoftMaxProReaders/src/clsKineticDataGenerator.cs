@@ -24,6 +24,18 @@ namespace SoftMaxPro.Readers
                 throw new ArgumentOutOfRangeException(inputName, inputName + " must be smaller than Int32.MaxValue");
             }
         }
+
+        /// <summary>
+        /// The spectral weight is 1 / (spectralIndex + 1), so an index of -1 would divide by zero;
+        /// a negative index is rejected.
+        /// </summary>
+        protected static void RejectNegativeSpectralIndex(int spectralIndex)
+        {
+            if (spectralIndex < 0)
+            {
+                throw new ArgumentOutOfRangeException("spectralIndex", "spectralIndex must not be negative");
+            }
+        }
     }
 
     public class AbsorbanceKineticDataGenerator : KineticDataGenerator
@@ -51,10 +63,7 @@ namespace SoftMaxPro.Readers
             // spectralIndex + 1 is the divisor below; spectralIndex -1 would divide by zero, so a
             // negative index is rejected.
             ValidateParameterInput(spectralIndex + 1, "spectralIndex");
-            if (spectralIndex < 0)
-            {
-                throw new ArgumentOutOfRangeException("spectralIndex", "spectralIndex must not be negative");
-            }
+            RejectNegativeSpectralIndex(spectralIndex);
             // A negative wellIndex stays negative after modulo and fails the array lookup.
             wellIndex %= 96; // restricting to possible well indexes within a plate
 
@@ -83,10 +92,7 @@ namespace SoftMaxPro.Readers
             ValidateParameterInput(wellIndex, "wellIndex");
             ValidateParameterInput(timeIndex, "timeIndex");
             ValidateParameterInput(spectralIndex + 1, "spectralIndex");
-            if (spectralIndex < 0)
-            {
-                throw new ArgumentOutOfRangeException("spectralIndex", "spectralIndex must not be negative");
-            }
+            RejectNegativeSpectralIndex(spectralIndex);
             wellIndex %= 96; // restricting to possible well indexes within a plate
 
             // Same curve as absorbance without the 275 scale; well 0, time 10, spectral 0 gives 10
