@@ -45,6 +45,15 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
         }
 
         /// <summary>
+        /// The available plate section with the given name in the given experiment, or null.
+        /// </summary>
+        private IPlateSectionPublic FindPlateSection(string sectionName, string experimentName)
+        {
+            return GetAvailablePlateSections().FirstOrDefault(obj =>
+                obj.Name == sectionName && obj.GetExperimentName() == experimentName);
+        }
+
+        /// <summary>
         /// Execute the read experiment.
         /// </summary>
         /// <param name="context">Activity context.</param>
@@ -95,8 +104,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
                 throw new ValidationException(vr.Message);
             }
 
-            var sectionToRead = GetAvailablePlateSections().FirstOrDefault(obj => 
-                obj.Name == sectionName && obj.GetExperimentName() == experimentName);
+            var sectionToRead = FindPlateSection(sectionName, experimentName);
 
             if (sectionToRead == null)
             {
@@ -147,8 +155,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
             // began; now that it is idle, look the section up again.
             if (sectionToRead == null)
             {
-                sectionToRead = GetAvailablePlateSections().FirstOrDefault(obj =>
-                    obj.Name == SectionNameToRead && obj.GetExperimentName() == ExperimentNameToRead);
+                sectionToRead = FindPlateSection(SectionNameToRead, ExperimentNameToRead);
             }
 
             // Create a merged token source that merges both processes that can cancel a read - user and pause
@@ -305,8 +312,7 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
 
             // The section must match both its name and its experiment name. The same check is
             // repeated when the activity executes.
-            var sectionToRead = GetAvailablePlateSections().FirstOrDefault(
-                doc => doc.Name == sectionName && doc.GetExperimentName() == experimentName);
+            var sectionToRead = FindPlateSection(sectionName, experimentName);
             if (sectionToRead == null)
             {
                 var message = string.Format(Resources.ReadPlateActivity_SectionNotExistMessage, sectionName);
