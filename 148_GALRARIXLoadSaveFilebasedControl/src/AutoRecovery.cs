@@ -339,7 +339,12 @@ namespace GALRARIX.LoadSaveFilebasedControl
 
             var fileName = Path.Combine(autoSaveItem.DocumentAutoSaveFolder, documentName);
 
-            if (Directory.Exists(autoSaveItem.DocumentAutoSaveFolder))
+            // A folder not created yet holds no copies to clash with.
+            if (!Directory.Exists(autoSaveItem.DocumentAutoSaveFolder))
+            {
+                return fileName;
+            }
+
             foreach (var dataRecoveryFile in GetUnhandledDataRecoveryAutoSaveFiles(autoSaveItem.DocumentExtension, autoSaveItem.DocumentAutoSaveFolder))
             {
                 // Another "~" is added for each clash with an existing copy, e.g. "~a.sda" becomes
