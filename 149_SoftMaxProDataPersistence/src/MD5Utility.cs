@@ -55,7 +55,7 @@ namespace SoftMaxPro.DataPersistence
                 return false;
 
             int iniIdx = 0;
-            for (int i = 0; i < Math.Min(hashOfInput.Length, hash.Length); i++)
+            for (int i = 0; i < hashOfInput.Length; i++)
             {
                 if (hashOfInput[iniIdx] != hash[iniIdx])
                     return false;
