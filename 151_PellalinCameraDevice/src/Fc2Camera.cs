@@ -386,6 +386,20 @@ namespace Pellalin.CameraDevice
         {
             var componentError = new ComponentError(errorCode, new object[] { error }, null);
             _logger.Error(string.Format("{0} {1}: {2}", componentError.ErrorID, errorCode, error));
+            RaiseCameraError(componentError);
+            Dispose();
+        }
+
+        private void SetLastError(ACE errorCode)
+        {
+            var componentError = new ComponentError(errorCode, (Exception)null);
+            _logger.Error(string.Format("{0} {1}", componentError.ErrorID, errorCode));
+            RaiseCameraError(componentError);
+            Dispose();
+        }
+
+        private void RaiseCameraError(ComponentError componentError)
+        {
             var handler = _camErrorEvent;
             if (handler != null)
             {
@@ -396,22 +410,6 @@ namespace Pellalin.CameraDevice
                     subscriber.BeginInvoke(this, new CameraErrorEventArgs(componentError), null, null);
                 }
             }
-            Dispose();
-        }
-
-        private void SetLastError(ACE errorCode)
-        {
-            var componentError = new ComponentError(errorCode, (Exception)null);
-            _logger.Error(string.Format("{0} {1}", componentError.ErrorID, errorCode));
-            var handler = _camErrorEvent;
-            if (handler != null)
-            {
-                foreach (CameraError subscriber in handler.GetInvocationList())
-                {
-                    subscriber.BeginInvoke(this, new CameraErrorEventArgs(componentError), null, null);
-                }
-            }
-            Dispose();
         }
 
         /// <summary>
