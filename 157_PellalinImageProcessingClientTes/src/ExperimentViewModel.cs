@@ -80,16 +80,8 @@ namespace Pellalin.ImageProcessingClientTestApp
 
                 // When the new dataset is null or has no summary results, SelectedDataTable is
                 // cleared.
-                if (_selectedDataset != null && _selectedDataset.SummaryResults != null)
-                {
-                    SelectedDataTable = value.SummaryResults;
-                    _NotifyPropertyChanged("SelectedDataTable");
-                }
-                else
-                {
-                    SelectedDataTable = null;
-                    _NotifyPropertyChanged("SelectedDataTable");
-                }
+                SelectedDataTable = _selectedDataset?.SummaryResults;
+                _NotifyPropertyChanged("SelectedDataTable");
             }
         }
 
