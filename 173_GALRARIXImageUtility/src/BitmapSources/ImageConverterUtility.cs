@@ -36,7 +36,7 @@ namespace GALRARIX.ImageUtility.BitmapSources
 			BitmapSource gray = BitmapSourceHelper.To16BitGray(source);
 			int stride = BitmapSourceHelper.Stride(gray);
 
-			uint[] scaledIntArray = BitmapSourceHelper.ToIntArray(source);
+			uint[] scaledIntArray = BitmapSourceHelper.ToIntArray(gray);
 
 			uint dataMax = scaledIntArray.Max();
 			uint dataMin = scaledIntArray.Min();
