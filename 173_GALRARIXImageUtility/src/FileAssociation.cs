@@ -22,7 +22,7 @@ namespace GALRARIX.ImageUtility
             {
                 extension = extension.Trim();
                 // Indexing [0] throws on an empty or blank extension. That
-                // IndexOutOfRangeException is not among the catches below.
+                // IndexOutOfRangeException is among the catches below.
                 extension = (extension[0] == '.') ? extension : "." + extension;
                 string tmpPath = Path.GetTempPath();
                 string tmpName = @"Tmp_MD_ImageUtils" + extension;
@@ -66,6 +66,10 @@ namespace GALRARIX.ImageUtility
             catch (NotSupportedException ne)
             {
                 Trace.WriteLine(@"GetFullNameOfIconForSelectedFileExtensionAccosiation: " + ne.Message);
+            }
+            catch (IndexOutOfRangeException ie)
+            {
+                Trace.WriteLine(@"GetFullNameOfIconForSelectedFileExtensionAccosiation: " + ie.Message);
             }
 
             return new BitmapImage(new Uri(@"pack://application:,,,/GALRARIX.Imageutility;component/Resources/question_mark.jpg", UriKind.Absolute));
