@@ -167,6 +167,10 @@ namespace GALRARIX.ImageUtility.LookupTables
                             columnLength = rowData.Count();
                             offsetValue = rowData.Count() == 4 ? 1 : 0;
                         }
+                        else
+                        {
+                            continue;
+                        }
                     }
 
                     if(rowData.Count() != columnLength)
