@@ -129,7 +129,7 @@ namespace GALRARIX.PlateMap.ViewModel
                 {
                     this.mAssingGroupBlank = new RelayCommand(
                         (param) => { this.AssignGroupBlank(); },
-                        (param) => { return mTemplatePlateViewModel.IsAnyWellsSelected && IsEditLayoutPossible && IsEditGroupPossible; });
+                        (param) => { return this.SelectedGroupViewModel != null && mTemplatePlateViewModel.IsAnyWellsSelected && IsEditLayoutPossible && IsEditGroupPossible; });
                 }
 
                 return this.mAssingGroupBlank;
@@ -286,8 +286,8 @@ namespace GALRARIX.PlateMap.ViewModel
                 }
                 
                 // Sample text that is null, empty or only whitespace makes assignment invalid;
-                // this throws if the panel is shown with no group selected.
-                if (string.IsNullOrEmpty(this.SelectedGroupViewModel.SampleText) || string.IsNullOrEmpty(this.SelectedGroupViewModel.SampleText.Trim()))
+                // so does a shown panel with no group selected.
+                if (this.SelectedGroupViewModel == null || string.IsNullOrEmpty(this.SelectedGroupViewModel.SampleText) || string.IsNullOrEmpty(this.SelectedGroupViewModel.SampleText.Trim()))
                 {
                     return false;
                 }
