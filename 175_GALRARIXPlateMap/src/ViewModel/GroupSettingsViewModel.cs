@@ -433,6 +433,9 @@ namespace GALRARIX.PlateMap.ViewModel
             // view picks up the new instances.
             EditedGroupViewModel = new GroupViewModel(EditedGroup);
             GroupTableViewModel = new GroupTableViewModel(EditedGroup);
+            OnPropertyChanged("EditingGroupType");
+            OnPropertyChanged("TitleRoundedUI");
+            OnPropertyChanged("IsDescription1CheckBoxVisible");
         }
 
         #endregion
