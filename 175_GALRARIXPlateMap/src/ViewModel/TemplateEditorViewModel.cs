@@ -688,9 +688,8 @@ namespace GALRARIX.PlateMap.ViewModel
 
         private bool IsGroupNameInvalid(string value)
         {
-            // The delegate is called with no null check, so it must be set before a group editor
-            // validates a name.
-            return IsGroupSectionNameAlreadyExist(value) || NameGenerator.IsNameExists(value, AllGroups);
+            // The external delegate is consulted only when it has been set.
+            return (IsGroupSectionNameAlreadyExist != null && IsGroupSectionNameAlreadyExist(value)) || NameGenerator.IsNameExists(value, AllGroups);
         }
 
         private string GetNextName()
@@ -712,7 +711,7 @@ namespace GALRARIX.PlateMap.ViewModel
             {
                 sourceGroupName = NameGenerator.GetNextName(existingGroups, "Group");
                 existingGroups.Add(new Group { Name = sourceGroupName });
-            } while (IsGroupSectionNameAlreadyExist(sourceGroupName));
+            } while (IsGroupSectionNameAlreadyExist != null && IsGroupSectionNameAlreadyExist(sourceGroupName));
             return sourceGroupName;
         }
 
