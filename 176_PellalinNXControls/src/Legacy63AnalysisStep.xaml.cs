@@ -61,14 +61,14 @@ namespace Pellalin.NX.Controls
         {
             Action action = () =>
                 {
-                    // Scroll bars stay hidden while the available size is at or below the
-                    // content's minimum, and appear only when there is more room than that.
+                    // Scroll bars are available while the available size is at or below the
+                    // content's minimum, and stay hidden when there is more room than that.
                     this._cScrollViewer.HorizontalScrollBarVisibility = this._cSizeSource.ActualWidth <= this._cGrid.MinWidth
-                        ? ScrollBarVisibility.Hidden
-                        : ScrollBarVisibility.Auto;
+                        ? ScrollBarVisibility.Auto
+                        : ScrollBarVisibility.Hidden;
                     this._cScrollViewer.VerticalScrollBarVisibility = this._cSizeSource.ActualHeight <= this._cGrid.MinHeight
-                        ? ScrollBarVisibility.Hidden
-                        : ScrollBarVisibility.Auto;
+                        ? ScrollBarVisibility.Auto
+                        : ScrollBarVisibility.Hidden;
                     // The content is sized to the viewport read inside the same queued action,
                     // after the bar visibility has been set for this pass.
                     this._cGrid.Width = this._cScrollViewer.ViewportWidth;
