@@ -53,14 +53,14 @@ namespace Pellalin.NX.Controls
         {
             Action action = () =>
                 {
-                    // The bars are hidden when the outer size is at or below the content minimum;
-                    // otherwise they show as needed.
+                    // The bars show as needed when the outer size is at or below the content minimum;
+                    // otherwise they are hidden.
                     this._cScrollViewer.HorizontalScrollBarVisibility = this._cSizeSource.ActualWidth <= this._cContent.MinWidth
-                        ? ScrollBarVisibility.Hidden
-                        : ScrollBarVisibility.Auto;
+                        ? ScrollBarVisibility.Auto
+                        : ScrollBarVisibility.Hidden;
                     this._cScrollViewer.VerticalScrollBarVisibility = this._cSizeSource.ActualHeight <= this._cContent.MinHeight
-                        ? ScrollBarVisibility.Hidden
-                        : ScrollBarVisibility.Auto;
+                        ? ScrollBarVisibility.Auto
+                        : ScrollBarVisibility.Hidden;
                     // Stretching the content to the viewport makes it fill the visible area rather
                     // than its natural size.
                     this._cContent.Width = this._cScrollViewer.ViewportWidth;
