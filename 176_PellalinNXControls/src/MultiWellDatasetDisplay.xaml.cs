@@ -199,7 +199,7 @@ namespace Pellalin.NX.Controls
             AppContext.InvokeAtLowPriority(
                new Action<FrameworkElement>( e => {
                   e.InvalidateVisual(); 
-               } ), this);
+               } ), display);
          }
       }
 
