@@ -144,9 +144,9 @@ namespace Pellalin.NX.Controls
                     // width 200 and fraction 0.25 give 50.
                     double valueBarWidth = Math.Max(3.0, (finalSize.Width*fraction));
                     // The outer border thickness is subtracted so the bar fits inside it; a thick
-                    // border can make this negative.
-                    _valueBar.Width = valueBarWidth - BorderThickness.Left - BorderThickness.Right;
-                    _valueBar.Height = finalSize.Height - BorderThickness.Top - BorderThickness.Bottom;
+                    // border clamps the result to zero.
+                    _valueBar.Width = Math.Max(0.0, valueBarWidth - BorderThickness.Left - BorderThickness.Right);
+                    _valueBar.Height = Math.Max(0.0, finalSize.Height - BorderThickness.Top - BorderThickness.Bottom);
                     _valueBar.BorderThickness = ValueBarBorderThickness;
                 }
                 else
@@ -166,11 +166,13 @@ namespace Pellalin.NX.Controls
         }
 
         /// <summary>
-        /// Claims the whole offered size, so the bar fills whatever space the layout gives it.
+        /// Claims the whole offered size, so the bar fills whatever space the layout gives it;
+        /// an unbounded dimension is claimed as zero.
         /// </summary>
         protected override Size MeasureOverride(Size constraint)
         {
-            return constraint;
+            return new Size(double.IsInfinity(constraint.Width) ? 0.0 : constraint.Width,
+                            double.IsInfinity(constraint.Height) ? 0.0 : constraint.Height);
         }
     }
 }
