@@ -56,13 +56,14 @@ namespace GALRARIX.CommonComponents
 
             try
             {
-                // Copying first makes Clone work from a separate bitmap. The copy is never
-                // disposed here.
-                Bitmap original = new Bitmap(source); //From a Image Object (or filethat exists)
-
-                // A crop area outside the bitmap bounds causes OutOfMemoryException or
-                // ArgumentException, and the method returns null instead.
-                result = original.Clone(cropArea, original.PixelFormat);
+                // Copying first makes Clone work from a separate bitmap. The copy is
+                // disposed once the crop has been cloned from it.
+                using (Bitmap original = new Bitmap(source)) //From a Image Object (or filethat exists)
+                {
+                    // A crop area outside the bitmap bounds causes OutOfMemoryException or
+                    // ArgumentException, and the method returns null instead.
+                    result = original.Clone(cropArea, original.PixelFormat);
+                }
             }
             catch (OutOfMemoryException)
             {
