@@ -55,6 +55,7 @@ namespace GALRARIX.CommonComponents.ThreadSynchronization
             lock (_lockObject)
             {
                 ContinueIfFail = true;
+                IsFail = false;
                 _complete.Reset();
                 _events = nEvents;
                 _counter = 0;
