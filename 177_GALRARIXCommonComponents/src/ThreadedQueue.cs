@@ -73,8 +73,8 @@ namespace GALRARIX.CommonComponents
         /// <param name="e"></param>
         void _timer_Elapsed(object sender, ElapsedEventArgs e)
         {
-            // This check is outside the lock, so a tick can race with EndAsync. ExecuteNext still
-            // takes the lock before dequeuing.
+            // This check is outside the lock, so a tick can race with EndAsync. ExecuteNext repeats
+            // the check under the lock before dequeuing.
             if (!_executing)
             {
                 ExecuteNext();
@@ -88,6 +88,10 @@ namespace GALRARIX.CommonComponents
         {
             lock (_lockObject)
             {
+                if (_executing)
+                {
+                    return;
+                }
                 if (_queue.Count == 0)
                 {
                     // Complete is raised once per drain. _queueEmpty stays true until the next Add
