@@ -75,9 +75,9 @@ namespace GALRARIX.PluginManager
 		/// <returns>A value indicating whether the instance is created or not.</returns>
 		public static bool LoadPlugin<T>(string pluginName, SoftMaxPlugin plugin) where T : class
 		{
-			// The available list is only built when it is completely empty, so once any plugin
-			// name has been scanned, other names are never scanned here and return false.
-			if (mAvailablePlugins.Count == 0)
+			// The available list is built for each plugin name the first time that name is
+			// requested.
+			if (!mAvailablePlugins.ContainsKey(pluginName))
 			{
 				LoadAvailablePlugins<T>(pluginName);
 			}
