@@ -146,18 +146,41 @@ namespace GALRARIX.GuiAccessor
 
         /// <summary>
         /// Returns once the command has brought the named screen to SuppressDisplay, or once
-        /// ReleaseDisplay signals the shared event. If neither happens, this wait never ends.
+        /// ReleaseDisplay signals the shared event. A command that fails ends the wait, and its
+        /// exception is thrown here inside a TargetInvocationException. If none of these happens,
+        /// this wait never ends.
         /// </summary>
         public void ExecuteBlockingCommand(string commandName, string blockingViewModelName)
         {
             AutoResetEvent blockedEvent = new AutoResetEvent(false);
             BlockGui(blockingViewModelName, blockedEvent);
+            Exception commandError = null;
             Thread commandThread =
-                new Thread(new ParameterizedThreadStart(BlockingCommandThread));
+                new Thread(() =>
+                {
+                    try
+                    {
+                        BlockingCommandThread(commandName);
+                    }
+                    catch (Exception e)
+                    {
+                        commandError = e;
+                        if (mBlockingGuiEvents.ContainsKey(blockingViewModelName)
+                            && mBlockingGuiEvents[blockingViewModelName] == blockedEvent)
+                        {
+                            mBlockingGuiEvents.Remove(blockingViewModelName);
+                        }
+                        blockedEvent.Set();
+                    }
+                });
             commandThread.IsBackground = true;
             commandThread.SetApartmentState(ApartmentState.STA);
-            commandThread.Start(commandName);
+            commandThread.Start();
             blockedEvent.WaitOne();
+            if (commandError != null)
+            {
+                throw new TargetInvocationException(commandError);
+            }
         }
 
         /// <summary>
