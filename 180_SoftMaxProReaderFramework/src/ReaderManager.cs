@@ -134,14 +134,15 @@ namespace SoftMaxPro.ReaderFramework
         {
             // Restores the saved port and model first, so a reader exists even when auto-detect is
             // off.
-            SetNewPortAndReaderModel(CurrentComPortName, CurrentReaderModelName);
+            var savedComPortName = CurrentComPortName;
+            SetNewPortAndReaderModel(savedComPortName, CurrentReaderModelName);
 
             if (!IsAutoDetectInstruments)
                 return;
 
             // Detection runs only when the restored reader is not offline and did not initialize
             // on its saved port.
-            if (!CurrentComPortName.Equals(ReaderFrameworkResourceHelper.GetString("Offline")) && CurrentReader.Status == ReaderStatus.NotInitialized)
+            if (!savedComPortName.Equals(ReaderFrameworkResourceHelper.GetString("Offline")) && CurrentReader.Status == ReaderStatus.NotInitialized)
             {
                 AutoDetect();
                 foreach (var device in ValtaRelionNames)
