@@ -871,7 +871,11 @@ namespace SoftMaxPro.ReaderFramework
                   ratioA = acquiredData.GetValue(0, 0, 0);
                   ReadData ratioB;
                   ratioB = acquiredData.GetValue(1, 0, 0);
-                  (mPlateOrCuvetteDataAccess as IPlateDataAccess).SetPathCheckWavelengthConstants(ratioA.Value, ratioB.Value);
+                  var plateDataAccess = mPlateOrCuvetteDataAccess as IPlateDataAccess;
+                  if (plateDataAccess != null)
+                  {
+                      plateDataAccess.SetPathCheckWavelengthConstants(ratioA.Value, ratioB.Value);
+                  }
               }
           }
           else
