@@ -86,8 +86,8 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Callback
       // index 0. For example, a VBA array with bounds 1 to 3 becomes string[3].
       foreach (var item in valueAsArray)
       {
-        // A null element in the array makes this call throw.
-        stringsValue[index] = item.ToString();
+        // A null element in the array is kept as null.
+        stringsValue[index] = item == null ? null : item.ToString();
         index++;
       }
 
