@@ -121,6 +121,10 @@ namespace SoftMaxPro.AutomationClient
                         {
                             if (!receivedAllReplies)
                             {
+                                bIsOpen = false;
+                                mIsDisconnecting = false;
+                                mCommandQueueEmptyEvent.Dispose();
+                                IsDisposed = true;
                                 throw new TimeoutException("Failed to disconnect while waiting for all of the command replies.");
                             }
                         }
