@@ -89,10 +89,11 @@ namespace SoftMaxPro.AutomationClient
     {
       // A new client replaces any earlier one without disposing it or removing the earlier
       // handlers.
-      _client = new SMPAutomationClient();
-      bool result = _client.Initialize();
+      SMPAutomationClient client = new SMPAutomationClient();
+      bool result = client.Initialize();
       if (result)
       {
+        _client = client;
         _instance = new SMPSynchronousAutomationClient();
         // Handlers must be attached before the first command is sent, or WaitForCommandToComplete
         // would never see the completion of the version query below.
@@ -109,10 +110,11 @@ namespace SoftMaxPro.AutomationClient
     [ExcelFunction(Description = "Connect to SoftMax Pro 6 on given server", Category = "SMP 6 Automation")]
     public static bool SMPInitializeByServer(string server)
     {
-      _client = new SMPAutomationClient();
-      bool result = _client.Initialize(server);
+      SMPAutomationClient client = new SMPAutomationClient();
+      bool result = client.Initialize(server);
       if (result)
       {
+        _client = client;
         _instance = new SMPSynchronousAutomationClient();
         _instance.Initialize(_client);
         _version = SMPGetVersion();
@@ -137,10 +139,11 @@ namespace SoftMaxPro.AutomationClient
     [ExcelFunction(Description = "Connect to SoftMax Pro 6 on given server using given port", Category = "SMP 6 Automation")]
     public static bool SMPInitializeByServerAndPort(string server, int port)
     {
-      _client = new SMPAutomationClient();
-      bool result = _client.Initialize(server, port);
+      SMPAutomationClient client = new SMPAutomationClient();
+      bool result = client.Initialize(server, port);
       if (result)
       {
+        _client = client;
         _instance = new SMPSynchronousAutomationClient();
         _instance.Initialize(_client);
         _version = SMPGetVersion();
