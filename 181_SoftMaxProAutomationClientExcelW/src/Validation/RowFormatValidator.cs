@@ -79,7 +79,8 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
       }
 
       var validInt = 0;
-      var hasAtLeast3Args = newARgs.Length >= 3 && int.TryParse(newARgs[2].ToString(), out validInt);
+      var hasAtLeast3Args = newARgs.Length >= 3 && (int.TryParse(newARgs[2].ToString(), out validInt) ||
+                                                    RowFormat.NEXT_ROW.Equals(newARgs[2].ToString()));
       if (!hasAtLeast3Args)
         newARgs = ArgUtilities.InsertArg(newARgs, 2, RowFormat.NEXT_ROW);
 
