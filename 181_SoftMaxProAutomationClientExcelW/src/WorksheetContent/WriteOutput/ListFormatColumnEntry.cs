@@ -118,13 +118,13 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.WorksheetContent.WriteOutput
             for (int col = 0; col < cells.Length; col++)
             {
                 // Each entry gets its own column range, so column index 3 with data rows 5 to 9
-                // becomes Sheet!C5:C9.
+                // becomes 'Sheet'!C5:C9.
                 string column = tracker.ConvertIndexToAlpha(start + col);
                 string pfx = column + firstRow;
                 string sfx = column + lastRow;
                 columns[col] = ReplaceKeyword(cells[col], kwd,
-                                  SheetTracker.GetInstance().
-                                      GetCurrentSheetName() + "!" +
+                                  "'" + SheetTracker.GetInstance().
+                                      GetCurrentSheetName().Replace("'", "''") + "'!" +
                                                 pfx + ":" + sfx);
             }
             return columns;
