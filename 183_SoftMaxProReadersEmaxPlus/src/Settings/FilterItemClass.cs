@@ -242,6 +242,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings {
       OnPropertyChanged("ButtonFilter");
       OnPropertyChanged("AdjustLampFilter");
       OnPropertyChanged("WavelengthText");
+      OnPropertyChanged("FilterButtonEnabled");
     }
 
     /// <summary>
