@@ -55,6 +55,9 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM
 
             set
             {
+                key = key.Replace("''", "^");
+                key = key.Replace("@", ",");
+
                 if (!ContainsField(key))
                     throw new FieldNotFoundException();
 
