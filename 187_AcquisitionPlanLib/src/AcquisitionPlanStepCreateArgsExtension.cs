@@ -55,6 +55,11 @@ namespace AcquisitionPlanLib
                 {
                     return true;
                 }
+
+                if (acquisitionPlanStepCreateArgse.ChildSteps != null && acquisitionPlanStepCreateArgse.ChildSteps.ContainsArgs(args))
+                {
+                    return true;
+                }
             }
 
             return false;
