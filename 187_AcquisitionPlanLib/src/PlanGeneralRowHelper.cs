@@ -157,8 +157,8 @@ namespace AcquisitionPlanLib
 
             foreach (var existingStep in list)
             {
-                // The plan step is matched to a stored row by its button name; the first row with
-                // that name decides the result, and later rows are not examined.
+                // The plan step is matched to a stored row by its button name; a row with that
+                // name but a different read type is skipped and later rows are examined.
                 if (existingStep.StepName.Equals(step.ButtonElement.Name))
                 {
                     if (existingStep.Category == "Acquisition")
@@ -173,11 +173,11 @@ namespace AcquisitionPlanLib
                             return true;
                         }
 
-                        // Both read types are known and differ, so the result is false straight
-                        // away even if a later row would match.
+                        // Both read types are known and differ, so this row does not match and
+                        // the search goes on with the next row.
                         if (stepNameStep != stepNameExisting)
                         {
-                            return false;
+                            continue;
                         }
                     }
 
