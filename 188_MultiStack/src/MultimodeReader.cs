@@ -151,7 +151,7 @@ namespace MultiStack
                 // to the dispense position instead.
                 if (!locked)
                 {
-                    SetEjectPositionHelper(xpos, ypos);
+                    SetEjectPositionHelper(ConvertToReaderSteps(xpos), ConvertToReaderSteps(ypos));
                     mInstrument.SendSimpleCmd("E P", 1, 30);
                 }
                 else
