@@ -31,13 +31,9 @@ namespace MultiStack
         
         private void InitRuntimeConfig()
         {
-            // A failing load is swallowed, leaving runtimeConfig null for the stacker and the
-            // dialog.
-            try
-            {
-                this.runtimeConfig = new RuntimeConfig(RuntimeConfig.ApplicDataFolder + "stakmax.config");
-            }
-            catch (Exception) { }
+            // A failing load is passed on to the caller, so the stacker and the dialog never
+            // receive a null config.
+            this.runtimeConfig = new RuntimeConfig(RuntimeConfig.ApplicDataFolder + "stakmax.config");
         }
     }
 }
