@@ -311,7 +311,7 @@ namespace GALRARIX.Nfc.Common.StrTagManipulation
 			var startTime = DateTime.Now;
 			try
 			{
-				TagConnector.SendCommand(string.Format(cmd));
+				TagConnector.SendCommand(cmd);
 			}
 			catch (Exception e)
 			{
