@@ -68,6 +68,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void LutFileSkipsAOneFieldTitleRowBeforeTheColourRows()
+        {
+            var path = WriteLut("Titled.txt", "My colours", 256, i => $"{i}\t0\t{255 - i}");
+
+            LookupTablesFactory.Generate().LoadFile(path, "\t");
+
+            var lut = Loaded(path);
+            Assert.NotNull(lut);
+            Assert.Equal(256, lut.GetColorList().Count);
+        }
+
+        [Fact]
         public void LoaderFindsBuiltInRainbowIgnoringCase()
         {
             var rainbow = LookupTableLoader.GetLookupTable("RAINBOW");

@@ -43,6 +43,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AssignmentPanelShownWithNoGroupIsNotValidForAssignment()
+        {
+            var panel = new AssignmentPanelViewModel(null, null) { SelectedGroupViewModel = null };
+
+            Assert.False(panel.IsPanelHidden);
+            Assert.False(panel.IsAssignValid);
+        }
+
+        [Fact]
         public void ClipboardKeepsCopiesOfBlanksAndSamplesUntilCleared()
         {
             var blanks = new RowColumnCollection { new RowColumn(0, 0) };
