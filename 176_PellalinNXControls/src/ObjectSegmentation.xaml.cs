@@ -89,13 +89,13 @@ namespace Pellalin.NX.Controls
         {
             Action action = () =>
                 {
-                    // Bars stay hidden until the outer size exceeds the content minimum.
+                    // Bars show as needed until the outer size exceeds the content minimum.
                     this._cScrollViewer.HorizontalScrollBarVisibility = this._cSizeSource.ActualWidth <= this._cContent.MinWidth
-                        ? ScrollBarVisibility.Hidden
-                        : ScrollBarVisibility.Auto;
+                        ? ScrollBarVisibility.Auto
+                        : ScrollBarVisibility.Hidden;
                     this._cScrollViewer.VerticalScrollBarVisibility = this._cSizeSource.ActualHeight <= this._cContent.MinHeight
-                        ? ScrollBarVisibility.Hidden
-                        : ScrollBarVisibility.Auto;
+                        ? ScrollBarVisibility.Auto
+                        : ScrollBarVisibility.Hidden;
                     // Content follows the viewport size, so it shrinks and grows with the control.
                     this._cContent.Width = this._cScrollViewer.ViewportWidth;
                     this._cContent.Height = this._cScrollViewer.ViewportHeight;
