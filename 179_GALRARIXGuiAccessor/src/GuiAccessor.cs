@@ -132,16 +132,32 @@ namespace GALRARIX.GuiAccessor
         /// <summary>
         /// Runs the command on a background STA thread, since UI objects need a single-threaded
         /// apartment. Join makes the call synchronous, so a command that blocks on a dialog also
-        /// blocks the caller.
+        /// blocks the caller. A command that fails is thrown here inside a
+        /// TargetInvocationException.
         /// </summary>
         public void ExecuteCommand(string commandName)
         {
+            Exception commandError = null;
             Thread commandThread =
-                new Thread(new ParameterizedThreadStart(ExecutingCommandThread));
+                new Thread(() =>
+                {
+                    try
+                    {
+                        ExecutingCommandThread(commandName);
+                    }
+                    catch (Exception e)
+                    {
+                        commandError = e;
+                    }
+                });
             commandThread.IsBackground = true;
             commandThread.SetApartmentState(ApartmentState.STA);
-            commandThread.Start(commandName);
+            commandThread.Start();
             commandThread.Join();
+            if (commandError != null)
+            {
+                throw new TargetInvocationException(commandError);
+            }
         }
 
         /// <summary>
@@ -185,17 +201,34 @@ namespace GALRARIX.GuiAccessor
 
         /// <summary>
         /// Replaces ParentBlock with a fresh event before the command starts, so only a set made
-        /// after this call ends the wait.
+        /// after this call ends the wait. A command that fails also ends the wait, and its
+        /// exception is thrown here inside a TargetInvocationException.
         /// </summary>
         public void ExecuteReleasingCommand(string commandName)
         {
             ParentBlock = new AutoResetEvent(false);
+            Exception commandError = null;
             Thread commandThread =
-                new Thread(new ParameterizedThreadStart(ReleasingCommandThread));
+                new Thread(() =>
+                {
+                    try
+                    {
+                        ReleasingCommandThread(commandName);
+                    }
+                    catch (Exception e)
+                    {
+                        commandError = e;
+                        ParentBlock.Set();
+                    }
+                });
             commandThread.IsBackground = true;
             commandThread.SetApartmentState(ApartmentState.STA);
-            commandThread.Start(commandName);
+            commandThread.Start();
             ParentBlock.WaitOne();
+            if (commandError != null)
+            {
+                throw new TargetInvocationException(commandError);
+            }
         }
 
         /// <summary>
