@@ -158,6 +158,19 @@ namespace Program.Tests
             Assert.False(sync.Complete.WaitOne(0));
         }
 
+        [Fact]
+        public void AFailureDoesNotCarryOverIntoTheRoundAfterReset()
+        {
+            var sync = new ThreadSynchronization(2);
+            new PoolItem(sync, false).ThreadPoolCallback(null);
+
+            sync.Reset();
+            new PoolItem(sync, true).ThreadPoolCallback(null);
+
+            Assert.False(sync.IsFail);
+            Assert.False(sync.Complete.WaitOne(0));
+        }
+
         #endregion
 
         #region Releasable

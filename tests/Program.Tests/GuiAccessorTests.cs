@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Threading;
 using GALRARIX.GuiAccessor;
 using GALRARIX.GuiAccessorInterface;
@@ -112,6 +113,26 @@ namespace Program.Tests
             Assert.False(dialog.Blocking);
             GuiAccessor.AddViewModel(StatementsViewModel.DialogName, new SignStatementViewModel());
             Assert.False(GuiAccessor.GetGuiAccessor(StatementsViewModel.DialogName).Blocking);
+        }
+
+        [Fact]
+        public void ABlockingCommandThatIsMissingIsThrownToTheCallerAndLeavesNoBlock()
+        {
+            GuiAccessor.AddViewModel("Tests.Missing", new LogOnViewModel());
+
+            Assert.Throws<TargetInvocationException>(() => ((GuiAccessor)GuiAccessor.GetGuiAccessor("Tests.Missing"))
+                .ExecuteBlockingCommand("NoSuchCommand", "Tests.MissingDialog"));
+
+            GuiAccessor.AddViewModel("Tests.MissingDialog", new SignStatementViewModel());
+            Assert.False(GuiAccessor.GetGuiAccessor("Tests.MissingDialog").Blocking);
+        }
+
+        [Fact]
+        public void ACommandThatIsMissingIsThrownToTheCaller()
+        {
+            GuiAccessor.AddViewModel("Tests.MissingCommand", new LogOnViewModel());
+
+            Assert.Throws<TargetInvocationException>(() => GuiAccessor.GetGuiAccessor("Tests.MissingCommand").ExecuteCommand("NoSuchCommand"));
         }
     }
 }
