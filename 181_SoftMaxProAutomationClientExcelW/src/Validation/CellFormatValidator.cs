@@ -5,7 +5,7 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
 {
   /// <summary>
   /// Requires two to four non-blank arguments and fills a NextRow default at index 2 when no
-  /// integer row is given there.
+  /// integer row or NextRow is given there.
   /// </summary>
   internal class CellFormatValidator : IValidator
   {
@@ -26,8 +26,9 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
         return ReportError();
 
       var junk = 0;
-      // A non-integer third argument is also replaced by NextRow and shifted right.
-      var hasAtLeast3Args = inputArgs.Length >= 3 && int.TryParse(inputArgs[2].ToString(), out junk);
+      // A third argument that is neither an integer nor NextRow is shifted right behind NextRow.
+      var hasAtLeast3Args = inputArgs.Length >= 3 && (int.TryParse(inputArgs[2].ToString(), out junk) ||
+                                                      RowFormat.NEXT_ROW.Equals(inputArgs[2].ToString()));
       if (!hasAtLeast3Args)
         inputArgs = ArgUtilities.InsertArg(inputArgs, 2, RowFormat.NEXT_ROW);
 
