@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using SoftMaxPro.AutomationClient;
 using SoftMaxPro.AutomationClient.ExcelWorkflow.Callback;
 using SoftMaxPro.AutomationClient.ExcelWorkflow.Statements;
 using SoftMaxPro.AutomationClient.ExcelWorkflow.Workflow;
@@ -100,6 +102,68 @@ namespace Program.Tests
                 RowFormatStore.GetInstance().GetFormat("Short").GetStatementArguments());
             Assert.Equal(new object[] { "Fixed", "C", "3", "Date/Time", "Wells" },
                 RowFormatStore.GetInstance().GetFormat("Fixed").GetStatementArguments());
+        }
+
+        [Fact]
+        public void RowFormatAndCellFormat_TakeAnExplicitNextRowAsTheRow()
+        {
+            RecordingExcel excel = _UseRecordingExcel();
+            var workflow = new SMPAutomationWorkflow(new object[,]
+            {
+                { "RowFormat", "Next", "C", "NextRow", null },
+                { "CellFormat", "NextCell", "C", "NextRow", "=1+1" },
+                { "FormatWorksheet", "WriteCell", "NextCell", null, null },
+            });
+
+            var result = (Result)workflow.SMPExecuteWorkflow();
+
+            Assert.Equal(new[] { "Workflow completed." }, result.GetLines());
+            Assert.Equal(new object[] { "Next", "C", "NextRow", "Date/Time", "Wells" },
+                RowFormatStore.GetInstance().GetFormat("Next").GetStatementArguments());
+            Assert.Equal(new[] { "=1+1" }, excel.Args("WriteCellFormat")[4]);
+        }
+
+        [Fact]
+        public void CellFormat_QuotesTheSheetNameOfAColumnRange()
+        {
+            RecordingExcel excel = _UseRecordingExcel();
+            var workflow = new SMPAutomationWorkflow(new object[,]
+            {
+                { "Worksheet", "Select", "My Data", null, null },
+                { "PlateSize", 6, null, null, null },
+                { "RowFormat", "MyFormat", "B", null, null },
+                { "GetDataCopy", null, null, null, null },
+                { "ProcessCommandResult", "WriteRow", "MyFormat", null, null },
+                { "CellFormat", "Total", "B", 9, "=SUM(#Column)" },
+                { "FormatWorksheet", "WriteCell", "Total", null, null },
+            });
+
+            var result = (Result)workflow.SMPExecuteWorkflow();
+
+            Assert.Equal(new[] { "Workflow completed." }, result.GetLines());
+            Assert.Equal(new[] { "=SUM('My Data'!C5:C5)" }, excel.Args("WriteCellFormat")[4]);
+        }
+
+        [Fact]
+        public void MacroResult_KeepsAnUnsetElementOfAVbaStringArray()
+        {
+            Array vbaArray = Array.CreateInstance(typeof(string), new[] { 3 }, new[] { 1 });
+            vbaArray.SetValue("a", 1);
+            vbaArray.SetValue("c", 3);
+
+            var result = new MacroResult(vbaArray);
+
+            Assert.Equal(new[] { "a", null, "c" }, result.MacroResultValue);
+        }
+
+        [Fact]
+        public void SMPInitializeByServer_ThatFailsLeavesTheCommandsWithoutAConnection()
+        {
+            Assert.False(SMPSynchronousAutomationClient.SMPInitializeByServer(string.Empty));
+
+            // without a connection a command does nothing
+            SMPSynchronousAutomationClient.SMPCloseDocument();
+            Assert.False(SMPSynchronousAutomationClient.SMPDispose());
         }
 
         [Fact]

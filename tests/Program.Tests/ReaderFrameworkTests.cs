@@ -345,6 +345,26 @@ namespace ReaderFrameworkTests
             Assert.False(pushed.DataLost);
         }
 
+        [Fact]
+        public void PathCheckDataArrivingAfterTheUserStopsAPlateReadIsIgnored()
+        {
+            var manager = ReaderManager.Instance;
+            manager.SetNewPortAndReaderModel("COM7", "SimReader");
+            var reader = manager.GetCurrentReaderObject();
+            reader.SetReaderSettings(PathCheckPlateSettings.Build());
+            var plates = new Recorder<IPlateDataAccess>();
+            // the user stops as soon as the read starts; the reader still sends its path-check data
+            reader.StatusChanged += (sender, e) =>
+            {
+                if (e.NewReaderStatus == ReaderStatus.Reading)
+                    reader.StopRead();
+            };
+
+            Assert.True(reader.StartRead(plates.Proxy, 0, new ReadArgs(0)));
+
+            Assert.DoesNotContain(plates.Calls, call => call.StartsWith("SetPathCheckWavelengthConstants"));
+        }
+
         private static List<KeyValuePair<DeviceCommand, object>> Commands(IReaderPlugin reader)
         {
             var model = reader.ReaderModel;
@@ -365,6 +385,30 @@ namespace ReaderFrameworkTests
             {
                 deserializedConfiguration = _configuration;
                 return _configuration != null;
+            }
+        }
+
+        // Plate settings of an endpoint read with path check; every other member answers its default.
+        private sealed class PathCheckPlateSettings : RealProxy
+        {
+            private PathCheckPlateSettings() : base(typeof(ReaderSettingsBase))
+            {
+            }
+
+            public static ReaderSettingsBase Build()
+            {
+                return (ReaderSettingsBase)new PathCheckPlateSettings().GetTransparentProxy();
+            }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                var call = (IMethodCallMessage)msg;
+                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
+                object result = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
+                if (call.MethodName == "get_SettingsType") result = SettingsType.Plate;
+                if (call.MethodName == "get_IsPathCheckUsed") result = true;
+                if (call.MethodName == "GetWellsToRead") result = new List<RowColumnBase>();
+                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
 
