@@ -145,6 +145,11 @@ namespace SoftMaxPro.ParadigmPlugIn
         protected InternalReaderCommandsList mInternalReaderCommandsList = new InternalReaderCommandsList();
 
         /// <summary>
+        /// Whether the internal commands were already added to the list.
+        /// </summary>
+        private bool mCommandsListCreated;
+
+        /// <summary>
         /// The lock object for the Instrument Info dialog so one can only raise one at a time.
         /// </summary>
         private readonly object mInfoUILock = new object();
@@ -546,10 +551,12 @@ namespace SoftMaxPro.ParadigmPlugIn
                 // Any exception from the calls above leaves the offline handler unsubscribed and
                 // the port unrecorded, and the method returns false.
                 Paradigm.ReaderWentOffline += ParadigmOnReaderWentOffline;
-                // The command list is built again here. Commands were already added in the
-                // constructor, so each successful Initialize adds another full set to the same
-                // list.
-                CreateInternalCommandsList();
+                // The command list is built here only if the constructor or an earlier Initialize
+                // has not already added the commands to the same list.
+                if (!mCommandsListCreated)
+                {
+                    CreateInternalCommandsList();
+                }
                 mCommunicationPort = communicationName;
                 // A direct call with null arguments runs one temperature update at once and starts
                 // the periodic timer when the reader is idle.
@@ -1251,6 +1258,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             diagnosticsMode.Group = CommandGroup.Diagnostics;
             diagnosticsMode.ToolTip = new CommandToolTip(ReadersCommon.Properties.Resources.DiagnosticsMode, ReadersCommon.Properties.Resources.DiagnosticsModeToolTipContent);
             this.mInternalReaderCommandsList.AddInternalCommand(diagnosticsMode);
+            mCommandsListCreated = true;
 
             // The commands start disabled unless the reader is already Idle. After that, each
             // status change through OnStatusChanged enables or disables them.
