@@ -679,6 +679,8 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         protected virtual void CreateInternalCommandsList()
         {
+            // Emptied first, so a rebuild replaces the commands instead of adding them again.
+            _mInternalReaderCommandsList.GetCommandsList().Clear();
             CommandExecutor executor;
 
             const string setInstrumentCommandId = "OpenSettings";
