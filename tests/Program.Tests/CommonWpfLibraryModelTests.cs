@@ -86,6 +86,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void RecordIndexerSetsAFieldThroughItsBindingPathKey()
+        {
+            var record = new RecordVM();
+            record.AddField("x^y,z");
+
+            // An edited cell is written back through the key of its binding path.
+            record["x''y@z"] = "w";
+
+            Assert.Equal("w", record["x^y,z"]);
+        }
+
+        [Fact]
         public void ConfigurationClampsValuesAndRaisesOnlyOnEffectiveChanges()
         {
             var configuration = new NumberToStringConfiguration();

@@ -135,6 +135,18 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void WriteTagDataSendsBracesInTheTagTextUnchanged()
+        {
+            var fake = new FakeServer { Reply = cmd => "OK\r\n" };
+            var manip = StrTagManipulator.Generate(fake.Server, null);
+
+            manip.WriteTagData(NfcAntenna.C, "{x}{{y}}", out var status);
+
+            Assert.Equal(new[] { "WT 3:1,{x}{{y}}" }, fake.Sent);
+            Assert.Equal(NfcResponseStatus.Ok, status);
+        }
+
+        [Fact]
         public void NoReplyOrABusyManipulatorGivesBu()
         {
             var fake = new FakeServer();
