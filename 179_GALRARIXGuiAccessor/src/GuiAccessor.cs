@@ -130,34 +130,12 @@ namespace GALRARIX.GuiAccessor
         }
 
         /// <summary>
-        /// Runs the command on a background STA thread, since UI objects need a single-threaded
-        /// apartment. Join makes the call synchronous, so a command that blocks on a dialog also
-        /// blocks the caller. A command that fails is thrown here inside a
-        /// TargetInvocationException.
+        /// Join makes the call synchronous, so a command that blocks on a dialog also blocks the
+        /// caller. A command that fails is thrown here inside a TargetInvocationException.
         /// </summary>
         public void ExecuteCommand(string commandName)
         {
-            Exception commandError = null;
-            Thread commandThread =
-                new Thread(() =>
-                {
-                    try
-                    {
-                        ExecutingCommandThread(commandName);
-                    }
-                    catch (Exception e)
-                    {
-                        commandError = e;
-                    }
-                });
-            commandThread.IsBackground = true;
-            commandThread.SetApartmentState(ApartmentState.STA);
-            commandThread.Start();
-            commandThread.Join();
-            if (commandError != null)
-            {
-                throw new TargetInvocationException(commandError);
-            }
+            RunCommandThread(() => ExecutingCommandThread(commandName), () => { }, commandThread => commandThread.Join());
         }
 
         /// <summary>
@@ -170,33 +148,17 @@ namespace GALRARIX.GuiAccessor
         {
             AutoResetEvent blockedEvent = new AutoResetEvent(false);
             BlockGui(blockingViewModelName, blockedEvent);
-            Exception commandError = null;
-            Thread commandThread =
-                new Thread(() =>
+            RunCommandThread(() => BlockingCommandThread(commandName),
+                () =>
                 {
-                    try
+                    if (mBlockingGuiEvents.ContainsKey(blockingViewModelName)
+                        && mBlockingGuiEvents[blockingViewModelName] == blockedEvent)
                     {
-                        BlockingCommandThread(commandName);
+                        mBlockingGuiEvents.Remove(blockingViewModelName);
                     }
-                    catch (Exception e)
-                    {
-                        commandError = e;
-                        if (mBlockingGuiEvents.ContainsKey(blockingViewModelName)
-                            && mBlockingGuiEvents[blockingViewModelName] == blockedEvent)
-                        {
-                            mBlockingGuiEvents.Remove(blockingViewModelName);
-                        }
-                        blockedEvent.Set();
-                    }
-                });
-            commandThread.IsBackground = true;
-            commandThread.SetApartmentState(ApartmentState.STA);
-            commandThread.Start();
-            blockedEvent.WaitOne();
-            if (commandError != null)
-            {
-                throw new TargetInvocationException(commandError);
-            }
+                    blockedEvent.Set();
+                },
+                commandThread => blockedEvent.WaitOne());
         }
 
         /// <summary>
@@ -207,28 +169,7 @@ namespace GALRARIX.GuiAccessor
         public void ExecuteReleasingCommand(string commandName)
         {
             ParentBlock = new AutoResetEvent(false);
-            Exception commandError = null;
-            Thread commandThread =
-                new Thread(() =>
-                {
-                    try
-                    {
-                        ReleasingCommandThread(commandName);
-                    }
-                    catch (Exception e)
-                    {
-                        commandError = e;
-                        ParentBlock.Set();
-                    }
-                });
-            commandThread.IsBackground = true;
-            commandThread.SetApartmentState(ApartmentState.STA);
-            commandThread.Start();
-            ParentBlock.WaitOne();
-            if (commandError != null)
-            {
-                throw new TargetInvocationException(commandError);
-            }
+            RunCommandThread(() => ReleasingCommandThread(commandName), () => ParentBlock.Set(), commandThread => ParentBlock.WaitOne());
         }
 
         /// <summary>
@@ -286,6 +227,38 @@ namespace GALRARIX.GuiAccessor
         #endregion
 
         #region Private Methods
+
+        /// <summary>
+        /// Runs the command on a background STA thread, since UI objects need a single-threaded
+        /// apartment, and returns when wait does. A command that fails runs onFailure on its own
+        /// thread, so the wait can end, and is then thrown here inside a
+        /// TargetInvocationException.
+        /// </summary>
+        private void RunCommandThread(Action command, Action onFailure, Action<Thread> wait)
+        {
+            Exception commandError = null;
+            Thread commandThread =
+                new Thread(() =>
+                {
+                    try
+                    {
+                        command();
+                    }
+                    catch (Exception e)
+                    {
+                        commandError = e;
+                        onFailure();
+                    }
+                });
+            commandThread.IsBackground = true;
+            commandThread.SetApartmentState(ApartmentState.STA);
+            commandThread.Start();
+            wait(commandThread);
+            if (commandError != null)
+            {
+                throw new TargetInvocationException(commandError);
+            }
+        }
 
         private void ExecutingCommandThread(object commandName)
         {
