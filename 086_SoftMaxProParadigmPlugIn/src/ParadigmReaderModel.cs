@@ -145,11 +145,6 @@ namespace SoftMaxPro.ParadigmPlugIn
         protected InternalReaderCommandsList mInternalReaderCommandsList = new InternalReaderCommandsList();
 
         /// <summary>
-        /// Whether the internal commands were already added to the list.
-        /// </summary>
-        private bool mCommandsListCreated;
-
-        /// <summary>
         /// The lock object for the Instrument Info dialog so one can only raise one at a time.
         /// </summary>
         private readonly object mInfoUILock = new object();
@@ -553,7 +548,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 Paradigm.ReaderWentOffline += ParadigmOnReaderWentOffline;
                 // The command list is built here only if the constructor or an earlier Initialize
                 // has not already added the commands to the same list.
-                if (!mCommandsListCreated)
+                if (mInternalReaderCommandsList.GetCommandsList().Count == 0)
                 {
                     CreateInternalCommandsList();
                 }
@@ -1258,7 +1253,6 @@ namespace SoftMaxPro.ParadigmPlugIn
             diagnosticsMode.Group = CommandGroup.Diagnostics;
             diagnosticsMode.ToolTip = new CommandToolTip(ReadersCommon.Properties.Resources.DiagnosticsMode, ReadersCommon.Properties.Resources.DiagnosticsModeToolTipContent);
             this.mInternalReaderCommandsList.AddInternalCommand(diagnosticsMode);
-            mCommandsListCreated = true;
 
             // The commands start disabled unless the reader is already Idle. After that, each
             // status change through OnStatusChanged enables or disables them.

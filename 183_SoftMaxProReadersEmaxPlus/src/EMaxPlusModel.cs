@@ -50,7 +50,6 @@ namespace SoftMaxPro.ReadersEmaxPlus
         private IMultiModeReader mReader;
         private readonly InternalReaderCommandsList mInternalReaderCommandsList = new InternalReaderCommandsList(); 
         private string mCommunicationPort = string.Empty;
-        private bool mCommandsListCreated;
         /// <summary>
         /// The status starts as Busy, so every internal command stays disabled until a status
         /// change sets Idle.
@@ -266,12 +265,8 @@ namespace SoftMaxPro.ReadersEmaxPlus
             {
                 // Going Offline first disables all commands while the reader is replaced.
                 Status = ReaderStatus.Offline;
-                // This appends to the same list instance used by the constructor, so the
-                // commands are added only if they have not been added yet.
-                if (!mCommandsListCreated)
-                {
-                    CreateInternalCommandsList();
-                }
+                // The constructor has already added the commands to the list, so they are not
+                // added again here.
                 mCommunicationPort = communicationName;
 
                 // A null or empty name gives an offline reader and Offline status. Otherwise this
@@ -626,7 +621,6 @@ namespace SoftMaxPro.ReadersEmaxPlus
 
             initializationCommand.ToolTip = new CommandToolTip(Resources.Initialization, Resources.InitializationToolTip);
             mInternalReaderCommandsList.AddInternalCommand(initializationCommand);
-            mCommandsListCreated = true;
             // Applies the current status so the new commands match it. They stay disabled unless
             // the status is Idle.
             SetCommandsState(mStatus);
