@@ -41,27 +41,12 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM
         {
             get
             {
-                //Need to invoke userdefined characters
-                key = key.Replace("''", "^");
-                key = key.Replace("@", ",");
-
-                // An unknown field throws instead of returning null, so callers must add the field
-                // first.
-                if (!ContainsField(key))
-                    throw new FieldNotFoundException();
-
-                return mFieldToValueMap[key];
+                return mFieldToValueMap[ToFieldName(key)];
             }
 
             set
             {
-                key = key.Replace("''", "^");
-                key = key.Replace("@", ",");
-
-                if (!ContainsField(key))
-                    throw new FieldNotFoundException();
-
-                mFieldToValueMap[key] = value;
+                mFieldToValueMap[ToFieldName(key)] = value;
                 // An empty property name refreshes every binding on the row, because the indexer
                 // has no single property name.
                 OnPropertyChanged(string.Empty);
@@ -168,6 +153,23 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibraryModel.DynamicXamDataGridVM
                 mFieldToValueMap.Remove(fieldName);
             }
         } 
+
+        /// <summary>
+        /// Maps a binding key back to the name of an existing field.
+        /// </summary>
+        private string ToFieldName(string key)
+        {
+            //Need to invoke userdefined characters
+            key = key.Replace("''", "^");
+            key = key.Replace("@", ",");
+
+            // An unknown field throws instead of returning null, so callers must add the field
+            // first.
+            if (!ContainsField(key))
+                throw new FieldNotFoundException();
+
+            return key;
+        }
         #endregion
     }
 
