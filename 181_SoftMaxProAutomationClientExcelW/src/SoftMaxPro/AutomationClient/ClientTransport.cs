@@ -121,19 +121,25 @@ namespace SoftMaxPro.AutomationClient
                         {
                             if (!receivedAllReplies)
                             {
-                                bIsOpen = false;
-                                mIsDisconnecting = false;
-                                mCommandQueueEmptyEvent.Dispose();
-                                IsDisposed = true;
+                                EndDisconnect();
                                 throw new TimeoutException("Failed to disconnect while waiting for all of the command replies.");
                             }
                         }
                     }
-                    bIsOpen = false;
-                    mIsDisconnecting = false;
-                    mCommandQueueEmptyEvent.Dispose();
-                    IsDisposed = true;
+                    EndDisconnect();
                 });
+        }
+
+        /// <summary>
+        /// Marks the transport closed and disposed once a disconnect ends, so it can be
+        /// initialized again.
+        /// </summary>
+        private void EndDisconnect()
+        {
+            bIsOpen = false;
+            mIsDisconnecting = false;
+            mCommandQueueEmptyEvent.Dispose();
+            IsDisposed = true;
         }
         #endregion
         private void ValidateDisconnectState()
