@@ -1,8 +1,6 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
+using System.Linq;
 using Apex.Extensibility.Interfaces;
 using MultiStack;
 using Xunit;
@@ -58,37 +56,18 @@ namespace Program.Tests
 
         #region reader
 
-        /// <summary>An IX reader that records each command and answers every one with +800.</summary>
-        private class FakeInstrument : RealProxy
-        {
-            public readonly List<string> Sent = new List<string>();
-
-            public FakeInstrument() : base(typeof(IInstrument)) { }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                object result = null;
-                if (call.MethodName == "get_AliasName") result = "SpectraMax i3x";
-                if (call.MethodName == "SendSimpleCmd")
-                {
-                    Sent.Add((string)call.Args[0]);
-                    result = "+800";
-                }
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
-            }
-        }
-
         [Fact]
         public void EjectPlate_ProgramsAnIXReaderInEightfoldSteps()
         {
-            FakeInstrument fake = new FakeInstrument();
-            MultimodeReader reader = new MultimodeReader((IInstrument)fake.GetTransparentProxy());
+            // an IX reader that answers every command with +800
+            var instrument = new Fake<IInstrument>().Answer("get_AliasName", "SpectraMax i3x").Answer("SendSimpleCmd", "+800");
+            MultimodeReader reader = new MultimodeReader(instrument.Object);
             int xpos = 100, ypos = 200;
 
             reader.EjectPlate(ref xpos, ref ypos, false);
 
-            Assert.Equal(new[] { "PROGEJ 800 1600", "E P", "TPOS ? X", "TPOS ? Y" }, fake.Sent);
+            Assert.Equal(new[] { "PROGEJ 800 1600", "E P", "TPOS ? X", "TPOS ? Y" },
+                instrument.Calls.Where(call => call.Key == "SendSimpleCmd").Select(call => (string)call.Value[0]));
             Assert.Equal(100, xpos);
             Assert.Equal(100, ypos);
         }

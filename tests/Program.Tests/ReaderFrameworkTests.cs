@@ -351,7 +351,9 @@ namespace ReaderFrameworkTests
             var manager = ReaderManager.Instance;
             manager.SetNewPortAndReaderModel("COM7", "SimReader");
             var reader = manager.GetCurrentReaderObject();
-            reader.SetReaderSettings(PathCheckPlateSettings.Build());
+            // plate settings of an endpoint read with path check
+            reader.SetReaderSettings(new Fake<ReaderSettingsBase>().Answer("get_SettingsType", SettingsType.Plate)
+                .Answer("get_IsPathCheckUsed", true).Answer("GetWellsToRead", args => new List<RowColumnBase>()).Object);
             var plates = new Recorder<IPlateDataAccess>();
             // the user stops as soon as the read starts; the reader still sends its path-check data
             reader.StatusChanged += (sender, e) =>
@@ -385,30 +387,6 @@ namespace ReaderFrameworkTests
             {
                 deserializedConfiguration = _configuration;
                 return _configuration != null;
-            }
-        }
-
-        // Plate settings of an endpoint read with path check; every other member answers its default.
-        private sealed class PathCheckPlateSettings : RealProxy
-        {
-            private PathCheckPlateSettings() : base(typeof(ReaderSettingsBase))
-            {
-            }
-
-            public static ReaderSettingsBase Build()
-            {
-                return (ReaderSettingsBase)new PathCheckPlateSettings().GetTransparentProxy();
-            }
-
-            public override IMessage Invoke(IMessage msg)
-            {
-                var call = (IMethodCallMessage)msg;
-                var returnType = ((MethodInfo)call.MethodBase).ReturnType;
-                object result = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-                if (call.MethodName == "get_SettingsType") result = SettingsType.Plate;
-                if (call.MethodName == "get_IsPathCheckUsed") result = true;
-                if (call.MethodName == "GetWellsToRead") result = new List<RowColumnBase>();
-                return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
             }
         }
 
