@@ -71,6 +71,6 @@ namespace GALRARIX.ImagingDeviceInterface
     /// <summary>
     /// Tells the engine about a change in the link state; false means the device is gone.
     /// </summary>
-    void ValtaReled(bool connected);
+    void DeviceConnected(bool connected);
   }
 }

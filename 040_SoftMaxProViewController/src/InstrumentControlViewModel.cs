@@ -359,7 +359,7 @@ namespace SoftMaxPro.ViewController
 
         private void AddDetectedReadersToInstrumentConnections()
         {
-            foreach (var instrumentConnection in ReaderManager.Instance.ValtaRelionNames)
+            foreach (var instrumentConnection in ReaderManager.Instance.DeviceConnectionNames)
             {
                 var instrumentConnectionModel = instrumentConnection.Device as GALRARIX.DeviceInterface.IDeviceModel;
 

@@ -713,7 +713,7 @@ namespace Pellalin.Analysis.Logic
             }
         }
 
-        public void ValtaReled(bool connected)
+        public void DeviceConnected(bool connected)
         {
             if(CommandDone != null)
             {

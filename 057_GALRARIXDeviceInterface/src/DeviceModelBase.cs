@@ -46,7 +46,7 @@ namespace GALRARIX.DeviceInterface
 		/// </summary>
 		/// <param name="connectedDevices">List of connected hardware devices</param>
 		/// <returns>True if the device is connected, otherwise false</returns>
-		public abstract bool IsValtaReled(out ConnectedDevice[] connectedDevices);
+		public abstract bool IsDeviceConnected(out ConnectedDevice[] connectedDevices);
 	
 		/// <summary>
 		/// Uninitialize the instrument used 

@@ -25,7 +25,7 @@ namespace GALRARIX.DeviceInterface
 		/// </summary>
 		/// <param name="connectedDevices">List of connected hardware devices</param>
 		/// <returns>True if the device is connected, otherwise false</returns>
-		bool IsValtaReled(out ConnectedDevice[] connectedDevices);
+		bool IsDeviceConnected(out ConnectedDevice[] connectedDevices);
 
 		/// <summary>
 		/// Uninitialize the instrument used 

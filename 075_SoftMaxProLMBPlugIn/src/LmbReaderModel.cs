@@ -834,7 +834,7 @@ namespace SoftMaxPro.LMBPlugIn
         /// </summary>
         /// <param name="connectedDevices">The connected devices.</param>
         /// <returns></returns>
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
             List<ConnectedDevice> connecteds = new List<ConnectedDevice>();
             // communications and versions are expected to be parallel lists. versions[i] is

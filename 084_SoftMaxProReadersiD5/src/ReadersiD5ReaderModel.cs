@@ -35,7 +35,7 @@ namespace SoftMaxPro.ReadersiD5
         {
             return "iD5";
         }
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
             List<ConnectedDevice> device = new List<ConnectedDevice>();
             List<string> communications; List<Apex.Device.LmbVersion> versions;

@@ -433,7 +433,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// </summary>
         /// <param name="connectedDevices">The connected devices</param>
         /// <returns>True if the reader is connected</returns>
-        public virtual bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public virtual bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
             var list = new List<ConnectedDevice>();
             List<string> ports;

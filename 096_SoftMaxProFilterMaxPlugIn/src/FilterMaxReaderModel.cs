@@ -228,7 +228,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
         ///<summary>Determine if any of the serial ports have a device connected to it.</summary>
         ///<param name="connectedDevices">Object containing information about what devices are connected to the serial ports.</param>
         ///<returns>If a device is found returns true else false.</returns>
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
             List<FilterMaxVersion> versions;
             List<ConnectedDevice> devices = new List<ConnectedDevice>();

@@ -75,7 +75,7 @@ namespace GALRARIX.DeviceDetection
 
                 foreach (var reader in readers)
                 {
-                    // One IsValtaReled call per family: the first model of a family probes
+                    // One IsDeviceConnected call per family: the first model of a family probes
                     // for every model in it.
                     if (seenReaderFamilyList.Contains(reader.GetFamilyName()))
                     {
@@ -86,7 +86,7 @@ namespace GALRARIX.DeviceDetection
                     seenReaderFamilyList.Add(reader.GetFamilyName());
 
                     ConnectedDevice[] connectedDevices;
-                    if (reader.IsValtaReled(out connectedDevices))
+                    if (reader.IsDeviceConnected(out connectedDevices))
                     {
                         foreach (var connectedDevice in connectedDevices)
                         {

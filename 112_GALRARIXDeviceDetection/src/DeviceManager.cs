@@ -34,7 +34,7 @@ namespace GALRARIX.DeviceDetection
 
         # region Public Properties
 
-        public IEnumerable<DetectedDevice> ValtaRelionNames
+        public IEnumerable<DetectedDevice> DeviceConnectionNames
         {
             // Gives an empty list rather than null before AutoDetect has run.
             get { return _deviceCommunicationNames ?? new List<DetectedDevice>(); }

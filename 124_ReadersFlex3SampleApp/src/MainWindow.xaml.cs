@@ -221,7 +221,7 @@ namespace ReadersFlex3SampleApp
         mComPortString = string.Empty;
 
         ConnectedDevice[] connectedDevices;
-        if (!_mModel.IsValtaReled(out connectedDevices)) return;
+        if (!_mModel.IsDeviceConnected(out connectedDevices)) return;
 
         foreach (var device in connectedDevices.Where(device=>device.ReaderModel.Equals(_mModel.GetName(), 
                  StringComparison.OrdinalIgnoreCase)))

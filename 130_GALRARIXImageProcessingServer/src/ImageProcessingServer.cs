@@ -490,7 +490,7 @@ namespace GALRARIX.ImageProcessingServer
             // Tells the engine a client is present; with no engine attached the call still reports
             // success.
             if (_remoteImageEngine != null)
-                _remoteImageEngine.ValtaReled(true);
+                _remoteImageEngine.DeviceConnected(true);
             return true;
         }
 
@@ -502,7 +502,7 @@ namespace GALRARIX.ImageProcessingServer
         {
             // The engine is told the client has gone before the disconnected event is raised.
             if (_remoteImageEngine != null)
-                _remoteImageEngine.ValtaReled(false);
+                _remoteImageEngine.DeviceConnected(false);
 
             if (EventDisconnected != null)
                 EventDisconnected.BeginInvoke(null, null);

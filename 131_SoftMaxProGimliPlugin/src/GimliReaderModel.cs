@@ -274,7 +274,7 @@ namespace SoftMaxPro.GimliPlugin {
         }
 
 
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices) {
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices) {
             var cdDevices = new List<ConnectedDevice>();
 
             List<string> ports;

@@ -168,9 +168,9 @@ namespace SoftMaxPro.ReadersSpecL
 		/// </summary>
 		/// <param name="connectedDevices"></param>
 		/// <returns></returns>
-		public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+		public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
 		{
-		    return base.IsValtaReled(out connectedDevices);
+		    return base.IsDeviceConnected(out connectedDevices);
         }
 
 		/// <summary>

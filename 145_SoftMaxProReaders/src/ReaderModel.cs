@@ -1102,7 +1102,7 @@ namespace SoftMaxPro.Readers
 			return false;
 		}
 
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
             bool deviceFound = false;
             List<ConnectedDevice> deviceFoundList = new List<ConnectedDevice>();

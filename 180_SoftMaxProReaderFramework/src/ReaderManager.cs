@@ -145,7 +145,7 @@ namespace SoftMaxPro.ReaderFramework
             if (!savedComPortName.Equals(ReaderFrameworkResourceHelper.GetString("Offline")) && CurrentReader.Status == ReaderStatus.NotInitialized)
             {
                 AutoDetect();
-                foreach (var device in ValtaRelionNames)
+                foreach (var device in DeviceConnectionNames)
                 {
                     SetNewPortAndReaderModel(device.CommunicationName, device.Device.GetName());
                     // Only the first detected device is used; any further detections are ignored.

@@ -131,7 +131,7 @@ namespace SoftMaxPro.ReadersEmaxPlus
         /// <summary>
         /// Returns operating EMaxPlus devices
         /// </summary>
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
             // Only readers whose ReaderType equals the model name are reported. The port is kept
             // as the communication name for a later Initialize(string) call.

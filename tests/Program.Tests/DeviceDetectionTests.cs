@@ -49,7 +49,7 @@ namespace DeviceDetectionTests
         public override string DisplayName() { return _name + "" display""; }
         public override string Uninitialize() { Uninitialized = true; return string.Empty; }
 
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
             if (_family == ""Quiet"")
             {
@@ -133,7 +133,7 @@ namespace DeviceDetectionTests
             deviceManager.AutoDetect();
 
             // FakeA alone probes family Fake, keeps COM3 against FakeB, and the model without plug-in on COM4 is skipped
-            var detected = Assert.Single(deviceManager.ValtaRelionNames.ToList());
+            var detected = Assert.Single(deviceManager.DeviceConnectionNames.ToList());
             Assert.Equal("COM3", detected.CommunicationName);
             Assert.Equal("FakeA", detected.Device.GetName());
 
@@ -146,13 +146,13 @@ namespace DeviceDetectionTests
         {
             var deviceManager = new DeviceManager(PluginBasedDeviceModelManagerFactory.Build(new DevicePluginDirectory(_fixture.EmptyFolder)));
 
-            Assert.Empty(deviceManager.ValtaRelionNames);
+            Assert.Empty(deviceManager.DeviceConnectionNames);
             deviceManager.UninitializeAllDevices();
 
             deviceManager.AutoDetect();
 
             Assert.Empty(deviceManager.SupportedModelNames());
-            Assert.Empty(deviceManager.ValtaRelionNames);
+            Assert.Empty(deviceManager.DeviceConnectionNames);
         }
 
         [Fact]
@@ -209,7 +209,7 @@ namespace DeviceDetectionTests
             public override string DisplayName() { return _name; }
             public override string Uninitialize() { return string.Empty; }
 
-            public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+            public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
             {
                 if (_port == null)
                 {
@@ -234,7 +234,7 @@ namespace DeviceDetectionTests
 
             // The failure ends the wait at once, not after the detector's two-minute timeout.
             Assert.True(stopwatch.Elapsed < TimeSpan.FromSeconds(60));
-            var detected = Assert.Single(deviceManager.ValtaRelionNames.ToList());
+            var detected = Assert.Single(deviceManager.DeviceConnectionNames.ToList());
             Assert.Equal("COM3", detected.CommunicationName);
             Assert.Equal("Good", detected.Device.GetName());
         }

@@ -21,7 +21,7 @@ namespace Program.Tests
             public override string DisplayName() { return _name; }
             public override string Uninitialize() { return string.Empty; }
 
-            public override bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+            public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
             {
                 connectedDevices = new ConnectedDevice[0];
                 return false;

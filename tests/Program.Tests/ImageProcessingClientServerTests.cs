@@ -66,7 +66,7 @@ namespace Program.Tests
             // A code the client does not know.
             public RejectionCode RequestImages(RequestImageParams p) { return (RejectionCode)(-42); }
             public RejectionCode RequestDatasetImages(ProcessDatasetParams p) { return RejectionCode.Success; }
-            public void ValtaReled(bool connected) { }
+            public void DeviceConnected(bool connected) { }
         }
 
         // Mono's WCF drops the known types that both ends add to their operations, so no imaging

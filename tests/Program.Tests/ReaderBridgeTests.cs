@@ -52,7 +52,7 @@ namespace ReaderBridgeTests
         public string GetFamilyName() { return ""SimFamily""; }
         public string DisplayName() { return ""Sim device""; }
         public string Uninitialize() { return _port; }
-        public bool IsValtaReled(out ConnectedDevice[] connectedDevices) { connectedDevices = new ConnectedDevice[0]; return false; }
+        public bool IsDeviceConnected(out ConnectedDevice[] connectedDevices) { connectedDevices = new ConnectedDevice[0]; return false; }
 
         public bool IsSimulated { get; set; }
         public string FirmwareVersion { get { return ""2.0""; } }

@@ -55,7 +55,7 @@ namespace ReaderFrameworkTests
         public override string GetFamilyName() { return ""Sim""; }
         public override string DisplayName() { return _name + "" display""; }
         public override string Uninitialize() { return string.Empty; }
-        public override bool IsValtaReled(out ConnectedDevice[] connectedDevices) { connectedDevices = new ConnectedDevice[0]; return false; }
+        public override bool IsDeviceConnected(out ConnectedDevice[] connectedDevices) { connectedDevices = new ConnectedDevice[0]; return false; }
 
         public override string FirmwareVersion { get { return ""1.0""; } }
         public override Assembly ReaderAssembly { get { return GetType().Assembly; } }

@@ -384,7 +384,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                     return true;
                 }
                 IImagingConnection imagingConnection;
-                if (ValtaRelorFactory.ImagingValtaRelor.GetImageServiceDevice(out imagingConnection, "GoldenEyeImagingSystem"))
+                if (DeviceConnectorFactory.ImagingDeviceConnector.GetImageServiceDevice(out imagingConnection, "GoldenEyeImagingSystem"))
                 {
                     _imagingConnector = imagingConnection;
                     return true;

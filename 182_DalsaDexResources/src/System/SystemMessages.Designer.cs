@@ -656,18 +656,18 @@ namespace DalsaDex.Resources.System {
         /// <summary>
         ///   Looks up a localized string similar to Device {0} connected..
         /// </summary>
-        public static string LogValtaReled {
+        public static string LogDeviceConnected {
             get {
-                return ResourceManager.GetString("LogValtaReled", resourceCulture);
+                return ResourceManager.GetString("LogDeviceConnected", resourceCulture);
             }
         }
         
         /// <summary>
         ///   Looks up a localized string similar to Device {0} connecting..
         /// </summary>
-        public static string LogValtaReling {
+        public static string LogDeviceConnecting {
             get {
-                return ResourceManager.GetString("LogValtaReling", resourceCulture);
+                return ResourceManager.GetString("LogDeviceConnecting", resourceCulture);
             }
         }
         

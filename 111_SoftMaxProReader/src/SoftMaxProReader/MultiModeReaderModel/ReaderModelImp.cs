@@ -148,9 +148,9 @@ namespace SoftMaxProReader.MultiModeReaderModel
             return _InstrumentDescriptor.GetFamilyName();
         }
 
-        public bool IsValtaReled(out ConnectedDevice[] connectedDevices)
+        public bool IsDeviceConnected(out ConnectedDevice[] connectedDevices)
         {
-            return GetReaderDevice.IsValtaReled(out connectedDevices);
+            return GetReaderDevice.IsDeviceConnected(out connectedDevices);
         }
         
         public string Uninitialize()

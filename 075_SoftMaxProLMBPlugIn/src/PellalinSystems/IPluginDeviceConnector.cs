@@ -4,7 +4,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
     /// Looks up a device by name and returns it through the out parameter, with the bool reporting
     /// whether it was found.
     /// </summary>
-    internal interface IPluginValtaRelor<T>
+    internal interface IPluginDeviceConnector<T>
     {
         bool GetImageServiceDevice(out T outValue, string deviceName);
     }

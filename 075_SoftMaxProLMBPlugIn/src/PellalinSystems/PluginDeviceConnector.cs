@@ -10,7 +10,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
     /// Determines how to connect to plugins and provides a device of the correct type.
     /// </summary>
     /// <typeparam name="T">The type of the device to get.</typeparam>
-    class PluginValtaRelor<T> : IPluginValtaRelor<T> where T : class
+    class PluginDeviceConnector<T> : IPluginDeviceConnector<T> where T : class
     {
         public static bool GetPluginDevice(out T outValue, string deviceName, string devicePath)
         {
