@@ -65,7 +65,7 @@ namespace SoftMaxPro.Utilities
 
             foreach (FileInfo item in recentDocuments)
             {
-                // Unlike the VALRAZO ids, entries are appended without clearing, so callers must Clear
+                // Unlike the QAT ids, entries are appended without clearing, so callers must Clear
                 // first to avoid duplicates.
                 FolderLocConfigElementCollection.Add(item.FullName);
             }

@@ -43,7 +43,7 @@ namespace SoftMaxPro.Utilities
         /// Ids of the commands in the quick access toolbar
         /// </summary>
         [XmlElement]
-        public SerializableVALRAZOIds QuickAccessToolBarSetting { get; set; }
+        public SerializableQATIds QuickAccessToolBarSetting { get; set; }
 
         /// <summary>
         /// Clears the entire config
@@ -125,7 +125,7 @@ namespace SoftMaxPro.Utilities
         /// Gets the command ids of the commands in quick toolbar from config
         /// </summary>
         /// <returns></returns>
-        public string[] GetVALRAZOSettingsFromConfig()
+        public string[] GetQATSettingsFromConfig()
         {
             if (QuickAccessToolBarSetting != null)
             {
@@ -136,22 +136,22 @@ namespace SoftMaxPro.Utilities
         }
         
         /// <summary>
-        /// Sets the VALRAZO ids to config.
+        /// Sets the QAT ids to config.
         /// </summary>
-        /// <param name="valrazoIds"></param>
-        public void SetVALRAZOSettingsToConfig(string[] valrazoIds)
+        /// <param name="qatIds"></param>
+        public void SetQATSettingsToConfig(string[] qatIds)
         {
             if (QuickAccessToolBarSetting == null)
             {
-                QuickAccessToolBarSetting = new SerializableVALRAZOIds();
+                QuickAccessToolBarSetting = new SerializableQATIds();
             }
-            QuickAccessToolBarSetting.SetToConfig(valrazoIds);
+            QuickAccessToolBarSetting.SetToConfig(qatIds);
         }
 
         /// <summary>
-        /// Clears the VALRAZO ids.
+        /// Clears the QAT ids.
         /// </summary>
-        public void ClearValrazoIdsInConfig()
+        public void ClearQatIdsInConfig()
         {
             if (QuickAccessToolBarSetting != null)
             {

@@ -17,19 +17,19 @@ namespace SoftMaxPro.Utilities
         /// </summary>
         private static ISettingsPersistence settingsPersistence = new SettingsPersistence();
 
-        #region ValraZoTool Bar Setttings
+        #region Quick Access Tool Bar Setttings
 
         public static void SetQuickAccessToolBarSetting(string[] quickAccessToolBarSetting)
         {
             SerializableSmpConfiguration configuration = GetConfiguration();
-            configuration.SetVALRAZOSettingsToConfig(quickAccessToolBarSetting);
+            configuration.SetQATSettingsToConfig(quickAccessToolBarSetting);
             SerializeSmpConfigFile(configuration);
         }
 
         public static string[] GetQuickAccessToolBarSetting()
         {
             SerializableSmpConfiguration configuration = GetConfiguration();
-            return configuration.GetVALRAZOSettingsFromConfig();
+            return configuration.GetQATSettingsFromConfig();
         }
 
         #endregion

@@ -7,7 +7,7 @@ using System.Windows;
 
 namespace SoftMaxProApp
 {
-    // To manage attached images to Valrazo and to manage the Enabled/Disabled state of the image.
+    // To manage attached images to QAT and to manage the Enabled/Disabled state of the image.
     // Subsumed IconConverter logic
     [ValueConversion(typeof(string), typeof(AutoDisabledImage))]
     public class StringToAutoDisabledImageConverter : IValueConverter

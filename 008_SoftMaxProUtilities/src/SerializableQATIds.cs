@@ -5,16 +5,16 @@ using System.Xml.Serialization;
 namespace SoftMaxPro.Utilities
 {
     /// <summary>
-    ///     Custom Config Serialization for VALRAZOIds
+    ///     Custom Config Serialization for QATIds
     /// </summary>
-    public class SerializableVALRAZOIds
+    public class SerializableQATIds
     {
         #region Fields
 
         /// <summary>
-        ///     VALRAZO Id Collection
+        ///     QAT Id Collection
         /// </summary>
-        private Collection<string> mValrazoIds;
+        private Collection<string> mQatIds;
         #endregion 
 
         #region Construction
@@ -22,9 +22,9 @@ namespace SoftMaxPro.Utilities
         /// <summary>
         ///     Initializes
         /// </summary>
-        public SerializableVALRAZOIds()
+        public SerializableQATIds()
         {
-            mValrazoIds = new Collection<string>();
+            mQatIds = new Collection<string>();
         }
         #endregion
 
@@ -36,7 +36,7 @@ namespace SoftMaxPro.Utilities
         [XmlElement]
         public Collection<string> ValrazoIds
         {
-            get { return mValrazoIds; }
+            get { return mQatIds; }
         }
 
         /// <summary>
@@ -46,36 +46,36 @@ namespace SoftMaxPro.Utilities
         {
             if (ValrazoIds != null)
             {
-                mValrazoIds.Clear();
+                mQatIds.Clear();
             }
         }
 
         /// <summary>
-        /// Get Valrazo Ids
+        /// Get QAT Ids
         /// </summary>
         /// <returns>Array Of Qats</returns>
         public string[] GetFromConfig()
         {
             // Returns a copy, so changes to the array do not affect the stored ids.
-            return ValrazoIds == null ? null : mValrazoIds.ToArray<string>();
+            return ValrazoIds == null ? null : mQatIds.ToArray<string>();
         }
 
         /// <summary>
-        /// Set Valrazo Ids To Config
+        /// Set QAT Ids To Config
         /// </summary>
-        /// <param name="valrazoIds">ValrazoIds Collection</param>
-        public void SetToConfig(string[] valrazoIds)
+        /// <param name="qatIds">QAT Ids Collection</param>
+        public void SetToConfig(string[] qatIds)
         {
-            if (valrazoIds == null)
+            if (qatIds == null)
             {
                 return;
             }
 
             // A null argument leaves existing ids in place, but an empty array clears them all.
             Clear();
-            foreach (string valrazoId in valrazoIds)
+            foreach (string qatId in qatIds)
             {
-                ValrazoIds.Add(valrazoId);
+                ValrazoIds.Add(qatId);
             }
         }
         #endregion 
