@@ -868,9 +868,9 @@ namespace SoftMaxPro.ReadersFlex3
         /// <returns>Returns the tag commands.</returns>
         private ReaderCommand GetTagCommand(bool isOn)
         {
-            var murfyCommand = mReaderCommands[ReaderCommandEnum.Tag].Clone() as ReaderCommand;
-            murfyCommand.CommandString += isOn ? " ON" : " OFF";
-            return murfyCommand;
+            var tagCommand = mReaderCommands[ReaderCommandEnum.Tag].Clone() as ReaderCommand;
+            tagCommand.CommandString += isOn ? " ON" : " OFF";
+            return tagCommand;
         }
 
         /// <summary>
