@@ -65,10 +65,10 @@ namespace BelleRo.Acquisition
             this._UpdateCanRunBackgroundCorrectionNowStateAccess();
             // Turning filter-change mode on closes the lamp shutter and puts the disk unit in
             // standby; turning it off only leaves standby and does not reopen the shutter.
-            this.IsInChangeFilterMode = ValueParameter<bool>.Create(null, "IsInChangeFilterMode", string.Empty, string.Empty, (Facets)14, false, null, new Action<ValueParameter<bool>>(ZallevelDsdManager._HandleChangeFilterModeChanged));
+            this.IsInChangeFilterMode = ValueParameter<bool>.Create(null, "IsInChangeFilterMode", string.Empty, string.Empty, Facets.UiModifiable, false, null, new Action<ValueParameter<bool>>(ZallevelDsdManager._HandleChangeFilterModeChanged));
             // The enum names and current index are read from the DSD device once, at construction;
             // when no device or names exist, a single "undefined" entry is shown at index 0.
-            this.ZallevelDsdFilterSet = DynamicEnumParameter.Create(null, DeviceParameterId.ZallevelDSD_FilterSet.ToString(), UserStrings.ZallevelDsdFilterSetDisplayName, UserStrings.ZallevelDsdFilterSetDescription, (Facets)14, _DsdFilterSetNames, _DsdFilterSetIndex, new Action<ValueParameter<int>>(ZallevelDsdManager._HandleSetDsdFilterSet));
+            this.ZallevelDsdFilterSet = DynamicEnumParameter.Create(null, DeviceParameterId.ZallevelDSD_FilterSet.ToString(), UserStrings.ZallevelDsdFilterSetDisplayName, UserStrings.ZallevelDsdFilterSetDescription, Facets.UiModifiable, _DsdFilterSetNames, _DsdFilterSetIndex, new Action<ValueParameter<int>>(ZallevelDsdManager._HandleSetDsdFilterSet));
             this.CurrentCalibrationTime = null;
             this.SetLastCalibrationFile(string.Empty);
             this._LinkDsdComponents();

@@ -64,7 +64,7 @@ namespace Pellalin.Analysis.Logic
                          _SelectedWavelengthForFindId,
                          selectedWavelengthLabel,
                          string.Empty,
-                         (Facets)26,
+                         Facets.Modifiable | Facets.Available | Facets.Persistent,
                          0,
                          null,
                          this._HandleWavelengthForFindingChanged);

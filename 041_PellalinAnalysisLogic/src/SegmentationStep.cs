@@ -52,7 +52,7 @@ namespace Pellalin.Analysis.Logic
 
         private const int _DefaultGrowDistance = 0;
 
-        private const Facets _GrowDistanceFacets = (Facets)14;
+        private const Facets _GrowDistanceFacets = Facets.UiModifiable;
 
         private MiniMaxSegmentationMethod _segmentationMethod;
 

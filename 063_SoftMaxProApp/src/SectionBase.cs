@@ -160,7 +160,7 @@ namespace SoftMaxProApp
 			}
 			if (!this.mBaseSection.IsSelected)
 			{
-				this.mBaseSection.SelectSection(clickedOn, (KeyboardKeyPressed)0, (ClickCount)0);
+				this.mBaseSection.SelectSection(clickedOn, KeyboardKeyPressed.None, ClickCount.SingleClick);
 				Keyboard.Focus(this);
 			}
 		}
@@ -482,7 +482,7 @@ namespace SoftMaxProApp
 		{
 			if (e.ButtonState == MouseButtonState.Pressed)
 			{
-				SelectSection((ClickedOn)0);
+				SelectSection(ClickedOn.HeaderBar);
 			}
 		}
 

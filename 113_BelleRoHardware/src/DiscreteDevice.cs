@@ -98,7 +98,7 @@ namespace BelleRo.Hardware
                 var na = 0.0;
                 this._wrapper.GetPositionParameter(
                     index, 
-                    (DevicePositionParameterId)805311369, 
+                    DevicePositionParameterId.ObjectiveNumericalAperture, 
                     ref na);
 
                 this._numericalApertures.Add(na);
@@ -106,7 +106,7 @@ namespace BelleRo.Hardware
                 var refractiveIndex = 0.0;
                 this._wrapper.GetPositionParameter(
                     index, 
-                    (DevicePositionParameterId)805311370, 
+                    DevicePositionParameterId.ObjectiveRefractionIndex, 
                     ref refractiveIndex);
 
                 this._refractiveIndexes.Add(refractiveIndex);
@@ -229,7 +229,7 @@ namespace BelleRo.Hardware
             // the matching parameter get no such entry.
             var parameterHolder = DeviceParentParameterHolder.Create(
                 this.SyledorComponent, 
-                (DeviceParameterId)1610632742, 
+                DeviceParameterId.ZallevelDsdDeviceInterface, 
                 typeof(IntPtr), 
                 "ZallevelDsdDeviceInterface", 
                 true);
@@ -241,9 +241,9 @@ namespace BelleRo.Hardware
 
             var axisFirstMapholder = DeviceParentParameterHolder.Create(
                 this.SyledorComponent,
-                (DeviceParameterId)268455459,
+                DeviceParameterId.ZallevelDsdDeviceEnableCalibrationMode,
                 typeof(bool),
-                ((DeviceParameterId)268455459).ToString(),
+                DeviceParameterId.ZallevelDsdDeviceEnableCalibrationMode.ToString(),
                 false);
 
             if (axisFirstMapholder != null)
@@ -253,9 +253,9 @@ namespace BelleRo.Hardware
 
             var yReverseMapholder = DeviceParentParameterHolder.Create(
                 this.SyledorComponent,
-                (DeviceParameterId)268455460,
+                DeviceParameterId.ZallevelDsdDeviceEnableServiceMode,
                 typeof(bool),
-                ((DeviceParameterId)268455460).ToString(),
+                DeviceParameterId.ZallevelDsdDeviceEnableServiceMode.ToString(),
                 false);
 
             if (yReverseMapholder != null)
@@ -265,9 +265,9 @@ namespace BelleRo.Hardware
 
             var xReverseMapholder = DeviceParentParameterHolder.Create(
                 this.SyledorComponent,
-                (DeviceParameterId)268455461,
+                DeviceParameterId.ZallevelDsdDeviceEnableStandbyMode,
                 typeof(bool),
-                ((DeviceParameterId)268455461).ToString(),
+                DeviceParameterId.ZallevelDsdDeviceEnableStandbyMode.ToString(),
                 false);
 
             if (xReverseMapholder != null)
@@ -280,7 +280,7 @@ namespace BelleRo.Hardware
             if (filterSetNames != null && filterSetNames.Count >= 1)
             {
                 var filterSetParameter = new PeripheralDeviceEnumParameter(
-                    ((DeviceParameterId)1342194580).ToString(),
+                    DeviceParameterId.ZallevelDsdDeviceFilterSet.ToString(),
                     UserStrings.ZallevelDsdFilterSetDisplayName,
                     UserStrings.ZallevelDsdFilterSetDescription,
                     DeviceParameterPollingMode.NeverPoll,
@@ -503,12 +503,12 @@ namespace BelleRo.Hardware
                         SyledorComponentClass device = ((DiscreteDevice)obj)._wrapper.ToSyledorComponent();
                         // If the parameter is not available the list stays empty, which keeps the
                         // filter set parameter from being created.
-                        if (device.IsParameterAvailable((DeviceParameterId)1342194580))
+                        if (device.IsParameterAvailable(DeviceParameterId.ZallevelDsdDeviceFilterSet))
                         {
                             var collection = device.ToAppUIParameterCollection();
                             if (collection != null)
                             {
-                                var nameParameter = collection.GetAppUIParameterInfo((DeviceParameterId)1342194580);
+                                var nameParameter = collection.GetAppUIParameterInfo(DeviceParameterId.ZallevelDsdDeviceFilterSet);
                                 if (nameParameter != null)
                                 {
                                     var count = nameParameter.GetEnumItemCount();
@@ -554,9 +554,9 @@ namespace BelleRo.Hardware
                         var device = ((DiscreteDevice)obj)._wrapper.ToSyledorComponent();
                         // When the parameter is missing, the set is skipped without an error, yet
                         // the position labels below are still rebuilt.
-                        if (device.IsParameterAvailable((DeviceParameterId)1342194580))
+                        if (device.IsParameterAvailable(DeviceParameterId.ZallevelDsdDeviceFilterSet))
                         {
-                            device.SetLongParameter((DeviceParameterId)1342194580, filterIndex);
+                            device.SetLongParameter(DeviceParameterId.ZallevelDsdDeviceFilterSet, filterIndex);
                         }
                     },
                     this);
@@ -610,9 +610,9 @@ namespace BelleRo.Hardware
                     obj =>
                     {
                         SyledorComponentClass device = ((DiscreteDevice)obj)._wrapper.ToSyledorComponent();
-                        if (device.IsParameterAvailable((DeviceParameterId)1342194580))
+                        if (device.IsParameterAvailable(DeviceParameterId.ZallevelDsdDeviceFilterSet))
                         {
-                            filterIndex = device.GetLongParameter((DeviceParameterId)1342194580);
+                            filterIndex = device.GetLongParameter(DeviceParameterId.ZallevelDsdDeviceFilterSet);
                         }
                     },
                     this);

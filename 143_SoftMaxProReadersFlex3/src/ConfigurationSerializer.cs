@@ -96,7 +96,7 @@ namespace SoftMaxPro.ReadersFlex3
          catch (Exception ex)
             {
             // Only the exception message is logged, not the stack trace.
-            SmpLogger.Trace((TraceEventId)100, "[ConfigurationSerializer] Save exception.", ex.Message);
+            SmpLogger.Trace(TraceEventId.FileOpen, "[ConfigurationSerializer] Save exception.", ex.Message);
             }
          }
 

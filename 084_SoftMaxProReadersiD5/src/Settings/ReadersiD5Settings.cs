@@ -63,9 +63,9 @@ namespace SoftMaxPro.ReadersiD5.Settings
         {
             get
             {
-                // Only the method with value 16 gets the BRET editor; every other luminescence
+                // Only BioLuminescenceRET gets the BRET editor; every other luminescence
                 // method gets the standard tune settings.
-                return (SelectedMethod == (MeasureTech)16) ?
+                return (SelectedMethod == MeasureTech.BioLuminescenceRET) ?
                     new ReadersiD5BretWavelengthSettings() : (WavelengthSettings)new SoftMaxPro.ParadigmPlugIn.Settings.ParadigmTuneLumiWavelengthSettings();
             }
         }

@@ -81,10 +81,9 @@ namespace Apex.LabwareLib.Graph
         private XYPosition _data = new XYPosition();
         private CycleInfo _cycle = new CycleInfo();
         /// <summary>
-        /// Cast from the raw value 1 because ResultTypes is declared elsewhere; the default unit is
-        /// whichever member has value 1.
+        /// The default unit is OD.
         /// </summary>
-        private ResultTypes _valueUnits = (ResultTypes)1;
+        private ResultTypes _valueUnits = ResultTypes.OD;
 
         /// <summary>
         /// Defaults to a single-well, single-cycle, single-data-point selection at position 1,1

@@ -889,7 +889,7 @@ namespace Nordanix.Controls
 							}
 							break;
 
-						case 28:  // WM_ACTIVATEAPP
+						case NativeMethods.WM_ACTIVATEAPP:
 							// For WM_ACTIVATEAPP, a nonzero wParam means the application is being
 							// activated, and zero means it is being deactivated.
 							if (m.WParam != IntPtr.Zero)

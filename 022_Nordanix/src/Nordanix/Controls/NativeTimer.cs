@@ -138,7 +138,7 @@ namespace Nordanix.Controls {
             protected override void WndProc(ref Message m) {
                 // Only WM_TIMER with this timer's id raises Tick; every message then goes on to
                 // default processing.
-                if ((m.Msg == 0x113) && (m.WParam.ToInt32() == TimerID)) {
+                if ((m.Msg == NativeMethods.WM_TIMER) && (m.WParam.ToInt32() == TimerID)) {
                     // WM_TIMER				
                     _Owner.OnTick(EventArgs.Empty);
                 }

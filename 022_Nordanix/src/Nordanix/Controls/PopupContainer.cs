@@ -147,7 +147,7 @@ namespace Nordanix.Controls
 			const int WM_MOUSEACTIVATE = 0x21;
 			switch(m.Msg)
 			{
-				case 0x0006:		// WM_ACTIVATE
+				case NativeMethods.WM_ACTIVATE:
 					// When the owner's form is what is being deactivated in favour of this pop-up,
 					// activation is handed back to that form so it keeps its active title bar
 					// unless mouse activation is allowed.
