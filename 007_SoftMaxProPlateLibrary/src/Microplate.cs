@@ -133,19 +133,19 @@ namespace SoftMaxPro.PlateLibrary
         /// <returns>hashcode</returns>
         public override int GetHashCode()
         {
-            int num = 1;
+            int hash = 1;
 
             // this hash is deterministic since we key off of the contents
-            num = PlateSpecification.GetHashCode();
+            hash = PlateSpecification.GetHashCode();
             
             if (MicroplateID != null)
             {
-                num ^= MicroplateID.GetHashCode();
+                hash ^= MicroplateID.GetHashCode();
             }
 
             if (MicroplateName != null)
             {
-                num ^= MicroplateName.GetHashCode();
+                hash ^= MicroplateName.GetHashCode();
             }
 
             if (OtherSupportedMicroplateGroups != null
@@ -154,20 +154,20 @@ namespace SoftMaxPro.PlateLibrary
                 // Summing the group hashes makes the result independent of list order, so {A,B}
                 // and {B,A} hash alike. Unlike the named fields, a null entry in the list throws
                 // here.
-                int num1 = 1;
+                int groupsHash = 1;
                 for (int i = 0; i < OtherSupportedMicroplateGroups.Count; i++)
                 {
-                    num1 += OtherSupportedMicroplateGroups[i].GetHashCode();
+                    groupsHash += OtherSupportedMicroplateGroups[i].GetHashCode();
                 }
-                num ^= num1;
+                hash ^= groupsHash;
             }
 
             if (Manufacturer != null)
             {
-                num ^= Manufacturer.GetHashCode();
+                hash ^= Manufacturer.GetHashCode();
             }
 
-            return num;
+            return hash;
         }
 
         /// <summary>

@@ -224,20 +224,20 @@ namespace SoftMaxPro.PlateLibrary
         /// <returns>Hash code</returns>
         public override int GetHashCode()
         {
-            int num = 1;
+            int hash = 1;
 
             // this hash is deterministic since we key off the contents
-            num ^= NumberOfWells;
-            num ^= NumberOfColumns;
-            num ^= NumberOfRows;
-            num ^= CenterOfFirstWellX.GetHashCode();
-            num ^= CenterOfFirstWellY.GetHashCode();
-            num ^= DistanceBetweenWellsX.GetHashCode();
-            num ^= DistanceBetweenWellsY.GetHashCode();
-            num ^= WellDiameter.GetHashCode();
-            num ^= WellBottomThickness.GetHashCode();
-            num ^= IsClearBottom.GetHashCode();
-            return num;
+            hash ^= NumberOfWells;
+            hash ^= NumberOfColumns;
+            hash ^= NumberOfRows;
+            hash ^= CenterOfFirstWellX.GetHashCode();
+            hash ^= CenterOfFirstWellY.GetHashCode();
+            hash ^= DistanceBetweenWellsX.GetHashCode();
+            hash ^= DistanceBetweenWellsY.GetHashCode();
+            hash ^= WellDiameter.GetHashCode();
+            hash ^= WellBottomThickness.GetHashCode();
+            hash ^= IsClearBottom.GetHashCode();
+            return hash;
         }
 
         /// <summary>

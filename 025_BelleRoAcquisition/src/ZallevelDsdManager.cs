@@ -131,13 +131,13 @@ namespace BelleRo.Acquisition
         /// </summary>
         private void _UpdateCanCalibrateNowStateAccess()
         {
-            bool flag = _IsCameraParameterAvailable(VInputOption.POPUP_COMMAND_DSD_START_CALIBRATION.ToString());
-            if (flag)
+            bool canCalibrate = _IsCameraParameterAvailable(VInputOption.POPUP_COMMAND_DSD_START_CALIBRATION.ToString());
+            if (canCalibrate)
             {
                 AcquisitionStatusMonitor acquisitionStatusMonitor = AcquisitionManager.Manager.AcquisitionStatusMonitor;
-                flag = acquisitionStatusMonitor.IsSnapAvailable && !this._calibrationInProgress;
+                canCalibrate = acquisitionStatusMonitor.IsSnapAvailable && !this._calibrationInProgress;
             }
-            this.CanCalibrateNow.SetIsModifiable(flag);
+            this.CanCalibrateNow.SetIsModifiable(canCalibrate);
         }
 
         /// <summary>
@@ -390,13 +390,13 @@ namespace BelleRo.Acquisition
         /// </summary>
         private static bool _IsCameraParameterAvailable(string parameterName)
         {
-            bool flag = false;
+            bool available = false;
             if (AcquisitionManager.Manager.IsCameraLoaded)
             {
                 CollectionParameter<AcquisitionClientParameter> cameraParameterCollection = AcquisitionManager.Manager.GetCameraParameterCollection();
-                flag = cameraParameterCollection.ContainsId(parameterName) && cameraParameterCollection[parameterName].GetIsAvailable();
+                available = cameraParameterCollection.ContainsId(parameterName) && cameraParameterCollection[parameterName].GetIsAvailable();
             }
-            return flag;
+            return available;
         }
 
         private static bool _IsCameraParameterAvailable(CameraParameter parameter)
@@ -412,14 +412,14 @@ namespace BelleRo.Acquisition
         private static bool _SynchronousGetCameraParameterValue<T>(string parameterName, out T value)
         {
             value = default(T);
-            bool flag = false;
+            bool succeeded = false;
             if (_IsCameraParameterAvailable(parameterName))
             {
                 CollectionParameter<AcquisitionClientParameter> cameraParameterCollection = AcquisitionManager.Manager.GetCameraParameterCollection();
                 value = (T)cameraParameterCollection[parameterName].SynchronousGetValue(0x2710);
-                flag = true;
+                succeeded = true;
             }
-            return flag;
+            return succeeded;
         }
 
         private static bool _SynchronousGetCameraParameterValue<T>(CameraParameter parameter, out T value)
@@ -433,14 +433,14 @@ namespace BelleRo.Acquisition
         private static bool _GetCameraParameterValue<T>(string parameterName, out T value)
         {
             value = default(T);
-            bool flag = false;
+            bool succeeded = false;
             if (_IsCameraParameterAvailable(parameterName))
             {
                 CollectionParameter<AcquisitionClientParameter> cameraParameterCollection = AcquisitionManager.Manager.GetCameraParameterCollection();
                 value = (T)cameraParameterCollection[parameterName].Value;
-                flag = true;
+                succeeded = true;
             }
-            return flag;
+            return succeeded;
         }
 
         private static bool _GetCameraParameterValue<T>(CameraParameter parameter, out T value)
@@ -453,12 +453,12 @@ namespace BelleRo.Acquisition
         /// </summary>
         private static bool _SynchronousSetCameraParameterValue<T>(string parameterName, T value)
         {
-            bool flag = _SetCameraParameterValue<T>(parameterName, value);
-            if (flag)
+            bool written = _SetCameraParameterValue<T>(parameterName, value);
+            if (written)
             {
                 DeviceQueueManager.WaitForQueueIdle(0x2710);
             }
-            return flag;
+            return written;
         }
 
         private static void _SynchronousSetCameraParameterValue<T>(CameraParameter parameter, T value)
@@ -468,14 +468,14 @@ namespace BelleRo.Acquisition
 
         private static bool _SetCameraParameterValue<T>(string parameterName, T value)
         {
-            bool flag = false;
+            bool written = false;
             if (_IsCameraParameterAvailable(parameterName))
             {
                 CollectionParameter<AcquisitionClientParameter> cameraParameterCollection = AcquisitionManager.Manager.GetCameraParameterCollection();
                 cameraParameterCollection[parameterName].Value = value;
-                flag = true;
+                written = true;
             }
-            return flag;
+            return written;
         }
 
         /// <summary>
@@ -587,7 +587,7 @@ namespace BelleRo.Acquisition
         /// </summary>
         private void _LinkDsdComponents()
         {
-            bool flag = false;
+            bool available = false;
             if (AcquisitionManager.Manager.IsCameraLoaded)
             {
                 CollectionParameter<AcquisitionClientParameter> cameraParameterCollection = AcquisitionManager.Manager.GetCameraParameterCollection();
@@ -619,11 +619,11 @@ namespace BelleRo.Acquisition
                         parameter3.Value = amhInterfacePtrFromDevice;
                         DeviceQueueManager.WaitForQueueIdle(0x2710);
                         DeviceIntPtr ptr;
-                        flag = _SynchronousGetCameraParameterValue<DeviceIntPtr>(CameraParameter.ZallevelDSD_DsdInterface, out ptr) && (ptr.Pointer != IntPtr.Zero);
+                        available = _SynchronousGetCameraParameterValue<DeviceIntPtr>(CameraParameter.ZallevelDSD_DsdInterface, out ptr) && (ptr.Pointer != IntPtr.Zero);
                     }
                 }
             }
-            this.IsAvailableNow.SetIsAvailable(flag);
+            this.IsAvailableNow.SetIsAvailable(available);
         }
 
         /// <summary>
@@ -737,10 +737,10 @@ namespace BelleRo.Acquisition
         private void _UpdateCurrentCalibrationState()
         {
             CalibrationState value;
-            bool flag;
-            if (_SynchronousGetCameraParameterValue<bool>(CameraParameter.CALIBRATION_STATE, out flag))
+            bool calibrationValid;
+            if (_SynchronousGetCameraParameterValue<bool>(CameraParameter.CALIBRATION_STATE, out calibrationValid))
             {
-                value = flag ? CalibrationState.Valid : CalibrationState.Invalid;
+                value = calibrationValid ? CalibrationState.Valid : CalibrationState.Invalid;
             }
             else
             {
@@ -765,8 +765,7 @@ namespace BelleRo.Acquisition
         private void _UpdateCanRunBackgroundCorrectionNowStateAccess()
         {
             AcquisitionStatusMonitor acquisitionStatusMonitor = AcquisitionManager.Manager.AcquisitionStatusMonitor;
-            bool flag = (acquisitionStatusMonitor.IsSnapAvailable && !this._backgroundCorrectionInProgress) && this.CanSaveBackgroundFile;
-            this.CanCollectBackgrounds.SetIsModifiable(flag);
+            this.CanCollectBackgrounds.SetIsModifiable((acquisitionStatusMonitor.IsSnapAvailable && !this._backgroundCorrectionInProgress) && this.CanSaveBackgroundFile);
         }
 
         private void _HandleStatusChangeDependencyForCanRunBackgroundCorrectionNow(Facets facets)
@@ -898,7 +897,7 @@ namespace BelleRo.Acquisition
                         progress = ProgressStatusService.ProgressBegin(DeviceQueueManager.FacilityId, 1001, ProgressStatusOptions.ShowElapsedTime, 0, @operator);
                         foreach (IlluminationSetting setting2 in settings)
                         {
-                            bool flag = false;
+                            bool snapped = false;
                             try
                             {
                                 this._RaiseCallback(setting2, BackgroundCorrectionAcquisitionState.Acquiring);
@@ -924,13 +923,13 @@ namespace BelleRo.Acquisition
                                 }
                                 // Snaps with the background illumination setting even if it was
                                 // not selected above.
-                                flag = _SynchronousSnap(this._backgroundIlluminationSetting);
+                                snapped = _SynchronousSnap(this._backgroundIlluminationSetting);
                             }
                             finally
                             {
                                 // A cancel or exception inside the try still reports Error for
                                 // this setting, so listeners never stay in Acquiring.
-                                this._RaiseCallback(setting2, flag ? BackgroundCorrectionAcquisitionState.Success : BackgroundCorrectionAcquisitionState.Failure);
+                                this._RaiseCallback(setting2, snapped ? BackgroundCorrectionAcquisitionState.Success : BackgroundCorrectionAcquisitionState.Failure);
                             }
                             if (ProgressStatusService.ProgressContinue(progress, ++step, @operator) == ProgressOperationState.Canceled)
                             {
@@ -1048,13 +1047,13 @@ namespace BelleRo.Acquisition
         {
             get
             {
-                int num = 0;
+                int index = 0;
                 IDeviceParameter parameter = _GetDeviceParameter(_DsdDevice, DeviceParameterId.ZallevelDSD_FilterSet.ToString());
                 if (parameter != null)
                 {
-                    num = (int)parameter.GetValueAsObject();
+                    index = (int)parameter.GetValueAsObject();
                 }
-                return num;
+                return index;
             }
             set
             {

@@ -383,9 +383,9 @@ namespace Apex.Remoting
 			Trace.WriteLine("seqTimer_Elapsed - sending next command");
 			// Dequeue throws if the queue is empty, so the timer must only run while commands
 			// remain.
-			string text = cmdSeq.Dequeue();
-			EnsureReaderDiagnostic(ref text);
-			OnNextCommand(text, seqTimeout);
+			string command = cmdSeq.Dequeue();
+			EnsureReaderDiagnostic(ref command);
+			OnNextCommand(command, seqTimeout);
 		}
 
 		protected virtual void OnNextCommand(string cmd, int timeOut)

@@ -162,13 +162,13 @@ namespace Apex.Remoting
 					{
 						// Each registry value holds the port name, such as "COM3"; the value name
 						// is not used.
-						string text = (string)registryKey.GetValue(valueName);
+						string portName = (string)registryKey.GetValue(valueName);
 						// Ports without stored settings default to 38400 baud, not excluded, and
 						// due for polling now.
-						GetCustomPortProps(text, "baud", out val, 38400);
-						GetCustomPortProps(text, "exclude", out val2, defVal: false);
-						GetCustomPortProps(text, "nextPollTime", out long val3, DateTime.Now.Ticks);
-						ConnectablePort connectablePort = new ConnectablePort(text, string.Format("\\\\.\\{0}", text), val, val3);
+						GetCustomPortProps(portName, "baud", out val, 38400);
+						GetCustomPortProps(portName, "exclude", out val2, defVal: false);
+						GetCustomPortProps(portName, "nextPollTime", out long val3, DateTime.Now.Ticks);
+						ConnectablePort connectablePort = new ConnectablePort(portName, string.Format("\\\\.\\{0}", portName), val, val3);
 						connectablePort.Exclude = val2;
 						arrayList.Add(connectablePort);
 					}
@@ -222,9 +222,9 @@ namespace Apex.Remoting
 			}
 			catch (Exception ex2)
 			{
-				string text = $"GetPorts(): Gettig USB ports failed. {ex2.Message} - {ex2.InnerException?.Message}";
-				Trace.WriteLine(text);
-				FWUtils.USBTrace(text);
+				string message = $"GetPorts(): Gettig USB ports failed. {ex2.Message} - {ex2.InnerException?.Message}";
+				Trace.WriteLine(message);
+				FWUtils.USBTrace(message);
 			}
 		}
 

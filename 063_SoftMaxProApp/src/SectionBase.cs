@@ -362,8 +362,8 @@ namespace SoftMaxProApp
 		private void PART_TopThumbTemplateContent_MouseMove(object sender, MouseEventArgs e)
 		{
 			ResizeDecoratorControl resizeDecoratorControl = base.Template.FindName("PART_ResizeDecorator", this) as ResizeDecoratorControl;
-			bool flag = e.Source is Panel;
-			resizeDecoratorControl.TopThumb.Cursor = ((flag && !IsDocumentView) ? System.Windows.Input.Cursors.SizeAll : null);
+			bool sourceIsPanel = e.Source is Panel;
+			resizeDecoratorControl.TopThumb.Cursor = ((sourceIsPanel && !IsDocumentView) ? System.Windows.Input.Cursors.SizeAll : null);
 		}
 
 		protected DockPanel mHeaderBar => this.PART_HeaderBar;
@@ -448,11 +448,11 @@ namespace SoftMaxProApp
 
 		protected bool ReplaceElementInHeaderBarGrid(UIElement uiElementOld, UIElement uiElementNew)
 		{
-			int num = headerBarGrid.Children.IndexOf(uiElementOld);
-			if (num >= 0)
+			int index = headerBarGrid.Children.IndexOf(uiElementOld);
+			if (index >= 0)
 			{
-				headerBarGrid.Children.RemoveAt(num);
-				headerBarGrid.Children.Insert(num, uiElementNew);
+				headerBarGrid.Children.RemoveAt(index);
+				headerBarGrid.Children.Insert(index, uiElementNew);
 				return true;
 			}
 			return false;
@@ -460,10 +460,10 @@ namespace SoftMaxProApp
 
 		protected bool RemoveElementInHeaderBarGrid(UIElement uiElement)
 		{
-			int num = headerBarGrid.Children.IndexOf(uiElement);
-			if (num >= 0)
+			int index = headerBarGrid.Children.IndexOf(uiElement);
+			if (index >= 0)
 			{
-				headerBarGrid.Children.RemoveAt(num);
+				headerBarGrid.Children.RemoveAt(index);
 				return true;
 			}
 			return false;

@@ -249,8 +249,7 @@ namespace BelleRo.NX.DataVisualizationControls
                         _previousMemoryUsage = 0;
                         // On refusal, a fallback image is shown if an "OutOfMemory" Image resource
                         // can be found. Otherwise the previous Source is kept.
-                        object obj = TryFindResource("OutOfMemory");
-                        var image = obj as Image;
+                        var image = TryFindResource("OutOfMemory") as Image;
                         if (image != null)
                         {
                             Source = image.Source;

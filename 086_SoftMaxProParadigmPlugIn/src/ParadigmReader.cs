@@ -70,10 +70,10 @@ namespace SoftMaxPro.ParadigmPlugIn
             // The setting names a disable switch, so SiLA ports are excluded only when it reads
             // "false"; a missing setting defaults to "true", which leaves the ports included. The
             // comparison ignores case.
-            bool flag = bool.FalseString.ToLower(CultureInfo.CurrentCulture) == SettingsUtility.GetAppSetting("DisableSiLASupport", true.ToString()).ToLower(CultureInfo.CurrentCulture);
+            bool excludeSiLAPorts = bool.FalseString.ToLower(CultureInfo.CurrentCulture) == SettingsUtility.GetAppSetting("DisableSiLASupport", true.ToString()).ToLower(CultureInfo.CurrentCulture);
             Apex.Remoting.ConnectablePort.OpenConfig(DirectoryLookup.GetTemplateDir + "\\Listener.exe.config");
-            Apex.Remoting.ConnectablePort.SetCustomProperty("NET", "exclude", flag.ToString());
-            Apex.Remoting.ConnectablePort.SetCustomProperty("NETLEGACY", "exclude", flag.ToString());
+            Apex.Remoting.ConnectablePort.SetCustomProperty("NET", "exclude", excludeSiLAPorts.ToString());
+            Apex.Remoting.ConnectablePort.SetCustomProperty("NETLEGACY", "exclude", excludeSiLAPorts.ToString());
             // Reads customDeviceId1 through customDeviceId5; an unset key writes an empty ip into
             // the config.
             for (int i = 1; i < 6; i++)
@@ -211,11 +211,11 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// <param name="msPerRetry"></param>
         public void WaitForInactiveConnectionThenGetDrawerStatus(int maxRetries, int msPerRetry)
         {
-            int num = 0;
+            int retries = 0;
             // Waits at most (maxRetries - 1) sleeps: with maxRetries 5 and msPerRetry 200 the loop
             // sleeps up to 800 ms. A null connector ends the wait at once. No drawer status is
             // read here.
-            while (this.DirectAccess.Connector != null && this.DirectAccess.Connector.Active && ++num < maxRetries)
+            while (this.DirectAccess.Connector != null && this.DirectAccess.Connector.Active && ++retries < maxRetries)
                 Thread.Sleep(msPerRetry);
         }
 
@@ -637,16 +637,16 @@ namespace SoftMaxPro.ParadigmPlugIn
                     this.Reader.StartUnlockProcedure();
                     // The reader is assumed locked if its lock state cannot be read, which yields
                     // Disconnected.
-                    bool flag = true;
+                    bool locked = true;
                     try
                     {
-                        flag = Reader.TransportLocked;
+                        locked = Reader.TransportLocked;
                     }
                     catch (Exception exc)
                     {
                         ExceptionLogger.LogException(exc);
                     }
-                    return flag ? ReaderInterface.ReaderStatus.Disconnected : CheckUpdateFW_PIC("SystemUpdater");
+                    return locked ? ReaderInterface.ReaderStatus.Disconnected : CheckUpdateFW_PIC("SystemUpdater");
                 }
             }
             return ReaderInterface.ReaderStatus.Disconnected;

@@ -426,20 +426,20 @@ internal partial class Module1
     internal static unsafe bool DeviceCallback_AppValueGetString(DeviceCallback* self, tagEAppValueId eAppValueId, sbyte* strValue, int cbValue)
     {
         _CallbackHelper.s_log.Debug("** Entering AppValueGetString");
-        bool flag = strValue != null && cbValue > 0;
-        if (flag)
+        bool succeeded = strValue != null && cbValue > 0;
+        if (succeeded)
         {
             if (eAppValueId != tagEAppValueId.ConfigurationFolder)
             {
-                flag = false;
+                succeeded = false;
             }
             else
             {
-                flag = GetDeviceConfigurationFolder(strValue, cbValue);
+                succeeded = GetDeviceConfigurationFolder(strValue, cbValue);
             }
         }
         _CallbackHelper.s_log.Debug("** Exiting AppValueGetString");
-        return flag;
+        return succeeded;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -609,12 +609,12 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static unsafe bool GetDeviceConfigurationFolder(sbyte* strValue, int cbValue)
     {
-        bool flag = strValue != null && iz != null;
-        if (flag)
+        bool copied = strValue != null && iz != null;
+        if (copied)
         {
             lstrcpynA(strValue, iz, cbValue);
         }
-        return flag;
+        return copied;
     }
 
     internal static double hypot(double x, double y)
@@ -1608,9 +1608,9 @@ internal partial class Module1
         {
             // The decrement result is captured before the exit callbacks run, so the check for the
             // last user does not depend on work those callbacks do.
-            bool flag = Interlocked.Decrement(ref acg) == 0;
+            bool lastUser = Interlocked.Decrement(ref acg) == 0;
             ProcessAppDomainExit();
-            if (flag)
+            if (lastUser)
             {
                 app();
             }
@@ -1628,9 +1628,9 @@ internal partial class Module1
     {
         try
         {
-            bool flag = Interlocked.Decrement(ref acg) == 0;
+            bool lastUser = Interlocked.Decrement(ref acg) == 0;
             ProcessAppDomainExit();
-            if (flag)
+            if (lastUser)
             {
                 app();
             }
@@ -1667,7 +1667,7 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe void LanguageSupport_Initialize(CrtImplementationDetails.LanguageSupport* self)
     {
-        bool flag = false;
+        bool referenceTaken = false;
         RuntimeHelpers.PrepareConstrainedRegions();
         try
         {
@@ -1682,13 +1682,13 @@ internal partial class Module1
             finally
             {
                 Interlocked.Increment(ref acg);
-                flag = true;
+                referenceTaken = true;
             }
             apm(self);
         }
         catch (Exception ex)
         {
-            if (flag)
+            if (referenceTaken)
             {
                 LanguageSupport_Cleanup(self, ex);
             }
@@ -1698,7 +1698,7 @@ internal partial class Module1
         }
         catch
         {
-            if (flag)
+            if (referenceTaken)
             {
                 LanguageSupport_Cleanup(self, null);
             }
@@ -1893,9 +1893,8 @@ internal partial class Module1
     [System.Diagnostics.DebuggerStepThrough]
     internal static unsafe int _initatexit_m()
     {
-        bool flag = true;
         int result = 0;
-        if (InitializeLock() == flag)
+        if (InitializeLock())
         {
             IntPtr intPtr = Marshal.AllocHGlobal(256);
             aeo = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
@@ -1914,8 +1913,7 @@ internal partial class Module1
     [System.Security.SecurityCritical]
     internal static unsafe int _initatexit_app_domain()
     {
-        bool flag = true;
-        if (InitializeLock() == flag)
+        if (InitializeLock())
         {
             IntPtr intPtr = Marshal.AllocHGlobal(256);
             __onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());

@@ -1441,9 +1441,9 @@ namespace Apex.Device
       string det;
       int code;
       GetInfoFromErrorMsg(msg, out det, out code);
-      string text = GetLookupKey(code);
-      string localizedText = Resources.Text.GetText(text);
-      if (text != localizedText)
+      string lookupKey = GetLookupKey(code);
+      string localizedText = Resources.Text.GetText(lookupKey);
+      if (lookupKey != localizedText)
       {
         // An empty detail is replaced by the localized "N/A" so the exception always carries a
         // detail text.

@@ -198,9 +198,7 @@ namespace Apex.Device
 
       if (error.Length == 0) return null;
 
-      string text = PropertieClass.GetText("DeviceCommunication");
-
-      return new DeviceException(error, text, PropertieClass.GetText("NA"), 0);
+      return new DeviceException(error, PropertieClass.GetText("DeviceCommunication"), PropertieClass.GetText("NA"), 0);
 
     }
 

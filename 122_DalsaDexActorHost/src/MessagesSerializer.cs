@@ -38,12 +38,12 @@ namespace DalsaDex.ActorHost
 
         public override object FromBinary(byte[] bytes, Type type)
         {
-            object obj = null;
+            object message = null;
             using (var byteStream = new MemoryStream(bytes))
             {
-                obj = _bf.Deserialize(byteStream);
+                message = _bf.Deserialize(byteStream);
             }
-            return obj;
+            return message;
         }
     }
 }

@@ -371,11 +371,11 @@ namespace BelleRo.Utilities.Image
 
             // A 1 x 1 placeholder satisfies _Initialize. _ReadXml then replaces the bounds with
             // the values stored in the XML.
-            var obj = new PlaneSegmentation(1, 1);
+            var segmentation = new PlaneSegmentation(1, 1);
 
             try
             {
-                obj._ReadXml(xmlElementInput);
+                segmentation._ReadXml(xmlElementInput);
             }
             catch (FileFormatException ex)
             {
@@ -383,7 +383,7 @@ namespace BelleRo.Utilities.Image
                 throw new PixelsUtilitiesFailureException("Could not load the PlaneSegmentation object from XML", ex);
             }
 
-            return obj;
+            return segmentation;
         }
 
         /// <summary>

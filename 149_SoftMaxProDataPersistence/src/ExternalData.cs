@@ -81,9 +81,9 @@ namespace SoftMaxPro.DataPersistence
                 return null;
             }
             ISectionReader sectionReader = element.ReadSection();
-            string text = sectionReader.GetElement("Key", 0L, out num).ReadString();
+            string key = sectionReader.GetElement("Key", 0L, out num).ReadString();
             byte[] array = SerializableObjectUtilities.ReadList<byte>(sectionReader.GetElement("Data", 0L, out num)).ToArray<byte>();
-            return ExternalData.Generate(text, array);
+            return ExternalData.Generate(key, array);
         }
     }
 }

@@ -296,8 +296,8 @@ namespace SoftMaxPro.Readers
 			var spectraMaxPlusWellScanSettings = (GetReaderSettings() as MaxlineSettings).TimeBasedSettings as MaxlineWellScanSettings;
 			var mWellScanPoint = spectraMaxPlusWellScanSettings.GetWellScanPoint(dataSetIndex);
 			int yIndex = mWellScanPoint.YIndex;
-			int num = (int)(0.5 * spectraMaxPlusWellScanSettings.SelectedDensity);
-			return descriptor.CenterOfFirstWellY + spectraMaxPlusWellScanSettings.PointSpacing * (yIndex - num);
+			int centerIndex = (int)(0.5 * spectraMaxPlusWellScanSettings.SelectedDensity);
+			return descriptor.CenterOfFirstWellY + spectraMaxPlusWellScanSettings.PointSpacing * (yIndex - centerIndex);
 		}
 
 		protected override SimulatedComPort NewSimulatedComPort()

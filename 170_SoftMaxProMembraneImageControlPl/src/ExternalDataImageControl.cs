@@ -36,18 +36,18 @@ namespace SoftMaxPro.MembraneImageControlPlugIn
         // Generate the member
         internal static IExternalDataControl Generate()
         {
-            var obj = new ExternalDataImageControl();
-            obj.Initialize();
-            obj.mExternalDataProcessor = ExternaDataProcessor.Generate();
-            return obj;
+            var control = new ExternalDataImageControl();
+            control.Initialize();
+            control.mExternalDataProcessor = ExternaDataProcessor.Generate();
+            return control;
         }
 
         internal static IExternalDataControl GenerateSimulated()
         {
-            var obj = new ExternalDataImageControl();
-            obj.Initialize();
-            obj.mExternalDataProcessor = ExternaDataProcessorSimulated.Generate();
-            return obj;
+            var control = new ExternalDataImageControl();
+            control.Initialize();
+            control.mExternalDataProcessor = ExternaDataProcessorSimulated.Generate();
+            return control;
         }
 
         /// <summary>

@@ -93,19 +93,19 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
         {
             CompoundTransferViewModel.SyncValidations();
 
-            var obj = NavigationObjectList.SingleOrDefault(naviObj => naviObj.DisplayName == FlexSettings.CompoundTransferTabHeaderText());
-            if (obj != null)
+            var navigationObject = NavigationObjectList.SingleOrDefault(naviObj => naviObj.DisplayName == FlexSettings.CompoundTransferTabHeaderText());
+            if (navigationObject != null)
             {
-                obj.IsVisible = !string.IsNullOrEmpty(CompoundTransferViewModel.Error?.Trim());
+                navigationObject.IsVisible = !string.IsNullOrEmpty(CompoundTransferViewModel.Error?.Trim());
             }
         }
 
         public void VerifyAndSyncTipsAndCompoundAssignmentError()
         {
-            var obj = NavigationObjectList.SingleOrDefault(naviObj => naviObj.DisplayName == FlexSettings.FluidicSettings.CompoundAndTipsColumnsTabHeaderText());
-            if (obj != null)
+            var navigationObject = NavigationObjectList.SingleOrDefault(naviObj => naviObj.DisplayName == FlexSettings.FluidicSettings.CompoundAndTipsColumnsTabHeaderText());
+            if (navigationObject != null)
             {
-                obj.IsVisible = !string.IsNullOrEmpty(CompoundTransferViewModel.TipsCompoundErrorMessage?.Trim());
+                navigationObject.IsVisible = !string.IsNullOrEmpty(CompoundTransferViewModel.TipsCompoundErrorMessage?.Trim());
             }
         }
 
@@ -149,14 +149,14 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
 
             if (SelectedReadType != SoftMaxPro.ReaderInterface.ReadType.Top && SelectedReadType != SoftMaxPro.ReaderInterface.ReadType.Bottom)
             {
-                var obj = new NavigationObject
+                var objCompoundTransfer = new NavigationObject
                 {
                     DisplayName = FlexSettings.CompoundTransferTabHeaderText(),
                     IsExpanded = true,
                     IsVisible = false,
                     Tag = typeof(CompoundTransferSettingsUI)
                 };
-                naviObjs.Add(obj);
+                naviObjs.Add(objCompoundTransfer);
             }
 
             if (FlexSettings.IsFluidicUsed)

@@ -114,8 +114,7 @@ namespace SoftMaxPro.Readers.SettingsUI
         /// <param name="e">e is the dependency values in the instance as a dp property</param>
         private static void OnExcitationOrEmissionChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var obj = (ExcitationSweepUI)d;
-            obj.OnExcitationOrEmissionChanged(e);
+            ((ExcitationSweepUI)d).OnExcitationOrEmissionChanged(e);
         }
 
         /// <summary>

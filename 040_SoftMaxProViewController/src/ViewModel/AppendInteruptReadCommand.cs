@@ -63,9 +63,9 @@ namespace SoftMaxPro.ViewController.ViewModel
                 {
                     // The message names the reader model that produced the data and the reader now
                     // connected.
-                    string text = string.Format( Properties.Resources.ReaderInCompitableforAppendData, this.CurrentReaderModelName, this.ReadController.ReaderName);
+                    string message = string.Format( Properties.Resources.ReaderInCompitableforAppendData, this.CurrentReaderModelName, this.ReadController.ReaderName);
                     string caption = Properties.Resources.SoftMaxPro;
-                    this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(caption, text, ConfirmationSequence.OkCancel, ConfirmationOption.Ok, MessageBoxImage.Asterisk));
+                    this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(caption, message, ConfirmationSequence.OkCancel, ConfirmationOption.Ok, MessageBoxImage.Asterisk));
                 }
             }
             else if (CanInterrupt)

@@ -298,10 +298,10 @@ namespace SoftMaxPro.LMBPlugIn.Settings
         public void SetMinImage(CapturedImageInfo value)
         {
             // A capture that matches no channel is silently ignored.
-            var obj = Find(value);
-            if (obj != null)
+            var channelSettings = Find(value);
+            if (channelSettings != null)
             {
-                obj.AssignMinImage(value);
+                channelSettings.AssignMinImage(value);
             }
         }
 
@@ -311,10 +311,10 @@ namespace SoftMaxPro.LMBPlugIn.Settings
         /// <param name="value">The value.</param>
         public void SetMaxImage(CapturedImageInfo value)
         {
-            var obj = Find(value);
-            if (obj != null)
+            var channelSettings = Find(value);
+            if (channelSettings != null)
             {
-                obj.AssignMaxImage(value);
+                channelSettings.AssignMaxImage(value);
             }
         }
 

@@ -45,25 +45,25 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
 
         public override bool Equals(object obj)
         {
-            var obj2 = obj as ParadigmBandwidthSettings;
+            var other = obj as ParadigmBandwidthSettings;
 
             // Visibility depends only on list counts, so it is compared before the selections and
             // lists.
-            if (obj2 == null)
+            if (other == null)
                 return false;
-            else if (!(IsExBandwidthVisible == obj2.IsExBandwidthVisible))
+            else if (!(IsExBandwidthVisible == other.IsExBandwidthVisible))
                 return false;
-            else if (!(IsEmBandwidthVisible == obj2.IsEmBandwidthVisible))
+            else if (!(IsEmBandwidthVisible == other.IsEmBandwidthVisible))
                 return false;
-            else if (!(SelectedExBandwidth == obj2.SelectedExBandwidth))
+            else if (!(SelectedExBandwidth == other.SelectedExBandwidth))
                 return false;
-            else if (!(SelectedEmBandwidth == obj2.SelectedEmBandwidth))
+            else if (!(SelectedEmBandwidth == other.SelectedEmBandwidth))
                 return false;
             else if (AllSupportedExBandwidths != null)
             {
-                if (!AllSupportedExBandwidths.SequenceEqual(obj2.AllSupportedExBandwidths))
+                if (!AllSupportedExBandwidths.SequenceEqual(other.AllSupportedExBandwidths))
                     return false;
-                if (!AllSupportedEmBandwidths.SequenceEqual(obj2.AllSupportedEmBandwidths))
+                if (!AllSupportedEmBandwidths.SequenceEqual(other.AllSupportedEmBandwidths))
                     return false;
             }
 

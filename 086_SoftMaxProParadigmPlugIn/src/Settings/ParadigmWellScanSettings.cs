@@ -287,8 +287,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
         public object Clone()
         {
             // Relies on every derived type having a copy constructor taking its own type.
-            object obj = Activator.CreateInstance(this.GetType(), new object[] { this });
-            return obj;
+            return Activator.CreateInstance(this.GetType(), new object[] { this });
         }
 
         public override int GetHashCode()

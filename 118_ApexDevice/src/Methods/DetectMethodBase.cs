@@ -745,12 +745,12 @@ namespace Apex.Device.Methods
         /// </summary>
         public virtual Apex.Extensibility.Interfaces.IMethodController GetController(Apex.Extensibility.Interfaces.IInstrument instr, Apex.Extensibility.Interfaces.ILayout lt)
         {
-            object obj = instr.GetMethodController(this, lt);
-            if (obj is Apex.Extensibility.Layouts.ILayoutProvider)
+            object controller = instr.GetMethodController(this, lt);
+            if (controller is Apex.Extensibility.Layouts.ILayoutProvider)
             {
-                this._lay = ((Apex.Extensibility.Layouts.ILayoutProvider)obj).Layout;
+                this._lay = ((Apex.Extensibility.Layouts.ILayoutProvider)controller).Layout;
             }
-            return ((Apex.Extensibility.Interfaces.IMethodController) obj);
+            return ((Apex.Extensibility.Interfaces.IMethodController) controller);
         }
 
         public virtual int ValuesPerWell

@@ -111,14 +111,14 @@ namespace Apex.Device.Methods
             get
             {
                 // Integration time in whole milliseconds, truncated; 0.14 s gives 140.
-                int num = (int) (((double) this.IntegrationTime) / 0.001);
+                int integrationMs = (int) (((double) this.IntegrationTime) / 0.001);
                 // The loop overhead stops growing at 100 ms, so 140 ms gives 100 * 0.000131 +
                 // 0.01196 = 0.02506 s and 50 ms gives 50 * 0.000131 + 0.01196 = 0.01851 s.
-                if (num >= 100)
+                if (integrationMs >= 100)
                 {
                     return ((100.0 * this.loopCountOverhead) + this.preMeasTime);
                 }
-                return ((num * this.loopCountOverhead) + this.preMeasTime);
+                return ((integrationMs * this.loopCountOverhead) + this.preMeasTime);
             }
         }
 
@@ -216,14 +216,14 @@ namespace Apex.Device.Methods
             get
             {
                 string[] strArray = new string[this.ValuesPerWell];
-                int num = 0;
+                int index = 0;
                 if (this.IsWavelengthScan)
                 {
                     // One value name per emission point, so the array length must equal
                     // ValuesPerWell, which returns EmissionPoints.Length in this mode.
-                    foreach (int num2 in this.EmissionPoints)
+                    foreach (int emissionPoint in this.EmissionPoints)
                     {
-                        strArray[num++] = $"Em{num2}nm";
+                        strArray[index++] = $"Em{emissionPoint}nm";
                     }
                     return strArray;
                 }

@@ -855,9 +855,9 @@ namespace GALRARIX.PlateMap.ViewModel {
             if (ShowSampleRows) {
                 // Only need one empty row view model per sample, the actual values will be managed by
                 // the plate map
-                var num = mGroup.Samples.Count;
+                var sampleCount = mGroup.Samples.Count;
                 // One empty record per sample. The values are filled in elsewhere.
-                for (uint sample = 0; sample < num; sample++) {
+                for (uint sample = 0; sample < sampleCount; sample++) {
                     AddRecord( new RecordVM(), isUpdateValues );
                 }
             }

@@ -464,7 +464,7 @@ namespace Apex.Extensibility
       {
         // Suffixes start at 1: aliases gain digits ("S", "S1", "S2"), acronyms gain letters ("S",
         // "SA", "SB"), since 1 + 64 is 'A'.
-        int num = 1;
+        int suffix = 1;
         string actName = name;
         bool found;
         // Each rename restarts the scan, because the new name may collide with an earlier row.
@@ -476,9 +476,9 @@ namespace Apex.Extensibility
             if (r[col].ToString() == actName)
             {
               if (AddNumber)
-                actName = name + Convert.ToChar(num++ + 64);
+                actName = name + Convert.ToChar(suffix++ + 64);
               else
-                actName = name + num++;
+                actName = name + suffix++;
               found = true;
               break;
             }

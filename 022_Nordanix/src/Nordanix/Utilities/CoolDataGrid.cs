@@ -109,12 +109,12 @@ namespace Nordanix.Utilities
             foreach (DataRowView dataRowView in ListManager.List)
             {
                 string str = "";
-                int num = 0;
+                int skipped = 0;
                 foreach (object obj in dataRowView.Row.ItemArray)
                 {
-                    if (num == 0)
+                    if (skipped == 0)
                     {
-                        ++num;
+                        ++skipped;
                     }
                     else
                     {
@@ -135,12 +135,12 @@ namespace Nordanix.Utilities
             foreach (DataRowView dataRowView in ListManager.List)
             {
                 data.Add(new List<object>());
-                bool flag = true;
+                bool isFirst = true;
                 foreach (object obj in dataRowView.Row.ItemArray)
                 {
-                    if (flag)
+                    if (isFirst)
                     {
-                        flag = false;
+                        isFirst = false;
                     }
                     else
                     {

@@ -135,17 +135,17 @@ namespace Apex.Device.RequestManaging.ResponseManaging
         /// </summary>
         private bool Acknowledge(InstrumentRequestSlide slide, int filterPos)
         {
-            bool flag = true;
+            bool sent = true;
             try
             {
                 connector.Send(new InstrCmd("+", 0, 5), false);
             }
             catch (Exception)
             {
-                flag = false;
+                sent = false;
                 LoggerFactory.Logger.Error("Slide tag acknowledgement could not be sent.");
             }
-            return flag;
+            return sent;
         }
 
         private void OnFilterPos(InstrumentRequestSlide slide, int filter, string strTag)

@@ -115,8 +115,8 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.ReadPlate
             // if not idle, then return null to indicate the read couldn't start.
             if (!this.ApplicationServiceProvider.Instrument.IsIdle)
             {
-                var text = string.Format(Resources.ReadPlateActivity_NotAbleToStartREadMessage, sectionName);
-                logger?.Debug(text);
+                var message = string.Format(Resources.ReadPlateActivity_NotAbleToStartREadMessage, sectionName);
+                logger?.Debug(message);
                 sectionToRead = null;
             }
 
