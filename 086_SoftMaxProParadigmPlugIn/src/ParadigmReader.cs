@@ -126,7 +126,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             // Null, not an empty array, signals that no reader exists; callers test for null.
             if (this.Reader == null)
-                return (Cartridge[])null;
+                return null;
 
             var installed = new List<Cartridge>();
             var supported = new List<Cartridge>();
@@ -194,7 +194,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             // Returns null when there is no reader, and aliases in pool order otherwise.
             Cartridge[] cartPool = this.GetVisibleCartridgePool();
-            string[] carts = (string[])null;
+            string[] carts = null;
             if (cartPool != null)
             {
                 carts = new string[cartPool.Length];
@@ -244,7 +244,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         {
             Cartridge selectedCartridge = this.FindCartrige(cartridge);
             if (selectedCartridge == null)
-                return (IDetectMethod)null;
+                return null;
 
             // The two techniques are swapped to match the cartridge level, so a request for either
             // one finds the provider that the cartridge actually carries.
@@ -256,7 +256,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             var selectedTechniqueProvider = this.GetMethodProvider(selectedCartridge, measTech);
 
             if (selectedTechniqueProvider == null)
-                return (IDetectMethod)null;
+                return null;
             else
             {
                 // With no filter sets the provider gives a single method; with several, one method
@@ -322,7 +322,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         public virtual IDetectMethod CreateDetectionMethod(string cartridge, SoftMaxPro.ParadigmPlugIn.Settings.IMultimodeSettings readerSettings)
         {
             if (this.Reader == null)
-                return (IDetectMethod)null;
+                return null;
 
             IDetectMethod detectionMethod = GetDetectMethod(cartridge, readerSettings.SelectedMethod);
             SetDefaultWavelengths(detectionMethod);
