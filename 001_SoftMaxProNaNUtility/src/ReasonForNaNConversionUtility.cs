@@ -155,7 +155,7 @@ namespace SoftMaxPro.NaNUtility
             }
 
             // Use the document model method to find an error message for reason "codes" that don't exist as a view setting
-            return DocumentModelWrapper.NaNUtilities.GetNaNString((int)reason);
+            return DocumentModelWrapper.NaNUtilities.GetNaNString(reason);
         }
 
         /// <summary>

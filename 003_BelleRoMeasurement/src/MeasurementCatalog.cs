@@ -18,7 +18,7 @@ namespace BelleRo.Measurement
         /// Prevent external construction.
         /// </summary>
         private MeasurementCatalog()
-            : base((ParameterSuite)null, "MeasurementCatalog", "Measurement Sets", "The catalog of available measurement sets.")
+            : base(null, "MeasurementCatalog", "Measurement Sets", "The catalog of available measurement sets.")
         {
         }
 

@@ -32,7 +32,7 @@ namespace Hw.Communication.MiniMax
             for (var attempt = 3; attempt > 0; --attempt)
             {
                 string resp = pellalinComm.WriteAndGetResponse(":020000040000FA\r");
-                if (resp.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", (char)ProtocolConstants.STX), StringComparison.OrdinalIgnoreCase))
+                if (resp.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", ProtocolConstants.STX), StringComparison.OrdinalIgnoreCase))
                 {
                     return true;
                 }
@@ -56,7 +56,7 @@ namespace Hw.Communication.MiniMax
             }
             catch (Exception e)
             {
-                ((IFwResponse)Response).SetError(String.Format(CultureInfo.CurrentCulture, "Unable to read firmware file {0}: {1}", _fileName, e.Message));
+                Response.SetError(String.Format(CultureInfo.CurrentCulture, "Unable to read firmware file {0}: {1}", _fileName, e.Message));
                 return Response;
             }
             finally
@@ -70,14 +70,14 @@ namespace Hw.Communication.MiniMax
             try
             {
                 string enterPgmModeCommand = String.Format(CultureInfo.InvariantCulture,
-                                                              (char)ProtocolConstants.STX + "PGM " + CommandSequence.GetNext() + " open" + (char)ProtocolConstants.ETX);
+                                                              ProtocolConstants.STX + "PGM " + CommandSequence.GetNext() + " open" + ProtocolConstants.ETX);
                 string response = pellalinComm.WriteAndGetResponse(enterPgmModeCommand);
                 // The response to the program-mode command is not checked itself; only the
                 // checksum record decides success, and its failure reports the program-mode
                 // response.
                 if (!SendResetChecksumRecord(pellalinComm))
                 {
-                    ((IFwResponse)Response).SetError(String.Format(CultureInfo.CurrentCulture, "Unexpected response loading firmware: {0}", response));
+                    Response.SetError(String.Format(CultureInfo.CurrentCulture, "Unexpected response loading firmware: {0}", response));
                     return Response;
                 }
 
@@ -91,12 +91,12 @@ namespace Hw.Communication.MiniMax
                     for (; attempt > 0; --attempt)
                     {
                         response = pellalinComm.WriteAndGetResponse(line + "\r", 10000);
-                        if (response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", (char)ProtocolConstants.STX),
+                        if (response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}+", ProtocolConstants.STX),
                                                 StringComparison.OrdinalIgnoreCase))
                         {
                             break;
                         }
-                        if (!response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}-", (char)ProtocolConstants.STX), StringComparison.OrdinalIgnoreCase))
+                        if (!response.StartsWith(String.Format(CultureInfo.InvariantCulture, "{0}-", ProtocolConstants.STX), StringComparison.OrdinalIgnoreCase))
                         {
                             attempt = 0;
                             if (response.Length < 1) fault = "Timed out waiting for response from MiniMax";
@@ -109,7 +109,7 @@ namespace Hw.Communication.MiniMax
                     // STX '+' leaves the count above zero.
                     if (attempt == 0)
                     {
-                        ((IFwResponse)Response).SetError(String.Format(CultureInfo.CurrentCulture, "Unable to download firmware file {0}: {1}", _fileName, fault));
+                        Response.SetError(String.Format(CultureInfo.CurrentCulture, "Unable to download firmware file {0}: {1}", _fileName, fault));
                         return Response;
                     }
                 }
@@ -119,7 +119,7 @@ namespace Hw.Communication.MiniMax
             }
             catch (Exception e)
             {
-                ((IFwResponse)Response).SetError(String.Format(CultureInfo.CurrentCulture, "Exception downloading firmware: {0}", e.Message));
+                Response.SetError(String.Format(CultureInfo.CurrentCulture, "Exception downloading firmware: {0}", e.Message));
                 return Response;
             }
             finally

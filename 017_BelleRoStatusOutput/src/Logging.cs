@@ -543,7 +543,7 @@ namespace BelleRo.StatusOutput
         {
             // ILog extends ILoggerWrapper, so this cast cannot fail for a non-null logger. It
             // exposes the log4net logger that sits beneath the ILog facade.
-            get { return ((log4net.Core.ILoggerWrapper)_logger).Logger; }
+            get { return _logger.Logger; }
         }
     }
 }

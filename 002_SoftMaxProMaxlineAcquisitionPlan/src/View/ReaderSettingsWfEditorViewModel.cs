@@ -95,7 +95,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.View
 			}
 			// The cast assumes every IMaxlineSettings here is a ReaderSettingsBase; any other type
 			// throws.
-			var readModeActivity = _readModeElementFactory.CreateReadActivity(settings.ReadMode, ((ReaderSettingsBase)settings).ReadType);
+			var readModeActivity = _readModeElementFactory.CreateReadActivity(settings.ReadMode, settings.ReadType);
 			if (settings.AutomixSettings is KineticAutomixSettings kAutoMxSettings && kAutoMxSettings.BetweenReadsSelected)
 			{
 				root.ActivitiesInReadLoop.Add(new ShakeActivity());

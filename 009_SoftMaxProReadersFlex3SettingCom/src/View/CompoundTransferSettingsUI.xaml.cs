@@ -22,7 +22,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
             InitializeComponent();
 
             DataContext = _compoundTransferSettingsViewModel = viewModel.CompoundTransferViewModel;
-            viewModel.HelpParameterSuite = viewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab("COMPOUNDTRANSFER", (ISMPReaderSettings)viewModel.FlexSettings);
+            viewModel.HelpParameterSuite = viewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab("COMPOUNDTRANSFER", viewModel.FlexSettings);
         }
 
         public void Dispose()

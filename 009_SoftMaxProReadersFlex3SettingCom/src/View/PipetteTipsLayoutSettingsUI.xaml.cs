@@ -23,7 +23,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.View
             // Chosen once at construction; later changes to the view model do not update the
             // selection behavior.
             mPlateControl.SelectionBehavior = mViewModel.IsExtendedAreaSelection ? GALRARIX.PlateControl.SelectionBehavior.Extended : GALRARIX.PlateControl.SelectionBehavior.Single;
-            viewModel.HelpParameterSuite = viewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab("PIPETTETIPSLAYOUT", (ISMPReaderSettings)viewModel.FlexSettings);
+            viewModel.HelpParameterSuite = viewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab("PIPETTETIPSLAYOUT", viewModel.FlexSettings);
         }
 
         /// <summary>

@@ -49,7 +49,7 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.Misc
         /// <returns></returns>
         private string GetMoreSettingsSummaryString()
         {
-            var parameterBase = ((IDisplayableSetting)_maxlineSettingsPaneViewModel.Settings.MoreSettings).ParameterSummary;
+            var parameterBase = _maxlineSettingsPaneViewModel.Settings.MoreSettings.ParameterSummary;
             // Calibrate and read order are dropped from the summary, since calibration has its own
             // step.
             if (parameterBase is ParameterSuite parameterSuite)

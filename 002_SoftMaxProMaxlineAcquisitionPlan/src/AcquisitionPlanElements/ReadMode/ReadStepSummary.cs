@@ -38,6 +38,6 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.ReadM
         ///     Gets the Read Mode name
         /// </summary>
         /// <returns></returns>
-        public override string Header => ((ISMPReaderSettings)_maxlineSettingPaneViewModel.Settings).ReadMode.ToString();
+        public override string Header => _maxlineSettingPaneViewModel.Settings.ReadMode.ToString();
     }
 }
