@@ -250,12 +250,12 @@ namespace Nordanix.Controls
 				PropertyInfo prop = OwnerControl.GetType().GetProperty(FieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 				if (prop != null)
 				{
-					prop.SetValue(OwnerControl, (object)alpha, null);
+					prop.SetValue(OwnerControl, alpha, null);
 					return;
 				}
 
 				FieldInfo field = OwnerControl.GetType().GetField(FieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-				field.SetValue(OwnerControl, (object)alpha);
+				field.SetValue(OwnerControl, alpha);
 			}
 		}
 		#endregion

@@ -72,7 +72,7 @@ namespace Nordanix.Controls
                 btn.Enabled = Enabled;
             // A back link tags the button with the step count, a forward link with its target
             // page; the two are told apart by the tag's type.
-            object tag = (GoBack ? (object)BackCount : TargetPage);
+            object tag = (GoBack ? BackCount : TargetPage);
             // This compares references, so a boxed count is always treated as new and reassigned.
             if (tag != btn.Tag)
                 btn.Tag = tag;

@@ -25,7 +25,7 @@ namespace Nordanix.Utilities
 
 			get 
 			{ 
-				return (object)propValues[key];
+				return propValues[key];
 			}
 		}
 

@@ -46,7 +46,7 @@ namespace Nordanix.Utilities
 			{
 				registry.Close();
 			}
-			return (System.Version)null;
+			return null;
 		}
 		
 		public RegistryHive Root 

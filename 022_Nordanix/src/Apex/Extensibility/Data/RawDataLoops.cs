@@ -62,7 +62,7 @@ namespace Apex.Extensibility.Data
                 {
                     // Every loop is assumed to have the same plate size and cycle count as loop 0,
                     // which sets all sizes and offsets.
-                    int checkRows = (int)this[0].RawData[p].CycleDataArray[0].Rows;
+                    int checkRows = this[0].RawData[p].CycleDataArray[0].Rows;
                     lps[0].RawData[p] = new RawDataContainer(this[0].RawData[p].Cycles,
                         this[0].RawData[p].CycleDataArray[0].Rows * this.Count,
                         this[0].RawData[p].CycleDataArray[0].Columns,

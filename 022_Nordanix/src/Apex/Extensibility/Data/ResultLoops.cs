@@ -36,7 +36,7 @@ namespace Apex.Extensibility.Data
         /// </summary>
         public ResultLoop CloneAllToOneLoop()
         {
-            int checkRowsInL0 = (int)base[0].ResultData.Rows;
+            int checkRowsInL0 = base[0].ResultData.Rows;
             ResultLoop nori = new ResultLoop();
             nori.ResultData = new ResultData(checkRowsInL0 * this.Count, base[0].ResultData.Columns, 0);
             for (int l = 0; l < this.Count; l++)

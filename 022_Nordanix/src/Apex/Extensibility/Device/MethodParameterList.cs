@@ -436,7 +436,7 @@ namespace Apex.Extensibility.Device
     {
       for (int i = 0; i < arControl.Count; i++)
       {
-        Control ctrl = (Control) arControl[i];
+        Control ctrl = arControl[i];
 
         if ((ctrl is CheckBox)  ||  (ctrl is ComboBox))
           continue;
@@ -699,7 +699,7 @@ namespace Apex.Extensibility.Device
 
       for (int i = 0; i < arControl.Count; i++)
       {
-        Control contr = (Control)arControl[i];
+        Control contr = arControl[i];
 
         MethodParameter par = (MethodParameter)contr.Tag;
 

@@ -236,7 +236,7 @@ namespace Apex.Extensibility.Layouts
                 DateTime time = DateTime.Now;
                 try
                 {
-                    GZipStream container = new GZipStream((Stream)new MemoryStream((byte[])lr["Serialized"]), CompressionMode.Decompress, false);
+                    GZipStream container = new GZipStream(new MemoryStream((byte[])lr["Serialized"]), CompressionMode.Decompress, false);
                     Byte[] buffer = new Byte[Int64.Parse(lr["UnCompressedSize"].ToString())];
                     int totalRead = 0;
                     int bytesRead;
