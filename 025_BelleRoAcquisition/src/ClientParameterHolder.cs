@@ -164,7 +164,7 @@ namespace BelleRo.Acquisition
 			}
 
 			// Notify the client VM of parameter availability and validity changes
-			AppContext.BeginInvoke((Action)_DeferredNotifications);
+			AppContext.BeginInvoke(_DeferredNotifications);
 		}
 
 		private void _CleanupOnFailure(string previousDeviceName)
@@ -209,7 +209,7 @@ namespace BelleRo.Acquisition
 			ClientParameter = null;
 
 			// Notify the client VM of parameter availability and validity changes
-			AppContext.BeginInvoke((Action)_DeferredNotifications);
+			AppContext.BeginInvoke(_DeferredNotifications);
 		}
 
 		public String DeviceName { get; private set; }

@@ -40,7 +40,7 @@ namespace Apex.Remoting
 		    {
                 mUsbSink.FormatAndSend("DOWNLOAD");
 
-                resp = mUsbSink.GetMessage(100, (char)Proto.ETX);
+                resp = mUsbSink.GetMessage(100, Proto.ETX);
                 if (resp.Length > 0)
                 {
                     Trace.WriteLine(string.Format("DOWNLOAD response (retries: {0}, Cycle: {1}): {2}", i, count, resp));
@@ -78,7 +78,7 @@ namespace Apex.Remoting
 	        {
                 mUsbSink.OnUpdateInProgress("Sending RESET", 0, null);
                 mUsbSink.FormatAndSend("RES");
-                var resp = mUsbSink.GetMessage(10000, (char)Proto.ETX);
+                var resp = mUsbSink.GetMessage(10000, Proto.ETX);
 
                 if (resp != mUsbSink.FormatMessage("+"))
                 {

@@ -665,8 +665,8 @@ namespace Apex.Remoting
                 ee.Description = Marshal.StringToHGlobalAnsi(ee232.Description);
                 ee.SerialNumber = Marshal.StringToHGlobalAnsi(ee232.SerialNumber);
 
-                ee.VendorID = (ushort)ee232.VendorID;
-                ee.ProductID = (ushort)ee232.ProductID;
+                ee.VendorID = ee232.VendorID;
+                ee.ProductID = ee232.ProductID;
 
                 SetReaderSpecificDefaults(ee);
                 
@@ -752,8 +752,8 @@ namespace Apex.Remoting
                             ee.Description = Marshal.StringToHGlobalAnsi(ee232.Description);
                             ee.SerialNumber = Marshal.StringToHGlobalAnsi(ee232.SerialNumber);
 
-                            ee.VendorID = (ushort)ee232.VendorID;
-                            ee.ProductID = (ushort)ee232.ProductID;
+                            ee.VendorID = ee232.VendorID;
+                            ee.ProductID = ee232.ProductID;
 
                             SetReaderSpecificDefaults(ee);
 

@@ -42,7 +42,7 @@ namespace GALRARIX.Workflow.Presentation.Utilities
                 if (!input.ContainsKey(activity))
                 {
                     currentIndex++;
-                    var item = new SourceLocation((string)null, currentIndex);
+                    var item = new SourceLocation(null, currentIndex);
                     input.Add(activity, item);
                 }
             }

@@ -183,13 +183,13 @@ namespace GALRARIX.Workflow.Presentation.Activities.Themes.HorizontalApe
 
         public object SummaryContent
         {
-            get { return (object)GetValue(SummaryContentProperty); }
+            get { return GetValue(SummaryContentProperty); }
             set { SetValue(SummaryContentProperty, value); }
         }
 
         public object EditContent
         {
-            get { return (object)GetValue(EditContentProperty); }
+            get { return GetValue(EditContentProperty); }
             set { SetValue(EditContentProperty, value); }
         }
 
@@ -213,7 +213,7 @@ namespace GALRARIX.Workflow.Presentation.Activities.Themes.HorizontalApe
 
         public object ValidStateTooltip
         {
-            get { return (object)GetValue(ValidStateTooltipProperty); }
+            get { return GetValue(ValidStateTooltipProperty); }
             set { SetValue(ValidStateTooltipProperty, value); }
         }
     }

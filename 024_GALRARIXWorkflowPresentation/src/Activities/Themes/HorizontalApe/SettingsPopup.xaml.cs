@@ -43,7 +43,7 @@ namespace GALRARIX.Workflow.Presentation.Activities.Themes.HorizontalApe
 
         public object PopupContent
         {
-            get { return (object)GetValue(PopupContentProperty); }
+            get { return GetValue(PopupContentProperty); }
             set { SetValue(PopupContentProperty, value); }
         }
 
