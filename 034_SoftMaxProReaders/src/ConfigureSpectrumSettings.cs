@@ -68,13 +68,13 @@ namespace SoftMaxPro.Readers
             if (fluorescence.FluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.ExcitationSweep)
             {
                 // single emission and multiple excitations
-                _plateOrCuvetteDataAccess.SetProperty("!EmFixedWavelength", fluorescence.FluorescenceSpectrumWavelengthSettings.EmissionValue.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+                _plateOrCuvetteDataAccess.SetProperty("!EmFixedWavelength", fluorescence.FluorescenceSpectrumWavelengthSettings.EmissionValue.ToString(CultureInfo.InvariantCulture));
                 _emWavelengthList.Add(fluorescence.FluorescenceSpectrumWavelengthSettings.EmissionValue);
             }
             else
             {
                 // single excitation and multiple emissions
-                _plateOrCuvetteDataAccess.SetProperty("!ExFixedWavelength", fluorescence.FluorescenceSpectrumWavelengthSettings.ExcitationValue.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+                _plateOrCuvetteDataAccess.SetProperty("!ExFixedWavelength", fluorescence.FluorescenceSpectrumWavelengthSettings.ExcitationValue.ToString(CultureInfo.InvariantCulture));
                 _exWavelengthList.Add(fluorescence.FluorescenceSpectrumWavelengthSettings.ExcitationValue);
                 // In an emission sweep the emission list takes every swept point, while the
                 // excitation list holds the single fixed value.
@@ -107,13 +107,13 @@ namespace SoftMaxPro.Readers
             if (timeResolved.FluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.ExcitationSweep)
             {
                 // single emission and multiple excitations
-                _plateOrCuvetteDataAccess.SetProperty("!EmFixedWavelength", timeResolved.FluorescenceSpectrumWavelengthSettings.EmissionValue.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+                _plateOrCuvetteDataAccess.SetProperty("!EmFixedWavelength", timeResolved.FluorescenceSpectrumWavelengthSettings.EmissionValue.ToString(CultureInfo.InvariantCulture));
                 _emWavelengthList.Add(timeResolved.FluorescenceSpectrumWavelengthSettings.EmissionValue);
             }
             else
             {
                 // single excitation and multiple emissions
-                _plateOrCuvetteDataAccess.SetProperty("!ExFixedWavelength", timeResolved.FluorescenceSpectrumWavelengthSettings.ExcitationValue.ToString((IFormatProvider)CultureInfo.InvariantCulture));
+                _plateOrCuvetteDataAccess.SetProperty("!ExFixedWavelength", timeResolved.FluorescenceSpectrumWavelengthSettings.ExcitationValue.ToString(CultureInfo.InvariantCulture));
                 _exWavelengthList.Add(timeResolved.FluorescenceSpectrumWavelengthSettings.ExcitationValue);
                 for (int i = 0; i < steps; i++)
                 {

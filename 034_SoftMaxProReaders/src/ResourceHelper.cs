@@ -142,8 +142,8 @@ namespace SoftMaxPro.Readers
             // Throws if settings is not a ReaderSettingsBase or a value is missing from a map, for
             // example an imaging read mode.
             return String.Format(CultureInfo.InvariantCulture, "{0}{1}{2}",
-                SettingTypeResourceKeyMap[((ReaderSettingsBase)settings).SettingsType],
-                ReadTypeResourceKeyMap[((ReaderSettingsBase)settings).ReadType],
+                SettingTypeResourceKeyMap[settings.SettingsType],
+                ReadTypeResourceKeyMap[settings.ReadType],
                 ReadModeResourceKeyMap[settings.ReadMode]
                 );
         }

@@ -81,7 +81,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                     if (readerSettings.TimeBasedSettings.GetType() == typeof(MaxlineKineticSettings))
                     {
                         // Default of 10 is for new cuvettes and plates where Min Interval data doesn't contain Flash settings
-                        if (((ReaderSettingsBase)readerSettings).SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Plate)
+                        if (readerSettings.SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Plate)
                         {
                             return ((MaxlineKineticSettings)readerSettings.TimeBasedSettings).PlateMinimumInterval.NumberOfFlashesNormal;
                         }
@@ -110,7 +110,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 if (readerSettings.TimeBasedSettings.GetType() == typeof(MaxlineKineticSettings))
                 {
                     // Default of 10 is for new cuvettes and plates where Min Interval data doesn't contain Flash settings
-                    if (((ReaderSettingsBase)readerSettings).SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Plate)
+                    if (readerSettings.SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Plate)
                     {
                         return ((MaxlineKineticSettings)readerSettings.TimeBasedSettings).PlateMinimumInterval.NumberOfFlashesNormal;
                     }
@@ -347,7 +347,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             // This cast throws for settings that do not derive from ReaderSettingsBase.
             // Non-kinetic reads return false and leave the lists untouched.
-            if (((ReaderSettingsBase)readerSettings).ReadType != ReadType.Kinetic)
+            if (readerSettings.ReadType != ReadType.Kinetic)
             {
                 return false;
             }

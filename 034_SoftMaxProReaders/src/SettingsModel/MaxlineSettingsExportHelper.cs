@@ -391,7 +391,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             // The cast assumes every ISMPReaderSettings instance is also a ReaderSettingsBase;
             // otherwise it throws InvalidCastException.
-            if (((ReaderSettingsBase)settings).ReadType != ReadType.Spectrum)
+            if (settings.ReadType != ReadType.Spectrum)
             {
                 return sweepType;
             }
@@ -431,7 +431,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             var fixedWavelength = string.Empty;
 
-            if (((ReaderSettingsBase)settings).ReadType != ReadType.Spectrum)
+            if (settings.ReadType != ReadType.Spectrum)
             {
                 return fixedWavelength;
             }
@@ -475,7 +475,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             var pmtGainSetting = string.Empty;
 
             // End-point reads always leave the PMT field empty, whatever the read mode.
-            if (((ReaderSettingsBase)settings).ReadType == ReadType.Endpoint)
+            if (settings.ReadType == ReadType.Endpoint)
             {
                 return pmtGainSetting;
             }

@@ -32,7 +32,7 @@ namespace SoftMaxPro.Readers.SettingsUI
             InitializeComponent();
             // The cast with "as" yields null for any other wavelength settings type; the calls
             // below then throw NullReferenceException.
-            mMaxlineAbsorbanceSettings = ((ISMPReaderSettings)settingsModel.Settings).WavelengthSettings as MaxlineAbsorbanceWavelengthSettings;
+            mMaxlineAbsorbanceSettings = settingsModel.Settings.WavelengthSettings as MaxlineAbsorbanceWavelengthSettings;
 
             mInputSource = new TextBoxSource();
             DataContext = mInputSource;

@@ -102,7 +102,7 @@ namespace SoftMaxPro.Readers.SettingsUI
 
             // Non-kinetic reads never report timing errors. The control's own input errors are
             // checked before the range limits.
-            return ((ReaderSettingsBase)mReaderSettings).ReadType == ReadType.Kinetic && 
+            return mReaderSettings.ReadType == ReadType.Kinetic && 
                   (CheckKineticSettingsUserControlIsInError(out errorString) || 
                    CheckRunTimeAndIntervalTimeAgainstMinimumIntervals(out errorString));
         }

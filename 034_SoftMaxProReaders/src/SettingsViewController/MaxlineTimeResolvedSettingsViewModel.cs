@@ -31,11 +31,11 @@ namespace SoftMaxPro.Readers.SettingsViewController
             // throws InvalidCastException here.
             if (mViewModel.Settings.ReadType == ReadType.Spectrum)
             {
-                mSettings = ((MaxlineTimeResolvedSpectrumWavelengthSettings)((ISMPReaderSettings)settingsModel.Settings).WavelengthSettings).TimeResolvedSettings;
+                mSettings = ((MaxlineTimeResolvedSpectrumWavelengthSettings)settingsModel.Settings.WavelengthSettings).TimeResolvedSettings;
             }
             else
             {
-                mSettings = ((MaxlineTimeResolvedWavelengthSettings)((ISMPReaderSettings)settingsModel.Settings).WavelengthSettings).TimeResolvedSettings;
+                mSettings = ((MaxlineTimeResolvedWavelengthSettings)settingsModel.Settings.WavelengthSettings).TimeResolvedSettings;
             }
             // Assigning through the setter also pushes the suite to the pane's help, so this
             // page's help becomes current.

@@ -37,7 +37,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
         public void SetSettings(MaxlineSettingsPaneViewModel settingsModel)
         {
             this.readAreaSettings = settingsModel.Settings.ReadAreaSettings;
-            PlateSize plateSize = new PlateSize(((ReaderSettingsBase)settingsModel.Settings).PlateNumberOfRows, ((ReaderSettingsBase)settingsModel.Settings).PlateNumberOfColumns);
+            PlateSize plateSize = new PlateSize(settingsModel.Settings.PlateNumberOfRows, settingsModel.Settings.PlateNumberOfColumns);
             this.mReadAreaPlateViewModel = new PlateControlViewModel(plateSize, WellTypes.Base, true);
             // Alternate well labels are used only on 1536-well plates.
             this.mReadAreaPlateViewModel.DisplayAlternateLabels = plateSize.NumberOfWells.Equals(1536);
