@@ -219,7 +219,7 @@ namespace SoftMaxPro.MultiModeRead
 		/// </summary>
 		private bool CheckIfEEPROMUpdateNeeded()
 		{
-			FluoroNG fluoronG = this._Reader as FluoroNG;
+			FluoroNG fluoronG = this._Reader;
 			Eeprom eeprom = new Eeprom(fluoronG);
 			bool eepromUpdateIsNeeded = eeprom.EepromUpdateIsNeeded(new EepromArgs(_fileEEPROM));
 			return eepromUpdateIsNeeded;
@@ -438,7 +438,7 @@ namespace SoftMaxPro.MultiModeRead
 				{
 					SmpLogger.Trace(TraceEventId.ConnectionStatus, "[Instrument] Paradigm needs new EEPROM Update.", "");
 
-					FluoroNG fluoroNg = this._Reader as FluoroNG;
+					FluoroNG fluoroNg = this._Reader;
 					Eeprom eeprom = new Eeprom(fluoroNg);
 					EepromArgs eepromArgs = new EepromArgs(_fileEEPROM);
 					string result = eeprom.UpdateAllEepromUnits(eepromArgs, true);

@@ -67,7 +67,7 @@ namespace SoftMaxPro.ViewController
             // formulas.
             foreach (ExperimentSection experimentSection in document.ExperimentList)
             {
-                if (IsFormulasExist((IExperimentSection)experimentSection, formulas))
+                if (IsFormulasExist(experimentSection, formulas))
                 {
                     return true;
                 }
@@ -83,7 +83,7 @@ namespace SoftMaxPro.ViewController
                 var noteSection = section as NoteSection;
                 if (noteSection != null)
                 {
-                    if (IsFormulasExist((SummaryContainerSection)noteSection, formulas))
+                    if (IsFormulasExist(noteSection, formulas))
                     {
                         return true;
                     }
@@ -122,7 +122,7 @@ namespace SoftMaxPro.ViewController
             foreach (Document document in documentController.Documents.Values)
             {
                 FindFormulasResult score;
-                var result = GetFormulaValues((IDocument)document, formulas, out score);
+                var result = GetFormulaValues(document, formulas, out score);
                 if (result != null)
                 {
                     if (score.Score == FindFormulasResult.MaximumScore)
@@ -162,7 +162,7 @@ namespace SoftMaxPro.ViewController
             Collection<string> bestResultCollection = null;
             foreach (ExperimentSection experimentSection in document.ExperimentList)
             {
-                var resultCollection = GetFormulaValues((IExperimentSection)experimentSection, formulas, out result);
+                var resultCollection = GetFormulaValues(experimentSection, formulas, out result);
                 if (resultCollection != null)
                 {
                     // A matching experiment name returns immediately, so its score is final
@@ -199,7 +199,7 @@ namespace SoftMaxPro.ViewController
                 var noteSection = section as NoteSection;
                 if (noteSection != null)
                 {
-                    var thisResult = GetFormulaValues((SummaryContainerSection)noteSection, formulas);
+                    var thisResult = GetFormulaValues(noteSection, formulas);
                     if (thisResult != null)
                     {
                         result.FormulasFound = true;

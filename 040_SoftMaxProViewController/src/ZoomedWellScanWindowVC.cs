@@ -287,7 +287,7 @@ namespace SoftMaxPro.ViewController
                 foreach (WellControlViewModel well in mControllerPlateSection.SelectedWellsOrCuvettes)
                 {
                     // Each view model is cast to WellBase to read its name.
-                    WellNames += ((WellBase)well).Name + TABSEPERATOR;
+                    WellNames += well.Name + TABSEPERATOR;
                 }
             }
         }

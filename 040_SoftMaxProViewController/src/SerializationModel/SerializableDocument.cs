@@ -95,7 +95,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
             serializableDocumentData.IsClassicView = document.IsClassicView;
             serializableDocumentData.IsComparisonView = document.IsComparisonView;
             serializableDocumentData.SelectedExtendedViewId = document.SelectedExtendedViewId;
-            serializableDocumentData.ContentFactor = ((IDocumentViewRelated)document).ContentScale;
+            serializableDocumentData.ContentFactor = document.ContentScale;
             // GO is always saved with the file type written as "SPR", so a reopened GO file loads
             // as SPR.
             var fileTypeEnumValue = (fileType == SMPFileType.GO) ? SMPFileType.SPR : fileType;
@@ -241,7 +241,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
             newDocument.IsClassicView = deserializedDocumentData.IsClassicView ?? true;
             newDocument.IsComparisonView = deserializedDocumentData.IsComparisonView ?? false;
             newDocument.SelectedExtendedViewId = deserializedDocumentData.SelectedExtendedViewId;
-            ((IDocumentViewRelated)newDocument).ContentScale = deserializedDocumentData.ContentFactor;
+            newDocument.ContentScale = deserializedDocumentData.ContentFactor;
             // Default file type files always open in classic view with no extended view, whatever
             // was saved.
             if (fileType == SMPFileType.Default)
@@ -341,7 +341,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
                     
                 // The plugin's selected audit key is set to this document's audit ID.
                 PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).SelectedAuditKey =
-                    ((IAuditObjectIdentifier)newDocument).GetAuditId();
+                    newDocument.GetAuditId();
                 var auditList = new Collection<ISoftMaxProAudit>();
                 if (!string.IsNullOrEmpty(deserializedDocumentData.GxPData.AuditData.LegacyAuditData))
                 {
@@ -358,7 +358,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
                     }
                 }
                 var deserializedAuditTrails = new Dictionary<string, IEnumerable<ISoftMaxProAudit>>();
-                deserializedAuditTrails.Add(((IAuditObjectIdentifier)newDocument).GetAuditId(), auditList);
+                deserializedAuditTrails.Add(newDocument.GetAuditId(), auditList);
                 newDocument.IsAuditTrailPrintLocked =
                     deserializedDocumentData.GxPData.AuditData.IsAuditTrailPrintLocked;
             }

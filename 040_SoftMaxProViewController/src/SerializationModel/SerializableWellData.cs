@@ -26,14 +26,14 @@ namespace SoftMaxPro.ViewController.SerializationModel
                 data.ReferenceTime = plateClone.ModelPlateSection.GetTimeReference((ushort)data.Row, (ushort)data.Col);
                 // Time reference and its index describe the same position in the time and
                 // temperature arrays.
-                data.ReferenceTimeIndex = (int)plateClone.ModelPlateSection.GetTimeReferenceIndex((ushort)data.Row, (ushort)data.Col);
+                data.ReferenceTimeIndex = plateClone.ModelPlateSection.GetTimeReferenceIndex((ushort)data.Row, (ushort)data.Col);
 
                 /*
                  * Save the SeriableWellDataInfo.mNumberOfWavelengths and mTimeOrigins at this point
                  * because FlexKineticReader.SetTimeOrigin() needs them to be set before it is called.
                  * Be aware that FlexKineticWavelengthCollection is not serializable.
                  */
-                data.NumberOfWavelengths = (int)plateClone.ModelPlateSection.GetNumSpectralSamples((ushort)data.Row, (ushort)data.Col);
+                data.NumberOfWavelengths = plateClone.ModelPlateSection.GetNumSpectralSamples((ushort)data.Row, (ushort)data.Col);
                 // Runs zero times when the well reports no spectral samples.
                 for (int i = 0; i < data.NumberOfWavelengths; i++)
                 {

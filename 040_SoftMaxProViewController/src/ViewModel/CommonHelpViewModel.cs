@@ -40,7 +40,7 @@ namespace SoftMaxPro.ViewController.ViewModel
         public void NavigateToTopicIdInHelpFile()
         {
             // A null owner control is passed, so the help view is not parented to this window.
-            DynamicHelp.DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, TopicId);
+            DynamicHelp.DynamicHelp.ShowHelpTopic(null, TopicId);
         }
 
         /// <summary>

@@ -139,7 +139,7 @@ namespace SoftMaxPro.ViewController.ViewModel
             get
             {
                 // Throws if the selected document does not implement IDocumentPublic.
-                return ((IDocumentPublic)DocumentController.SelectedDocument).Name;
+                return DocumentController.SelectedDocument.Name;
             }
         }
 
