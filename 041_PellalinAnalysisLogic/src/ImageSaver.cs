@@ -97,7 +97,7 @@ namespace Pellalin.Analysis.Logic
 
                 // The cast relies on PlaneMetadata.Data being the same Dictionary instance passed
                 // to its constructor above.
-                _WritePixelData(fullPath, correctedImage, (Dictionary<string, object>)metaData.Data);
+                _WritePixelData(fullPath, correctedImage, metaData.Data);
 
                 pixels.Release();
             }

@@ -439,7 +439,7 @@ namespace Pellalin.Analysis.Logic
                 channelNameIndex[inputNames[index]] = index;
             }
 
-            var dataSourceSink = new PlaneMeasurementData(channelNameIndex, transform.Properties, transformParameters, (GetImageAndMetadata)null);
+            var dataSourceSink = new PlaneMeasurementData(channelNameIndex, transform.Properties, transformParameters, null);
             
             dataSourceSink.SetSourcePlanes(inputNames, inputPixels, inputMetadata, planeLocations);
             return dataSourceSink;

@@ -242,7 +242,7 @@ namespace Pellalin.Analysis.Logic
             {
                 var manager = new MiniMaxAnalysisManager();
                 manager.CreateAnalysis(analysisConfiguration, null);
-                return ((IAnalysisRoiSettings)manager.ActiveAnalysis).AreRoisSupported;
+                return manager.ActiveAnalysis.AreRoisSupported;
             }
 
             return MiniMaxAnalysisBase.DoesTypeSupportRois(analysisType);
@@ -265,7 +265,7 @@ namespace Pellalin.Analysis.Logic
                 {
                     var manager = new MiniMaxAnalysisManager();
                     manager.CreateAnalysis(analysisConfiguration, null);
-                    return ((IAnalysisRoiSettings)manager.ActiveAnalysis).IsRoiSpecified;
+                    return manager.ActiveAnalysis.IsRoiSpecified;
                 }
 
                 return MiniMaxAnalysisBase.IsRoiSpecifiedInConfiguration(analysisConfiguration);
@@ -295,7 +295,7 @@ namespace Pellalin.Analysis.Logic
                 var manager = new MiniMaxAnalysisManager();
                 manager.CreateAnalysis(analysisConfiguration, null);
 
-                ((IAnalysisRoiSettings)manager.ActiveAnalysis).ResetRoi();
+                manager.ActiveAnalysis.ResetRoi();
                 return manager.ActiveAnalysis.GetConfigurationString();
             }
             return analysisConfiguration;

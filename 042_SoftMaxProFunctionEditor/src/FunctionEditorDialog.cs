@@ -605,7 +605,7 @@ namespace SoftMaxPro.FunctionEditor {
 				String ID
 				){
 			// No owner control is passed, so the help is shown without a Windows Forms parent.
-			SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, ID);
+			SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, ID);
 		}
 	}
 }

@@ -187,8 +187,8 @@ namespace Pellalin.Transforms
             var hiThreshold = inputParams.HighThresholdOffset.GetValue();
 
             //when a wavelength is recorded, the thresholds are offset by the image background level
-            if (planeMetadata != null && ((Dictionary<string, object>)planeMetadata.Data).ContainsKey("Wavelength") &&
-                Convert.ToDouble(((Dictionary<string, object>)planeMetadata.Data)["Wavelength"], CultureInfo.InvariantCulture) >= 1.0)
+            if (planeMetadata != null && planeMetadata.Data.ContainsKey("Wavelength") &&
+                Convert.ToDouble(planeMetadata.Data["Wavelength"], CultureInfo.InvariantCulture) >= 1.0)
             {
                 var histInfo = sourcePixels.GetHistogramInfo();
                 int p10, p2;

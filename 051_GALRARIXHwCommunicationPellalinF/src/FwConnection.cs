@@ -187,7 +187,7 @@ namespace GALRARIX.Hw.Communication.PellalinFwProtocol
                 CleanUp();
                 if (_fwCommunication != null)
                 {
-                    ((IDisposable)_fwCommunication).Dispose();
+                    _fwCommunication.Dispose();
                     _fwCommunication = null;
                 }
             }

@@ -36,7 +36,7 @@ namespace VelvoVex {
               191, 101, 0, 80, 
               4, 70, 240, 104});
       m_ConnectionPointContainer.FindConnectionPoint(ref iid, out connectionPoint);
-      m_ConnectionPoint = ((IConnectionPoint)(connectionPoint));
+      m_ConnectionPoint = connectionPoint;
       m_aEventSinkHelpers = new ArrayList();
     }
     public void add_OnResponse(_IAlASTMCommEvents_OnResponseEventHandler handler) {

@@ -502,7 +502,7 @@ namespace GALRARIX.MovableControls {
 
             // A null owner window is passed, and an empty or cancelled selection leaves the canvas
             // unchanged.
-            string filename = global::SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.Filebased.GetFilename((Window)null, string.Empty, string.Empty, "Image Files|*.jpg;*.gif;*.bmp;*.png;*.jpeg", false, string.Empty);
+            string filename = global::SoftMaxPro.Utilities.OpenSaveDialogHelper.DataPersistence.Filebased.GetFilename(null, string.Empty, string.Empty, "Image Files|*.jpg;*.gif;*.bmp;*.png;*.jpeg", false, string.Empty);
             if (!String.IsNullOrEmpty(filename)) {
                 MovableImage movableImage = new MovableImage(mMovableObjectContainerViewModel.AddMovableImageControl(filename));
                 // The mouse point is used as the position and then cleared, so the Add Image
