@@ -29,7 +29,7 @@ namespace DocumentModelWrapper
                         // The destructor runs before the 224-byte block is freed, so the native
                         // object is cleaned up before its memory goes back.
                         Module1.DestructDataReductionSettings(o);
-                        Module1.delete((void*)o, 224u);
+                        Module1.delete(o, 224u);
                     }
                     // Setting the pointer to null means a second Dispose sees nothing to free.
                     mModelObject = null;

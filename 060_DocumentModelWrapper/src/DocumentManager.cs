@@ -18,7 +18,7 @@ namespace DocumentModelWrapper
             {
                 // Documents are closed before the manager's memory is released.
                 Module1.CloseAllDocuments(documentManager);
-                Module1.delete((void*)documentManager, 16u);
+                Module1.delete(documentManager, 16u);
                 mDocumentManager = null;
             }
         }
@@ -39,7 +39,7 @@ namespace DocumentModelWrapper
 
         public unsafe ulong GetNumDocuments()
         {
-            return (ulong)Module1.GetDocumentManagerCount(mDocumentManager);
+            return Module1.GetDocumentManagerCount(mDocumentManager);
         }
 
         public unsafe void EnableCalculations()

@@ -158,7 +158,7 @@ internal partial class Module1
         // memmove is used, so the source and destination ranges may overlap.
         uint byteCount = (uint)((_Last - _First) * 4);
         // Returns the end of the destination range, one past the last uint written.
-        return (uint*)((byte*)memmove((void*)_Dest, (void*)_First, byteCount) + byteCount);
+        return (uint*)((byte*)memmove(_Dest, _First, byteCount) + byteCount);
     }
 
     internal static unsafe uint** StoreUintPointer(uint** _Dest, uint* _Src)
@@ -195,7 +195,7 @@ internal partial class Module1
     internal static unsafe uint* CopyScalarRange(uint* _First, uint* _Last, uint* _Dest, std.UintAllocator* allocator, std._Scalar_ptr_iterator_tag tag)
     {
         uint byteCount = (uint)((_Last - _First) * 4);
-        return (uint*)((byte*)memmove((void*)_Dest, (void*)_First, byteCount) + byteCount);
+        return (uint*)((byte*)memmove(_Dest, _First, byteCount) + byteCount);
     }
 
     /// <summary>
@@ -215,7 +215,7 @@ internal partial class Module1
         finally
         {
             if (!constructed)
-                delete((void*)target, (void*)_Ptr);
+                delete(target, _Ptr);
         }
     }
 
@@ -227,8 +227,8 @@ internal partial class Module1
     {
         DestroyRawPointer(pointer);
         if ((flags & 1u) != 0u)
-            delete((void*)pointer, 120u);
-        return (void*)pointer;
+            delete(pointer, 120u);
+        return pointer;
     }
 
     internal static unsafe boost.io.detail.RawPointer* PassThroughArg(boost.io.detail.RawPointer* _Arg)
@@ -249,7 +249,7 @@ internal partial class Module1
         finally
         {
             if (!constructed)
-                delete((void*)target, (void*)_Ptr);
+                delete(target, _Ptr);
         }
     }
 
@@ -266,7 +266,7 @@ internal partial class Module1
         finally
         {
             if (!constructed)
-                delete((void*)target, (void*)_Ptr);
+                delete(target, _Ptr);
         }
     }
 
@@ -685,7 +685,7 @@ internal partial class Module1
                 _invalid_parameter_noinfo_noreturn();
             _Ptr = (SampleModel.CTimePoint*)container;
         }
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal static unsafe void DeallocateMeasurementArray(SampleModel.Measurement* _Ptr, uint _Count)
@@ -707,7 +707,7 @@ internal partial class Module1
                 _invalid_parameter_noinfo_noreturn();
             _Ptr = (SampleModel.Measurement*)container;
         }
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -752,7 +752,7 @@ internal partial class Module1
 
     internal static unsafe std.ConstIterator* AssignMapNodeWithKey(std.MapStorage* map, std.ConstIterator* result, std.DataHandle* _Keyval)
     {
-        *(void**)result = (void*)FindLowerBound(map, _Keyval);
+        *(void**)result = FindLowerBound(map, _Keyval);
         return result;
     }
 
@@ -914,7 +914,7 @@ internal partial class Module1
     {
         *(int*)node = 0;
         *(int*)((byte*)node + 4) = 0;
-        *(void**)node = (void*)AllocateHeadNode((std.IntBase*)node);
+        *(void**)node = AllocateHeadNode((std.IntBase*)node);
         return node;
     }
 
@@ -922,7 +922,7 @@ internal partial class Module1
     {
         *(int*)vector = 0;
         *(int*)((byte*)vector + 4) = 0;
-        *(void**)vector = (void*)AllocateHeadNode((std.IntBase*)vector);
+        *(void**)vector = AllocateHeadNode((std.IntBase*)vector);
         return vector;
     }
 
@@ -985,7 +985,7 @@ internal partial class Module1
     [System.Security.SecuritySafeCriticalAttribute()]
     internal static unsafe int KeepAliveCookie(void* cookie)
     {
-        System.GC.KeepAlive((object)int.MaxValue);
+        System.GC.KeepAlive(int.MaxValue);
         return 0;
     }
 
