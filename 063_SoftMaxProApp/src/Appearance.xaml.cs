@@ -168,7 +168,7 @@ namespace SoftMaxProApp
 	    {
             string topicId = Properties.Resources.TopicIdGraphAppearanceDialog;
             // A null control is passed because this is a WPF window, not a Windows Forms control.
-            DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, topicId);
+            DynamicHelp.ShowHelpTopic(null, topicId);
 	    }
     }
 }

@@ -62,7 +62,7 @@ namespace SoftMaxProApp
             if ((e.OldValue is SoftMaxPro.ViewController.CuvetteSetSection) && mControllerCuvetteSetSection != null)
             {
                 RemoveAllCuvetteControls();
-                ((NotifyPropertyChanged)mControllerCuvetteSetSection).PropertyChanged -= mControllerCuvetteSetSection_PropertyChanged;
+                mControllerCuvetteSetSection.PropertyChanged -= mControllerCuvetteSetSection_PropertyChanged;
                 mControllerCuvetteSetSection = null;
             }
             SoftMaxPro.ViewController.CuvetteSetSection controllerCuvetteSetSection = e.NewValue as SoftMaxPro.ViewController.CuvetteSetSection;
@@ -71,12 +71,12 @@ namespace SoftMaxProApp
             {
                 mControllerCuvetteSetSection = controllerCuvetteSetSection;
 
-                ((NotifyPropertyChanged)mControllerCuvetteSetSection).PropertyChanged += mControllerCuvetteSetSection_PropertyChanged;
+                mControllerCuvetteSetSection.PropertyChanged += mControllerCuvetteSetSection_PropertyChanged;
                 // Builds one control per cuvette before the legends are bound, so the grid and
                 // legends show the same section.
                 InitializeCuvetteSetSection();
-                mPlateReadLegend.DataContext = ((PlateOrCuvetteSetSection)mControllerCuvetteSetSection).ReadInfoLegend;
-                mPlateReductionSettingsLegend.DataContext = ((PlateOrCuvetteSetSection)mControllerCuvetteSetSection).DisplayLegend;
+                mPlateReadLegend.DataContext = mControllerCuvetteSetSection.ReadInfoLegend;
+                mPlateReductionSettingsLegend.DataContext = mControllerCuvetteSetSection.DisplayLegend;
             }
         }
 
@@ -86,7 +86,7 @@ namespace SoftMaxProApp
         /// </summary>
         private void OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
-            if (((PlateOrCuvetteSetSection)mControllerCuvetteSetSection).IsZoomEnabled())
+            if (mControllerCuvetteSetSection.IsZoomEnabled())
             {
                 ShowZoomedGraphWindow(mControllerCuvetteSetSection.SelectedCuvetteWellVMs);
             }
@@ -318,7 +318,7 @@ namespace SoftMaxProApp
             zoomedGraphWindow.ShowDialog();
             zoomedGraphWindow.Dispose();
 
-            ((PlateOrCuvetteSetSection)mControllerCuvetteSetSection).CloseZoomWellWindow();
+            mControllerCuvetteSetSection.CloseZoomWellWindow();
         }
 
         #endregion
@@ -374,8 +374,8 @@ namespace SoftMaxProApp
 
             if (mControllerCuvetteSetSection != null)
             {
-                ((PlateOrCuvetteSetSection)mControllerCuvetteSetSection).PlateOrCuvetteSetUI = null;
-                ((NotifyPropertyChanged)mControllerCuvetteSetSection).PropertyChanged -= mControllerCuvetteSetSection_PropertyChanged;
+                mControllerCuvetteSetSection.PlateOrCuvetteSetUI = null;
+                mControllerCuvetteSetSection.PropertyChanged -= mControllerCuvetteSetSection_PropertyChanged;
             }
             if (mCuvetteSetControl.ContextMenu != null)
             {

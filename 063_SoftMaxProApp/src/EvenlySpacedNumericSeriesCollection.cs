@@ -44,7 +44,7 @@ namespace SoftMaxProApp
                 foreach (IGrouping<double, BarGraphPoint> pointSet in groupedPoints)
                 {
                     double xValue = pointSet.First().DataValue.X;
-                    string xAxisCustomLabel = ((ICustomXAxis)GraphOptions).GetCustomXAxisLabel(xValue, ((IBarGraphOptions)GraphOptions).SelectedAxisType.Name);
+                    string xAxisCustomLabel = GraphOptions.GetCustomXAxisLabel(xValue, GraphOptions.SelectedAxisType.Name);
                     // Custom label wins; otherwise "R" formatting gives X a round-trippable text
                     // that UpdateCustomAliasNames can parse back.
                     string secondaryLabel = !string.IsNullOrEmpty(xAxisCustomLabel) ? xAxisCustomLabel : xValue.ToString("R");

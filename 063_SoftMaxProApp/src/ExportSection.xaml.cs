@@ -34,7 +34,7 @@ namespace SoftMaxProApp {
             exportOptionsViewModel = optionsViewModel;
             this.DataContext = exportOptionsViewModel;
             // Bind tree nodes with the window control
-            this.projectTree.RootNodeModel = (NodeModel)exportOptionsViewModel.PopulateTreeView();
+            this.projectTree.RootNodeModel = exportOptionsViewModel.PopulateTreeView();
 
             CommonHelpViewModel commonHelpViewModel = CommonHelpViewModel.NewInstance(this);
             commonHelpViewModel.TopicId = Properties.Resources.TopicIdExportSectionDialog;

@@ -53,7 +53,7 @@ namespace SoftMaxProApp
                 double x;
 
                 // The current label may already be an alias, so it is mapped back to its X first.
-                double? dataPoint = ((ICustomXAxis)GraphOptions).GetCustomXAxisLabelValue(box.Series.Label, ((IBarGraphOptions)GraphOptions).SelectedAxisType.Name);
+                double? dataPoint = GraphOptions.GetCustomXAxisLabelValue(box.Series.Label, GraphOptions.SelectedAxisType.Name);
                 
                 if (!dataPoint.HasValue)
                 {
@@ -65,7 +65,7 @@ namespace SoftMaxProApp
                     x = dataPoint.Value;
                 }
 
-                ((ICustomXAxis)GraphOptions).AddCustomXAxisLabel(x, text, ((IBarGraphOptions)GraphOptions).SelectedAxisType.Name);
+                GraphOptions.AddCustomXAxisLabel(x, text, GraphOptions.SelectedAxisType.Name);
                 box.Series.Label = text;
             }
         }

@@ -73,7 +73,7 @@ namespace SoftMaxProApp
             //querying help file for the topic id of this dialog
             string topicIdForPlateAutoReadDialog = Properties.Resources.TopicIdPlateAutoReadDialog;
             
-            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, topicIdForPlateAutoReadDialog);
+            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, topicIdForPlateAutoReadDialog);
         }
 
         /// <summary>

@@ -116,7 +116,7 @@ namespace SoftMaxProApp
 
             InitializeComponent();
 
-            Background = (Brush)XamlResourceHelper.GetBrushColor("PlateBackgroundColor");
+            Background = XamlResourceHelper.GetBrushColor("PlateBackgroundColor");
             mPlateTabControl.DataContext = mControllerPlateSection;
             mPlateTabHider.DataContext = mControllerPlateSection;
 
@@ -197,7 +197,7 @@ namespace SoftMaxProApp
         public bool ConfirmNewSettingsApply()
         {
             return CommonDialogs.ConfirmToApplyNewSettings("PlateDataDeleteConfirm",
-                ((NodeModel)mControllerPlateSection).Name);
+                mControllerPlateSection.Name);
         }
 
 

@@ -208,7 +208,7 @@ namespace SoftMaxProApp
             // Out-of-range indices are ignored rather than appended.
             if( series!=null && pointIndex < series.Points.Count)
             {
-                series.Points[(int)pointIndex] = new XYDataPoint(updatedPoint.X, updatedPoint.Y, updatedPoint.X.ToString(CultureInfo.CurrentCulture), false);
+                series.Points[pointIndex] = new XYDataPoint(updatedPoint.X, updatedPoint.Y, updatedPoint.X.ToString(CultureInfo.CurrentCulture), false);
                 Chart.InvalidateLayers();
             }
             base.UpdatePointInSeries(series, pointIndex, updatedPoint);
@@ -244,15 +244,15 @@ namespace SoftMaxProApp
                     ResetZoomingAndScrolling(AxisType.X, false);
                     mResized = true;
 
-                    if (((IScatterGraphOptions)GraphOptions).ShowSymbols != currentGraphOptions.ShowSymbols)
+                    if (GraphOptions.ShowSymbols != currentGraphOptions.ShowSymbols)
                     {
                         // Symbols are drawn from chart data during the fill, so a changed symbol
                         // setting needs a data reset.
                         Chart.ResetData();
                     }
-                    if (((IScatterGraphOptions)GraphOptions).ShowDataCoordinates != currentGraphOptions.ShowDataCoordinates)
+                    if (GraphOptions.ShowDataCoordinates != currentGraphOptions.ShowDataCoordinates)
                     {
-                        Chart.Tooltips.FormatString = ((IScatterGraphOptions)GraphOptions).ShowDataCoordinates ? "<DATA_VALUE_X>, <DATA_VALUE:0.##>" : string.Empty;
+                        Chart.Tooltips.FormatString = GraphOptions.ShowDataCoordinates ? "<DATA_VALUE_X>, <DATA_VALUE:0.##>" : string.Empty;
                     }
 
                     // The dialog keeps limits as text in the current culture; text that does not
@@ -368,7 +368,7 @@ namespace SoftMaxProApp
             {
                 // Series are rebuilt from the view model on every render, after Chart.Series.Clear
                 // above.
-                SmpXySeries series = new SmpXySeries(graphPlotVm.Trace, ((IScatterGraphOptions)graphOptions).ConnectPoints);
+                SmpXySeries series = new SmpXySeries(graphPlotVm.Trace, graphOptions.ConnectPoints);
                 // A log axis cannot show values at or below zero, so those points are dropped.
                 if (Chart.Axis.X.NumericAxisType == NumericAxisType.Logarithmic)
                 {
@@ -380,14 +380,14 @@ namespace SoftMaxProApp
                 }
                 
                 Chart.Series.Add(series);
-                if (!((IScatterGraphOptions)graphOptions).ConnectPoints)
+                if (!graphOptions.ConnectPoints)
                 {
                     // Adding a dummy nan-point so that the first data point is not missing
                     series.Points.Add(new XYDataPoint(0, double.NaN, string.Empty, false));
                 }
                 foreach (var errorTrace in graphPlotVm.ErrorTraces)
                 {
-                    SmpXySeries errorSeries = new SmpXySeries(errorTrace, ((IScatterGraphOptions)graphOptions).ConnectPoints);
+                    SmpXySeries errorSeries = new SmpXySeries(errorTrace, graphOptions.ConnectPoints);
                     Chart.Series.Add(errorSeries);
                 }
             }
@@ -755,7 +755,7 @@ namespace SoftMaxProApp
 
         private void ShowSymbolsOnGraph(Dictionary<ISeries, List<DataPoint>> ultraChartTraceCollection)
         {
-            if (((IScatterGraphOptions) GraphOptions).ShowSymbols)
+            if (GraphOptions.ShowSymbols)
             {
                 foreach (var item in ultraChartTraceCollection)
                 {                    
@@ -991,7 +991,7 @@ namespace SoftMaxProApp
                     Box insideBox = new Box(rect);
                     insideBox.PE.Stroke = Color.FromArgb(255, 255, 99, 0);
                     insideBox.PE.Fill = Color.White;
-                    insideBox.PE.FillOpacity = (byte)100;
+                    insideBox.PE.FillOpacity = 100;
                     // Order from back to front: grey box, highlight box, then border, so the plot
                     // is greyed outside the highlight.
                     SceneGraph.InsertBefore(insideBox, box);
@@ -1016,7 +1016,7 @@ namespace SoftMaxProApp
         private Box GetGrayBackColorBox(IAdvanceAxis XAxis, IAdvanceAxis YAxis)
         {
             Box grayBox = GetBorderBox(XAxis, YAxis);
-            grayBox.PE.FillOpacity = (byte)60;
+            grayBox.PE.FillOpacity = 60;
             return grayBox;
         }
 

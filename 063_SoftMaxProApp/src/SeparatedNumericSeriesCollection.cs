@@ -37,7 +37,7 @@ namespace SoftMaxProApp
             // index counts null plots too, so labels always match plot positions.
             foreach (IGraphPlotVM plot in mPlots)
             {
-                string alias = ((ICustomXAxis)GraphOptions).GetCustomXAxisLabel(index, ((IBarGraphOptions)GraphOptions).SelectedAxisType.Name);
+                string alias = GraphOptions.GetCustomXAxisLabel(index, GraphOptions.SelectedAxisType.Name);
                 // The invariant culture keeps the index label parseable by double.TryParse when
                 // the bar is renamed.
                 string label = !string.IsNullOrEmpty(alias) ? alias : index.ToString(CultureInfo.InvariantCulture);
@@ -85,7 +85,7 @@ namespace SoftMaxProApp
             {
                 // A label that is not a number, such as a custom alias, leaves val at 0.
                 double.TryParse(box.Series.Label, out double val);
-                ((ICustomXAxis)GraphOptions).AddCustomXAxisLabel(val, box.Series.Key, text, ((IBarGraphOptions)GraphOptions).SelectedAxisType.Name);
+                GraphOptions.AddCustomXAxisLabel(val, box.Series.Key, text, GraphOptions.SelectedAxisType.Name);
                 box.Series.Label = text;
             }
         }      

@@ -80,7 +80,7 @@ namespace SoftMaxProApp
             GraphOptions = options;
             // The options are cast to IScatterGraphOptions, so they must implement it. When
             // coordinates are off, the empty format string removes the tooltip text.
-            Chart.Tooltips.FormatString = ((IScatterGraphOptions)options).ShowDataCoordinates ? NumericXDataValueFormat + ", " + NumericDataValueFormat : string.Empty;
+            Chart.Tooltips.FormatString = options.ShowDataCoordinates ? NumericXDataValueFormat + ", " + NumericDataValueFormat : string.Empty;
             Chart.Axis.X.ScrollScale.Visible = options.ShowAxisScrollBar;
             Chart.Axis.Y.ScrollScale.Visible = options.ShowAxisScrollBar;
             Chart.Axis.X.MinorGridLines.Visible = options.ShowXAxisMinorGridlines;
@@ -360,7 +360,7 @@ namespace SoftMaxProApp
         /// </summary>
         protected void SetToolTipFormats()
         {
-            var isToolTipEnabled = ((IScatterGraphOptions)GraphOptions).ShowDataCoordinates;
+            var isToolTipEnabled = GraphOptions.ShowDataCoordinates;
             if(isToolTipEnabled)
             {
                 var traceCoordinates = GraphPlotControlVm.Plots.SelectMany(x => x.Trace.GetPoints()).ToList();
@@ -410,7 +410,7 @@ namespace SoftMaxProApp
             {
                 var fontWeight = vModel.FontWeight ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular;
                 var fontStyle = vModel.FontStyle ? System.Drawing.FontStyle.Italic : System.Drawing.FontStyle.Regular;
-                return new Font(vModel.FontName, (float)vModel.FontSize, fontWeight | fontStyle, GraphicsUnit.Pixel);
+                return new Font(vModel.FontName, vModel.FontSize, fontWeight | fontStyle, GraphicsUnit.Pixel);
             }
             catch (ArgumentException ex)
             {
@@ -655,7 +655,7 @@ namespace SoftMaxProApp
 
         private void SetTooltipFormatString(string xTootipFormat, string yFormatString)
         {
-            Chart.Tooltips.FormatString = ((IScatterGraphOptions)GraphOptions).ShowDataCoordinates ? xTootipFormat + ", " + yFormatString : string.Empty;
+            Chart.Tooltips.FormatString = GraphOptions.ShowDataCoordinates ? xTootipFormat + ", " + yFormatString : string.Empty;
         }
 
         /// <summary>

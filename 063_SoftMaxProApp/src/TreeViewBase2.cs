@@ -47,7 +47,7 @@ namespace SoftMaxProApp
 
         public static readonly DependencyProperty TreeStyleProperty =
         DependencyProperty.Register("TreeStyle", typeof(Style), typeof(TreeViewBase2<T>),
-            new FrameworkPropertyMetadata((Style)null, TreeStylePropertyChanged));
+            new FrameworkPropertyMetadata(null, TreeStylePropertyChanged));
 
         public virtual Style TreeStyle
         {
@@ -73,7 +73,7 @@ namespace SoftMaxProApp
 
         public static readonly DependencyProperty RootNodeTreeViewItemProperty =
         DependencyProperty.Register("RootNodeTreeViewItem", typeof(TreeViewItem), typeof(TreeViewBase2<T>),
-            new FrameworkPropertyMetadata((TreeViewItem)null, RootNodeTreeViewItemPropertyChanged));
+            new FrameworkPropertyMetadata(null, RootNodeTreeViewItemPropertyChanged));
 
         public TreeViewItem RootNodeTreeViewItem
         {
@@ -92,7 +92,7 @@ namespace SoftMaxProApp
 
         public static readonly DependencyProperty TreeNodeStyleProperty =
         DependencyProperty.Register("TreeNodeStyle", typeof(Style), typeof(TreeViewBase2<T>),
-            new FrameworkPropertyMetadata((Style)null, TreeNodeStylePropertyChanged));
+            new FrameworkPropertyMetadata(null, TreeNodeStylePropertyChanged));
 
         public virtual Style TreeNodeStyle
         {

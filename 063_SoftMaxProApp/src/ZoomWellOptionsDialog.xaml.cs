@@ -79,7 +79,7 @@ namespace SoftMaxProApp
             var helpTopic = Properties.Resources.TopicIdZoomWellOptionsDialog;
             // A null owner control is passed, so the help topic is not tied to a Windows Forms
             // parent.
-            DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, helpTopic);
+            DynamicHelp.ShowHelpTopic(null, helpTopic);
         }
 
         private static bool IsF1KeyDown(KeyboardDevice keyboardDevice) {

@@ -87,7 +87,7 @@ namespace SoftMaxProApp.Legend
                 Foreground = mGraphPlotControlVM.Legend.LegendColor;
                 // Every plot is cast to GraphPlotVM; an item of another IGraphPlotVM type throws
                 // an InvalidCastException here.
-                foreach (GraphPlotVM plot in (IEnumerable<IGraphPlotVM>)mGraphPlotControlVM.Plots)
+                foreach (GraphPlotVM plot in mGraphPlotControlVM.Plots)
                 {
                     // Each symbol is drawn 7 by 7 pixels in the plot's own ARGB colour, converted
                     // from the WPF colour to a System.Drawing colour for the image factory.
