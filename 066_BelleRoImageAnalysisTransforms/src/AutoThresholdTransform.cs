@@ -93,7 +93,7 @@ namespace BelleRo.ImageAnalysis.Transforms
 						rpixels[0] = 1; // object of interest binary = on
 					else
 						rpixels[0] = 0; 
-					rpixels = ((ushort*)rpixels + 1);
+					rpixels = (rpixels + 1);
 				}
 			}
 

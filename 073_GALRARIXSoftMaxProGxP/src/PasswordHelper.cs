@@ -61,7 +61,7 @@ namespace GALRARIX.SoftMaxProGxP
             passwordBox.PasswordChanged -= passwordBox_PasswordChanged;
             // When the change came from the box itself, its text is already correct; writing it
             // back would move the caret.
-            if (!(bool)GetIsUpdating(passwordBox))
+            if (!GetIsUpdating(passwordBox))
             {
                 passwordBox.Password = (string)e.NewValue;
             }

@@ -695,7 +695,7 @@ namespace SoftMaxPro.LMBPlugIn
 
             // The cast assumes mParadigm implements IParadigmFilterMaxReader, and throws if it
             // does not.
-            settingsCopy.ParadigmReader = (IParadigmFilterMaxReader)mParadigm;
+            settingsCopy.ParadigmReader = mParadigm;
 
             var readerSettingsUI = this.GetSettingsUIWrapper(settingsCopy);
             this.ForegroundActivityWithReader = readerSettingsUI.GetSettingsWindow() as UIElement;

@@ -320,12 +320,12 @@ namespace GALRARIX.SoftMaxProGxP.View
             // dispatcher.
             if ((Dispatcher.FromThread(Thread.CurrentThread)) != null)
             {
-                Dispatcher.BeginInvoke((Action)(() =>
+                Dispatcher.BeginInvoke(() =>
                 {
                     // statementIndex must be a valid index into the list items by the time the
                     // posted action runs.
                     mStatements.ScrollIntoView(mStatements.Items[statementIndex]);
-                }));
+                });
             }
         }
 

@@ -106,7 +106,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                 ParadigmImagingWavelengthSettings paradigmImagingWavelengthSettings = miniMaxSettings.WavelengthSettings as ParadigmImagingWavelengthSettings;
                 // The wavelength settings are cast with as, so a different settings type passes
                 // null to the converter.
-                var paramsList = LMBSettingToParamsConverter.ToImageAcquisitionParameters(miniMaxSettings, (IParadigmImagingWavelengthSettings)paradigmImagingWavelengthSettings);
+                var paramsList = LMBSettingToParamsConverter.ToImageAcquisitionParameters(miniMaxSettings, paradigmImagingWavelengthSettings);
                 foreach (var ip in paramsList)
                 {
                     ImageCaptureRequestParams imageCaptureRequestParams = new ImageCaptureRequestParams

@@ -134,7 +134,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
 					if (!logOnly)
 					{
 						if (_errorHandling != null)
-							_errorHandling.SetLastError(new ComponentError((Enum)AcquisitionErrors.UnableToConnectToPellalin, ex));
+							_errorHandling.SetLastError(new ComponentError(AcquisitionErrors.UnableToConnectToPellalin, ex));
 					}
 					return false;
 				}

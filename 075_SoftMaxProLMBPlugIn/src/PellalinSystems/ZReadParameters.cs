@@ -71,7 +71,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             {
                 // Each request must also implement IImageAcquisitionParameters, otherwise this
                 // cast throws InvalidCastException.
-                _imageAcquisitionParametersList.Add((IImageAcquisitionParameters)imageCaptureRequestParams[i]);   
+                _imageAcquisitionParametersList.Add(imageCaptureRequestParams[i]);   
             }
 
             if (miniMaxSettings.Plate != null)

@@ -263,7 +263,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         {
             var isError = this.IsError();
             this.UpdateErrorStatusIcon(isError);
-            ((MaxlineSettingsPaneViewModel)SettingsPaneViewModel).RefreshSettingsSummary();
+            SettingsPaneViewModel.RefreshSettingsSummary();
         }
 
         private void UpdateErrorStatusIcon(bool isError)

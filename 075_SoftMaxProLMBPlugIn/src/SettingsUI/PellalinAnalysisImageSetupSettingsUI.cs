@@ -61,7 +61,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsUI
         protected override ParameterSuite GetHelpInformation()
         {
             var helper = new ResourceHelper();
-            return helper.GetHelpParameterSuiteForSettingsTab(LmbReaderSettingsTabType.ImageSetup, (ISMPReaderSettings)SettingsPaneViewModel.Settings);
+            return helper.GetHelpParameterSuiteForSettingsTab(LmbReaderSettingsTabType.ImageSetup, SettingsPaneViewModel.Settings);
         }
 
         protected override string ProgressDialogMessage()

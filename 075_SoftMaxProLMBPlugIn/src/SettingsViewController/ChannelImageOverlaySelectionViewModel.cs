@@ -41,11 +41,11 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             string channelText;
             // The double is compared exactly, so only a wavelength of exactly 0 or -1 matches
             // these sentinels.
-            if (_emissionWavelength.Equals((double)EmissionWavelengthValueForTlChannelSelection))
+            if (_emissionWavelength.Equals(EmissionWavelengthValueForTlChannelSelection))
             {
                 channelText = Properties.Resources.TLShortText;
             }
-            else if (_emissionWavelength.Equals((double)EmissionWavelengthValueForOverlaySelection))
+            else if (_emissionWavelength.Equals(EmissionWavelengthValueForOverlaySelection))
             {
                 channelText = Properties.Resources.ChannelOverlayText;
             }
@@ -113,11 +113,11 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         private SolidColorBrush GetChannelColor()
         {
             Color gradiantColor;
-            if (_emissionWavelength.Equals((double)EmissionWavelengthValueForTlChannelSelection))
+            if (_emissionWavelength.Equals(EmissionWavelengthValueForTlChannelSelection))
             {
                 gradiantColor = Colors.Gray;
             }
-            else if (_emissionWavelength.Equals((double) EmissionWavelengthValueForOverlaySelection))
+            else if (_emissionWavelength.Equals(EmissionWavelengthValueForOverlaySelection))
             {
                 // The overlay item gets its own fixed color, separate from the wavelength colors.
                 gradiantColor = Colors.DarkSlateGray;

@@ -132,7 +132,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             get
             {
-                return (int)mPmtSettings.AttenuationFilter;
+                return mPmtSettings.AttenuationFilter;
             }
             set
             {

@@ -72,7 +72,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         private GALRARIX.Utilities.ParameterSuite GetHelpInformation()
         {
             var helper = new ResourceHelper();
-            return helper.GetHelpParameterSuiteForSettingsTab(LmbReaderSettingsTabType.WellArea, (ISMPReaderSettings)_settingsModel.Settings);
+            return helper.GetHelpParameterSuiteForSettingsTab(LmbReaderSettingsTabType.WellArea, _settingsModel.Settings);
         }
 
         /// <summary>

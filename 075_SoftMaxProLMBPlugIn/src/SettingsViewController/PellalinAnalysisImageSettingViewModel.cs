@@ -49,7 +49,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
             {
                 // The casts assume the settings also implement IMaxlineSettings; otherwise they
                 // throw an InvalidCastException.
-                PlateControlViewModel.DisplayedWells = ((IMaxlineSettings)MiniMaxSettings).ReadAreaSettings.SelectedRowColumns;
+                PlateControlViewModel.DisplayedWells = MiniMaxSettings.ReadAreaSettings.SelectedRowColumns;
             }
             RefreshImageDisplay();
             // The message is set directly, so the property change has to be raised by hand.
@@ -60,7 +60,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 
         protected override ISingleWellImagingController CreateImagingController()
         {
-            return SingleWellAcquiredImageController.GetSingleWellCenteredSiteImagingController(ImagingDeviceImp.GetImagingDevice(((ILMBSettings)MiniMaxSettings).IsSimulated, null, null, false), 
+            return SingleWellAcquiredImageController.GetSingleWellCenteredSiteImagingController(ImagingDeviceImp.GetImagingDevice(MiniMaxSettings.IsSimulated, null, null, false), 
                 SettingsHelper.ToAcquiredDataExperimentInfo(MiniMaxSettings), MiniMaxSettings.ImagingWellAreaSettings.Sites);
         }
 
@@ -101,8 +101,8 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
 
         protected override void SetDefaults()
         {
-            _settingsController.ReadAreaSettingsChanged(((IMaxlineSettings)MiniMaxSettings).ReadAreaSettings,
-                ((ISMPReaderSettings)MiniMaxSettings).Plate);
+            _settingsController.ReadAreaSettingsChanged(MiniMaxSettings.ReadAreaSettings,
+                MiniMaxSettings.Plate);
         }
     }
 }

@@ -160,7 +160,7 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         {
             // Image-analysis mode gets the reanalysis view model, and every other mode gets the
             // acquisition one.
-            return (settings.IsImageAnalysisMode() ? (ParadigmImageAnalysisROISettingsViewModel)ReanalysisROISettingsViewModel.Generate(settings) : (ParadigmImageAnalysisROISettingsViewModel)AcquisitionROISettingsViewModel.Generate(settings));
+            return (settings.IsImageAnalysisMode() ? ReanalysisROISettingsViewModel.Generate(settings) : AcquisitionROISettingsViewModel.Generate(settings));
         }
     }
 }
