@@ -94,7 +94,7 @@ namespace BelleRo.NX.Logic
             SeriesId = initialSeriesId;
             // Created without a parameter suite; it starts unmodifiable until a channel image is
             // stored.
-            SavingStateAccess = StateAccessParameter.Create((ParameterSuite)null, _SavingStateAccessId);
+            SavingStateAccess = StateAccessParameter.Create(null, _SavingStateAccessId);
             _displayChannelsSeriesData = new List<SingleImageChannelSeriesData>();
         }
 

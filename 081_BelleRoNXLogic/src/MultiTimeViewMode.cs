@@ -17,8 +17,8 @@ namespace BelleRo.NX.Logic
         public MultiTimeViewMode(IDataset dataset, DVGridSettings gridSettings)
             : base(dataset, gridSettings)
         {
-            (gridSettings.DisplayedColumns as ParameterBase).SetIsModifiable(true);
-            (gridSettings.DisplayedRows as ParameterBase).SetIsModifiable(true);
+            gridSettings.DisplayedColumns.SetIsModifiable(true);
+            gridSettings.DisplayedRows.SetIsModifiable(true);
 
             // The whole time series is already laid out in the grid, so a time step change does
             // not rebuild it; a Z or stage step change does, because each cell shows the current

@@ -17,8 +17,8 @@ namespace BelleRo.NX.Logic
         public MultiZViewMode(IDataset dataset, DVGridSettings gridSettings)
             : base(dataset, gridSettings)
         {
-            (gridSettings.DisplayedColumns as ParameterBase).SetIsModifiable(true);
-            (gridSettings.DisplayedRows as ParameterBase).SetIsModifiable(true);
+            gridSettings.DisplayedColumns.SetIsModifiable(true);
+            gridSettings.DisplayedRows.SetIsModifiable(true);
 
             // Each cell shows the current time point, so a time step change rebuilds the grid, but
             // a Z step change does not, because every plane is already placed.

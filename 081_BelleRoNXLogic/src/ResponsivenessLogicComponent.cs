@@ -148,7 +148,7 @@ namespace BelleRo.NX.Logic
         public void ChangeActiveState(ApplicationHint hint, bool isActive)
         {
             // The cast cannot fail for this parameter type, so only a null hint is skipped.
-            var internalHint = hint as ApplicationHint;
+            var internalHint = hint;
             if (internalHint != null)
             {
                 _prioritizationStrategy.ChangeActiveState(internalHint, isActive);

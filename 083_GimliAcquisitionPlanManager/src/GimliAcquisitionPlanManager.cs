@@ -19,7 +19,7 @@ namespace GimliAcquisitionPlanManager
         {
             // The cast throws if settings is not IMaxlineSettings; the "as" yields null if the
             // view model is another type.
-            ParadigmSettingsPaneViewModel paneViewModel = ((IMaxlineSettings)settings).GetSettingsViewModel() as ParadigmSettingsPaneViewModel;
+            ParadigmSettingsPaneViewModel paneViewModel = settings.GetSettingsViewModel() as ParadigmSettingsPaneViewModel;
             ISettingsPaneViewModelWrapper wrapper = GimliSettingsPaneViewModelWrapper.Generate(paneViewModel);
             return new GimliAcquisitionPlanManager(paneViewModel, "GimliAcquisitionPlanDataSet.xml", wrapper);
         }

@@ -238,7 +238,7 @@ namespace SoftMaxPro.ReadersiD5
 
             // Any non-empty type uses the provider's first filter set, or null if it has none; the
             // cast throws unless Reader is a FluoroNG.
-            return provider.GetMethod(string.Empty, (FluoroNG)Reader, provider.FilterSets.FirstOrDefault());
+            return provider.GetMethod(string.Empty, Reader, provider.FilterSets.FirstOrDefault());
         }
 
     }

@@ -92,14 +92,14 @@ namespace SoftMaxPro.ReadersiD5
 
             if (settings.ReadType == ReadType.Spectrum)
             {
-                ParadigmTuneSpectrumWavelengthSettings settingsSpectrum = ((ISMPReaderSettings) settings).WavelengthSettings as ParadigmTuneSpectrumWavelengthSettings;
+                ParadigmTuneSpectrumWavelengthSettings settingsSpectrum = settings.WavelengthSettings as ParadigmTuneSpectrumWavelengthSettings;
                 if (settingsSpectrum == null)
                     return base.GetSettingsUIWrapper(settings);
-                if (((IMultimodeSettings)settings).DetectMethod != null) 
+                if (settings.DetectMethod != null) 
                 {                       
                     // Filters are read from the first method parameter; this assumes DetectMethod
                     // has at least one parameter.
-                    settingsSpectrum.ExFilters = SoftMaxPro.ParadigmPlugIn.Utilities.FilterUtil.GetAllFiltersOnSlideString(((IMultimodeSettings)settings).DetectMethod.Parameters[0], 1);
+                    settingsSpectrum.ExFilters = SoftMaxPro.ParadigmPlugIn.Utilities.FilterUtil.GetAllFiltersOnSlideString(settings.DetectMethod.Parameters[0], 1);
                 }
             }
 

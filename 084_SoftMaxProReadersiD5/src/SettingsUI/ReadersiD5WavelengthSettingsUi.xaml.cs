@@ -35,7 +35,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
             // This requires the pane view model to be a MaxlineSettingsPaneViewModel whose
             // wavelength settings are ReadersiD5WavelengthSettings. The bandwidth setup below uses
             // mSettings directly.
-            mSettings = ((MaxlineSettingsPaneViewModel)mViewModel).Settings.WavelengthSettings as ReadersiD5WavelengthSettings; 
+            mSettings = mViewModel.Settings.WavelengthSettings as ReadersiD5WavelengthSettings; 
             // The validator limits are set before DataContext is assigned, so the first binding
             // pass already validates against the instrument limits.
             UpdateValidationLimits();
@@ -57,7 +57,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
             set
             {
                 mHelpInformationParameterSuite = value;
-                ((MaxlineSettingsPaneViewModel) mViewModel).HelpParameterSuite = mHelpInformationParameterSuite;
+                mViewModel.HelpParameterSuite = mHelpInformationParameterSuite;
             }
         }
 
@@ -70,8 +70,8 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
             // The help suite is looked up by the resource key mapped to the wavelength settings
             // tab type, together with the current settings.
             return
-                ((MaxlineSettingsPaneViewModel)mViewModel).GetResourceHelper.GetHelpParameterSuiteForSettingsTab(
-                    ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.Wavelength], ((MaxlineSettingsPaneViewModel)mViewModel).Settings);
+                mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(
+                    ResourceHelper.SettingsTabTypeResourceKeyMap[ReaderSettingsTabType.Wavelength], mViewModel.Settings);
         }
 
         /// <summary>

@@ -17,7 +17,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
         {
             // The second wavelength row is shown only for methods that use two emission
             // wavelengths.
-            get { return ((IMultimodeSettings)mViewModel.CurrentSettings).DetectMethod.MeasTech.IsKindOf2EmWl() ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed; }
+            get { return mViewModel.CurrentSettings.DetectMethod.MeasTech.IsKindOf2EmWl() ? System.Windows.Visibility.Visible : System.Windows.Visibility.Collapsed; }
         }
 
         public override void UpdateMinMaxValues()
@@ -56,10 +56,10 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
             else
             {
                 // A spectrum scan locks both ranges to the current wavelengths, so min equals max.
-                int wavelength = (int)((ParadigmWavelengthSettings)mTuneWlSettings).Excitation;
+                int wavelength = (int)mTuneWlSettings.Excitation;
                 MinExcitation = wavelength;
                 MaxExcitation = wavelength;
-                wavelength = (int)((ParadigmWavelengthSettings)mTuneWlSettings).Emission;
+                wavelength = (int)mTuneWlSettings.Emission;
                 MinEmission = wavelength;
                 MaxEmission = wavelength;
             }

@@ -44,7 +44,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
       public ReadersiD5WavelengthSettingsViewModel(ParadigmSettingsPaneViewModel model)
          : base(model)
       {
-         mWlSettings = ((ISMPReaderSettings)mViewModel.CurrentSettings).WavelengthSettings as ReadersiD5WavelengthSettings;
+         mWlSettings = mViewModel.CurrentSettings.WavelengthSettings as ReadersiD5WavelengthSettings;
 
          // The bandwidth is fixed, so override it here
          mWlSettings.BandwidthSettings = new ParadigmBandwidthSettings();
@@ -53,7 +53,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsViewController
 
          // mMethod must exist before the source checks below and before ExFilters/EmFilters are
          // first read, because both lists are built lazily from its parameters.
-         mMethod = model.CurrentSettings.ParadigmReader.CreateDetectionMethod(model.CurrentSettings.SelectedCartridge, (IMultimodeSettings)model.CurrentSettings);
+         mMethod = model.CurrentSettings.ParadigmReader.CreateDetectionMethod(model.CurrentSettings.SelectedCartridge, model.CurrentSettings);
 
          // Enable the visiburlity of the number of wavelength pairs control
          NrOfWavelengthPairsSelected = mTuneWlSettings.NrOfWavelengthPairs;
