@@ -10,10 +10,10 @@ namespace SoftMaxPro.ParadigmPlugIn
 	/// </summary>
 	internal class MembraneScanReadSetup
     {
-		private const double OneStepResolution = (double)0.225;
-		private const double TwoStepsResolution = (double)0.45;
-		private const double FourStepsResolution = (double)0.9;
-		private const double EightStepsResolution = (double)1.8;
+		private const double OneStepResolution = 0.225;
+		private const double TwoStepsResolution = 0.45;
+		private const double FourStepsResolution = 0.9;
+		private const double EightStepsResolution = 1.8;
 		internal static void SetupMembraneScanProtocol(IParadigmSettings settings, Apex.Extensibility.Interfaces.IDetectMethod method, ExternalArgs externalDataReadArgs)
 		{ 
 			var readAreaSettings = settings.TimeBasedSettings as ReadAreaSettings;

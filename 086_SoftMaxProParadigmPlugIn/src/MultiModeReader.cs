@@ -75,13 +75,13 @@ namespace SoftMaxPro.ParadigmPlugIn
 					Shaker.Type = (ShakeTypes)Enum.Parse( typeof( ShakeTypes ), ( automixSettings as ParadigmAutomixSettings ).ShakeMode.ToString() );
 					Shaker.Intensity = (ShakeIntensity)Enum.Parse( typeof( ShakeIntensity ), ( automixSettings as ParadigmAutomixSettings ).ShakeIntensity.ToString() );
 					// The cast truncates any fractional seconds of the duration toward zero.
-					Shaker.Duration = (int)automixSettings.BeforeFirstReadDuration;
+					Shaker.Duration = automixSettings.BeforeFirstReadDuration;
 				}
 				else if ( automixSettings is ParadigmKineticAutomixSettings )
 				{
 					Shaker.Type = (ShakeTypes)Enum.Parse( typeof( ShakeTypes ), ( automixSettings as ParadigmKineticAutomixSettings ).ShakeMode.ToString() );
 					Shaker.Intensity = (ShakeIntensity)Enum.Parse( typeof( ShakeIntensity ), ( automixSettings as ParadigmKineticAutomixSettings ).ShakeIntensity.ToString() );
-					Shaker.Duration = (int)automixSettings.BeforeFirstReadDuration;
+					Shaker.Duration = automixSettings.BeforeFirstReadDuration;
 				}
 			}
 		}

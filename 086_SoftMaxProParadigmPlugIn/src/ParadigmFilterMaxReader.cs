@@ -54,7 +54,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// <returns>List of supported plate orientation</returns>
         public List<PlateOrientation> GetSupportedPlateOrientations(ProcModes procMode, MeasureTech measureTech)
         {
-            return ((InstrumentBase)Reader).GetSupportedPlateOrientation(procMode, measureTech);
+            return Reader.GetSupportedPlateOrientation(procMode, measureTech);
         }
 
         /// <summary>

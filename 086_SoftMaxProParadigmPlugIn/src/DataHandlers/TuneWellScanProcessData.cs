@@ -105,7 +105,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
             }
 
             
-            ParadigmWellScanSettings wellScanSettings = ((ISMPReaderSettings)mCurrentReaderSettings).TimeBasedSettings as ParadigmWellScanSettings;
+            ParadigmWellScanSettings wellScanSettings = mCurrentReaderSettings.TimeBasedSettings as ParadigmWellScanSettings;
             if (wellScanSettings == null)
                 return;
             // The vertical density has to be set before reading the pattern, since the indices

@@ -107,7 +107,7 @@ namespace SoftMaxPro.ParadigmPlugIn.DataHandlers
             }
 
 
-            ParadigmWellScanSettings settings = ((ISMPReaderSettings)mCurrentReaderSettings).TimeBasedSettings as ParadigmWellScanSettings;
+            ParadigmWellScanSettings settings = mCurrentReaderSettings.TimeBasedSettings as ParadigmWellScanSettings;
             if (settings == null)
                 return;
             int[,] allMeasurements = settings.GetPointArrayIndicesForFillPattern;

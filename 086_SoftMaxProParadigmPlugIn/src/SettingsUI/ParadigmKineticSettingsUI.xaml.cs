@@ -196,7 +196,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
                 // A live reader replaces the detached copy made above, so the edits land on the
                 // real settings.
                 settings = (ParadigmKineticSettings)this.mReaderSettings.TimeBasedSettings;
-                IMaxlineSettings readerSettings = this.mReaderSettings as IMaxlineSettings;
+                IMaxlineSettings readerSettings = this.mReaderSettings;
                 if (readerSettings != null)
                 {
                     this.IsCalibration = readerSettings.IsCalibrateBetweenReadsSupported();
@@ -312,7 +312,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
         {
             // Loads the stored settings into the labels and pickers. This also runs on
             // construction and after a single-point reset.
-            var settings = ((IMaxlineSettings)this.mReaderSettings).TimeBasedSettings as ParadigmKineticSettings;
+            var settings = this.mReaderSettings.TimeBasedSettings as ParadigmKineticSettings;
             if (this.mViewModel.Settings.AutomixSettings is ParadigmKineticAutomixSettings)
             {
                 // With between-reads automix selected, its duration is copied into the shaking
@@ -393,9 +393,9 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 
             // Only kinetic reads have timing to check. Before that, the min and max labels are
             // refreshed so they match the current settings.
-            if (((ReaderSettingsBase)this.mReaderSettings).ReadType == ReadType.Kinetic)
+            if (this.mReaderSettings.ReadType == ReadType.Kinetic)
             {
-                var settings = ((IMaxlineSettings)this.mReaderSettings).TimeBasedSettings as ParadigmKineticSettings;
+                var settings = this.mReaderSettings.TimeBasedSettings as ParadigmKineticSettings;
                 if (settings != null)
                 {
                     this.SetMinIntervalTime(settings);
@@ -417,7 +417,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 
         private bool CheckRunTimeAndIntervalTimeAgainstMinimumIntervals(out string errorString)
         {
-            ParadigmKineticSettings ksettings = ((IMaxlineSettings)this.mReaderSettings).TimeBasedSettings as ParadigmKineticSettings;
+            ParadigmKineticSettings ksettings = this.mReaderSettings.TimeBasedSettings as ParadigmKineticSettings;
          
             TimeSpan run = this.runTimeControl.GetTimeSpan();
             TimeSpan interval = this.intervalControl.GetTimeSpan();

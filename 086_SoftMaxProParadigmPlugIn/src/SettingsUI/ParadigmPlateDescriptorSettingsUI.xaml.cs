@@ -153,7 +153,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 								  IsEditPlateWidthEnabled = true,
 								  IsEditPlateLengthEnabled = true,
 								  IsWellShapeSelectionVisible = true,
-								  IsWellBottomThicknessVisible = ((ISMPReaderSettings)mViewModel.Settings).ReadMode == ReadMode.Imaging,
+								  IsWellBottomThicknessVisible = mViewModel.Settings.ReadMode == ReadMode.Imaging,
 								  IsWellDepthVisible = true
 							  };
 

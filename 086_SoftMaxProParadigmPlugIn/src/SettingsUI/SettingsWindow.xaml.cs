@@ -110,7 +110,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 		{
 			string topicId = mViewModel.GetTopicIdForSelectedReadMode();
 			// No owner control is passed to the help viewer.
-			DynamicHelp.DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, topicId);
+			DynamicHelp.DynamicHelp.ShowHelpTopic(null, topicId);
 		}
 
 		/// <summary>

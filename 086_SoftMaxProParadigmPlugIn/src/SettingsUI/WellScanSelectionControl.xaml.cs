@@ -60,8 +60,8 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 
         public WellScanSelectionControl()
         {
-            ScanPointBrush = (SolidColorBrush)Brushes.PowderBlue;
-            WellEdgeBrush = (SolidColorBrush)Brushes.Black;
+            ScanPointBrush = Brushes.PowderBlue;
+            WellEdgeBrush = Brushes.Black;
             InitializeComponent();
         }
 

@@ -207,7 +207,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
         {
             get
             {
-                return (bool)mMoreSettings.DarkAdaptOn;
+                return mMoreSettings.DarkAdaptOn;
             }
             set
             {

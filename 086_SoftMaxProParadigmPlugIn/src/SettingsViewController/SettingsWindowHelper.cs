@@ -103,7 +103,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
         {
             // When dual luminescence is selected, every cartridge with alias MONO is marked
             // selected.
-            if (((IMultimodeSettings)paneViewModel.CurrentSettings).SelectedMethod == Apex.Extensibility.Interfaces.MeasureTech.LumiDual)
+            if (paneViewModel.CurrentSettings.SelectedMethod == Apex.Extensibility.Interfaces.MeasureTech.LumiDual)
             {
                 var cart = paneViewModel.BuiltInCartridges;
 
