@@ -107,8 +107,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 // The two masks and the result buffer each pass their own size and depth, so
                 // differing sizes reach the native call unchanged; a false return is passed
                 // straight back to the caller.
-                success = AdvancedProcessingLibraryManager.BinaryProcessingLibrary.BinaryLogicalOperation(((IntPtr)segmentationPixels.PixelData).ToPointer(), segmentationPixels.Width, segmentationPixels.Height, segmentationPixels.BitDepth,
-                    ((IntPtr)markerSegmentationPixels.PixelData).ToPointer(), markerSegmentationPixels.Width, markerSegmentationPixels.Height, markerSegmentationPixels.BitDepth,
+                success = AdvancedProcessingLibraryManager.BinaryProcessingLibrary.BinaryLogicalOperation(segmentationPixels.PixelData.ToPointer(), segmentationPixels.Width, segmentationPixels.Height, segmentationPixels.BitDepth,
+                    markerSegmentationPixels.PixelData.ToPointer(), markerSegmentationPixels.Width, markerSegmentationPixels.Height, markerSegmentationPixels.BitDepth,
                     resultPixels, resultWidth, resultHeight, resultDepth, logicalProcessingInputParameters.OperationType.GetValue()
                     );
             }

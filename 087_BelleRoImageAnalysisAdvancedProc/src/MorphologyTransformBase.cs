@@ -98,8 +98,8 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
             {
                 // Result size always equals source size, and the result depth is always 16.
                 if (this.ProtectedRun(parameters,
-                    ((IntPtr)sourcePixels.PixelData).ToPointer(), sourcePixels.Width, sourcePixels.Height, sourcePixels.BitDepth,
-                    ((IntPtr)resultPixels.PixelData).ToPointer(), resultPixels.Width, resultPixels.Height, resultPixels.BitDepth))
+                    sourcePixels.PixelData.ToPointer(), sourcePixels.Width, sourcePixels.Height, sourcePixels.BitDepth,
+                    resultPixels.PixelData.ToPointer(), resultPixels.Width, resultPixels.Height, resultPixels.BitDepth))
                 {
                     resultData.AddResultPixelsData(resultImageName.ResultImage.GetValue(), resultPixels, planeMetadata);
                 }

@@ -79,7 +79,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 segmentationPixels.Hold();
                 // A false result is returned unchanged, so the caller decides how a failed
                 // inversion is reported.
-                success = AdvancedProcessingLibraryManager.MorphologyProcessingLibrary.Invert(((IntPtr)segmentationPixels.PixelData).ToPointer(), segmentationPixels.Width, segmentationPixels.Height, segmentationPixels.BitDepth, 
+                success = AdvancedProcessingLibraryManager.MorphologyProcessingLibrary.Invert(segmentationPixels.PixelData.ToPointer(), segmentationPixels.Width, segmentationPixels.Height, segmentationPixels.BitDepth, 
                     resultPixels, resultWidth, resultHeight, resultDepth);
             }
             finally

@@ -79,7 +79,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                 segmentationPixels.Hold();
                 // The two trailing flags are fixed, so users cannot change this behaviour through
                 // parameters.
-                success = AdvancedProcessingLibraryManager.MorphologyProcessingLibrary.BorderObjects(((IntPtr)segmentationPixels.PixelData).ToPointer(), segmentationPixels.Width, segmentationPixels.Height, segmentationPixels.BitDepth,
+                success = AdvancedProcessingLibraryManager.MorphologyProcessingLibrary.BorderObjects(segmentationPixels.PixelData.ToPointer(), segmentationPixels.Width, segmentationPixels.Height, segmentationPixels.BitDepth,
                     resultPixels, resultWidth, resultHeight, resultDepth, false, true);
             }
             finally

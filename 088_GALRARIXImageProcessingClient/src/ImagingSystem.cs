@@ -145,12 +145,12 @@ namespace GALRARIX.ImageProcessingClient
         /// </summary>
         public IImageProcessing GetImageProcessing()
         {
-            return (IImageProcessing)this;
+            return this;
         }
 
         public IImageDisplay GetImageDisplay()
         {
-            return (IImageDisplay)this;
+            return this;
         }
 
         /// <summary>

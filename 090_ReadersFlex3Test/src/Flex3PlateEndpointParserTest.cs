@@ -24,7 +24,7 @@ namespace ReadersFlex3_Test
       // Columns 3 to 6 are requested, yet the data lands at column index 2, the column found in
       // the input file, not startColumn.
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Collection<WavelengthData> wavelengths = ((EndpointParser) parser).ParsedData;
+      Collection<WavelengthData> wavelengths = parser.ParsedData;
 
       // ColumnIndex comes from the data file, here 2 for the "Column3" file, one less than its
       // name.
@@ -34,10 +34,10 @@ namespace ReadersFlex3_Test
       Assert.That(wavelengths[0].WavelengthName, Is.EqualTo("485"));
 
       //Test Row count
-      Assert.That(((EndpointParser) parser).ParsedData[0].Keys.Count, Is.EqualTo(4));
+      Assert.That(parser.ParsedData[0].Keys.Count, Is.EqualTo(4));
 
       //Test column count
-      Assert.That(((EndpointParser) parser).ParsedData[0][3].Keys.Count, Is.EqualTo(1));
+      Assert.That(parser.ParsedData[0][3].Keys.Count, Is.EqualTo(1));
 
       //Test values at (3,2) is captured from column index 2, later also assure that other rows have been read.
       Assert.That(wavelengths[0][3][2].Value, Is.EqualTo(0.0508));
@@ -66,7 +66,7 @@ namespace ReadersFlex3_Test
       // Same arguments as the column 3 test; only the input file differs, so the changed
       // ColumnIndex comes from the data.
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Collection<WavelengthData> wavelengths = ((EndpointParser) parser).ParsedData;
+      Collection<WavelengthData> wavelengths = parser.ParsedData;
 
       Assert.That(parser.ColumnIndex, Is.EqualTo(3));
 
@@ -74,10 +74,10 @@ namespace ReadersFlex3_Test
       Assert.That(wavelengths[0].WavelengthName, Is.EqualTo("485"));
 
       //Test Row count
-      Assert.That(((EndpointParser) parser).ParsedData[0].Keys.Count, Is.EqualTo(4));
+      Assert.That(parser.ParsedData[0].Keys.Count, Is.EqualTo(4));
 
       //Test column count
-      Assert.That(((EndpointParser) parser).ParsedData[0][3].Keys.Count, Is.EqualTo(1));
+      Assert.That(parser.ParsedData[0][3].Keys.Count, Is.EqualTo(1));
 
       //Test values at (3,3) is captured from column index 3, later also assure that other rows have been read.
       Assert.That(wavelengths[0][3][3].Value, Is.EqualTo(0.0508));
@@ -105,7 +105,7 @@ namespace ReadersFlex3_Test
       int endColumn = 6;
       // This file needs a different fourth argument than the single-wavelength files.
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 28183273, 12);
-      Collection<WavelengthData> wavelengths = ((EndpointParser) parser).ParsedData;
+      Collection<WavelengthData> wavelengths = parser.ParsedData;
 
       Assert.That(parser.ColumnIndex, Is.EqualTo(3));
 
@@ -115,10 +115,10 @@ namespace ReadersFlex3_Test
       Assert.That(wavelengths[0].WavelengthName, Is.EqualTo("485"));
 
       //Test Row count
-      Assert.That(((EndpointParser) parser).ParsedData[0].Keys.Count, Is.EqualTo(4));
+      Assert.That(parser.ParsedData[0].Keys.Count, Is.EqualTo(4));
 
       //Test column count
-      Assert.That(((EndpointParser) parser).ParsedData[0][3].Keys.Count, Is.EqualTo(1));
+      Assert.That(parser.ParsedData[0][3].Keys.Count, Is.EqualTo(1));
 
       //Test values at (3,3) for wave lengths 485
       Assert.That(wavelengths[0][3][3].Value, Is.EqualTo(0.0508));
@@ -151,7 +151,7 @@ namespace ReadersFlex3_Test
       int startColumn = 3;
       int endColumn = 6;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
+      Assert.That(parser.Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -162,7 +162,7 @@ namespace ReadersFlex3_Test
       int startColumn = 3;
       int endColumn = 6;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
+      Assert.That(parser.Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -172,7 +172,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
+      Assert.That(parser.Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -184,7 +184,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
+      Assert.That(parser.Checksum, Is.EqualTo(ChecksumResult.NotAvailable));
     }
 
     [Test]
@@ -195,7 +195,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.Fail));
+      Assert.That(parser.Checksum, Is.EqualTo(ChecksumResult.Fail));
     }
 
     [Test]
@@ -207,7 +207,7 @@ namespace ReadersFlex3_Test
       int startColumn = 0;
       int endColumn = 7;
       var parser = new Flex3PlateEndpointParser(inputData, startColumn, endColumn, 25473770, 12);
-      Assert.That(((EndpointParser) parser).Checksum, Is.EqualTo(ChecksumResult.Pass));
+      Assert.That(parser.Checksum, Is.EqualTo(ChecksumResult.Pass));
     }
   }
 }
