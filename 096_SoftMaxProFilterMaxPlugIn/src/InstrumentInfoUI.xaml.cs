@@ -65,7 +65,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 		{
 			const string topicId = "61011";
 			// No WinForms control is passed, only the topic ID.
-			SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, topicId);
+			SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, topicId);
 		}
 
 
@@ -243,7 +243,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 			// default button look.
 			System.Windows.Media.Brush brush = btnBottom1.Background;
 			if (filter != null)
-				brush = new System.Windows.Media.SolidColorBrush(WavelengthToColorConverter.GetColorForWavelength((int)filter.Wavelength));
+				brush = new System.Windows.Media.SolidColorBrush(WavelengthToColorConverter.GetColorForWavelength(filter.Wavelength));
 			return brush;
 		}
 
@@ -324,7 +324,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 			mViewModel.Reader.FilterMax.ShowSlidersDialog();
 			// Refresh instrument limits
 			if (!mViewModel.Reader.IsSimulated)
-				((IMultiModeReader)mViewModel.Reader.FilterMax).Refresh();
+				mViewModel.Reader.FilterMax.Refresh();
 			// Update information
 			ShowFilters();
 

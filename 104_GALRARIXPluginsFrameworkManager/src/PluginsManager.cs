@@ -619,7 +619,7 @@ namespace GALRARIX.PluginsFrameworkManager
 
             // Files that fail the check come back null and are dropped, so a folder with no valid
             // assemblies gives an empty list, not an error.
-            return filesInDir.Select(@file=>GetAssemblyFromFilePath(@file, assemblyResolvePaths)).Where(a => a != (Assembly) null).ToList();
+            return filesInDir.Select(@file=>GetAssemblyFromFilePath(@file, assemblyResolvePaths)).Where(a => a != null).ToList();
         }
 
         private Assembly GetAssemblyFromFilePath(FileInfo @file, IEnumerable<string> assemblyResolvePaths)

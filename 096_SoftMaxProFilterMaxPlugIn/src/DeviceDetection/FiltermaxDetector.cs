@@ -151,7 +151,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.DeviceDetection
                         // The reader is built from the requested model, not from the alias found
                         // on the server.
                         found = CreateNewReader(desiredVersion);
-                        ((Apex.Device.InstrumentBase)found).CommDevice = device;
+                        found.CommDevice = device;
                         reader = found;
                         break;
                     }

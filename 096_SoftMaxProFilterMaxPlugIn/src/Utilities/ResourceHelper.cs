@@ -96,7 +96,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.Utilities
 		public static string GetResourceKeyPrefixForInstrumentSettings(IMaxlineSettings settings)
 		{
 			return string.Format(
-				CultureInfo.InvariantCulture,"{0}{1}{2}",SoftMaxPro.Readers.ResourceHelper.SettingTypeResourceKeyMap[((SoftMaxPro.ReaderInterface.ReaderSettingsBase)settings).SettingsType],SoftMaxPro.Readers.ResourceHelper.ReadTypeResourceKeyMap[((SoftMaxPro.ReaderInterface.ReaderSettingsBase)settings).ReadType], ReadModeResourceKeyMapPlugIn[((FilterMaxSettings)(object)settings).SelectedMethod]);
+				CultureInfo.InvariantCulture,"{0}{1}{2}",SoftMaxPro.Readers.ResourceHelper.SettingTypeResourceKeyMap[settings.SettingsType],SoftMaxPro.Readers.ResourceHelper.ReadTypeResourceKeyMap[settings.ReadType], ReadModeResourceKeyMapPlugIn[((FilterMaxSettings)(object)settings).SelectedMethod]);
 		}
 
 		#region  HelpResource

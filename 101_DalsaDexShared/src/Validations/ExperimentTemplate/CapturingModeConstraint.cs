@@ -25,7 +25,7 @@ namespace DalsaDex.Shared.Validations.ExperimentTemplate
             // The validated object must be an AcquisitionRep with a non-null AcquisitionCapture,
             // or this throws.
             var exp = (AcquisitionRep)value;
-            var capturingMode = (int)exp.AcquisitionCapture.CapturingMode;
+            var capturingMode = exp.AcquisitionCapture.CapturingMode;
             // Only capture modes whose numeric value is 2 or less pass; any higher value fails.
             if (capturingMode > 2)
             {
