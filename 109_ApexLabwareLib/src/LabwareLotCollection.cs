@@ -70,7 +70,7 @@ namespace Apex.LabwareLib
 			foreach(ILabwareLot ilabwareLot in List)	//Steps through each element of the collection
 			{	//Check for match on name
 				// Every item must also implement ICollectionItem, or this cast throws.
-				if (((ICollectionItem)ilabwareLot).Name == name)
+				if (ilabwareLot.Name == name)
 				{
 					return ilabwareLot;		// A match was found! Return it.
 				}
@@ -93,13 +93,13 @@ namespace Apex.LabwareLib
 			// For an unknown name the lookup returns null, and the call below then throws a
 			// NullReferenceException.
 			ILabwareLot tempLabwareLot = GetLabwareLot(name);
-  			((ICollectionItem)tempLabwareLot).Edit();
+  			tempLabwareLot.Edit();
 		}
 		public void Delete(string name, KeyEventArgs keys)
 		{
 			foreach(ILabwareLot ilabwareLot in List)	//Steps through each element of the collection
 			{	//Check for match on name
-				if(((ICollectionItem)ilabwareLot).Name == name)
+				if(ilabwareLot.Name == name)
 				{
 					// The method returns right after removing. Modifying List inside the foreach
 					// would make the next step of the enumerator throw an
@@ -117,7 +117,7 @@ namespace Apex.LabwareLib
 			int i=0;
 			foreach(ILabwareLot ilabwareLot in List)	//Steps through each element of the collection
 			{
-				nameList[i++] = ((ICollectionItem)ilabwareLot).Name;
+				nameList[i++] = ilabwareLot.Name;
 			}
 			return nameList;
 		}

@@ -49,14 +49,14 @@ namespace Apex.LabwareLib
 			    _endCol != _lw.Wells_X) {
 				_notHolePlate = true;
 			}
-			_lw.CurrentLabwareLot = (ILabwareLot)((LabwareLot)lw.CurrentLabwareLot).DeepCopy();
+			_lw.CurrentLabwareLot = ((LabwareLot)lw.CurrentLabwareLot).DeepCopy();
 			_lidded = lidded;
 			_readheight = rh;
 			_method = method;
 			_instrument = instrument;
 			_orient = orientation;
 
-			allLots = ((Apex.Extensibility.Interfaces.ICollection)lw.LabwareLots).GetItemNameList();
+			allLots = lw.LabwareLots.GetItemNameList();
 
 			_methcount = 1;
 
@@ -104,13 +104,13 @@ namespace Apex.LabwareLib
 				
 				foreach (Apex.Extensibility.Device.MethodParameter method in _method.Parameters) {
 					if (method.Name == "ExcitationFilter" || method.Name == "ExcitationFilter1")
-						method.Value = (int)iExEmEx;
+						method.Value = iExEmEx;
 					if (method.Name == "EmissionFilter" || method.Name == "EmissionFilter1")
-						method.Value = (int)iExEmEm;
+						method.Value = iExEmEm;
 					if (method.Name == "ExcitationFilter2")
-						method.Value = (int)iEmExEx;
+						method.Value = iEmExEx;
 					if (method.Name == "EmissionFilter2")
-						method.Value = (int)iEmExEm;
+						method.Value = iEmExEm;
 				}
 				
 			}
@@ -1290,7 +1290,7 @@ namespace Apex.LabwareLib
 			_originWellsX = _lw.Wells_X;
 			_originWellsY = _lw.Wells_Y;
 			ILabware lw = LabwareUtility.DeepCopy((Labware)this._lw);
-			lw.CurrentLabwareLot = (ILabwareLot)((LabwareLot)this._lw.CurrentLabwareLot).DeepCopy();
+			lw.CurrentLabwareLot = ((LabwareLot)this._lw.CurrentLabwareLot).DeepCopy();
 			// One pitch now spans the whole plate. Example: 12 columns at pitch 0.9 gives 9.9.
 			lw.CurrentLabwareLot.WellDistance_X = this._lw.CurrentLabwareLot.WellDistance_X * (this._lw.Wells_X - 1);
 			lw.CurrentLabwareLot.WellDistance_Y = this._lw.CurrentLabwareLot.WellDistance_Y * (this._lw.Wells_Y - 1);

@@ -252,14 +252,14 @@ namespace Apex.LabwareLib.Graph
                 {
                     canvas.PeData.X[s, xLinear(wx, dp(x))] = (float)(canvas.PeData.Points - xLinear(wx, dp(x)));
                     canvas.PeData.Y[s, xLinear(wx, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(0, wx + stack);
-                    canvas.PeData.Z[s, xLinear(wx, dp(x))] = (float)_subset;
+                    canvas.PeData.Z[s, xLinear(wx, dp(x))] = _subset;
                 }
 
                 // A -9999 value equals NullDataValue, so this slot is drawn as a gap. It keeps the
                 // line of one well from joining the next well's line.
                 canvas.PeData.X[s, xLinear(_well.Data.End_X, dp(x))] = xLinear(_well.Data.End_X, dp(x)) + 1;
                 canvas.PeData.Y[s, xLinear(_well.Data.End_X, dp(x))] = -9999;
-                canvas.PeData.Z[s, xLinear(_well.Data.End_X, dp(x))] = (float)_subset;
+                canvas.PeData.Z[s, xLinear(_well.Data.End_X, dp(x))] = _subset;
             }
 
             return true;
@@ -280,12 +280,12 @@ namespace Apex.LabwareLib.Graph
             {
                 canvas.PeData.X[_subset - 1, xVertLinear(wy, dp(x))] = (float)(canvas.PeData.Points - xVertLinear(wy, dp(x)));
                 canvas.PeData.Y[_subset - 1, xVertLinear(wy, dp(x))] = (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(wy, 0);
-                canvas.PeData.Z[_subset - 1, xVertLinear(wy, dp(x))] = (float)_subset;
+                canvas.PeData.Z[_subset - 1, xVertLinear(wy, dp(x))] = _subset;
             }
             // This writes the gap slot after the End_Y readings of this well.
             canvas.PeData.X[_subset - 1, xVertLinear(_well.Data.End_Y, dp(x))] = xVertLinear(_well.Data.End_Y, dp(x)) + 1;
             canvas.PeData.Y[_subset - 1, xVertLinear(_well.Data.End_Y, dp(x))] = -9999;
-            canvas.PeData.Z[_subset - 1, xVertLinear(_well.Data.End_Y, dp(x))] = (float)_subset;
+            canvas.PeData.Z[_subset - 1, xVertLinear(_well.Data.End_Y, dp(x))] = _subset;
             return true;
         }
 
@@ -308,7 +308,7 @@ namespace Apex.LabwareLib.Graph
 
             for (int c = 0; c < _well.Cycle.End; c++)
             {
-                canvas.PeData.Z[_subset - 1, xSingle(c, dp(x))] = (float)_subset;
+                canvas.PeData.Z[_subset - 1, xSingle(c, dp(x))] = _subset;
                 canvas.PeData.X[_subset - 1, xSingle(c, dp(x))] = xSingle(c, dp(x)) + 1;
                 // Y is written at the mirrored index Points - idx - 1, while X counts upward. The
                 // point labels set later are reversed in the same way, so they match.
@@ -325,7 +325,7 @@ namespace Apex.LabwareLib.Graph
             if (canvas.PeData.Points < dp(x) * (_well.Cycle.End + 1)) canvas.PeData.Points = dp(x) * (_well.Cycle.End + 1);
             for (int c = 0; c < _well.Cycle.End; c++)
             {
-                canvas.PeData.Z[_subset - 1, xMulti(c, dp(x))] = (float)_subset;
+                canvas.PeData.Z[_subset - 1, xMulti(c, dp(x))] = _subset;
                 // X is negated, so the cycles run leftward. InvertedXAxis is set for this mode so
                 // the axis reads in the right direction. The integer division happens before the
                 // cast, so the value stays whole.
@@ -335,7 +335,7 @@ namespace Apex.LabwareLib.Graph
             // This trailing null point breaks the cycle line between wells.
             canvas.PeData.X[_subset - 1, xMulti(_well.Cycle.End, dp(x))] = (float)((xMulti(_well.Cycle.End, dp(x)) + 1) / -1);
             canvas.PeData.Y[_subset - 1, xMulti(_well.Cycle.End, dp(x))] = -9999;
-            canvas.PeData.Z[_subset - 1, xMulti(_well.Cycle.End, dp(x))] = (float)_subset;
+            canvas.PeData.Z[_subset - 1, xMulti(_well.Cycle.End, dp(x))] = _subset;
             return true;
         }
 

@@ -188,7 +188,7 @@ namespace Apex.LabwareLib.Graph
 
         public override object DrawOptimizingGraphic(WellParameter well)
         {
-            return DrawAutoGraphic(well) ? (object)canvas : false;
+            return DrawAutoGraphic(well) ? canvas : false;
         }
 
         /// <summary>

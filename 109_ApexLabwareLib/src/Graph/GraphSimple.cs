@@ -54,7 +54,7 @@ namespace Apex.LabwareLib.Graph
         /// </summary>
         public override object DrawOptimizingGraphic(WellParameter well)
         {
-            return DrawAutoGraphic(well) ? (object)canvas : false;
+            return DrawAutoGraphic(well) ? canvas : false;
         }
 
         /// <summary>

@@ -64,7 +64,7 @@ namespace Apex.LabwareLib.Graph
 						if (layer[y + 1,x + 1] == null || wellIdentifier[y + 1,x + 1] == null ||  layer[y + 1, x + 1].Status == Nordanix.Analysis.AnalysisStatus.Excluded || layer[y + 1, x + 1].Status == Nordanix.Analysis.AnalysisStatus.Dirty
 							|| layer[y + 1, x + 1].Status == Nordanix.Analysis.AnalysisStatus.MissingFluorescence || layer[y + 1, x + 1].Status == Nordanix.Analysis.AnalysisStatus.MissingValidation
 							|| wellIdentifier[y + 1, x + 1].Status == Nordanix.Analysis.AnalysisStatus.Excluded || Double.IsNaN(layer[y + 1, x + 1].Value) || modevalues ==false)
-							canvas2D.PeData.Z[y,x] = (float) 0;
+							canvas2D.PeData.Z[y,x] = 0;
 						else
 						{
 							canvas2D.PeData.Z[y,x] = (float) layer[y + 1, x + 1].Value;
