@@ -184,7 +184,7 @@ namespace LmbAcquisitionPlanManager
                 mIndex > 0 ? null : wlContentPane as ISettingsUserControl,
                 mPaneViewModel.NotifyPropertyChanged,
                 string.Format("{0} {1}", 
-                    ((ReadObject)selectedReadMode).ImageText, Resources.Read),
+                    selectedReadMode.ImageText, Resources.Read),
                 wavelengthSettingsHelp);
 
             var children = new List<IAcquisitionPlanStep>();
@@ -269,7 +269,7 @@ namespace LmbAcquisitionPlanManager
             // The selected method must be a key of ReadModeResourceKeyMapPlugIn, or the indexer
             // throws; the same entry serves as both title and tooltip.
             return StepUtility.CreateAcquisitionPlanStep(
-                (selectedReadMode as ReadObject).Image,
+                selectedReadMode.Image,
                 StepUtility.ReadModeResourceKeyMapPlugIn[
                     paradigmSettings.SelectedMethod],
                 StepUtility.ReadModeResourceKeyMapPlugIn[

@@ -132,8 +132,8 @@ namespace LmbAcquisitionPlanManager
             }
             // The cast throws if the selected read type object is not a ReadObject, and a null
             // selection throws on Name.
-            if (((ReadObject) 
-                mPaneViewModel.SelectedReadTypeObject).Name != "Kinetic")
+            if (
+                mPaneViewModel.SelectedReadTypeObject.Name != "Kinetic")
             {
                 return false;
             }

@@ -15,8 +15,8 @@ namespace LmbAcquisitionPlanManager
         internal static IMoreSettingsWrapper Generate(ISettingsPaneViewModelWrapper pvmWrapper)
         {
             return new LmbMoreSettingsWrapper(
-                ((SoftMaxPro.Readers.SettingsModel.IMaxlineSettings)pvmWrapper.Settings).MoreSettings as ParadigmMoreSettings,
-                (pvmWrapper.Settings as SoftMaxPro.ParadigmPlugIn.Settings.IMultimodeSettings).DetectMethod);
+                pvmWrapper.Settings.MoreSettings as ParadigmMoreSettings,
+                pvmWrapper.Settings.DetectMethod);
         }
         private LmbMoreSettingsWrapper(
             ParadigmMoreSettings moreSettings,

@@ -151,10 +151,10 @@ namespace LmbAcquisitionPlanManager
             }
             else if (!viewOnly)
             {
-                ((IMaxlineSettings)paradigmSettings).AutomixSettings.BeforeFirstReadSelected = true;
-                if (((IMaxlineSettings)paradigmSettings).AutomixSettings.BeforeFirstReadDuration < 1)
+                paradigmSettings.AutomixSettings.BeforeFirstReadSelected = true;
+                if (paradigmSettings.AutomixSettings.BeforeFirstReadDuration < 1)
                 {
-                    ((IMaxlineSettings)paradigmSettings).AutomixSettings.BeforeFirstReadDuration = 5;
+                    paradigmSettings.AutomixSettings.BeforeFirstReadDuration = 5;
                 }
             }
 
@@ -166,7 +166,7 @@ namespace LmbAcquisitionPlanManager
                 return null;
             }
 
-            return ((IMaxlineSettings)paradigmSettings).AutomixSettings.BeforeFirstReadSelected ? ShakeSettingsWrapper.ShakeSettingsHelper.GetPreShakeSettingsFromSettings(paradigmSettings) : null;
+            return paradigmSettings.AutomixSettings.BeforeFirstReadSelected ? ShakeSettingsWrapper.ShakeSettingsHelper.GetPreShakeSettingsFromSettings(paradigmSettings) : null;
         }
 
         /// <summary>

@@ -153,7 +153,7 @@ namespace LmbAcquisitionPlanManager
 
             // Only a ParadigmMoreSettings with a detection method is checked; any other settings
             // type passes this test.
-            if (wrapper.Settings.MoreSettings is ParadigmMoreSettings && (wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod != null && !((IMethod)(wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod).AllModes.HasFlag(ProcModes.Well))
+            if (wrapper.Settings.MoreSettings is ParadigmMoreSettings && (wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod != null && !(wrapper.Settings.MoreSettings as ParadigmMoreSettings).DetectionMethod.AllModes.HasFlag(ProcModes.Well))
             {
                 return false;
             }

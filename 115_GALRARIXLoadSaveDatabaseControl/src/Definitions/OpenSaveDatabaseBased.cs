@@ -457,7 +457,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.Definitions
 				viewModel.LogAuditEntry += WriteAuditLog;
 				mDataStore.DatabaseServiceStatusChanged += viewModel.OnDatabaseServiceStatusChanged;
 
-				openSaveDatabaseWindow = saveDialog ? new SaveDialog(viewModel, owner, pathSelectionDisabled) : (Window) new OpenDialog(viewModel, owner);
+				openSaveDatabaseWindow = saveDialog ? new SaveDialog(viewModel, owner, pathSelectionDisabled) : new OpenDialog(viewModel, owner);
 				SetProperties(viewModel, name, initialFolder, searchTags, saveDialog, title);
 
 				// A cancelled dialog returns an empty name with the Cancelled result.

@@ -271,7 +271,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.Views
             var topicId = Properties.Resources.TopicIdOpenDialog;
             // The cast selects the overload taking a Windows Forms Control. No owner control is
             // passed.
-            DynamicHelp.ShowHelpTopic((Control)null, topicId);
+            DynamicHelp.ShowHelpTopic(null, topicId);
         }
 
         /// <summary>

@@ -144,7 +144,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.Views
         private static void NavigateToTopicIdInHelpFile()
         {
             string topicId = GALRARIX.LoadSaveDatabaseControl.Properties.Resources.TopicIdSaveDialog;
-            DynamicHelp.ShowHelpTopic( (System.Windows.Forms.Control) null, topicId);
+            DynamicHelp.ShowHelpTopic(null, topicId);
         }
 
         /// <summary>

@@ -69,7 +69,7 @@ namespace GALRARIX.LoadSaveDatabaseControl.Views
 
         private void NavigateToTopicIdInHelpFile()
         {
-            DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control) null, mTopicId);
+            DynamicHelp.ShowHelpTopic(null, mTopicId);
         }
 
         private void XamRibbonWindow_KeyDown(object sender, KeyEventArgs e)
