@@ -396,14 +396,14 @@ namespace Apex.Device
                     {
                         progressDialog.DisplayTextFast = string.Format("{0} {1}.\r\n{2}", Nordanix.ResourceReader.Resources.Text.GetText("UpdateCartridge"), cart.Name, Nordanix.ResourceReader.Resources.Text.GetText("PleaseWait"));
                         progressDialog.PerformStep();
-                        if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, (Apex.Device.Cartridges.Cartridge)cart, checkIfNeeded, false))
+                        if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, cart, checkIfNeeded, false))
                             retVal.AppendFormat("{0} {1}\r", Nordanix.ResourceReader.Resources.Text.GetText("Cartridge"), cart.Name);
                     }
                     foreach (var cart in (mInstr as FluoroNG).V2Config.GetCartridges(Apex.Device.Cartridges.CartridgeLevel.Bottom))
                     {
                         progressDialog.DisplayTextFast = string.Format("{0} {1}.\r\n{2}", Nordanix.ResourceReader.Resources.Text.GetText("UpdateCartridge"), cart.Name, Nordanix.ResourceReader.Resources.Text.GetText("PleaseWait"));
                         progressDialog.PerformStep();
-                        if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, (Apex.Device.Cartridges.Cartridge)cart, checkIfNeeded, false))
+                        if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, cart, checkIfNeeded, false))
                             retVal.AppendFormat("{0} {1}\r", Nordanix.ResourceReader.Resources.Text.GetText("Cartridge"), cart.Name);
                     }
                 }
@@ -442,12 +442,12 @@ namespace Apex.Device
             {
                 foreach (var cart in (mInstr as FluoroNG).V2Config.GetCartridges(Apex.Device.Cartridges.CartridgeLevel.Top))
                 {
-                    if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, (Apex.Device.Cartridges.Cartridge)cart, true, true))
+                    if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, cart, true, true))
                         return true;
                 }
                 foreach (var cart in (mInstr as FluoroNG).V2Config.GetCartridges(Apex.Device.Cartridges.CartridgeLevel.Bottom))
                 {
-                    if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, (Apex.Device.Cartridges.Cartridge)cart, true, true))
+                    if (ParseFileAndUpdateEeprom(args.FileName, EEPROMTypes.Cartridge, cart, true, true))
                         return true;
                 }
             }

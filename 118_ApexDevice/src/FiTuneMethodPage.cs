@@ -846,7 +846,7 @@ namespace Apex.Device
 
                 // The time labels stay visible only when the setting's text equals "True"; the
                 // default false hides them.
-                string showText = AppSetting.All.Instrument["SpectralOptimizerShowEstimatedTime", (object)false].ToString();
+                string showText = AppSetting.All.Instrument["SpectralOptimizerShowEstimatedTime", false].ToString();
                 if (showText != bool.TrueString.ToString())
                 {
                     lbEstTimeText.Visible = false;

@@ -27,7 +27,7 @@ namespace Apex.Device.Communication
 
 		private void PlugNoCheck()
 		{
-			_comm.Init(_cp.ConventionName, (int) _cp.Baud, _cp.Parity.ToString(), (int) _cp.DataBits, (int) _cp.StopBits, false, "STOP", "+");
+			_comm.Init(_cp.ConventionName, (int) _cp.Baud, _cp.Parity.ToString(), _cp.DataBits, _cp.StopBits, false, "STOP", "+");
 			_pluged = true;
 		}
 

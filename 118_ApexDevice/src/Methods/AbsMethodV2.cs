@@ -676,7 +676,7 @@ namespace Apex.Device.Methods
                 {
                     dTime = 0.658 + TotalRange * 0.012;
                     MethodParameter samplingConst = GetCustomParameter("SamplingConst", new MethodParameter("SamplingConst", "", 0.0107, 0.001, 0.09, 0.0001));
-                    dTime += ValuesPerWell * ((double)((object)samplingConst.Value));
+                    dTime += ValuesPerWell * ((double)samplingConst.Value);
                 }
                 else
                 {
@@ -689,7 +689,7 @@ namespace Apex.Device.Methods
 
                 if ((int)Kinetic.NrCycles > 1)
                 {
-                    dTime += ((double)((object)Kinetic.Interval.Value) + 0.006) * (int)((object)Kinetic.NrCycles.Value);
+                    dTime += ((double)Kinetic.Interval.Value + 0.006) * (int)Kinetic.NrCycles.Value;
                 }
 
                 return (float)dTime;
@@ -991,7 +991,7 @@ namespace Apex.Device.Methods
             if ((int)Shaking.Duration > 0)
             {
                 _instr.Shaker.Type = Shaking.Type;
-                _instr.Shaker.Intensity = (ShakeIntensity)((object)Shaking.Intensity.Value);
+                _instr.Shaker.Intensity = (ShakeIntensity)Shaking.Intensity.Value;
                 _instr.Shaker.Duration = (int)Shaking.Duration;
                 dShaking = _instr.Shaker.EstimTime;
             }

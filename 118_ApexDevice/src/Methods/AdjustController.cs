@@ -97,9 +97,9 @@ namespace Apex.Device.Methods
 
             // Return-home time defaults to 5 s. Step count defaults to 20 and maximum counts to
             // 1470, and both feed the time estimate.
-            _retHome = double.Parse((AppSetting.All.Instrument["RHReturnHomePosition", (object) 5]).ToString());
-            _stepCount = (int)((FluoroConfig)_instr.GetConfig()).GetInstrumentParameter("RHStepCount", new MethodParameter("RHStepCount", "", (object)20, 20, 1000, 1));
-            _maxCounts = (int)(((FluoroConfig)_instr.GetConfig()).GetInstrumentParameter("RHMaxStepCount", new MethodParameter("RHMaxStepCount", "", (object)1470, 20, 1470, 1)));
+            _retHome = double.Parse((AppSetting.All.Instrument["RHReturnHomePosition", 5]).ToString());
+            _stepCount = (int)((FluoroConfig)_instr.GetConfig()).GetInstrumentParameter("RHStepCount", new MethodParameter("RHStepCount", "", 20, 20, 1000, 1));
+            _maxCounts = (int)(((FluoroConfig)_instr.GetConfig()).GetInstrumentParameter("RHMaxStepCount", new MethodParameter("RHMaxStepCount", "", 1470, 20, 1470, 1)));
         }
         #region IStartStop
 
@@ -550,12 +550,12 @@ namespace Apex.Device.Methods
                 GALRARIX.CommonComponents.Logging.LoggerFactory.Logger.Info("GetPointsAboveXPercent 2 2");
 
                 // The setting defaults to true, and any value other than "false" counts as true.
-                bool higherCurve = (bool.FalseString.ToLower() == AppSetting.All.Instrument["RHSetHigherCurve", (object) true].ToString().ToLower() ? 0 : 1) != 0;
+                bool higherCurve = (bool.FalseString.ToLower() == AppSetting.All.Instrument["RHSetHigherCurve", true].ToString().ToLower() ? 0 : 1) != 0;
 
                 double maxX1 = 0;
                 double maxX2 = 0;
 
-                int curveOrder = int.Parse(AppSetting.All.Instrument["ReadingHeightCurveOrder", (object) "6"].ToString());
+                int curveOrder = int.Parse(AppSetting.All.Instrument["ReadingHeightCurveOrder", "6"].ToString());
 
                 if (dY0.Count > 0)
                 {
@@ -769,7 +769,7 @@ namespace Apex.Device.Methods
 
                 // The order comes from the instrument settings, default 6, and is the same one the
                 // NG path centres its five fits on.
-                pol.Order = int.Parse(AppSetting.All.Instrument["ReadingHeightCurveOrder", (object)"6"].ToString());
+                pol.Order = int.Parse(AppSetting.All.Instrument["ReadingHeightCurveOrder", "6"].ToString());
 
                 pol.CalculateCurve(dY.ToArray(), dX.ToArray(), dY.Count, AxisType.linear, AxisType.linear, 0);
 

@@ -93,7 +93,7 @@ namespace Apex.Device.Methods
         });
 
         // this should be one of last lines in the method, so object ints is in default state before check and the checks are not invalid
-        _allmodes = (ProcModes)(ProcModes.EndPoint | ProcModes.ModeLoop | ProcModes.Kinetic);
+        _allmodes = ProcModes.EndPoint | ProcModes.ModeLoop | ProcModes.Kinetic;
         _bCanKinetic = true;
         _bCanScan = true;
       }

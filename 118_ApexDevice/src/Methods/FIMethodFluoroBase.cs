@@ -207,7 +207,7 @@ namespace Apex.Device.Methods
                 ReadsFromTop ? "T" : "B", Fluoro.GetMeasureID(this), 
                 FilterPart(), Fluoro.GetCommandParameter(x, y, _lay.Orientation, ProcessMode), 
                 Fluoro.GetDetectAreaParams(this), intTimeSignificant, intTimeExp,
-                Fluoro.GetCommandParameter(ProcessMode, _lay.Orientation,(IDetectMethod)this), 
+                Fluoro.GetCommandParameter(ProcessMode, _lay.Orientation,this), 
                 ordTempl,ordKin,Fluoro.GetKineticIntervalPar(this), Fluoro.GetCommandParameter(ResultType))
 
             };
@@ -223,8 +223,8 @@ namespace Apex.Device.Methods
             {
 				// Filter lists are refreshed from the current carrier pools, so the parameters
 				// offer only filters that are fitted.
-				_params[0].RefreshRange((object[])_instr.GetConfig().ExCarrierPool.GetFilterArray(FilterTech));
-                _params[1].RefreshRange((object[])_instr.GetConfig().EmCarrierPool.GetFilterArray(FilterTech));
+				_params[0].RefreshRange(_instr.GetConfig().ExCarrierPool.GetFilterArray(FilterTech));
+                _params[1].RefreshRange(_instr.GetConfig().EmCarrierPool.GetFilterArray(FilterTech));
 			}
 		}
 		

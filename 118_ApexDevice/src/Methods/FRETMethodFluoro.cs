@@ -31,7 +31,7 @@ namespace Apex.Device.Methods
         {
             base.Refresh();
             if (_instr != null)
-                _params[3].RefreshRange((object[])_instr.GetConfig().EmCarrierPool.GetFilterArray(FilterTech));
+                _params[3].RefreshRange(_instr.GetConfig().EmCarrierPool.GetFilterArray(FilterTech));
         }
 
         public override int ValuesPerWell { get { return 2; } }

@@ -92,7 +92,7 @@ namespace Apex.Device.Methods
                 SettingsBase cfg = AppSetting.All;
                 // Kinetic support for this method is enabled only when the MCMSwitch application
                 // setting reads exactly "True".
-                string mcmSwtich = ((Object)cfg.Software["MCMSwitch", false]).ToString();
+                string mcmSwtich = cfg.Software["MCMSwitch", false].ToString();
                 if (mcmSwtich == bool.TrueString)
                 {
                     _bCanKinetic = true;

@@ -85,7 +85,7 @@ namespace Apex.Device.Methods
 				MethodParameter custPar = GetCustomParameter("LoopCountOverhead", null);
 				if (custPar != null)
 				{
-					loopCountOverhead = (double) (double) custPar;
+					loopCountOverhead = (double) custPar;
 				}
 				custPar = GetCustomParameter("PreMeasTime", null);
 				if (custPar != null)
@@ -98,7 +98,7 @@ namespace Apex.Device.Methods
 					custPar = GetCustomParameter("BaselineCorrection", null);
 					// Baseline correction is selectable only when the custom parameter is set to
 					// true; otherwise it stays at its constant value.
-					MethodAttributes baseLinCorrAttrb = ((custPar != null && (bool) true.Equals(custPar.Value)) ? MethodAttributes.Normal : MethodAttributes.OnlyConstRange);
+					MethodAttributes baseLinCorrAttrb = ((custPar != null && true.Equals(custPar.Value)) ? MethodAttributes.Normal : MethodAttributes.OnlyConstRange);
 					MethodParameter ParameterBaselineCorr = new MethodParameter("BaselineCorrection",Text.GetText("MethodBaselineCorrectionDescr"), false, new object[] {true, false}, baseLinCorrAttrb);
 					// Indices matter: IntegrationTime at 1, Attenuation at 2 and
 					// BaselineCorrection at 6 are read by position elsewhere in this class.

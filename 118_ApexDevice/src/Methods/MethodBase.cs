@@ -60,7 +60,7 @@ namespace Apex.Device.Methods
 			{
 				if (_params[i].Hidden == false && _params[i].ProtocolEditable == false)
 				{
-					output.AppendFormat("{0}: {1}", MethodParameter.GetReadableParameterName(_params[i]), ((object) _params[i].Value).ToString());
+					output.AppendFormat("{0}: {1}", MethodParameter.GetReadableParameterName(_params[i]), _params[i].Value.ToString());
 					output.AppendFormat("\r");
 				}
 			}

@@ -230,7 +230,7 @@ namespace Apex.Device.Methods
 				if((int)_detectArea.X > 1)
 					tEst += WellPureTime;
 				else 
-                    tEst += ((double)(object)this.Kinetic.Interval.Value + 18.7e-3) * (int)(object)this.Kinetic.NrCycles.Value;
+                    tEst += ((double)this.Kinetic.Interval.Value + 18.7e-3) * (int)this.Kinetic.NrCycles.Value;
 				return (float)tEst;
 			}
 		}

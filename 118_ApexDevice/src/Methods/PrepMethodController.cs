@@ -463,7 +463,7 @@ namespace Apex.Device.Methods
                 case PreparationTypes.Temper:
                     // Parameter 0 is cast to int before float, so any fractional setpoint is
                     // dropped, for example 37.0 becomes 37.
-                    _instr.TempControl.SetTemp = (float)((int)_mthd.Parameters[0]);
+                    _instr.TempControl.SetTemp = (int)_mthd.Parameters[0];
                     // Parameter 1 is Wait2Reach. Pending args are only created when waiting is
                     // asked for and the target is not yet reached; a poll timer then runs every 5
                     // seconds.

@@ -505,7 +505,7 @@ namespace Apex.Device.Methods
         {
             // Indices 1 and 2 are the two emission filters, in the same order as the two values
             // each well returns.
-            get { return new string[] { GetEmWLValueName((MethodParameter)this.Parameters[1]), GetEmWLValueName((MethodParameter)this.Parameters[2]) }; }
+            get { return new string[] { GetEmWLValueName(this.Parameters[1]), GetEmWLValueName(this.Parameters[2]) }; }
         }
 
         //---------------------------------------------------------------------------
