@@ -50,7 +50,7 @@ namespace GALRARIX.PlateMapModel
 
             for (int i = 0, count = wells.Count(); i < count; i++)
             {
-                this.mReadWells.Add((RowColumnBase)wells.ElementAtOrDefault(i));
+                this.mReadWells.Add(wells.ElementAtOrDefault(i));
             }
         }
         public IWell GetWell(int row, int col)

@@ -28,25 +28,25 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
             DependencyProperty.Register("RootNodeModel",
                                         typeof (T),
                                         typeof (TreeViewBase<T>),
-                                        new FrameworkPropertyMetadata((TreeViewBase<T>) null,
+                                        new FrameworkPropertyMetadata(null,
                                                                       RootNodeModelPropertyChanged));
 
         public static readonly DependencyProperty TreeStyleProperty =
             DependencyProperty.Register("TreeStyle",
                                         typeof(Style),
                                         typeof(TreeViewBase<T>),
-                                        new FrameworkPropertyMetadata((Style)null,new PropertyChangedCallback(TreeStylePropertyChanged)));
+                                        new FrameworkPropertyMetadata(null,new PropertyChangedCallback(TreeStylePropertyChanged)));
 
         public static readonly DependencyProperty RootNodeTreeViewItemProperty = DependencyProperty.Register("RootNodeTreeViewItem",
                                                                                                               typeof (TreeViewItem),
                                                                                                               typeof (TreeViewBase<T>),
-                                                                                                              new FrameworkPropertyMetadata((TreeViewItem)null,
+                                                                                                              new FrameworkPropertyMetadata(null,
                                                                                                                                             RootNodeTreeViewItemPropertyChanged));
 
         public static readonly DependencyProperty TreeNodeStyleProperty = DependencyProperty.Register("TreeNodeStyle",
                                                                                                        typeof (Style),
                                                                                                        typeof (TreeViewBase<T>),
-                                                                                                       new FrameworkPropertyMetadata((Style) null,
+                                                                                                       new FrameworkPropertyMetadata(null,
                                                                                                                                      TreeNodeStylePropertyChanged));
         #endregion
 

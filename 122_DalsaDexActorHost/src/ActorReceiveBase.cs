@@ -78,7 +78,7 @@ namespace DalsaDex.ActorHost
 
         private void OnTerminated(Terminated msg)
         {
-            var terminatedMsg = msg as Terminated;
+            var terminatedMsg = msg;
 
             if (terminatedMsg != null)
             {

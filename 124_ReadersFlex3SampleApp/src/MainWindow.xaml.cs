@@ -352,7 +352,7 @@ namespace ReadersFlex3SampleApp
 
     private void EditSettings()
     {
-      var settingsWindow = new SettingsWindow(_mSettings as ISMPReaderSettings){ Owner = this };
+      var settingsWindow = new SettingsWindow(_mSettings){ Owner = this };
       // A null dialog result is treated as accepted, so settings are taken unless the dialog
       // returned false.
       if (settingsWindow.ShowDialog() ?? true)
