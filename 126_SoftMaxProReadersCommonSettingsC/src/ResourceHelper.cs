@@ -95,8 +95,8 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents
             // missing from its map throws KeyNotFoundException.
             return string.Format(CultureInfo.InvariantCulture,
                "{0}{1}{2}",
-               SettingTypeResourceKeyMap[((ReaderSettingsBase)settings).SettingsType],
-               ReadTypeResourceKeyMap[((ReaderSettingsBase)settings).ReadType],
+               SettingTypeResourceKeyMap[settings.SettingsType],
+               ReadTypeResourceKeyMap[settings.ReadType],
                ReadModeResourceKeyMap[settings.ReadMode]);
         }
 

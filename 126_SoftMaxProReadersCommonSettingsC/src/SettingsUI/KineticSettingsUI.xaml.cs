@@ -152,7 +152,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsUI
         {
             errorString = string.Empty;
 
-            var kineticSettings = ((SoftMaxPro.Readers.SettingsModel.ISMPReaderSettings)mReaderSettings).TimeBasedSettings as IKineticSettings;
+            var kineticSettings = mReaderSettings.TimeBasedSettings as IKineticSettings;
 
             var minimumIntervalValueInMilliseconds = kineticSettings.GetMinimumInterval();
             var runTimeTS = mKineticSettingsUserControl.runTimeControl.GetTimeSpan();

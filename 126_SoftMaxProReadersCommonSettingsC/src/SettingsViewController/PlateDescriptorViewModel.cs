@@ -99,26 +99,26 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         public Microplate GetSelectedMicroplate()
         {
             Microplate p = new Microplate();
-            Microplate tmepM = mLibrary.GetFirstPlateInfo(SelectedPlateName, ((ISettingsWithPlate)mReaderSettings).MicroplateGroup);
+            Microplate tmepM = mLibrary.GetFirstPlateInfo(SelectedPlateName, mReaderSettings.MicroplateGroup);
             // Copies the library entry so the caller can edit the result without changing the
             // library; an unknown name gives null here.
             p.CopyFrom(tmepM);
-            p.MicroplateGroup = ((ISettingsWithPlate)mReaderSettings).MicroplateGroup;
+            p.MicroplateGroup = mReaderSettings.MicroplateGroup;
             return p;
         }
 
         public void RemoveMicroplate()
         {
             MicroplateLibrary library = mLibrary;
-            Microplate tmpM = library.GetFirstPlateInfo(SelectedPlateName, ((ISettingsWithPlate)mReaderSettings).MicroplateGroup);
-            tmpM.MicroplateGroup = ((ISettingsWithPlate)mReaderSettings).MicroplateGroup;
+            Microplate tmpM = library.GetFirstPlateInfo(SelectedPlateName, mReaderSettings.MicroplateGroup);
+            tmpM.MicroplateGroup = mReaderSettings.MicroplateGroup;
             // If the library removes nothing, the file is not rewritten and the list stays as it
             // is.
             if (!library.RemoveMicroplate(tmpM))
                 return;
             new PlateLibrarySerializer().SavePlateLibrary(library);
             // The name leaves the list only once no plate of that name is left in the group.
-            if (library.GetFirstPlateInfo(SelectedPlateName, ((ISettingsWithPlate)mReaderSettings).MicroplateGroup) == null)
+            if (library.GetFirstPlateInfo(SelectedPlateName, mReaderSettings.MicroplateGroup) == null)
             {
                 PlateNames.Remove(SelectedPlateName);
                 UpdateMicroPlatesForTheSelectedWell();
@@ -128,13 +128,13 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
                     SelectedPlateName = PlateNames[0];
                 }
             }
-            UpdateRemoveButtonIsEnabled(SelectedPlateName, ((ISettingsWithPlate)mReaderSettings).MicroplateGroup);
+            UpdateRemoveButtonIsEnabled(SelectedPlateName, mReaderSettings.MicroplateGroup);
         }
 
         public void SaveMicroplate(Microplate plate)
         {
             MicroplateLibrary library = mLibrary;
-            plate.MicroplateGroup = ((ISettingsWithPlate)mReaderSettings).MicroplateGroup;
+            plate.MicroplateGroup = mReaderSettings.MicroplateGroup;
             library.SaveMicroplate(plate);
             new PlateLibrarySerializer().SavePlateLibrary(library);
             // Case-insensitive, so a plate that differs only in letter case does not reload the
@@ -148,7 +148,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
             // plate, because the setter skips it when the name matches case-insensitively.
             RefreshPlateInReaderSetting(SelectedPlateName);
             mViewModel.CheckIfPlateTypeIsInError();
-            UpdateRemoveButtonIsEnabled(SelectedPlateName,((ISettingsWithPlate)mReaderSettings).MicroplateGroup);
+            UpdateRemoveButtonIsEnabled(SelectedPlateName,mReaderSettings.MicroplateGroup);
         }
 
         public string SelectedWellSize
@@ -214,10 +214,10 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
                 }
             }
             Microplate newPlate = mLibrary.GetBestMatchedMicroplateForGroup(SelectedWellSizeToInt(SelectedWellSize),
-                ((ISettingsWithPlate)mReaderSettings).MicroplateGroup);
+                mReaderSettings.MicroplateGroup);
             if (newPlate != null)
             {
-               ((ISettingsWithPlate)mReaderSettings).Plate.Microplate = newPlate;
+               mReaderSettings.Plate.Microplate = newPlate;
                 SelectedPlateName = newPlate.MicroplateName;
             }
             mViewModel.CheckIfPlateTypeIsInError();
@@ -225,7 +225,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
         public void CreateCustomPlateFromUnsupportedMicroplate()
         {
-            var currentMicroplate = ((ISettingsWithPlate) mReaderSettings).Plate.Microplate;
+            var currentMicroplate = mReaderSettings.Plate.Microplate;
             // Only plates whose well count the reader supports are saved as custom plates.
             if (currentMicroplate != null && IsCurrentPlateWellSizeSupported())
             {
@@ -238,7 +238,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         {
             bool isSupported = false;
             var supportedWellNumbers = mReaderSettings.GetSupportedWellNumbers();
-            var currentMicroplate = ((ISettingsWithPlate)mReaderSettings).Plate.Microplate;
+            var currentMicroplate = mReaderSettings.Plate.Microplate;
             if (currentMicroplate != null && supportedWellNumbers != null)
             {
                 isSupported = supportedWellNumbers.Contains(currentMicroplate.PlateSpecification.NumberOfWells);
@@ -252,11 +252,11 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
             if (string.IsNullOrEmpty(name))
                 return;
             // The plate in the settings is replaced only when the name differs, ignoring case.
-            if (!name.Equals(((ISettingsWithPlate)mReaderSettings).Plate.Microplate.MicroplateName, StringComparison.OrdinalIgnoreCase))
+            if (!name.Equals(mReaderSettings.Plate.Microplate.MicroplateName, StringComparison.OrdinalIgnoreCase))
             {
                 RefreshPlateInReaderSetting(name);
             }
-            UpdateRemoveButtonIsEnabled(name,  ((ISettingsWithPlate)mReaderSettings).MicroplateGroup);
+            UpdateRemoveButtonIsEnabled(name, mReaderSettings.MicroplateGroup);
             mViewModel.CheckIfPmtOpticsIsInError();
             mViewModel.CheckTimingIsInError();
         }
@@ -285,7 +285,7 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
 
         public Collection<string> GetWellNames(int wellNumber)
         {
-            string microplateGroup = ((ISettingsWithPlate)mReaderSettings).MicroplateGroup;
+            string microplateGroup = mReaderSettings.MicroplateGroup;
             return SettingsModel.MaxlineSettings.PlateLibrary.GetPlateNames(wellNumber, microplateGroup);
         }
 
@@ -328,22 +328,22 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsViewController
         private void RefreshPlateInReaderSetting(string microPlateName)
         {
             var newSelectedPlate =
-                mLibrary.GetFirstPlateInfo(microPlateName, ((ISettingsWithPlate)mReaderSettings).MicroplateGroup);
+                mLibrary.GetFirstPlateInfo(microPlateName, mReaderSettings.MicroplateGroup);
 
             // A name the library does not know keeps a copy of the current plate.
             if (newSelectedPlate == null)
             {
                 newSelectedPlate = new Microplate();
-                newSelectedPlate.CopyFrom(((ISettingsWithPlate)mReaderSettings).Plate.Microplate);
+                newSelectedPlate.CopyFrom(mReaderSettings.Plate.Microplate);
             }
             // The descriptor is cloned and then assigned back, so the settings get a new Plate
             // instance rather than an edited one.
-            var descriptor = ((ISettingsWithPlate)mReaderSettings).Plate.Clone() as PlateDescriptor;
+            var descriptor = mReaderSettings.Plate.Clone() as PlateDescriptor;
             if (descriptor ==  null)
                 return;
             descriptor.Microplate = newSelectedPlate;
 
-            ((ISettingsWithPlate)mReaderSettings).Plate = descriptor;
+            mReaderSettings.Plate = descriptor;
         }
 
         private ParameterSuite GetHelpInformation()
