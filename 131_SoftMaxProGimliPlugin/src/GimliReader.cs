@@ -167,7 +167,7 @@ namespace SoftMaxPro.GimliPlugin
 
             // Bottom reads move the first visible cartridge to the bottom mono slot plus 6; top
             // reads use position 1. For example, slot 2 gives position 8.
-            cartesianPool[0].SetPosition(paradigmSettings.IsReadFromBottom() ? ((FluoroGimli)this.Gimli).LmbConfig.BottomMono.Slot + 6 : 1);
+            cartesianPool[0].SetPosition(paradigmSettings.IsReadFromBottom() ? this.Gimli.LmbConfig.BottomMono.Slot + 6 : 1);
             message = null;
             return true;
         }
@@ -182,7 +182,7 @@ namespace SoftMaxPro.GimliPlugin
                 return true;
             }
 
-            settings.Fluidics.IsSupported = ((FluoroGimli)this.Gimli).LmbConfig.InjectorsSupported;
+            settings.Fluidics.IsSupported = this.Gimli.LmbConfig.InjectorsSupported;
             return !settings.Fluidics.IsUsed || !IsConnected() || settings.Fluidics.IsSupported;
         }
 

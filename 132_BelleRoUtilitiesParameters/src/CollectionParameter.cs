@@ -126,7 +126,7 @@ namespace BelleRo.Utilities.Parameters
                     // 3 source items, items 0 to 2 are copied and items 3 and 4 keep their values.
                     for (var i = 0; i < copyCount; ++i)
                     {
-                        this[i].CopyValuesFrom((IParameterBase)sourceArray[i]);
+                        this[i].CopyValuesFrom(sourceArray[i]);
                     }
                 }
             }

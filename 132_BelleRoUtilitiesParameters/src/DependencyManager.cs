@@ -99,7 +99,7 @@ namespace BelleRo.Utilities.Parameters
       lock (s_lock)
       {
         // See if it's a subject at all.
-        IDependencySource<T> subject = item as IDependencySource<T>;
+        IDependencySource<T> subject = item;
         if (subject != null)
         {
           IEnumerable<IDependencyTarget<T>> targets = subject.DependencyTargets;
@@ -117,7 +117,7 @@ namespace BelleRo.Utilities.Parameters
         }
 
         // See if it's a dependent at all.
-        IDependencyTarget<T> dependent1 = item as IDependencyTarget<T>;
+        IDependencyTarget<T> dependent1 = item;
         if (dependent1 != null)
         {
           IEnumerable<IDependencySource<T>> dependents1 = dependent1.DependencySources;

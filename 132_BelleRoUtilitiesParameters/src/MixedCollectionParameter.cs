@@ -188,7 +188,7 @@ namespace BelleRo.Utilities.Parameters
         {
             // The cast always succeeds only for items that implement IXmlSerializable; other items
             // throw InvalidCastException.
-            VariantParameterElement.ToXml((IXmlSerializable)item, _MixedCollectionElementName, xmlWriter);
+            VariantParameterElement.ToXml(item, _MixedCollectionElementName, xmlWriter);
         }
 
         /// <summary> Writes the xml code to represent this object </summary>

@@ -404,7 +404,7 @@ namespace BelleRo.Utilities.Parameters
 				IParameterBase parameter = _GetParameterByID((string)idAttribute);
 				if (parameter != null)
 				{
-					((IXmlSerializable)parameter).FromXml(element);
+					parameter.FromXml(element);
 				}
 			}
 			catch (System.Collections.Generic.KeyNotFoundException ex)

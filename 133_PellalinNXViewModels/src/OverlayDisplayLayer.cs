@@ -25,7 +25,7 @@ namespace Pellalin.NX.ViewModels
         /// </summary>
         /// <param name="showOverlay">if set to <c>true</c> [show overlay].</param>
         internal OverlayDisplayLayer(ValueParameter<bool> showOverlay)
-            : base(showOverlay, (Gray8ToRgb)null)
+            : base(showOverlay, null)
         {
         }
     }

@@ -845,7 +845,7 @@ namespace BelleRo.Utilities.Image
                 // Points outside the mask are ignored rather than written out of range.
                 if (x >= 0 && x < mask.Width && y >= 0 && y < mask.Height)
                 {
-                    mask[y][x] = (byte)255;
+                    mask[y][x] = 255;
                 }
             }
         }
@@ -871,7 +871,7 @@ namespace BelleRo.Utilities.Image
                 // Writing stops at the right edge, so long runs cannot run past the row.
                 for (; runLength > 0 && x < mask.Width; x++, runLength--)
                 {
-                    bitmap[x] = (byte)255;
+                    bitmap[x] = 255;
                 }
             }
         }

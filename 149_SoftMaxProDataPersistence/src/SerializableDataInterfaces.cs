@@ -155,7 +155,7 @@ namespace SoftMaxPro.DataPersistence
 				// GetFirst.
 				IElement element1 = bVersionFound ? sectionReader.GetNext() : sectionReader.GetFirst();
 
-				WavelengthIndex = (int)SerializableObjectUtilities.ReadItem<int>(element1);
+				WavelengthIndex = SerializableObjectUtilities.ReadItem<int>(element1);
 
 				Temperature = (float)SerializableObjectUtilities.ReadItem<float>(sectionReader.GetNext());
 				TimeValue	= (double)SerializableObjectUtilities.ReadItem<double>(sectionReader.GetNext());
@@ -187,7 +187,7 @@ namespace SoftMaxPro.DataPersistence
 			{
 				IElement element1 = bVersionFound ? sectionReader.GetNext() : sectionReader.GetFirst();
 
-				WavelengthIndex = (int)SerializableObjectUtilities.ReadItem<int>(element1);
+				WavelengthIndex = SerializableObjectUtilities.ReadItem<int>(element1);
 
 				Temperature = (float)SerializableObjectUtilities.ReadItem<float>(sectionReader.GetNext());
 				TimeValue	= (double)SerializableObjectUtilities.ReadItem<double>(sectionReader.GetNext());

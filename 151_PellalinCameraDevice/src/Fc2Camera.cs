@@ -392,7 +392,7 @@ namespace Pellalin.CameraDevice
 
         private void SetLastError(ACE errorCode)
         {
-            var componentError = new ComponentError(errorCode, (Exception)null);
+            var componentError = new ComponentError(errorCode, null);
             _logger.Error(string.Format("{0} {1}", componentError.ErrorID, errorCode));
             RaiseCameraError(componentError);
             Dispose();

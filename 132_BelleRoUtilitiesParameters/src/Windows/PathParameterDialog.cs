@@ -26,7 +26,7 @@ namespace BelleRo.Utilities.Parameters.Windows
                 return;
             }
 
-            FileDialog dialog = parameter.PathType == PathType.FileSave ? (FileDialog)new SaveFileDialog() : new OpenFileDialog();
+            FileDialog dialog = parameter.PathType == PathType.FileSave ? new SaveFileDialog() : new OpenFileDialog();
             dialog.Title = parameter.DialogTitle;
             dialog.InitialDirectory = parameter.InitialDirectory;
             dialog.Filter = parameter.BrowsingFilter;

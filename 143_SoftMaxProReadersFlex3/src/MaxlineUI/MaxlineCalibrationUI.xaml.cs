@@ -362,7 +362,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
                 case CalibrationStatus.Wavelength:
                     // Clamped so the bar always shows some progress once a wavelength arrives, and
                     // reaches full at 99.5 or above.
-                    mCalibratingProgressBar.Value = Scale((double)calibratorEventArgs.CalibratingWavelength);
+                    mCalibratingProgressBar.Value = Scale(calibratorEventArgs.CalibratingWavelength);
                     if (mCalibratingProgressBar.Value < 4.5)
                     {
                         mCalibratingProgressBar.Value = 4.5;
