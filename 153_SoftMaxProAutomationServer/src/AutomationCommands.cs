@@ -733,7 +733,7 @@ namespace SoftMaxPro.AutomationServer
                 var experiment = document.ExperimentList.FirstOrDefault(
                     (experimentSection) =>
                     {
-                        return ((ISectionPublic)experimentSection).Name.Equals(experimentName);
+                        return experimentSection.Name.Equals(experimentName);
                     });
                 if (experiment == null)
                 {
@@ -746,7 +746,7 @@ namespace SoftMaxPro.AutomationServer
                 experiment.SectionList.FirstOrDefault(
                 sectionObject =>
                 {
-                    return ((ISectionPublic)sectionObject).Name.Equals(sectionName);
+                    return sectionObject.Name.Equals(sectionName);
                 });
                 if (sectionFromFormulaLocation == null)
                 {
@@ -1618,7 +1618,7 @@ namespace SoftMaxPro.AutomationServer
                 if (document != null && document.SelectedExperiment.IsSingleSectionSelected && append.Length > 0)
                 {
                     var selectedSection = document.SelectedExperiment.SingleSelectedSection;
-                    var currentTitle = ((ISectionPublic) selectedSection).Name + append;
+                    var currentTitle = selectedSection.Name + append;
                     selectedSection.CommitRenamePreservingWhiteSpace(mCommandObject.UniqueName(currentTitle));
                 }
                 mCommandObject.Resume(cTimeout);
@@ -1666,7 +1666,7 @@ namespace SoftMaxPro.AutomationServer
                 if (document != null && document.SelectedExperiment.IsSingleSectionSelected && title.Length > 0)
                 {
                     var selectedSection = document.SelectedExperiment.SingleSelectedSection;
-                    if (!((ISectionPublic)selectedSection).Name.Equals(title, StringComparison.OrdinalIgnoreCase))
+                    if (!selectedSection.Name.Equals(title, StringComparison.OrdinalIgnoreCase))
                     {
                         selectedSection.CommitRenamePreservingWhiteSpace(mCommandObject.UniqueName(title));
                     }
@@ -2181,7 +2181,7 @@ namespace SoftMaxPro.AutomationServer
 						// find experiment section in document
 						foreach (var experimentObject in document.ExperimentList)
 						{
-							if (((ISectionPublic)experimentObject).Name.Equals(lineageArray[1]))
+							if (experimentObject.Name.Equals(lineageArray[1]))
 							{
 								experimentSection = experimentObject;
 								break;

@@ -44,7 +44,7 @@ namespace SoftMaxPro.AutomationServer
             {
                 foreach (OperationDescription op in endpoint.Contract.Operations)
                 {
-                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>() as DataContractSerializerOperationBehavior;
+                    DataContractSerializerOperationBehavior dataContractBehavior = op.Behaviors.Find<DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         int idx = op.Behaviors.IndexOf(dataContractBehavior);

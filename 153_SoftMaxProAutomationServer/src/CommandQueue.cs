@@ -441,7 +441,7 @@ namespace SoftMaxPro.AutomationServer
                         break;
 
                     case (int)Command.Logon:
-                        ((IHGAutomationCommands)this.mCommands).Logon(command.string1, command.string2, command.string3);
+                        this.mCommands.Logon(command.string1, command.string2, command.string3);
                         break;
 
                     case (int)Command.Logoff:

@@ -71,7 +71,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                         if (sectionReader.Initialize() != 0)
                             return null;
                         // The version 0 reader is returned with all its elements already loaded.
-                        return sectionReader as ISectionReader;
+                        return sectionReader;
                     }
                 // All other versions load their elements on demand
                 default:
@@ -83,7 +83,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                         if (sectionReader.Initialize() != 0)
                             return null;
                         // The reader is returned positioned after the section.
-                        return sectionReader as ISectionReader;
+                        return sectionReader;
                     }
             }
         }

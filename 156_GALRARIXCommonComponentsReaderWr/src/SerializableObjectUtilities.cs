@@ -115,7 +115,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             {
                 //store a special character in the section section as it represents empty section or
                 //otherwise SectionReader would throw exception on no.of entries =0 in a section
-                sectionWriter.WriteByte(s_ValueNull, (byte)1);
+                sectionWriter.WriteByte(s_ValueNull, 1);
             }
             else if (IsInterfaceOrImplementedType(item.GetType(), typeof(ISerializableObject)))
             {
@@ -146,7 +146,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
             {
                 //store a special character in the section section as it represents empty section or
                 //otherwise SectionReader would throw exception on no.of entries =0 in a section
-                sectionWriter.WriteByte(s_ValueNull, (byte)1);
+                sectionWriter.WriteByte(s_ValueNull, 1);
             }
             else
             {
@@ -373,13 +373,13 @@ namespace GALRARIX.CommonComponents.ReaderWriter
                     catch (InvalidCastException)
                     {
                         // Read the non primitive object
-                        return (T)ReadNonPrimitive<T>(rootElement);
+                        return ReadNonPrimitive<T>(rootElement);
                     }
                 }
                 else
                 {
                     // Read the non primitive object
-                    return (T)ReadNonPrimitive<T>(rootElement);
+                    return ReadNonPrimitive<T>(rootElement);
                 }
             }
         }

@@ -34,13 +34,13 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         public void Write(short element)
         {
             // Widening to int makes the short print as a decimal number through the int overload.
-            _writer.Write((int)element);
+            _writer.Write(element);
         }
 
         [CLSCompliant(false)]
         public void Write(ushort element)
         {
-            _writer.Write((int)element);
+            _writer.Write(element);
         }
 
         public void Write(int element)
