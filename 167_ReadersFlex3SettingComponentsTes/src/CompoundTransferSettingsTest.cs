@@ -362,14 +362,14 @@ namespace ReadersFlex3SettingComponentsTest
         {
             var parameters = new ParameterSuite("compound");
             
-            var valueParameter = new ValueParameter((ParameterSuite)null,
+            var valueParameter = new ValueParameter(null,
                 "Evt0tx",
                 string.Format("T#1 @ {0} sec\r\nH={1}µL, R={2}, V={3}µL", time, height, rate, vol),
                 "",
                 "transfer legend");
             
             parameters.AddParameter(valueParameter);
-            valueParameter = new ValueParameter((ParameterSuite)null, string.Format("Evt{0}{1}", 1, "TipsCompoundAssign"), Resources.TipsCompoundAssign_LegendLabel, "()", string.Empty) { IsVisible = false };
+            valueParameter = new ValueParameter(null, string.Format("Evt{0}{1}", 1, "TipsCompoundAssign"), Resources.TipsCompoundAssign_LegendLabel, "()", string.Empty) { IsVisible = false };
             parameters.AddParameter(valueParameter);
            
             return parameters;
@@ -379,7 +379,7 @@ namespace ReadersFlex3SettingComponentsTest
         {
             var parameters = GetTestParametersWithoutTriturate(13, 100, 1, 25);
            
-            var valueParameter = new ValueParameter((ParameterSuite)null,
+            var valueParameter = new ValueParameter(null,
                 "Evt0trit",
                 "Trit: C(V=50µL, C=3)",
                 "",
@@ -394,7 +394,7 @@ namespace ReadersFlex3SettingComponentsTest
         {
             var parameters = GetTestParametersWithoutTriturate(103, 100, 1, 25);
             
-            var valueParameter = new ValueParameter((ParameterSuite)null,
+            var valueParameter = new ValueParameter(null,
                 "Evt0trit",
                 "Trit: A(V=100µL, C=3, H=100µL)",
                 "",
@@ -409,7 +409,7 @@ namespace ReadersFlex3SettingComponentsTest
         {
             var parameters = GetTestParametersWithoutTriturate(88, 100, 1, 25);
            
-            var valueParameter = new ValueParameter((ParameterSuite)null,
+            var valueParameter = new ValueParameter(null,
                 "Evt0trit",
                 "Trit: C(V=50µL, C=3)\n        A(V=100µL, C=3, H=100µL)",
                 "",

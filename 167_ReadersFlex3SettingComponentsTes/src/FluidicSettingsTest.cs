@@ -890,7 +890,7 @@ namespace ReadersFlex3SettingComponentsTest
             if (settings.IsForFlexRead)
             {
                 // The cast selects RunTimeInSeconds as declared on the reader settings base type.
-                Assert.That(((SoftMaxPro.ReaderInterface.ReaderSettingsBaseAbstract)settings).RunTimeInSeconds, Is.EqualTo(settings.FluidicSettings.MinimumReadTime));
+                Assert.That(settings.RunTimeInSeconds, Is.EqualTo(settings.FluidicSettings.MinimumReadTime));
             }
 
             for( int cts = 0 ; cts < settings.FluidicSettings.NumberOfTransfers ; cts ++)

@@ -108,7 +108,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
         #region ICloneable Members
         public override object Clone()
         {
-            return new SpectraMaxLPlateDescriptor(this as PlateDescriptor);
+            return new SpectraMaxLPlateDescriptor(this);
         }
 
         #endregion

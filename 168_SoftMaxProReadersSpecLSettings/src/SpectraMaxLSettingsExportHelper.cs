@@ -158,13 +158,13 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     // NumberOfTimeSamples is written in the current culture, so digit grouping
                     // depends on the machine's regional settings.
                     strKinetic =
-                        ((ReaderSettingsBaseAbstract)settings).NumberOfTimeSamples.ToString(
+                        settings.NumberOfTimeSamples.ToString(
                             CultureInfo.CurrentCulture);
                     break;
 
                 case ReadTypeSpecL.FastKinetic:
                     strKinetic =
-                        ((ReaderSettingsBaseAbstract)settings).NumberOfTimeSamples.ToString(
+                        settings.NumberOfTimeSamples.ToString(
                             CultureInfo.CurrentCulture);
                     break;
             }
@@ -186,7 +186,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             {
                 case ReadTypeSpecL.Kinetic:
                     strReadTime =
-                        ((ReaderSettingsBaseAbstract)settings).RunTimeInSeconds.ToString(CultureInfo.CurrentCulture);
+                        settings.RunTimeInSeconds.ToString(CultureInfo.CurrentCulture);
                     break;
                 case ReadTypeSpecL.Endpoint:
                     // Do nothing.
@@ -216,7 +216,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             {
                 case ReadTypeSpecL.Kinetic:
                     strReadInterval =
-                        ((ReaderSettingsBaseAbstract)settings).TimeIntervalInSeconds.ToString(
+                        settings.TimeIntervalInSeconds.ToString(
                             CultureInfo.CurrentCulture);
                     break;
                 case ReadTypeSpecL.Endpoint:

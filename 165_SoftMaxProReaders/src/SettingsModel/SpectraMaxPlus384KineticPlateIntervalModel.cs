@@ -156,7 +156,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                                                                                        readerSettings.ReadMode,
                                                                                        manualFilterIncluded,
                                                                                        false, // This is the 'first' move for absorbance multiples
-                                                                                       (double)MinimumTimeToMoveMonochromatorGrating,
+                                                                                       MinimumTimeToMoveMonochromatorGrating,
                                                                                        TimeToMoveMonochromatorGrating,
                                                                                        TimeToMoveFilter);
 

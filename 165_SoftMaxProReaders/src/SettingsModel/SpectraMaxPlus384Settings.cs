@@ -165,33 +165,33 @@ namespace SoftMaxPro.Readers.SettingsModel
             }
 
             ParameterSuite readSettings
-                                   = ((IDisplayableSetting)TimeBasedSettings).ParameterSummary as
+                                   = TimeBasedSettings.ParameterSummary as
                                      ParameterSuite;
 
 
             // Wavelength parameters are merged into the time-based suite, so they appear flat in
             // that group rather than as a nested suite.
-            foreach (IParameterBase parameter in ((((IDisplayableSetting)WavelengthSettings).ParameterSummary as ParameterSuite).Parameters))
+            foreach (IParameterBase parameter in ((WavelengthSettings.ParameterSummary as ParameterSuite).Parameters))
             {
                 readSettings.AddParameter(parameter);
             }
 
             readSettingsSuite.AddParameter(readSettings);
 
-            readSettingsSuite.AddParameter(((IDisplayableSetting)ReadAreaSettings).ParameterSummary);
+            readSettingsSuite.AddParameter(ReadAreaSettings.ParameterSummary);
 
             // Path check appears only for absorbance endpoint reads that produce a summary.
             if (PathCheckSettings != null && 
                 ReadType == ReadType.Endpoint && 
                 ReadMode == ReadMode.Absorbance &&
-                (((IDisplayableSetting)PathCheckSettings).ParameterSummary)!=null)
+                (PathCheckSettings.ParameterSummary)!=null)
             {
-                readSettingsSuite.AddParameter(((IDisplayableSetting)PathCheckSettings).ParameterSummary);
+                readSettingsSuite.AddParameter(PathCheckSettings.ParameterSummary);
             }
 
             if (mPlate != null)
             {
-                readSettingsSuite.AddParameter(((IDisplayableSetting)mPlate).ParameterSummary);
+                readSettingsSuite.AddParameter(mPlate.ParameterSummary);
             }
 
 
@@ -203,14 +203,14 @@ namespace SoftMaxPro.Readers.SettingsModel
 
 
             ValueParameter automixValue
-                = ((IDisplayableSetting)mAutomixSettings).ParameterSummary as ValueParameter;
+                = mAutomixSettings.ParameterSummary as ValueParameter;
             if (automixValue != null)
             {
                 moreSettingssuite.AddParameter(automixValue);
             }
 
             ValueParameter speedReadValue
-                = ((IDisplayableSetting)SpeedReadSettings).ParameterSummary as ValueParameter;
+                = SpeedReadSettings.ParameterSummary as ValueParameter;
             if (speedReadValue != null)
             {
                 moreSettingssuite.AddParameter(speedReadValue);
@@ -220,7 +220,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
             if (mMoreSettings != null)
             {
-                foreach (IParameterBase parameter in ((((IDisplayableSetting)mMoreSettings).ParameterSummary) as ParameterSuite).Parameters)
+                foreach (IParameterBase parameter in ((mMoreSettings.ParameterSummary) as ParameterSuite).Parameters)
                 {
                     moreSettingssuite.AddParameter(parameter);
                 }
