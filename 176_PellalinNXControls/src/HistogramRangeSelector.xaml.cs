@@ -69,7 +69,7 @@ namespace Pellalin.NX.Controls
 
         public static readonly DependencyProperty LabelProperty =
             DependencyProperty.Register("Label", typeof(string), typeof(HistogramRangeSelector),
-                new UIPropertyMetadata((PropertyChangedCallback)null));
+                new UIPropertyMetadata(null));
 
         [SuppressMessage("Microsoft.Usage", 
             "CA2227:CollectionPropertiesShouldBeReadOnly", 

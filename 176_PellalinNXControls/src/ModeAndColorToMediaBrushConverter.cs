@@ -171,7 +171,7 @@ namespace Pellalin.NX.Controls
 
             // Returns a horizontal black-to-colour gradient, or a solid brush when the gradient is
             // off.
-            return useGradient ? new LinearGradientBrush(Colors.Black, color, 0) : (Brush)new SolidColorBrush(color);
+            return useGradient ? new LinearGradientBrush(Colors.Black, color, 0) : new SolidColorBrush(color);
         }
 
         #endregion // Conversion Methods

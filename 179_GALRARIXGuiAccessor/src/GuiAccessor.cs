@@ -177,19 +177,19 @@ namespace GALRARIX.GuiAccessor
         /// </summary>
         public void SetPropertyValue<T>(string name, T value)
         {
-            PropertyInfo info = (PropertyInfo)mViewModel.GetType().GetProperty(name);
+            PropertyInfo info = mViewModel.GetType().GetProperty(name);
             info.SetValue(mViewModel, value, null);
         }
 
         public T GetPropertyValue<T>(string name)
         {
-            PropertyInfo info = (PropertyInfo)mViewModel.GetType().GetProperty(name);
+            PropertyInfo info = mViewModel.GetType().GetProperty(name);
             return (T)info.GetValue(mViewModel, null);
         }
 
         public Type GetPropertyType(string name)
         {
-            PropertyInfo info = (PropertyInfo)mViewModel.GetType().GetProperty(name);
+            PropertyInfo info = mViewModel.GetType().GetProperty(name);
             return info.PropertyType;
         }
 

@@ -121,7 +121,7 @@ namespace AcquisitionPlanLib
                 StepsRow parentStepsRow, bool isOptional)
             {
                 var row = (StepsRow)NewRow();
-                row[PlanIDColumn] = planRow != null ? (object)planRow.ID : DBNull.Value;
+                row[PlanIDColumn] = planRow != null ? planRow.ID : DBNull.Value;
                 row[StepNameColumn] = stepName;
                 row[StepPositionColumn] = stepPosition;
                 row[CategoryColumn] = category;

@@ -75,7 +75,7 @@ namespace AcquisitionPlanLib
         public void NotifyReadAreaSettingsChange()
         {
             // Event arguments are passed as null, not EventArgs.Empty.
-            ReadAreaSettingsChanged((object) this, null);
+            ReadAreaSettingsChanged(this, null);
         }
 
         #endregion

@@ -81,7 +81,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             // The cast to MaxlineSettings holds through the base chain, since SpectraMaxM3Settings
             // derives from SpectraMaxM5Settings.
-            return CommonCuvetteSettingsGenerator.GetSettingsParameters((MaxlineSettings)this);
+            return CommonCuvetteSettingsGenerator.GetSettingsParameters(this);
         }
 
 

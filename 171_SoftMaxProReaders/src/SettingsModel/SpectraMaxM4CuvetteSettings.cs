@@ -92,7 +92,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             // Parameters are built by the shared cuvette generator, the same as for the other
             // cuvette models.
-            return CommonCuvetteSettingsGenerator.GetSettingsParameters((MaxlineSettings)this);
+            return CommonCuvetteSettingsGenerator.GetSettingsParameters(this);
         }
         #region ISerializable Members
 

@@ -95,11 +95,11 @@ namespace SoftMaxPro.Readers.SettingsModel
             // A single column that covers all plate rows with one emission wavelength in
             // fluorescence or polarization counts as two columns.
             if ((1 == columnCount) &&
-                (CurrentReaderSettings.ReadAreaSettings.SelectedRowColumns.Count >= ((ReaderSettingsBaseAbstract)CurrentReaderSettings).PlateNumberOfRows) &&
+                (CurrentReaderSettings.ReadAreaSettings.SelectedRowColumns.Count >= CurrentReaderSettings.PlateNumberOfRows) &&
                 (1 == EmissionWavelengths.Count))
              {
-                 if ((ReadMode.Fluorescence == ((ReaderSettings)CurrentReaderSettings).ReadMode) ||
-                     (ReadMode.FluorescencePolarization == ((ReaderSettings)CurrentReaderSettings).ReadMode))
+                 if ((ReadMode.Fluorescence == CurrentReaderSettings.ReadMode) ||
+                     (ReadMode.FluorescencePolarization == CurrentReaderSettings.ReadMode))
                  {
                      columnCount += 1;
                  }

@@ -86,7 +86,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
         public override ParameterSuite GetSettingsParameters()
         {
-            return CommonCuvetteSettingsGenerator.GetSettingsParameters((MaxlineSettings)this);
+            return CommonCuvetteSettingsGenerator.GetSettingsParameters(this);
         }
 
 

@@ -37,13 +37,13 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings
                     {
                         // Wavelength settings come first in the navigation list, then the read
                         // area, then whatever time-based pages the base class appends.
-                        DisplayName = ((IDisplayableSetting) ((ISMPReaderSettings) mSettings).WavelengthSettings).DisplayName,
-                        Tag = ((IDisplayableSetting) ((ISMPReaderSettings) mSettings).WavelengthSettings).GetUIClassType()
+                        DisplayName =   mSettings.WavelengthSettings.DisplayName,
+                        Tag =   mSettings.WavelengthSettings.GetUIClassType()
                     },
                     new NavigationObject
                     {
-                        DisplayName = ((IDisplayableSetting) mSettings.ReadAreaSettings).DisplayName,
-                        Tag = ((IDisplayableSetting) mSettings.ReadAreaSettings).GetUIClassType()
+                        DisplayName =  mSettings.ReadAreaSettings.DisplayName,
+                        Tag =  mSettings.ReadAreaSettings.GetUIClassType()
                     }
                 };
             AddTimeBasedSettings(navOrderList);
@@ -60,7 +60,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings
             if (Enum.TryParse(tabType, out myType))
             {
                 // Throws if the parsed tab type has no entry in the resource key map.
-                return GetResourceHelper.GetHelpParameterSuiteForSettingsTab(ResourceHelper.SettingsTabTypeResourceKeyMap[myType], (ISMPReaderSettings)settings);
+                return GetResourceHelper.GetHelpParameterSuiteForSettingsTab(ResourceHelper.SettingsTabTypeResourceKeyMap[myType], settings);
             }
 
             return new ParameterSuite(String.Empty);

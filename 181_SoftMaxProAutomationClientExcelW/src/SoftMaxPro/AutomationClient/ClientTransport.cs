@@ -53,8 +53,7 @@ namespace SoftMaxPro.AutomationClient
                 foreach (System.ServiceModel.Description.OperationDescription op in mChannelFactory.Endpoint.Contract.Operations)
                 {
                     System.ServiceModel.Description.DataContractSerializerOperationBehavior dataContractBehavior =
-                        op.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>()
-                        as System.ServiceModel.Description.DataContractSerializerOperationBehavior;
+                        op.Behaviors.Find<System.ServiceModel.Description.DataContractSerializerOperationBehavior>();
                     if (dataContractBehavior != null)
                     {
                         Int32 index = op.Behaviors.IndexOf(dataContractBehavior);
