@@ -492,7 +492,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialNameAttribute()]
     internal static unsafe std.exception_ptr* AssignExceptionPtr(std.exception_ptr* self, std.exception_ptr* _Rhs)
     {
-        __ExceptionPtrCopy(((void*)(self)), ((void*)(_Rhs)));
+        __ExceptionPtrCopy(self, _Rhs);
         return self;
     }
 
@@ -512,7 +512,7 @@ internal partial class Module1
     internal static unsafe sbyte* CharMove(sbyte* _First1, sbyte* _First2, ulong _Count)
     {
         sbyte* result;
-        result = ((_Count) == 0UL) ? _First1 : (sbyte*)memmove(((void*)(_First1)), ((void*)(_First2)), _Count);
+        result = ((_Count) == 0UL) ? _First1 : (sbyte*)memmove(_First1, _First2, _Count);
         return result;
     }
 
@@ -607,7 +607,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.ci* self, sbyte* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.cf* InitAllocator(std.cf* self, std.cf* _Al)
@@ -633,7 +633,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.cf* self, sbyte* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     [System.Runtime.CompilerServices.SpecialNameAttribute()]
@@ -710,7 +710,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -760,7 +760,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -785,7 +785,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -799,13 +799,13 @@ internal partial class Module1
     /// </summary>
     internal static unsafe char* wmemmove(char* _S1, char* _S2, ulong _N)
     {
-        return (char*)memmove(((void*)(_S1)), ((void*)(_S2)), _N * 2);
+        return (char*)memmove(_S1, _S2, _N * 2);
     }
     
     internal static unsafe char* WideCharMove(char* _First1, char* _First2, ulong _Count)
     {
         char* result;
-        result = ((_Count) == 0UL) ? _First1 : (char*)memmove(((void*)(_First1)), ((void*)(_First2)), _Count * 2);
+        result = ((_Count) == 0UL) ? _First1 : (char*)memmove(_First1, _First2, _Count * 2);
         return result;
     }
     
@@ -911,9 +911,9 @@ internal partial class Module1
         bza(self);
         if ((flags & 1) != 0)
         {
-            delete(((void*)(self)));
+            delete(self);
         }
-        return ((void*)(self));
+        return self;
     }
     
     internal static unsafe char** GetWideString(_bstr_t.Data_t* self)
@@ -1019,9 +1019,9 @@ internal partial class Module1
         ccq(self);
         if ((flags & 1) != 0)
         {
-            delete(((void*)(self)));
+            delete(self);
         }
-        return ((void*)(self));
+        return self;
     }
 
     /// <summary>
@@ -1353,7 +1353,7 @@ internal partial class Module1
 
     internal static unsafe void Deallocate(std.ct* self, char* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe ulong MaxSize(std.gc* self)
@@ -1368,7 +1368,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.ha* self, CImageDataAccess.Datum* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.gw* InitIterator(std.gw* self, CImageDataAccess.Datum* _Parg, std._Container_base0* _Pvector)
@@ -1425,7 +1425,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.cq* self, char* _Ptr, ulong count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.ct* InitAllocator(std.ct* self, std.cq* _Right)
@@ -1440,7 +1440,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.gy* self, CImageDataAccess.Datum* _Ptr, ulong count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     /// <summary>
@@ -1586,7 +1586,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -1688,7 +1688,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -1728,7 +1728,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -1778,9 +1778,9 @@ internal partial class Module1
     {
         if ((flags & 1) != 0)
         {
-            delete(((void*)(self)));
+            delete(self);
         }
-        return ((void*)(self));
+        return self;
     }
 
     internal static unsafe CImageDataAccess.Datum* PassThrough(CImageDataAccess.Datum* _Arg)
@@ -1833,9 +1833,9 @@ internal partial class Module1
         cmo(self);
         if ((flags & 1) != 0)
         {
-            delete(((void*)(self)));
+            delete(self);
         }
-        return ((void*)(self));
+        return self;
     }
     
     internal static unsafe void DestroyVector(std.jt* self)
@@ -1873,12 +1873,12 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.ki* self, CImageFormatInfo** _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe void Deallocate(std.kg* self, CImageFormatInfo** _Ptr, ulong count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     /// <summary>
@@ -1956,7 +1956,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -1996,7 +1996,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -2026,7 +2026,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -2342,7 +2342,7 @@ internal partial class Module1
     
     internal static unsafe void FreeNode(std.nc* self, std.nb* _Pnode)
     {
-        delete(((void*)(_Pnode)));
+        delete(_Pnode);
     }
     
     internal static unsafe std.np* GetAllocator(std.nc* self, std.np* result)
@@ -2352,7 +2352,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.np* self, std.nb* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.nr* Begin(std.mq* self, std.nr* result)
@@ -2378,7 +2378,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.nt* self, std.lu* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
 
     [return: System.Runtime.InteropServices.MarshalAsAttribute(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -2400,7 +2400,7 @@ internal partial class Module1
     
     internal static unsafe void FreeNode(std.nk* self, std.nj* _Pnode)
     {
-        delete(((void*)(_Pnode)));
+        delete(_Pnode);
     }
     
     internal static unsafe std.nw* GetAllocator(std.nk* self, std.nw* result)
@@ -2410,7 +2410,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.nw* self, std.nj* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.ny* Begin(std.mu* self, std.ny* result)
@@ -2436,7 +2436,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.oa* self, std.lv* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.lw* InitIterator(std.lw* self, std.nb* _Pnode, std.nd* _Plist)
@@ -2480,7 +2480,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.od* self, std.nb* _Ptr, ulong count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.lu* At(std.mq* self, ulong _Pos)
@@ -2490,7 +2490,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.ne* self, std.lu* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.nt* InitAllocator(std.nt* self)
@@ -2505,7 +2505,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.of* self, std.nj* _Ptr, ulong count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.lv* At(std.mu* self, ulong _Pos)
@@ -2515,7 +2515,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.nm* self, std.lv* _Ptr, ulong _Count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.oa* InitAllocator(std.oa* self)
@@ -2561,7 +2561,7 @@ internal partial class Module1
     
     internal static unsafe std.nb* BuyHeadNode(std.nc* self)
     {
-        return (std.nb*)(cyc(self, null, null));
+        return cyc(self, null, null);
     }
     
     internal static unsafe std.od* InitAllocator(std.od* self)
@@ -2585,7 +2585,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.oh* self, std.lu* _Ptr, ulong count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.lu* Allocate(std.nt* self, ulong _Count)
@@ -2605,7 +2605,7 @@ internal partial class Module1
     
     internal static unsafe std.nj* BuyHeadNode(std.nk* self)
     {
-        return (std.nj*)(cyh(self, null, null));
+        return cyh(self, null, null);
     }
     
     internal static unsafe std.of* InitAllocator(std.of* self)
@@ -2629,7 +2629,7 @@ internal partial class Module1
     
     internal static unsafe void Deallocate(std.oi* self, std.lv* _Ptr, ulong count)
     {
-        delete(((void*)(_Ptr)));
+        delete(_Ptr);
     }
     
     internal static unsafe std.lv* Allocate(std.oa* self, ulong _Count)
@@ -2964,7 +2964,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -2985,7 +2985,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3209,7 +3209,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3235,7 +3235,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3345,7 +3345,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3366,7 +3366,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3379,9 +3379,9 @@ internal partial class Module1
         der(self);
         if ((flags & 1) != 0)
         {
-            delete(((void*)(self)));
+            delete(self);
         }
-        return ((void*)(self));
+        return self;
     }
     
     internal static unsafe ulong MaxSize(std.mp* self)
@@ -3477,7 +3477,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3498,7 +3498,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3527,7 +3527,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3548,7 +3548,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3587,7 +3587,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3608,7 +3608,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete(((void*)(place)), ((void*)(_Ptr)));
+                delete(place, _Ptr);
             }
         }
     }
@@ -3952,7 +3952,7 @@ internal partial class Module1
         if (LockHandle != null)
         {
             nint pointer = new System.IntPtr(LockHandle);
-            return (System.ValueType)(System.Runtime.InteropServices.GCHandle.FromIntPtr(pointer));
+            return System.Runtime.InteropServices.GCHandle.FromIntPtr(pointer);
         }
         return null;
     }
