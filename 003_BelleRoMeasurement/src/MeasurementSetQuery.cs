@@ -279,15 +279,15 @@ namespace BelleRo.Measurement
         public Type GetColumnType(string columnName)
             {
             Type columnType = GetColumnType(ColumnSource.Input, columnName);
-            if((Type)null != columnType)
+            if(null != columnType)
                 return columnType;
 
             columnType = GetColumnType(ColumnSource.Measurement, columnName);
-            if((Type)null != columnType)
+            if(null != columnType)
                 return columnType;
 
             columnType = GetColumnType(ColumnSource.PlaneInfo, columnName);
-            if((Type)null != columnType)
+            if(null != columnType)
                 return columnType;
 
             columnType = GetColumnType(ColumnSource.Classification, columnName);

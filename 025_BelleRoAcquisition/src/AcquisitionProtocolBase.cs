@@ -545,7 +545,7 @@ namespace BelleRo.Acquisition
 		/// </summary>
 		public void BeginAcquire(int acquisitionId)
 		{
-			ChannelSeries.ChannelSettingsCollection.SelectParameter((ChannelSettings) null);
+			ChannelSeries.ChannelSettingsCollection.SelectParameter(null);
 			AcquisitionActionRunner.NumberOfTimeSteps = TimeSeries.NumberOfSteps.GetValue();
 			if (!_protocolJob.IsBusy)
 			{
@@ -1665,7 +1665,7 @@ namespace BelleRo.Acquisition
 			try
 			{
 				ChannelSeries.RefreshCameraConnection();
-				ChannelSeries.ChannelSettingsCollection.SelectParameter((ChannelSettings)null);
+				ChannelSeries.ChannelSettingsCollection.SelectParameter(null);
 				ChannelSeries.UnsubscribeSelectChannelEvent();
 
 				FromXmlPrologue(xmlElement, "suite");

@@ -156,7 +156,7 @@ namespace BelleRo.Acquisition
 
       // Initializes the enable state once from the current IsSeriesUsed value, since the
       // dependency only reacts to later changes.
-      _HandleIsSeriesUsedChanged((Facets)ParameterFacetId.Value);
+      _HandleIsSeriesUsedChanged(ParameterFacetId.Value);
     }
 
     private void _HandleSetPositionFocusRunnerJobCompleted(object sender, RunWorkerCompletedEventArgs e)
@@ -457,7 +457,7 @@ namespace BelleRo.Acquisition
 
     private void _HandleIsSeriesUsedChanged(Facets facets)
     {
-      if (facets == (Facets)ParameterFacetId.Value || facets == (Facets)ParameterFacetId.Available)
+      if (facets == ParameterFacetId.Value || facets == ParameterFacetId.Available)
       {
         // Position editing is enabled only while the series is both available and in use.
         _EnableStateAccess.SetIsModifiable(IsSeriesUsed.GetIsAvailable() && IsSeriesUsed.GetValue());
@@ -855,7 +855,7 @@ namespace BelleRo.Acquisition
       // Availability and the enable state are recomputed because loading may change IsSeriesUsed
       // while the X/Y motor connections stay as they are.
       _UpdateStageSeriesAvailable();
-      _HandleIsSeriesUsedChanged((Facets)ParameterFacetId.Value);
+      _HandleIsSeriesUsedChanged(ParameterFacetId.Value);
       foreach (var stagePosition in StagePositions)
       {
         _AddStagePositionDependencies(stagePosition);

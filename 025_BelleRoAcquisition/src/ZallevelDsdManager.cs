@@ -210,7 +210,7 @@ namespace BelleRo.Acquisition
             // changed to full chip nor restored.
             if ((_GetCameraParameterValue<int>("RoiX", out num3) && _GetCameraParameterValue<int>("RoiY", out num4)) && (_GetCameraParameterValue<int>("RoiWidth", out num5) && _GetCameraParameterValue<int>("RoiHeight", out num6)))
             {
-                roiToRestore = new Rect?(new Rect((double)num3, (double)num4, (double)num5, (double)num6));
+                roiToRestore = new Rect?(new Rect(num3, num4, num5, num6));
             }
             // Software triggering is turned off for the calibration snap; the restore step turns
             // it back on unconditionally.
@@ -815,7 +815,7 @@ namespace BelleRo.Acquisition
             int num5;
             if ((_GetCameraParameterValue<int>("RoiX", out num2) && _GetCameraParameterValue<int>("RoiY", out num3)) && (_GetCameraParameterValue<int>("RoiWidth", out num4) && _GetCameraParameterValue<int>("RoiHeight", out num5)))
             {
-                roiToRestore = new Rect?(new Rect((double)num2, (double)num3, (double)num4, (double)num5));
+                roiToRestore = new Rect?(new Rect(num2, num3, num4, num5));
             }
             _SynchronousSetCameraParameterValue<bool>(CameraParameter.CAMERA_PARAM_TRIGGER_SOFTWARE, false);
             _SynchronousSetCameraParameterValue<int>("Exposure", 0x1388);

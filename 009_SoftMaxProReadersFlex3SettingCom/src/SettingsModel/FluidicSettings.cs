@@ -758,7 +758,7 @@ namespace SoftMaxPro.ReadersFlex3SettingComponents.SettingsModel
             _mTransferSettings = new Collection<CompoundTransferSettings>();
             for (short i = 0; i < NumberOfTransfers; i++)
             {
-                _mTransferSettings.Add(new CompoundTransferSettings((int)i));
+                _mTransferSettings.Add(new CompoundTransferSettings(i));
                 _mTransferSettings[i].TransferVolume = fluidicSettings5X.GetAspirateVol(i);
                 _mTransferSettings[i].TransferRate = fluidicSettings5X.GetTransferRate(i);
                 _mTransferSettings[i].TransferTime = fluidicSettings5X.GetTransferTiming(i);

@@ -89,7 +89,7 @@ namespace Utilities
 		// inline function to map a point on the parent to client coords of child if it exists
 		public static void MapToChild(ref Control c, ref Point p)
 		{
-			Control t = c.GetChildAtPoint((Point) p);
+			Control t = c.GetChildAtPoint(p);
 			if (t != null)
 			{
 				// Converts through screen coordinates because the child's origin differs from the

@@ -227,9 +227,9 @@ namespace Nordanix.Controls
 				B = (byte)((Acd == 0) ? Acb : Round(Ck - dBdx*Exp(-(int)i/beta-B0)));  // Blue component
 				byte A = (byte)((Ccd == 0) ? Ccb : Round(Cl - dAdx*Exp(-(int)i/beta-A0)));  // Alpha component
 				if (inverted)
-					FGradientColors[i] = Color.FromArgb(A, (int)R, (int)G, (int)B);
+					FGradientColors[i] = Color.FromArgb(A, R, G, B);
 				else
-					FGradientColors[l0-i-1] = Color.FromArgb(A, (int)R, (int)G, (int)B);
+					FGradientColors[l0-i-1] = Color.FromArgb(A, R, G, B);
 			}
 
 			// Initialize lookup table

@@ -188,7 +188,7 @@ namespace Nordanix.ResourceReader
 			get
 			{
 				if (_resText == null) 
-					_resText = new Resources((string)null);
+					_resText = new Resources(null);
 				return _resText;
 			}			
 		}

@@ -101,13 +101,13 @@ namespace GALRARIX.Workflow.Presentation.Activities.Themes.HorizontalApe
         #region Properties
         public object LoopContent
         {
-            get { return (object)GetValue(LoopContentProperty); }
+            get { return GetValue(LoopContentProperty); }
             set { SetValue(LoopContentProperty, value); }
         }
 
         public object EditContent
         {
-            get { return (object)GetValue(EditContentProperty); }
+            get { return GetValue(EditContentProperty); }
             set { SetValue(EditContentProperty, value); }
         }
 
@@ -125,13 +125,13 @@ namespace GALRARIX.Workflow.Presentation.Activities.Themes.HorizontalApe
 
         public object Summary
         {
-            get { return (object)GetValue(SummaryProperty); }
+            get { return GetValue(SummaryProperty); }
             set { SetValue(SummaryProperty, value); }
         }
 
         public object LoopEndSummary
         {
-            get { return (object)GetValue(LoopEndSummaryProperty); }
+            get { return GetValue(LoopEndSummaryProperty); }
             set { SetValue(LoopEndSummaryProperty, value); }
         }
 
@@ -179,13 +179,13 @@ namespace GALRARIX.Workflow.Presentation.Activities.Themes.HorizontalApe
 
         public object LoopStartValidStateTooltip
         {
-            get { return (object)GetValue(LoopStartValidStateTooltipProperty); }
+            get { return GetValue(LoopStartValidStateTooltipProperty); }
             set { SetValue(LoopStartValidStateTooltipProperty, value); }
         }
 
         public object LoopEndValidStateTooltip
         {
-            get { return (object)GetValue(LoopEndValidStateTooltipProperty); }
+            get { return GetValue(LoopEndValidStateTooltipProperty); }
             set { SetValue(LoopEndValidStateTooltipProperty, value); }
         }
         #endregion
