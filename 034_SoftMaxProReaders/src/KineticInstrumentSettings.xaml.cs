@@ -89,7 +89,7 @@ namespace SoftMaxPro.Readers
         /// </summary>
         public void UpdateTimeSettings()
         {
-            var settings = ((ISMPReaderSettings)mReaderSettings).TimeBasedSettings as MaxlineKineticSettings;
+            var settings = mReaderSettings.TimeBasedSettings as MaxlineKineticSettings;
             if (settings.AllowMilliSecondsInterval)
             {
                 intervalControl.UsingMilliseconds = true;

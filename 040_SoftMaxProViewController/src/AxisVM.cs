@@ -401,7 +401,7 @@ namespace SoftMaxPro.ViewController
         {
             // Only the formula is editable; name, description, comments and the data display are
             // switched off.
-            var formulaEditor = new FormulaEditorViewModel(this.AxisLabel, this.CustomFormula, true, ValueKind.Other, (IDocumentModelNumberToStringConverterFactory)null);
+            var formulaEditor = new FormulaEditorViewModel(this.AxisLabel, this.CustomFormula, true, ValueKind.Other, null);
             formulaEditor.IsNameEditable = false;
             formulaEditor.IsDescriptionEditable = false;
             formulaEditor.IsCommentsEditable = false;

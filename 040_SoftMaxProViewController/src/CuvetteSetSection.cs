@@ -423,7 +423,7 @@ namespace SoftMaxPro.ViewController
             {
                 // The copy gets cloned settings and options, so later edits to the source do not
                 // reach it.
-                mReaderSettings = (originalCuvetteSetSection.CurrentReaderSettings as ICloneable).Clone() as ReaderSettingsBase;
+                mReaderSettings = originalCuvetteSetSection.CurrentReaderSettings.Clone() as ReaderSettingsBase;
 
                 ReductionSettings = originalCuvetteSetSection.ReductionSettings.Clone();
                 CurrentDisplayOptions = originalCuvetteSetSection.CurrentDisplayOptions.DeepClone();
@@ -1383,7 +1383,7 @@ namespace SoftMaxPro.ViewController
             var rowColumns = new RowColumnCollection();
             foreach (int cuvetteIndex in cuvetteIndices)
             {
-                rowColumns.Add((RowColumnBase)_wellPlate.GetWell(mCuvetteSet[cuvetteIndex].ID));
+                rowColumns.Add(_wellPlate.GetWell(mCuvetteSet[cuvetteIndex].ID));
             }
             return rowColumns;
         }
@@ -2446,7 +2446,7 @@ namespace SoftMaxPro.ViewController
             ParentDocument.Calculate(mModelCuvetteSetSection);
 
             // For smpLite doc auto-save
-            ((IPlateCuvetteAutoSave) ParentDocument).OnPlateReadCompleted(this);
+            ParentDocument.OnPlateReadCompleted(this);
 
             base.OnReadCompleted(readCompletedEventArgs);
             AuditLog.Audit(new ReadStoppedAuditMessage(AuditObjectIdentifier, this));
@@ -2592,7 +2592,7 @@ namespace SoftMaxPro.ViewController
                 // before the masks change.
                 string auditNotesToGo = isMasked ? Resources.MaskAuditNotes : Resources.UnmaskAuditNotes;
                 string auditNotes = DocumentController.User.GetNoteEntryFromUser(auditNotesToGo, Resources.AddAuditNotesCaption);
-                AuditLog.Audit(new MaskingChangedAuditMessage(AuditObjectIdentifier, (ICuvetteSection)this, isMasked, auditNotes));
+                AuditLog.Audit(new MaskingChangedAuditMessage(AuditObjectIdentifier, this, isMasked, auditNotes));
                 foreach (CuvetteViewModel cuvetteViewModel in CuvetteSet)
                 {
                     if (!cuvetteViewModel.IsSelected)

@@ -156,7 +156,7 @@ namespace SoftMaxPro.ViewController
             // are cloned, so later edits to the latter in the source section do not change the
             // copy.
             mCopyReaderSettings = cuvetteSetSection.GetReaderDataSectionConfiguration().CurrentReaderSettings;
-            mCopyDisplayOptions = (DisplayOptions)cuvetteSetSection.GetReaderDataSectionConfiguration().CurrentDisplayOptions.DeepClone();
+            mCopyDisplayOptions = cuvetteSetSection.GetReaderDataSectionConfiguration().CurrentDisplayOptions.DeepClone();
             mCopyDataReductionSettings = cuvetteSetSection.GetReaderDataSectionConfiguration().ReductionSettings.Clone();
             // Recorded at copy time; pasting uses this flag, not the target's, to decide whether
             // ref values are written.
@@ -238,7 +238,7 @@ namespace SoftMaxPro.ViewController
         {
             useInternalData = false;
             // The cast throws if the clipboard returns a data object that is not a WPF DataObject.
-            DataObject dataObject = (DataObject)Clipboard.GetDataObject();
+            DataObject dataObject = Clipboard.GetDataObject();
             if (dataObject == null)
             {
                 return string.Empty;
@@ -630,7 +630,7 @@ namespace SoftMaxPro.ViewController
         /// <returns></returns>
         public static bool CopyHasInternalData()
         {
-            DataObject dataObject = (DataObject)Clipboard.GetDataObject();
+            DataObject dataObject = Clipboard.GetDataObject();
             return dataObject != null && dataObject.GetDataPresent(HiddenFormatName);
         }
 

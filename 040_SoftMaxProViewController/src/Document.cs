@@ -2606,7 +2606,7 @@ namespace SoftMaxPro.ViewController
         {
             if (SelectedExperiment != null)
             {
-                return (SelectedExperiment as ISection).IsCopyEnabled();
+                return SelectedExperiment.IsCopyEnabled();
             }
             return false;
         }
@@ -2615,7 +2615,7 @@ namespace SoftMaxPro.ViewController
         {
             if (SelectedExperiment != null)
             {
-                return (SelectedExperiment as ISection).IsPasteEnabled();
+                return SelectedExperiment.IsPasteEnabled();
             }
             return false;
         }
@@ -2626,7 +2626,7 @@ namespace SoftMaxPro.ViewController
             {
                 throw new NotSupportedException(Properties.Resources.CopyNotAvailableExceptionMessage);
             }
-            (SelectedExperiment as ISection).Copy();
+            SelectedExperiment.Copy();
         }
 
         public bool Paste()
@@ -2635,7 +2635,7 @@ namespace SoftMaxPro.ViewController
             {
                 throw new NotSupportedException(Properties.Resources.PasteNotAvailableExceptionMessage);
             }
-            return (SelectedExperiment as ISection).Paste();
+            return SelectedExperiment.Paste();
         }
 
         #endregion CopyPaste

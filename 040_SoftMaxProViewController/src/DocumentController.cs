@@ -3523,7 +3523,7 @@ namespace SoftMaxPro.ViewController
 
         private void UnsubscribeToSoftMaxProGxPDataModifiedEvent(IDocument document)
         {
-            PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).OnSoftMaxProGxPDataModified -= ((ISectionContainer)document).SectionModifiedHandler;
+            PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).OnSoftMaxProGxPDataModified -= document.SectionModifiedHandler;
             PluginManager.GetLoadedPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin).OnSoftMaxProGxPStatementSigned -= document.GxPStatementSignedHandler;
         }
 

@@ -2031,7 +2031,7 @@ namespace SoftMaxPro.ViewController
             // dirty once.
             if (!ParentDocument.IsDirty)
             {
-                ((ISectionContainer)ParentDocument).SectionModifiedHandler(ParentDocument, null);
+                ParentDocument.SectionModifiedHandler(ParentDocument, null);
             }
         }
 

@@ -986,7 +986,7 @@ namespace SoftMaxPro.ViewController
             // The edit dialog gets a separate section whose model plots are new. The original
             // stays unchanged until CommitEditedGraphSection copies the edits back.
             var graphSection = (this.Parent as ExperimentSection)
-                .GetNewGraphSection() as GraphSection;
+                .GetNewGraphSection();
             graphSection.CopyFrom(this);
             var vm = new GraphSectionEditVM(graphSection, false);
             //Set the original graph section here so that it can be used to reset the data
@@ -1002,7 +1002,7 @@ namespace SoftMaxPro.ViewController
         /// <returns></returns>
         public GraphSettingsEditVM EditFitSettings()
         {
-            var graphSection = (this.Parent as ExperimentSection).GetNewGraphSection() as GraphSection;
+            var graphSection = (this.Parent as ExperimentSection).GetNewGraphSection();
             // The factory is set before CopyFrom, because CopyFrom looks up fit options through
             // it.
             graphSection.FitOptionFactory = FitOptionFactory;

@@ -528,7 +528,7 @@ namespace SoftMaxPro.ViewController
                 foreach (object data in mAxisComboList)
                 {
                     GraphAxisDataSource GCDatasource = null;
-                    if (data != null && (GCDatasource = !(data is GraphAxisDataSource) ? (GraphAxisDataSource)null : (GraphAxisDataSource)data) != null)
+                    if (data != null && (GCDatasource = !(data is GraphAxisDataSource) ? null : (GraphAxisDataSource)data) != null)
                     {
                         bool foundSpecialCharacter = false;
 

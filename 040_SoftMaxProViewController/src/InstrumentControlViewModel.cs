@@ -361,7 +361,7 @@ namespace SoftMaxPro.ViewController
         {
             foreach (var instrumentConnection in ReaderManager.Instance.DeviceConnectionNames)
             {
-                var instrumentConnectionModel = instrumentConnection.Device as GALRARIX.DeviceInterface.IDeviceModel;
+                var instrumentConnectionModel = instrumentConnection.Device;
 
                 var modelName = instrumentConnectionModel == null ? null : instrumentConnectionModel.GetName();
                 var modelDisplayName = instrumentConnectionModel == null ? null : instrumentConnectionModel.DisplayName();

@@ -129,7 +129,7 @@ namespace SoftMaxPro.ViewController
 
         public override DocumentModelWrapper.INamedObject NamedModelObject
         {
-            get { return ModelPlateSection as DocumentModelWrapper.INamedObject; }
+            get { return ModelPlateSection; }
         }
 
         public override IExternalData GetExternalData()
@@ -1018,7 +1018,7 @@ namespace SoftMaxPro.ViewController
                         double lastPointIndexOrWavelength;
                         // Endpoint reads have no partial-point count, so the points-read note only
                         // applies to kinetic, spectrum and similar read types.
-                        if ((ReadType)CurrentReaderSettings.ReadType != ReadType.Endpoint)
+                        if (CurrentReaderSettings.ReadType != ReadType.Endpoint)
                         {
                             lastPointIndexOrWavelength = GetLastPointIndexOrWavelength();
                             double numberOfDataSetsRequested = GetNumberDataSetSamples();

@@ -130,7 +130,7 @@ namespace SoftMaxPro.ViewController
             {
                 // External properties are loaded first so the cloned reader settings include them.
                 originalPlateSection.GetExternalProperties();
-                this.mReaderSettings = ((ICloneable)originalPlateSection.CurrentReaderSettings).Clone() as ReaderSettingsBase;
+                this.mReaderSettings = originalPlateSection.CurrentReaderSettings.Clone() as ReaderSettingsBase;
                 this.CreateInitialPlateClone(modelPlateSection);
                 // Display options and reduction settings are deep copied from the original's first
                 // clone, so later edits to the copy do not change the source.
@@ -190,7 +190,7 @@ namespace SoftMaxPro.ViewController
         {
             get
             {
-                return ((ISection)this.ParentExperiment).ParentDocument;
+                return this.ParentExperiment.ParentDocument;
             }
         }
 
@@ -1265,7 +1265,7 @@ namespace SoftMaxPro.ViewController
                 }
             }
 
-            while (!((ISection)this.ParentExperiment).IsNameValidForSpecialCondition(this.ParentExperiment.Name, out error))
+            while (!this.ParentExperiment.IsNameValidForSpecialCondition(this.ParentExperiment.Name, out error))
             {
                 ConfirmResponse result = this.DocumentController.User.NotifyOrConfirm(new NotificationParameters(ConfirmationOption.YesNo, Resources.ExperimentNameNotValidForDataOperationsMessage));
 
@@ -1276,7 +1276,7 @@ namespace SoftMaxPro.ViewController
                 }
 
                 // prompt to rename
-                if (!((ISection)this.ParentExperiment).Rename())
+                if (!this.ParentExperiment.Rename())
                 {
                     return false;
                 }
@@ -1669,7 +1669,7 @@ namespace SoftMaxPro.ViewController
 
             foreach (PlateCloneViewModel item in copyToClones)
             {
-                item.ModelPlateSection.SetProperty("!NumWavelengthsRead", (double)numberOfNonSpectrumWavelengthsRead);
+                item.ModelPlateSection.SetProperty("!NumWavelengthsRead", numberOfNonSpectrumWavelengthsRead);
             }
 
             float plateTemperature = originalPlateClone.GetReadTemperature(dataSetIndex);
@@ -1725,7 +1725,7 @@ namespace SoftMaxPro.ViewController
 
             foreach (PlateCloneViewModel item in copyToClones)
             {
-                item.ModelPlateSection.SetProperty("!NumWavelengthsRead", (double)(numberOfWavelengthsRead));
+                item.ModelPlateSection.SetProperty("!NumWavelengthsRead", numberOfWavelengthsRead);
             }
 
             float plateTemperature = originalPlateClone.GetReadTemperature(dataSetIndex);
@@ -2665,7 +2665,7 @@ namespace SoftMaxPro.ViewController
 
                     if (matchingGroup != null)
                     {
-                        sampleToBeImported.SampleOf(matchingGroup as Group);
+                        sampleToBeImported.SampleOf(matchingGroup);
                     }
                     else
                     {
@@ -2690,7 +2690,7 @@ namespace SoftMaxPro.ViewController
 
                     if (matchingGroup != null)
                     {
-                        sampleToBeImported.SampleOf(matchingGroup as Group);
+                        sampleToBeImported.SampleOf(matchingGroup);
                     }
                     else
                     {
@@ -2727,7 +2727,7 @@ namespace SoftMaxPro.ViewController
                                 groupToBeImported.Name = NameGenerator.GetNextName(groupCollection, "Group");
                             }
 
-                            sampleToBeImported.SampleOf(groupToBeImported as Group);
+                            sampleToBeImported.SampleOf(groupToBeImported);
                             // Colours continue from the experiment's last-used colour, and the
                             // stored value is moved forward so the next new group gets the next
                             // palette entry.

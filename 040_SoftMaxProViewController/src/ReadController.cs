@@ -893,12 +893,12 @@ namespace SoftMaxPro.ViewController
             }
             if (message.AppendToDocumentName)
             {
-                if (!((IDocumentPublic)mReadingPlate.ParentDocument).Name.EndsWith(message.Name,StringComparison.OrdinalIgnoreCase))
-                    mReadingPlate.ParentDocument.RenameDocumentFileName(((IDocumentPublic)mReadingPlate.ParentDocument).Name + $"`{message.Name}");
+                if (!mReadingPlate.ParentDocument.Name.EndsWith(message.Name,StringComparison.OrdinalIgnoreCase))
+                    mReadingPlate.ParentDocument.RenameDocumentFileName(mReadingPlate.ParentDocument.Name + $"`{message.Name}");
             }
             else if (message.RenameDocument)
             {
-                if (!((IDocumentPublic)mReadingPlate.ParentDocument).Name.Equals(message.Name, StringComparison.OrdinalIgnoreCase))
+                if (!mReadingPlate.ParentDocument.Name.Equals(message.Name, StringComparison.OrdinalIgnoreCase))
                   mReadingPlate.ParentDocument.RenameDocumentFileName(message.Name);
 
             }

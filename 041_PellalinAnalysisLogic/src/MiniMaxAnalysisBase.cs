@@ -604,11 +604,11 @@ namespace Pellalin.Analysis.Logic
                 throw new PellalinAnalysisAppLogicFailureException("The inputParameters should not be null");
             }
 
-            ((PellalinTransformInputParameters)transformInputParameters).WellRois.CopyValuesFrom(this.WellRois);
+            transformInputParameters.WellRois.CopyValuesFrom(this.WellRois);
             // The casts assume the transform's input parameters are
             // PellalinTransformInputParameters; any other type throws InvalidCastException.
             AnalysisSettings.MeasurementAttributeParser.SetMeasurementAttributesParameter(
-                this, ((PellalinTransformInputParameters)transformInputParameters).SummaryMeasurementAttributes);
+                this, transformInputParameters.SummaryMeasurementAttributes);
 
             SegmentationConfigurationBase segmentationConfiguration = this.GetSegmentationConfiguration();
             transformInputParameters.SetSegmentationParameters(segmentationConfiguration);
@@ -621,7 +621,7 @@ namespace Pellalin.Analysis.Logic
             }
 
             AnalysisSettings.AnalysisSettingsParser.SetSummaryDescriptionParameter(
-                this, ((PellalinTransformInputParameters)transformInputParameters).SummaryDescriptionXml);
+                this, transformInputParameters.SummaryDescriptionXml);
 
             return this._CreateConfigurationString(transformParameters);
         }
@@ -634,7 +634,7 @@ namespace Pellalin.Analysis.Logic
             var applicationParameters = XmlToString(this);
             var inputParameters = transformParameters.MachineLearningTransformInputParameters;
 
-            ((PellalinTransformInputParameters)inputParameters).ApplicationParameters.SetValue(applicationParameters);
+            inputParameters.ApplicationParameters.SetValue(applicationParameters);
 
             return XmlToString(transformParameters);
         }

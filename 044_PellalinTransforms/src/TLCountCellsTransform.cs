@@ -294,9 +294,9 @@ namespace Pellalin.Transforms
 					2,
 					1,
 					2,
-					(int)cellCountingParameters.CellPropagationThreshold.GetValue(),
-					(int)cellCountingParameters.CellPropagationRegulationFactor.GetValue(),
-					(int)cellCountingParameters.CellSeedAreaInPixels.GetValue(),
+					cellCountingParameters.CellPropagationThreshold.GetValue(),
+					cellCountingParameters.CellPropagationRegulationFactor.GetValue(),
+					cellCountingParameters.CellSeedAreaInPixels.GetValue(),
 					compressedSegmentationModel,
 					imageFeaturesHandle);
 

@@ -32,7 +32,7 @@ namespace DocumentModelWrapper
 
         public unsafe uint GetNumberOfCuvettes()
         {
-            return (uint)Module1.GetCuvetteSetSize(mModelObject);
+            return Module1.GetCuvetteSetSize(mModelObject);
         }
 
         #endregion
@@ -280,7 +280,7 @@ namespace DocumentModelWrapper
             unsafe
             {// unsafe to read change flag
                 // The change flag is at offset 210, the same as in the plate section.
-                return (*(Byte*)((Byte*)this.GetModelObject() + 210)) != 0;
+                return (*((Byte*)this.GetModelObject() + 210)) != 0;
             }
         }
 
@@ -300,7 +300,7 @@ namespace DocumentModelWrapper
             unsafe
             {
                 // The byte at offset 209 holds this flag, as in the plate section.
-                return (*(Byte*)((Byte*)(this.GetModelObject()) + 209)) != 0;
+                return (*((Byte*)(this.GetModelObject()) + 209)) != 0;
             }
         }
 

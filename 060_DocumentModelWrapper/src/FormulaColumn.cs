@@ -55,7 +55,7 @@ namespace DocumentModelWrapper
         /// </summary>
         public virtual unsafe bool CalculationChanged()
         {
-            return *(byte*)((byte*)this.mModelObject + 6) != 0;
+            return *((byte*)this.mModelObject + 6) != 0;
         }
 
         public virtual unsafe void ClearCalculationChanged()
@@ -65,7 +65,7 @@ namespace DocumentModelWrapper
 
         public virtual unsafe bool IsCircular()
         {
-            return *(byte*)((byte*)this.mModelObject + 5) != 0;
+            return *((byte*)this.mModelObject + 5) != 0;
         }
     }
 }

@@ -152,7 +152,7 @@ namespace DocumentModelWrapper
         /// </summary>
         public unsafe bool GetPerformGlobalFit()
         {
-            return *(byte*)((byte*)Module1.GetGraphFitSettings(this.mModelObject) + 40) != 0;
+            return *((byte*)Module1.GetGraphFitSettings(this.mModelObject) + 40) != 0;
         }
 
         public unsafe void SetPerformGlobalFit(bool performGlobalFit)
@@ -194,7 +194,7 @@ namespace DocumentModelWrapper
 
         public unsafe bool GetCalculateRelativePotencyConfidenceIntervals()
         {
-            return *(byte*)((byte*)Module1.GetGraphFitSettings(this.mModelObject) + 64) != 0;
+            return *((byte*)Module1.GetGraphFitSettings(this.mModelObject) + 64) != 0;
         }
 
         public unsafe void SetCalculateRelativePotencyConfidenceIntervals(bool calculateConfidenceInterval)
@@ -204,7 +204,7 @@ namespace DocumentModelWrapper
 
         public unsafe bool GetCalculateParameterDependencies()
         {
-            return *(byte*)((byte*)Module1.GetGraphFitSettings(this.mModelObject) + 65) != 0;
+            return *((byte*)Module1.GetGraphFitSettings(this.mModelObject) + 65) != 0;
         }
 
         public unsafe void SetCalculateParameterDependencies(bool calculateParameterDependencies)
@@ -238,7 +238,7 @@ namespace DocumentModelWrapper
         /// </summary>
         public virtual unsafe bool CalculationChanged()
         {
-            return *(byte*)((byte*)this.mModelObject + 210) != 0;
+            return *((byte*)this.mModelObject + 210) != 0;
         }
 
         /// <summary>
@@ -255,7 +255,7 @@ namespace DocumentModelWrapper
         /// </summary>
         public virtual unsafe bool IsCircular()
         {
-            return *(byte*)((byte*)this.mModelObject + 209) != 0;
+            return *((byte*)this.mModelObject + 209) != 0;
         }
     }
 }

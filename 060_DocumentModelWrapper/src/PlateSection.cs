@@ -486,7 +486,7 @@ namespace DocumentModelWrapper
         {
             // The change flag is the byte at offset 210 of the native object; any value other than
             // zero counts as changed.
-            return *(Byte*)((Byte*)this.mModelObject + 210) != 0;
+            return *((Byte*)this.mModelObject + 210) != 0;
         }
 
         public virtual void ClearCalculationChanged()
@@ -501,7 +501,7 @@ namespace DocumentModelWrapper
         {
             // The byte at offset 209 of the native object holds this flag; a non-zero value means
             // true.
-            return (*(Byte*)((Byte*)(this.mModelObject) + 209)) != 0;
+            return (*((Byte*)(this.mModelObject) + 209)) != 0;
         }
 
         public virtual int GetHighestSetMeasurementIndex(UInt16 rowIndex, UInt16 colIndex)

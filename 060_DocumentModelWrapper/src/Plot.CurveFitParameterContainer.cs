@@ -32,7 +32,7 @@ namespace DocumentModelWrapper {
       // as a native group section pointer.
       Module1.SetPlotGroupFormula(
         mModelObject,
-        (SampleModel.CGroupSection*)(((GroupSectionFromSamplesBase)inGroupSection).GetModelObject()),
+        (SampleModel.CGroupSection*)(inGroupSection.GetModelObject()),
         inFormulaColumn.GetModelObject()
       );
       return true;
@@ -61,7 +61,7 @@ namespace DocumentModelWrapper {
     if (inGroupSection != null && inFormulaColumn != null) {
       Module1.SetPlotGroupColumn(
         mModelObject,
-        (SampleModel.CGroupSection*)(((GroupSectionFromSamplesBase)inGroupSection).GetModelObject()),
+        (SampleModel.CGroupSection*)(inGroupSection.GetModelObject()),
         inFormulaColumn.GetModelObject()
       );
       return true;

@@ -637,7 +637,7 @@ namespace GALRARIX.MovableControls
             {
                 // Null removes all decorations, not only an underline.
                 mRichTextBox.Selection.ApplyPropertyValue(Inline.TextDecorationsProperty,
-                                                          value.Value ? TextDecorations.Underline : (TextDecorationCollection)null);
+                                                          value.Value ? TextDecorations.Underline : null);
             }
         }
 

@@ -93,7 +93,7 @@ namespace SoftMaxProApp
             }
 
                         
-            var new_args = new UnhandledExceptionEventArgs((object)exception, false);
+            var new_args = new UnhandledExceptionEventArgs(exception, false);
             // Out of memory closes the app after a single message. Other exceptions show the
             // common error dialog as non-terminating.
             if (exception.GetType() == typeof(OutOfMemoryException))

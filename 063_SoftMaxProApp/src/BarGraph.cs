@@ -101,9 +101,9 @@ namespace SoftMaxProApp
 
             // Custom labels are cleared whenever the feature is off, so re-enabling it starts with
             // no custom names.
-            if (!((ICustomXAxis)graphOptions).EnableCustomXAxisLabels)
+            if (!graphOptions.EnableCustomXAxisLabels)
             {
-                ((ICustomXAxis)graphOptions).ClearCustomXAxisLabels();
+                graphOptions.ClearCustomXAxisLabels();
             }
 
             SetGraphOptionsForGraphControl(graphOptions);
@@ -137,7 +137,7 @@ namespace SoftMaxProApp
                 allowPointDelegate = null;
             }
 
-            mNumericSeriesCollection = mFactory.Create(GraphPlotControlVm, ((IBarGraphOptions)GraphPlotControlVm.GraphPlotOptions).GraphAxisDetails.AxisType, allowPointDelegate);
+            mNumericSeriesCollection = mFactory.Create(GraphPlotControlVm, GraphPlotControlVm.GraphPlotOptions.GraphAxisDetails.AxisType, allowPointDelegate);
 
             if (mNumericSeriesCollection != null)
             {
@@ -149,11 +149,11 @@ namespace SoftMaxProApp
                 }
             }
 
-            mShowChartLabel = ((IBarGraphOptions)graphOptions).ShowChartLabel;
+            mShowChartLabel = graphOptions.ShowChartLabel;
 
-            mShowVerticalBarValue = ((IBarGraphOptions)graphOptions).ShowVerticalBarValue;
+            mShowVerticalBarValue = graphOptions.ShowVerticalBarValue;
 
-            mSignificantDigits = ((IBarGraphOptions)graphOptions).SignificantDigit;
+            mSignificantDigits = graphOptions.SignificantDigit;
 
             // Set only at the end of a full render. Double-click handling checks this flag before
             // anything else.
@@ -234,7 +234,7 @@ namespace SoftMaxProApp
             Chart.Axis.X.Labels.HorizontalAlign = StringAlignment.Center;
 
             // Orient the axis labels as directed
-            mAxisLabelStyleConfigurator.SetOrientation(Chart, ((IBarGraphOptions)GraphOptions).AxisLabelDetails);
+            mAxisLabelStyleConfigurator.SetOrientation(Chart, GraphOptions.AxisLabelDetails);
         }
 
         /// <summary>
@@ -264,14 +264,14 @@ namespace SoftMaxProApp
         /// <param name="fillSceneGraphEventArgs">The fill scene graph event args.</param>
         private void UpdateSeriesSpaces(FillSceneGraphEventArgs fillSceneGraphEventArgs)
         {
-            var barsInChart = fillSceneGraphEventArgs.SceneGraph.OfType<Box>().Where(p => ((Primitive)p).Row > -1 && ((Primitive)p).Column > -1).ToList();
+            var barsInChart = fillSceneGraphEventArgs.SceneGraph.OfType<Box>().Where(p => p.Row > -1 && p.Column > -1).ToList();
             if (barsInChart.Any())
             {
                 // Gap kept at each end of a series' run of bars, set to an eighth of the first
                 // bar's width. With three 40-pixel bars the spacing is 5, so the group's 120
                 // pixels shrink to a total width of 110.
                 int spacing = (int)(barsInChart.First().rect.Width * 0.125);
-                foreach (IGrouping<ISeries, Box> grouping in barsInChart.GroupBy(x => ((Primitive)x).Series))
+                foreach (IGrouping<ISeries, Box> grouping in barsInChart.GroupBy(x => x.Series))
                 {
                     // The bars of one series are packed edge to edge inside their combined width,
                     // less one spacing on each side. With 120 pixels and a spacing of 5 this gives
@@ -370,7 +370,7 @@ namespace SoftMaxProApp
         {
             // Only data bars are included: Row and Column above -1 and a BarGraphNumericSeries.
             // This leaves out the tooltip boxes added below, whose Row and Column are -1.
-            var barsInChart = fillSceneGraphEventArgs.SceneGraph.OfType<Box>().Where(p => ((Primitive)p).Row > -1 && ((Primitive)p).Column > -1 && ((Primitive)p).Series is BarGraphNumericSeries).ToList();
+            var barsInChart = fillSceneGraphEventArgs.SceneGraph.OfType<Box>().Where(p => p.Row > -1 && p.Column > -1 && p.Series is BarGraphNumericSeries).ToList();
 
             // Without grid axes there is no border box to scale error heights against.
             if (fillSceneGraphEventArgs.Grid.Count < 1)
@@ -638,8 +638,8 @@ namespace SoftMaxProApp
         {
             // Editing needs three things: custom labels enabled, the editable label style
             // selected, and the application's edit-graph command available.
-            return ((ICustomXAxis)GraphOptions).EnableCustomXAxisLabels
-                   && ((IBarGraphOptions)GraphOptions).SelectedAxisLabelStyle.Name == ((ICustomXAxis)GraphOptions).EditableXAxisLabelStyle.Name
+            return GraphOptions.EnableCustomXAxisLabels
+                   && GraphOptions.SelectedAxisLabelStyle.Name == GraphOptions.EditableXAxisLabelStyle.Name
                    && SoftMaxPro.ApplicationController.ApplicationController.DocumentController.CommandController.IsEditGraphButtonEnabled;
         }
 
@@ -846,8 +846,8 @@ namespace SoftMaxProApp
         {
             // A name already used by a custom label for the selected axis type is not applied
             // again. The edit is dropped without a message.
-            var existingLabels = ((ICustomXAxis)GraphOptions).CustomXAxisLabels
-                .Where(x => x.CustomName == editor.Text && x.AxisType == ((IBarGraphOptions)GraphOptions).SelectedAxisType.Name);
+            var existingLabels = GraphOptions.CustomXAxisLabels
+                .Where(x => x.CustomName == editor.Text && x.AxisType == GraphOptions.SelectedAxisType.Name);
 
             // Empty text or a Tag that is not a Box leaves the series names unchanged.
             if (editor.Tag is Box && !string.IsNullOrEmpty(editor.Text) && !existingLabels.Any())

@@ -46,7 +46,7 @@ namespace SoftMaxProApp
             InitializeComponent();
             // Tool bindings in the XAML resolve against the command controller.
             DataContext = ApplicationController.DocumentController.CommandController;
-            ((NotifyPropertyChanged) ApplicationController.DocumentController.CommandController).
+            ApplicationController.DocumentController.CommandController.
                 PropertyChanged += CommandController_PropertyChanged;
             // Must run after InitializeComponent, because it fills the fontSizeCombo created
             // there.
@@ -360,7 +360,7 @@ namespace SoftMaxProApp
         /// </summary>
         public void Dispose()
         {
-            ((NotifyPropertyChanged)ApplicationController.DocumentController.CommandController).
+            ApplicationController.DocumentController.CommandController.
             PropertyChanged -= CommandController_PropertyChanged;
         }
         /// <summary>

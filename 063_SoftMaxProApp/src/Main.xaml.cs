@@ -681,7 +681,7 @@ namespace SoftMaxProApp
 
     private void OnClosingDocument(Document document)
     {
-      DocumentPane documentpane = (DocumentPane)mDocumentPaneMap[document.Key];
+      DocumentPane documentpane = mDocumentPaneMap[document.Key];
 
       if (documentpane != null)
       {

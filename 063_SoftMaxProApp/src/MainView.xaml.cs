@@ -230,7 +230,7 @@ namespace SoftMaxProApp
                 {
                     SectionBase newSection = this.GetSectionUI(sectionInfo.Section);
 
-                    ((FrameworkElement)newSection).DataContext = sectionInfo.Section;
+                    newSection.DataContext = sectionInfo.Section;
 
                     sectionInfo.SectionUI = newSection;
                 }
@@ -609,7 +609,7 @@ namespace SoftMaxProApp
                 // Cleared so alignment never refers to a control that has just been removed.
                 this.SourceElementForAlignment = null;
 
-                ((FrameworkElement)sectionUI).DataContext = null;
+                sectionUI.DataContext = null;
                 sectionUI.Dispose();
             }
 

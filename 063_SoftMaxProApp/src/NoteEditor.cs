@@ -706,7 +706,7 @@ namespace SoftMaxProApp
                 // The matching canvas child is found by comparing the formula name with the
                 // summary name shown on the control. Only the first match is changed.
                 if (movableControl.GetType().FullName.Equals(typeof(MovableFormula).FullName) &&
-                    ((SoftMaxPro.FormulaEditor.ViewModel.SectionFormula)movableFormulaFormula.FormulaObject).Name.Equals((movableControl as MovableFormula).SummaryName.Text))
+                    movableFormulaFormula.FormulaObject.Name.Equals((movableControl as MovableFormula).SummaryName.Text))
                 {
                     double formulaLeft;
                     if (!double.TryParse(movableControl.GetValue(Canvas.LeftProperty).ToString(), NumberStyles.Float, CultureInfo.CurrentCulture, out formulaLeft))

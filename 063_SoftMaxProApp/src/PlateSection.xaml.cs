@@ -765,7 +765,7 @@ namespace SoftMaxProApp
                 // report the name of section template that is being printed
                 if (PrintElementCreatedEvent != null)
                 {
-                    PrintElementCreatedEvent(this, new PrintElementCreatedEventArgs { ElementName = ((SoftMaxPro.ViewController.PlateSection)ControllerPlateSection).Name });
+                    PrintElementCreatedEvent(this, new PrintElementCreatedEventArgs { ElementName = ControllerPlateSection.Name });
                 }
 
                 printElements = new List<PrintElement>(){ new PrintElement {Source = mPrintSource, InsertPageBreakBeforeSection = false}};

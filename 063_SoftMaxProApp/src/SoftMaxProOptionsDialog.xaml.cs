@@ -406,7 +406,7 @@ namespace SoftMaxProApp
             // optionType is not read here; every panel leads to the same help topic.
             string topicId = Properties.Resources.TopicIdSoftMaxProOptionsAutoSaveDialog;
             // No owner control is passed to the help call.
-            DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, topicId);
+            DynamicHelp.ShowHelpTopic(null, topicId);
         }
 
         /// <summary>

@@ -39,8 +39,8 @@ namespace SoftMaxProApp
         /// </summary>
         private void SetupNumericCollection()
         {
-            mXInterval = ((IBarGraphOptions) GraphOptions).GraphAxisDetails.XInterval;
-            mShowAllIntervals = ((IBarGraphOptions) GraphOptions).GraphAxisDetails.ShowAllIntervalLabels;
+            mXInterval = GraphOptions.GraphAxisDetails.XInterval;
+            mShowAllIntervals = GraphOptions.GraphAxisDetails.ShowAllIntervalLabels;
             var originalDataPoints = mPlots.SelectMany(
                 plot => plot.Trace.GetPoints(),
                 (plot, point) => new BarGraphPoint(point, point.X.ToString(CultureInfo.InvariantCulture), plot.Trace.Color, GetErrorValue(plot, point)))
@@ -128,7 +128,7 @@ namespace SoftMaxProApp
         /// <returns>Custom X Axis Label else X Value</returns>
         private String GetSeriesLabel(double dataPoint)
         {
-            string label = ((ICustomXAxis)GraphOptions).GetCustomXAxisLabel(dataPoint, ((IBarGraphOptions)GraphOptions).SelectedAxisType.Name);
+            string label = GraphOptions.GetCustomXAxisLabel(dataPoint, GraphOptions.SelectedAxisType.Name);
             if (string.IsNullOrEmpty(label))
             {
                 return dataPoint.ToString("R");

@@ -420,7 +420,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         /// <returns>The minimum given the current settings</returns>
         public virtual double GetMinimumIntervalCalibrateBeginning()
         {
-            if (this.mReaderSettings != null && ((ReaderSettingsBase)this.mReaderSettings).SettingsType == SettingsType.Plate && this.PlateMinimumInterval != null)
+            if (this.mReaderSettings != null && this.mReaderSettings.SettingsType == SettingsType.Plate && this.PlateMinimumInterval != null)
             {
                 long minInterval = Convert.ToInt64(this.PlateMinimumInterval.GetMinimumPlateIntervalCalibrateBeginning(this.mReaderSettings));
                 // The result is never below one second, and the model's value is converted to a
@@ -441,7 +441,7 @@ namespace SoftMaxPro.Readers.SettingsModel
         {
             if (this.mReaderSettings != null)
             {
-                if (((ReaderSettingsBase)this.mReaderSettings).SettingsType == SettingsType.Plate)
+                if (this.mReaderSettings.SettingsType == SettingsType.Plate)
                 {
                     if (this.PlateMinimumInterval != null)
                     {
@@ -487,7 +487,7 @@ namespace SoftMaxPro.Readers.SettingsModel
                 double durationSeconds;
                 // Plate reads show the minimum that includes calibration at the start; cuvette
                 // reads show the plain minimum.
-                if (this.mReaderSettings != null && ((ReaderSettingsBase)this.mReaderSettings).SettingsType == SettingsType.Plate)
+                if (this.mReaderSettings != null && this.mReaderSettings.SettingsType == SettingsType.Plate)
                 {
                     durationSeconds = this.GetMinimumIntervalCalibrateBeginning();
                 }

@@ -812,7 +812,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 				{
 					// The duration is only written when premix is on, so readers of the data must
 					// treat a missing duration as not mixing.
-					plateOrCuvetteDataAccess.SetProperty("!PreMixDuration", (double)mAutomixSettings.BeforeFirstReadDuration);
+					plateOrCuvetteDataAccess.SetProperty("!PreMixDuration", mAutomixSettings.BeforeFirstReadDuration);
 				}
 
 				plateOrCuvetteDataAccess.SetProperty("!PreReadOn", IsPreReadUsed);
@@ -2223,7 +2223,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 				case ReadMode.Absorbance:
 				case ReadMode.Luminescence:
 					WavelengthValues values = new WavelengthValues();
-					values.EmWavelength = (double)settings5X.WavelengthStart;
+					values.EmWavelength = settings5X.WavelengthStart;
 					values.Stop = settings5X.WavelengthStop;
 					values.Step = settings5X.WavelengthStep;
 					valuesCollection.Add(values);
@@ -2234,8 +2234,8 @@ namespace SoftMaxPro.Readers.SettingsModel
 					// excitation entry.
 					bool isExStepMode = ReaderSettings5XConverter.ReaderSettings5XEnumConverter.SweepOption(settings5X.SweepOption) == ExcitationEmission.ExcitationSweep;
 					WavelengthValues fluorescenceValue = new WavelengthValues();
-					fluorescenceValue.EmWavelength = (double)settings5X.WavelengthStart;
-					fluorescenceValue.ExWavelength = (double)settings5X.ExWavelengthStart;
+					fluorescenceValue.EmWavelength = settings5X.WavelengthStart;
+					fluorescenceValue.ExWavelength = settings5X.ExWavelengthStart;
 					fluorescenceValue.Stop = isExStepMode ? settings5X.ExWavelengthStop : settings5X.WavelengthStop;
 					fluorescenceValue.Step = isExStepMode ? settings5X.ExWavelengthStep : settings5X.WavelengthStep;
 					fluorescenceValue.FilterWavelength = this.GetAutoCutoffFilterWavelength(settings5X.IsAutoCutoff, fluorescenceValue.EmWavelength, settings5X.ExWavesRead[0].cutoffPosition);
@@ -2268,7 +2268,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 				default:
 					for (int index = 0; index < settings5X.NumberWavelengths; ++index)
 					{
-						WavelengthValues fluorescenceValue = new WavelengthValues((double)settings5X.WavesRead[index].wavelength);
+						WavelengthValues fluorescenceValue = new WavelengthValues(settings5X.WavesRead[index].wavelength);
 						fluorescenceValue.ExWavelength = settings5X.ExWavesRead[index].wavelength;
 						fluorescenceValue.FilterWavelength = this.GetAutoCutoffFilterWavelength(settings5X.IsAutoCutoff, fluorescenceValue.EmWavelength, settings5X.ExWavesRead[index].cutoffPosition);
 
@@ -2477,23 +2477,23 @@ namespace SoftMaxPro.Readers.SettingsModel
 				plateOrCuvetteDataAccess.SetProperty("!AutoMixOn", (mAutomixSettings as KineticAutomixSettings).BetweenReadsSelected);
 				if ((mAutomixSettings as KineticAutomixSettings).BetweenReadsSelected)
 				{
-					plateOrCuvetteDataAccess.SetProperty("!AutoMixDuration", (double)(mAutomixSettings as KineticAutomixSettings).BetweenReadsDuration);
+					plateOrCuvetteDataAccess.SetProperty("!AutoMixDuration", (mAutomixSettings as KineticAutomixSettings).BetweenReadsDuration);
 				}
 			}
 
 			// The reading count is stored as a double, like all numeric properties here.
-			plateOrCuvetteDataAccess.SetProperty("!NumPoints", (double)CalculateNumReadings());
+			plateOrCuvetteDataAccess.SetProperty("!NumPoints", CalculateNumReadings());
 
 			RowColumnBase startingWell = mReadAreaSettings.StartingWell;
-			plateOrCuvetteDataAccess.SetProperty("!FirstRowIndex", (double)startingWell.RowIndex);
-			plateOrCuvetteDataAccess.SetProperty("!FirstColIndex", (double)startingWell.ColumnIndex);
+			plateOrCuvetteDataAccess.SetProperty("!FirstRowIndex", startingWell.RowIndex);
+			plateOrCuvetteDataAccess.SetProperty("!FirstColIndex", startingWell.ColumnIndex);
 
 			RowColumnBase endWell = mReadAreaSettings.EndingWell;
-			plateOrCuvetteDataAccess.SetProperty("!LastColIndex", (double)endWell.ColumnIndex);
+			plateOrCuvetteDataAccess.SetProperty("!LastColIndex", endWell.ColumnIndex);
 
 			// The read type's integer value is stored under the name "!ReadMode", and the mode
 			// name under "!ReadType" below.
-			plateOrCuvetteDataAccess.SetProperty("!ReadMode", (double)(int)this.ReadType);
+			plateOrCuvetteDataAccess.SetProperty("!ReadMode", (int)this.ReadType);
 			plateOrCuvetteDataAccess.SetProperty("!AutoCutoffOn", this.IsAutoCutoff);
 
 			string emcutoffs = "";
@@ -2518,7 +2518,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
 			if (this.IntegrationStartTime != Int32.MinValue)
 			{
-				plateOrCuvetteDataAccess.SetProperty("!IntegrationStart", (double)this.IntegrationStartTime);
+				plateOrCuvetteDataAccess.SetProperty("!IntegrationStart", this.IntegrationStartTime);
 			}
 			else
 			{
@@ -2527,7 +2527,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 
 			if (this.IntegrationStopTime != Int32.MinValue)
 			{
-				plateOrCuvetteDataAccess.SetProperty("!IntegrationEnd", (double)this.IntegrationStopTime);
+				plateOrCuvetteDataAccess.SetProperty("!IntegrationEnd", this.IntegrationStopTime);
 			}
 			else
 			{
@@ -2542,7 +2542,7 @@ namespace SoftMaxPro.Readers.SettingsModel
 					plateOrCuvetteDataAccess.SetProperty("!PMTSetting", this.mSensitivitySettings.PmtGainSetting.ToString());
 				}
 
-				plateOrCuvetteDataAccess.SetProperty("!ReadsPerWell", (double)this.FlashPerRead());
+				plateOrCuvetteDataAccess.SetProperty("!ReadsPerWell", this.FlashPerRead());
 			}
 
 			plateOrCuvetteDataAccess.SetProperty("!ReadType", this.ReadMode.ToString());

@@ -56,7 +56,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             {
                 // The list starts with every well of the plate, so a new read area covers the
                 // whole plate.
-                mSelectedRowColumns.Add((RowColumnBase)well);
+                mSelectedRowColumns.Add(well);
             }
         }
 

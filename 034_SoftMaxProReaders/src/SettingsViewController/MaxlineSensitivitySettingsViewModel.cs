@@ -27,7 +27,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
             mSensitivitySettings = settingsModel.Settings.SensitivitySettings;
             // The clear-bottom flag is copied from the plate specification only here, so a later
             // plate change is not seen until a new view model is built.
-            mSensitivitySettings.IsClearBottomPlate = ((ISMPReaderSettings)settingsModel.Settings).Plate.Microplate.PlateSpecification.IsClearBottom;
+            mSensitivitySettings.IsClearBottomPlate = settingsModel.Settings.Plate.Microplate.PlateSpecification.IsClearBottom;
             // The dictionary is keyed by the localized label. If two labels translate to the same
             // text, Add throws.
             mPMTGainItems = new Dictionary<string, PmtSettingType>();

@@ -23,7 +23,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
             mSettingsModel = settingsModel;
             // The "as" cast yields null when the wavelength settings are of another type, and the
             // next lines would then throw, so this page needs absorbance spectrum settings.
-            mSettings = ((ISMPReaderSettings)settingsModel.Settings).WavelengthSettings as MaxlineAbsorbanceSpectrumWavelengthSettings;
+            mSettings = settingsModel.Settings.WavelengthSettings as MaxlineAbsorbanceSpectrumWavelengthSettings;
             // Publishing the help suite here makes the pane's help follow whichever settings page
             // was built last.
             settingsModel.HelpParameterSuite = GetHelpInformation();

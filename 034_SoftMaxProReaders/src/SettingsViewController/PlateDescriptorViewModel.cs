@@ -367,7 +367,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
         /// <returns>The known plate names matching the well number</returns>
         public Collection<string> GetWellNames(int wellNumber)
         {
-            string microPlateGroup = ((ISMPReaderSettings)mReaderSettings).MicroplateGroup;
+            string microPlateGroup = mReaderSettings.MicroplateGroup;
             return MaxlineSettings.PlateLibrary.GetPlateNames(wellNumber, microPlateGroup);
         }
 

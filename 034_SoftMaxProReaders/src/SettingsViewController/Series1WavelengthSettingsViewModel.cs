@@ -45,7 +45,7 @@ namespace SoftMaxPro.Readers.SettingsViewController
         {
             this.mSettingsModel = settingsModel;
 
-            this.mSettings = ((ISMPReaderSettings)settingsModel.Settings).WavelengthSettings as Series1WavelengthSettings;
+            this.mSettings = settingsModel.Settings.WavelengthSettings as Series1WavelengthSettings;
 
             // The installed filters are the only valid wavelengths, and both lists start as copies
             // of them.

@@ -529,7 +529,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
             var wellsToBeRead = selectedPlateCloneData.CurrentReaderSettings.GetWellsToRead();
             // The well is cast to RowColumnBase so the lookup compares against the wells-to-read
             // list entries.
-            return wellsToBeRead.Contains((RowColumnBase)wellRowColumn);
+            return wellsToBeRead.Contains(wellRowColumn);
         }
 
         protected virtual void AddRawData(XElement wellDataToXML, string[] rawAndTimeData)

@@ -17,7 +17,7 @@ namespace SoftMaxPro.ViewController.AuditTrail.Messages
 
         public InstrumentConfigurationChangedAuditMessage(IAuditObjectIdentifier identifier, ConfigurationChangedEventMessage configChange)
         {
-            _auditMessage = (string)((ReaderMessageEventArgs)configChange).Message;
+            _auditMessage = (string)configChange.Message;
             _isBroadcastMessage = configChange.GlobalMessage;
             if (identifier == null) throw new ArgumentNullException("IAuditObjectIdentifier");
             _identifier = identifier;
@@ -28,7 +28,7 @@ namespace SoftMaxPro.ViewController.AuditTrail.Messages
         /// </summary>
         public InstrumentConfigurationChangedAuditMessage(ConfigurationChangedEventMessage configChange)
         {
-            _auditMessage = (string)((ReaderMessageEventArgs)configChange).Message;
+            _auditMessage = (string)configChange.Message;
             _isBroadcastMessage = true;
         }
 
