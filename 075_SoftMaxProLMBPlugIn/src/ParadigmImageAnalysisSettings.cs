@@ -174,9 +174,9 @@ namespace SoftMaxPro.LMBPlugIn
             if (subAttributes.Count() > 0)
             {
                 XElement summary = settingsToProcess.ValueAttribute != null ?
-                    new XElement(((IMeasurementAttribute)settingsToProcess).UniqueID, settingsToProcess.ValueAttribute.Value) :
-                    new XElement(((IMeasurementAttribute)settingsToProcess).UniqueID);
-                summary.Add(new XAttribute("Name", ((IMeasurementAttribute)settingsToProcess).Name));
+                    new XElement(settingsToProcess.UniqueID, settingsToProcess.ValueAttribute.Value) :
+                    new XElement(settingsToProcess.UniqueID);
+                summary.Add(new XAttribute("Name", settingsToProcess.Name));
                 foreach (ISettingsAttribute setting in subAttributes)
                 {
                     CreateAnalysisSettingsSummaryXML(ref summary, setting);
@@ -188,9 +188,9 @@ namespace SoftMaxPro.LMBPlugIn
                 // A leaf without a value stores its Name as the attribute value. Two leaves with
                 // the same UniqueID under one parent would make XElement throw.
                 parametersSummary.Add(settingsToProcess.ValueAttribute == null ?
-                    new XAttribute(((IMeasurementAttribute)settingsToProcess).UniqueID, 
-                    ((IMeasurementAttribute)settingsToProcess).Name) :
-                    new XAttribute(((IMeasurementAttribute)settingsToProcess).UniqueID, settingsToProcess.ValueAttribute.Value));
+                    new XAttribute(settingsToProcess.UniqueID, 
+                    settingsToProcess.Name) :
+                    new XAttribute(settingsToProcess.UniqueID, settingsToProcess.ValueAttribute.Value));
             }
         }
 
@@ -304,10 +304,10 @@ namespace SoftMaxPro.LMBPlugIn
         private void CreateAnalysisSettingsSummaryString(ref string parametersSummary, ISettingsAttribute settingsToProcess)
         {
             IEnumerable<ISettingsAttribute> subAttributes = settingsToProcess.SubAttributes();
-            string summary = ((IMeasurementAttribute)settingsToProcess).Name;
+            string summary = settingsToProcess.Name;
             if (settingsToProcess.ValueAttribute != null)
             {
-                summary = string.Format(CultureInfo.CurrentCulture, "{0}={1}", ((IMeasurementAttribute)settingsToProcess).Name, settingsToProcess.ValueAttribute.Value);
+                summary = string.Format(CultureInfo.CurrentCulture, "{0}={1}", settingsToProcess.Name, settingsToProcess.ValueAttribute.Value);
             }
             // A tab goes before every item except the first, so the line never starts or ends with
             // a delimiter.
@@ -359,18 +359,18 @@ namespace SoftMaxPro.LMBPlugIn
         private void ProcessAnalysisSettingsSummary(ParameterSuite parametersSummary, ISettingsAttribute settingsToProcess)
         {
             IEnumerable<ISettingsAttribute> subAttributes = settingsToProcess.SubAttributes();
-            string summaryID = ((IMeasurementAttribute)settingsToProcess).UniqueID;
+            string summaryID = settingsToProcess.UniqueID;
             // Falls back to Name when UniqueID is empty, so each summary parameter still has an
             // identifier.
             if (string.IsNullOrEmpty(summaryID))
             {
-                summaryID = ((IMeasurementAttribute)settingsToProcess).Name;
+                summaryID = settingsToProcess.Name;
             }
-            string summaryName = ((IMeasurementAttribute)settingsToProcess).Name;
+            string summaryName = settingsToProcess.Name;
             if (settingsToProcess.ValueAttribute != null)
             {
                 summaryName = string.Format(CultureInfo.CurrentCulture, "{0}: {1}",
-                    ((IMeasurementAttribute)settingsToProcess).Name, settingsToProcess.ValueAttribute.Value);
+                    settingsToProcess.Name, settingsToProcess.ValueAttribute.Value);
             }
 
             if (subAttributes.Count() > 0)

@@ -996,7 +996,7 @@ namespace BelleRo.NX.Logic {
             // With no experiment loaded, the folder checked is the one the next new experiment
             // will be created in. Otherwise it is the folder of the loaded experiment's file.
             if (ApplicationLogic.ExperimentComponent.ActiveExperiment == null) {
-                var experimentPath = ((ValueParameter<string>)Experiment.NextExperimentFilePath).GetValue();
+                var experimentPath = Experiment.NextExperimentFilePath.GetValue();
                 saveFolder = Path.GetDirectoryName(experimentPath);
             } else {
                 loadedExperimentFile = ApplicationLogic.ExperimentComponent.ActiveExperiment.FullPath;

@@ -473,7 +473,7 @@ namespace BelleRo.NX.Logic
 		protected override void AddDatasetMeasurementManager(IDataset dataset)
 		{
 			var hint = ApplicationLogic.ResponsivenessLogic.GetNewHint(CacheRequestType.Anticipatory, true);
-			DatasetMeasurementManager.CreateAndLinkManager(dataset, (object)hint, false);
+			DatasetMeasurementManager.CreateAndLinkManager(dataset, hint, false);
 		}
 
 		/// <summary>

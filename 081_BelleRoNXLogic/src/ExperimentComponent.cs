@@ -83,8 +83,8 @@ namespace BelleRo.NX.Logic
                 // The direct access prefix is written to the settings in its legal form before it
                 // reaches the experiment, so an illegal prefix typed through the direct access
                 // parameter never reaches Experiment.DatasetNamePrefix.
-                string legalPrefix = PathParameter.GetLegalFileName((string)((ValueParameter)DirectAccessDatasetNamePrefix).Value);
-                ((ValueParameter)Settings.DatasetNamePrefix).Value = legalPrefix;
+                string legalPrefix = PathParameter.GetLegalFileName((string)DirectAccessDatasetNamePrefix.Value);
+                Settings.DatasetNamePrefix.Value = legalPrefix;
                 // This writes to Experiment directly and skips the checks in ApplyConfiguration,
                 // so the prefix applies at once without the other paths being compared.
                 Experiment.DatasetNamePrefix = legalPrefix;
@@ -99,7 +99,7 @@ namespace BelleRo.NX.Logic
         {
             if (obj == Facets.Value)
             {
-                ((ValueParameter)DirectAccessDatasetNamePrefix).Value = ((ValueParameter)Settings.DatasetNamePrefix).Value;
+                DirectAccessDatasetNamePrefix.Value = Settings.DatasetNamePrefix.Value;
             }
         }
         #endregion

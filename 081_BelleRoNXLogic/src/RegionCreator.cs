@@ -80,7 +80,7 @@ namespace BelleRo.NX.Logic
             // Requests for this work are ranked as DisplayedMeasurement, priority 4 in the
             // responsiveness logic.
             var hint = ApplicationLogic.ResponsivenessLogic.GetNewHint(CacheRequestType.DisplayedMeasurement, true);
-            var pixels = (Pixels)SynchronousPlaneDataAccess.GetPixelsFromPlane(plane, null, hint); // source pixels
+            var pixels = SynchronousPlaneDataAccess.GetPixelsFromPlane(plane, null, hint); // source pixels
 
             var thParams = args.ThresholdParameters;
 
@@ -142,7 +142,7 @@ namespace BelleRo.NX.Logic
         private void _AutoFindAndCreateRegion(AutoFindRegionArguments autofindArgruments)
         {
             var requestHint = ApplicationLogic.ResponsivenessLogic.GetNewHint(CacheRequestType.DisplayedMeasurement, true);
-            var pixels = (Pixels)SynchronousPlaneDataAccess.GetPixelsFromPlane(autofindArgruments.Plane, null, requestHint);
+            var pixels = SynchronousPlaneDataAccess.GetPixelsFromPlane(autofindArgruments.Plane, null, requestHint);
             var metadata = SynchronousPlaneDataAccess.GetMetadataFromPlane(autofindArgruments.Plane, null, requestHint);
 
             // Vertexes becomes null when the search finds no usable outline or the pixels cannot

@@ -147,7 +147,7 @@ namespace SoftMaxPro.ReadersiD5
             string errorMessage = string.Empty;
             try
             {
-                ParadigmTuneSpectrumWavelengthSettings settingsSpectrum = ((ISMPReaderSettings) mSettings).WavelengthSettings as ParadigmTuneSpectrumWavelengthSettings;
+                ParadigmTuneSpectrumWavelengthSettings settingsSpectrum = mSettings.WavelengthSettings as ParadigmTuneSpectrumWavelengthSettings;
                 if (settingsSpectrum == null)
                     return;
                 if(settingsSpectrum.UseExcitationFilter)
@@ -164,7 +164,7 @@ namespace SoftMaxPro.ReadersiD5
                         // The legality check uses SelectedExFilter1, but the value written is
                         // ExcitationValue, which requires the settings to be
                         // MaxlineFluorescenceSpectrumWavelengthSettings or the cast throws.
-                        twl.StartExcitation.Value = ((MaxlineFluorescenceSpectrumWavelengthSettings) settingsSpectrum).ExcitationValue;
+                        twl.StartExcitation.Value = settingsSpectrum.ExcitationValue;
                     }
 
                 }
@@ -237,7 +237,7 @@ namespace SoftMaxPro.ReadersiD5
             // base result.
             if (mSettings.ReadMode != ReadMode.FluorescencePolarization)
                 return;
-            LmbSensitivitySettings sensitivitySettings = ((SoftMaxPro.Readers.SettingsModel.IMaxlineSettings) mSettings).SensitivitySettings as LmbSensitivitySettings;
+            LmbSensitivitySettings sensitivitySettings = mSettings.SensitivitySettings as LmbSensitivitySettings;
             if (sensitivitySettings == null)
                 return;
             IAdvancedWavelengthSelection methodAdvancedWavelengthSelection = method as IAdvancedWavelengthSelection;

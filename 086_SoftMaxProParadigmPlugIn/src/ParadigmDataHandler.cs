@@ -51,7 +51,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             SmpLogger.Trace(TraceEventId.ParadigmPlugIn, "[PardigmPlugIn.Process.]", "entering Process...");
             try
             {
-                switch (((ReaderSettingsBase)mCurrentReaderSettings).ReadType)
+                switch (mCurrentReaderSettings.ReadType)
                 {
                     case ReadType.Spectrum:
                         HandleSpectrumData(mArgs);
@@ -66,7 +66,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                         // Read types other than spectrum, endpoint and kinetic go to a
                         // factory-built handler; a null handler is thrown and then logged by the
                         // catch below.
-                        var dh = ProcessDataFactory.Generate(mArgs, (IMultimodeSettings)mCurrentReaderSettings, mMethodController, mDataReady, mCurrentWavelength, mTemperature, mPlateInfo);
+                        var dh = ProcessDataFactory.Generate(mArgs, mCurrentReaderSettings, mMethodController, mDataReady, mCurrentWavelength, mTemperature, mPlateInfo);
                         if (dh == null)
                             throw new ArgumentNullException();
                         dh.ProcessData();
@@ -145,7 +145,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                         readItemInfo = GetItemOfReading(Resources.Cycle, args.StartCycle, (int)(mMethodController.Method as IDetectMethod).Kinetic.NrCycles.Value);
                     if (mMethodController.Method.ProcessMode != ProcModes.Discrete) //for discrete the temperature is a setting. There is no setting for other modes.
                         mTemperature = (float)mMethodController.Data.CycleDataArray[cycle].Temperature;
-                    var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, numResult, readItemInfo);
+                    var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NotAvailable, mCurrentReaderSettings.SettingsType, usedWells, numResult, readItemInfo);
                     var dr = new DataReadyEventArgs(acquiredData);
                     mDataReady.DataReadyEvent(dr);
                 }
@@ -200,7 +200,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 var readItemInfo = GetItemOfReading(Resources.Reading, args.EventNr, mMethodController.EventCount - 1);
                 // Endpoint temperature always comes from cycle 0, whatever the process mode.
                 mTemperature = (float)(mMethodController.Data.CycleDataArray[0].Temperature);
-                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, i, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NotAvailable, mCurrentReaderSettings.SettingsType, usedWells, i, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }
@@ -208,7 +208,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 
         private void HandleKineticAbsfpData(RunMethodEventArgs args)
         {
-            var isBRETMethod = ((mCurrentReaderSettings as ISMPReaderSettings).ReadMode == ReadMode.BRET);
+            var isBRETMethod = (mCurrentReaderSettings.ReadMode == ReadMode.BRET);
             Collection<RowColumnBase> usedWells = new Collection<RowColumnBase>();
             ReadData[][][] readData = new ReadData[1][][];
             for (int cycle = args.StartCycle - 1; cycle < args.EndCycle; cycle++)
@@ -259,7 +259,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                     readItemInfo = GetItemOfReading(Resources.Cycle, args.StartCycle, (int)(mMethodController.Method as IDetectMethod).Kinetic.NrCycles.Value);
                 if (mMethodController.Method.ProcessMode != ProcModes.Discrete) //for discrete the temperature is a setting. There is no setting for other modes.
                     mTemperature = (float)mMethodController.Data.CycleDataArray[cycle].Temperature;
-                var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, 0, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, cycle, time, mTemperature, ChecksumResult.NotAvailable, mCurrentReaderSettings.SettingsType, usedWells, 0, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }
@@ -294,7 +294,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 
         private void HandleEndpointAbsfpData(RunMethodEventArgs args)
         {
-            var isBRETMethod = ((mCurrentReaderSettings as ISMPReaderSettings).ReadMode == ReadMode.BRET);
+            var isBRETMethod = (mCurrentReaderSettings.ReadMode == ReadMode.BRET);
             var isPathCheck = IsPathCheckenabled;
             // Path check gives three result sets taken from value indexes 2, 3 and 4; without it,
             // one set is taken from index 0.
@@ -353,7 +353,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 mTemperature = (float)(mMethodController.Data.CycleDataArray[0].Temperature);
                 // The result index sent is the current wavelength plus the iteration, so path
                 // check sets are numbered in a row from mCurrentWavelength.
-                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, mCurrentWavelength + index, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, 0, 0, mTemperature, ChecksumResult.NotAvailable, mCurrentReaderSettings.SettingsType, usedWells, mCurrentWavelength + index, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }
@@ -404,7 +404,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                 mTemperature = (float)(mMethodController.Data.CycleDataArray[0].Temperature);
                 // For spectrum the point index goes in the cycle slot of the event, and the result
                 // index stays 0.
-                var acquiredData = new ReadAcquiredData(readData, numResult, 0, mTemperature, ChecksumResult.NotAvailable, ((ReaderSettingsBase)mCurrentReaderSettings).SettingsType, usedWells, 0, readItemInfo);
+                var acquiredData = new ReadAcquiredData(readData, numResult, 0, mTemperature, ChecksumResult.NotAvailable, mCurrentReaderSettings.SettingsType, usedWells, 0, readItemInfo);
                 var dr = new DataReadyEventArgs(acquiredData);
                 mDataReady.DataReadyEvent(dr);
             }

@@ -88,7 +88,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
 
             // A read cannot start without a selected cartridge. Returning false here raises no
             // status event.
-            if ((mSettings as IMultimodeSettings).SelectedCartridge == null)
+            if (mSettings.SelectedCartridge == null)
                 return false;
 
             // When a plate-height handler is set, it prepares the measurement system and supplies
@@ -96,7 +96,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
             if (mPlateHeightErrorHandler != null)
             {
                 mPlateHeightErrorHandler.EnsureMeasurementSystemInValidState(ConfirmMessage);
-                ((IParadigmFilterMaxReaderSettings)mSettings).InjectorCountProperties = mPlateHeightErrorHandler.GetInjectorAccessorsRuntimeData();
+                mSettings.InjectorCountProperties = mPlateHeightErrorHandler.GetInjectorAccessorsRuntimeData();
             }
             else
                 mReader.Refresh();
@@ -115,13 +115,13 @@ namespace  SoftMaxPro.ParadigmPlugIn
             string dialogString;
             // The position check runs only for real hardware that has sensitivity settings. It has
             // no braces, so it covers the whole nested block.
-            if (!mSettings.IsReadModelSimulated() && (mSettings as IMaxlineSettings) != null && (mSettings as IMaxlineSettings).SensitivitySettings != null)
+            if (!mSettings.IsReadModelSimulated() && mSettings != null && mSettings.SensitivitySettings != null)
 
                 if (!mReader.IsSelectedCartridgeInCorrectPosition(mSettings, out dialogString))
                 {
                     // The user is asked only when the instrument is not automated. A Yes answer,
                     // or automation, flips IsReadFromBottom to match the cartridge position.
-                    if (((IMaxlineSettings)mSettings).SensitivitySettings.IsReadFromBottomSupported)
+                    if (mSettings.SensitivitySettings.IsReadFromBottomSupported)
                     {   
                         // Display a message if the cartridge is not in the correct position.
                         if (!mReader.IsAutomated && MessageBox.Show(dialogString, Properties.Resources.SoftMaxPro,
@@ -133,18 +133,18 @@ namespace  SoftMaxPro.ParadigmPlugIn
 
                         // We always need to change the ReadFromBottom flag when we have a mismatch.
                         // When automated we switch the cartridge location before the workflow if needed (ScriptEffect in Controller Assembly).
-                        ((IMaxlineSettings)mSettings).SensitivitySettings.IsReadFromBottom = !((IMaxlineSettings)mSettings).SensitivitySettings.IsReadFromBottom;
+                        mSettings.SensitivitySettings.IsReadFromBottom = !mSettings.SensitivitySettings.IsReadFromBottom;
                     }
                 }
 
             // The plate is replaced by the library's updated definition, if there is one, before
             // the layout and labware are built from it.
-            var microplate = ((ISMPReaderSettings)mSettings).Plate.Microplate;
-            ((ISMPReaderSettings)mSettings).Plate.Microplate =
-                ParadigmFilterMaxReaderSetting.PlateLibrary.GetUpdatedPlateIfChanged(microplate, ((ISMPReaderSettings)mSettings).MicroplateGroup);
+            var microplate = mSettings.Plate.Microplate;
+            mSettings.Plate.Microplate =
+                ParadigmFilterMaxReaderSetting.PlateLibrary.GetUpdatedPlateIfChanged(microplate, mSettings.MicroplateGroup);
 
             
-            var readMethod = mReader.CreateDetectionMethod((mSettings as IMultimodeSettings).SelectedCartridge, mSettings);
+            var readMethod = mReader.CreateDetectionMethod(mSettings.SelectedCartridge, mSettings);
             if (readMethod == null)
             {
                 // illegal parameter - should be notified by reader
@@ -152,12 +152,12 @@ namespace  SoftMaxPro.ParadigmPlugIn
                 return false;
             }
 
-            (mSettings as IMultimodeSettings).DetectMethod = readMethod;
-            (mSettings as IParadigmFilterMaxReaderSettings).UpdateRunTimeParameters(mReader);
-            (mSettings as IParadigmFilterMaxReaderSettings).UpdateCustomParameters();            
+            mSettings.DetectMethod = readMethod;
+            mSettings.UpdateRunTimeParameters(mReader);
+            mSettings.UpdateCustomParameters();            
 
             var readLayout = LayoutUtil.CreateLayout(mSettings);
-            var readLabware = LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)((ISMPReaderSettings)mSettings).Plate, this, GetCenterOfFirstWellXYOffsetUM());
+            var readLabware = LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)mSettings.Plate, this, GetCenterOfFirstWellXYOffsetUM());
 
             // Protocol setup errors are reported as illegal parameters, and the read does not
             // start.
@@ -172,28 +172,28 @@ namespace  SoftMaxPro.ParadigmPlugIn
                 return false;
             }
 
-            mReader.SetupAutomix(((IMaxlineSettings)mSettings).AutomixSettings, readMethod);
+            mReader.SetupAutomix(mSettings.AutomixSettings, readMethod);
             SetPathCheckParams(readMethod);
             
             if (mPlateHeightErrorHandler != null)
                 mPlateHeightErrorHandler.EnsurePlateCarrierInValidState(readLabware, readLayout.Lidded, ConfirmMessage);
 
             //The CanReadheightBeChanged will be disabled and reset to 3 in the Defect Mamagement workflows.
-            if (readMethod is ITunableWL && ((ReaderSettingsBase)mSettings).ReadType == ReadType.Kinetic && !(mSettings).CanReadHeightBeChanged)
+            if (readMethod is ITunableWL && mSettings.ReadType == ReadType.Kinetic && !(mSettings).CanReadHeightBeChanged)
             {
                 (mSettings).ReadingHeight = 3;
             }
             
             // Membrane scans take their height from the selected membrane, or 5 when those
             // settings are missing. This overrides any height set above.
-            if (ReadTypeHelper.IsMembraneScanKind(((ReaderSettingsBase)mSettings).ReadType))
+            if (ReadTypeHelper.IsMembraneScanKind(mSettings.ReadType))
             {
-                var mrsettings = (mSettings as ISMPReaderSettings).TimeBasedSettings as ParadigmMembraneReadAreaSettings;
+                var mrsettings = mSettings.TimeBasedSettings as ParadigmMembraneReadAreaSettings;
                 (mSettings).ReadingHeight = (mrsettings != null)? mrsettings.GetSelectedMembrane.PreferredReadingHeight : 5;
 
             }
 
-            var iSpectralOpt = ((ISMPReaderSettings)mSettings).WavelengthSettings as ITuneWavelengthSettings;
+            var iSpectralOpt = mSettings.WavelengthSettings as ITuneWavelengthSettings;
             if (iSpectralOpt != null && readMethod is ITunableWL && iSpectralOpt.UseSpectralOptimizer)
             {
                 // A height of about 0 is replaced by 3 before spectral optimization, but only when
@@ -228,7 +228,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
                     return false;
                 }
 
-                ((ParadigmPlateDescriptorSettings)(mSettings as ISMPReaderSettings).Plate).Orientation = readLayout.Orientation;
+                ((ParadigmPlateDescriptorSettings)mSettings.Plate).Orientation = readLayout.Orientation;
             }
 
             if (!RunAutomix(readLabware))
@@ -323,7 +323,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
             {
                 // The plate is shaken before the first read only when automix asks for it. Readers
                 // with IShakeExtension get the labware, so they can shake plate-specifically.
-                if (((IMaxlineSettings)mSettings).AutomixSettings.BeforeFirstReadSelected)
+                if (mSettings.AutomixSettings.BeforeFirstReadSelected)
                 {
                     mReader.Load();
 
@@ -355,10 +355,10 @@ namespace  SoftMaxPro.ParadigmPlugIn
             if (!temp.SupportPathCheck)
                 return;
 
-            if (((ReaderSettingsBase)mSettings).IsPathCheckUsed)
+            if (mSettings.IsPathCheckUsed)
             {
                 // only set path check in reader for the last event
-                temp.PathCheck.Value = (mCurrentWavelength == ((ISMPReaderSettings)mSettings).WavelengthSettings.NumberOfSpectralSamples - 1);
+                temp.PathCheck.Value = (mCurrentWavelength == mSettings.WavelengthSettings.NumberOfSpectralSamples - 1);
 
                 // send the water constant as data event (GCW 32073)
                 SetWaterConstant(temp.PathCheckWaterConstant);
@@ -421,7 +421,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
 
         protected bool ShowOptimizerDialog(ILayout layout, ILabware labware)
         {
-            var paradigmStartVM = new ParadigmStartViewModel(mReader, layout, labware, mSettings, mReader.GetMethodForOptimization((mSettings as IMultimodeSettings).DetectMethod, (mSettings as IMultimodeSettings).SelectedCartridge));
+            var paradigmStartVM = new ParadigmStartViewModel(mReader, layout, labware, mSettings, mReader.GetMethodForOptimization(mSettings.DetectMethod, mSettings.SelectedCartridge));
 
             var dialog = new ParadigmStartUI(paradigmStartVM) { Owner = Application.Current.MainWindow, WindowStartupLocation = WindowStartupLocation.CenterOwner };
             return dialog.ShowDialog() == true;
@@ -431,7 +431,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
         {
             OnReadStatusChanged(ReadStatus.Initializing, null);
 
-            var detectMethodForSpecOpt = mReader.GetMethodForOptimization((mSettings as IMultimodeSettings).DetectMethod, (mSettings as IMultimodeSettings).SelectedCartridge);  
+            var detectMethodForSpecOpt = mReader.GetMethodForOptimization(mSettings.DetectMethod, mSettings.SelectedCartridge);  
             
             // Set the mode to be fluorescence
             detectMethodForSpecOpt.MeasType = MeasureTypes.Fluorescence;
@@ -464,7 +464,7 @@ namespace  SoftMaxPro.ParadigmPlugIn
         {
             // The optimization dialog flag is copied from ParadigmMoreSettings when it is present,
             // so StartRead's later check sees it.
-            var moreSettings = (mSettings as IMaxlineSettings).MoreSettings as ParadigmMoreSettings;
+            var moreSettings = mSettings.MoreSettings as ParadigmMoreSettings;
             if (moreSettings != null)
                 (mSettings).ShowOptimizationDialog = moreSettings.ShowOptimizationDialog;
 
@@ -730,43 +730,43 @@ namespace  SoftMaxPro.ParadigmPlugIn
             // Multi-wavelength stepping applies only to CarouselEx reads that are not
             // luminescence. Every other mode finishes after a single controller run and returns
             // true.
-            if ((mSettings as ISMPReaderSettings).ReadMode == ReadMode.CarouselEx && (mSettings as ReaderSettingsBase).ReadType != ReadType.Luminescence)
+            if (mSettings.ReadMode == ReadMode.CarouselEx && mSettings.ReadType != ReadType.Luminescence)
             {
                 // Without path check and outside Spectrum reads, a multi-sample setting is read in
                 // one pass. Jumping straight to the last index makes the check below treat the
                 // read as done.
-                if ((mSettings as ISMPReaderSettings).WavelengthSettings.NumberOfSpectralSamples > 1)
+                if (mSettings.WavelengthSettings.NumberOfSpectralSamples > 1)
                 {
-                    if (!(mSettings as ReaderSettingsBase).IsPathCheckUsed && ((mSettings as ReaderSettingsBase).ReadType != ReadType.Spectrum))
-                        mCurrentWavelength = (mSettings as ISMPReaderSettings).WavelengthSettings.NumberOfSpectralSamples - 1;
+                    if (!mSettings.IsPathCheckUsed && (mSettings.ReadType != ReadType.Spectrum))
+                        mCurrentWavelength = mSettings.WavelengthSettings.NumberOfSpectralSamples - 1;
                 }
 
                 // Kinetic reads never step. For others, e.g. NumberOfSpectralSamples = 3 and
                 // mCurrentWavelength = 0, this starts wavelength 1, then wavelength 2, then
                 // reports done.
-                if (((mSettings as ReaderSettingsBase).ReadType != ReadType.Kinetic) && mCurrentWavelength < (mSettings as ISMPReaderSettings).WavelengthSettings.NumberOfSpectralSamples -1)
+                if ((mSettings.ReadType != ReadType.Kinetic) && mCurrentWavelength < mSettings.WavelengthSettings.NumberOfSpectralSamples -1)
                 {
                     // Events are unhooked before mCurrentWavelength changes, so a late event from
                     // the old controller cannot see the new index. The controller is then replaced
                     // with one for the next wavelength.
                     UnHookEvents();
                     mCurrentWavelength++;
-                    var readMethod = mReader.CreateDetectionMethod((mSettings as IMultimodeSettings).SelectedCartridge, mSettings);
-                    (mSettings as IMultimodeSettings).DetectMethod = readMethod;
+                    var readMethod = mReader.CreateDetectionMethod(mSettings.SelectedCartridge, mSettings);
+                    mSettings.DetectMethod = readMethod;
                     var readMethodLayout = LayoutUtil.CreateLayout(mSettings);                   
                     // The first-well offset is passed as null here, unlike StartRead, which uses
                     // GetCenterOfFirstWellXYOffsetUM.
-                    var readMethodLabware = LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)((ISMPReaderSettings)mSettings).Plate, this, null);
+                    var readMethodLabware = LabwareUtil.CreateLabware((ParadigmPlateDescriptorSettings)mSettings.Plate, this, null);
                     SetupProtocol(readMethod, readMethodLabware, readMethodLayout);
-                    mReader.SetupAutomix(((IMaxlineSettings)mSettings).AutomixSettings, readMethod);
+                    mReader.SetupAutomix(mSettings.AutomixSettings, readMethod);
 
-                    if ((((SoftMaxPro.ParadigmPlugIn.Settings.IMultimodeSettings)mSettings).DetectMethod is IPathCheck) && (mCurrentWavelength > 0))
+                    if ((mSettings.DetectMethod is IPathCheck) && (mCurrentWavelength > 0))
                     {
                         if (((IPathCheck)readMethod).SupportPathCheck)
                         {
                             // Path check is turned on only for the last wavelength, which matches
                             // the rule in SetPathCheckParams.
-                            if ((mSettings as ReaderSettingsBase).IsPathCheckUsed && (mCurrentWavelength == ((ISMPReaderSettings)mSettings).WavelengthSettings.NumberOfSpectralSamples - 1))
+                            if (mSettings.IsPathCheckUsed && (mCurrentWavelength == mSettings.WavelengthSettings.NumberOfSpectralSamples - 1))
                                 ((IPathCheck)readMethod).PathCheck.Value = true;
                         }                        
                     }

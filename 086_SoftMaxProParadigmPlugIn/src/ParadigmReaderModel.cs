@@ -1448,7 +1448,7 @@ namespace SoftMaxPro.ParadigmPlugIn
             // But has the effect of setting up settings on the actual pane model rather then make
             // changes in settings and not have the pane model updated.
             new ParadigmSettingsPaneViewModel(newSettings, this);
-            return (ReaderSettingsBase)newSettings;
+            return newSettings;
         }
 
         /// <summary>
@@ -1504,7 +1504,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// <returns>Settings that can be queried for display or converted to XML for storage.</returns>
         public ReaderSettingsBase GetReaderSettings()
         {
-            return (ReaderSettingsBase)this.mCurrentReaderSettings;
+            return this.mCurrentReaderSettings;
         }
 
         /// <summary>
@@ -1529,7 +1529,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// <returns>Always false.</returns>
         public bool ImportPlateType(string fileName)
         {
-            LabwareUtil.ImportPlateType(fileName, ((ISMPReaderSettings)mCurrentReaderSettings).MicroplateGroup, ParadigmFilterMaxReaderSetting.PlateLibrary, (microplate) => true, () => { });
+            LabwareUtil.ImportPlateType(fileName, mCurrentReaderSettings.MicroplateGroup, ParadigmFilterMaxReaderSetting.PlateLibrary, (microplate) => true, () => { });
             // The import result is not reported, and the method always returns false.
             return false;
         }
@@ -2032,7 +2032,7 @@ namespace SoftMaxPro.ParadigmPlugIn
         /// </summary>
         protected string UpdateReadIndexString()
         {
-            ReaderSettingsBase currentSettings = (ReaderSettingsBase)mCurrentReaderSettings;
+            ReaderSettingsBase currentSettings = mCurrentReaderSettings;
             if (currentSettings.ReadType == ReadType.Kinetic)
             {
                 // The current index is always shown as 1.
@@ -2132,7 +2132,7 @@ namespace SoftMaxPro.ParadigmPlugIn
 
             // This cast requires that the current settings also implement
             // IParadigmFilterMaxReaderSettings.
-            var eventArgs = ReadHelper.GetStartReadEventArgs((IParadigmFilterMaxReaderSettings)this.mCurrentReaderSettings, this.mCurrentRead, Paradigm);
+            var eventArgs = ReadHelper.GetStartReadEventArgs(this.mCurrentReaderSettings, this.mCurrentRead, Paradigm);
 
             // Report to subscribers.
             this.OnReaderStarted(eventArgs);

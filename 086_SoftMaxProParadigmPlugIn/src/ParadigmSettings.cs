@@ -64,11 +64,11 @@ namespace SoftMaxPro.ParadigmPlugIn
       public ParadigmSettings(IParadigmSettings originalSettings)
           : base(originalSettings)
       {
-          SelectedCartridge = ((IMultimodeSettings)originalSettings).SelectedCartridge;
+          SelectedCartridge = originalSettings.SelectedCartridge;
           this.mExternalDataOperationSettings =
                   (ExternalDataOperationSettings)originalSettings.ExternalDataOperationSettings.Clone();
           if (originalSettings.Fluidics != null)
-              mFluidicsSettings = (FluidicsSettings)((ICloneable)originalSettings.Fluidics).Clone();
+              mFluidicsSettings = (FluidicsSettings)originalSettings.Fluidics.Clone();
           mFamilyName = "Paradigm";
           ShowCartridgeSelection = originalSettings.ShowCartridgeSelection;
           InitializeReaderFeatures();
@@ -466,7 +466,7 @@ namespace SoftMaxPro.ParadigmPlugIn
                       else if (methodParameter.Name.ToLower().Contains("maxwl"))
                           ((MaxlineAbsorbanceSpectrumWavelengthSettings)(WavelengthSettings)).MaximumWavelength = (int)(double)methodParameter.Value;
                       else if (methodParameter.Name.ToLower().Contains("stepwl"))
-                          ((MaxlineSpectrumWavelengthSettings)(WavelengthSettings)).Step = (double)(int)(double)methodParameter.Value;
+                          ((MaxlineSpectrumWavelengthSettings)(WavelengthSettings)).Step = (int)(double)methodParameter.Value;
                       else if (methodParameter.Name.ToLower().Contains("startwl"))
                           ((MaxlineSpectrumWavelengthSettings)(WavelengthSettings)).StartWavelength = (double)methodParameter.Value;
                       else if (methodParameter.Name.ToLower().Contains("endwl"))
@@ -834,7 +834,7 @@ namespace SoftMaxPro.ParadigmPlugIn
           if (settingsToClone.GetType() == GetType())
           {
 			  //Clone to remove reference at couple of lines and return the cloned settings.
-              object t = ((ICloneable)settingsToClone).Clone();
+              object t = settingsToClone.Clone();
               // If the clone is not a ReaderSettingsBase, this unchanged object is returned
               // instead.
               if (!(t is ReaderSettingsBase))

@@ -387,7 +387,7 @@ namespace GALRARIX.SoftMaxProGxP.ViewModel
             listIndex = StatementIndex;
             // Inserts relative to the selected row; with no selection StatementIndex is -1, and
             // the manager decides where the new statement goes.
-            mStatementsActionRequestHandler.AddStatement((IStatement)AddStatement, mStatementManager, StatementIndex);
+            mStatementsActionRequestHandler.AddStatement(AddStatement, mStatementManager, StatementIndex);
         }
 
         private void StatementAdded(object sender, StatementsAddedEventArgs statementsAddedEventArgs)

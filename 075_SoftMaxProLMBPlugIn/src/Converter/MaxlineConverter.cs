@@ -1372,7 +1372,7 @@ namespace SoftMaxPro.LMBPlugIn.Converter
                                     this._mSelectedMethod = MeasureTech.FluorescenceIntensityTop;
                                     this.ReadMode = ReadMode.Sequential;
                                     this.mConvertErrorOccured = true;
-                                    this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.Text.GetText(((MeasureTech)MeasureTech.ActualFluorescencePolarization).ToString() + "Short"));
+                                    this.mConvertError += string.Format(CultureInfo.CurrentCulture, Resources.ConvertErrorReadModeNotSupportedChangedToFluorescence + "\r\n", ResourceText.Text.GetText(MeasureTech.ActualFluorescencePolarization.ToString() + "Short"));
                                 }
 
                                 break;

@@ -143,9 +143,9 @@ namespace SoftMaxPro.ReadersiD5.Settings
 
                 if (detectMethod != null && DetectMethod != null)
                 {
-                    foreach (var parameter1 in ((IMethod)detectMethod).Parameters)
+                    foreach (var parameter1 in detectMethod.Parameters)
                     {
-                        foreach (var parameter2 in ((IMethod)DetectMethod).Parameters)
+                        foreach (var parameter2 in DetectMethod.Parameters)
                         {
                             // Emission and exit parameters are skipped so the current choice is
                             // kept; a value is copied only if the target accepts it.
@@ -186,7 +186,7 @@ namespace SoftMaxPro.ReadersiD5.Settings
             // Same type is cloned; a plain base-type instance is converted through the copy
             // constructor; anything else goes to the base.
             if (GetType().IsInstanceOfType(settingsToClone))
-                retVal = (ReadersiD5Settings)((ICloneable)settingsToClone).Clone();
+                retVal = (ReadersiD5Settings)settingsToClone.Clone();
             else if (settingsToClone.GetType() == typeof(GimliSettings))
                 retVal = new ReadersiD5Settings(settingsToClone as ILMBSettings);
 

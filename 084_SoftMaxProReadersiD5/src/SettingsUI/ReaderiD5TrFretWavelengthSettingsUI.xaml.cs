@@ -36,7 +36,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
          mTuneWlSettingsViewModel = new ReadersiD5TrFretWavelengthSettingsViewModel(settingsModel);
 
          // Checking if the wavelenghts are within the min/max after they have been changed for a specific paradigm
-         mSettings = ((SoftMaxPro.Readers.SettingsModel.ISMPReaderSettings)mViewModel.Settings).WavelengthSettings as ReadersiD5TrFretWavelengthSettings;
+         mSettings = mViewModel.Settings.WavelengthSettings as ReadersiD5TrFretWavelengthSettings;
 
          // Validator limits must be set before DataContext is assigned, so the first binding
          // validation uses this paradigm's ranges.
@@ -66,7 +66,7 @@ namespace SoftMaxPro.ReadersiD5.SettingsUI
       /// <returns>help parameter suite holding this controls parameter</returns>
       private GALRARIX.Utilities.ParameterSuite GetHelpInformation()
       {
-         return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[Readers.ReaderSettingsTabType.FluorescencePolarization], (SoftMaxPro.Readers.SettingsModel.ISMPReaderSettings)mViewModel.Settings);
+         return mViewModel.GetResourceHelper.GetHelpParameterSuiteForSettingsTab(Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[Readers.ReaderSettingsTabType.FluorescencePolarization], mViewModel.Settings);
       }
 
       private void UpdateValidationLimits()

@@ -215,8 +215,8 @@ namespace SoftMaxPro.ParadigmPlugIn.Fluidics
             var newSettings =
                 new List<IFluidicSettings>
                                              {
-                                                 (FluidicSettings) ((ICloneable) mList.ElementAt(0)).Clone(),
-                                                 (FluidicSettings) ((ICloneable) mList.ElementAt(1)).Clone()
+                                                 (FluidicSettings) mList.ElementAt(0).Clone(),
+                                                 (FluidicSettings) mList.ElementAt(1).Clone()
                                              };
 
             IFluidicsSettings clonedSettings = CreateFluidicsSettings(newSettings);

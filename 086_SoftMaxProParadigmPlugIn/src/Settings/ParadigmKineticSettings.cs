@@ -99,7 +99,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 if (mMethod is AbsMethodV2 && (mReaderSettings.WavelengthSettings.NumberOfSpectralSamples > 1 || (mMethod.MeasType & MeasureTypes.WavelengthScan) != 0))
                 {
                     mMethod.MeasType = MeasureTypes.Absorbance | MeasureTypes.WavelengthScan;
-                    mMethod.Parameters[6].Value = ((ReaderSettingsBase)mReaderSettings).NumberOfSpectralSamples;
+                    mMethod.Parameters[6].Value = mReaderSettings.NumberOfSpectralSamples;
                 }
 
                 // Layout is notified both before and after the labware change, so the method sees
@@ -363,7 +363,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 TimeSpan minimumInterval;
 
                 if (mReaderSettings != null
-                    && ((ReaderSettingsBase)mReaderSettings).SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Absorbance)
+                    && mReaderSettings.SettingsType == SoftMaxPro.ReaderInterface.SettingsType.Absorbance)
                 {
                     var minimumIntervalCalibrateBeginning = (int)GetMinimumIntervalCalibrateBeginningInMilliseconds();
                     minimumInterval = new TimeSpan(0, 0, 0, 0, minimumIntervalCalibrateBeginning);

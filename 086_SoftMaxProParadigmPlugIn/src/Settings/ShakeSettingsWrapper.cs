@@ -295,7 +295,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                     // The cast selects the base-class BeforeFirstReadDuration, apparently hidden
                     // by a member of the same name on the kinetic class.
                     return mIsPreShake
-                        ? ((SoftMaxPro.Readers.SettingsModel.AutomixSettings)mKineticAutomixSettings).BeforeFirstReadDuration
+                        ? mKineticAutomixSettings.BeforeFirstReadDuration
                         : mKineticAutomixSettings.BetweenReadsDuration;
                 }
                 else
@@ -314,7 +314,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 }
                 else if (mIsPreShake)
                 {
-                    ((SoftMaxPro.Readers.SettingsModel.AutomixSettings)mKineticAutomixSettings).BeforeFirstReadDuration = value;
+                    mKineticAutomixSettings.BeforeFirstReadDuration = value;
                 }
                 else
                 {
@@ -419,7 +419,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 {
                     // The cast reads the base-class before-first-read flag rather than the
                     // same-named member on the kinetic class.
-                    return ((SoftMaxPro.Readers.SettingsModel.AutomixSettings)mKineticAutomixSettings).BeforeFirstReadSelected;
+                    return mKineticAutomixSettings.BeforeFirstReadSelected;
                 }
                 else
                 {
@@ -434,7 +434,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 }
                 else if (mIsPreShake)
                 {
-                    ((SoftMaxPro.Readers.SettingsModel.AutomixSettings)mKineticAutomixSettings).BeforeFirstReadSelected = value;
+                    mKineticAutomixSettings.BeforeFirstReadSelected = value;
                 }
                 else
                 {

@@ -425,7 +425,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
                     continue;
                 }
                 // Single-well entries appear only for membrane scan read types.
-                if (wellType.Equals(1) && !ReadTypeHelper.IsMembraneScanKind(((ReaderSettingsBase)mReaderSettings).ReadType))
+                if (wellType.Equals(1) && !ReadTypeHelper.IsMembraneScanKind(mReaderSettings.ReadType))
                 {
                     continue;
                 }
@@ -550,7 +550,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
                     // detection method's formats allow more.
                     if (paradigmReader != null &&
                         paradigmReader.ReaderName.IsFilterMaxF3() &&
-                        ((ReaderSettingsBase)mViewModel.Settings).ReadType == ReadType.Spectrum && !(wellnumber == 96))
+                        mViewModel.Settings.ReadType == ReadType.Spectrum && !(wellnumber == 96))
                         return false;
                 }
                 // This checks the well count passed in against the method's formats, not

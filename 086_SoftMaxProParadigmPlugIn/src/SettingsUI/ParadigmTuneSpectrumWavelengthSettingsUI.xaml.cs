@@ -160,7 +160,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
         {
             // Replaces the tree view suite's contents in place, so holders of that suite instance
             // see the new parameters.
-            ParameterSuite paramSuite = ((IDisplayableSetting)mSpectrumWavelengthSettings).ParameterSummary as ParameterSuite;
+            ParameterSuite paramSuite = mSpectrumWavelengthSettings.ParameterSummary as ParameterSuite;
             treeviewParameterSuite.Parameters.Clear();
             foreach (IParameterBase item in paramSuite.Parameters)
             {

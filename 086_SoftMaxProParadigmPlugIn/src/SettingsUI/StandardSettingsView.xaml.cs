@@ -684,7 +684,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
 
         #region Internal Properties
 
-        internal SoftMaxPro.ReaderInterface.ReaderSettingsBase ReaderSettings { get { return (SoftMaxPro.ReaderInterface.ReaderSettingsBase)mEditReaderSettings; } }
+        internal SoftMaxPro.ReaderInterface.ReaderSettingsBase ReaderSettings { get { return mEditReaderSettings; } }
 
         #endregion // Internal Members def
 

@@ -1692,7 +1692,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
             // An unparsable tab name leaves the enum at its default value, which is then used as
             // the map key.
             Enum.TryParse(tabType, out type);
-            return GetResourceHelper.GetHelpParameterSuiteForSettingsTab(SoftMaxPro.Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[type],(ISMPReaderSettings)Settings);
+            return GetResourceHelper.GetHelpParameterSuiteForSettingsTab(SoftMaxPro.Readers.ResourceHelper.SettingsTabTypeResourceKeyMap[type],Settings);
         }
 
         public override string GetHelpTopicID(string topicKey)

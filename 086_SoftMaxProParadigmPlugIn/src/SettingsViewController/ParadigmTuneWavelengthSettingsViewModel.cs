@@ -45,7 +45,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
             mMethod = ((ParadigmSettings)mViewModel.Settings).DetectMethod;
             // The "as" cast leaves mTuneWlSettings null for any other wavelength settings type,
             // and nearly every member below reads it without a check.
-            mTuneWlSettings = ((ISMPReaderSettings)mViewModel.Settings).WavelengthSettings as ParadigmTuneWavelengthSettings;
+            mTuneWlSettings = mViewModel.Settings.WavelengthSettings as ParadigmTuneWavelengthSettings;
             UpdateMinMaxValues();
             UpdateNrOfWavelengthPairs(NrOfWavelengthPairsSelected);
             if(NrOfWavelengthPairsSelected > 0)
@@ -569,7 +569,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                         GetParameters(tunableMethod, "NrOfPulses", "IntegrationTime",
                         "FlyMode", "FlyModeOptimized");
 
-                ((IMultimodeSettings)mViewModel.CurrentSettings).DetectMethod = mMethod;
+                mViewModel.CurrentSettings.DetectMethod = mMethod;
                 // A single pair is a point read; two or more make the method wavelength based.
                 tunableMethod.MeasType = value > 1 ? MeasureTypes.WavelengthBased : MeasureTypes.Monochromatic;
                 DetectionMethodUtil.SetParameters(tunableMethod, oldParameters);
@@ -754,7 +754,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
         {
             get
             {
-                if(((IMultimodeSettings)mViewModel.CurrentSettings).DetectMethod.MeasTech.IsKindOfTrf())
+                if(mViewModel.CurrentSettings.DetectMethod.MeasTech.IsKindOfTrf())
                    return false;
                 if(mTuneWlSettings.IsFP)
                    return false;

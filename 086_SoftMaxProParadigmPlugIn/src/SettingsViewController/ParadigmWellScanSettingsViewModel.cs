@@ -178,7 +178,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
 				// rectangular" rather than reaching the UI.
 				try
 				{
-					return ((ISMPReaderSettings)_mSettingsController.Settings).Plate.Microplate.PlateSpecification.WellShape == "Square";
+					return _mSettingsController.Settings.Plate.Microplate.PlateSpecification.WellShape == "Square";
 				}
 				catch
 				{

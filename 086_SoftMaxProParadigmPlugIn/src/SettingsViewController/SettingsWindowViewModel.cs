@@ -48,7 +48,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
             // The settings are cast to IParadigmFilterMaxReaderSettings here, so any other
             // settings type throws before the view is built. The flag is kept so it can be
             // restored on every view rebuild.
-            mIsLoadedFromDisk = ((IParadigmFilterMaxReaderSettings)settings).IsLoadedFromDisk;
+            mIsLoadedFromDisk = settings.IsLoadedFromDisk;
             mSettingsUi = settingsUi;
             mViewFactory.UpdateViewAvailability(mSettings);
             // Standard view is preferred only when acquisition is not the default and fluidics is
@@ -342,7 +342,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
                 DisposeControl(CurrentViewControl);
             }
 
-            ((IParadigmFilterMaxReaderSettings)mSettings).IsLoadedFromDisk = mIsLoadedFromDisk;
+            mSettings.IsLoadedFromDisk = mIsLoadedFromDisk;
             // A fresh pane view model is built from the settings on every toggle, and the
             // assignment to IsLoadedFromDisk above has to happen before that.
             mPaneViewModel = (ParadigmSettingsPaneViewModel)mSettings.GetSettingsViewModel();
@@ -359,7 +359,7 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsViewController
             }
             else
             {
-                ((IParadigmFilterMaxReaderSettings)mSettings).IsLoadedFromDisk = mIsLoadedFromDisk;
+                mSettings.IsLoadedFromDisk = mIsLoadedFromDisk;
                 CurrentViewControl = mViewFactory.CreateAcquisitionView(mPaneViewModel.CurrentSettings);
             }
 
