@@ -567,9 +567,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void GetDeviceIniFilePath(sbyte* strRootName, sbyte* strOutPath, int cbOutPath)
     {
-        IntPtr ptr = new IntPtr((void*)strRootName);
+        IntPtr ptr = new IntPtr(strRootName);
         string fileNameRoot = Marshal.PtrToStringAnsi(ptr);
-        IntPtr ptr2 = new IntPtr((void*)iz);
+        IntPtr ptr2 = new IntPtr(iz);
         string ciFileFullPath = Path.Combine(Marshal.PtrToStringAnsi(ptr2), fileNameRoot);
         ciFileFullPath = ciFileFullPath + ".ini";
         ptr = Marshal.StringToHGlobalAnsi(ciFileFullPath);
@@ -580,7 +580,7 @@ internal partial class Module1
         // The temporary ANSI copy is freed here. The caller keeps only its own buffer.
         if (ptr3 != null)
         {
-            IntPtr ptr4 = new IntPtr((void*)ptr3);
+            IntPtr ptr4 = new IntPtr(ptr3);
             Marshal.FreeHGlobal(ptr4);
         }
     }
@@ -595,7 +595,7 @@ internal partial class Module1
         IntPtr ptr;
         if (iz != null)
         {
-            ptr = new IntPtr((void*)iz);
+            ptr = new IntPtr(iz);
             Marshal.FreeHGlobal(ptr);
         }
         IntPtr ptr2 = Marshal.StringToHGlobalAnsi(configurationFolder);
@@ -629,7 +629,7 @@ internal partial class Module1
     [System.Runtime.CompilerServices.SpecialName]
     internal static unsafe std.exception_ptr* ExceptionPtr_Assign(std.exception_ptr* self, std.exception_ptr* _Rhs)
     {
-        __ExceptionPtrCopy((void*)self, (void*)_Rhs);
+        __ExceptionPtrCopy(self, _Rhs);
         return self;
     }
 
@@ -771,7 +771,7 @@ internal partial class Module1
 
     internal static unsafe void ProxyAllocator_Deallocate(std._Proxy_allocator* self, sbyte* _Ptr, ulong _Count)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     internal static unsafe std._Char_allocator* CharAllocator_ConstructFrom(std._Char_allocator* self, std._Char_allocator* _Al)
@@ -800,7 +800,7 @@ internal partial class Module1
 
     internal static unsafe void CharAllocator_Deallocate(std._Char_allocator* self, sbyte* _Ptr, ulong count)
     {
-        delete((void*)_Ptr);
+        delete(_Ptr);
     }
 
     [System.Runtime.CompilerServices.SpecialName]
@@ -875,7 +875,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)ptr, (void*)_Ptr);
+                delete(ptr, _Ptr);
             }
         }
     }
@@ -925,7 +925,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)ptr, (void*)_Ptr);
+                delete(ptr, _Ptr);
             }
         }
     }
@@ -950,7 +950,7 @@ internal partial class Module1
         {
             if (!constructed)
             {
-                delete((void*)ptr, (void*)_Ptr);
+                delete(ptr, _Ptr);
             }
         }
     }
@@ -966,9 +966,9 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void GetVInputIniFilePath(sbyte* strRootName, sbyte* strOutPath, int cbOutPath)
     {
-        IntPtr ptr = new IntPtr((void*)strRootName);
+        IntPtr ptr = new IntPtr(strRootName);
         string fileNameRoot = Marshal.PtrToStringAnsi(ptr);
-        IntPtr ptr2 = new IntPtr((void*)wx);
+        IntPtr ptr2 = new IntPtr(wx);
         string siFileFullPath = Path.Combine(Marshal.PtrToStringAnsi(ptr2), fileNameRoot);
         siFileFullPath = siFileFullPath + ".ini";
         ptr = Marshal.StringToHGlobalAnsi(siFileFullPath);
@@ -976,7 +976,7 @@ internal partial class Module1
         lstrcpynA(strOutPath, ptr3, cbOutPath);
         if (ptr3 != null)
         {
-            IntPtr ptr4 = new IntPtr((void*)ptr3);
+            IntPtr ptr4 = new IntPtr(ptr3);
             Marshal.FreeHGlobal(ptr4);
         }
     }
@@ -989,7 +989,7 @@ internal partial class Module1
         IntPtr ptr;
         if (wx != null)
         {
-            ptr = new IntPtr((void*)wx);
+            ptr = new IntPtr(wx);
             Marshal.FreeHGlobal(ptr);
         }
         IntPtr ptr2 = Marshal.StringToHGlobalAnsi(configurationFolder);
@@ -1408,7 +1408,7 @@ internal partial class Module1
         alo(self);
         if ((flags & 1u) != 0)
         {
-            delete((void*)self);
+            delete(self);
         }
         return self;
     }

@@ -259,7 +259,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             var detectMethod = readerSettings.SelectedMethod;
             // The cast assumes every settings object that selects Fluorescence implements
             // IMaxlineSettings.
-            if (detectMethod ==  MeasureTech.FluorescenceIntensityTop && ((IMaxlineSettings)readerSettings).SensitivitySettings.IsReadFromBottom)
+            if (detectMethod ==  MeasureTech.FluorescenceIntensityTop && readerSettings.SensitivitySettings.IsReadFromBottom)
                detectMethod = MeasureTech.FluorescenceIntensityBottom;
             
             return CreateDetectionMethod(detectMethod);
@@ -528,17 +528,17 @@ namespace SoftMaxPro.FilterMaxPlugIn
                 return false;
 
             if (pdmSettings.SelectedMethod == MeasureTech.FluorescenceIntensityTop &&
-                ((IMaxlineSettings)pdmSettings).SensitivitySettings != null &&
-                ((IMaxlineSettings)pdmSettings).SensitivitySettings.IsReadFromBottom)
+                pdmSettings.SensitivitySettings != null &&
+                pdmSettings.SensitivitySettings.IsReadFromBottom)
             {
                  // Bottom-read fluorescence is checked as FluorescenceBottom; the readFromBottom
                  // argument is always true here.
                  return FilterMax.CanOptimizeReadHeight(MeasureTech.FluorescenceIntensityBottom, new List<IDetectMethod> { method }, 
-                                ((IMaxlineSettings)pdmSettings).SensitivitySettings != null && ((IMaxlineSettings)pdmSettings).SensitivitySettings.IsReadFromBottom);                                                                              
+                                pdmSettings.SensitivitySettings != null && pdmSettings.SensitivitySettings.IsReadFromBottom);                                                                              
             }
                         
             return FilterMax.CanOptimizeReadHeight(pdmSettings.SelectedMethod, new List<IDetectMethod> { method },
-                                ((IMaxlineSettings)pdmSettings).SensitivitySettings != null && ((IMaxlineSettings)pdmSettings).SensitivitySettings.IsReadFromBottom);
+                                pdmSettings.SensitivitySettings != null && pdmSettings.SensitivitySettings.IsReadFromBottom);
         }
 
         public List<PlateOrientation> GetSupportedPlateOrientations(ProcModes procMode, MeasureTech measureTech)
@@ -711,14 +711,14 @@ namespace SoftMaxPro.FilterMaxPlugIn
         {
             // The carrier has 6 positions. Position 0 starts as an empty-named filter, and
             // definition rows may overwrite it.
-            var carrier = new FilterCarrier(srow.ID.ToString("0"), srow.ID, (FilterType)filterType, 6, new[] { "" });
+            var carrier = new FilterCarrier(srow.ID.ToString("0"), srow.ID, filterType, 6, new[] { "" });
             carrier.Filters[0] = new MeasFilter("", carrier);
             foreach (DSFilterSlider.FilterRow frow in srow.GetFilterRows())
             {
                 // Position in the file is 1-based. A Position outside 1..6 throws, which
                 // TryToAddSlider catches and logs.
                 carrier.Filters[frow.Position - 1] = new MeasFilter(frow.WL.ToString("0"), frow.WL, carrier,
-                                                (FilterMeasureTech)frow.ApplyTo, (FilterType)filterType);
+                                                (FilterMeasureTech)frow.ApplyTo, filterType);
                 carrier.Filters[frow.Position - 1].BandWidth = frow.Bandwidth;
             }
             filterCarrierCollection.Add(carrier);

@@ -1150,7 +1150,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         private void SetMethods(IParadigmFilterMaxReaderSettings filtermaxSettings)
         {
-            filtermaxSettings.ParadigmReader = (IParadigmFilterMaxReader)FilterMax;
+            filtermaxSettings.ParadigmReader = FilterMax;
             filtermaxSettings.SupportedMethods = FilterMax.GetAllTechniques();
             if (filtermaxSettings.SupportedMethods == null || filtermaxSettings.SupportedMethods.Length == 0)
                 return;

@@ -444,7 +444,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
 
         private void ExtractValuesFromParadigmSettings(ParadigmSettings pdmSettings)
         {
-            this.SetMethod(((ParadigmFilterMaxReaderSetting)pdmSettings).SelectedMethod);
+            this.SetMethod(pdmSettings.SelectedMethod);
             this.DetectMethod = (ReaderManager.Instance.GetCurrentReaderObject().ReaderModel as FilterMaxReaderModel).FilterMax.GetDetectMethod(this.SelectedMethod);
 
             this.ExtractWavelengthSettings(pdmSettings);
@@ -579,7 +579,7 @@ namespace SoftMaxPro.FilterMaxPlugIn
             }
             else if (mWavelengthSettings is ParadigmAbsorbanceWavelengthSettings && !(ReadType == ReadType.CuvetteRead))
             {
-                foreach (WavelengthObject wavelength in ((AbsorbanceWavelengthSettings)(mWavelengthSettings as ParadigmAbsorbanceWavelengthSettings)).WavelengthList)
+                foreach (WavelengthObject wavelength in (mWavelengthSettings as ParadigmAbsorbanceWavelengthSettings).WavelengthList)
                 {
                     wavelengthList.Add(wavelength.Wavelength);
                 }

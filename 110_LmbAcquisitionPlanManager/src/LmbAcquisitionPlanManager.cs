@@ -35,7 +35,7 @@ namespace LmbAcquisitionPlanManager
         public static IAcquisitionPlanManager Generate(IParadigmSettings settings)
         {
             ParadigmSettingsPaneViewModel paneViewModel =
-                ((IMaxlineSettings)settings).GetSettingsViewModel() as ParadigmSettingsPaneViewModel;
+                settings.GetSettingsViewModel() as ParadigmSettingsPaneViewModel;
             ISettingsPaneViewModelWrapper wrapper = LmbSettingsPaneViewModelWrapper.Generate(paneViewModel);
             return new LmbAcquisitionPlanManager(paneViewModel, "LmbAcquisitionPlanDataSet.xml", wrapper);
         }

@@ -34,7 +34,7 @@ namespace LmbAcquisitionPlanManager
             mEditViewModel = mEditorControl.DataContext as ParadigmPlateDescriptorSettingsViewModel;
             if (mEditViewModel != null)
             {
-                mPlateType = GetPlateTypeFromMicroplate((pvm.Settings as ISMPReaderSettings).Plate.Microplate);
+                mPlateType = GetPlateTypeFromMicroplate(pvm.Settings.Plate.Microplate);
                 mPlateType.IsLidded = mEditViewModel.IsLidded;
             }
         }
@@ -56,7 +56,7 @@ namespace LmbAcquisitionPlanManager
             mEditViewModel.SelectedWellSize = string.Format(CultureInfo.CurrentCulture,
                 "{0} {1}", plateSize, Properties.Resources.Wells);
             List<PlateTypeImp> result = library.GetPlates(
-                plateSize, (mPaneViewModel.CurrentSettings as ISMPReaderSettings).MicroplateGroup)
+                plateSize, mPaneViewModel.CurrentSettings.MicroplateGroup)
                 .Select(
                 plate => VerifyPlateAndSetProperties(plate, needsClearBottom, volume)).ToList();
             // Plates that only fail the volume check stay in the list with CanBeUsed false. Only
@@ -193,7 +193,7 @@ namespace LmbAcquisitionPlanManager
             mvm.IsEditPlateLengthEnabled = true;
             mvm.IsWellShapeSelectionVisible = true;
             // Well bottom thickness is shown only for endpoint fluorescence reads.
-            mvm.IsWellBottomThicknessVisible = (mPaneViewModel.Settings as ISMPReaderSettings).ReadMode == ReadMode.Fluorescence;
+            mvm.IsWellBottomThicknessVisible = mPaneViewModel.Settings.ReadMode == ReadMode.Fluorescence;
             mvm.IsWellDepthVisible = true;
             mvm.IsDeleteButtonVisible = true;
             // A missing (near-zero) height defaults to 14.5, and heights are clamped to the 1–25

@@ -282,7 +282,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
 
             // Only kinetic reads are validated. Every other read type reports no error and an
             // empty string.
-            if (((ReaderSettingsBase)mReaderSettings).ReadType == ReadType.Kinetic)
+            if (mReaderSettings.ReadType == ReadType.Kinetic)
                 return CheckRunTimeAndIntervalTimeAgainstMinimumIntervals(out errorString);
 
             return false;

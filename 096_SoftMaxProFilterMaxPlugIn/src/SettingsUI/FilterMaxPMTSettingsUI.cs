@@ -43,21 +43,21 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
             // setup below would then throw.
             mSensSettings = settingsModel.Settings.SensitivitySettings as ParadigmPMTSettings;
 
-            ((NumericRangeValidationRule)mIntegrationTimeValidator).MaximumValue = mSensSettings.IntegrationTimeMax.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mIntegrationTimeValidator).MinimumValue = mSensSettings.IntegrationTimeMin.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mIntegrationTimeSecondValidator).MaximumValue = mSensSettings.IntegrationTimeSecondMax.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mIntegrationTimeSecondValidator).MinimumValue = mSensSettings.IntegrationTimeSecondMin.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mExcitationTimeValidator).MaximumValue = mSensSettings.ExcitationTimeMax.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mExcitationTimeValidator).MinimumValue = mSensSettings.ExcitationTimeMin.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mMeasurementDelayValidator).MaximumValue = mSensSettings.MeasurementDelayMax.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mMeasurementDelayValidator).MinimumValue = mSensSettings.MeasurementDelayMin.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mMeasurementDelaySecondValidator).MaximumValue = mSensSettings.MeasurementDelaySecondMax.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mMeasurementDelaySecondValidator).MinimumValue = mSensSettings.MeasurementDelaySecondMin.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mNrOfPulsesValidator).MaximumValue = mSensSettings.NrOfPulsesMax.ToString(CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mNrOfPulsesValidator).MinimumValue = mSensSettings.NrOfPulsesMin.ToString(CultureInfo.CurrentCulture);
+            mIntegrationTimeValidator.MaximumValue = mSensSettings.IntegrationTimeMax.ToString("0.0############", CultureInfo.CurrentCulture);
+            mIntegrationTimeValidator.MinimumValue = mSensSettings.IntegrationTimeMin.ToString("0.0############", CultureInfo.CurrentCulture);
+            mIntegrationTimeSecondValidator.MaximumValue = mSensSettings.IntegrationTimeSecondMax.ToString("0.0############", CultureInfo.CurrentCulture);
+            mIntegrationTimeSecondValidator.MinimumValue = mSensSettings.IntegrationTimeSecondMin.ToString("0.0############", CultureInfo.CurrentCulture);
+            mExcitationTimeValidator.MaximumValue = mSensSettings.ExcitationTimeMax.ToString("0.0############", CultureInfo.CurrentCulture);
+            mExcitationTimeValidator.MinimumValue = mSensSettings.ExcitationTimeMin.ToString("0.0############", CultureInfo.CurrentCulture);
+            mMeasurementDelayValidator.MaximumValue = mSensSettings.MeasurementDelayMax.ToString("0.0############", CultureInfo.CurrentCulture);
+            mMeasurementDelayValidator.MinimumValue = mSensSettings.MeasurementDelayMin.ToString("0.0############", CultureInfo.CurrentCulture);
+            mMeasurementDelaySecondValidator.MaximumValue = mSensSettings.MeasurementDelaySecondMax.ToString("0.0############", CultureInfo.CurrentCulture);
+            mMeasurementDelaySecondValidator.MinimumValue = mSensSettings.MeasurementDelaySecondMin.ToString("0.0############", CultureInfo.CurrentCulture);
+            mNrOfPulsesValidator.MaximumValue = mSensSettings.NrOfPulsesMax.ToString(CultureInfo.CurrentCulture);
+            mNrOfPulsesValidator.MinimumValue = mSensSettings.NrOfPulsesMin.ToString(CultureInfo.CurrentCulture);
 
-            ((NumericRangeValidationRule)mReadHeightValidator).MaximumValue = mPMTSettingsVC.MaxReadingHeight.ToString("0.0############", CultureInfo.CurrentCulture);
-            ((NumericRangeValidationRule)mReadHeightValidator).MinimumValue = mPMTSettingsVC.MinReadingHeight.ToString("0.0############", CultureInfo.CurrentCulture);
+            mReadHeightValidator.MaximumValue = mPMTSettingsVC.MaxReadingHeight.ToString("0.0############", CultureInfo.CurrentCulture);
+            mReadHeightValidator.MinimumValue = mPMTSettingsVC.MinReadingHeight.ToString("0.0############", CultureInfo.CurrentCulture);
 
             // Set after the validator limits, so the first binding pass already validates against
             // the instrument ranges.
@@ -82,7 +82,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
         /// </summary>
         private void UpdateValidatorWithMaxReadingHeight()
         {
-            ((NumericRangeValidationRule)mReadHeightValidator).MaximumValue = mPMTSettingsVC.MaxReadingHeight.ToString
+            mReadHeightValidator.MaximumValue = mPMTSettingsVC.MaxReadingHeight.ToString
                 ("0.0############", CultureInfo.CurrentCulture);
             txtReadingHeight.GetBindingExpression(TextBox.TextProperty).UpdateSource();
             CheckForError();

@@ -311,7 +311,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
         private void NavigateToTopicIdInHelpFile()
         {
             var topicId = GetTopicIdForSelectedReadMode();
-            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic((WindowsControl)null, topicId);
+            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, topicId);
         }
 
         private string GetTopicIdForSelectedReadMode()
@@ -338,7 +338,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
             // This assumes a page has been selected, because mSelectedNavigationObject is
             // dereferenced without a null check.
             Trace.WriteLine(string.Format("TopicID: {0}", mSelectedNavigationObject.HelpTopicId));
-            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic((WindowsControl)null, mSelectedNavigationObject.HelpTopicId);
+            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, mSelectedNavigationObject.HelpTopicId);
         }
 
         private void SettingsHelpExecute(object sender, ExecutedRoutedEventArgs e)
@@ -446,13 +446,13 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
                 {
                     Paragraph paragraph = new Paragraph();
                     // Each help paragraph is cut to its first 200 characters.
-                    if (((ValueParameter)parameter as ValueParameter).Value.ToString().Length > 200)
+                    if (((ValueParameter)parameter).Value.ToString().Length > 200)
                     {
-                        paragraph.Inlines.Add(((ValueParameter)parameter as ValueParameter).Value.ToString().Substring(0, 200));
+                        paragraph.Inlines.Add(((ValueParameter)parameter).Value.ToString().Substring(0, 200));
                     }
                     else
                     {
-                        paragraph.Inlines.Add(((ValueParameter)parameter as ValueParameter).Value.ToString());
+                        paragraph.Inlines.Add(((ValueParameter)parameter).Value.ToString());
                     }
                     flowDocument.Blocks.Add(paragraph);
                 }
@@ -464,7 +464,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsUI
             {
                 if (parameter.GetType() == typeof(ValueParameter))
                 {
-                    navigationObject.HelpTopicId = ((ValueParameter)parameter as ValueParameter).HelpTopicId;
+                    navigationObject.HelpTopicId = ((ValueParameter)parameter).HelpTopicId;
                 }
             }
         }

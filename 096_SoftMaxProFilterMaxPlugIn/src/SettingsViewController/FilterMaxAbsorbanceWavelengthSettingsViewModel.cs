@@ -36,7 +36,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController
         public FilterMaxAbsorbanceWavelengthSettingsViewModel(FilterMaxSettingsPaneViewModel model)
         {
             mViewModel = model;
-            mWLSettings = (mViewModel.Settings as ISMPReaderSettings).WavelengthSettings as FilterMaxAbsorbanceWavelengthSettings;
+            mWLSettings = mViewModel.Settings.WavelengthSettings as FilterMaxAbsorbanceWavelengthSettings;
             // Brings the detect method's measurement type in line with the stored single or
             // minus-reference choice as soon as the pane opens.
             UpdateMethodParameters();
@@ -65,7 +65,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController
                 mWLSettings.Wavelength = value;
                 mViewModel.RefreshSettingsSummary();
                 OnPropertyChanged("Filter");
-                ((IMethod)((FilterMaxSettings) mViewModel.Settings).DetectMethod).Parameters[0].Value = FilterUtil.CreateFilterParam(value, SelectedSlide);
+                ((FilterMaxSettings) mViewModel.Settings).DetectMethod.Parameters[0].Value = FilterUtil.CreateFilterParam(value, SelectedSlide);
             }
         }
 
@@ -106,7 +106,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController
                 {
                     // The filter list is loaded lazily and cached; an empty result is not cached,
                     // so it is fetched again on every read until a slide yields filters.
-                    mFilters = FilterUtil.GetAllFiltersOnSlide(((IMethod)((FilterMaxSettings)mViewModel.Settings).DetectMethod).Parameters[0], SelectedSlide);
+                    mFilters = FilterUtil.GetAllFiltersOnSlide(((FilterMaxSettings)mViewModel.Settings).DetectMethod.Parameters[0], SelectedSlide);
                     if (mFilters.Count > 0)
                         OnPropertyChanged("Filters");
                 }
@@ -122,7 +122,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController
                 // an empty result is fetched again on the next read.
                 if(mSlides.Count == 0)
                 {
-                    mSlides = FilterUtil.GetAllSlides(((IMethod)((FilterMaxSettings)mViewModel.Settings).DetectMethod).Parameters[0]);
+                    mSlides = FilterUtil.GetAllSlides(((FilterMaxSettings)mViewModel.Settings).DetectMethod.Parameters[0]);
                 }
                 return mSlides;
             }
@@ -173,7 +173,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController
         /// </summary>
         private void CheckTimingIsInError()
         {
-            ((object)mViewModel).GetType().GetMethod("CheckTimingIsInError").Invoke(mViewModel, null);
+            mViewModel.GetType().GetMethod("CheckTimingIsInError").Invoke(mViewModel, null);
         }
 
         public bool IsReaderConnected

@@ -40,7 +40,7 @@ namespace SoftMaxPro.FilterMaxPlugIn.SettingsViewController
             // The cast uses "as", so any wavelength settings object that is not a
             // FilterMaxWavelengthSettings leaves this null and every getter below would then
             // throw.
-            mWLSettings = ((ISMPReaderSettings)mViewModel.Settings).WavelengthSettings as FilterMaxWavelengthSettings;
+            mWLSettings = mViewModel.Settings.WavelengthSettings as FilterMaxWavelengthSettings;
         }
 
 
