@@ -117,7 +117,7 @@ namespace Apex.Device
 					BusyForm bf = new BusyForm(10, new CallMethod(ConnectHlp));
 					bf.ShowError = false;
 					bf.ShowDialog();
-					CheckUnlockMsg((BusyForm)bf);
+					CheckUnlockMsg(bf);
 				}
 				else
 					this.ConnectHlp();
@@ -603,11 +603,11 @@ namespace Apex.Device
 				if (method is IPathCheck && PathCheckController.IsPathCheckActive(method as IPathCheck))
 					return new MethodControllerPathCheckFluoro((DetectMethodBase)method, lt, this, this._conn);
 				else
-					return new MethodController((DetectMethodBase)method, lt, (IInstrument)this, this._conn);
+					return new MethodController((DetectMethodBase)method, lt, this, this._conn);
 			}
 			else
 			{
-				return new PrepMethodController((PreparationMethodBase)method, lt, (IInstrument)this, this._conn);
+				return new PrepMethodController((PreparationMethodBase)method, lt, this, this._conn);
 			}
 		}
 
@@ -1280,7 +1280,7 @@ namespace Apex.Device
                 lay.MeasurementDirection = ProcModes.Column;
                 ILabware optLw = LabwareUtility.DeepCopy((Labware)lw);
 
-                optLw.CurrentLabwareLot = (ILabwareLot)((LabwareLot)lw.CurrentLabwareLot).DeepCopy();
+                optLw.CurrentLabwareLot = ((LabwareLot)lw.CurrentLabwareLot).DeepCopy();
                 optLw.CurrentLabwareLot.WellDistance_X = lw.CurrentLabwareLot.WellDistance_X * (lw.Wells_X - 1);
                 optLw.CurrentLabwareLot.WellDistance_Y = lw.CurrentLabwareLot.WellDistance_Y * (lw.Wells_Y - 1);
                 optLw.Wells_X = 2;

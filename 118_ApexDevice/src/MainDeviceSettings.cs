@@ -1863,7 +1863,7 @@ namespace Apex.Device
                 tabControl.ResumeLayout(false);
             }
             if (e.KeyCode == Keys.F1)
-            { SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic((Control)null, HelpID.ToString()); }
+            { SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, HelpID.ToString()); }
         }
 
         private void bntPE_Click(object sender, System.EventArgs e)
@@ -2262,7 +2262,7 @@ namespace Apex.Device
 
         private void pctHelp_Click(object sender, EventArgs e)
         {
-            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic((Control)null, HelpID.ToString());
+            SoftMaxPro.DynamicHelp.DynamicHelp.ShowHelpTopic(null, HelpID.ToString());
         }
     }
 }

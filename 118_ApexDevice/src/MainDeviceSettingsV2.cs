@@ -2730,7 +2730,7 @@ namespace Apex.Device
             eeprType = type;
             // The address upper bound comes from the selected memory's size. For cartridge memory,
             // SelectCartridge narrows it further to the cartridge at the chosen position.
-            this.numericAddres.Maximum = Eeprom.GetEEPROMSize(type, (Fluoro)_instr);
+            this.numericAddres.Maximum = Eeprom.GetEEPROMSize(type, _instr);
         }
 
         private void rbtnStandE_CheckedChanged(object sender, System.EventArgs e)
@@ -2813,7 +2813,7 @@ namespace Apex.Device
             if (!_instr.Connected) return;
             try
             {
-                Eeprom eeprom = new Eeprom((Fluoro)_instr);
+                Eeprom eeprom = new Eeprom(_instr);
                 int cartPos = (int)numericCartPosRecovery.Value;
                 EepromArgs args = new EepromArgs(eeprTypeRecover, SelectedCartridgeLevel, cartPos);
                 string defaultName = eeprom.GetDefaultFileName(args);
@@ -2848,7 +2848,7 @@ namespace Apex.Device
                 Nordanix.ResourceReader.DirectoryLookup.GetFirmwareDir = fi.DirectoryName;
                 try
                 {
-                    Eeprom eeprom = new Eeprom((Fluoro)_instr);
+                    Eeprom eeprom = new Eeprom(_instr);
                     EepromArgs a = new EepromArgs(eeprTypeRecover, SelectedCartridgeLevel, (int)numericCartPosRecovery.Value, dlg.FileName);
                     ShowProgressForm(new Nordanix.Controls.BackgroundTaskHandler(eeprom.RecoverEepromFromFile), a, "Recovering EEPROM from file");
                     // The success message follows the progress dialog even when the task reported
@@ -2890,7 +2890,7 @@ namespace Apex.Device
                 Nordanix.ResourceReader.DirectoryLookup.GetFirmwareDir = fi.DirectoryName;
                 try
                 {
-                    Eeprom eeprom = new Eeprom((Fluoro)_instr);
+                    Eeprom eeprom = new Eeprom(_instr);
                     EepromArgs a = new EepromArgs(dlg.FileName);
                     string err = ShowProgressForm(new Nordanix.Controls.BackgroundTaskHandler(eeprom.UpdateAllEepromUnits), a, "Updating all EEPROM units");
                     // There is a short pause between the memory update and the reset.

@@ -1471,11 +1471,11 @@ namespace Apex.Device
                 // and the first is the maximum. Emission points are read as ascending.
                 if (m.ExcitationPoints.Length > 0)
                 {
-                    numCustomEx.Minimum = (decimal)m.ExcitationPoints[m.ExcitationPoints.Length - 1];
-                    numCustomEx.Maximum = (decimal)m.ExcitationPoints[0];
+                    numCustomEx.Minimum = m.ExcitationPoints[m.ExcitationPoints.Length - 1];
+                    numCustomEx.Maximum = m.ExcitationPoints[0];
                 }
-                numCustomEm.Minimum = (decimal)m.EmissionPoints[0];
-                numCustomEm.Maximum = (decimal)m.EmissionPoints[m.EmissionPoints.Length - 1];
+                numCustomEm.Minimum = m.EmissionPoints[0];
+                numCustomEm.Maximum = m.EmissionPoints[m.EmissionPoints.Length - 1];
 
                 bcGraph2D.WellData = _rdcCalculated.CycleDataArray[0].WellArray[0, 0];
                 FindPeakAndSetWavelength();
@@ -1587,10 +1587,10 @@ namespace Apex.Device
                         bcGraph2D.SetCrosshairPosition(bcGraph2D.GetXValues[_px], bcGraph2D.GetYValues[_py]);
                     if (!lumi)
                     {
-                        numCustomEx.Value = (decimal)bcGraph2D.GetYValues[_py];
+                        numCustomEx.Value = bcGraph2D.GetYValues[_py];
                         numCenterEx.Text = numCustomEx.Value.ToString("0");
                     }
-                    numCustomEm.Value = (decimal)bcGraph2D.GetXValues[_px];
+                    numCustomEm.Value = bcGraph2D.GetXValues[_px];
                     numCenterEm.Text = numCustomEm.Value.ToString("0");
                 }
             }

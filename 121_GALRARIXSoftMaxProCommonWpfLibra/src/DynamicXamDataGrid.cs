@@ -137,7 +137,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 				mCanDrag = false;
 				try
 				{
-					DragDrop.DoDragDrop(sender as DependencyObject, (Object)mLabelPresenterSource, DragDropEffects.Move);
+					DragDrop.DoDragDrop(sender as DependencyObject, mLabelPresenterSource, DragDropEffects.Move);
 				}
 				catch (Exception)
 				{
@@ -294,7 +294,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 				case NotifyCollectionChangedAction.Remove:
 					{
 						// The underlying Data Structure has been altered. Column Removed.
-						((DependencyObjectNotifier)FieldLayouts[0].Fields[e.OldStartingIndex]).PropertyChanged -= field_PropertyChanged;
+						FieldLayouts[0].Fields[e.OldStartingIndex].PropertyChanged -= field_PropertyChanged;
 						FieldLayouts[0].Fields.RemoveAt(e.OldStartingIndex);
 						break;
 					}
@@ -309,7 +309,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 						// Reset should never happen, but in case it does, do a full reset.
 						foreach (UnboundField field in FieldLayouts[0].Fields)
 						{
-							((DependencyObjectNotifier)field).PropertyChanged += field_PropertyChanged;
+							field.PropertyChanged += field_PropertyChanged;
 						}
 						FieldLayouts[0].Fields.Clear();
 						break;
@@ -421,7 +421,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
 			newField.DataType = typeof(String);
 			// This will be used to update the FieldVM from the resizing of columns
 			newField.Tag = field;
-			((DependencyObjectNotifier)newField).PropertyChanged += field_PropertyChanged;
+			newField.PropertyChanged += field_PropertyChanged;
 
 			return newField;
 		}

@@ -80,7 +80,7 @@ namespace Pellalin.NX.ViewModels
             _activeAnalysis = iMiniMaxAnalysisManager.ActiveAnalysis;
             // Display is sized at 1296 x 964 scaled by subsampleRatio, truncated; at 0.5 that
             // gives 648 x 482.
-            WellImageDisplay = new WellImageDisplayViewModel((MeasurementQueryData) null,
+            WellImageDisplay = new WellImageDisplayViewModel(null,
                 (int)(1296 * subsampleRatio),
                 (int)(964 * subsampleRatio));
 
@@ -336,7 +336,7 @@ namespace Pellalin.NX.ViewModels
                 // it.
                 using (XmlWriter writer = XmlWriter.Create(sb))
                 {
-                    ((ParameterBase) _activeAnalysis.WellRois).ToXml(writer);
+                    _activeAnalysis.WellRois.ToXml(writer);
                 }
 
                 return sb.ToString();

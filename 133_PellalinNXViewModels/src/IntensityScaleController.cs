@@ -88,8 +88,8 @@ namespace Pellalin.NX.ViewModels
 
         private void _HookUpFirstRenderSettings(ChannelRenderSettings settings)
         {
-            ((ParameterSuite)settings).PropertyChanged += _HandleRenderSettingsChanged;
-            ((ParameterSuite) settings.FixedRangeScaleFunction).PropertyChanged +=
+            settings.PropertyChanged += _HandleRenderSettingsChanged;
+            settings.FixedRangeScaleFunction.PropertyChanged +=
                 _HandleScalingLimitsChanged;
             // Raises the tooltip and colour notices at once, so views show the first channel
             // without waiting for a change.
@@ -118,8 +118,8 @@ namespace Pellalin.NX.ViewModels
         /// <param name="settings">The settings.</param>
         public void RemoveRenderSettings(ChannelRenderSettings settings)
         {
-            ((ParameterSuite)settings).PropertyChanged -= _HandleRenderSettingsChanged;
-            ((ParameterSuite)settings.FixedRangeScaleFunction).PropertyChanged -=
+            settings.PropertyChanged -= _HandleRenderSettingsChanged;
+            settings.FixedRangeScaleFunction.PropertyChanged -=
                 _HandleScalingLimitsChanged;
             bool wasFirst = RenderSettings.Count > 0 && ReferenceEquals(RenderSettings[0], settings);
             RenderSettings.Remove(settings);

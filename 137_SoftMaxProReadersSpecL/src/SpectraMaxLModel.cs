@@ -767,7 +767,7 @@ namespace SoftMaxPro.ReadersSpecL
 			}
 
 			mSettings = (SpectraMaxLSettings) NewReaderSettings(SettingsType.Plate);
-			((ISettingsCompatibility) mSettings).CopyFrom(inReaderSettings);
+			mSettings.CopyFrom(inReaderSettings);
 			if (SpecLSettings != null && _mHardwareInfo != null)
 				SpecLSettings.SpecLNumberOfPmts = _mHardwareInfo.NumberOfInstalledPmts;
 		}

@@ -139,7 +139,7 @@ namespace SoftMaxPro.ReadersFlex3
         private Collection<ReaderCommand> GetEventsCommandsForNonFlexRead()
         {
             var commandsList = new Collection<ReaderCommand>();
-            var readAreaSettings = ((MaxlineSettings)Flex3Settings).ReadAreaSettings;
+            var readAreaSettings = Flex3Settings.ReadAreaSettings;
             // Column count is inclusive of both ends: starting column 0 and ending column 11 give
             // 12 columns.
             var columns = (readAreaSettings.EndingWell.ColumnIndex - readAreaSettings.StartingWell.ColumnIndex) + 1;
@@ -355,7 +355,7 @@ namespace SoftMaxPro.ReadersFlex3
 
         private ReaderCommand GetLeaveTipsOnCommand(bool enabled, int relativeColumn)
         {
-            var readAreaSettings = ((MaxlineSettings)Flex3Settings).ReadAreaSettings;
+            var readAreaSettings = Flex3Settings.ReadAreaSettings;
             // This is the column span without the +1, i.e. the relative index of the last read
             // column; a read over columns 0..11 gives 11.
             var columns = (readAreaSettings.EndingWell.ColumnIndex - readAreaSettings.StartingWell.ColumnIndex);
@@ -705,7 +705,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// <returns>Returns the !EVENTS command, or null if the tips are not assigned to the column.</returns>
         protected ReaderCommand GetEventCommand(int relativeColumn, int transferIndex)
         {
-            var readAreaSettings = ((MaxlineSettings)Flex3Settings).ReadAreaSettings;
+            var readAreaSettings = Flex3Settings.ReadAreaSettings;
             var assayColumn = readAreaSettings.StartingWell.ColumnIndex + relativeColumn;
 
             var flex3 = Flex3Settings;
@@ -777,7 +777,7 @@ namespace SoftMaxPro.ReadersFlex3
         /// <returns>Returns the Strip command but with the flex acknowledge option.</returns>
         public ReaderCommand GetStripCommandForFlex(int relativeColumn)
         {
-            var readAreaSettings = ((MaxlineSettings)Flex3Settings).ReadAreaSettings;
+            var readAreaSettings = Flex3Settings.ReadAreaSettings;
             // The strip command gets the one-based assay column followed by the acknowledge flag
             // 1, e.g. starting column 0, relative column 3 gives " 4 1".
             var acknowledgeStrip = string.Format(" {0} 1", readAreaSettings.StartingWell.ColumnIndex + relativeColumn + 1);

@@ -1016,7 +1016,7 @@ namespace SoftMaxPro.ReadersFlex3
                 // to 10000 ms.
                 if (mCalibrating)
                 {
-                    command.CommandTimeout = (int)_maxTimeToWaitForSendingReadCommands;
+                    command.CommandTimeout = _maxTimeToWaitForSendingReadCommands;
                 }
                 response = ComPortSendCommandEx(command);
             }
@@ -1371,7 +1371,7 @@ namespace SoftMaxPro.ReadersFlex3
         private bool WaitForIdleBeforeNextSendCommands()
         {
             // Called from the polling thread, so the status is queried while waiting.
-            var returnFromWaitEvent = WaitForIdle(ConstFlexReadPollingInterval, (int)_maxTimeToWaitForSendingReadCommands, true);
+            var returnFromWaitEvent = WaitForIdle(ConstFlexReadPollingInterval, _maxTimeToWaitForSendingReadCommands, true);
 
             if (returnFromWaitEvent == WaitResult.Disposed || returnFromWaitEvent == WaitResult.Error)
             {
@@ -1451,7 +1451,7 @@ namespace SoftMaxPro.ReadersFlex3
             sendNextCommand.Start();
 
             // This timer will abort the thread, after the timeout.
-            Timer sendCommandTimer = new Timer(AbortHangingThreadToSendNextColumnReadCommands, sendNextCommand, (int)_maxTimeToWaitForSendingReadCommands, 0);
+            Timer sendCommandTimer = new Timer(AbortHangingThreadToSendNextColumnReadCommands, sendNextCommand, _maxTimeToWaitForSendingReadCommands, 0);
         }
 
         private void SendNextColumnReadHandler()
@@ -1693,7 +1693,7 @@ namespace SoftMaxPro.ReadersFlex3
                             // this thread waits, so Stopping is raised first and then Idle, in
                             // that order.
                             mBlockStatusChangeToIdle = true;
-                            WaitResult waitResult = WaitForIdle(ConstFlexReadPollingInterval, (int)_maxTimeToWaitForSendingReadCommands);
+                            WaitResult waitResult = WaitForIdle(ConstFlexReadPollingInterval, _maxTimeToWaitForSendingReadCommands);
                             SmpLogger.Trace(TraceEventId.Readers, "[Flex3Model.ProcessFlexDataThread] WaitForIdle", waitResult.ToString());
                             // Passing through Stopping before Idle gives listeners a
                             // Stopping-to-Idle transition at the end of the read.
@@ -1853,7 +1853,7 @@ namespace SoftMaxPro.ReadersFlex3
 
             if (mCalibrating)
             {
-                commandForTemperature.CommandTimeout = (int)_maxTimeToWaitForSendingReadCommands;
+                commandForTemperature.CommandTimeout = _maxTimeToWaitForSendingReadCommands;
             }
 
             var response = ComPortSendCommandEx(commandForTemperature);

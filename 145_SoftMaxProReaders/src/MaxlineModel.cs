@@ -245,7 +245,7 @@ namespace SoftMaxPro.Readers
             // Settings of the same concrete type are taken as they are. Any other settings type is
             // converted into this reader's settings type first.
             mSettings = (( readerSettings.GetType() == inReaderSettings.GetType() ) ?
-                         inReaderSettings : ((ReaderSettingsBase)readerSettings).ExtractValuesFromExistingReaderSettings(inReaderSettings)) as IMaxlineSettings;
+                         inReaderSettings : readerSettings.ExtractValuesFromExistingReaderSettings(inReaderSettings)) as IMaxlineSettings;
         }
         
         protected override double GetTemperatureSetPoint()
@@ -3666,7 +3666,7 @@ namespace SoftMaxPro.Readers
                 Status = ReaderStatus.Timeout;
                 if (displayMessageOnTimeout)
                 {
-                    var notification = new ReaderMessageEventArgs((object)Resources.ErrorSendCommandTimeout);
+                    var notification = new ReaderMessageEventArgs(Resources.ErrorSendCommandTimeout);
                     OnReaderMessage(notification);
                 }
                 retval = true;
@@ -3678,7 +3678,7 @@ namespace SoftMaxPro.Readers
                           Resources.ErrorSendCommandFail :
                 String.Format(CultureInfo.InvariantCulture,
                                 Resources.ErrorSendCommandFailWithCode, errorId.Trim());
-                var notification = new ReaderMessageEventArgs((object)message);
+                var notification = new ReaderMessageEventArgs(message);
                 OnReaderMessage(notification);
 
 

@@ -1051,7 +1051,7 @@ namespace SoftMaxPro.Readers
 		#region Settings methods
 		public override ReaderSettingsBase GetReaderSettings()
 		{
-			return mSettings as ReaderSettingsBase;
+			return mSettings;
 		}
 
 		public override bool IsReaderSettingsCompatibleForRead(ReaderSettingsBase readerSettings)
@@ -1063,7 +1063,7 @@ namespace SoftMaxPro.Readers
 				return false;
 			}
 
-			bool newResult = ((SettingsModel.ISettingsCompatibility)compatSettings).IsCompatibleWith(readerSettings);
+			bool newResult = compatSettings.IsCompatibleWith(readerSettings);
 			// Both checks run and a mismatch is only logged. The result of IsCompatibleWith is the
 			// one returned.
 			bool oldResult = compatSettings.IsExistingReaderSettingsValuesCompatible(readerSettings);

@@ -958,7 +958,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
 
             foreach (var wavelengthValue in wavelengthSetting.TargetWavelengths)
             {
-                wavelength.Add((double)wavelengthValue);
+                wavelength.Add(wavelengthValue);
             }
             return wavelength;
         }
@@ -1145,14 +1145,14 @@ namespace SoftMaxPro.ReadersSpecLSettings
             plateOrCuvetteDataAccess.SetProperty("!ReadType", "Luminescence");
             plateOrCuvetteDataAccess.SetProperty("!TimeResolvedOn", false);
             plateOrCuvetteDataAccess.SetProperty("!TemperatureSetPoint", 0);
-            plateOrCuvetteDataAccess.SetProperty("!PInjectionVolume", (double)mInjectionSettings.GetPInjectorSettings().InjectorVolume);
+            plateOrCuvetteDataAccess.SetProperty("!PInjectionVolume", mInjectionSettings.GetPInjectorSettings().InjectorVolume);
             plateOrCuvetteDataAccess.SetProperty("!PInjectionDelay", (double)mInjectionSettings.GetPInjectorSettings().InjectionDelay);
-            plateOrCuvetteDataAccess.SetProperty("!PInjectionSpeed", (double)mInjectionSettings.GetPInjectorSettings().InjectionSpeed);
-            plateOrCuvetteDataAccess.SetProperty("!PInjectionShakeTime", (double)mInjectionSettings.GetPInjectorSettings().ShakeTime);
-            plateOrCuvetteDataAccess.SetProperty("!MInjectionVolume", (double)mInjectionSettings.GetMInjectorSettings().InjectorVolume);
+            plateOrCuvetteDataAccess.SetProperty("!PInjectionSpeed", mInjectionSettings.GetPInjectorSettings().InjectionSpeed);
+            plateOrCuvetteDataAccess.SetProperty("!PInjectionShakeTime", mInjectionSettings.GetPInjectorSettings().ShakeTime);
+            plateOrCuvetteDataAccess.SetProperty("!MInjectionVolume", mInjectionSettings.GetMInjectorSettings().InjectorVolume);
             plateOrCuvetteDataAccess.SetProperty("!MInjectionDelay", (double)mInjectionSettings.GetMInjectorSettings().InjectionDelay);
-            plateOrCuvetteDataAccess.SetProperty("!MInjectionSpeed", (double)mInjectionSettings.GetMInjectorSettings().InjectionSpeed);
-            plateOrCuvetteDataAccess.SetProperty("!MInjectionShakeTime", (double)mInjectionSettings.GetMInjectorSettings().ShakeTime);
+            plateOrCuvetteDataAccess.SetProperty("!MInjectionSpeed", mInjectionSettings.GetMInjectorSettings().InjectionSpeed);
+            plateOrCuvetteDataAccess.SetProperty("!MInjectionShakeTime", mInjectionSettings.GetMInjectorSettings().ShakeTime);
         }
 
         public override ReaderSettingsBase ExtractValuesFromExistingReaderSettings(ReaderSettingsBase settingsToClone)

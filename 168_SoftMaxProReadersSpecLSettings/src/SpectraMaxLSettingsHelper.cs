@@ -59,7 +59,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     var well = i *  numberOfColumns + j;
                     if (settings5X.GetWellRead((short)well))
                     {
-                        settings.ReadAreaSettings.SelectedRowColumns.Add((RowColumnBase)wellPlate.GetWell(i, j));
+                        settings.ReadAreaSettings.SelectedRowColumns.Add(wellPlate.GetWell(i, j));
                     }
                 }
             }
@@ -154,7 +154,7 @@ namespace SoftMaxPro.ReadersSpecLSettings
             const int maxPmts = 6;
             for (var i = 0; i < maxPmts; i++)
             {
-                settings.PmtRuns.Add((int)settings5X.GetPmtRun(i));
+                settings.PmtRuns.Add(settings5X.GetPmtRun(i));
                 settings.PmtSelections.Add(settings5X.GetPmtSelection(i));
             }
         }
@@ -256,11 +256,11 @@ namespace SoftMaxPro.ReadersSpecLSettings
                     {
                         if (settings5X.GetWellInjP((short)well))
                         {
-                            injSettings.PInjectorMap.SelectedRowColumns.Add((RowColumnBase)wellPlate.GetWell(i, j));
+                            injSettings.PInjectorMap.SelectedRowColumns.Add(wellPlate.GetWell(i, j));
                         }
                         if (settings5X.GetWellInjM((short)well))
                         {
-                            injSettings.MInjectorMap.SelectedRowColumns.Add((RowColumnBase)wellPlate.GetWell(i, j));
+                            injSettings.MInjectorMap.SelectedRowColumns.Add(wellPlate.GetWell(i, j));
                         }
                     }
                 }

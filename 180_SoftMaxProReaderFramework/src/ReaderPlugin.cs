@@ -150,7 +150,7 @@ namespace SoftMaxPro.ReaderFramework
       {
           get
           {
-              return ((IDeviceModel)this.mReaderModel).DisplayName();
+              return this.mReaderModel.DisplayName();
           }
       }
 
@@ -629,7 +629,7 @@ namespace SoftMaxPro.ReaderFramework
       /// <returns>an error message, if any, else an empty string</returns>
       public virtual string Uninitialize()
       {
-          return ((IDeviceModel)this.mReaderModel).Uninitialize();
+          return this.mReaderModel.Uninitialize();
       }
 
       /// <summary>

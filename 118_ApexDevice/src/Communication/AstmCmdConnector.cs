@@ -53,7 +53,7 @@ namespace Apex.Device.Communication
 			{
 				// Each candidate baud rate is tried in array order, and the first one that answers
 				// STAT wins, so the caller's ordering sets the priority.
-				_comm.Init(_cp.ConventionName, (int) baud, _cp.Parity.ToString(), (int) _cp.DataBits, (int) _cp.StopBits, false, "STOP", "+");
+				_comm.Init(_cp.ConventionName, (int) baud, _cp.Parity.ToString(), _cp.DataBits, _cp.StopBits, false, "STOP", "+");
 				try
 				{
 					// This probe goes out with the ASTM framing check off (_ingoreASTM is true);

@@ -84,13 +84,13 @@ namespace Apex.Device.Methods
             else
             {
                 object[] integerValueList = new object[] { 0, 1 };
-                base.CreateParametersList(new MethodParameter[] { new MethodParameter("EmissionFilter", Text.GetText("MethodEmissionWL"), this.MinEm, integerValueList, (double) this.MinEm, (double) this.MaxEm, 1.0), new MethodParameter("IntegrationTime", Text.GetText("MethodIntegrationTime"), 0.14, 0.01, 100.0, 1E-06) });
+                base.CreateParametersList(new MethodParameter[] { new MethodParameter("EmissionFilter", Text.GetText("MethodEmissionWL"), this.MinEm, integerValueList, this.MinEm, this.MaxEm, 1.0), new MethodParameter("IntegrationTime", Text.GetText("MethodIntegrationTime"), 0.14, 0.01, 100.0, 1E-06) });
             }
         }
 
         protected void EmWLEndParam_OnChange()
         {
-            this.EmStartWL.RefreshRange((double) this.MinEm, (double) this.EmEndWL);
+            this.EmStartWL.RefreshRange(this.MinEm, (double) this.EmEndWL);
         }
 
         public override float InitTime =>

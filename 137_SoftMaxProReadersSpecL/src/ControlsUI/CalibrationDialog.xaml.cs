@@ -97,7 +97,7 @@ namespace SoftMaxPro.ReadersSpecL.ControlsUI
         {
             var readersHelpTopicId = ReadersSpecLResourceHelper.ResourceHelper.GetHelpTopicId("HelpTopicId_OP_Calibration");
             // No owner control is passed to the help viewer.
-            DynamicHelp.DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, readersHelpTopicId);
+            DynamicHelp.DynamicHelp.ShowHelpTopic(null, readersHelpTopicId);
         }
 
         private void HelpCommandBinding_Executed( object sender, ExecutedRoutedEventArgs e )

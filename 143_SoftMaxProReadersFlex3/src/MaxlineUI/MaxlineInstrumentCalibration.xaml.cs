@@ -86,7 +86,7 @@ namespace SoftMaxPro.ReadersFlex3.MaxlineUI
         {
              string helpTopicId = ReadersCommon.Properties.Resources.CalibrationHelpTopicId;
              // The help viewer is given no owning Windows Forms control.
-             DynamicHelp.DynamicHelp.ShowHelpTopic((System.Windows.Forms.Control)null, helpTopicId);
+             DynamicHelp.DynamicHelp.ShowHelpTopic(null, helpTopicId);
         }
 
         private void HelpCommandBinding_Executed(object sender, ExecutedRoutedEventArgs e)

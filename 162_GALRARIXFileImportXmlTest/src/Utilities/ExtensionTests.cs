@@ -42,7 +42,7 @@ namespace GALRARIX.FileImport.Xml.Test.Utilities
             var d = testElement.TryGetValue<double>();
 
             // assert
-            Assert.That(d, Is.EqualTo((double)Double.NaN));
+            Assert.That(d, Is.EqualTo(Double.NaN));
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace GALRARIX.FileImport.Xml.Test.Utilities
             var d = testElement.TryGetValue<double>();
 
             // assert
-            Assert.That(d, Is.EqualTo((double)Double.NaN));
+            Assert.That(d, Is.EqualTo(Double.NaN));
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace GALRARIX.FileImport.Xml.Test.Utilities
 
             // assert
             Assert.That(testElement.TryGetElementValue<double>("NonExistentElement", dontThrow),
-                Is.EqualTo((double)Double.NaN));
+                Is.EqualTo(Double.NaN));
         }
 
         /// <summary>
@@ -119,8 +119,8 @@ namespace GALRARIX.FileImport.Xml.Test.Utilities
             const bool dontThrow = false;
 
             // assert
-            Assert.That(testElement.TryGetElementValue<String>("NonExistentElement", dontThrow), Is.EqualTo((String)null));
-            Assert.That(testElement.TryGetElementValue<DateTime>("NonExistentElement", dontThrow), Is.EqualTo((DateTime)default(DateTime)));
+            Assert.That(testElement.TryGetElementValue<String>("NonExistentElement", dontThrow), Is.EqualTo(null));
+            Assert.That(testElement.TryGetElementValue<DateTime>("NonExistentElement", dontThrow), Is.EqualTo(default(DateTime)));
             Assert.That(testElement.TryGetElementValue<Int32>("NonExistentElement", dontThrow), Is.EqualTo((Int32)0));
             Assert.That(testElement.TryGetElementValue<Byte>("NonExistentElement", dontThrow), Is.EqualTo((Byte)0));
         }

@@ -20,7 +20,7 @@ namespace SoftMaxPro.ReadersEmaxPlus.Settings
             mViewModel = model;
             // Yields null when the settings are not the EmaxPlus type; SetFilterWavelengths
             // tolerates that, but the filter getters and setters would not.
-            mWlSettings = ((ISMPReaderSettings)mViewModel.Settings).WavelengthSettings as EmaxPlusAbsorbanceWavelengthSettings;
+            mWlSettings = mViewModel.Settings.WavelengthSettings as EmaxPlusAbsorbanceWavelengthSettings;
             SetFilterWavelengths();
             // Re-applies the first filter so the stored wavelength list holds at least the first
             // slot before the view binds to it.

@@ -122,7 +122,7 @@ namespace BelleRo.Data.Export
 
         // Passing the last sheet as the After argument appends the new sheet at the end, so it is
         // then read back by the highest index.
-        workbook.Worksheets.Add(Type.Missing, sheetAfterWhichToAdd ?? (object)Type.Missing, 1, XlSheetType.xlWorksheet);
+        workbook.Worksheets.Add(Type.Missing, sheetAfterWhichToAdd ?? Type.Missing, 1, XlSheetType.xlWorksheet);
         excelSheet = workbook.Worksheets[workbook.Worksheets.Count] as Worksheet;
       }
 
