@@ -627,645 +627,645 @@ internal class Module1
     {
                 switch (fontId)
                 {
-                            case ((short)(0)):
+                            case 0:
                                     return "System";
-                            case ((short)(1)):
+                            case 1:
                                     return "Arial";
-                            case ((short)(2)):
+                            case 2:
                                     return "Times New Roman";
-                            case ((short)(3)):
+                            case 3:
                                     return "Arial";
-                            case ((short)(4)):
+                            case 4:
                                     return "Courier New";
-                            case ((short)(5)):
+                            case 5:
                                     return "Times New Roman";
-                            case ((short)(6)):
+                            case 6:
                                     return "Times New Roman";
-                            case ((short)(7)):
+                            case 7:
                                     return "Times New Roman";
-                            case ((short)(8)):
+                            case 8:
                                     return "Times New Roman";
-                            case ((short)(9)):
+                            case 9:
                                     return "Times New Roman";
-                            case ((short)(10)):
+                            case 10:
                                     return "Arial";
-                            case ((short)(11)):
+                            case 11:
                                     return "Wingdings";
-                            case ((short)(12)):
+                            case 12:
                                     return "Baskerville Old Face";
-                            case ((short)(13)):
+                            case 13:
                                     return "Arial";
-                            case ((short)(14)):
+                            case 14:
                                     return "Arial";
-                            case ((short)(15)):
+                            case 15:
                                     return "Arial";
-                            case ((short)(16)):
+                            case 16:
                                     return "Arial";
-                            case ((short)(17)):
+                            case 17:
                                     return "Arial";
-                            case ((short)(18)):
+                            case 18:
                                     return "Arial";
-                            case ((short)(19)):
+                            case 19:
                                     return "Arial";
-                            case ((short)(20)):
+                            case 20:
                                     return "Times New Roman";
-                            case ((short)(21)):
+                            case 21:
                                     return "Arial";
-                            case ((short)(22)):
+                            case 22:
                                     return "Courier New";
-                            case ((short)(23)):
+                            case 23:
                                     return "Symbol";
-                            case ((short)(24)):
+                            case 24:
                                     return "Wingdings";
-                            case ((short)(25)):
+                            case 25:
                                     return "Arial";
-                            case ((short)(26)):
+                            case 26:
                                     return "Arial";
-                            case ((short)(27)):
+                            case 27:
                                     return "Arial";
-                            case ((short)(28)):
+                            case 28:
                                     return "Arial";
-                            case ((short)(29)):
+                            case 29:
                                     return "Arial";
-                            case ((short)(30)):
+                            case 30:
                                     return "Arial";
-                            case ((short)(31)):
+                            case 31:
                                     return "Arial";
-                            case ((short)(32)):
+                            case 32:
                                     return "Arial";
-                            case ((short)(33)):
+                            case 33:
                                     return "Arial";
-                            case ((short)(34)):
+                            case 34:
                                     return "Arial";
-                            case ((short)(35)):
+                            case 35:
                                     return "Arial";
-                            case ((short)(36)):
+                            case 36:
                                     return "Arial";
-                            case ((short)(37)):
+                            case 37:
                                     return "Arial";
-                            case ((short)(38)):
+                            case 38:
                                     return "Arial";
-                            case ((short)(39)):
+                            case 39:
                                     return "Arial";
-                            case ((short)(40)):
+                            case 40:
                                     return "Arial";
-                            case ((short)(41)):
+                            case 41:
                                     return "Arial";
-                            case ((short)(42)):
+                            case 42:
                                     return "Arial";
-                            case ((short)(43)):
+                            case 43:
                                     return "Arial";
-                            case ((short)(44)):
+                            case 44:
                                     return "Arial";
-                            case ((short)(45)):
+                            case 45:
                                     return "Arial";
-                            case ((short)(46)):
+                            case 46:
                                     return "Arial";
-                            case ((short)(47)):
+                            case 47:
                                     return "Arial";
-                            case ((short)(48)):
+                            case 48:
                                     return "Arial";
-                            case ((short)(49)):
+                            case 49:
                                     return "Arial";
-                            case ((short)(50)):
+                            case 50:
                                     return "Arial";
-                            case ((short)(51)):
+                            case 51:
                                     return "Arial";
-                            case ((short)(52)):
+                            case 52:
                                     return "Arial";
-                            case ((short)(53)):
+                            case 53:
                                     return "Arial";
-                            case ((short)(54)):
+                            case 54:
                                     return "Arial";
-                            case ((short)(55)):
+                            case 55:
                                     return "Arial";
-                            case ((short)(56)):
+                            case 56:
                                     return "Arial";
-                            case ((short)(57)):
+                            case 57:
                                     return "Arial";
-                            case ((short)(58)):
+                            case 58:
                                     return "Arial";
-                            case ((short)(59)):
+                            case 59:
                                     return "Arial";
-                            case ((short)(60)):
+                            case 60:
                                     return "Arial";
-                            case ((short)(61)):
+                            case 61:
                                     return "Arial";
-                            case ((short)(62)):
+                            case 62:
                                     return "Arial";
-                            case ((short)(63)):
+                            case 63:
                                     return "Arial";
-                            case ((short)(64)):
+                            case 64:
                                     return "Arial";
-                            case ((short)(65)):
+                            case 65:
                                     return "Arial";
-                            case ((short)(66)):
+                            case 66:
                                     return "Arial";
-                            case ((short)(67)):
+                            case 67:
                                     return "Arial";
-                            case ((short)(68)):
+                            case 68:
                                     return "Arial";
-                            case ((short)(69)):
+                            case 69:
                                     return "Arial";
-                            case ((short)(70)):
+                            case 70:
                                     return "Arial";
-                            case ((short)(71)):
+                            case 71:
                                     return "Arial";
-                            case ((short)(72)):
+                            case 72:
                                     return "Arial";
-                            case ((short)(73)):
+                            case 73:
                                     return "Arial";
-                            case ((short)(74)):
+                            case 74:
                                     return "Arial";
-                            case ((short)(75)):
+                            case 75:
                                     return "Arial";
-                            case ((short)(76)):
+                            case 76:
                                     return "Arial";
-                            case ((short)(77)):
+                            case 77:
                                     return "Arial";
-                            case ((short)(78)):
+                            case 78:
                                     return "Arial";
-                            case ((short)(79)):
+                            case 79:
                                     return "Arial";
-                            case ((short)(80)):
+                            case 80:
                                     return "Arial";
-                            case ((short)(81)):
+                            case 81:
                                     return "Arial";
-                            case ((short)(82)):
+                            case 82:
                                     return "Arial";
-                            case ((short)(83)):
+                            case 83:
                                     return "Arial";
-                            case ((short)(84)):
+                            case 84:
                                     return "Arial";
-                            case ((short)(85)):
+                            case 85:
                                     return "Arial";
-                            case ((short)(86)):
+                            case 86:
                                     return "Arial";
-                            case ((short)(87)):
+                            case 87:
                                     return "Arial";
-                            case ((short)(88)):
+                            case 88:
                                     return "Arial";
-                            case ((short)(89)):
+                            case 89:
                                     return "Arial";
-                            case ((short)(90)):
+                            case 90:
                                     return "Arial";
-                            case ((short)(91)):
+                            case 91:
                                     return "Arial";
-                            case ((short)(92)):
+                            case 92:
                                     return "Arial";
-                            case ((short)(93)):
+                            case 93:
                                     return "Arial";
-                            case ((short)(94)):
+                            case 94:
                                     return "Arial";
-                            case ((short)(95)):
+                            case 95:
                                     return "Arial";
-                            case ((short)(96)):
+                            case 96:
                                     return "Arial";
-                            case ((short)(97)):
+                            case 97:
                                     return "Arial";
-                            case ((short)(98)):
+                            case 98:
                                     return "Arial";
-                            case ((short)(99)):
+                            case 99:
                                     return "Arial";
-                            case ((short)(100)):
+                            case 100:
                                     return "Arial";
-                            case ((short)(101)):
+                            case 101:
                                     return "Arial";
-                            case ((short)(102)):
+                            case 102:
                                     return "Arial";
-                            case ((short)(103)):
+                            case 103:
                                     return "Arial";
-                            case ((short)(104)):
+                            case 104:
                                     return "Arial";
-                            case ((short)(105)):
+                            case 105:
                                     return "Arial";
-                            case ((short)(106)):
+                            case 106:
                                     return "Arial";
-                            case ((short)(107)):
+                            case 107:
                                     return "Arial";
-                            case ((short)(108)):
+                            case 108:
                                     return "Arial";
-                            case ((short)(109)):
+                            case 109:
                                     return "Arial";
-                            case ((short)(110)):
+                            case 110:
                                     return "Arial";
-                            case ((short)(111)):
+                            case 111:
                                     return "Arial";
-                            case ((short)(112)):
+                            case 112:
                                     return "Arial";
-                            case ((short)(113)):
+                            case 113:
                                     return "Arial";
-                            case ((short)(114)):
+                            case 114:
                                     return "Arial";
-                            case ((short)(115)):
+                            case 115:
                                     return "Arial";
-                            case ((short)(116)):
+                            case 116:
                                     return "Arial";
-                            case ((short)(117)):
+                            case 117:
                                     return "Arial";
-                            case ((short)(118)):
+                            case 118:
                                     return "Arial";
-                            case ((short)(119)):
+                            case 119:
                                     return "Arial";
-                            case ((short)(120)):
+                            case 120:
                                     return "Arial";
-                            case ((short)(121)):
+                            case 121:
                                     return "Arial";
-                            case ((short)(122)):
+                            case 122:
                                     return "Arial";
-                            case ((short)(123)):
+                            case 123:
                                     return "Arial";
-                            case ((short)(124)):
+                            case 124:
                                     return "Arial";
-                            case ((short)(125)):
+                            case 125:
                                     return "Arial";
-                            case ((short)(126)):
+                            case 126:
                                     return "Arial";
-                            case ((short)(127)):
+                            case 127:
                                     return "Arial";
-                            case ((short)(128)):
+                            case 128:
                                     return "MS Serif";
-                            case ((short)(129)):
+                            case 129:
                                     return "Baskerville Old Face";
-                            case ((short)(130)):
+                            case 130:
                                     return "MS Serif";
-                            case ((short)(131)):
+                            case 131:
                                     return "MS Sans Serif";
-                            case ((short)(132)):
+                            case 132:
                                     return "MS Sans Serif";
-                            case ((short)(133)):
+                            case 133:
                                     return "MS Sans Serif";
-                            case ((short)(134)):
+                            case 134:
                                     return "Courier";
-                            case ((short)(135)):
+                            case 135:
                                     return "Modern";
-                            case ((short)(136)):
+                            case 136:
                                     return "Roman";
-                            case ((short)(137)):
+                            case 137:
                                     return "Script";
-                            case ((short)(138)):
+                            case 138:
                                     return "Terminal";
-                            case ((short)(139)):
+                            case 139:
                                     return "Arial";
-                            case ((short)(140)):
+                            case 140:
                                     return "Times New Roman";
-                            case ((short)(141)):
+                            case 141:
                                     return "Courier New";
-                            case ((short)(142)):
+                            case 142:
                                     return "@Arial Unicode MS";
-                            case ((short)(143)):
+                            case 143:
                                     return "@MS Mincho";
-                            case ((short)(144)):
+                            case 144:
                                     return "Agency FB";
-                            case ((short)(145)):
+                            case 145:
                                     return "Albertus Extra Bold";
-                            case ((short)(146)):
+                            case 146:
                                     return "Albertus Medium";
-                            case ((short)(147)):
+                            case 147:
                                     return "Algerian";
-                            case ((short)(148)):
+                            case 148:
                                     return "Antique Olive";
-                            case ((short)(149)):
+                            case 149:
                                     return "Arial Black";
-                            case ((short)(150)):
+                            case 150:
                                     return "Arial Narrow";
-                            case ((short)(151)):
+                            case 151:
                                     return "Arial Rounded MT Bold";
-                            case ((short)(152)):
+                            case 152:
                                     return "Arial Unicode MS";
-                            case ((short)(153)):
+                            case 153:
                                     return "Baskerville Old Face";
-                            case ((short)(154)):
+                            case 154:
                                     return "Bauhaus 93";
-                            case ((short)(155)):
+                            case 155:
                                     return "Bell MT";
-                            case ((short)(156)):
+                            case 156:
                                     return "Berlin Sans FB";
-                            case ((short)(157)):
+                            case 157:
                                     return "Berlin Sans FB Demi";
-                            case ((short)(158)):
+                            case 158:
                                     return "Bernard MT Condensed";
-                            case ((short)(159)):
+                            case 159:
                                     return "Blackadder ITC";
-                            case ((short)(160)):
+                            case 160:
                                     return "Bodoni MT";
-                            case ((short)(161)):
+                            case 161:
                                     return "Bodoni MT Black";
-                            case ((short)(162)):
+                            case 162:
                                     return "Bodoni MT Condensed";
-                            case ((short)(163)):
+                            case 163:
                                     return "Bodoni MT Poster Compressed";
-                            case ((short)(164)):
+                            case 164:
                                     return "Book Antiqua";
-                            case ((short)(165)):
+                            case 165:
                                     return "Bookman Old Style";
-                            case ((short)(166)):
+                            case 166:
                                     return "Bookshelf Symbol 7";
-                            case ((short)(167)):
+                            case 167:
                                     return "Bradley Hand ITC";
-                            case ((short)(168)):
+                            case 168:
                                     return "Britannic Bold";
-                            case ((short)(169)):
+                            case 169:
                                     return "Broadway";
-                            case ((short)(170)):
+                            case 170:
                                     return "Brush Script MT";
-                            case ((short)(171)):
+                            case 171:
                                     return "Calibri";
-                            case ((short)(172)):
+                            case 172:
                                     return "Californian FB";
-                            case ((short)(173)):
+                            case 173:
                                     return "Calisto MT";
-                            case ((short)(174)):
+                            case 174:
                                     return "Cambria";
-                            case ((short)(175)):
+                            case 175:
                                     return "Cambria Math";
-                            case ((short)(176)):
+                            case 176:
                                     return "Candara";
-                            case ((short)(177)):
+                            case 177:
                                     return "Castellar";
-                            case ((short)(178)):
+                            case 178:
                                     return "Centaur";
-                            case ((short)(179)):
+                            case 179:
                                     return "Century";
-                            case ((short)(180)):
+                            case 180:
                                     return "Century Gothic";
-                            case ((short)(181)):
+                            case 181:
                                     return "Century Schoolbook";
-                            case ((short)(182)):
+                            case 182:
                                     return "CG Omega";
-                            case ((short)(183)):
+                            case 183:
                                     return "CG Times";
-                            case ((short)(184)):
+                            case 184:
                                     return "Chiller";
-                            case ((short)(185)):
+                            case 185:
                                     return "Clarendon Condensed";
-                            case ((short)(186)):
+                            case 186:
                                     return "Colonna MT";
-                            case ((short)(187)):
+                            case 187:
                                     return "Comic Sans MS";
-                            case ((short)(188)):
+                            case 188:
                                     return "Consolas";
-                            case ((short)(189)):
+                            case 189:
                                     return "Constantia";
-                            case ((short)(190)):
+                            case 190:
                                     return "Cooper Black";
-                            case ((short)(191)):
+                            case 191:
                                     return "Copperplate Gothic Bold";
-                            case ((short)(192)):
+                            case 192:
                                     return "Copperplate Gothic Light";
-                            case ((short)(193)):
+                            case 193:
                                     return "Corbel";
-                            case ((short)(194)):
+                            case 194:
                                     return "Coronet";
-                            case ((short)(195)):
+                            case 195:
                                     return "Curlz MT";
-                            case ((short)(196)):
+                            case 196:
                                     return "Edwardian Script ITC";
-                            case ((short)(197)):
+                            case 197:
                                     return "Elephant";
-                            case ((short)(198)):
+                            case 198:
                                     return "Engravers MT";
-                            case ((short)(199)):
+                            case 199:
                                     return "Eras Bold ITC";
-                            case ((short)(200)):
+                            case 200:
                                     return "Eras Demi ITC";
-                            case ((short)(201)):
+                            case 201:
                                     return "Eras Light ITC";
-                            case ((short)(202)):
+                            case 202:
                                     return "Eras Medium ITC";
-                            case ((short)(203)):
+                            case 203:
                                     return "Estrangelo Edessa";
-                            case ((short)(204)):
+                            case 204:
                                     return "Felix Titling";
-                            case ((short)(205)):
+                            case 205:
                                     return "Fixedsys";
-                            case ((short)(206)):
+                            case 206:
                                     return "Footlight MT Light";
-                            case ((short)(207)):
+                            case 207:
                                     return "Forte";
-                            case ((short)(208)):
+                            case 208:
                                     return "Franklin Gothic Book";
-                            case ((short)(209)):
+                            case 209:
                                     return "Franklin Gothic Demi";
-                            case ((short)(210)):
+                            case 210:
                                     return "Franklin Gothic Demi Cond";
-                            case ((short)(211)):
+                            case 211:
                                     return "Franklin Gothic Heavy";
-                            case ((short)(212)):
+                            case 212:
                                     return "Franklin Gothic Medium";
-                            case ((short)(213)):
+                            case 213:
                                     return "Franklin Gothic Medium Cond";
-                            case ((short)(214)):
+                            case 214:
                                     return "Freestyle Script";
-                            case ((short)(215)):
+                            case 215:
                                     return "French Script MT";
-                            case ((short)(216)):
+                            case 216:
                                     return "Garamond";
-                            case ((short)(217)):
+                            case 217:
                                     return "Gautami";
-                            case ((short)(218)):
+                            case 218:
                                     return "Georgia";
-                            case ((short)(219)):
+                            case 219:
                                     return "Gigi";
-                            case ((short)(220)):
+                            case 220:
                                     return "Gill Sans MT";
-                            case ((short)(221)):
+                            case 221:
                                     return "Gill Sans MT Condensed";
-                            case ((short)(222)):
+                            case 222:
                                     return "Gill Sans MT Ext Condensed Bold";
-                            case ((short)(223)):
+                            case 223:
                                     return "Gill Sans Ultra Bold";
-                            case ((short)(224)):
+                            case 224:
                                     return "Gill Sans Ultra Bold Condensed";
-                            case ((short)(225)):
+                            case 225:
                                     return "Gloucester MT Extra Condensed";
-                            case ((short)(226)):
+                            case 226:
                                     return "Goudy Old Style";
-                            case ((short)(227)):
+                            case 227:
                                     return "Goudy Stout";
-                            case ((short)(228)):
+                            case 228:
                                     return "Haettenschweiler";
-                            case ((short)(229)):
+                            case 229:
                                     return "Harlow Solid Italic";
-                            case ((short)(230)):
+                            case 230:
                                     return "Harrington";
-                            case ((short)(231)):
+                            case 231:
                                     return "High Tower Text";
-                            case ((short)(232)):
+                            case 232:
                                     return "Impact";
-                            case ((short)(233)):
+                            case 233:
                                     return "Imprint MT Shadow";
-                            case ((short)(234)):
+                            case 234:
                                     return "Informal Roman";
-                            case ((short)(235)):
+                            case 235:
                                     return "Jokerman";
-                            case ((short)(236)):
+                            case 236:
                                     return "Juice ITC";
-                            case ((short)(237)):
+                            case 237:
                                     return "Kristen ITC";
-                            case ((short)(238)):
+                            case 238:
                                     return "Kunstler Script";
-                            case ((short)(239)):
+                            case 239:
                                     return "Latha";
-                            case ((short)(240)):
+                            case 240:
                                     return "Letter Gothic";
-                            case ((short)(241)):
+                            case 241:
                                     return "Lucida Bright";
-                            case ((short)(242)):
+                            case 242:
                                     return "Lucida Calligraphy";
-                            case ((short)(243)):
+                            case 243:
                                     return "Lucida Console";
-                            case ((short)(244)):
+                            case 244:
                                     return "Lucida Fax";
-                            case ((short)(245)):
+                            case 245:
                                     return "Lucida Handwriting";
-                            case ((short)(246)):
+                            case 246:
                                     return "Lucida Sans";
-                            case ((short)(247)):
+                            case 247:
                                     return "Lucida Sans Typewriter";
-                            case ((short)(248)):
+                            case 248:
                                     return "Lucida Sans Unicode";
-                            case ((short)(249)):
+                            case 249:
                                     return "Magneto";
-                            case ((short)(250)):
+                            case 250:
                                     return "Maiandra GD";
-                            case ((short)(251)):
+                            case 251:
                                     return "Mangal";
-                            case ((short)(252)):
+                            case 252:
                                     return "Marigold";
-                            case ((short)(253)):
+                            case 253:
                                     return "Marlett";
-                            case ((short)(254)):
+                            case 254:
                                     return "Matura MT Script Capitals";
-                            case ((short)(255)):
+                            case 255:
                                     return "Microsoft Sans Serif";
-                            case ((short)(256)):
+                            case 256:
                                     return "Mistral";
-                            case ((short)(257)):
+                            case 257:
                                     return "Modern No. 20";
-                            case ((short)(258)):
+                            case 258:
                                     return "Monotype Corsiva";
-                            case ((short)(259)):
+                            case 259:
                                     return "MS Mincho";
-                            case ((short)(260)):
+                            case 260:
                                     return "MS Outlook";
-                            case ((short)(261)):
+                            case 261:
                                     return "MS Reference Sans Serif";
-                            case ((short)(262)):
+                            case 262:
                                     return "MS Reference Specialty";
-                            case ((short)(263)):
+                            case 263:
                                     return "MT Extra";
-                            case ((short)(264)):
+                            case 264:
                                     return "MV Boli";
-                            case ((short)(265)):
+                            case 265:
                                     return "Niagara Engraved";
-                            case ((short)(266)):
+                            case 266:
                                     return "Niagara Solid";
-                            case ((short)(267)):
+                            case 267:
                                     return "Nina";
-                            case ((short)(268)):
+                            case 268:
                                     return "OCR A Extended";
-                            case ((short)(269)):
+                            case 269:
                                     return "Old English Text MT";
-                            case ((short)(270)):
+                            case 270:
                                     return "Onyx";
-                            case ((short)(271)):
+                            case 271:
                                     return "Palace Script MT";
-                            case ((short)(272)):
+                            case 272:
                                     return "Palatino Linotype";
-                            case ((short)(273)):
+                            case 273:
                                     return "Papyrus";
-                            case ((short)(274)):
+                            case 274:
                                     return "Parchment";
-                            case ((short)(275)):
+                            case 275:
                                     return "Perpetua";
-                            case ((short)(276)):
+                            case 276:
                                     return "Perpetua Titling MT";
-                            case ((short)(277)):
+                            case 277:
                                     return "Playbill";
-                            case ((short)(278)):
+                            case 278:
                                     return "Poor Richard";
-                            case ((short)(279)):
+                            case 279:
                                     return "Pristina";
-                            case ((short)(280)):
+                            case 280:
                                     return "Raavi";
-                            case ((short)(281)):
+                            case 281:
                                     return "Rage Italic";
-                            case ((short)(282)):
+                            case 282:
                                     return "Ravie";
-                            case ((short)(283)):
+                            case 283:
                                     return "Rockwell";
-                            case ((short)(284)):
+                            case 284:
                                     return "Rockwell Condensed";
-                            case ((short)(285)):
+                            case 285:
                                     return "Rockwell Extra Bold";
-                            case ((short)(286)):
+                            case 286:
                                     return "Script MT Bold";
-                            case ((short)(287)):
+                            case 287:
                                     return "Segoe Condensed";
-                            case ((short)(288)):
+                            case 288:
                                     return "Segoe UI";
-                            case ((short)(289)):
+                            case 289:
                                     return "Showcard Gothic";
-                            case ((short)(290)):
+                            case 290:
                                     return "Shruti";
-                            case ((short)(291)):
+                            case 291:
                                     return "Small Fonts";
-                            case ((short)(292)):
+                            case 292:
                                     return "Snap ITC";
-                            case ((short)(293)):
+                            case 293:
                                     return "Stencil";
-                            case ((short)(294)):
+                            case 294:
                                     return "Sylfaen";
-                            case ((short)(295)):
+                            case 295:
                                     return "System";
-                            case ((short)(296)):
+                            case 296:
                                     return "Tahoma";
-                            case ((short)(297)):
+                            case 297:
                                     return "Tempus Sans ITC";
-                            case ((short)(298)):
+                            case 298:
                                     return "Trebuchet MS";
-                            case ((short)(299)):
+                            case 299:
                                     return "Tunga";
-                            case ((short)(300)):
+                            case 300:
                                     return "Tw Cen MT";
-                            case ((short)(301)):
+                            case 301:
                                     return "Tw Cen MT Condensed";
-                            case ((short)(302)):
+                            case 302:
                                     return "Tw Cen MT Condensed Extra Bold";
-                            case ((short)(303)):
+                            case 303:
                                     return "Univers";
-                            case ((short)(304)):
+                            case 304:
                                     return "Univers Condensed";
-                            case ((short)(305)):
+                            case 305:
                                     return "Verdana";
-                            case ((short)(306)):
+                            case 306:
                                     return "Viner Hand ITC";
-                            case ((short)(307)):
+                            case 307:
                                     return "Vivaldi";
-                            case ((short)(308)):
+                            case 308:
                                     return "Vladimir Script";
-                            case ((short)(309)):
+                            case 309:
                                     return "Webdings";
-                            case ((short)(310)):
+                            case 310:
                                     return "Wide Latin";
-                            case ((short)(311)):
+                            case 311:
                                     return "Wingdings 2";
-                            case ((short)(312)):
+                            case 312:
                                     return "Wingdings 3";
-                            case ((short)(313)):
+                            case 313:
                                     return "WST_Czec";
-                            case ((short)(314)):
+                            case 314:
                                     return "WST_Engl";
-                            case ((short)(315)):
+                            case 315:
                                     return "WST_Fren";
-                            case ((short)(316)):
+                            case 316:
                                     return "WST_Germ";
-                            case ((short)(317)):
+                            case 317:
                                     return "WST_Ital";
-                            case ((short)(318)):
+                            case 318:
                                     return "WST_Span";
-                            case ((short)(319)):
+                            case 319:
                                     return "WST_Swed";
                 }
                 // Unknown ids default to "Arial" rather than failing, so unreadable style data
