@@ -454,7 +454,7 @@ namespace BelleRo.Acquisition
                 HardwareSetting.AddToQueue();
                 // This blocks for at most 10000 ms waiting for the queue to drain. Whether a
                 // timeout is reported depends on DeviceQueueManager.
-                DeviceQueueManager.WaitForQueueIdle(10000);
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
             }
         }
 

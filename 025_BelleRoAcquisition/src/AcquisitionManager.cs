@@ -172,7 +172,7 @@ namespace BelleRo.Acquisition
                 if (isLive)
                 {
                     Live.StopLive();
-                    DeviceQueueManager.WaitForQueueIdle(10000);
+                    DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                 }
 
                 HardwareManager.ActiveCamera.Channel = index;

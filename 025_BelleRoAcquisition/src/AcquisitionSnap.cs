@@ -322,7 +322,7 @@ namespace BelleRo.Acquisition
 
                 // Waits at most 10000 ms for the queue to drain; after that the snap fails even if
                 // the transfer is still pending.
-                bool queueIdle = DeviceQueueManager.WaitForQueueIdle(10000);
+                bool queueIdle = DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                 if (!queueIdle)
                 {
                     throw new AcquisitionFailureException("Snap timed-out");

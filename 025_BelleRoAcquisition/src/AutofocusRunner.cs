@@ -227,7 +227,7 @@ namespace BelleRo.Acquisition
                         // this call will causes internal synchronization of the Z device - which slows us down
                         DeviceQueueManager.PushWaitForAllPeripheralOperations();
                         // The timeout is in milliseconds, so this waits at most 10 seconds.
-                        DeviceQueueManager.WaitForQueueIdle(10000);
+                        DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                     }
                 }
 

@@ -7,6 +7,7 @@ namespace BelleRo.Acquisition
     using System.Collections.ObjectModel;
     using System.Windows;
 
+    using BelleRo.Globals;
     using BelleRo.Hardware;
     using BelleRo.Utilities;
     using BelleRo.Utilities.BaseTypes;
@@ -116,7 +117,7 @@ namespace BelleRo.Acquisition
                 DeviceQueueManager.PushWaitForAllPeripheralOperations();
 
                 // idle resource
-                DeviceQueueManager.WaitForQueueIdle(10000);
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                 int channelStep = locationReadyForSnap.ChannelStep;
                 IlluminationSetting illumination =
                             this.ChannelSeries.ChannelSettingsCollection[channelStep].IlluminationSetting;
@@ -126,7 +127,7 @@ namespace BelleRo.Acquisition
 
                 // fire pulse
                 // Wait for Control and Peripheral Queue to be finished
-                DeviceQueueManager.WaitForQueueIdle(10000);
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
             }
         }
 

@@ -509,7 +509,7 @@ namespace BelleRo.Acquisition
                 currentIllumination.AddToQueue();
                 DeviceQueueManager.PushWaitForAllPeripheralOperations();
                 // Waits up to 10000 ms for the restore to finish before returning.
-                DeviceQueueManager.WaitForQueueIdle(10000); // DEADLOCK WARNING can cause a huge deadlock if we can't restore the light path (esp with tri-cam)
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds); // DEADLOCK WARNING can cause a huge deadlock if we can't restore the light path (esp with tri-cam)
             }
         }
 

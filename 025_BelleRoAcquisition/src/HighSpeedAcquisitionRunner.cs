@@ -471,7 +471,7 @@ namespace BelleRo.Acquisition
                 if ((NumberOfImagesToBeAcquired != numberOfImagesToBeAcquired) || _CancelProtocolIsPending())
                 {
                     DeviceQueueManager.PushHaltStream(null);
-                    DeviceQueueManager.WaitForQueueIdle(10000);
+                    DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                     // When no frames were acquired there is nothing to keep, so the keep-data
                     // question is skipped and treated as No.
                     DialogResult userResponse = (NumberOfImagesToBeAcquired == 0)
@@ -529,7 +529,7 @@ namespace BelleRo.Acquisition
                     illuminationSetting.CloseAllActiveShutters();
                 }
                 DeviceQueueManager.PushEndStream(null);
-                DeviceQueueManager.WaitForQueueIdle(10000);
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                 // Any saves still queued are cancelled. Once the normal path has finished, only
                 // images that were never saved are left in the queue.
                 _saveImagesManager.RequestCancel();
@@ -549,7 +549,7 @@ namespace BelleRo.Acquisition
             };
 
             DeviceQueueManager.PushStreamSetup(NumberOfImagesToBeAcquired, setupCallback);
-            DeviceQueueManager.WaitForQueueIdle(10000);
+            DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
 
             if (setupErrorOccurred)
             {
@@ -580,7 +580,7 @@ namespace BelleRo.Acquisition
             };
 
             DeviceQueueManager.PushStreamStart(startCallback);
-            DeviceQueueManager.WaitForQueueIdle(10000);
+            DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
             if (startErrorOccurred)
             {
                 throw new AcquisitionFailureException(UserStrings.HighSpeedErrorStreamStart);
@@ -619,7 +619,7 @@ namespace BelleRo.Acquisition
                 if (waitErrorOccurred || _CancelProtocolIsPending())
                 {
                     DeviceQueueManager.CancelAndClearAllOperations();
-                    DeviceQueueManager.WaitForQueueIdle(10000);
+                    DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                     break;
                 }
 

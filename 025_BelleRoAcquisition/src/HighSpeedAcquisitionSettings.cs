@@ -278,10 +278,10 @@ namespace BelleRo.Acquisition
 							AcquisitionClientParameter circularModeProperty = cameraSettings["SequenceCircularModeEnable"];
 							bool isCirular = (ImageSavingMode.GetValueAsEnum() ==
 								HighSpeedAcquisitionImageSavingMode.SaveWhileAcquiring);
-							if ((bool)circularModeProperty.SynchronousGetValue(10000) != isCirular)
+							if ((bool)circularModeProperty.SynchronousGetValue(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds) != isCirular)
 							{
 								circularModeProperty.Value = isCirular;
-								DeviceQueueManager.WaitForQueueIdle(10000);
+								DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
 							}
 						}
 					}

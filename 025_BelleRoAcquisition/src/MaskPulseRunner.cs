@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
+using BelleRo.Globals;
 using BelleRo.Hardware;
 using BelleRo.Utilities.Image;
 using BelleRo.Utilities.Image.Arithmetic;
@@ -98,7 +99,7 @@ namespace BelleRo.Acquisition
 			}
 
 			DeviceQueueManager.PushWaitForAllPeripheralOperations();
-			DeviceQueueManager.WaitForQueueIdle(10000);
+			DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
 		}
 
 		/// <summary>

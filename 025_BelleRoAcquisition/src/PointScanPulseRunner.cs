@@ -296,7 +296,7 @@ namespace BelleRo.Acquisition
                     laserPulseFunction.Execute(/*no-param-function*/null);
                     // Each poll blocks for up to 10 s while the device reports that a pulse is in
                     // progress; the loop ends only when it reports false.
-                    while ((bool)laserPulseInProgressParam.SynchronousGetValue(10000))
+                    while ((bool)laserPulseInProgressParam.SynchronousGetValue(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds))
                     {
                         var progressIndex = (int)((DateTime.Now - startTime).TotalMilliseconds / 100) % 100;
                         ProgressStatusService.ProgressContinue(progress, progressIndex, 100);
@@ -317,7 +317,7 @@ namespace BelleRo.Acquisition
             }
 
             // Wait for Control and Peripheral Queue to be finished
-            DeviceQueueManager.WaitForQueueIdle(10000);
+            DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
             FrapLogging.Debug(string.Format(CultureInfo.InvariantCulture, "Laser: InternalSynchronousPulseShape end"));
         }
     }

@@ -2,6 +2,7 @@ using System.Windows;
 
 namespace BelleRo.Acquisition
 {
+    using BelleRo.Globals;
     using BelleRo.Hardware;
     using BelleRo.Utilities;
 
@@ -130,7 +131,7 @@ namespace BelleRo.Acquisition
             }
 
             // Wait for Control and Peripheral Queue to be finished
-            DeviceQueueManager.WaitForQueueIdle(10000);
+            DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
         }
 
         /// <summary>

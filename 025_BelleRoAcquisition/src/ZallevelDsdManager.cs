@@ -234,9 +234,9 @@ namespace BelleRo.Acquisition
                 {
                     AcquisitionManager.Manager.RoiToFullChip();
                 }
-                // Waits up to 10000 ms (0x2710) for the full-chip ROI to reach the camera before
+                // Waits up to 10000 ms for the full-chip ROI to reach the camera before
                 // the snap.
-                DeviceQueueManager.WaitForQueueIdle(0x2710);
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
             }
         }
 
@@ -416,7 +416,7 @@ namespace BelleRo.Acquisition
             if (_IsCameraParameterAvailable(parameterName))
             {
                 CollectionParameter<AcquisitionClientParameter> cameraParameterCollection = AcquisitionManager.Manager.GetCameraParameterCollection();
-                value = (T)cameraParameterCollection[parameterName].SynchronousGetValue(0x2710);
+                value = (T)cameraParameterCollection[parameterName].SynchronousGetValue(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                 succeeded = true;
             }
             return succeeded;
@@ -456,7 +456,7 @@ namespace BelleRo.Acquisition
             bool written = _SetCameraParameterValue<T>(parameterName, value);
             if (written)
             {
-                DeviceQueueManager.WaitForQueueIdle(0x2710);
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
             }
             return written;
         }
@@ -617,7 +617,7 @@ namespace BelleRo.Acquisition
                         parameter.Value = true;
                         parameter2.Value = dsdInterfacePtrFromDevice;
                         parameter3.Value = amhInterfacePtrFromDevice;
-                        DeviceQueueManager.WaitForQueueIdle(0x2710);
+                        DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
                         DeviceIntPtr ptr;
                         available = _SynchronousGetCameraParameterValue<DeviceIntPtr>(CameraParameter.ZallevelDSD_DsdInterface, out ptr) && (ptr.Pointer != IntPtr.Zero);
                     }
@@ -829,7 +829,7 @@ namespace BelleRo.Acquisition
                 {
                     AcquisitionManager.Manager.RoiToFullChip();
                 }
-                DeviceQueueManager.WaitForQueueIdle(0x2710);
+                DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForDevicesTimeoutInMilliseconds);
             }
         }
 
