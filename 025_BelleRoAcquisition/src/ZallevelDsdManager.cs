@@ -292,7 +292,7 @@ namespace BelleRo.Acquisition
         }
 
         /// <summary>
-        /// Queues the alignment calibration and blocks up to 180000 ms (0x2bf20). The callback
+        /// Queues the alignment calibration and blocks up to 180000 ms. The callback
         /// flips the result only on an explicit Failure message, so a timeout with no message still
         /// reports success.
         /// </summary>
@@ -300,7 +300,7 @@ namespace BelleRo.Acquisition
         {
             bool success = true;
             DeviceQueueManager.PushCameraCalibrateAlignment((DeviceQueueCallbackArgs args) => { if (args.Message == DeviceQueueMessage.Error) { success = false; } });
-            DeviceQueueManager.WaitForQueueIdle(0x2bf20);
+            DeviceQueueManager.WaitForQueueIdle(AcquisitionTimeoutConstant.WaitForZallevelDsdCalibrationTimeoutInMilliseconds);
             return success;
         }
 
