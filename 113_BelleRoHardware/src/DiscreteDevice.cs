@@ -239,40 +239,40 @@ namespace BelleRo.Hardware
                 this.Parameters.Add(parameterHolder.DeviceParameter);
             }
 
-            var axisFirstMapholder = DeviceParentParameterHolder.Create(
+            var calibrationModeHolder = DeviceParentParameterHolder.Create(
                 this.SyledorComponent,
                 DeviceParameterId.ZallevelDsdDeviceEnableCalibrationMode,
                 typeof(bool),
                 DeviceParameterId.ZallevelDsdDeviceEnableCalibrationMode.ToString(),
                 false);
 
-            if (axisFirstMapholder != null)
+            if (calibrationModeHolder != null)
             {
-                this.Parameters.Add(axisFirstMapholder.DeviceParameter);
+                this.Parameters.Add(calibrationModeHolder.DeviceParameter);
             }
 
-            var yReverseMapholder = DeviceParentParameterHolder.Create(
+            var serviceModeHolder = DeviceParentParameterHolder.Create(
                 this.SyledorComponent,
                 DeviceParameterId.ZallevelDsdDeviceEnableServiceMode,
                 typeof(bool),
                 DeviceParameterId.ZallevelDsdDeviceEnableServiceMode.ToString(),
                 false);
 
-            if (yReverseMapholder != null)
+            if (serviceModeHolder != null)
             {
-                this.Parameters.Add(yReverseMapholder.DeviceParameter);
+                this.Parameters.Add(serviceModeHolder.DeviceParameter);
             }
 
-            var xReverseMapholder = DeviceParentParameterHolder.Create(
+            var standbyModeHolder = DeviceParentParameterHolder.Create(
                 this.SyledorComponent,
                 DeviceParameterId.ZallevelDsdDeviceEnableStandbyMode,
                 typeof(bool),
                 DeviceParameterId.ZallevelDsdDeviceEnableStandbyMode.ToString(),
                 false);
 
-            if (xReverseMapholder != null)
+            if (standbyModeHolder != null)
             {
-                this.Parameters.Add(xReverseMapholder.DeviceParameter);
+                this.Parameters.Add(standbyModeHolder.DeviceParameter);
             }
 
             var filterSetNames = this._GetZallevelDsdFilterSetNames();
