@@ -28,7 +28,7 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
             int imageSize, int symbolSize, float penWidth = 1f)
         {
             // The key includes penWidth, so calls differing only in pen width get separate images.
-            string symbolKey = GetSymbolKey(symbolName, ref foregroundColor, imageSize, symbolSize) + "PEN" + penWidth;
+            string symbolKey = GetSymbolKey(symbolName, ref foregroundColor, imageSize, symbolSize, penWidth);
 
             Image theImage;
             ImageFactory.FindImage(symbolKey, out theImage);
@@ -405,11 +405,11 @@ namespace GALRARIX.SoftMaxPro.CommonWpfLibrary
         /// <param name="imageSize">Size of the image.</param>
         /// <param name="symbolSize">Size of the symbol.</param>
         /// <returns>Combination of input parameters in string to produce a key for dictionary to store and use the image </returns>
-        private static string GetSymbolKey(ChartSymbol symbolName, ref Color foregroundColor, int imageSize, int symbolSize)
+        private static string GetSymbolKey(ChartSymbol symbolName, ref Color foregroundColor, int imageSize, int symbolSize, float penWidth)
         {
             // Color.ToString gives the named or ARGB form, so distinct colors give distinct keys;
             // the fixed text between fields only keeps adjacent numbers apart.
-            return symbolName.ToString() + "IN" + foregroundColor.ToString() + "OFF Image SIZE" + imageSize + "and Symbol SIZE" + symbolSize;
+            return symbolName.ToString() + "IN" + foregroundColor.ToString() + "OFF Image SIZE" + imageSize + "and Symbol SIZE" + symbolSize + "PEN" + penWidth;
         }       
     }   
 }
