@@ -1615,21 +1615,19 @@ namespace GALRARIX.PlateMapModel
                 }
 
                 SyncGroupColumnsToDataModel();
-                // The flag is cleared before the Reset so the event is not suppressed. Templates
-                // are then told their assignments changed.
-                isCommitChangesInProgress = false;
-                this.ColumnsModified(mGroupColumns, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            }
+
+            // The flag is cleared before the Reset so the event is not suppressed. When the
+            // columns were replaced, templates are then told their assignments changed.
+            isCommitChangesInProgress = false;
+            this.ColumnsModified(mGroupColumns, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
+            if (isClearGroupColumn)
+            {
                 // notify template object that its columns  have been changed
                 foreach (TemplatePlate template in TemplatePlates)
                 {
                     template.RaiseAssignmentModified();
                 }
-            }
-
-            isCommitChangesInProgress = false;
-            if (!isClearGroupColumn)
-            {
-                this.ColumnsModified(mGroupColumns, new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Reset));
             }
         }
 
