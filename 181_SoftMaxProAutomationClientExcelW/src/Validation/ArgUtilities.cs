@@ -1,3 +1,5 @@
+using SoftMaxPro.AutomationClient.ExcelWorkflow.Statements;
+
 namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
 {
   /// <summary>
@@ -37,6 +39,17 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
       }
 
       return newArgs;
+    }
+
+    /// <summary>
+    /// A third argument that is neither an integer nor NextRow is shifted right behind NextRow.
+    /// </summary>
+    public static object[] InsertRowArg(object[] args)
+    {
+      var row = 0;
+      var hasRowArg = args.Length >= 3 && (int.TryParse(args[2].ToString(), out row) ||
+                                           RowFormat.NEXT_ROW.Equals(args[2].ToString()));
+      return hasRowArg ? args : InsertArg(args, 2, RowFormat.NEXT_ROW);
     }
   }
 }

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SoftMaxPro.AutomationClient.ExcelWorkflow.Statements;
 
 namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
 {
@@ -25,14 +24,7 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
       if (numberOfArgs < 2 || numberOfArgs > 4)
         return ReportError();
 
-      var junk = 0;
-      // A third argument that is neither an integer nor NextRow is shifted right behind NextRow.
-      var hasAtLeast3Args = inputArgs.Length >= 3 && (int.TryParse(inputArgs[2].ToString(), out junk) ||
-                                                      RowFormat.NEXT_ROW.Equals(inputArgs[2].ToString()));
-      if (!hasAtLeast3Args)
-        inputArgs = ArgUtilities.InsertArg(inputArgs, 2, RowFormat.NEXT_ROW);
-
-      return inputArgs;
+      return ArgUtilities.InsertRowArg(inputArgs);
     }
 
     public bool HasError()

@@ -78,11 +78,7 @@ namespace SoftMaxPro.AutomationClient.ExcelWorkflow.Validation
         newARgs = ArgUtilities.InsertArg(newARgs, 1, RowFormat.COL_A);
       }
 
-      var validInt = 0;
-      var hasAtLeast3Args = newARgs.Length >= 3 && (int.TryParse(newARgs[2].ToString(), out validInt) ||
-                                                    RowFormat.NEXT_ROW.Equals(newARgs[2].ToString()));
-      if (!hasAtLeast3Args)
-        newARgs = ArgUtilities.InsertArg(newARgs, 2, RowFormat.NEXT_ROW);
+      newARgs = ArgUtilities.InsertRowArg(newARgs);
 
 
       // Everything from the first blank onward is dropped, so a blank ends the argument list.
