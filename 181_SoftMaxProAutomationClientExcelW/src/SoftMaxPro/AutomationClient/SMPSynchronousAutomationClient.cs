@@ -87,21 +87,7 @@ namespace SoftMaxPro.AutomationClient
     [ExcelFunction(Description = "Connect to SoftMax Pro 6", Category = "SMP 6 Automation")]
     public static bool SMPInitialize()
     {
-      // A new client replaces any earlier one without disposing it or removing the earlier
-      // handlers.
-      SMPAutomationClient client = new SMPAutomationClient();
-      bool result = client.Initialize();
-      if (result)
-      {
-        _client = client;
-        _instance = new SMPSynchronousAutomationClient();
-        // Handlers must be attached before the first command is sent, or WaitForCommandToComplete
-        // would never see the completion of the version query below.
-        _instance.Initialize(_client);
-        // The version is read once per connection; SMPGetDataCopy depends on it.
-        _version = SMPGetVersion();
-      }
-      return result;
+      return Connect(client => client.Initialize());
     }
 
     /// <summary>
@@ -110,16 +96,7 @@ namespace SoftMaxPro.AutomationClient
     [ExcelFunction(Description = "Connect to SoftMax Pro 6 on given server", Category = "SMP 6 Automation")]
     public static bool SMPInitializeByServer(string server)
     {
-      SMPAutomationClient client = new SMPAutomationClient();
-      bool result = client.Initialize(server);
-      if (result)
-      {
-        _client = client;
-        _instance = new SMPSynchronousAutomationClient();
-        _instance.Initialize(_client);
-        _version = SMPGetVersion();
-      }
-      return result;
+      return Connect(client => client.Initialize(server));
     }
 
     /// <summary>
@@ -139,13 +116,25 @@ namespace SoftMaxPro.AutomationClient
     [ExcelFunction(Description = "Connect to SoftMax Pro 6 on given server using given port", Category = "SMP 6 Automation")]
     public static bool SMPInitializeByServerAndPort(string server, int port)
     {
+      return Connect(client => client.Initialize(server, port));
+    }
+
+    /// <summary>
+    /// Makes a new client and connects it with the given call; only a client that connected
+    /// replaces the earlier one, without disposing it or removing the earlier handlers.
+    /// </summary>
+    private static bool Connect(Func<SMPAutomationClient, bool> initialize)
+    {
       SMPAutomationClient client = new SMPAutomationClient();
-      bool result = client.Initialize(server, port);
+      bool result = initialize(client);
       if (result)
       {
         _client = client;
         _instance = new SMPSynchronousAutomationClient();
+        // Handlers must be attached before the first command is sent, or WaitForCommandToComplete
+        // would never see the completion of the version query below.
         _instance.Initialize(_client);
+        // The version is read once per connection; SMPGetDataCopy depends on it.
         _version = SMPGetVersion();
       }
       return result;
