@@ -38,20 +38,6 @@ namespace Program.Tests
             public bool Connected => true;
         }
 
-        private static string WriteModuleUpdateFile(string fwVersion, string hwVersion)
-        {
-            var ds = new DSModuleUpdate();
-            ds.ReadXml(new StringReader(
-                "<DSModuleUpdate><Device><Type>7</Type>" +
-                "<UpdateUnit><Type>1</Type><Name>Actuator</Name>" +
-                "<UpdateModule><Type>0</Type><Name>Motor</Name><FwVersion>" + fwVersion + "</FwVersion><HwVersion>" + hwVersion + "</HwVersion>" +
-                "<FileName>motor.bin</FileName><CheckSum>00</CheckSum></UpdateModule>" +
-                "</UpdateUnit></Device></DSModuleUpdate>"));
-            string file = Path.GetTempFileName();
-            ds.WriteXml(file);
-            return file;
-        }
-
         [Theory]
         [InlineData("V1.1 b9", 1)]       // older version
         [InlineData("V1.2 b3", 0)]       // same version
@@ -61,7 +47,7 @@ namespace Program.Tests
         [InlineData("V1.1 b9 01.02.2020 B", 0)] // other hardware revision
         public void ModuleUpdaterReadsTheVersionReply(string reply, int expected)
         {
-            string file = WriteModuleUpdateFile("V1.2 b3", "A");
+            string file = WriteModuleUpdateFolder(Module(0, "motor.bin"), "");
             var comm = new FakeDirectCommunication(cmd => reply);
 
             Assert.Equal(expected, DeviceModulesUpdater.Generate(comm, null).UpdateNeeded(7, file));
@@ -71,7 +57,7 @@ namespace Program.Tests
         [Fact]
         public void ModuleUpdaterSkipsOtherDeviceTypes()
         {
-            string file = WriteModuleUpdateFile("V1.2 b3", "A");
+            string file = WriteModuleUpdateFolder(Module(0, "motor.bin"), "");
             var comm = new FakeDirectCommunication(cmd => "V0.1 b1");
 
             Assert.Equal(0, DeviceModulesUpdater.Generate(comm, null).UpdateNeeded(8, file));

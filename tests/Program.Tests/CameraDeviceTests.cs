@@ -85,38 +85,17 @@ namespace Program.Tests
             {
                 CommunicationErrorEventArgs error = null;
                 var raised = new ManualResetEvent(false);
-                device.DeviceErrorEvent += (sender, e) => { error = e; raised.Set(); };
-
-                Assert.False(device.StartListeningMode(new DeviceConfig { Tags = new[] { new ImageTag(100, "A1") } }));
-
-                Assert.True(raised.WaitOne(10000));
-                Assert.Equal((int)AssemblyErrorCodes.UnableToConnectToCamera, error.Error.ErrorID);
-                Assert.Equal("CameraDevice", error.Error.ComponentID);
-            }
-            finally
-            {
-                Directory.Delete(root, true);
-            }
-        }
-
-        [Fact]
-        public void EveryErrorSubscriberHearsOfAMissingCamera()
-        {
-            var device = new CameraDevice();
-            var root = Path.Combine(Path.GetTempPath(), "CameraDeviceTests-" + Guid.NewGuid());
-            Directory.CreateDirectory(Path.Combine(root, "MiniMax"));
-            SmmDirectoryFinder.InitializeWithApplicationDataFolder(root);
-            try
-            {
-                var first = new ManualResetEvent(false);
                 var second = new ManualResetEvent(false);
-                device.DeviceErrorEvent += (sender, e) => first.Set();
+                device.DeviceErrorEvent += (sender, e) => { error = e; raised.Set(); };
+                // Every subscriber hears of the error, not only one.
                 device.DeviceErrorEvent += (sender, e) => second.Set();
 
                 Assert.False(device.StartListeningMode(new DeviceConfig { Tags = new[] { new ImageTag(100, "A1") } }));
 
-                Assert.True(first.WaitOne(10000));
+                Assert.True(raised.WaitOne(10000));
                 Assert.True(second.WaitOne(10000));
+                Assert.Equal((int)AssemblyErrorCodes.UnableToConnectToCamera, error.Error.ErrorID);
+                Assert.Equal("CameraDevice", error.Error.ComponentID);
             }
             finally
             {

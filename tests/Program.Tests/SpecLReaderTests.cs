@@ -46,8 +46,7 @@ namespace Program.Tests
         public void SimulatedTwoWavelengthReadHandsOverOneDatasetPerWellAndWavelength()
         {
             var port = new SimulatedSpecLComPort();
-            Func<string, string> send = command =>
-                ((SerialCommandResponse)port.SendCommand(new ReaderCommand(command, 1000, new[] { '>' }))).ResponseString;
+            Func<string, string> send = command => SerialReplies.Send(port, command).ResponseString;
             send("!ACTION CLEAR");
             send("!PLATEINFO 14.38 -11.24 2 4 9.00");
             send("!MAP READ C 0");
