@@ -177,7 +177,7 @@ namespace Apex.Extensibility.Data
 
             Type type =
                 Type.GetType(String.Format("{0}, {1}", typeName,
-                                           assemblyName));
+                                           assemblyName), true);
             return type;
         }
     }
