@@ -35,7 +35,7 @@ namespace SoftMaxPro.AutomationServer
             this.mServiceHost = new ServiceHost(this.mService, new Uri[] { new Uri(endpointUri) });
             NetTcpBinding binding = new NetTcpBinding();
             binding.ReceiveTimeout = System.TimeSpan.MaxValue;
-            binding.Security.Mode = SecurityMode.None;
+            binding.Security.Mode = SecurityMode.Transport;
             binding.ReaderQuotas.MaxStringContentLength = 1000000;
             this.mServiceHost.AddServiceEndpoint(typeof(IAutomationService), binding, "");
 

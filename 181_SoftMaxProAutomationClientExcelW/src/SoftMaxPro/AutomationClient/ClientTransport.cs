@@ -44,7 +44,7 @@ namespace SoftMaxPro.AutomationClient
             tcpBinding.ReaderQuotas.MaxArrayLength = 1000000;
             tcpBinding.ReaderQuotas.MaxBytesPerRead = 1000000;
             tcpBinding.ReaderQuotas.MaxStringContentLength = 1000000;
-            tcpBinding.Security.Mode = SecurityMode.None;
+            tcpBinding.Security.Mode = SecurityMode.Transport;
 
             String address = String.Format("net.tcp://{0}:{1}/AutomationServer", server, port);
             mChannelFactory = new DuplexChannelFactory<IAutomationService>(this, tcpBinding, new EndpointAddress(address));
