@@ -323,9 +323,14 @@ namespace BelleRo.Measurement
             finally
             {
                 // The finally block resets the in-progress state even when indexing fails, so the
-                // next StartMeasurementSet is not blocked. Clearing the inputs table lets the next
-                // set write its own inputs row.
+                // next StartMeasurementSet is not blocked. Clearing the cached tables and headers
+                // lets the next set write its own inputs, measurement and segmentation tables.
                 _inputsTable = null;
+                _measurementsTable = null;
+                _cachedMeasurementHeaders = null;
+                _measurementIsClassification = null;
+                _segmentationTable = null;
+                _segmentationBlobTable = null;
                 MeasurementSetInProgress = false;
             }
         }

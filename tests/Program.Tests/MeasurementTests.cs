@@ -181,6 +181,35 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void DataInserter_WritesASecondSetIntoItsOwnTable()
+        {
+            var dataset = _Dataset(Path.Combine(_folder, "measurements.db"));
+            using (var manager = (DatasetMeasurementManager)DatasetMeasurementManager.CreateAndLinkManager(dataset, null, true))
+            {
+                _WaitFor(() => manager.DatasetMetadataAvailable && DatasetMeasurementManager.IsIdle);
+                var setIds = new List<int>();
+                using (DataInserter inserter = manager.GetDataInserter())
+                {
+                    foreach (var area in new[] { 10.5, 30.75 })
+                    {
+                        setIds.Add((int)inserter.StartMeasurementSet("set-" + area, "Count Nuclei", "Nuclei", "one nucleus"));
+                        inserter.StartPlane(0, 0, 0, 0);
+                        inserter.AddObjectMeasurements(
+                            new[] { new ObjectMeasurementHeader(DbConstants.ObjectId.Name, false), new ObjectMeasurementHeader("Area", false) },
+                            new[] { new[] { 1.0, area } });
+                        inserter.EndPlane();
+                        inserter.EndMeasurementSet();
+                    }
+                }
+
+                DataTable second = manager.RunQuery(manager.GetMeasurementSetQuery(setIds[1]));
+                Assert.Equal(new[] { 30.75 }, second.Rows.Cast<DataRow>().Select(row => Convert.ToDouble(row["Area"])).ToArray());
+                DataTable first = manager.RunQuery(manager.GetMeasurementSetQuery(setIds[0]));
+                Assert.Equal(new[] { 10.5 }, first.Rows.Cast<DataRow>().Select(row => Convert.ToDouble(row["Area"])).ToArray());
+            }
+        }
+
+        [Fact]
         public void FileMeasurementExporter_WritesTheQueryResultAsCsv()
         {
             int setId;
