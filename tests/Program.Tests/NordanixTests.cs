@@ -6,6 +6,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 using Nordanix.Analysis;
+using Nordanix.Controls;
 using Nordanix.Security.Cryptography.XML;
 using Nordanix.Utilities;
 using Xunit;
@@ -204,6 +205,19 @@ namespace Program.Tests
 
             Assert.Equal(new object[] { 1, 2, 3 }, table.Rows.Cast<DataRow>().Select(r => r["Well"]).ToArray());
             Assert.Equal(new object[] { "A", "B", "C" }, table.Rows.Cast<DataRow>().Select(r => r["Name"]).ToArray());
+        }
+
+        #endregion
+
+        #region plate coordinates
+
+        [Fact]
+        public void PlateCoordinate_ParseAndLabelToIndex_ReadBackTheLabelsTheyWrite()
+        {
+            var coordinate = new PlateCoordinate(1, 2);
+
+            Assert.Equal(coordinate, PlateCoordinate.Parse(coordinate.ToString()));
+            Assert.Equal(14, PlateCoordinate.LabelToIndex(PlateCoordinate.IndexToLabel(14, 12), 12));
         }
 
         #endregion

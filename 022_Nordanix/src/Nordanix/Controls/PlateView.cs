@@ -1344,7 +1344,7 @@ namespace Nordanix.Controls
         {
             int row, col;
             if (PlateCoordinate.LabelToWell(s, out row, out col))
-                return new PlateCoordinate(row, col);
+                return new PlateCoordinate(row, col - 1);
             throw new ArgumentException(String.Format("Illegal PlateCoordinate format: '{0}'", s), "s");
 
         }
@@ -1435,15 +1435,15 @@ namespace Nordanix.Controls
         }
 
         /// <summary>
-        /// Combines LabelToWell with row-major order. The column that LabelToWell returns is added
-        /// as parsed and is not made zero-based, so with 12 columns "B3" gives 1*12+3 = 15. Returns
-        /// -1 when the label does not parse.
+        /// Combines LabelToWell with row-major order. The column that LabelToWell returns is made
+        /// zero-based, so with 12 columns "B3" gives 1*12+2 = 14. Returns -1 when the label does not
+        /// parse.
         /// </summary>
         public static int LabelToIndex(string label, int columns)
         {
             int row, col;
             if (PlateCoordinate.LabelToWell(label, out row, out col))
-                return row * columns + col;
+                return row * columns + col - 1;
             return -1;
         }
 
