@@ -341,7 +341,7 @@ namespace BelleRo.Acquisition
         {
             // add dependencies between IsSeriesUsed and _EnableStateAccess. 
             // should be assigned to direct modifiable 
-            if (facets == Facets.Value || facets == Facets.Modifiable)
+            if (facets == Facets.Value || facets == Facets.Modifiable || facets == Facets.Available)
             {
                 // Both availability and value are required, so a series that is switched on but
                 // unavailable still locks its segments.
