@@ -71,10 +71,10 @@ namespace BelleRo.Utilities.Transforms {
          TimePointSpecifier.SetIsPersistent(true);
          TimePointNumber = ValueParameter<int>.Create(this, SpecifiedTimePointId, string.Empty, UserStrings.TimePointNumberDescription, 0);
          TimePointNumber.SetIsPersistent(true);
-         // Each number re-checks its modifiability when its specifier's modifiability facet
-         // changes, so the two stay in step after user edits.
+         // Each number re-checks its modifiability when its specifier's value changes, so the
+         // two stay in step after user edits.
          TimePointNumber.AddDependencyOn(TimePointSpecifier, delegate(Facets facet) {
-            if (facet == Facets.Modifiable) {
+            if (facet == Facets.Value) {
                _SetModifiability(TimePointSpecifier, TimePointNumber);
             }
          });
@@ -83,7 +83,7 @@ namespace BelleRo.Utilities.Transforms {
          ZStepNumber = ValueParameter<int>.Create(this, SpecifiedZStepId, string.Empty, UserStrings.ZStepNumberDescription, 0);
          ZStepNumber.SetIsPersistent(true);
          ZStepNumber.AddDependencyOn(ZStepSpecifier, delegate(Facets facet) {
-            if (facet == Facets.Modifiable) {
+            if (facet == Facets.Value) {
                _SetModifiability(ZStepSpecifier, ZStepNumber);
             }
          });
@@ -92,7 +92,7 @@ namespace BelleRo.Utilities.Transforms {
          StagePointNumber = ValueParameter<int>.Create(this, SpecifiedStagePointId, string.Empty, UserStrings.StagePointNumberDescription, 0);
          StagePointNumber.SetIsPersistent(true);
          StagePointNumber.AddDependencyOn(StagePointSpecifier, delegate(Facets facet) {
-            if (facet == Facets.Modifiable) {
+            if (facet == Facets.Value) {
                _SetModifiability(StagePointSpecifier, StagePointNumber);
             }
          });

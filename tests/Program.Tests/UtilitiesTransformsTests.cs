@@ -136,5 +136,15 @@ namespace Program.Tests
             Assert.Equal(0, location.StageStep);
             Assert.False(new PlaneSpecifier().ZStepNumber.GetIsModifiable());
         }
+
+        [Fact]
+        public void PlaneSpecifier_MakesTheNumberEditableWhenTheSpecifierTurnsToSpecified()
+        {
+            var specifier = new PlaneSpecifier();
+
+            specifier.TimePointSpecifier.SetValue((int)DimensionSpecifier.Specified);
+
+            Assert.True(specifier.TimePointNumber.GetIsModifiable());
+        }
     }
 }
