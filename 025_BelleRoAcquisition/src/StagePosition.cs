@@ -252,9 +252,8 @@ namespace BelleRo.Acquisition
           if (activeStageSeries != null)
           {
             double travelOffset = activeStageSeries.TravelOffset.GetValue();
-            // The offset is added to the motor's current value, not to a stored base. Each move
-            // with the travel offset enabled therefore shifts this motor again. For example, with
-            // the motor at 100 and an offset of 5, two moves leave it at 110.
+            // The offset lifts this motor from its current value for the XY travel. The motor is
+            // the Z1 or Z2 motor, which the Z moves below then set to this position's stored value.
             acqManager.TravelOffsetZMotor.Value = (double)acqManager.TravelOffsetZMotor.Value + travelOffset;
           }
         }
