@@ -40,6 +40,8 @@ namespace DalsaDex.ActorHost
 
         private Dictionary<Type, Dictionary<string, IActor>> _childActors;
 
+        private bool _stopping;
+
         #endregion
 
         #region constructors
@@ -89,6 +91,11 @@ namespace DalsaDex.ActorHost
                     ActorRef = new ActorRef(terminatedMsg.ActorRef),
                     ParentPath = terminatedMsg.ActorRef.Path.Parent.ToString(),
                 });
+            }
+
+            if (_stopping && !Context.GetChildren().Any())
+            {
+                Context.Stop(this.Self);
             }
         }
 
@@ -175,14 +182,28 @@ namespace DalsaDex.ActorHost
             }
 
             _childActors[typeof(TActor)].Remove(name);
-            ((ActorRef)actor).Stop(Context);
+            actor.Tell(new PoisonPillInternal());
 
             return true;
         }
 
+        /// <summary>
+        /// The children get the pill behind the messages already sent to them, and this actor
+        /// stops once the last of them has stopped, so no message queued in the subtree is lost.
+        /// </summary>
         protected void StopSelf()
         {
-            Context.Stop(this.Self);
+            _stopping = true;
+            foreach (var child in Context.GetChildren())
+            {
+                Context.Watch(child);
+                child.Tell(new PoisonPillInternal());
+            }
+
+            if (!Context.GetChildren().Any())
+            {
+                Context.Stop(this.Self);
+            }
         }
 
         protected void TellChilds<TActor>(object message, bool forward = false)

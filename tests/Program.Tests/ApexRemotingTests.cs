@@ -17,6 +17,7 @@ using DalsaDex.Common.Messages.Errors;
 using Gimli.Shared.Actors;
 using Gimli.Shared.Actors.Actors;
 using Gimli.Shared.Actors.Messages;
+using Gimli.Shared.Actors.Messages.Instrument;
 using Xunit;
 
 namespace Program.Tests
@@ -436,8 +437,10 @@ namespace Program.Tests
             Assert.Equal(new[] { "Reader" }, repository.Attendees.Select(a => a.AttendeeID));
         }
 
-        [Fact]
-        public void ActorHostStartsTheRoutingActorWhichInitializesAndAnswersStatusQueries()
+        /// <summary>
+        /// Writes the config of a host that runs the routing actor and returns its path.
+        /// </summary>
+        private static string WriteRoutingHostConfig()
         {
             var configFile = Path.Combine(Path.GetTempPath(), "ApexRemotingTests-" + Guid.NewGuid() + ".config");
             File.WriteAllText(configFile, @"<?xml version=""1.0"" encoding=""utf-8""?>
@@ -463,6 +466,13 @@ namespace Program.Tests
     ]]></hocon>
   </akka>
 </configuration>");
+            return configFile;
+        }
+
+        [Fact]
+        public void ActorHostStartsTheRoutingActorWhichInitializesAndAnswersStatusQueries()
+        {
+            var configFile = WriteRoutingHostConfig();
             var state = new ActorsystemOverallState { ServiceId = ActorServiceKey.RemoteInstrumentService };
             var host = new GimliActorHost(c => c.Register(Component.For<IActorsystemOverallState>().Instance(state)), configFile);
             var configuration = RemoteActorConfiguration.Instance.ServiceConfigurations[ActorServiceKey.RemoteInstrumentService];
@@ -481,6 +491,37 @@ namespace Program.Tests
                 Assert.Equal(ResultStatusEnum.Ok, initialized.ResponseStatus);
                 Assert.Equal(ResultStatusEnum.Failure, status.ResponseStatus);
                 Assert.Equal("Invalid message target.", status.Error.Message);
+            }
+            finally
+            {
+                service.ShutDown();
+                File.Delete(configFile);
+            }
+        }
+
+        [Fact]
+        public void RetakeControlNoticeReachesTheReceiverOfEveryListener()
+        {
+            var configFile = WriteRoutingHostConfig();
+            var state = new ActorsystemOverallState { ServiceId = ActorServiceKey.RemoteInstrumentService };
+            var host = new GimliActorHost(c => c.Register(Component.For<IActorsystemOverallState>().Instance(state)), configFile);
+            host.Start(RemoteActorConfiguration.Instance.ServiceConfigurations[ActorServiceKey.RemoteInstrumentService], true);
+            var service = host.Container.Resolve<IActorService>();
+            try
+            {
+                WaitFor(() => state.InitState == InitFinishedState.FinishedWithSuccess);
+                var router = service.Get<RemoteInstrumentServiceRoutingActor>();
+                // Many listeners at once, so a notice dropped by a client stopped too early shows
+                // whatever the thread timing.
+                var retaken = 0;
+                for (var i = 0; i < 100; i++)
+                    router.Tell(new ReceiverMessage { EventlistenerId = "Listener" + i, Receiver = new InstrumentEventReceiver { RetakeControlEventHandler = () => Interlocked.Increment(ref retaken) } });
+
+                for (var i = 0; i < 100; i++)
+                    router.Tell(new NotifyRetakeControl { EventlistenerId = "Listener" + i }.CreateRequestMessage());
+
+                WaitFor(() => retaken == 100, 5);
+                Assert.Equal(100, retaken);
             }
             finally
             {
