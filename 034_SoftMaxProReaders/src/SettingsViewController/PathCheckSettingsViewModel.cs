@@ -55,14 +55,14 @@ namespace SoftMaxPro.Readers.SettingsViewController
         }
 
         /// <summary>
-        /// Returns the cuvette flag, so the water constant option is available exactly when
-        /// cuvettes are.
+        /// The water constant is a valid reference with or without cuvettes, and the only one
+        /// without them, so the option is always available.
         /// </summary>
         public bool IsWaterConstantAvailable
         {
             get
             {
-                return mIsCuvetteAvailable;
+                return true;
             }
         }
 
