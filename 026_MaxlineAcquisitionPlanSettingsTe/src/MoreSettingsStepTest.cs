@@ -30,7 +30,7 @@ namespace MaxlineAcquisitionPlanSettings_Test.AcquisitionPlanElements_Test.Misc
                         Is.EqualTo(new System.Uri("pack://application:,,,/SoftMaxPro.ReadersFlex3SettingComponents;component/Resources/Icon_MoreSettings.png")));
 
             Assert.That(testObject.DisplayName,
-                        Is.EqualTo("PathCheck Step"));
+                        Is.EqualTo("MoreSettings Step"));
         }
 
         [Test]

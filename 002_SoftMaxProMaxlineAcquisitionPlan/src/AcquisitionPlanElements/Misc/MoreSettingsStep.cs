@@ -10,9 +10,9 @@ namespace SoftMaxPro.MaxlineAcquisitionPlanManager.AcquisitionPlanElements.Misc
     {
         private const string ImageResourceName = "pack://application:,,,/SoftMaxPro.ReadersFlex3SettingComponents;component/Resources/Icon_MoreSettings.png";
         /// <summary>
-        /// The display text differs from the class name; this element is shared by every instance.
+        /// The display text; this element is shared by every instance.
         /// </summary>
-        private const string StepText = "PathCheck Step";
+        private const string StepText = "MoreSettings Step";
 
         private static readonly ImageSource ImageSource = IconProvider.GetOtherThanAcqIcon(ImageResourceName);
         private static readonly IAcquisitionPlanElement Element =
