@@ -211,7 +211,7 @@ namespace BelleRo.Utilities.Core.DisplayOperations
         /// <returns>a <see cref="ScalingFunction"/></returns>
         public static ScalingFunction ScalingModeToScalingFunction(ScalingMode mode)
         {
-            // Any mode not listed here, including MaskedToImage, maps to FixedRange.
+            // A mode not listed here maps to Fixed.
             var function = ScalingFunction.Fixed;
             switch (mode)
             {
