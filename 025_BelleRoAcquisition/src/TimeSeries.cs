@@ -298,9 +298,9 @@ namespace BelleRo.Acquisition
                 Facets.Available | Facets.Visible);
 
             // create state access parameters
-            _EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.Read);
-            AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.Read);
-            SnapStateAccess = StateAccessParameter.Create(this, SnapStateAccessID, Facets.Read);
+            _EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.DefaultFlags);
+            AcquireStateAccess = StateAccessParameter.Create(this, AcquireStateAccessID, Facets.DefaultFlags);
+            SnapStateAccess = StateAccessParameter.Create(this, SnapStateAccessID, Facets.DefaultFlags);
 
             // Enabling follows IsSeriesUsed through _HandleIsSeriesUsedChanged, which requires the
             // series to be both available and switched on.

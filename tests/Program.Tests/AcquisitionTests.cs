@@ -120,6 +120,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void TimeSeriesCountsOneStepPerSegmentAddedAndRemoved()
+        {
+            var series = new TimeSeries(new Fake<IAcquisitionProtocol>().Object);
+
+            series.AddSegmentAtEnd.Execute(null);
+            Assert.Equal(2, series.Segments.Count);
+            Assert.Equal(2, series.NumberOfSteps.GetValue());
+
+            series.RemoveSegment.Execute(series.Segments[0]);
+            Assert.Equal(1, series.NumberOfSteps.GetValue());
+        }
+
+        [Fact]
         public void PeriodicActionWithRateZeroRunsOnceAtTheInitialTimePoint()
         {
             var runner = new AcquisitionActionRunner();
