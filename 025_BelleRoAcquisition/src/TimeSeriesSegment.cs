@@ -64,7 +64,7 @@ namespace BelleRo.Acquisition
             : base(Guid.NewGuid().ToString())
         {
             // create state access
-            EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.Read);
+            EnableStateAccess = StateAccessParameter.Create(this, EnableStateAccessID, Facets.DefaultFlags);
 
             // create interval
             Interval = TimePeriodParameter.Create(

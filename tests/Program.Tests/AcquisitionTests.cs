@@ -127,9 +127,12 @@ namespace Program.Tests
             series.AddSegmentAtEnd.Execute(null);
             Assert.Equal(2, series.Segments.Count);
             Assert.Equal(2, series.NumberOfSteps.GetValue());
+            // A new segment can be edited at once.
+            series.Segments[1].NumberOfTimePoints.Value = 3;
+            Assert.Equal(4, series.NumberOfSteps.GetValue());
 
             series.RemoveSegment.Execute(series.Segments[0]);
-            Assert.Equal(1, series.NumberOfSteps.GetValue());
+            Assert.Equal(3, series.NumberOfSteps.GetValue());
         }
 
         [Fact]
