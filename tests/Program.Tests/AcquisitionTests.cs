@@ -133,6 +133,10 @@ namespace Program.Tests
 
             series.RemoveSegment.Execute(series.Segments[0]);
             Assert.Equal(3, series.NumberOfSteps.GetValue());
+
+            // A series in use that turns unavailable locks its segments.
+            series.IsSeriesUsed.SetIsAvailable(false);
+            Assert.False(series.AddSegmentAtEnd.GetIsModifiable());
         }
 
         [Fact]
