@@ -425,12 +425,14 @@ namespace SoftMaxProApp
                 }
 
                 var timeBeforePrint = DateTime.Now;
+                mPrintResult = PrintResult.None;
                 this.PrintingDocumentPane = this.GetDocumentPane.Invoke();
                 this.DoPrintOperation(new PrintRequest { RequestType = printRequestType });
                 Application.Current.MainWindow.Focus();
                 // This blocks the calling thread, polling every 100 ms, until the target file is
-                // written after the print started or the print is canceled; there is no timeout.
-                while (mPrintResult != PrintResult.Fail)
+                // written after the print started, or at once when the print is canceled or ended
+                // without printing (a preview closed unprinted, a request that prints nothing).
+                while (mPrintResult == PrintResult.Success)
                 {
                     if (System.IO.File.Exists(fileTargetLocation) && System.IO.File.GetLastWriteTime(fileTargetLocation) > timeBeforePrint)
                         break;
@@ -446,7 +448,7 @@ namespace SoftMaxProApp
 
         private bool WaitForPrintFinished(DateTime timeBeforePrint, string bioPDFSettingFullpath, string fileTargetLocation)
         {
-            while (mPrintResult != PrintResult.Fail)
+            while (mPrintResult == PrintResult.Success)
             {
                 if (System.IO.File.Exists(fileTargetLocation) && System.IO.File.GetLastWriteTime(fileTargetLocation) > timeBeforePrint)
                     break;
