@@ -66,12 +66,12 @@ namespace SoftMaxProApp
             }
             if (newPlateSection != null)
             {
-                // The user control is built before PlateOrCuvetteSetSection is set, so at this
-                // point GetContentControlType still reads the previous value (null after a detach)
-                // and the external-data branch and plugin buttons are only taken if that value
-                // already has them.
-                InitializePlateSection();
+                // The section is set before the user control is built, so GetContentControlType
+                // and the plugin buttons read the new section; the zoom button is then updated for
+                // the built control.
                 PlateOrCuvetteSetSection = newPlateSection;
+                InitializePlateSection();
+                UpdateOnPlateSectionChanged();
                 newPlateSection.PlateOrCuvetteSetUI = this;
 
                 // A controller can ask for the wizard when it is attached; OpenPlateWizard clears
