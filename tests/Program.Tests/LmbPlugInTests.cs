@@ -114,6 +114,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void AcquiredImagesRequestReportsFailureWhenTheDeviceRejectsIt()
+        {
+            var device = new Fake<IImagingDevice>().Answer("GetAcquiredImages", false);
+            var controller = SingleWellAcquiredImageController.GetSingleWellCenteredSiteImagingController(device.Object, new Fake<IExperimentInfo>().Object, Sites.NineSites);
+
+            Assert.False(controller.RequestImages(new IImageCaptureRequestParams[0], null));
+            Assert.Contains(device.Calls, call => call.Key == "GetAcquiredImages");
+        }
+
+        [Fact]
         public void ReadAreaKeepsAnExtendedSelectionOnlyWhenItsWellsAreConnected()
         {
             Assert.True(ReadAreaSettingsHelper.HasOnlyConnectedWells(ReadArea(new RowColumn(0, 0), new RowColumn(0, 1), new RowColumn(1, 1))));

@@ -217,18 +217,19 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             }
         }
 
-        protected void GetAcquiredImages(IImageCapturedCallback imageCallback,
+        protected bool GetAcquiredImages(IImageCapturedCallback imageCallback,
             GALRARIX.ImagingDeviceInterface.ProcessDatasetParams datasetParams)
         {
             try
             {
                 CheckImagingDevice();
                 HookEvents();
-                _imagingDevice.GetAcquiredImages(imageCallback, datasetParams);
+                return _imagingDevice.GetAcquiredImages(imageCallback, datasetParams);
             }
             catch (Exception e)
             {
                 SetLastError(new ComponentError(AcquisitionErrors.ImageAcquisitionAnalysisError, e));
+                return false;
             }
         }
 

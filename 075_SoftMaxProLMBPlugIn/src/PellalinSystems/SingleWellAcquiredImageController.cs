@@ -112,11 +112,9 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
             try
             {
                 var captureParams = _datasetParamsConverter.Convert(imageCaptureParams);
-                // Returns true once the request is passed on; the result of GetAcquiredImages is
-                // ignored, so a rejected command is reported only through the device's recorded
-                // error.
-                this.GetAcquiredImages(imageCallback, captureParams);
-                return true;
+                // Returns the device's answer, so a rejected request gives false; the device's
+                // recorded error still reaches the caller through OnError.
+                return this.GetAcquiredImages(imageCallback, captureParams);
             }
             catch (Exception e)
             {
