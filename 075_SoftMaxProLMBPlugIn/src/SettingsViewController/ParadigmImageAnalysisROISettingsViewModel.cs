@@ -598,12 +598,13 @@ namespace SoftMaxPro.LMBPlugIn.SettingsViewController
         }
 
         /// <summary>
-        /// Close is called directly and then again through the setter when null is assigned, so the
-        /// view model receives two Close calls. This throws if the view model was never created.
+        /// Close is called directly and then again through the setter when null is assigned; the
+        /// second call finds the display already closed. Settings without an analysis suite never
+        /// create the view model, so there is nothing to close then.
         /// </summary>
         protected override void DoDispose()
         {
-            AnalysisRegionSettingsViewModel.Close();
+            AnalysisRegionSettingsViewModel?.Close();
             AnalysisRegionSettingsViewModel = null;
             CleanUpImages();
         }
