@@ -124,6 +124,12 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void InitializingImagingStateKeepsTheCallersReadStatus()
+        {
+            Assert.Equal(SoftMaxPro.ParadigmPlugIn.ReadStatus.Started, ImagingState.Initializing.ToReadStatus(SoftMaxPro.ParadigmPlugIn.ReadStatus.Started));
+        }
+
+        [Fact]
         public void ReadAreaKeepsAnExtendedSelectionOnlyWhenItsWellsAreConnected()
         {
             Assert.True(ReadAreaSettingsHelper.HasOnlyConnectedWells(ReadArea(new RowColumn(0, 0), new RowColumn(0, 1), new RowColumn(1, 1))));

@@ -37,9 +37,9 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems
                     return ReadStatus.Failed;
                 case ImagingState.UnexpectedError:
                     return ReadStatus.Failed;
-                // Initializing is reported as StopInProgress.
+                // Initializing is neither terminal nor stopping, so it keeps the caller's default.
                 case ImagingState.Initializing:
-                    return ReadStatus.Stopping;
+                    return defaultState;
                 default:
                     return defaultState;
             }
