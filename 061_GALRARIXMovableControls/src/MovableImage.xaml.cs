@@ -135,14 +135,11 @@ namespace GALRARIX.MovableControls
             catch (Exception)
             {
                 // Any failure, including a missing file or unsupported format, is shown to the
-                // user and leaves the block with no image.
+                // user; the block then shows its saved content, if any, and otherwise no image.
                 string messageToDisplay = string.Format(CultureInfo.CurrentCulture, Properties.Resources.InvalidImageFile, Path.GetFileName(mMovableImageControlViewModel.ImagePath));
                 string caption = Properties.Resources.SoftMaxPro;
                 MessageBox.Show(messageToDisplay, caption);
                 mMovableImageControlViewModel.ImagePath = string.Empty;
-                // Content is cleared too, so the constructor does not load stale saved bytes after
-                // a failed file load.
-                mMovableImageControlViewModel.Content = null;
             }
         }
 
