@@ -29,9 +29,9 @@ namespace SoftMaxPro.Readers.ConfigUI
 			: this()
 		{
 			mModel = model;
+			IsSimulationMode = model.IsSimulated;
 			// Binds to this control so that the simulation checkbox updates IsSimulationMode.
 			DataContext = this;
-			IsSimulationMode = model.IsSimulated;
 			mRadioFileBased.IsChecked = model.IsFileBasedSimulation;
 			mRadioDefault.IsChecked = !model.IsFileBasedSimulation;
 			mFilename.Text = model.SimulatedDataFileName;
