@@ -20,8 +20,8 @@ namespace SoftMaxPro.Readers.ConfigUI
         public MaxlineConfigUI(ReaderModel model)
             : this()
         {
-            this.DataContext = this;
             this.IsSimulationMode = model.IsSimulated;
+            this.DataContext = this;
             this.mRadioFileBased.IsChecked = model.IsFileBasedSimulation;
             this.mRadioDefault.IsChecked = !model.IsFileBasedSimulation;
             this.mFilename.Text = model.SimulatedDataFileName;
