@@ -134,15 +134,15 @@ namespace SoftMaxPro.Readers
                 return new Uri("/SoftMaxPro.ReadersABS;component/Resources/SpectraMax_ABS_simulator_80x80.png", UriKind.RelativeOrAbsolute);
             }
 
-            // NotConnected shares the online image with Ready, Error and Busy. Only the other
+            // Idle, Error and Busy share the online image. NotConnected and the other
             // statuses fall to the offline image.
             switch (Status)
             {
-                case ReaderStatus.NotConnected:
                 case ReaderStatus.Idle:
                 case ReaderStatus.Error:
                 case ReaderStatus.Busy:
                     return new Uri("/SoftMaxPro.ReadersABS;component/Resources/SpectraMax_ABS_online_80x80.png", UriKind.RelativeOrAbsolute);
+                case ReaderStatus.NotConnected:
                 default:
                     return new Uri("/SoftMaxPro.ReadersABS;component/Resources/SpectraMax_ABS_offline_80x80.png", UriKind.RelativeOrAbsolute);
             }
