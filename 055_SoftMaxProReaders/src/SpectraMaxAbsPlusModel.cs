@@ -154,11 +154,11 @@ namespace SoftMaxPro.Readers
 
             switch (Status)
             {
-                case ReaderStatus.NotConnected:
                 case ReaderStatus.Idle:
                 case ReaderStatus.Error:
                 case ReaderStatus.Busy:
                     return new Uri("/SoftMaxPro.ReadersABS;component/Resources/SpectraMax_ABS_Plus_online_80x80.png", UriKind.RelativeOrAbsolute);
+                case ReaderStatus.NotConnected:
                 default:
                     return new Uri("/SoftMaxPro.ReadersABS;component/Resources/SpectraMax_ABS_Plus_offline_80x80.png", UriKind.RelativeOrAbsolute);
             }
