@@ -84,6 +84,15 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void CardTagKeepsWebAddressAndShortCardIsUnknown()
+        {
+            var card = new CardTagData { Title = "Dr", Name = "Ana", Surname = "Ruiz", Company = "Lab", Phone = "123", Email = "a@b.c", Www = "http://lab" };
+            Assert.Equal("http://lab", ((CardTagData)StrTagDataConverterFactory.ConvertStrTagData(card.ToReadableString(card) + "\0", "C")).Www);
+
+            Assert.IsType<UnknownTagData>(StrTagDataConverterFactory.ConvertStrTagData("4#Dr:Ana", "C"));
+        }
+
+        [Fact]
         public void UnreadableTagsAreRejected()
         {
             var unknown = StrTagDataConverterFactory.ConvertStrTagData("garbage", "U");

@@ -36,7 +36,9 @@ namespace GALRARIX.Nfc.Basic.StrTagConverting
                     return null;
                 if (!strTag.StartsWith("4#"))
                     return null;
-                var elements = strTag.Split('#')[1].Split(':');
+                var elements = strTag.Split('#')[1].Split(new[] { ':' }, 7);
+                if (elements.Length < 7)
+                    return null;
                 var www = (-1 != elements[6].IndexOf('\0')) ? elements[6].Substring(0, elements[6].IndexOf('\0')) : elements[6];
                 return new CardTagData
                 {
