@@ -24,12 +24,12 @@ namespace DocumentModelWrapper
         // Number of calculator errors
         public virtual int GetNumberOfErrors()
         {
-            return Module1.GetSubsectionCount((SampleModel.CSubsection*)mModelObject);
+            return Module1.GetSubsectionErrorCount((SampleModel.CSubsection*)mModelObject);
         }
 
         public virtual int GetNumTokens()
         {
-            return Module1.GetSubsectionErrorCount((SampleModel.CSubsection*)mModelObject);
+            return Module1.GetSubsectionCount((SampleModel.CSubsection*)mModelObject);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]

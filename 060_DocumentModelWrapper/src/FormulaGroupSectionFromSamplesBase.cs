@@ -26,12 +26,12 @@ namespace DocumentModelWrapper
         /// </summary>
         public virtual unsafe int GetNumberOfErrors()
         {
-            return Module1.GetSubsectionCount((SampleModel.CSubsection*)this.mModelObject);
+            return Module1.GetSubsectionErrorCount((SampleModel.CSubsection*)this.mModelObject);
         }
 
         public virtual unsafe int GetNumTokens()
         {
-            return Module1.GetSubsectionErrorCount((SampleModel.CSubsection*)this.mModelObject);
+            return Module1.GetSubsectionCount((SampleModel.CSubsection*)this.mModelObject);
         }
         /// <summary>
         /// This only queries IsSubsectionValid; the wrapper itself runs no evaluation.

@@ -24,16 +24,15 @@ namespace DocumentModelWrapper
 
         public virtual unsafe int GetNumberOfErrors()
         {
-            // Returns the native subsection count, which GetNumberOfErrors reports as its error
-            // count.
-            return Module1.GetSubsectionCount((CSubsection*)mModelObject);
+            // Returns the native subsection error count.
+            return Module1.GetSubsectionErrorCount((CSubsection*)mModelObject);
         }
 
         public virtual unsafe int GetNumTokens()
         {
-            // Returns the native subsection error count, which GetNumTokens reports as its token
+            // Returns the native subsection count, which GetNumTokens reports as its token
             // count.
-            return Module1.GetSubsectionErrorCount((CSubsection*)mModelObject);
+            return Module1.GetSubsectionCount((CSubsection*)mModelObject);
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
