@@ -179,6 +179,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void PlateChangesNameEachChangedFieldOnce()
+        {
+            var changed = MakePlate("Mine 384", "Gimli", 384);
+            changed.PlateSpecification.IsClearBottom = true;
+
+            Assert.Equal("NumberOfWells changed from 96 to 384\r\nIsClearBottom changed from False to True\r\n",
+                         MakePlate("Mine 96", "Gimli", 96).GetChanges(changed));
+        }
+
+        [Fact]
         public void GenerateMakesTheParameterTypeOfTheValue()
         {
             Assert.IsType<GimliParameterString>(GimliParameter.Generate("s", "text"));

@@ -215,8 +215,7 @@ namespace Gimli.JsonObjects.Labware
             changeMessage += GetChangeMessage("WellWidth", WellWidth, compObj.WellWidth);
             changeMessage += GetChangeMessage("OptimizationTechnique", OptimizationTechnique, compObj.OptimizationTechnique);
             changeMessage += GetChangeMessage("PlateOrientation", PlateOrientation, compObj.PlateOrientation);
-            changeMessage += GetChangeMessage("NumberOfWells", NumberOfWells, compObj.NumberOfWells);
-            changeMessage += GetChangeMessage("NumberOfWells", NumberOfWells, compObj.NumberOfWells);
+            changeMessage += GetChangeMessage("IsClearBottom", IsClearBottom, compObj.IsClearBottom);
             return changeMessage;
         }
 
