@@ -776,12 +776,12 @@ namespace BelleRo.Utilities.Image.Arithmetic
 
                 if (normalize)
                 {
+                    // The sum of the original A values is taken before the operation runs, as
+                    // subtract, add, max and min change listA in place.
+                    sum += listA.Sum();
                     resultBuffer = new Double[width];
                     operation(listA, listB, constant, resultBuffer);
                     resultBufferArray[row] = resultBuffer;
-                    // The sum of the original A values is taken after the operation has run.
-                    // Operations that change listA in place make this the modified row instead.
-                    sum += listA.Sum();
                 }
                 else
                 {

@@ -91,6 +91,19 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void PerformArithmeticOperation_NormalizeScalesAnAddToTheSumOfTheFirstImage()
+        {
+            // 100 + 100 and 300 + 100 give 200 and 400, scaled by 400 / 600 to keep A's sum.
+            var a = Image(16, 2, 100, 300);
+            var b = Image(16, 2, 100, 100);
+            var result = new Pixels16(2, 1);
+
+            Assert.True(PixelOperations.PerformArithmeticOperation(a, b, 0, result, ImageArithmeticOperationType.AddImage, true));
+
+            Assert.Equal(new[] { 133, 266 }, Values(result));
+        }
+
+        [Fact]
         public void PerformArithmeticOperation_RefusesMismatchedImagesAndOperationsWithoutAManagedForm()
         {
             var a = Image(16, 2, 1, 2);
