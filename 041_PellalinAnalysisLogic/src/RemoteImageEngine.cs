@@ -687,8 +687,8 @@ namespace Pellalin.Analysis.Logic
         }
 
         /// <summary>
-        /// Called from the processor's image thread while it holds its own image lock, and this
-        /// method then takes the engine lock. Ends listening, disposes the processing, raises
+        /// Called from the processor's image thread after it releases its own image lock, and
+        /// this method then takes the engine lock. Ends listening, disposes the processing, raises
         /// ExperimentDone asynchronously, then closes the device. The completion args carry a
         /// fresh, empty parameter set, not the one that was run.
         /// </summary>
@@ -883,6 +883,8 @@ namespace Pellalin.Analysis.Logic
             [SuppressMessage("Microsoft.Design", "CA1031:Do not catch general exception types")]
             public void SaveImageAndQueueProcessing(ImageReadyEventArgs e)
             {
+                bool completed = false;
+                ErrorEventArgs error = null;
                 lock (m_lockImages)
                 {
                     try
@@ -921,10 +923,7 @@ namespace Pellalin.Analysis.Logic
                         if (m_imageParams != null && m_imagesProcessed == m_imageCount)
                         {
                             _UnhookEvents();
-                            if (ExperimentComplete != null)
-                            {
-                                ExperimentComplete(this, new EventArgs());
-                            }
+                            completed = true;
                             m_isRunning = false;
                         }
                     }
@@ -933,13 +932,18 @@ namespace Pellalin.Analysis.Logic
                         // Errors are reported only. The engine's error handler then stops and
                         // disposes this instance.
                         _UnhookEvents();
-                        if (ErrorEvent != null)
-                        {
-                            ErrorEventArgs args = new ErrorEventArgs(new ComponentError(AssemblyErrorCode.DatasetCreationFailed, ex));
-                            ErrorEvent(this, args);
-                        }
-                        return;
+                        error = new ErrorEventArgs(new ComponentError(AssemblyErrorCode.DatasetCreationFailed, ex));
                     }
+                }
+                // Raised after the image lock is released: the engine's handlers take the engine
+                // lock, which a stop holds while it waits for this lock.
+                if (completed && ExperimentComplete != null)
+                {
+                    ExperimentComplete(this, new EventArgs());
+                }
+                if (error != null && ErrorEvent != null)
+                {
+                    ErrorEvent(this, error);
                 }
             }
 
