@@ -1,11 +1,14 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
 using GALRARIX.Utilities;
 using SoftMaxPro.DataPersistence;
+using SoftMaxPro.ReaderInterface;
 using SoftMaxPro.Services;
 using SoftMaxPro.Services.AutomationCommand;
 using SoftMaxPro.ViewController;
@@ -154,6 +157,22 @@ namespace Program.Tests
 
             Assert.Contains(1.5.ToString() + "\t" + 2.5.ToString(), export);
             Assert.Contains(3.5.ToString() + "\t" + 4.5.ToString(), export);
+        }
+
+        [Fact]
+        public void KineticTimePointRecordsKeepTheirTimeIndex()
+        {
+            var clone = (PlateCloneViewModel)FormatterServices.GetUninitializedObject(typeof(PlateCloneViewModel));
+            clone.CurrentReaderSettings = new Fake<ReaderSettingsBase>().Answer("get_ReadType", ReadType.Kinetic).Object;
+
+            var timeIndexes = Enumerable.Range(0, 3).Select(timePoint =>
+            {
+                var info = new SerializableDocumentTimePointDataInfo();
+                new SerializableDocumentTimePointData(info).CopyToSerializableProperties(clone, timePoint, 0, 12, 8, false);
+                return info.TimeIndex;
+            });
+
+            Assert.Equal(new[] { 0, 1, 2 }, timeIndexes);
         }
     }
 }

@@ -67,19 +67,19 @@ namespace SoftMaxPro.ViewController.SerializationModel
             }
         }
         /// <summary>
-        /// Endpoint and well scan reads keep the caller's time index. Kinetic and any unlisted read
-        /// type always store 0, so loading restores them at index 0.
+        /// Endpoint, kinetic and well scan reads keep the caller's time index. Any unlisted read
+        /// type always stores 0, so loading restores it at index 0.
         /// </summary>
         private void InitializeProperties(ReadType readType, int timeIndex)
         {
             switch (readType)
             {
                 case ReadType.Endpoint:
+                case ReadType.Kinetic:
                 case ReadType.WellScan:
                 case ReadType.BottomWellScan:
                     mData.TimeIndex = timeIndex;
                      break;
-                case ReadType.Kinetic:
                 default:
                     mData.TimeIndex = 0;
                     break;
