@@ -3,9 +3,12 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Threading;
+using GALRARIX.PluginManager;
+using GALRARIX.SoftMaxProGxPInterface;
 using GALRARIX.Utilities;
 using SoftMaxPro.DataPersistence;
 using SoftMaxPro.ReaderInterface;
@@ -173,6 +176,24 @@ namespace Program.Tests
             });
 
             Assert.Equal(new[] { 0, 1, 2 }, timeIndexes);
+        }
+
+        [Fact]
+        public void OpeningADocumentRestoresItsAuditTrail()
+        {
+            var notes = ProgramDomain.Run<string>(AppDomain.CurrentDomain.BaseDirectory, null, null, programFolder =>
+            {
+                PluginManager.LoadPlugin<ISoftMaxProGxP>(PluginManager.GxPPlugin, programFolder);
+                var data = new SerializableDocumentData();
+                data.GxPData.AuditData.LegacyAuditData = "Old note";
+                data.GxPData.AuditData.SerializableAudit.Add(new SerializableAudit { Note = "Plate read" });
+                var document = new Fake<IDocument>().Answer("GetAuditId", "doc-1");
+
+                typeof(SerializableDocument).GetMethod("SetAuditData", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { data, document.Object });
+                return string.Join("|", document.Object.AuditData["doc-1"].Select(audit => audit.Note));
+            }, PluginManagerTests.ProgramFolder);
+
+            Assert.Equal("Old note|Plate read", notes);
         }
     }
 }

@@ -359,6 +359,7 @@ namespace SoftMaxPro.ViewController.SerializationModel
                 }
                 var deserializedAuditTrails = new Dictionary<string, IEnumerable<ISoftMaxProAudit>>();
                 deserializedAuditTrails.Add(newDocument.GetAuditId(), auditList);
+                newDocument.AuditData = deserializedAuditTrails;
                 newDocument.IsAuditTrailPrintLocked =
                     deserializedDocumentData.GxPData.AuditData.IsAuditTrailPrintLocked;
             }
