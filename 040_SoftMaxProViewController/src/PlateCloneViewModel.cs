@@ -743,14 +743,14 @@ namespace SoftMaxPro.ViewController
         /// <returns>Rows of reduced data</returns>
         public override float[] GetRowsCollection()
         {
-            // Builds the row coordinate for every point of the 3D plot in row-major order: with 2
-            // rows and 3 columns the result is 1,1,1,2,2,2. Row numbers are one-based so the first
-            // row plots at 1, not 0.
+            // Builds the row coordinate for every point of the 3D plot in column-major order, as
+            // the graph takes one subset per column: with 2 rows and 3 columns the result is
+            // 1,2,1,2,1,2. Row numbers are one-based so the first row plots at 1, not 0.
             var values = new float[NumberOfRows * NumberOfColumns];
             int index = 0;
-            for (int rIndex = 0; rIndex < NumberOfRows; ++rIndex)
+            for (int cIndex = 0; cIndex < NumberOfColumns; ++cIndex)
             {
-                for (int cIndex = 0; cIndex < NumberOfColumns; ++cIndex)
+                for (int rIndex = 0; rIndex < NumberOfRows; ++rIndex)
                 {
                     values[index] = rIndex + 1;
                     ++index;
@@ -766,13 +766,13 @@ namespace SoftMaxPro.ViewController
         /// <returns>Columns of reduced data</returns>
         public override float[] GetColumnsCollection()
         {
-            // Builds the column coordinate for every point of the 3D plot in row-major order,
-            // matching GetRowsCollection: with 2 rows and 3 columns the result is 1,2,3,1,2,3.
+            // Builds the column coordinate for every point of the 3D plot in column-major order,
+            // matching GetRowsCollection: with 2 rows and 3 columns the result is 1,1,2,2,3,3.
             var values = new float[NumberOfColumns * NumberOfRows];
             int index = 0;
-            for (int rIndex = 0; rIndex < NumberOfRows; ++rIndex)
+            for (int cIndex = 0; cIndex < NumberOfColumns; ++cIndex)
             {
-                for (int cIndex = 0; cIndex < NumberOfColumns; ++cIndex)
+                for (int rIndex = 0; rIndex < NumberOfRows; ++rIndex)
                 {
                     values[index] = cIndex + 1;
                     ++index;
@@ -789,10 +789,9 @@ namespace SoftMaxPro.ViewController
         public override float[] GetValuesCollection()
         {
             // Values are filled with the column loop outside and the row loop inside, so for 2
-            // rows and 3 columns the order is (A1,B1,A2,B2,A3,B3). This is column-major, while
-            // GetRowsCollection and GetColumnsCollection are row-major, so the index of a value
-            // does not line up with the same index in those two arrays unless the plot consumer
-            // expects this order.
+            // rows and 3 columns the order is (A1,B1,A2,B2,A3,B3). This is column-major, like
+            // GetRowsCollection and GetColumnsCollection, so each value lines up with the row and
+            // column at the same index in those two arrays.
             var values = new float[NumberOfColumns * NumberOfRows];
             int index = 0;
             for (int cIndex = 0; cIndex < NumberOfColumns; ++cIndex)

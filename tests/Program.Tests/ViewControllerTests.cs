@@ -195,5 +195,18 @@ namespace Program.Tests
 
             Assert.Equal("Old note|Plate read", notes);
         }
+
+        [Fact]
+        public void ThreeDGraphValuesStandAtTheRowAndColumnOfTheirWell()
+        {
+            var clone = (PlateCloneViewModel)FormatterServices.GetUninitializedObject(typeof(PlateCloneViewModel));
+            clone.CurrentReaderSettings = new Fake<ReaderSettingsBase>().Answer("get_PlateNumberOfRows", 2).Answer("get_PlateNumberOfColumns", 3).Object;
+            typeof(PlateOrCuvetteSetSection).GetField("mRefreshedReducedData", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(clone, new[] { new[] { "11", "12", "13" }, new[] { "21", "22", "23" } });
+
+            float[] rows = clone.GetRowsCollection(), columns = clone.GetColumnsCollection();
+
+            Assert.Equal(rows.Select((row, i) => row * 10 + columns[i]), clone.GetValuesCollection());
+        }
     }
 }
