@@ -162,18 +162,22 @@ namespace Program.Tests
             Assert.Contains(3.5.ToString() + "\t" + 4.5.ToString(), export);
         }
 
+        // The plate clone is built in a domain of its own: its plate control view model holds a WPF
+        // type, which fails for the whole process under Mono once another test has laid it out.
         [Fact]
         public void KineticTimePointRecordsKeepTheirTimeIndex()
         {
-            var clone = (PlateCloneViewModel)FormatterServices.GetUninitializedObject(typeof(PlateCloneViewModel));
-            clone.CurrentReaderSettings = new Fake<ReaderSettingsBase>().Answer("get_ReadType", ReadType.Kinetic).Object;
-
-            var timeIndexes = Enumerable.Range(0, 3).Select(timePoint =>
+            var timeIndexes = ProgramDomain.Run<int[]>(AppDomain.CurrentDomain.BaseDirectory, null, null, unused =>
             {
-                var info = new SerializableDocumentTimePointDataInfo();
-                new SerializableDocumentTimePointData(info).CopyToSerializableProperties(clone, timePoint, 0, 12, 8, false);
-                return info.TimeIndex;
-            });
+                var clone = (PlateCloneViewModel)FormatterServices.GetUninitializedObject(typeof(PlateCloneViewModel));
+                clone.CurrentReaderSettings = new Fake<ReaderSettingsBase>().Answer("get_ReadType", ReadType.Kinetic).Object;
+                return Enumerable.Range(0, 3).Select(timePoint =>
+                {
+                    var info = new SerializableDocumentTimePointDataInfo();
+                    new SerializableDocumentTimePointData(info).CopyToSerializableProperties(clone, timePoint, 0, 12, 8, false);
+                    return info.TimeIndex;
+                }).ToArray();
+            }, null);
 
             Assert.Equal(new[] { 0, 1, 2 }, timeIndexes);
         }
@@ -199,14 +203,16 @@ namespace Program.Tests
         [Fact]
         public void ThreeDGraphValuesStandAtTheRowAndColumnOfTheirWell()
         {
-            var clone = (PlateCloneViewModel)FormatterServices.GetUninitializedObject(typeof(PlateCloneViewModel));
-            clone.CurrentReaderSettings = new Fake<ReaderSettingsBase>().Answer("get_PlateNumberOfRows", 2).Answer("get_PlateNumberOfColumns", 3).Object;
-            typeof(PlateOrCuvetteSetSection).GetField("mRefreshedReducedData", BindingFlags.NonPublic | BindingFlags.Instance)
-                .SetValue(clone, new[] { new[] { "11", "12", "13" }, new[] { "21", "22", "23" } });
+            var graph = ProgramDomain.Run<float[][]>(AppDomain.CurrentDomain.BaseDirectory, null, null, unused =>
+            {
+                var clone = (PlateCloneViewModel)FormatterServices.GetUninitializedObject(typeof(PlateCloneViewModel));
+                clone.CurrentReaderSettings = new Fake<ReaderSettingsBase>().Answer("get_PlateNumberOfRows", 2).Answer("get_PlateNumberOfColumns", 3).Object;
+                typeof(PlateOrCuvetteSetSection).GetField("mRefreshedReducedData", BindingFlags.NonPublic | BindingFlags.Instance)
+                    .SetValue(clone, new[] { new[] { "11", "12", "13" }, new[] { "21", "22", "23" } });
+                return new[] { clone.GetRowsCollection(), clone.GetColumnsCollection(), clone.GetValuesCollection() };
+            }, null);
 
-            float[] rows = clone.GetRowsCollection(), columns = clone.GetColumnsCollection();
-
-            Assert.Equal(rows.Select((row, i) => row * 10 + columns[i]), clone.GetValuesCollection());
+            Assert.Equal(graph[0].Select((row, i) => row * 10 + graph[1][i]), graph[2]);
         }
     }
 }
