@@ -305,8 +305,9 @@ namespace Apex.LabwareLib.Graph
 
 
         /// <summary>
-        /// Writes one well's area grid. Each grid row goes to subset _subset * yy, and each well
-        /// occupies its own block of End_X points.
+        /// Writes one well's area grid. Each selection row has its own block of End_Y subsets, grid
+        /// row yy going to subset (_subset - 1) * End_Y + yy, and each well occupies its own block
+        /// of End_X points.
         /// </summary>
         private bool DrawArea(int y, int x)
         {
@@ -327,10 +328,10 @@ namespace Apex.LabwareLib.Graph
 
                     // Readings whose status is not Normal are plotted as 0 instead of their stored
                     // value.
-                    canvas.PeData.X[(_subset * yy), xArea(xx, dp(x))]= xx+ 1f; canvas.PeData.Z[(_subset * yy), xArea(xx, dp(x))] = _rawData.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(yy, xx)==WellStatus.OK ?  (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(yy, xx) : 0;
+                    canvas.PeData.X[((_subset - 1) * _well.Data.End_Y + yy), xArea(xx, dp(x))]= xx+ 1f; canvas.PeData.Z[((_subset - 1) * _well.Data.End_Y + yy), xArea(xx, dp(x))] = _rawData.CycleDataArray[0].WellArray[y - 1, x - 1].getStatus(yy, xx)==WellStatus.OK ?  (float)_rawData.CycleDataArray[0].WellArray[y - 1, x - 1].get(yy, xx) : 0;
                     // Y is flipped so that grid row 0 appears at the top: with End_Y = 8, row 0 is
                     // plotted at Y = 8.
-                    canvas.PeData.Y[(_subset * yy), xArea(xx, dp(x))] = _well.Data.End_Y - yy;
+                    canvas.PeData.Y[((_subset - 1) * _well.Data.End_Y + yy), xArea(xx, dp(x))] = _well.Data.End_Y - yy;
                 }
 
             }
