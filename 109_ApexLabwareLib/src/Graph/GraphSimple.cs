@@ -103,9 +103,8 @@ namespace Apex.LabwareLib.Graph
                 // _subset is a field and is never reset here, so repeated draws on the same view
                 // keep counting upwards.
                 _subset = _subset + 1;
-                // index counts only the measured wells within the current row. Skipped wells leave
-                // no gap in the single-point layout.
-                index = 0;
+                // index counts the measured wells across the whole selection, row after row.
+                // Skipped wells leave no gap in the single-point layout.
 
                 for (int col = _well.Well.Start_X; col <= _well.Well.End_X; col++)
                 {
