@@ -75,6 +75,13 @@ namespace BelleRo.NX.DataVisualizationControls
 
         public void Redo()
         {
+            if (_undoAndRedoItem != null)
+            {
+                // The chained item is redone before this one, so this item's colours are the last
+                // written.
+                _undoAndRedoItem.Redo();
+            }
+
             foreach (var pixel in _redoPixelsCollection)
             {
                 _imageDrawing.DrawingPixels.SetPixelValue((int)pixel.Item1.X, (int)pixel.Item1.Y, pixel.Item2);
@@ -82,11 +89,6 @@ namespace BelleRo.NX.DataVisualizationControls
 
             _regionList.Add(_region);
             _imageDrawing.UpdateDrawing();
-
-            if (_undoAndRedoItem != null)
-            {
-                _undoAndRedoItem.Redo();
-            }
         }
 
         public void AddUndoState(object undoState)
