@@ -167,11 +167,10 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
 
         
 
-        // Results are added to the sink first and calibrated afterwards. Both steps act on the
-        // same arrays, so the order decides whether the sink sees pixel values or calibrated ones.
+        // Results are calibrated first and added to the sink afterwards, so the sink sees
+        // calibrated values.
         if (bSuccess)
         {
-            AddCellDataResults(resultData, results);
             // Convert distances from pixels to calibrated values
             Calibration.ConvertToCalibratedDistance(metadata, results,
                                                     new int[]
@@ -191,6 +190,7 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                                                         10,
                                                         11
                                                     });
+            AddCellDataResults(resultData, results);
 
 			// Derived classes turn the mask levels into named output masks.
 			ProcessAndAddResultSegmentationData(resultData, metadata, featureResults, parameters.OutputMaskNames);
