@@ -171,10 +171,10 @@ namespace BelleRo.ImageAnalysis.AdvancedProcessing
                         // L runs from 0 to 100, and multiplying by 2.55 maps it to 0..255. For
                         // example, L = 100 gives 255.
                         resultLRow[col] = (byte)((116 * refY - 16) * 2.55);
-                        // a and b can be negative, and the byte cast takes those values without a
-                        // range check before they are stored.
-                        resultARow[col] = (byte)((500 * (refX - refY)));
-                        resultBRow[col] = (byte)((200 * (refY - refz)));
+                        // a and b run from about -128 to 127, so they are stored 128 higher to
+                        // fit 0..255. For example, a = -86 gives 42.
+                        resultARow[col] = (byte)((500 * (refX - refY)) + 128);
+                        resultBRow[col] = (byte)((200 * (refY - refz)) + 128);
                     }
                 }
             }

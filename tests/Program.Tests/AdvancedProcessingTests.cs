@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Generic;
 using BelleRo.ImageAnalysis.AdvancedProcessing;
 using BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.Translocation;
+using BelleRo.ImageAnalysis.Core;
+using BelleRo.Utilities.BaseTypes;
+using BelleRo.Utilities.Image;
 using Xunit;
 using CellCycleBackground = BelleRo.ImageAnalysis.AdvancedProcessing.Primitives.CellCycle.BackgroundMethod;
 
@@ -90,6 +94,30 @@ namespace Program.Tests
             Assert.Equal(new double[] { 8, 0, 1, 0, 43 }, spread[1]);
             Assert.Throws<ArgumentOutOfRangeException>(() => AnalysisHelperFunctions.CreateClassificationColumns(rows, 3, typeof(Phase)));
             Assert.Throws<ArgumentException>(() => AnalysisHelperFunctions.CreateClassificationColumns(new double[][] { null }, 0, typeof(Phase)));
+        }
+
+        [Fact]
+        public unsafe void LabSeparationKeepsGreenBelowRedInTheAPlane()
+        {
+            var image = new Pixels24(2, 1);
+            image[0][0] = new RgbTriple24 { R = 255 };
+            image[0][1] = new RgbTriple24 { G = 255 };
+            var transform = new ColorSeparateLabTransform();
+            transform.Initialize(null, null);
+            var parameters = transform.CreateDefaultParameterList();
+            parameters.InputImageNames[0].SetValue("Colour");
+
+            using (var sink = new MemoryDataSink())
+            {
+                transform.Run(parameters, new SimpleDataSource("Colour", image, new PlaneMetadata(new Dictionary<string, object>())), sink);
+
+                Pixels a;
+                PlaneMetadata metadata;
+                Assert.True(sink.GetResultPixelsData(parameters.OutputImageNames[1].GetValue(), out a, out metadata));
+                // a is about 80 for red and -86 for green, stored 128 higher.
+                Assert.Equal(208, ((Pixels16)a).GetPixelValue(0, 0));
+                Assert.Equal(41, ((Pixels16)a).GetPixelValue(1, 0));
+            }
         }
     }
 }
