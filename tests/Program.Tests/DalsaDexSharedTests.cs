@@ -137,6 +137,16 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void SourceImageMatrix_DrawFillsEveryRowOfARectangleBelowTheTop()
+        {
+            var image = new SourceImageFull { CoordX = 0, CoordY = 0, SizeX = 2, SizeY = 2, Data = new byte[] { 1, 2, 3, 4 } };
+            var dest = new byte[6];
+            int x = 0, y = 0;
+            new SourceImageMatrix(image).Draw(dest, new SharedRectangle(0, 1, 2, 2), 2, ref x, ref y, 1m, 8);
+            Assert.Equal(new byte[] { 0, 0, 1, 2, 3, 4 }, dest);
+        }
+
+        [Fact]
         public void SourceImageRunList_DrawsRunsAsBitsAndAlignsToTiles()
         {
             var runs = new SourceImageRunList

@@ -39,7 +39,7 @@ namespace DalsaDex.Shared.Models.Image
         public void Draw(byte[] destImage, Rectangle destRect, int destSizeX, ref int coordX, ref int coordY, decimal levelFactor, int bitsPerPixel)
         {
             int row = destRect.Y;
-            int finish = destRect.SizeY;
+            int finish = destRect.Y + destRect.SizeY;
             int bytePerPixEl = bitsPerPixel / 8;
             // A source row is shown when its scaled value starts a new integer; with factor 0.5,
             // rows 0, 2 and 4 are shown and rows 1, 3 and 5 are skipped.
