@@ -2,6 +2,7 @@
 
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using GALRARIX.CommonComponents.Logging;
@@ -46,7 +47,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
                 {
                     // Parsed only to catch a malformed value here, because later construction
                     // calls double.Parse again without a guard.
-                    double.Parse(led.CenterWavelengthNM);
+                    double.Parse(led.CenterWavelengthNM, CultureInfo.InvariantCulture);
                 }
                 catch (Exception e)
                 {
@@ -561,12 +562,12 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
         {
             // Example: center "470", passband 20, part "P1" gives "ex-470-20-P1"; "0.#" keeps one
             // decimal, so 470.25 becomes 470.3.
-            return string.Format(ExcitationWavelengthIdFormat, double.Parse(led.CenterWavelengthNM), led.FilterPassbandNM, led.PartNumber);
+            return string.Format(ExcitationWavelengthIdFormat, double.Parse(led.CenterWavelengthNM, CultureInfo.InvariantCulture), led.FilterPassbandNM, led.PartNumber);
         }
 
         private static SmmWavelength CreateExcitationWavelength(ExcitationLEDXMLv0 led)
         {
-            return new SmmWavelength(CreateWavelengthID(led), double.Parse(led.CenterWavelengthNM), led.FilterPassbandNM);
+            return new SmmWavelength(CreateWavelengthID(led), double.Parse(led.CenterWavelengthNM, CultureInfo.InvariantCulture), led.FilterPassbandNM);
         }
 
         private static string CreateWavelengthID(EmissionPassbandXMLv0 passband, EmissionFilterXMLv0 filter)

@@ -1,3 +1,5 @@
+using System.Globalization;
+
 namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
 {
     internal class SmmExcitationLED : ISmmExcitationLED
@@ -10,7 +12,7 @@ namespace SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData
         {
             return new SmmExcitationLED()
             {
-                CenterWavelengthNM = double.Parse(led.CenterWavelengthNM),
+                CenterWavelengthNM = double.Parse(led.CenterWavelengthNM, CultureInfo.InvariantCulture),
                 Channel = ExcitationChannel.GetChannel(led.CenterWavelengthNM),
                 Power = led.Power,
                 ShadingCorrectionFileName = led.ShadingCorrectionFileName

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using SoftMaxPro.LMBPlugIn.PellalinSystems.ProgramData;
 using Xunit;
 
@@ -168,6 +170,27 @@ namespace Program.Tests
             Assert.Equal(Path.Combine(mFinder.CurrentMiniMaxCalDirectory, "Shading_470.raw"), shading.GetShadingCorrectionFilePath(470));
             Assert.Null(shading.GetShadingCorrectionFilePath(460));
             Assert.Equal(Path.Combine(mFinder.CurrentMiniMaxCalDirectory, "DarkImage_1.raw"), shading.DarkImageFilePath);
+        }
+
+        [Fact]
+        public void AFractionalLedWavelengthIsReadTheSameUnderACommaCulture()
+        {
+            Write(mFinder.CurrentMiniMaxCalDirectory, "MiniMax.cal",
+                string.Format(CalV10Xml, "2").Replace("<CenterWavelengthNM>470</", "<CenterWavelengthNM>470.5</"));
+            SmmCalibrationFactory.Instance.ClearMiniMaxCalibration();
+
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                ISmmWavelength ex = SmmCalibrationFactory.Instance.GetWavelengths().ExcitationWavelengths.Single();
+                Assert.Equal(470.5, ex.CenterWavelengthNM);
+                Assert.Equal(470.5, SmmCalibrationFactory.Instance.GetMiniMaxCal().GetExcitationLED(ex).CenterWavelengthNM);
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
         }
 
         [Fact]
