@@ -68,7 +68,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
             {
                 throw new ArgumentNullException(@"settings");
             }
-            // Every read is set up as a fluorescence measurement.
+            // Every read is set up as an absorbance measurement.
             var method = mDirectReader.GetDetectMethod(MeasureTech.Absorbance);
             SetReadParameters(method, settings);
             var layout = LayoutUtility.CreateLayout(settings.PlateNumberOfRows, settings.PlateNumberOfColumns,
@@ -93,7 +93,7 @@ namespace GALRARIX.MultiModeDeviceWrapper
                 paramType = @"Wavelength";
                 var numberOfLambdas = settings.GetWavelengths().Count;
                 // Two or more wavelengths give a dual-wavelength read; for example, 2 wavelengths
-                // set DualWL and fill parameters 0 and 1.
+                // set Multichromatic and fill parameters 0 and 1.
                 dm.MeasType = numberOfLambdas > 1 ? MeasureTypes.Multichromatic : MeasureTypes.Monochromatic;
                 if (dm.MeasType == MeasureTypes.Multichromatic)
                 {
