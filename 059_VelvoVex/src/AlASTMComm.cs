@@ -33,7 +33,7 @@ namespace VelvoVex {
     [MethodImpl(MethodImplOptions.InternalCall)]
     void SendCmd([In] bool bSync, [In] bool bIgnoreASTM, [MarshalAs(UnmanagedType.BStr)] [In] string bstrCmd, [In] uint ulTimeout, [In] uint ulFirstTimeout, [In] uint ulResponses, [MarshalAs(UnmanagedType.BStr)] [In] string bstrEndsWith, [MarshalAs(UnmanagedType.BStr)] out string pbstrResponse);
     [MethodImpl(MethodImplOptions.InternalCall)]
-    void SendCmdArray([In] int lCount, [MarshalAs(UnmanagedType.BStr)] [In] [Out] ref string pCmds, [In] uint ulTimeout, [In] uint ulFirstTimeout, [In] uint ulDelay, [In] uint ulResponses, [MarshalAs(UnmanagedType.BStr)] [In] string bstrEndsWith, [MarshalAs(UnmanagedType.BStr)] out string pbstrResponse);
+    void SendCmdArray([In] int lCount, [In] [Out] ref IntPtr pCmds, [In] uint ulTimeout, [In] uint ulFirstTimeout, [In] uint ulDelay, [In] uint ulResponses, [MarshalAs(UnmanagedType.BStr)] [In] string bstrEndsWith, [MarshalAs(UnmanagedType.BStr)] out string pbstrResponse);
     [MethodImpl(MethodImplOptions.InternalCall)]
     void Stop();
     [MethodImpl(MethodImplOptions.InternalCall)]
@@ -59,7 +59,7 @@ namespace VelvoVex {
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
     public virtual extern void SendCmd([In] bool bSync, [In] bool bIgnoreASTM, [MarshalAs(UnmanagedType.BStr)] [In] string bstrCmd, [In] uint ulTimeout, [In] uint ulFirstTimeout, [In] uint ulResponses, [MarshalAs(UnmanagedType.BStr)] [In] string bstrEndsWith, [MarshalAs(UnmanagedType.BStr)] out string pbstrResponse);
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
-    public virtual extern void SendCmdArray([In] int lCount, [MarshalAs(UnmanagedType.BStr)] [In] [Out] ref string pCmds, [In] uint ulTimeout, [In] uint ulFirstTimeout, [In] uint ulDelay, [In] uint ulResponses, [MarshalAs(UnmanagedType.BStr)] [In] string bstrEndsWith, [MarshalAs(UnmanagedType.BStr)] out string pbstrResponse);
+    public virtual extern void SendCmdArray([In] int lCount, [In] [Out] ref IntPtr pCmds, [In] uint ulTimeout, [In] uint ulFirstTimeout, [In] uint ulDelay, [In] uint ulResponses, [MarshalAs(UnmanagedType.BStr)] [In] string bstrEndsWith, [MarshalAs(UnmanagedType.BStr)] out string pbstrResponse);
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
     public virtual extern void Stop();
     [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]

@@ -100,10 +100,9 @@ namespace Apex.Device.Communication
 					cmdArray[n] = Marshal.StringToBSTR(ic.Commands[n]);
 				}
 
-				string arr = cmdArray.ToString();
 				// The response count is split evenly per command. For example, RespNr 6 over 3
 				// commands expects 2 replies each; integer division drops any remainder.
-				_comm.SendCmdArray(ic.Commands.Length, ref arr, (uint) ic.TimeOut, (uint) ic.TimeOut, 75, (uint) ic.RespNr / (uint) ic.Commands.Length, ic.EndsWith, out actCmds);
+				_comm.SendCmdArray(ic.Commands.Length, ref cmdArray[0], (uint) ic.TimeOut, (uint) ic.TimeOut, 75, (uint) ic.RespNr / (uint) ic.Commands.Length, ic.EndsWith, out actCmds);
 			}
 			else
 			{
