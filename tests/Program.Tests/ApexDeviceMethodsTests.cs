@@ -201,5 +201,15 @@ namespace Program.Tests
             Assert.True(controller.IsCompleted);
             Assert.True(controller.AsyncWaitHandle.WaitOne(0));
         }
+
+        [Fact]
+        public void FinishedControllerReportsFinishedNotError()
+        {
+            var controller = new FinishingController();
+
+            controller.Finish();
+
+            Assert.Equal(ControllerState.Finished, controller.State);
+        }
     }
 }

@@ -101,9 +101,7 @@ namespace Apex.Device.Methods {
 
 		protected virtual void OnFinished() {
 			Trace.WriteLine("MethodControllerBase::OnFinished");
-			// A finished run is also left in the Error state. Callers cannot tell finishing from
-			// failing through State alone.
-			_state = ControllerState.Error;
+			_state = ControllerState.Finished;
 			_doneEvent.Set();
 		}
 		#endregion
