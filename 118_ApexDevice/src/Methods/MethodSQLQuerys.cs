@@ -232,16 +232,16 @@ namespace Apex.Device.Methods
 					+ "\r\nSET Method.DateEdited = GetDate() "
 					+ "\r\nWHERE Method.Name like @Name AND Method.Protected = 1024 "
 					+ "\r\n"
-					+ "\r\nUpdate Method "
-					+ "\r\nSET Method.Protected = 128 "
-					+ "\r\nWHERE Method.Name like @Name AND Method.Protected = 1024 "
-					+ "\r\n"
 					+ "\r\nIF @ID_UserEdited IS NOT Null"
 					+ "\r\n\tBEGIN "
 					+ "\r\n\t\tUpdate Method "
 					+ "\r\n\t\tSET Method.ID_UserEdited = @ID_UserEdited "
 					+ "\r\n\t\tWHERE Method.Name like @Name AND Method.Protected = 1024 "
 					+ "\r\n\tEND "
+					+ "\r\n"
+					+ "\r\nUpdate Method "
+					+ "\r\nSET Method.Protected = 128 "
+					+ "\r\nWHERE Method.Name like @Name AND Method.Protected = 1024 "
 					+ "\r\nRETURN";
 			return procedure;
 		}
