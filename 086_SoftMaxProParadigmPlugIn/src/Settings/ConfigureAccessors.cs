@@ -354,7 +354,7 @@ namespace SoftMaxPro.ParadigmPlugIn.Settings
                 {
                     // In emission mode emission stays fixed and excitation sweeps; otherwise
                     // excitation stays fixed and emission sweeps.
-                    plateDataAccess.SetProperty("!ExFixedOn", maxlineFluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.EmissionSweep);
+                    plateDataAccess.SetProperty("!ExFixedOn", maxlineFluorescenceSpectrumWavelengthSettings.mExcitationEmissionType != ExcitationEmission.EmissionSweep);
                     if (maxlineFluorescenceSpectrumWavelengthSettings.mExcitationEmissionType == ExcitationEmission.EmissionSweep)
                     {
                         plateDataAccess.SetProperty("!EmFixedWavelength", maxlineFluorescenceSpectrumWavelengthSettings.EmissionValue.ToString(CultureInfo.InvariantCulture));
