@@ -343,8 +343,8 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
         private void mNoExcitationFilter_Checked(object sender, RoutedEventArgs e)
         {
             UpdateExcitationFilter();
-            // Both radio handlers write "Off" to the parameter suite's filter entry; only the
-            // settings model records whether the filter is off or automatic.
+            // Both radio handlers write the checked filter, "Off" or "Auto", to the parameter
+            // suite's filter entry as well as to the settings model.
             mSpectrumWavelengthSettings.EmissionFilter = EmissionFilter.NoFilter;
             mParadigmSettingsPaneViewModel.RefreshSettingsSummary();
         }
@@ -360,8 +360,8 @@ namespace SoftMaxPro.ParadigmPlugIn.SettingsUI
         {
             if (mExcitationSweepParameterSuite != null)
             {
-                string offString = ReadersCommonResourceHelper.GetString("Off");
-                ParameterSuite.UpdateParameterValue(mExcitationSweepParameterSuite, ReadersCommonResourceHelper.GetString("SweepFilterID"), offString);
+                string filterString = ReadersCommonResourceHelper.GetString(mAutoExcitationFilter.IsChecked == true ? "Auto" : "Off");
+                ParameterSuite.UpdateParameterValue(mExcitationSweepParameterSuite, ReadersCommonResourceHelper.GetString("SweepFilterID"), filterString);
             }
         }
         #endregion
