@@ -154,5 +154,17 @@ namespace Program.Tests
             Assert.True(new ReductionInterpolateRawDataOptionsViewModel(flexRead, flexSettings).IsInterpolateRawDataVisible);
             Assert.False(new ReductionInterpolateRawDataOptionsViewModel(plainRead, plainSettings).IsInterpolateRawDataVisible);
         }
+
+        [Fact]
+        public void DataSmoothing_IsOfferedWhileTheWindowIsStillUnset()
+        {
+            var settings = new DataReductionSettings { BaselineOption = BaselineOptions.MinimumMaximum };
+
+            var smoothing = new ReductionDataSmoothingOptionsViewModel(Parameters(ReadType.Kinetic, false, "IsAbsorbance", "IsFlexRead"), settings);
+
+            Assert.True(smoothing.IsDataSmoothingVisible);
+            Assert.Equal(new[] { 1, 3, 5, 7, 9 }, smoothing.MovingAverageDataPointsComboItems);
+            Assert.Equal(1, smoothing.NumberOfMovingAverageDataPoints);
+        }
     }
 }

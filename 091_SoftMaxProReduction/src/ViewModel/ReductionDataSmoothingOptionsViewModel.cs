@@ -25,10 +25,9 @@ namespace SoftMaxPro.Reduction.ViewModel
 
             _dataReductionSettings = dataReductionSettings;
 
-            // Smoothing is offered only when a window size is already set and a baseline option
-            // applies; otherwise the combo list stays empty.
-            if (_dataReductionSettings.SmoothingWindowPoints <= 0 ||
-                _dataReductionSettings.BaselineOption == BaselineOptions.NotApplicable)
+            // Smoothing is offered only when a baseline option applies; otherwise the combo list
+            // stays empty.
+            if (_dataReductionSettings.BaselineOption == BaselineOptions.NotApplicable)
             {
                 IsDataSmoothingVisible = false;
                 return;
@@ -43,8 +42,8 @@ namespace SoftMaxPro.Reduction.ViewModel
             _movingAverageDataPointsComboItems.Add(7);
             _movingAverageDataPointsComboItems.Add(9);
 
-            // Any stored size not in the list, such as 4, resets to 1 so that the combo shows a
-            // valid choice.
+            // Any stored size not in the list, such as 4 or the unset 0, resets to 1 so that the
+            // combo shows a valid choice.
             if (!_movingAverageDataPointsComboItems.Contains(_dataReductionSettings.SmoothingWindowPoints))
             {
                 _dataReductionSettings.SmoothingWindowPoints = 1;
