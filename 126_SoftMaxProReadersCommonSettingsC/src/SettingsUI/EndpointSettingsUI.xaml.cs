@@ -36,10 +36,10 @@ namespace SoftMaxPro.Readers.CommonSettingsComponents.SettingsUI
             InitializeComponent();
             mViewModel = new EndpointSettingsViewModel(settingsModel);
             DataContext = mViewModel;
-            // Here the error check runs before SetValidationLimits, so the first IsError is
-            // computed with whatever limits the validator starts with.
-            mViewModel.IsError = ((ISettingsUserControl) this).IsUserControlInErrorState(out string errorString);
+            // The limits are set before the error check, so the first IsError is computed with the
+            // view model's integration-time range.
             SetValidationLimits();
+            mViewModel.IsError = ((ISettingsUserControl) this).IsUserControlInErrorState(out string errorString);
         }
 
         /// <summary>
