@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Linq;
+using Apex.Device.Cartridges;
 using Apex.Device.Filters;
 using Apex.Device.Methods;
 using Apex.Extensibility.Data;
@@ -172,6 +173,20 @@ namespace Program.Tests
             Assert.Equal("1 0", lumi.GetCommandPartForFilterValues(1));
             Assert.Equal(" 1", CommandParameterBandwidthGimli.GetCommandPartForBandwidth(lumi, MeasureTech.Luminescence));
             Assert.Equal(" 0", CommandParameterBandwidthGimli.GetCommandPartForBandwidth(lumi, MeasureTech.Luminescence, true));
+        }
+
+        [Fact]
+        public void SingleEmissionNanoTrfMethodOffersTheTimeResolvedFiltersOfItsCartridge()
+        {
+            var ex = new FilterCarrier("Ex", 1, FilterType.Excitation, 1, "340");
+            var em = new FilterCarrier("Em", 1, FilterType.Emission, 1, "615");
+            ex.Filters[0].ApplyTo = em.Filters[0].ApplyTo = FilterMeasureTech.TimeResolved;
+            var cartridge = new Cartridge(CartridgeType.NanoTRF, 1, CartridgeLevel.Top, 1, 0, ex, em);
+
+            var single = new NanoTRFSinlgeMethodV2("TRF", null, new[] { cartridge }, string.Empty);
+
+            Assert.Equal(MeasureTech.TimeResolvedFluorescence, single.MeasTech);
+            Assert.Equal(new object[] { "340", "615" }, new[] { single.Parameters[0].Value, single.Parameters[1].Value });
         }
 
         private class FinishingController : MethodControllerBase

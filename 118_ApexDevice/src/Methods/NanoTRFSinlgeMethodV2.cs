@@ -19,7 +19,7 @@ namespace Apex.Device.Methods
 		#region Implementierung Imethod
         public override Apex.Extensibility.Interfaces.MeasureTech MeasTech
 		{
-			get {return Apex.Extensibility.Interfaces.MeasureTech.FluorescenceIntensityTop;}
+			get {return Apex.Extensibility.Interfaces.MeasureTech.TimeResolvedFluorescence;}
 		}
 		#endregion
 	}
