@@ -28,9 +28,9 @@ namespace Apex.Device.Methods
         public TrfFretTunableMethodLmb(string name, FluoroNG instr, Cartridge[] dependingCartridges, string methodLabel)
             : base(name, instr, dependingCartridges, methodLabel)
         {
+            GetTimingParameters();
             this._AllTypes = MeasureTypes.Fluorescence | MeasureTypes.Multichromatic;
             this.MeasType = MeasureTypes.Fluorescence;
-            GetTimingParameters();
         }
 
         /// <summary>
