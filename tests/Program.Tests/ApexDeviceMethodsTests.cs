@@ -189,6 +189,19 @@ namespace Program.Tests
             Assert.Equal(new object[] { "340", "615" }, new[] { single.Parameters[0].Value, single.Parameters[1].Value });
         }
 
+        [Fact]
+        public void TrfFretMethodStartsAsASingleReadWithItsPulseDelayWorkedOutFromTheMaximumPulseTime()
+        {
+            var cartridge = new Cartridge(CartridgeType.NanoTRF, 1, CartridgeLevel.Top, 1, 0,
+                new FilterCarrier("Ex", 1, FilterType.Excitation, 1, "340"), new FilterCarrier("Em", 1, FilterType.Emission, 1, "615"));
+
+            var method = new TrfFretTunableMethodLmb("TRF FRET", null, new[] { cartridge }, string.Empty);
+
+            Assert.True(method.IsSingle);
+            // 7.94 ms maximum pulse time less 2 ms integration and 0.4 ms delay to measurement.
+            Assert.Equal(5.54E-3, (double)method.PulseDelay, 7);
+        }
+
         private class FinishingController : MethodControllerBase
         {
             public void Finish()

@@ -29,8 +29,8 @@ namespace Apex.Device.Methods
             : base(name, instr, dependingCartridges, methodLabel)
         {
             GetTimingParameters();
-            this._AllTypes = MeasureTypes.Fluorescence | MeasureTypes.Multichromatic;
-            this.MeasType = MeasureTypes.Fluorescence;
+            this._AllTypes = MeasureTypes.Monochromatic | MeasureTypes.Multichromatic;
+            this.MeasType = MeasureTypes.Monochromatic;
         }
 
         /// <summary>
@@ -65,7 +65,7 @@ namespace Apex.Device.Methods
                 // Any other type leaves the modes and parameters from the previous type unchanged.
                 switch (this._CurrentType)
                 {
-                    case MeasureTypes.Fluorescence:
+                    case MeasureTypes.Monochromatic:
                         CreateParameters(ledTime, nrPulses, d2mTime, intTime);
                         this._allmodes = ProcModes.EndPoint | ProcModes.Kinetic | ProcModes.Scan;
                         this._bCanKinetic = true;
