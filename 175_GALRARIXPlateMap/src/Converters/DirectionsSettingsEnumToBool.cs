@@ -87,10 +87,9 @@ namespace GALRARIX.PlateMap.Converters
                 return AssignSeriesDirection.Right;
             }
 
-            // An unchecked button, or an index outside "0" to "3", also yields this direction, so
-            // unchecking a button pushes Top back to the source unless
-            // the binding skips that update.
-            return AssignSeriesDirection.Top; // Default Direction
+            // An unchecked button leaves the source as it is, so the button just chosen keeps its
+            // direction; a checked button with an index outside "0" to "3" yields this direction.
+            return isSelected ? (object)AssignSeriesDirection.Top : Binding.DoNothing; // Default Direction
         }
     }
 }
