@@ -15,12 +15,11 @@ namespace SoftMaxPro.MembraneImageControlPlugIn.Toolbar
             return Equals(value, parameter);
         }
 
-        // returns the parameter if the boolean value is true, otherwise it returns null
+        // returns the parameter if the boolean value is true, otherwise it leaves the source as it is
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            // Unchecking returns null, which leaves the bound source set to null, not to another
-            // value.
-            if (value.Equals(true)) return parameter; else return null;
+            // Unchecking writes nothing back, so the option just chosen keeps the bound source.
+            if (value.Equals(true)) return parameter; else return Binding.DoNothing;
         }
 
         #endregion
