@@ -293,11 +293,11 @@ namespace Pellalin.ImageProcessingClientTestApp
             // turned into WellStructs here.
             if (IsEntirePlate)
             {
-                // WellCount is used as the row count here, so the total is WellCount *
-                // ColumnsCount wells, e.g. 1 * 12 = 12.
+                // Wells fill the rows ColumnsCount at a time until WellCount wells are listed,
+                // e.g. 14 wells with 12 columns give a full first row and two wells of the second.
                 for (int y = 0; y < WellCount; y++)
                 {
-                    for (int x = 0; x < ColumnsCount; x++)
+                    for (int x = 0; x < ColumnsCount && count < WellCount; x++)
                     {
                         WellStruct stru = default(WellStruct);
                         // count runs row-major across all rows, so with 12 columns index 13 falls
@@ -326,8 +326,7 @@ namespace Pellalin.ImageProcessingClientTestApp
 
             if (IsEntirePlate)
             {
-                // Here WellCount counts single wells, not rows, so this list can differ from
-                // SelectedWells for the same settings.
+                // WellCount counts single wells, as in SelectedWells, so both list the same wells.
                 for (var i = 0; i < WellCount; i++)
                 {
                     result.Add(WellHelper.GetWellName(i, ColumnsCount));
