@@ -695,10 +695,10 @@ namespace MultiStack
 			GetConfigurationSettings ();
 			if (radioInARowLayout.Checked)
 			{
-				xposManualFeed = config.Reader.StartTeachingPosXSideBySide;
+				xposManualFeed = config.Reader.StartTeachingPosXInARow;
 			}
 			else {
-				xposManualFeed = config.Reader.StartTeachingPosXInARow;
+				xposManualFeed = config.Reader.StartTeachingPosXSideBySide;
 			}
 			lbEjectPlateDrawerHeader.Text = string.Format (
 				Resource.TeachingForm_ButtonAdjustmentplateMessage,
