@@ -121,26 +121,31 @@ namespace BelleRo.Measurement
                 throw new ArgumentNullException("tables");
             }
 
-            // Only CSV and XLS are handled. Any other file type skips the open step and goes
-            // straight to ExportData.
-            switch (exportParameters.FileType.GetValueAsEnum())
+            try
             {
-                case DataExportFileType.Csv:
-                    _FileDataExporter.OpenCsvFile(exportParameters.Path.GetValue());
-                    break;
-                case DataExportFileType.Excel:
-                    _FileDataExporter.OpenExcelFile(exportParameters.Path.GetValue());
-                    // Excel output needs a worksheet before any data is written. CSV has no
-                    // worksheet step.
-                    _FileDataExporter.AddExcelWorksheet(exportParameters.WorksheetTitle.GetValue());
-                    break;
+                // Only CSV and XLS are handled. Any other file type skips the open step and goes
+                // straight to ExportData.
+                switch (exportParameters.FileType.GetValueAsEnum())
+                {
+                    case DataExportFileType.Csv:
+                        _FileDataExporter.OpenCsvFile(exportParameters.Path.GetValue());
+                        break;
+                    case DataExportFileType.Excel:
+                        _FileDataExporter.OpenExcelFile(exportParameters.Path.GetValue());
+                        // Excel output needs a worksheet before any data is written. CSV has no
+                        // worksheet step.
+                        _FileDataExporter.AddExcelWorksheet(exportParameters.WorksheetTitle.GetValue());
+                        break;
+                }
+
+                _FileDataExporter.ExportData(tables);
             }
-
-            _FileDataExporter.ExportData(tables);
-
-            // CloseFile runs only when the export succeeds. An exception in ExportData leaves the
-            // file open.
-            _FileDataExporter.CloseFile();
+            finally
+            {
+                // CloseFile runs whether or not the export succeeds, so a failed write or worksheet
+                // does not leave the file open in the shared exporter.
+                _FileDataExporter.CloseFile();
+            }
         }
 
         #endregion Private Methods

@@ -242,6 +242,38 @@ namespace Program.Tests
             Assert.Equal(new[] { "ObjectID,Class", "1,\"round, bright\"", "2,\"\"\"dim\"\" cell\"" }, _ExportToCsv("classes.csv", table));
         }
 
+        [Fact]
+        public void FileMeasurementExporter_ExportsAgainAfterAFailedWrite()
+        {
+            var table = new DataTable("Objects") { Locale = CultureInfo.InvariantCulture };
+            table.Columns.Add("ObjectID", typeof(int));
+            for (int id = 1; id <= 2000; id++)
+            {
+                table.Rows.Add(id);
+            }
+
+            // /dev/full opens but fails every write, as a full disk does.
+            var parameters = new FileMeasurementExportParameters();
+            parameters.Path.SetValue("/dev/full");
+            parameters.FileType.EnumValue = DataExportFileType.Csv;
+            ThreadManager.Initialize();
+            try
+            {
+                var exporter = new FileMeasurementExporter();
+                exporter.AsynchronousExportToFile(parameters, new[] { table });
+                _WaitFor(() => !exporter.IsBusy);
+                Assert.NotNull(exporter.Error);
+            }
+            finally
+            {
+                ThreadManager.Shutdown();
+            }
+
+            Directory.CreateDirectory(_folder);
+
+            Assert.Equal(2001, _ExportToCsv("after.csv", table).Length);
+        }
+
         /// <summary>
         /// Exports the table to a CSV file of that name in the test folder through the file
         /// exporter's worker, and returns the file's lines.
