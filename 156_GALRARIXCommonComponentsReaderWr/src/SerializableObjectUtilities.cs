@@ -55,7 +55,7 @@ namespace GALRARIX.CommonComponents.ReaderWriter
         {
             // bool counts as primitive here, so it goes down the primitive path; on write it is
             // stored as a byte of 1 or 0 and read back by ReadPrimitive.
-            return (arrayElementType == typeof(ushort)
+            return (arrayElementType == typeof(short)
                 || arrayElementType == typeof(ushort)
                 || arrayElementType == typeof(uint)
                 || arrayElementType == typeof(int)

@@ -260,6 +260,30 @@ namespace Program.Tests
             Assert.Null(SerializableObjectUtilities.ReadItem<Well>(marker));
         }
 
+        public class Tray
+        {
+            public short Slots;
+        }
+
+        [Fact]
+        public void AShortFieldOrABoxedShortReadsBackItsValue()
+        {
+            var writer = new BinaryDataWriter();
+            var stream = new MemoryStream();
+            writer.CreateWriter((Stream)stream);
+            ISectionWriter root = writer.GetSectionWriter(new SectionObject("Root"));
+            SerializableObjectUtilities.WriteItem(root, new Tray { Slots = 24 }, "Tray");
+            SerializableObjectUtilities.WriteItem(root, (short)-7, "Offset");
+            root.Done();
+            writer.Flush();
+
+            IComponentError error;
+            ISectionReader section = OpenStream(stream.ToArray(), out error).GetSectionReader("Root");
+            long end;
+            Assert.Equal(24, SerializableObjectUtilities.ReadItem<Tray>(section.GetElement("Tray", 0, out end)).Slots);
+            Assert.Equal(-7, SerializableObjectUtilities.ReadItem<short>(section.GetElement("Offset", 0, out end)));
+        }
+
         [Fact]
         public void TheTextWriterDumpsTaggedSectionsOrBareValues()
         {
