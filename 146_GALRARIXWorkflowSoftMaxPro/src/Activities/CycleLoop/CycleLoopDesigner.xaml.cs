@@ -130,6 +130,9 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.CycleLoop
             }
 
             TimeSpan cycleTime = activity.Interval;
+            // Both times are read before any field is set, because setting each field raises
+            // OnRunTimeChangedEvent, which writes both pickers' current values to the activity.
+            TimeSpan totalRunTime = activity.TotalRunTime;
             // The two-digit format keeps the pickers' text in step with GetTimeSpan; setting each
             // field raises OnRunTimeChangedEvent and recalculates as it goes.
             this.CycleTimeSpanUpDown.Day = cycleTime.Days.ToString("00");
@@ -137,7 +140,6 @@ namespace GALRARIX.Workflow.SoftMaxPro.Activities.CycleLoop
             this.CycleTimeSpanUpDown.Minute = cycleTime.Minutes.ToString("00");
             this.CycleTimeSpanUpDown.Second = cycleTime.Seconds.ToString("00");
 
-            TimeSpan totalRunTime = activity.TotalRunTime;
             this.CycleTotalTimeTimespan.Day = totalRunTime.Days.ToString("00");
             this.CycleTotalTimeTimespan.Hour = totalRunTime.Hours.ToString("00");
             this.CycleTotalTimeTimespan.Minute = totalRunTime.Minutes.ToString("00");
