@@ -2,6 +2,7 @@
  *Description       :This Class has the purpose of exposing Document Viewers functionality (protected members) via public properties.
  */
 using System.Windows.Controls;
+using System.Windows.Input;
 
 namespace GALRARIX.Printing
 {
@@ -12,14 +13,18 @@ namespace GALRARIX.Printing
     {
         #region Protected Overridden Methods
         /// <summary>
-        /// Setting IsPrinted to Success when user clicks on Print Button.
+        /// Setting IsPrinted to Success when user clicks on Print Button and prints from its dialog.
         /// </summary>
         protected override void OnPrintCommand()
         {
             base.OnPrintCommand();
-            // Set after the base call returns, so the result reads Success once the print command
-            // has run, whatever the dialog outcome inside it.
-            mIsPrinted = PrintResult.Success;
+            // The base starts a print job only when the user accepts its print dialog, and
+            // CancelPrint can execute only while that job runs, so a dialog cancelled without
+            // printing leaves the result as it was.
+            if (ApplicationCommands.CancelPrint.CanExecute(null, this))
+            {
+                mIsPrinted = PrintResult.Success;
+            }
         }
 
         /// <summary>
