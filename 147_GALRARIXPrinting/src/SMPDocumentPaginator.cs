@@ -24,7 +24,7 @@ namespace GALRARIX.Printing
         PrintDimensions mPrintDimensions;
 
         /// <summary>
-        /// Shared by every paginator and loaded on first use. Disposing any paginator clears it,
+        /// Shared by every paginator and loaded on first use. Disposing any paginator lets it go,
         /// and the next read loads it again.
         /// </summary>
         static ResourceDictionary mPageTemplatesPageTemplatesResourceDictionary;
@@ -265,11 +265,10 @@ namespace GALRARIX.Printing
                     mPrintDimensions = null;
                     mPaginatorSections.Clear();
                     mPaginatorSections = null;
-                    // The dictionary is static, so clearing it also empties templates merged into
-                    // pages from other paginators.
+                    // The dictionary is static and merged into pages of other paginators, so it is
+                    // only let go here, not emptied; their pages keep their templates.
                     if (mPageTemplatesPageTemplatesResourceDictionary != null)
                     {
-                        mPageTemplatesPageTemplatesResourceDictionary.Clear();
                         mPageTemplatesPageTemplatesResourceDictionary = null;
                     }
                 }
