@@ -19,8 +19,8 @@ namespace SoftMaxPro.PlateLibrary
         /// </summary>
         public Microplate()
         {
-            // Starts empty rather than null so membership checks, hashing and serialization can
-            // walk the list without a null check first.
+            // Starts empty rather than null so membership checks and serialization can walk the
+            // list without a null check first.
             OtherSupportedMicroplateGroups = new Collection<string>();
             UserInformation = string.Empty;
         }
@@ -148,19 +148,8 @@ namespace SoftMaxPro.PlateLibrary
                 hash ^= MicroplateName.GetHashCode();
             }
 
-            if (OtherSupportedMicroplateGroups != null
-                && OtherSupportedMicroplateGroups.Count > 0)
-            {
-                // Summing the group hashes makes the result independent of list order, so {A,B}
-                // and {B,A} hash alike. Unlike the named fields, a null entry in the list throws
-                // here.
-                int groupsHash = 1;
-                for (int i = 0; i < OtherSupportedMicroplateGroups.Count; i++)
-                {
-                    groupsHash += OtherSupportedMicroplateGroups[i].GetHashCode();
-                }
-                hash ^= groupsHash;
-            }
+            // The groups are left out, since Equals matches them loosely: plates whose other
+            // supported groups differ can still be equal.
 
             if (Manufacturer != null)
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
@@ -183,6 +184,16 @@ namespace Program.Tests
             var updated = library.GetUpdatedPlateIfChanged(protocolPlate, "GroupA");
             Assert.Same(library.Plates[0], updated);
             Assert.Equal(14400, updated.PlateSpecification.PlateHeight);
+        }
+
+        [Fact]
+        public void PlatesEqualDespiteOtherGroupsAreFoundInASet()
+        {
+            var plate = CreatePlate("Plate A", "GroupA", 96, "GroupB");
+            var sameWithoutOtherGroups = CreatePlate("Plate A", "GroupA", 96);
+
+            Assert.True(plate.Equals(sameWithoutOtherGroups));
+            Assert.True(new HashSet<Microplate> { plate }.Contains(sameWithoutOtherGroups));
         }
     }
 }
