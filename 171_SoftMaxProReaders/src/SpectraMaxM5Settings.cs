@@ -290,7 +290,7 @@ namespace SoftMaxPro.Readers
             mReaderCommands.Add(ReaderCommandEnum.CountTimeDelay, new ReaderCommand("!COUNTTIMEDELAY", 10000, prompt, 1));
 
             // We extended timeout for M5 read command
-            mReaderCommands[ReaderCommandEnum.Read].CommandTimeout = 500;
+            mReaderCommands[ReaderCommandEnum.Read].CommandTimeout = 50000;
         }
 
         /// <summary>
