@@ -104,6 +104,13 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void SpectrumReadOffersSpeedReadOnThe190ButNotOnThe340()
+        {
+            Assert.True(new SpectraMax190Settings { ReadType = ReadType.Spectrum }.IsSpeedReadSupported);
+            Assert.False(new SpectraMax340Settings { ReadType = ReadType.Spectrum }.IsSpeedReadSupported);
+        }
+
+        [Fact]
         public void KineticPlateIntervalGrowsWithColumnOrderCalibrationAndWavelengths()
         {
             // a 96-well kinetic read at one wavelength: column order moves the monochromator for

@@ -69,6 +69,16 @@ namespace SoftMaxPro.Readers.SettingsModel
 			}
         }
 
+		/// <summary>
+		/// The 190 turns speed read on for Spectrum reads whenever the time-based settings change;
+		/// the 340 keeps it off.
+		/// </summary>
+		protected override void UpdateTimeBasedSettings()
+		{
+			base.UpdateTimeBasedSettings();
+			this.IsSpeedReadSupported = false;
+		}
+
         public override Collection<ReaderInterface.ReadMode> GetSupportedReadModes()
         {
             return new Collection<ReaderInterface.ReadMode>() 
@@ -103,7 +113,7 @@ namespace SoftMaxPro.Readers.SettingsModel
             this.IsCustomPlatesSupported = false; // Custom plates not supported for Spectramax 340.
             this.IsCuvetteSupported = false; // Cuvette not supported for Spectramax 340.
             this.IsPathCheckSupported = true; // Supports path check but not cuvette read
-            // Nothing in this class turns speed read back on later.
+            // UpdateTimeBasedSettings keeps it off when the read type changes later.
             this.IsSpeedReadSupported = false;
         }
      }
