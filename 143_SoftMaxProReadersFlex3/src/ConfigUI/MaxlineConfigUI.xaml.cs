@@ -23,12 +23,12 @@ namespace SoftMaxPro.ReadersFlex3.ConfigUI
 
         public MaxlineConfigUI(ReaderModel model):this()
         {
+            //Show simulation check if simulation-based readers are available
+            IsSimulationMode = model.IsSimulated;
+
             // The control binds to itself, so IsSimulationMode must be set before the bindings
             // read it, as it raises no change notification.
             DataContext = this;
-
-            //Show simulation check if simulation-based readers are available
-            IsSimulationMode = model.IsSimulated;
 
             //change the radio buttons states depending on the simulation they are setup to use
             mRadioFileBased.IsChecked = model.IsFileBasedSimulation;
