@@ -79,8 +79,16 @@ namespace SoftMaxPro.ReadersFlex3.ConfigUI
             var dialog = new OpenFileDialog {Filter = "Text Files (*.txt)|*.txt|All Files (*.*)|*.*"};
             if (!string.IsNullOrEmpty(mFilename.Text))
             {
-                // Directory.GetParent throws on a malformed path and returns null for a root path.
-                var directory = Directory.GetParent(mFilename.Text).ToString();
+                // Directory.GetParent throws on a malformed path and returns null for a root path;
+                // either way no folder is taken and browsing starts in the fallback folder below.
+                string directory = null;
+                try
+                {
+                    directory = Directory.GetParent(mFilename.Text)?.ToString();
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException)
+                {
+                }
                 if (Directory.Exists(directory))
                 {
                     dialog.InitialDirectory = directory;

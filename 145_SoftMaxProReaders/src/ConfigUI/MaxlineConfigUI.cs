@@ -67,9 +67,15 @@ namespace SoftMaxPro.Readers.ConfigUI
 
             if (!string.IsNullOrEmpty(this.mFilename.Text))
             {
-                // GetParent throws on malformed paths and returns null for a root path, which
-                // makes ToString fail.
-                mtcFileDirectory = System.IO.Directory.GetParent(this.mFilename.Text).ToString();
+                // GetParent throws on malformed paths and returns null for a root path; either way
+                // no folder is taken and browsing starts in the fallback folder below.
+                try
+                {
+                    mtcFileDirectory = System.IO.Directory.GetParent(this.mFilename.Text)?.ToString();
+                }
+                catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException)
+                {
+                }
 
                 if (System.IO.Directory.Exists(mtcFileDirectory))
                 {
