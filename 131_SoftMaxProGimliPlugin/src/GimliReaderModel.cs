@@ -136,9 +136,10 @@ namespace SoftMaxPro.GimliPlugin {
                     }
                 }
 
-                // Wavelengths are copied only between identical settings types. Other types are
-                // accepted only when their namespace contains ReadersiD5 or the Maxline settings
-                // model; anything else, or any recorded convert error, jumps to the catch.
+                // Wavelengths are copied between identical settings types and converted from the
+                // Maxline settings model. Other types are accepted only when their namespace
+                // contains ReadersiD5; anything else, a failed conversion or any recorded convert
+                // error jumps to the catch.
                 if (newSettings.GetType() == settings.GetType()) {
                     // Wavelength settings are only read-compatible between readers with the same type of wavelengths
                     ((MaxlineSettings)newSettings).WavelengthSettings = settings.WavelengthSettings;
@@ -150,10 +151,10 @@ namespace SoftMaxPro.GimliPlugin {
                     } else if (settings.WavelengthSettings.GetType().Namespace.Contains("SoftMaxPro.Readers.SettingsModel")) {
 
                         // Convert Maxline 6 wavelengths to right Gimli wavelengths
-                        new MaxlineConverter(newSettings).ExtractMaxlineWavelength(settings);
-                        // This marker makes the check below throw even after a successful Maxline
-                        // conversion, so a converted document always carries a convert error.
-                        settings.GetConvertErrors += "WavelengthSettingsConverted";
+                        MaxlineConverter converter = new MaxlineConverter(newSettings);
+                        converter.ExtractMaxlineWavelength(settings);
+                        ((MaxlineSettings)newSettings).WavelengthSettings = converter.WavelengthSettings;
+                        typeIsOk = !converter.GetConvertErrorOccured;
                     } else {
                         typeIsOk = false;
                     }
