@@ -65,10 +65,11 @@ namespace SoftMaxPro.Readers.CommonReadersControls.ControlsUI
             // works.
             IsOperationRunning = true;
 
+            // Started before the request, so a reader that reports back at once stops it.
+            StartHungOperationTimer();
+
             OperationCallback operationCallback = ChangeApertureCompleted;
             ChangeApertureResults = operationControl.ChangeAperture(operationCallback);
-
-            StartHungOperationTimer();
         }
 
         private void CancelButton_Click(object sender, RoutedEventArgs e)
