@@ -585,10 +585,11 @@ namespace BelleRo.Utilities.Parameters
 		/// <param name="newID">New ID to use, overrides ID in element</param>
 		public void FromXml(System.Xml.Linq.XElement xmlElement, string newID)
 		{
-			// The new ID is replaced again by the element's id attribute when the prologue runs,
-			// unless the prologue throws before that.
+			// The new ID is set before the read, so overrides that check the ID see it, and again
+			// after it, since the prologue takes the element's id attribute.
 			ID = newID;
 			FromXml(xmlElement);
+			ID = newID;
 		}
 		#endregion Xml Serialization
 

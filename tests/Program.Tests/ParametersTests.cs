@@ -130,6 +130,20 @@ namespace Program.Tests
         }
 
         [Fact]
+        public void ParameterSuite_ReadWithANewIdTakesThatIdOverTheSavedOne()
+        {
+            var saved = _MakeSuite();
+            ((ValueParameter<int>)saved["binning"]).SetValue(4);
+            var element = ParameterSerialization.ExportParameterToStream(saved).Element("TypeParameter").Elements().Single();
+
+            var loaded = _MakeSuite();
+            loaded.FromXml(element, "copy");
+
+            Assert.Equal("copy", loaded.ID);
+            Assert.Equal(4, loaded.GetParameterValue<int>("binning"));
+        }
+
+        [Fact]
         public void ModifiableDependency_MakesADependentReadOnlyWhileItsSourceIs()
         {
             var imageLoaded = ValueParameter<bool>.Create(null, "imageLoaded", string.Empty, string.Empty, false);
