@@ -122,6 +122,7 @@ namespace Pellalin.NX.ViewModels
                 this.AvailableSummaryMeasurements =
                     SummaryMeasurementDataViewModel.BuildCollection(
                                                     _step.AvailableSummaryMeasurements);
+                RaisePropertyChangedEvent("AvailableSummaryMeasurements");
                 _UpdateMeasurementList();
             }
         }

@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Linq;
 using BelleRo.Globals;
+using BelleRo.Utilities.Parameters;
+using Pellalin.Analysis.Logic;
 using Pellalin.NX.ViewModels;
 using Xunit;
 
@@ -57,6 +60,20 @@ namespace Program.Tests
             var atTop = WellImageDisplayViewModel.CalculateAutoScaleAdjustment(4000, 4050);
             Assert.Equal(3095, atTop.Min);
             Assert.Equal(4095, atTop.Max);
+        }
+
+        [Fact]
+        public void MeasurementSelection_ReportsTheListItRebuildsWhenItsViewActivates()
+        {
+            var analysis = new Fake<IMiniMaxAnalysis>().Answer("get_AvailableSummaryMeasurements",
+                SelectableCollectionParameter<SummaryMeasurementInfo>.Create(null, "measurements", string.Empty, string.Empty));
+            var viewModel = new MeasurementSelectionStepViewModel(new MeasurementSelectionStep(analysis.Object), new Fake<IProgressDialog>().Object);
+            var changed = new List<string>();
+            viewModel.PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
+
+            viewModel.ViewIsActivating(viewModel);
+
+            Assert.Contains("AvailableSummaryMeasurements", changed);
         }
 
         [Fact]
