@@ -74,9 +74,16 @@ namespace SoftMaxPro.Readers.ConfigUI
 			// the parent folder. If valid get file path from csv data file...
 			if (!string.IsNullOrEmpty(mFilename.Text))
 			{
-				// A file name with no directory part can make GetParent return null, which would
-				// throw here.
-				string textDataFilesParent = Directory.GetParent(mFilename.Text).ToString();
+				// GetParent throws on a malformed path and returns null for a root path; either way
+				// no folder is taken and browsing starts in the fallback folder below.
+				string textDataFilesParent = null;
+				try
+				{
+					textDataFilesParent = Directory.GetParent(mFilename.Text)?.ToString();
+				}
+				catch (Exception ex) when (ex is ArgumentException || ex is NotSupportedException)
+				{
+				}
 				if (Directory.Exists(textDataFilesParent))
 				{
 					folderPath = textDataFilesParent;
