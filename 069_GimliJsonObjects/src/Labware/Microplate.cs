@@ -76,8 +76,8 @@ namespace Gimli.JsonObjects.Labware
             return belongsToGroup;
         }
         /// <summary>
-        /// Uses only ID, name, extra groups, manufacturer and the specification, so plates equal
-        /// under Equals can still differ here when their extra groups or manufacturer differ.
+        /// Uses only ID, name, manufacturer and the specification, so plates equal under Equals
+        /// can still differ here when their manufacturer differs.
         /// </summary>
         public override int GetHashCode()
         {
@@ -87,17 +87,8 @@ namespace Gimli.JsonObjects.Labware
 
             if (MicroplateID != null) hash ^= MicroplateID.GetHashCode();
             if (MicroplateName != null) hash ^= MicroplateName.GetHashCode();
-            if (OtherSupportedMicroplateGroups != null && OtherSupportedMicroplateGroups.Count>0)
-            {
-                // The extra groups are summed so their order does not change the hash, but their
-                // letter case does.
-                int otherSupportedMicroplateHash = 1;
-                for(int i = 0; i < OtherSupportedMicroplateGroups.Count; i++)
-                {
-                    otherSupportedMicroplateHash += OtherSupportedMicroplateGroups[i].GetHashCode();
-                }
-                hash ^= otherSupportedMicroplateHash;
-            }
+            // The extra groups are left out, since Equals matches them loosely: plates whose
+            // extra groups differ can still be equal.
             if (Manufacturer != null) hash ^= Manufacturer.GetHashCode();
             
             return hash;
