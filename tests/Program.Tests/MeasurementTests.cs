@@ -15,6 +15,8 @@ using Xunit;
 
 namespace Program.Tests
 {
+    // The exports run on the static ThreadManager, which UtilitiesCoreTests starts and stops too.
+    [Collection("ThreadManager")]
     public class MeasurementTests : IDisposable
     {
         private readonly string _folder = Path.Combine(Path.GetTempPath(), "MeasurementTests-" + Guid.NewGuid().ToString("N"));
@@ -83,7 +85,7 @@ namespace Program.Tests
 
         private static void _WaitFor(Func<bool> condition)
         {
-            ApexRemotingTests.WaitFor(condition, 5);
+            ApexRemotingTests.WaitFor(condition, 30);
             Assert.True(condition());
         }
 

@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Program.Tests
 {
+    [Collection("ThreadManager")]
     public class UtilitiesCoreTests
     {
         private static Pixels16 Image16(int width, params int[] values)
